@@ -1,0 +1,67 @@
+namespace Minonex.CP.ispadmin.logs 
+{
+using System;
+using System.ComponentModel;
+using System.Web;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+using Minonex.CP.Lib;
+using LanmeFen.UI;
+using LanmeFen.UI.FormTable;
+using Minonex.WVH;
+using Minonex.CP.common.widgets.actionlog;
+
+
+	/// <summary>
+	/// 		Summary description for adsearch.
+	/// </summary>
+	public class adsearch : ISPAdminPage
+	{
+		private DateRangeRow r;
+
+		#region Event Handlers
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// Put user code to initialize the page here
+		}
+
+		public override void Action_Handler(object sender, CommandEventArgs e)
+		{
+
+			switch (e.CommandName)
+			{
+				case "cancel":
+					Response.Redirect("actionlog_list.aspx");
+					break;
+				case "search":
+					Response.Redirect("actionlog_list.aspx?StartTime=" + ActionLogCommon.parsedate(r.FromDate) + "&EndTime=" + ActionLogCommon.parsedate(r.ToDate));
+					break;
+
+			}
+		}
+
+
+		#endregion
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

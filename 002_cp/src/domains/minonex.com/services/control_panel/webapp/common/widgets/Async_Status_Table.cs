@@ -1,0 +1,139 @@
+using System;
+using System.Runtime.Remoting;
+
+using LanmeFen.DataBase;
+using LanmeFen.UI;
+using LanmeFen.UI.FormTable;
+using Minonex.WVH;
+
+
+namespace Minonex.CP.common.widgets
+{
+	//an alterantive is to make AsyncStatusTable into an IFormID and just use it as the id
+	//directly, but that gets into whether multiple AsyncStatusTables for the same action will 
+	//cause problems
+	public class AsyncStatusTable : FormTable
+	{
+		private const string REFRESH_TIME = "10";
+
+		private string _queue_id;
+		private string _return_url;
+		private string _onError_url;
+		public string HistoryURL;
+		protected ActionLogEntryData _ActionObject;
+
+		public AsyncStatusTable()
+			: base()
+		{
+			this.HasButtons = false;
+
+			_queue_id = System.Web.HttpContext.Current.Request["QueueID"];
+			_return_url = System.Web.HttpContext.Current.Request["ReturnURL"];
+			_onError_url = System.Web.HttpContext.Current.Request["OnErrorURL"];
+			this.HistoryURL = System.Web.HttpContext.Current.Request["HistoryURL"];
+		}
+
+		public string QueueID
+		{
+			get
+			{
+				return _queue_id;
+			}
+		}
+
+		public string ReturnURL
+		{
+			get
+			{
+				return this._return_url;
+			}
+		}
+
+		protected string TransactionID
+		{
+			get
+			{
+				string[]	queue_ids= _queue_id.Split(new char[]{':'});
+
+				if (queue_ids.Length != 2)
+				{
+					throw new InternalErrorException(_("MSGID_1093"));
+				}
+
+				return queue_ids[1];
+			}
+		}
+
+		public enum ActionStatus {Running, Succeeded, Failed};
+
+		public ActionStatus Status
+		{
+			get
+			{
+				if (this.ActionObject == null)
+				{
+					return ActionStatus.Running;
+				}
+				return GetStatus(this.ActionObject);
+			}
+		}
+
+		protected ActionLogEntryKey ActionID
+		{
+			get
+			{
+				if (this.ActionObject == null)
+				{
+					return null;
+				}
+				return this.ActionObject.ID;
+			}
+		}
+
+		protected ActionLogEntryData ActionObject
+		{
+			get
+			{
+				if (this._ActionObject == null)
+				{
+					try
+					{
+						SearchObject s= new SearchObject();
+
+						s.AddComparison("TransactionID", this.TransactionID);
+
+						IProvEngineConn pe_conn= ConnectionManager.CurrentProvEngine();
+						ActionLogList list = pe_conn.GetActionLogList(s);
+						if (list.totalCount == 0)
+						{
+							throw new InternalErrorException(_("MSGID_352"));
+						}
+                        _ActionObject = list.entries[0];
+					}
+					catch (Exception)
+					{
+						return null;
+					}
+				}
+				return _ActionObject;
+			}
+		}
+
+		protected ActionStatus GetStatus(ActionLogEntryData action)
+		{
+			if (action.LogLevel == 0)
+			{
+				return ActionStatus.Failed;
+			}
+			else if (action.EndTime.Year == 1)
+			{
+				return ActionStatus.Running;
+			}
+			else
+			{
+				return ActionStatus.Succeeded;
+			}
+		}
+
+	}
+}

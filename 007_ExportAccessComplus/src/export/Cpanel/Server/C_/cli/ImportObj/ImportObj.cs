@@ -1,0 +1,46 @@
+using System;
+
+namespace Minonex.WinPro.CLI
+{
+    using System;
+    using Minonex.ComponentFramework.Resources;
+    using Minonex.DataLib;
+    using Minonex.DBSupport;
+    using Minonex.VPopMail;
+    /**************************************************************************
+    ** Class: ImportObject
+    **
+    **************************************************************************/
+    class ImportObject
+    {
+        [STAThread]
+        static int Main(string[] args)
+        {
+            // check if there are at least 4 args , if not show usage
+            if (args.Length < 4)
+            {
+                LocalLog.Log(Usage.OperationImportUsage());
+                return 1;
+            }
+
+            // create a Operation of type Import
+            OperationImport importOp = new OperationImport();
+
+            try
+            {
+                // perfrom  Import operation
+                importOp.PerformOperation(args);
+                return 0; 
+            }
+            catch (UsageException)
+            {
+                LocalLog.Log(Usage.OperationImportUsage());
+                return 1;
+            }
+            catch
+            {
+                return 1; 
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace LanmeFen 
+{
+ 	public class LogNames 
+	{
+		public static string	appDir 	= "eTraceLogs";
+		public static string	appName	= "App_";
+	}
+}

@@ -1,0 +1,3 @@
+namespace LanmeFen.UI.Fliplist {
+    public delegate void CustomColumnEventHandler(object sender, CustomColumnEventArgs e);
+}

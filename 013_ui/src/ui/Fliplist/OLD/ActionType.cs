@@ -1,0 +1,17 @@
+namespace LanmeFen.UI.Fliplist.OLD
+{
+	/// <summary>
+	/// Summary description for ActionType.
+	/// </summary>
+	public enum ActionType
+	{
+		Custom,
+		Add,
+		Edit,
+		Remove,
+		Overview,
+		DiveIn,
+		SuspendResume,
+        Password
+	}
+}

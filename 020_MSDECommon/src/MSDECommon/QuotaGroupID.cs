@@ -1,0 +1,7 @@
+namespace Minonex.Services.MSDE
+{
+    public class QuotaGroupID
+    {
+        public const string WebHosting = "A053B184-325C-4f0b-9F45-0A3E095667CE";
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Collections;
+using LanmeFen.WVH;
+using Minonex.WVH;
+using Minonex.WVH.ServiceFrontendPlugin;
+using Object = LanmeFen.WVH.WVHObject;
+using IIS = w3svcCommon.IIS;
+
+namespace Minonex.Services.w3svc
+{
+	//B Modelled on the Service Component Instance Fronend Backend
+	public class W3SvcSCIBackend : ServiceComponentInstanceBackendWrapper
+	{
+		//B Config file
+		public W3SvcSCIConfig Config = null;
+	    
+		//B Retrieve the list of application pools and their properties.
+		public Lib.WVH.EDictionary GetApplicationPoolList()
+		{
+			return (Lib.WVH.EDictionary)Invoke("GetApplicationPoolList", new object[]{});
+		}
+		//B Retrieve properties of an application pool
+		public Lib.WVH.EDictionary GetApplicationPoolProperties(System.String poolname)
+		{
+			object[] _args = new object[] {
+				poolname };
+			return (Lib.WVH.EDictionary)Invoke("GetApplicationPoolProperties", _args);
+		}              
+		//B Set properties of an application pool
+		public Lib.WVH.EDictionary SetApplicationPoolProperties(System.String poolname, System.Collections.Hashtable props)
+		{
+
+			object[] _args = new object[] {
+				poolname, props };
+			return (Lib.WVH.EDictionary)Invoke("SetApplicationPoolProperties", _args);
+		}
+		//B Retrieve the list of standard components
+		public Lib.WVH.EDictionary ListStandardComponents()
+		{
+			return (Lib.WVH.EDictionary)Invoke("ListStandardComponents", new object[]{});
+		}
+
+		//B Upload a standard component to the backend server.
+		public System.String uploadStandardComponent(byte[] data, System.String filename)
+		{
+			object[] _args = new object[] { data, filename};
+
+			return (System.String)Invoke("uploadStandardComponent", _args);
+		}
+	    
+		//B Remove a standard component from backend.
+		public bool removeStandardComponent(System.String filename)
+		{
+			object[] _args = new object[] {
+				filename};
+			return (bool)Invoke("removeStandardComponent", _args);		
+		}
+
+
+		#region SSL related functions
+
+
+		public string SSLGenerateRequest(W3SVCSSLCertificate newData, String strOrgName, int intSiteIndex)
+		{
+			Lib.WVH.EDictionary Request = (Lib.WVH.EDictionary)Lib.WVH.EDictionary.Class2EDictionary(newData) ;
+
+			object[] _args = new object[] { Request, strOrgName ,intSiteIndex};
+			return (string)Invoke("SSLGenerateRequest", _args);
+		}
+
+
+		public System.Collections.ArrayList SSLEnumerateCertificateForSite()
+		{
+			System.Collections.ArrayList certlist = new System.Collections.ArrayList();
+
+		
+			Lib.WVH.EDictionary certificates = ((Lib.WVH.EDictionary)Invoke("SSLEnumerateCertificateForSite", new object[]{}));
+			foreach(string sKey in (object [])certificates.Keys)
+			{
+				certlist.Add(certificates[sKey]);
+			}
+
+			return certlist; 
+		}
+
+		public Lib.WVH.EDictionary SSLEnumerateCertificatesForSite()
+		{
+			Lib.WVH.EDictionary certificates = ((Lib.WVH.EDictionary)Invoke("SSLEnumerateCertificateForSite", new object[]{}));
+			return certificates; 
+		}
+
+
+		public void SSLInstallCertForSite(string CertificateText, String strOrgName, int intSiteIndex)
+		{
+			object[] _args = new object[] { CertificateText, strOrgName , intSiteIndex};
+			Invoke("SSLInstallCertForSite", _args);
+		}
+
+		public void SSLAssignCertificateToSite(byte[] KeyId, int intSiteIndex, string strOrgName )
+		{
+			object[] _args = new object[] { KeyId, intSiteIndex ,strOrgName};
+			Invoke("SSLAssignCertificateToSite", _args);
+		}
+
+
+		public void SSLRemoveCertificateFromSite(String strOrgName, int intSiteIndex)
+		{
+			object[] _args = new object[] { strOrgName ,intSiteIndex};
+			Invoke("SSLRemoveCertificateFromSite", _args);
+		}
+
+		public void SSLUninstallCertificate(byte[] KeyId, string strOrgName, int intSiteIndex)
+		{
+			object[] _args = new object[] { KeyId, strOrgName,intSiteIndex};
+			Invoke("SSLUninstallCertificate", _args);
+		}
+
+		public W3SVCSSLCertificate SSLGetSiteCertInfo(String strOrgName, int intSiteIndex)
+		{
+			W3SVCSSLCertificate theW3SVCCertificate = (W3SVCSSLCertificate)Lib.WVH.EDictionary.EDictionary2Class(
+				(Lib.WVH.EDictionary)Invoke("SSLGetSiteCertInfo", new object[]{strOrgName, intSiteIndex}), new W3SVCSSLCertificate());
+			return theW3SVCCertificate;
+		}
+
+
+		public bool GetRequiresSSLFlag()
+		{
+			return (bool)Invoke("GetRequiresSSLFlag", new object[]{});
+		}
+
+
+		public void SetRequiresSSLFlag(bool newFlag)
+		{
+			object[] _args = new object[] { newFlag };
+			Invoke("SetRequiresSSLFlag", _args);
+		}
+
+		#endregion
+
+
+	}
+}
