@@ -29,6 +29,14 @@ namespace LanmeFen.UI
     {
         Success,
         Failed,
-        Warning
+        Warning,
+        Critical,
+        ERROR,
+        EXCEPTION,
+        Error = ERROR,
+        Fatal,
+        HIGH,
+        INTERNAL_ERROR,
+        SEVERE
     };
 }

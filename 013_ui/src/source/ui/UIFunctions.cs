@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-using LanmeFen.Instrumentation;
 
 namespace LanmeFen.UI
 {

@@ -5,6 +5,13 @@ namespace LanmeFen.UI.Wizard {
         Add,
         Edit,
         Overview,
+        AddMode,
+        AddOrganization,
+        Creating,
+        EditMode,
+        Modify,
+        New,
+        Normal
     }
 
     public enum WizardStatus {
@@ -19,5 +26,14 @@ namespace LanmeFen.UI.Wizard {
         Previous = 1 << 1,
         Next = 1 << 2,
         Finish = 1 << 3,
+        CanBack = 16,
+        CanFinish = 32,
+        CanNext = 64,
+        Close = 128,
+        Custom = 256,
+        Free = 512,
+        NextOnly = 1024,
+        None = 0,
+        _Undefined = 4096
     }
 }

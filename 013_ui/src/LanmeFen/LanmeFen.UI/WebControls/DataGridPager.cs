@@ -7,8 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.I18N;
-using LanmeFen.UI.Exceptions;
-using LanmeFen.Exceptions;
 
 namespace LanmeFen.UI.Fliplist
 {

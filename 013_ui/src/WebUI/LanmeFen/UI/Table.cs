@@ -1,7 +1,7 @@
 using System.Collections;
 
 namespace LanmeFen.UI {
-	public class Table :HtmlContainer {
+	public class HtmlStringTable :HtmlContainer {
 		private ArrayList rows = new ArrayList();
 		private string header_table_style = "width=100% border=0 cellspacing=0 cellpadding=2 class=frame";
 		private string body_table_style = "width=100% cellspacing=1 cellpadding=2 class=frame ";

@@ -20,13 +20,6 @@ namespace LanmeFen.UI.FormTable
   ///     An existing record is being edited.
   /// </summary>
 
-  public enum FormTableRowStyle
-  {
-    Editable = 0,
-    NonEditable,
-    Invisible
-  };   
-
   public abstract class FormTableRow 
   {
     System.Web.UI.WebControls.TableRow      row;  

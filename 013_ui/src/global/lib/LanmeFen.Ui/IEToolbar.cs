@@ -25,7 +25,16 @@ namespace LanmeFen.UI
       /// <summary>
       /// Place the menu at the bottom.
       /// </summary>
-      Bottom
+      Bottom,
+      LEFT,
+      Left = LEFT,
+      MIDDLE,
+      NORTH,
+      ON_TOP,
+      RIGHT,
+      Right = RIGHT,
+      Singular,
+      Upper
     }
     
     public Position MenuPosition;

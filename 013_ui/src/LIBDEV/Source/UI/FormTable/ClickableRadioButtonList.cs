@@ -4,8 +4,6 @@ namespace LanmeFen.UI.FormTable
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
-    using LanmeFen.UI.Validation;
-    using LanmeFen.UI.Validation.Rules;
     /// <summary>
     ///   The ClickableRadioButtonList class is a simple extension of the RadioButtonList class, allowing other
     /// controls to react to the radio button selection using a javascript function.

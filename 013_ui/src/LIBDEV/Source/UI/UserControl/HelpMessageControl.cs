@@ -7,7 +7,6 @@ namespace LanmeFen.UI.Controls
     using System.Web.UI.WebControls;
     using LanmeFen.UI;
     using LanmeFen.UI.I18N;
-    using LanmeFen.UI.CP;
     using LanmeFen.UI.Controls;
 
     /// <summary>

@@ -13,10 +13,7 @@ namespace LanmeFen.UI.Wizard
     using System.Web.UI.HtmlControls;
 	using LanmeFen.UI;
 	using LanmeFen.UI.I18N;
-	using LanmeFen.UI.CP;
 	using LanmeFen.UI.FormTable;
-	using LanmeFen.UI.Validation;
-	using LanmeFen.UI.Validation.Rules;
 
 	/// <summary>
 	/// WizardPage is a wrapper around the current page displayed in

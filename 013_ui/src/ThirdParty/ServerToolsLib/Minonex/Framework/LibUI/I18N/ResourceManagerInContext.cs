@@ -96,7 +96,7 @@ namespace LanmeFen.UI.I18N
 			{
 				logLocale = langCookie.Value;
 			}
-			return new CultureInfo(Minonex.Framework.Locale.Language.INSTANCE.GetCILanguageName(logLocale), false);
+			return new CultureInfo(LanmeFen.UI.I18N.Language.INSTANCE.GetCILanguageName(logLocale), false);
 		}
 	}
 
