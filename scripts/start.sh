@@ -1,0 +1,38 @@
+#!/bin/bash
+# Builds the program and starts the web host: mono-fastcgi-server4 behind nginx on 127.0.0.1:8080,
+# serving the control panel (web/) at /admin. Runtime files go to run/; scripts/stop.sh stops it all.
+set -e
+cd "$(dirname "$0")/.."
+root=$(pwd)
+run=$root/run
+mkdir -p "$run" web/bin
+dotnet build Minonex.sln -nologo -v q >/dev/null
+cp bin/Debug/net48/*.dll web/bin/
+nohup fastcgi-mono-server4 /applications=/admin:"$root/web" /socket=tcp:127.0.0.1:9001 \
+	>"$run/fastcgi.log" 2>&1 &
+echo $! >"$run/fastcgi.pid"
+cat >"$run/nginx.conf" <<CONF
+daemon off; pid $run/nginx.pid; error_log $run/nginx.err;
+events {}
+http {
+  access_log off;
+  client_body_temp_path $run/b; fastcgi_temp_path $run/f; proxy_temp_path $run/p;
+  uwsgi_temp_path $run/u; scgi_temp_path $run/s;
+  server {
+    listen 127.0.0.1:8080;
+    location / {
+      fastcgi_pass 127.0.0.1:9001;
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+      fastcgi_param PATH_INFO "";
+    }
+  }
+}
+CONF
+nohup nginx -c "$run/nginx.conf" >"$run/nginx.log" 2>&1 &
+for i in $(seq 1 30); do
+	code=$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:8080/admin/ || true)
+	if [ "$code" != "000" ] && [ "$code" != "502" ]; then break; fi
+	sleep 1
+done
+echo "Minonex control panel: http://127.0.0.1:8080/admin/"

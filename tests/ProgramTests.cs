@@ -1,0 +1,53 @@
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The programs/ exes are started the way a user starts them: under mono, with arguments.
+	public class ProgramTests
+	{
+		internal static string Root
+		{
+			get
+			{
+				string dir = Path.GetDirectoryName(typeof(ProgramTests).Assembly.Location);
+				while (!File.Exists(Path.Combine(dir, "Minonex.csproj")))
+					dir = Path.GetDirectoryName(dir);
+				return dir;
+			}
+		}
+
+		internal static string[] Run(string program, string args)
+		{
+			string exe = Path.Combine(Root, "programs", program, "bin", "Debug", "net48", program + ".exe");
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.RedirectStandardError = true;
+			using (Process p = Process.Start(info))
+			{
+				string output = p.StandardOutput.ReadToEnd();
+				string error = p.StandardError.ReadToEnd();
+				p.WaitForExit();
+				return new string[] { output, error };
+			}
+		}
+
+		[Fact]
+		public void IgniteUtilShowsItsUsage()
+		{
+			string[] result = Run("IgniteUtil", "/help");
+
+			Assert.Contains("/install", result[0]);
+			Assert.Equal("", result[1]);
+		}
+
+		[Fact]
+		public void IgniteUtilRefusesAnUnknownArgumentAndAMissingValue()
+		{
+			Assert.Contains("Error running IgniteUtil: Invalid argument", Run("IgniteUtil", "/bogus")[1]);
+			Assert.Contains("Error running IgniteUtil: Missing an argument", Run("IgniteUtil", "/i")[1]);
+		}
+	}
+}
