@@ -65,7 +65,7 @@ namespace Minonex.ResourceManager
 		/// <summary>
 		/// Configuration data associated with the resource.
 		/// </summary>
-		public Lib.WVH.EDictionary Config
+		public LanmeFen.WVH.EDictionary Config
 		{
 			get
 			{ 
@@ -583,7 +583,7 @@ namespace Minonex.ResourceManager
 			data = new ResourceData();
 		}
 
-		public Resource(int id, string name, Lib.WVH.EDictionary config, ResourceType resourceType, QuotaGroup quotaGroup, Pool pool, Resource parent, Resource root) : this()
+		public Resource(int id, string name, LanmeFen.WVH.EDictionary config, ResourceType resourceType, QuotaGroup quotaGroup, Pool pool, Resource parent, Resource root) : this()
 		{
 			if (resourceType == null)
 			{

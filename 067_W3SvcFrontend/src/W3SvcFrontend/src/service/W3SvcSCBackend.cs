@@ -12,10 +12,10 @@ namespace Minonex.Services.w3svc
 		//B Config file
 		public W3SvcSCConfig Config = null;
 
-		public Lib.WVH.EDictionary ListParkedDomains(System.String WorkingDomain)
+		public LanmeFen.WVH.EDictionary ListParkedDomains(System.String WorkingDomain)
 		{
 			object[] _args = new object[] {WorkingDomain};
-			return (Lib.WVH.EDictionary)Invoke("ListParkedDomains", _args);
+			return (LanmeFen.WVH.EDictionary)Invoke("ListParkedDomains", _args);
 		}
 
 		public void AddParkedDomain(System.String servername, System.String pdhname, System.String domainname, System.String WorkingDomain)

@@ -15,29 +15,29 @@ namespace Minonex.Services.w3svc
 		public W3SvcSCIConfig Config = null;
 	    
 		//B Retrieve the list of application pools and their properties.
-		public Lib.WVH.EDictionary GetApplicationPoolList()
+		public LanmeFen.WVH.EDictionary GetApplicationPoolList()
 		{
-			return (Lib.WVH.EDictionary)Invoke("GetApplicationPoolList", new object[]{});
+			return (LanmeFen.WVH.EDictionary)Invoke("GetApplicationPoolList", new object[]{});
 		}
 		//B Retrieve properties of an application pool
-		public Lib.WVH.EDictionary GetApplicationPoolProperties(System.String poolname)
+		public LanmeFen.WVH.EDictionary GetApplicationPoolProperties(System.String poolname)
 		{
 			object[] _args = new object[] {
 				poolname };
-			return (Lib.WVH.EDictionary)Invoke("GetApplicationPoolProperties", _args);
+			return (LanmeFen.WVH.EDictionary)Invoke("GetApplicationPoolProperties", _args);
 		}              
 		//B Set properties of an application pool
-		public Lib.WVH.EDictionary SetApplicationPoolProperties(System.String poolname, System.Collections.Hashtable props)
+		public LanmeFen.WVH.EDictionary SetApplicationPoolProperties(System.String poolname, System.Collections.Hashtable props)
 		{
 
 			object[] _args = new object[] {
 				poolname, props };
-			return (Lib.WVH.EDictionary)Invoke("SetApplicationPoolProperties", _args);
+			return (LanmeFen.WVH.EDictionary)Invoke("SetApplicationPoolProperties", _args);
 		}
 		//B Retrieve the list of standard components
-		public Lib.WVH.EDictionary ListStandardComponents()
+		public LanmeFen.WVH.EDictionary ListStandardComponents()
 		{
-			return (Lib.WVH.EDictionary)Invoke("ListStandardComponents", new object[]{});
+			return (LanmeFen.WVH.EDictionary)Invoke("ListStandardComponents", new object[]{});
 		}
 
 		//B Upload a standard component to the backend server.
@@ -62,7 +62,7 @@ namespace Minonex.Services.w3svc
 
 		public string SSLGenerateRequest(W3SVCSSLCertificate newData, String strOrgName, int intSiteIndex)
 		{
-			Lib.WVH.EDictionary Request = (Lib.WVH.EDictionary)Lib.WVH.EDictionary.Class2EDictionary(newData) ;
+			LanmeFen.WVH.EDictionary Request = (LanmeFen.WVH.EDictionary)LanmeFen.WVH.EDictionary.Class2EDictionary(newData) ;
 
 			object[] _args = new object[] { Request, strOrgName ,intSiteIndex};
 			return (string)Invoke("SSLGenerateRequest", _args);
@@ -74,7 +74,7 @@ namespace Minonex.Services.w3svc
 			System.Collections.ArrayList certlist = new System.Collections.ArrayList();
 
 		
-			Lib.WVH.EDictionary certificates = ((Lib.WVH.EDictionary)Invoke("SSLEnumerateCertificateForSite", new object[]{}));
+			LanmeFen.WVH.EDictionary certificates = ((LanmeFen.WVH.EDictionary)Invoke("SSLEnumerateCertificateForSite", new object[]{}));
 			foreach(string sKey in (object [])certificates.Keys)
 			{
 				certlist.Add(certificates[sKey]);
@@ -83,9 +83,9 @@ namespace Minonex.Services.w3svc
 			return certlist; 
 		}
 
-		public Lib.WVH.EDictionary SSLEnumerateCertificatesForSite()
+		public LanmeFen.WVH.EDictionary SSLEnumerateCertificatesForSite()
 		{
-			Lib.WVH.EDictionary certificates = ((Lib.WVH.EDictionary)Invoke("SSLEnumerateCertificateForSite", new object[]{}));
+			LanmeFen.WVH.EDictionary certificates = ((LanmeFen.WVH.EDictionary)Invoke("SSLEnumerateCertificateForSite", new object[]{}));
 			return certificates; 
 		}
 
@@ -117,8 +117,8 @@ namespace Minonex.Services.w3svc
 
 		public W3SVCSSLCertificate SSLGetSiteCertInfo(String strOrgName, int intSiteIndex)
 		{
-			W3SVCSSLCertificate theW3SVCCertificate = (W3SVCSSLCertificate)Lib.WVH.EDictionary.EDictionary2Class(
-				(Lib.WVH.EDictionary)Invoke("SSLGetSiteCertInfo", new object[]{strOrgName, intSiteIndex}), new W3SVCSSLCertificate());
+			W3SVCSSLCertificate theW3SVCCertificate = (W3SVCSSLCertificate)LanmeFen.WVH.EDictionary.EDictionary2Class(
+				(LanmeFen.WVH.EDictionary)Invoke("SSLGetSiteCertInfo", new object[]{strOrgName, intSiteIndex}), new W3SVCSSLCertificate());
 			return theW3SVCCertificate;
 		}
 

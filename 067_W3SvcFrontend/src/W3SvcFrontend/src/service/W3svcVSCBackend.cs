@@ -24,9 +24,9 @@ namespace Minonex.Services.w3svc
 		}
 
 		// Function to list subdomains
-		public Lib.WVH.EDictionary ListSubDomains()
+		public LanmeFen.WVH.EDictionary ListSubDomains()
 		{
-			return (Lib.WVH.EDictionary)Invoke("ListSubDomains", new object[]{});
+			return (LanmeFen.WVH.EDictionary)Invoke("ListSubDomains", new object[]{});
 		}
 
 		//! Create a subdomain.
@@ -34,7 +34,7 @@ namespace Minonex.Services.w3svc
 			\param data A dictionary with keys and values corresponding to the
 				fields in the WGenerallConfigure.aspx web page.
 		*/
-		public void CreateSubDomain(Lib.WVH.EDictionary data)
+		public void CreateSubDomain(LanmeFen.WVH.EDictionary data)
 		{
 			object[] _args = new object[] { data };
 			Invoke("CreateSubDomain", _args);
@@ -45,7 +45,7 @@ namespace Minonex.Services.w3svc
 			\param data A dictionary with keys and values corresponding to the
 				fields in the WGenerallConfigure.aspx web page.
 		*/
-		public void EditSubDomain(Lib.WVH.EDictionary data)
+		public void EditSubDomain(LanmeFen.WVH.EDictionary data)
 		{
 			object[] _args = new object[] { data };
 			Invoke("EditSubDomain", _args);
@@ -57,10 +57,10 @@ namespace Minonex.Services.w3svc
 			\return A dictionary with keys and values corresponding to the
 				fields in the WGenerallConfigure.aspx web page.
 		*/
-		public Lib.WVH.EDictionary GetSubDomainInfo(System.String metaid)
+		public LanmeFen.WVH.EDictionary GetSubDomainInfo(System.String metaid)
 		{
 			object[] _args = new object[] { metaid };
-			return (Lib.WVH.EDictionary)Invoke("GetSubDomainInfo", _args);
+			return (LanmeFen.WVH.EDictionary)Invoke("GetSubDomainInfo", _args);
 		}
 
 		//! Delete a subdomain.
@@ -79,7 +79,7 @@ namespace Minonex.Services.w3svc
 			\param data A dictionary with keys and values corresponding to the
 				fields in the W3svcAdminBoundManageORG.aspx web page.
 		*/
-		public void AddHostHeader(Lib.WVH.EDictionary data)
+		public void AddHostHeader(LanmeFen.WVH.EDictionary data)
 		{
 			object[] _args = new object[] { data };
 			Invoke("AddHostHeader", _args);
@@ -98,7 +98,7 @@ namespace Minonex.Services.w3svc
 			\param newdata A dictionary with the keys hostheader, port and 
 				ipaddress. The metaid is ignored if specified.
 		*/
-		public void EditHostHeader(Lib.WVH.EDictionary olddata, Lib.WVH.EDictionary newdata)
+		public void EditHostHeader(LanmeFen.WVH.EDictionary olddata, LanmeFen.WVH.EDictionary newdata)
 		{
 			object[] _args = new object[] {olddata, newdata };
 			Invoke("EditHostHeader", _args);
@@ -109,36 +109,36 @@ namespace Minonex.Services.w3svc
 			\param data A dictionary with the same structure as provided by
 				EditHostHeader.
 		*/
-		public void RemoveHostHeader(Lib.WVH.EDictionary data)
+		public void RemoveHostHeader(LanmeFen.WVH.EDictionary data)
 		{
 			object[] _args = new object[] { data };
 			Invoke("RemoveHostHeader", _args);
 		}
 
 		//! Get a list of all IP/domain associations for a site.
-		public Lib.WVH.EDictionary ListHostHeader()
+		public LanmeFen.WVH.EDictionary ListHostHeader()
 		{
-			return (Lib.WVH.EDictionary)Invoke("ListHostHeader", new object[]{});
+			return (LanmeFen.WVH.EDictionary)Invoke("ListHostHeader", new object[]{});
 		}
 
 		//! Add mime type association for this instance
-		public void AddMimeType(Lib.WVH.EDictionary data)
+		public void AddMimeType(LanmeFen.WVH.EDictionary data)
 		{
 			object[] _args = new object[] { data };
 			Invoke("AddMimeType", _args);
 		}
 
 		//! Remove mime type association for this instance
-		public void RemoveMimeType(Lib.WVH.EDictionary data)
+		public void RemoveMimeType(LanmeFen.WVH.EDictionary data)
 		{
 			object[] _args = new object[] { data };
 			Invoke("RemoveMimeType", _args);
 		}
 
 		//! Get a list of all mime type associations for this instance.
-		public Lib.WVH.EDictionary ListMimeType()
+		public LanmeFen.WVH.EDictionary ListMimeType()
 		{
-			return (Lib.WVH.EDictionary)Invoke("ListMimeType", new object[]{});
+			return (LanmeFen.WVH.EDictionary)Invoke("ListMimeType", new object[]{});
 		}
 
 		//! Get a web address that can be used to view the log files.
@@ -213,10 +213,10 @@ namespace Minonex.Services.w3svc
 				in the HTML output.
 			\sa w3svcCommon/IIS.cs:IIS
 		*/
-		public Lib.WVH.EDictionary ListVirtualDirectory(System.String currdir)
+		public LanmeFen.WVH.EDictionary ListVirtualDirectory(System.String currdir)
 		{
 			object[] _args = new object[] { currdir };
-			return (Lib.WVH.EDictionary) Invoke("ListVirtualDirectory", _args);
+			return (LanmeFen.WVH.EDictionary) Invoke("ListVirtualDirectory", _args);
 		}
 	
 		public void SetCustomError(System.String ErrorCode, System.String MessageType, System.String Path)
@@ -225,15 +225,15 @@ namespace Minonex.Services.w3svc
 			Invoke("SetCustomError", _args);
 		}
 		
-		public Lib.WVH.EDictionary GetCustomError(System.String errorcode)
+		public LanmeFen.WVH.EDictionary GetCustomError(System.String errorcode)
 		{
 			object[] _args = new object[] { errorcode };
-			return (Lib.WVH.EDictionary) Invoke("GetCustomError", _args);
+			return (LanmeFen.WVH.EDictionary) Invoke("GetCustomError", _args);
 		}
-		public Lib.WVH.EDictionary ListCustomErrors()
+		public LanmeFen.WVH.EDictionary ListCustomErrors()
 		{
 			
-			return (Lib.WVH.EDictionary)Invoke("ListCustomErrors", new object[]{});
+			return (LanmeFen.WVH.EDictionary)Invoke("ListCustomErrors", new object[]{});
 		}
 		public void UploadCustomErrorFile(byte[] data, System.String filename)
 		{
@@ -266,7 +266,7 @@ namespace Minonex.Services.w3svc
 		public string SSLGenerateRequest(W3SVCSSLCertificate newData)
 		{
 			object[] _args = new object[] {
-				(Lib.WVH.EDictionary)Lib.WVH.EDictionary.Class2EDictionary(newData) };
+				(LanmeFen.WVH.EDictionary)LanmeFen.WVH.EDictionary.Class2EDictionary(newData) };
 			return (string)Invoke("SSLGenerateRequest", _args);
 		}
 
@@ -275,7 +275,7 @@ namespace Minonex.Services.w3svc
 		{
 			System.Collections.ArrayList certlist = new System.Collections.ArrayList();
 
-			Lib.WVH.EDictionary certificates = ((Lib.WVH.EDictionary)Invoke("SSLEnumerateCertificateForSite", new object[]{}));
+			LanmeFen.WVH.EDictionary certificates = ((LanmeFen.WVH.EDictionary)Invoke("SSLEnumerateCertificateForSite", new object[]{}));
 			foreach(string sKey in (object [])certificates.Keys)
 			{
 				certlist.Add(certificates[sKey]);
@@ -284,9 +284,9 @@ namespace Minonex.Services.w3svc
 			return certlist; 
 		}
 
-		public Lib.WVH.EDictionary SSLEnumerateCertificatesForSite()
+		public LanmeFen.WVH.EDictionary SSLEnumerateCertificatesForSite()
 		{
-			Lib.WVH.EDictionary certificates = ((Lib.WVH.EDictionary)Invoke("SSLEnumerateCertificateForSite", new object[]{}));
+			LanmeFen.WVH.EDictionary certificates = ((LanmeFen.WVH.EDictionary)Invoke("SSLEnumerateCertificateForSite", new object[]{}));
 			return certificates; 
 		}
 
@@ -317,8 +317,8 @@ namespace Minonex.Services.w3svc
 
 		public W3SVCSSLCertificate SSLGetSiteCertInfo()
 		{
-			W3SVCSSLCertificate theW3SVCCertificate = (W3SVCSSLCertificate)Lib.WVH.EDictionary.EDictionary2Class(
-				(Lib.WVH.EDictionary)Invoke("SSLGetSiteCertInfo", new object[]{}), new W3SVCSSLCertificate());
+			W3SVCSSLCertificate theW3SVCCertificate = (W3SVCSSLCertificate)LanmeFen.WVH.EDictionary.EDictionary2Class(
+				(LanmeFen.WVH.EDictionary)Invoke("SSLGetSiteCertInfo", new object[]{}), new W3SVCSSLCertificate());
 
 			return theW3SVCCertificate;
 		}

@@ -11,5 +11,25 @@ namespace Minonex.WinPro.CLI
 			if(!Operation.QuietMode)
 				Console.WriteLine("{0} : {1}", DateTime.Now, message);
 		}
+
+		public static void Info(string message)
+		{
+			Log("Info: " + message);
+		}
+
+		public static void Warning(string message, Exception e)
+		{
+			Log("Warning: " + message + " : " + e.Message);
+		}
+
+		public static void Error(string message)
+		{
+			Log("Error: " + message);
+		}
+
+		public static void Error(string message, Exception e)
+		{
+			Log("Error: " + message + " : " + e.Message);
+		}
 	}
 }

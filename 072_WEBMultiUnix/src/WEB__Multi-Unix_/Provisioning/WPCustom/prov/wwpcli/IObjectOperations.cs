@@ -14,6 +14,7 @@ namespace Minonex.WinPro.CLI
 
 	public enum ObjectType
 	{
+		UnknownObject		= 0,
 		OrganizationObject	= 1,
 		ResObject			= 2,
 		UserObject			= 3,

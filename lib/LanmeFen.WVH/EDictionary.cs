@@ -1,0 +1,256 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+
+namespace LanmeFen.WVH
+{
+	/// <summary>
+	/// The engine's property bag: a serializable dictionary of named values (service
+	/// and plug-in configs, backend results). It converts from and to a Hashtable,
+	/// copies the public fields of a data object in and out (Class2EDictionary,
+	/// EDictionary2Class), and gives a config interface over itself (GetMapper):
+	/// each property of the interface reads and writes the entry of its name.
+	/// </summary>
+	[Serializable]
+	public class EDictionary : IDictionary, ICloneable
+	{
+		private Hashtable m_table;
+
+		public EDictionary()
+		{
+			m_table = new Hashtable();
+		}
+
+		public EDictionary(IDictionary source)
+		{
+			m_table = new Hashtable(source);
+		}
+
+		public object this[object key]
+		{
+			get
+			{
+				return m_table[key];
+			}
+			set
+			{
+				m_table[key] = value;
+			}
+		}
+
+		public ICollection Keys
+		{
+			get
+			{
+				return m_table.Keys;
+			}
+		}
+
+		public ICollection Values
+		{
+			get
+			{
+				return m_table.Values;
+			}
+		}
+
+		public int Count
+		{
+			get
+			{
+				return m_table.Count;
+			}
+		}
+
+		public bool IsReadOnly
+		{
+			get
+			{
+				return false;
+			}
+		}
+
+		public bool IsFixedSize
+		{
+			get
+			{
+				return false;
+			}
+		}
+
+		public bool IsSynchronized
+		{
+			get
+			{
+				return false;
+			}
+		}
+
+		public object SyncRoot
+		{
+			get
+			{
+				return m_table.SyncRoot;
+			}
+		}
+
+		public void Add(object key, object value)
+		{
+			m_table.Add(key, value);
+		}
+
+		public void Clear()
+		{
+			m_table.Clear();
+		}
+
+		public bool Contains(object key)
+		{
+			return m_table.ContainsKey(key);
+		}
+
+		public bool ContainsKey(object key)
+		{
+			return m_table.ContainsKey(key);
+		}
+
+		public void Remove(object key)
+		{
+			m_table.Remove(key);
+		}
+
+		public void CopyTo(Array array, int index)
+		{
+			m_table.CopyTo(array, index);
+		}
+
+		public IDictionaryEnumerator GetEnumerator()
+		{
+			return m_table.GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return m_table.GetEnumerator();
+		}
+
+		public object Clone()
+		{
+			return new EDictionary(m_table);
+		}
+
+		/// <summary>
+		/// A cast shares the table: the dictionary and the Hashtable see the same entries.
+		/// </summary>
+		public static explicit operator EDictionary(Hashtable table)
+		{
+			if (table == null)
+				return null;
+			EDictionary dict = new EDictionary();
+			dict.m_table = table;
+			return dict;
+		}
+
+		public static explicit operator Hashtable(EDictionary dict)
+		{
+			if (dict == null)
+				return null;
+			return dict.m_table;
+		}
+
+		/// <summary>
+		/// A dictionary of the object's public fields, by field name.
+		/// </summary>
+		public static EDictionary Class2EDictionary(object obj)
+		{
+			EDictionary dict = new EDictionary();
+			foreach (FieldInfo field in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+				dict[field.Name] = field.GetValue(obj);
+			return dict;
+		}
+
+		/// <summary>
+		/// Sets each public field of obj that has an entry in dict (converted to the
+		/// field's type); other fields keep their values and other entries are ignored.
+		/// Returns obj.
+		/// </summary>
+		public static object EDictionary2Class(EDictionary dict, object obj)
+		{
+			foreach (FieldInfo field in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (dict.ContainsKey(field.Name))
+					field.SetValue(obj, ConvertTo(field.FieldType, dict[field.Name]));
+			}
+			return obj;
+		}
+
+		/// <summary>
+		/// An object implementing the config interface whose properties are the
+		/// entries of this dictionary, by property name.
+		/// </summary>
+		public object GetMapper(Type configInterface)
+		{
+			return new Mapper(configInterface, this).GetTransparentProxy();
+		}
+
+		/// <summary>
+		/// Converts a stored value to the type it is read as: enums from their name
+		/// or number, other types by Convert; a missing value reads as the type's
+		/// default.
+		/// </summary>
+		private static object ConvertTo(Type type, object value)
+		{
+			if (value == null)
+				return type.IsValueType ? Activator.CreateInstance(type) : null;
+			if (type.IsInstanceOfType(value))
+				return value;
+			if (type.IsEnum)
+			{
+				if (value is string)
+					return Enum.Parse(type, (string) value, true);
+				return Enum.ToObject(type, value);
+			}
+			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// The proxy behind GetMapper: get_X returns entry X, set_X stores it.
+		/// </summary>
+		private class Mapper : RealProxy
+		{
+			private EDictionary m_dict;
+
+			public Mapper(Type configInterface, EDictionary dict) : base(configInterface)
+			{
+				m_dict = dict;
+			}
+
+			public override IMessage Invoke(IMessage msg)
+			{
+				IMethodCallMessage call = (IMethodCallMessage) msg;
+				MethodInfo method = (MethodInfo) call.MethodBase;
+				string name = call.MethodName;
+
+				if (name.StartsWith("get_") && call.ArgCount == 0)
+				{
+					object value = ConvertTo(method.ReturnType, m_dict[name.Substring(4)]);
+					return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+				}
+				if (name.StartsWith("set_") && call.ArgCount == 1)
+				{
+					m_dict[name.Substring(4)] = call.GetArg(0);
+					return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+				}
+				if (method.DeclaringType == typeof(object))
+				{
+					object result = method.Invoke(m_dict, call.Args);
+					return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+				}
+				return new ReturnMessage(new NotSupportedException(method.DeclaringType.FullName + "." + name), call);
+			}
+		}
+	}
+}
