@@ -1,0 +1,111 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Reflection;
+using LanmeFen.WVH;
+
+namespace Minonex.WVH
+{
+	/// <summary>
+	/// Base of the engine's table rows. A row is filled field by field (public
+	/// fields named like the columns) from a dictionary, a data reader positioned
+	/// on a row, or an XML node of &lt;property name="Field"&gt;value&lt;/property&gt; children.
+	/// </summary>
+	[Serializable]
+	public abstract class Data
+	{
+		public Data()
+		{
+		}
+
+		public Data(IDictionary dict)
+		{
+			foreach (DictionaryEntry entry in dict)
+				SetField(entry.Key.ToString(), entry.Value);
+		}
+
+		public Data(IDataReader rdr)
+		{
+			for (int i = 0; i < rdr.FieldCount; i++)
+				SetField(rdr.GetName(i), rdr.GetValue(i));
+		}
+
+		public Data(EXMLNode root)
+		{
+			foreach (EXMLNode property in root.GetElements("property"))
+				SetField(property.GetAttribute("name"), property.Text);
+		}
+
+		public abstract string getPrimaryKey();
+
+		public abstract string getTableName();
+
+		public virtual string getViewName()
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// The row's columns: every public field, without the [View] ones when
+		/// only the table's own columns are wanted.
+		/// </summary>
+		public Hashtable ToHashtable(bool withViewFields)
+		{
+			Hashtable row = new Hashtable();
+			foreach (FieldInfo field in GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (!withViewFields && field.IsDefined(typeof(ViewAttribute), true))
+					continue;
+				object value = field.GetValue(this);
+				Key key = value as Key;
+				row[field.Name] = key != null ? (object) key.ID : value;
+			}
+			return row;
+		}
+
+		private void SetField(string name, object value)
+		{
+			if (name == null || value == null || value is DBNull)
+				return;
+			FieldInfo field = GetType().GetField(name,
+				BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+			if (field == null)
+				return;
+			field.SetValue(this, ConvertValue(field.FieldType, value));
+		}
+
+		/// <summary>
+		/// Converts a column's value to a field's type: keys are built from their
+		/// id or name, enums from their name or number, the rest by Convert.
+		/// </summary>
+		internal static object ConvertValue(Type type, object value)
+		{
+			if (type.IsInstanceOfType(value))
+				return value;
+			if (type.IsEnum)
+			{
+				if (value is string)
+					return Enum.Parse(type, (string) value, true);
+				return Enum.ToObject(type, value);
+			}
+			if (typeof(Key).IsAssignableFrom(type))
+			{
+				object arg = value;
+				int id;
+				if (value is string && Int32.TryParse((string) value, out id))
+					arg = id;
+				else if (!(value is string))
+					arg = Convert.ToInt32(value);
+				return Activator.CreateInstance(type, new object[] { arg });
+			}
+			if (type == typeof(bool) && value is string)
+			{
+				string text = ((string) value).Trim();
+				return text == "1" || String.Compare(text, "true", true) == 0;
+			}
+			if (type == typeof(EDictionary) && value is string)
+				return MinonexFormatter.Deserialize((string) value);
+			return Convert.ChangeType(value, type);
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+
+namespace Minonex.WVH
+{
+	[Serializable]
+	public class ServiceKey : Key
+	{
+		public const string PRIMARY_KEY = "ServiceID";
+		public const string TABLE_NAME = "Minonex_WVH_Configuration.dbo.Service";
+
+		public ServiceKey()
+		{
+		}
+
+		public ServiceKey(int id) : base(id)
+		{
+		}
+
+		public ServiceKey(Key key) : base(key)
+		{
+		}
+
+		public override string getPrimaryKey()
+		{
+			return PRIMARY_KEY;
+		}
+
+		public override string getTableName()
+		{
+			return TABLE_NAME;
+		}
+	}
+}
