@@ -1,8 +1,5 @@
 using System;
 using System.Xml.Xsl;
-using Minonex.BusinessLogic;
-using Minonex.Common;
-using Minonex.BusinessLogic.Customer;
 
 
 

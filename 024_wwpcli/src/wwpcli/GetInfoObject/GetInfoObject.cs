@@ -1,8 +1,6 @@
 namespace Minonex.WinPro.CLI
 {
 	using System;
-	using MinonexLogger;
-	using LOG = MinonexLogger.Log;
 
 internal class GetInfoObject
 	{

@@ -3,10 +3,6 @@ using System;
 namespace Minonex.WinPro.CLI
 {
     using System;
-    using Minonex.ComponentFramework.Resources;
-    using Minonex.DataLib;
-    using Minonex.DBSupport;
-    using Minonex.VPopMail;
     /**************************************************************************
     ** Class: ImportObject
     **
