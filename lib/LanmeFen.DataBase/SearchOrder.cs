@@ -1,0 +1,25 @@
+using System;
+
+namespace LanmeFen.DataBase
+{
+	/// <summary>
+	/// One sort key of a search: a field, ascending or descending.
+	/// </summary>
+	[Serializable]
+	public class SearchOrder
+	{
+		private string field;
+		private bool ascending;
+
+		public SearchOrder(string field, bool ascending)
+		{
+			this.field = field;
+			this.ascending = ascending;
+		}
+
+		internal string ToSQL()
+		{
+			return field + (ascending ? " ASC" : " DESC");
+		}
+	}
+}
