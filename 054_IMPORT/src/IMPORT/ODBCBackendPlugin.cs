@@ -230,12 +230,12 @@ namespace Minonex.Services.ODBC.backend
 					if (quotas[index].quotaTypeId.ToLower() ==
 						"382D5AB6-1B40-4BC4-9DB6-7426927BDA89".ToLower())
 					{
-						quotas[index].usage = (Object)config.CurrentAccessDSNCount;
+						quotas[index].usage = (double)config.CurrentAccessDSNCount;
 					}
 					else if (quotas[index].quotaTypeId.ToLower() ==
 						"2D91BE29-CCCE-47CD-A620-09BDABCE8884".ToLower())
 					{
-						quotas[index].usage = (Object)config.CurrentSQLDSNCount;
+						quotas[index].usage = (double)config.CurrentSQLDSNCount;
 					}
 				}
 			}//for index

@@ -482,7 +482,8 @@ namespace Minonex.ResourceManager
 				else
 				{
 					Data.parentId = null;
-					Data.parentPoolId = Data.parentPoolName = null;
+					Data.parentPoolId = null;
+					Data.parentPoolName = null;
 				}
 				updatePending = true;
 			}

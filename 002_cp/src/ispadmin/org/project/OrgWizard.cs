@@ -184,7 +184,7 @@ public class OrgWizard : ServiceSelectionWizard {
 	public int GetPoolID(string poolName) {
 		foreach ( PoolData pool in Pools ) {
 			if ( pool.name == poolName ) {
-				return pool.id;
+				return (int) pool.id;
 			}
 		}
 		return -1;

@@ -71,7 +71,7 @@ namespace Minonex.CP.ispadmin.rm
 		{
 			get
 			{
-				return PoolData.roleId;
+				return (int) PoolData.roleId;
 			}
 		}
 

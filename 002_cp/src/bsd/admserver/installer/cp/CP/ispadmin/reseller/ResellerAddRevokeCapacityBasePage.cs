@@ -169,7 +169,7 @@ namespace Minonex.CP.ispadmin.reseller
 				}
 
 				PoolData pool = new PoolData();
-				pool.id = PoolID;
+				pool.id = int.Parse( PoolID );
 
 				QuotaGroupData quotagroup = new QuotaGroupData();
 				quotagroup.id = quotas[0].quotaGroupId;
