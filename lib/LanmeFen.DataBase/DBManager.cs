@@ -614,6 +614,26 @@ namespace LanmeFen.DataBase
 			}
 		}
 
+		/// <summary>
+		/// Inserts one row (column name to value) into a table; queued by Data.insertQ.
+		/// </summary>
+		public class Insert : SQLStatement
+		{
+			private string table;
+			private Hashtable values;
+
+			public Insert(string table, Hashtable values)
+			{
+				this.table = table;
+				this.values = values;
+			}
+
+			public override string SQL
+			{
+				get { return InsertSQL(table, values); }
+			}
+		}
+
 		#endregion
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Reflection;
+using LanmeFen.DataBase;
 using LanmeFen.WVH;
 
 namespace Minonex.WVH
@@ -12,7 +13,7 @@ namespace Minonex.WVH
 	/// on a row, or an XML node of &lt;property name="Field"&gt;value&lt;/property&gt; children.
 	/// </summary>
 	[Serializable]
-	public abstract class Data
+	public class Data
 	{
 		public Data()
 		{
@@ -36,9 +37,15 @@ namespace Minonex.WVH
 				SetField(property.GetAttribute("name"), property.Text);
 		}
 
-		public abstract string getPrimaryKey();
+		public virtual string getPrimaryKey()
+		{
+			return null;
+		}
 
-		public abstract string getTableName();
+		public virtual string getTableName()
+		{
+			return null;
+		}
 
 		public virtual string getViewName()
 		{
@@ -61,6 +68,23 @@ namespace Minonex.WVH
 				row[field.Name] = key != null ? (object) key.ID : value;
 			}
 			return row;
+		}
+
+		/// <summary>
+		/// Queues the insert of this row's own columns on the connection: the
+		/// statement runs with the transaction's batch, or at once outside one.
+		/// Unset columns and an unset primary key (an identity) are left out.
+		/// </summary>
+		public void insertQ(DBManager dbm)
+		{
+			Hashtable row = ToHashtable(false);
+			foreach (object column in new ArrayList(row.Keys))
+			{
+				object value = row[column];
+				if (value == null || (value is int && (int) value == 0 && (string) column == getPrimaryKey()))
+					row.Remove(column);
+			}
+			dbm.QueueRequests(new DBManager.SQLStatement[] { new DBManager.Insert(getTableName(), row) });
 		}
 
 		private void SetField(string name, object value)

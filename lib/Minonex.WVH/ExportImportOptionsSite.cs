@@ -1,0 +1,18 @@
+using System;
+
+namespace Minonex.WVH
+{
+	/// <summary>
+	/// What to export or import of a site.
+	/// </summary>
+	[Serializable]
+	public class ExportImportOptionsSite
+	{
+		public string SiteName;
+		public string SiteFolderLocation;
+		public string Description;
+		public bool WithAllUsers;
+		public bool WithAllServices;
+		public SiteServiceOptions[] SvcOptions;
+	}
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections;
+using System.Data;
+using LanmeFen.WVH;
+
+namespace Minonex.WVH
+{
+	/// <summary>
+	/// A service's settings in a plan.
+	/// </summary>
+	[Serializable]
+	public class ServicePlanConfig : ConfigData
+	{
+		public ServiceKey ServiceID;
+		public string Name;
+		public string Version;
+		public string DefaultPoolName;
+
+		public ServicePlanConfig()
+		{
+		}
+
+		public ServicePlanConfig(IDictionary dict) : base(dict)
+		{
+		}
+
+		public ServicePlanConfig(IDataReader rdr) : base(rdr)
+		{
+		}
+
+		public ServicePlanConfig(EXMLNode root) : base(root)
+		{
+		}
+	}
+}

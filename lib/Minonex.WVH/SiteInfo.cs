@@ -1,0 +1,23 @@
+using System;
+
+namespace Minonex.WVH
+{
+	/// <summary>
+	/// A site and its services.
+	/// </summary>
+	[Serializable]
+	public class SiteInfo : ServiceBundle
+	{
+		public SiteData Site
+		{
+			get { return (SiteData) Data; }
+			set { Data = value; }
+		}
+
+		public VirtualServiceInfo[] Services
+		{
+			get { return (VirtualServiceInfo[]) Typed(ServiceList, typeof(VirtualServiceInfo)); }
+			set { ServiceList = value; }
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Minonex.WVH
+{
+	/// <summary>
+	/// A site plan.
+	/// </summary>
+	[Serializable]
+	public class SitePlanInfo : PlanDefInfo
+	{
+	}
+}
