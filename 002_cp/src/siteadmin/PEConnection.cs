@@ -1,8 +1,8 @@
 using System;
-using Minonex.CoreLib;
 using Minonex.WVH;
 using Minonex.CP.PECalls;
 
+namespace Minonex.ProvEngine {
 internal class PEConnectionProxyWrapper {
 	IProvEngineConnProxy m_conn;
 	public AuthInfoHeader AuthInfo {
@@ -29,4 +29,5 @@ internal class PEConnectionProxyWrapper {
 			throw new Exception("Auth info needs to be sent with SOAP request");
 		return m_conn.InvokeMethod(method, args);
 	}
+}
 }

@@ -55,6 +55,17 @@ namespace Minonex.WVH
             this.ExcDetails = details;
         }
 
+        protected SDPException (System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+        {
+            ExcDetails = (ExceptionDetails)info.GetValue("ExcDetails", typeof(ExceptionDetails));
+        }
+
+        public override void GetObjectData (System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ExcDetails", ExcDetails);
+        }
+
         private static ExceptionDetails GetExceptionDetails(Exception exn)
         {
             SDPException soapexn = exn as SDPException;
