@@ -27,6 +27,14 @@ namespace LanmeFen.DataBase
 		}
 
 		/// <summary>
+		/// The value as given.
+		/// </summary>
+		public object Value
+		{
+			get { return fieldvalue; }
+		}
+
+		/// <summary>
 		/// The value as text: numbers in the invariant culture, dates as
 		/// yyyy-MM-ddTHH:mm:ss.fff, booleans as True/False; null stays null.
 		/// </summary>

@@ -39,6 +39,14 @@ namespace LanmeFen.DataBase
 		/// The terms joined by AND or OR; with no terms, true for AND and false
 		/// for OR.
 		/// </summary>
+		/// <summary>
+		/// The comparisons joined.
+		/// </summary>
+		public Comparison[] Comparisons
+		{
+			get { return comparisons; }
+		}
+
 		internal override string ToSQL()
 		{
 			if (comparisons.Length == 0)

@@ -15,6 +15,14 @@ namespace LanmeFen.DataBase
 			this.comparison = comparison;
 		}
 
+		/// <summary>
+		/// The comparison negated.
+		/// </summary>
+		public Comparison Negated
+		{
+			get { return comparison; }
+		}
+
 		internal override string ToSQL()
 		{
 			return "NOT (" + comparison.ToSQL() + ")";

@@ -17,6 +17,16 @@ namespace LanmeFen.DataBase
 			this.ascending = ascending;
 		}
 
+		public string Field
+		{
+			get { return field; }
+		}
+
+		public bool Ascending
+		{
+			get { return ascending; }
+		}
+
 		internal string ToSQL()
 		{
 			return field + (ascending ? " ASC" : " DESC");

@@ -1,0 +1,439 @@
+// Part of the stand-in for the provisioning engine: sites and resellers, each visible to the organizations
+// above it.
+using System;
+using System.Collections;
+using LanmeFen.DataBase;
+using LanmeFen.WVH;
+using Minonex.ResourceManager;
+using Minonex.WVH;
+
+namespace Minonex.ProvEngine.WWP
+{
+	public partial class EngineCalls
+	{
+		/// <summary>The organization a key names, of the given type, if the caller may see it.</summary>
+		private OURecord Resolve(OUKey key, string type)
+		{
+			OURecord ou = null;
+			if (key != null && key.ID != 0)
+				ou = store.FindOU(key.ID);
+			else if (key != null && key.Name != null)
+				ou = store.FindOU(key.Name);
+			if (ou == null || ou.Type != type || !ou.IsWithin(caller.OU))
+				throw new DBNoMatchException();
+			return ou;
+		}
+
+		/// <summary>The organizations of a type under the caller's, in the order they were added.</summary>
+		private ArrayList Below(string type, bool directOnly)
+		{
+			ArrayList found = new ArrayList();
+			foreach (OURecord ou in store.OUs)
+			{
+				if (ou.Type == type && ou != caller.OU && ou.IsWithin(caller.OU)
+					&& (!directOnly || ou.Parent == caller.OU))
+					found.Add(ou);
+			}
+			return found;
+		}
+
+		private static object DataOf(object item)
+		{
+			return ((OURecord) item).Data;
+		}
+
+		private void CheckNewOrganization(OUData data)
+		{
+			if (data == null || data.Name == null || data.Name.Trim() == "")
+				throw new ValidationRequiredButEmptyException();
+			if (store.FindOU(data.Name) != null || (data.ShortName != null && store.FindOU(data.ShortName) != null))
+				throw new DuplicateShortnameException(data.Name);
+		}
+
+		private UserRecord AddAdmin(OURecord ou, UserData admin)
+		{
+			if (admin == null || admin.UserName == null || admin.UserName.Trim() == "")
+				throw new ValidationRequiredButEmptyException();
+			if (store.FindUser(admin.UserName) != null)
+				throw new DuplicateUserNameException();
+			admin.IsAdmin = true;
+			admin.Enabled = true;
+			admin.Role = ou.Type == OURecord.RESELLER ? UserRole.ResAdmin : UserRole.Admin;
+			ou.Data.AdminUserName = admin.UserName;
+			return store.AddUser(ou, admin);
+		}
+
+		private void Remove(OURecord ou)
+		{
+			foreach (OURecord child in new ArrayList(store.OUs))
+			{
+				if (child.Parent == ou)
+					Remove(child);
+			}
+			foreach (UserRecord user in new ArrayList(store.Users))
+			{
+				if (user.OU == ou)
+				{
+					store.Users.Remove(user);
+					Step("DeleteUser " + user.Data.UserName);
+				}
+			}
+			foreach (PlanRecord plan in new ArrayList(store.Plans))
+			{
+				if (plan.Owner == ou)
+					store.Plans.Remove(plan);
+			}
+			store.OUs.Remove(ou);
+			Step("Delete" + ou.Type + " " + ou.Name);
+		}
+
+		// ---- sites ----
+
+		private SiteInfo SiteInfoOf(OURecord ou)
+		{
+			SiteInfo info = new SiteInfo();
+			info.Site = (SiteData) ou.Data;
+			info.Services = (VirtualServiceInfo[]) ou.Services.ToArray(typeof(VirtualServiceInfo));
+			return info;
+		}
+
+		public SiteInfo GetSiteInfo(OUKey site)
+		{
+			if (caller.OU.Type == OURecord.SITE && (site == null || (site.ID == 0 && site.Name == null)))
+				return SiteInfoOf(caller.OU);
+			return SiteInfoOf(Resolve(site, OURecord.SITE));
+		}
+
+		public void AddSite(SiteInfo siteInfo, UserData adminInfo)
+		{
+			RequireProvider();
+			CheckNewOrganization(siteInfo.Site);
+			if (adminInfo != null && store.FindUser(adminInfo.UserName) != null)
+				throw new DuplicateUserNameException();
+			SiteData data = siteInfo.Site;
+			if (data.ShortName == null)
+				data.ShortName = data.Name;
+			data.EnableServices = true;
+			data.IsSuspended = false;
+			OURecord ou = store.AddOU(OURecord.SITE, caller.OU, data);
+			if (siteInfo.Services != null)
+				ou.Services.AddRange(siteInfo.Services);
+			AddAdmin(ou, adminInfo);
+			Step("AddSite " + data.Name);
+		}
+
+		public void SetSiteData(OUKey site, SiteData data)
+		{
+			RequireAdmin();
+			OURecord ou = caller.OU.Type == OURecord.SITE && caller.OU.Data.OUID.Equals(site) ? caller.OU : Resolve(site, OURecord.SITE);
+			SiteData stored = (SiteData) ou.Data;
+			if (data.Name != null && String.Compare(data.Name, stored.Name, true) != 0)
+			{
+				if (store.FindOU(data.Name) != null)
+					throw new DuplicateShortnameException(data.Name);
+				stored.Name = data.Name;
+				stored.OUID.Name = data.Name;
+			}
+			stored.DisplayName = data.DisplayName;
+			stored.ContactName = data.ContactName;
+			stored.ContactEmail = data.ContactEmail;
+			stored.ContactPhone = data.ContactPhone;
+			stored.CustomField1 = data.CustomField1;
+			stored.CustomField2 = data.CustomField2;
+			if (caller.IsProvider)
+			{
+				stored.EnableServices = data.EnableServices;
+				stored.AdministrativeAccess = data.AdministrativeAccess;
+			}
+		}
+
+		public void DeleteSite(OUKey site, bool forced)
+		{
+			RequireProvider();
+			Remove(Resolve(site, OURecord.SITE));
+		}
+
+		public void SuspendSiteServices(OUKey site)
+		{
+			RequireProvider();
+			Resolve(site, OURecord.SITE).Data.IsSuspended = true;
+		}
+
+		public void ResumeSiteServices(OUKey site)
+		{
+			RequireProvider();
+			Resolve(site, OURecord.SITE).Data.IsSuspended = false;
+		}
+
+		public SiteInfoList GetSiteInfoList(SearchObject search, bool fullDetail)
+		{
+			Query query = Query.Run(Below(OURecord.SITE, false), search, new Query.RowOf(DataOf));
+			SiteInfoList list = new SiteInfoList();
+			ArrayList infos = new ArrayList();
+			foreach (OURecord ou in query.Page)
+				infos.Add(SiteInfoOf(ou));
+			list.sites = (SiteInfo[]) infos.ToArray(typeof(SiteInfo));
+			list.totalCount = query.Total;
+			return list;
+		}
+
+		public SiteDataList GetSiteDataList(SearchObject search)
+		{
+			return SiteDataListOf(Query.Run(Below(OURecord.SITE, true), search, new Query.RowOf(DataOf)));
+		}
+
+		public SiteDataList GetGlobalSiteDataList(SearchObject search)
+		{
+			return SiteDataListOf(Query.Run(Below(OURecord.SITE, false), search, new Query.RowOf(DataOf)));
+		}
+
+		private static SiteDataList SiteDataListOf(Query query)
+		{
+			SiteDataList list = new SiteDataList();
+			ArrayList sites = new ArrayList();
+			foreach (OURecord ou in query.Page)
+				sites.Add(ou.Data);
+			list.sites = (SiteData[]) sites.ToArray(typeof(SiteData));
+			list.totalCount = query.Total;
+			return list;
+		}
+
+		public CapacityDetails[] GetSiteCapacity(OUKey site, PoolData pool)
+		{
+			Resolve(site, OURecord.SITE);
+			return new CapacityDetails[0];
+		}
+
+		// ---- resellers ----
+
+		private ResellerInfo ResellerInfoOf(OURecord ou)
+		{
+			ResellerInfo info = new ResellerInfo();
+			info.Reseller = (ResellerData) ou.Data;
+			info.Services = (ResellerServiceInfo[]) ou.Services.ToArray(typeof(ResellerServiceInfo));
+			return info;
+		}
+
+		private OURecord ResellerOrOwn(OUKey key)
+		{
+			if (caller.OU.Type != OURecord.SITE && key != null && caller.OU.Data.OUID.Equals(key))
+				return caller.OU;
+			if (caller.OU.Type != OURecord.SITE && key != null && key.ID == 0 && key.Name != null
+				&& String.Compare(key.Name, caller.OU.Name, true) == 0)
+				return caller.OU;
+			return Resolve(key, OURecord.RESELLER);
+		}
+
+		public OUKey AddReseller(CreateResellerInfo resellerInfo, UserData userInfo)
+		{
+			RequireProvider();
+			if (caller.OU.Type == OURecord.RESELLER && !((ResellerData) caller.OU.Data).EnableSubResellers)
+				throw new CannotAccessServicesException();
+			ResellerData data = resellerInfo.Reseller;
+			if (data != null && data.Name != null && store.FindOU(data.Name) != null)
+				throw new DuplicateResellerException(data.Name);
+			CheckNewOrganization(data);
+			if (userInfo != null && store.FindUser(userInfo.UserName) != null)
+				throw new DuplicateUserNameException();
+			if (data.ShortName == null)
+				data.ShortName = data.Name;
+			data.IsSuspended = false;
+			OURecord ou = store.AddOU(OURecord.RESELLER, caller.OU, data);
+			if (resellerInfo.Services != null)
+				ResellerAdd(ou, resellerInfo.Services);
+			AddAdmin(ou, userInfo);
+			Step("AddReseller " + data.Name);
+			return data.OUID;
+		}
+
+		private void ResellerAdd(OURecord ou, CreateResellerServiceInfo[] services)
+		{
+			foreach (CreateResellerServiceInfo create in services)
+			{
+				ServiceInfo service = store.FindService(create.Service);
+				if (service == null)
+					throw new DBNoMatchException();
+				ResellerServiceInfo info = new ResellerServiceInfo();
+				info.ServiceID = service.ServiceID;
+				info.Name = service.Name;
+				info.Service = service.Service;
+				info.Quotas = create.Quotas;
+				info.DefaultPoolName = create.Pool == null ? null : create.Pool.name;
+				ArrayList components = new ArrayList();
+				if (create.ServiceComponents != null)
+				{
+					foreach (CreateResellerServiceComponentInfo c in create.ServiceComponents)
+					{
+						foreach (ServiceComponentData sc in service.ServiceComponents)
+						{
+							if (sc.ServiceComponentID.ID == c.ServiceComponent.ID)
+							{
+								ResellerServiceComponentData rsc = new ResellerServiceComponentData();
+								rsc.ServiceComponentID = sc.ServiceComponentID;
+								rsc.ComponentID = sc.ComponentID;
+								rsc.ComponentName = sc.ComponentName;
+								rsc.ComponentVersion = sc.ComponentVersion;
+								rsc.DisplayName = sc.DisplayName;
+								rsc.IsMandatory = sc.IsMandatory;
+								rsc.Quotas = c.Quotas;
+								components.Add(rsc);
+							}
+						}
+					}
+				}
+				info.ServiceComponents = (ResellerServiceComponentData[]) components.ToArray(typeof(ResellerServiceComponentData));
+				ou.Services.Add(info);
+			}
+		}
+
+		public ResellerInfo GetResellerInfo(OUKey resellerKey)
+		{
+			return ResellerInfoOf(ResellerOrOwn(resellerKey));
+		}
+
+		public ResellerDataList GetResellerDataList(SearchObject search)
+		{
+			RequireProvider();
+			Query query = Query.Run(Below(OURecord.RESELLER, false), search, new Query.RowOf(DataOf));
+			ResellerDataList list = new ResellerDataList();
+			ArrayList resellers = new ArrayList();
+			foreach (OURecord ou in query.Page)
+				resellers.Add(ou.Data);
+			list.resellers = (ResellerData[]) resellers.ToArray(typeof(ResellerData));
+			list.totalCount = query.Total;
+			return list;
+		}
+
+		public ResellerInfoList GetResellerInfoList(SearchObject search)
+		{
+			RequireProvider();
+			Query query = Query.Run(Below(OURecord.RESELLER, false), search, new Query.RowOf(DataOf));
+			ResellerInfoList list = new ResellerInfoList();
+			ArrayList resellers = new ArrayList();
+			foreach (OURecord ou in query.Page)
+				resellers.Add(ResellerInfoOf(ou));
+			list.resellers = (ResellerInfo[]) resellers.ToArray(typeof(ResellerInfo));
+			list.totalCount = query.Total;
+			return list;
+		}
+
+		public void SetResellerData(OUKey resellerKey, ResellerData data)
+		{
+			RequireProvider();
+			OURecord ou = ResellerOrOwn(resellerKey);
+			ResellerData stored = (ResellerData) ou.Data;
+			if (data.Name != null && String.Compare(data.Name, stored.Name, true) != 0)
+			{
+				if (store.FindOU(data.Name) != null)
+					throw new DuplicateResellerException(data.Name);
+				stored.Name = data.Name;
+				stored.OUID.Name = data.Name;
+			}
+			stored.DisplayName = data.DisplayName;
+			stored.ContactName = data.ContactName;
+			stored.ContactEmail = data.ContactEmail;
+			stored.ContactPhone = data.ContactPhone;
+			stored.CustomField1 = data.CustomField1;
+			stored.CustomField2 = data.CustomField2;
+			if (ou != caller.OU)
+			{
+				stored.EnableServices = data.EnableServices;
+				stored.AdministrativeAccess = data.AdministrativeAccess;
+				stored.EnableSubResellers = data.EnableSubResellers;
+			}
+		}
+
+		public void SetResellerInfo(OUKey resellerKey, ResellerData data, CreateResellerServiceInfo[] newServices, ResellerServiceKey[] removeServices)
+		{
+			SetResellerData(resellerKey, data);
+			if (removeServices != null)
+				ResellerDeleteServices(resellerKey, removeServices);
+			if (newServices != null)
+				ResellerAddServices(resellerKey, newServices);
+		}
+
+		public void ResellerAddServices(OUKey resellerKey, CreateResellerServiceInfo[] newServices)
+		{
+			RequireProvider();
+			ResellerAdd(Resolve(resellerKey, OURecord.RESELLER), newServices);
+		}
+
+		public void ResellerDeleteServices(OUKey resellerKey, ResellerServiceKey[] deleteServices)
+		{
+			RequireProvider();
+			OURecord ou = Resolve(resellerKey, OURecord.RESELLER);
+			foreach (ResellerServiceKey key in deleteServices)
+			{
+				foreach (ResellerServiceInfo info in new ArrayList(ou.Services))
+				{
+					if (info.ServiceID.ID == key.ServiceID || info.ServiceID.ID == key.ID)
+						ou.Services.Remove(info);
+				}
+			}
+		}
+
+		public void DeleteReseller(OUKey resellerKey, bool forced)
+		{
+			RequireProvider();
+			OURecord ou = Resolve(resellerKey, OURecord.RESELLER);
+			if (!forced)
+			{
+				foreach (OURecord child in store.OUs)
+				{
+					if (child.Parent == ou)
+						throw new FailedByRequestException("DeleteReseller");
+				}
+			}
+			Remove(ou);
+		}
+
+		public void SuspendReseller(OUKey resellerKey)
+		{
+			RequireProvider();
+			Resolve(resellerKey, OURecord.RESELLER).Data.IsSuspended = true;
+		}
+
+		public void ResumeReseller(OUKey resellerKey)
+		{
+			RequireProvider();
+			Resolve(resellerKey, OURecord.RESELLER).Data.IsSuspended = false;
+		}
+
+		/// <summary>How many sites, sub-resellers and users the reseller has.</summary>
+		public EDictionary GetResellerUsageSummary(OUKey oukey)
+		{
+			OURecord ou = ResellerOrOwn(oukey);
+			int sites = 0, resellers = 0, users = 0;
+			foreach (OURecord child in store.OUs)
+			{
+				if (child != ou && child.IsWithin(ou))
+				{
+					if (child.Type == OURecord.SITE)
+						sites++;
+					else
+						resellers++;
+				}
+			}
+			foreach (UserRecord user in store.Users)
+			{
+				if (user.OU != ou && user.OU.IsWithin(ou))
+					users++;
+			}
+			EDictionary summary = new EDictionary();
+			summary["sites"] = sites;
+			summary["resellers"] = resellers;
+			summary["users"] = users;
+			return summary;
+		}
+
+		public ResellerServiceInfo[] GetResellerCapacity(OUKey oukey, PoolData pool)
+		{
+			OURecord ou = oukey.ID != 0 ? store.FindOU(oukey.ID) : store.FindOU(oukey.Name);
+			if (ou == null || !ou.IsWithin(caller.OU) && !caller.OU.IsWithin(ou))
+				throw new DBNoMatchException();
+			if (ou.Type == OURecord.RESELLER)
+				return (ResellerServiceInfo[]) ou.Services.ToArray(typeof(ResellerServiceInfo));
+			return new ResellerServiceInfo[0];
+		}
+	}
+}

@@ -1,0 +1,218 @@
+// Part of the stand-in for the provisioning engine: a site's users, and the administrators of the caller's
+// own organization.
+using System;
+using System.Collections;
+using LanmeFen.DataBase;
+using Minonex.WVH;
+
+namespace Minonex.ProvEngine.WWP
+{
+	public partial class EngineCalls
+	{
+		/// <summary>The user a key names, if the caller may see it: itself, or one under its organization.</summary>
+		private UserRecord ResolveUser(UserKey key)
+		{
+			UserRecord user = null;
+			if (key != null && key.ID != 0)
+				user = store.FindUser(key.ID);
+			else if (key != null && key.Name != null)
+				user = store.FindUser(key.Name);
+			if (user == null || !user.OU.IsWithin(caller.OU)
+				|| (caller.AsUser != null && caller.AsUser != user))
+				throw new DBNoMatchException();
+			return user;
+		}
+
+		private UserInfo UserInfoOf(UserRecord user)
+		{
+			UserInfo info = new UserInfo();
+			info.User = user.Data;
+			info.Services = (VirtualServiceUserInfo[]) user.Services.ToArray(typeof(VirtualServiceUserInfo));
+			info.ServiceOptions = new VirtualServiceComponentUserData[0];
+			return info;
+		}
+
+		private static object UserDataOf(object item)
+		{
+			return ((UserRecord) item).Data;
+		}
+
+		private UserInfoList UserListOf(ArrayList users, SearchObject search)
+		{
+			Query query = Query.Run(users, search, new Query.RowOf(UserDataOf));
+			UserInfoList list = new UserInfoList();
+			ArrayList infos = new ArrayList();
+			foreach (UserRecord user in query.Page)
+				infos.Add(UserInfoOf(user));
+			list.users = (UserInfo[]) infos.ToArray(typeof(UserInfo));
+			list.totalcount = query.Total;
+			return list;
+		}
+
+		private void CopyDetails(UserData from, UserData to)
+		{
+			to.FullName = from.FullName;
+			to.FirstName = from.FirstName;
+			to.MiddleName = from.MiddleName;
+			to.LastName = from.LastName;
+			to.Email = from.Email;
+			to.Phone = from.Phone;
+			to.Company = from.Company;
+			to.Department = from.Department;
+			to.Office = from.Office;
+			to.Street = from.Street;
+			to.City = from.City;
+			to.State = from.State;
+			to.Zip = from.Zip;
+			to.POBox = from.POBox;
+			to.Country = from.Country;
+			to.Description = from.Description;
+			to.UserDetails = from.UserDetails;
+		}
+
+		/// <summary>Sets a new password; the user itself must give its old one.</summary>
+		private void ChangePassword(UserRecord user, string oldPassword, string newPassword)
+		{
+			if (newPassword == null || newPassword == "")
+				return;
+			if ((caller.Login == user || caller.AsUser == user) && user.Data.EPassword != Store.Encrypt(oldPassword))
+				throw new InvalidOldPasswordException();
+			user.Data.EPassword = Store.Encrypt(newPassword);
+		}
+
+		// ---- a site's users ----
+
+		public UserKey AddUser(UserInfo userInfo)
+		{
+			RequireAdmin();
+			OURecord site = caller.OU.Type == OURecord.SITE ? caller.OU : Resolve(userInfo.User.OUID, OURecord.SITE);
+			UserData data = userInfo.User;
+			if (data.UserName == null || data.UserName.Trim() == "")
+				throw new ValidationRequiredButEmptyException();
+			if (store.FindUser(data.UserName) != null)
+				throw new DuplicateUserNameException();
+			data.IsAdmin = false;
+			data.Role = UserRole.User;
+			UserRecord user = store.AddUser(site, data);
+			if (userInfo.Services != null)
+				user.Services.AddRange(userInfo.Services);
+			Step("AddUser " + data.UserName);
+			return data.UserID;
+		}
+
+		public UserInfo GetUserInfo(UserKey userKey)
+		{
+			return UserInfoOf(ResolveUser(userKey));
+		}
+
+		public UserInfoList GetUserInfoList(SearchObject search, bool fullDetail)
+		{
+			RequireAdmin();
+			ArrayList users = new ArrayList();
+			foreach (UserRecord user in store.Users)
+			{
+				if (user.OU.Type == OURecord.SITE && user.OU.IsWithin(caller.OU))
+					users.Add(user);
+			}
+			return UserListOf(users, search);
+		}
+
+		public void SetUserData(UserData userData, string oldpassword)
+		{
+			UserRecord user = ResolveUser(userData.UserID);
+			ChangePassword(user, oldpassword, userData.Password);
+			CopyDetails(userData, user.Data);
+			if (caller.AsUser == null)
+				user.Data.Enabled = userData.Enabled;
+		}
+
+		public void ChangeUserPassword(UserKey userKey, string oldPassword, string newPassword)
+		{
+			ChangePassword(ResolveUser(userKey), oldPassword, newPassword);
+		}
+
+		public void DeleteUser(UserKey userKey, bool forced)
+		{
+			RequireAdmin();
+			UserRecord user = ResolveUser(userKey);
+			if (String.Compare(user.Data.UserName, user.OU.Data.AdminUserName, true) == 0 || user == caller.Login)
+				throw new FailedByRequestException("DeleteUser");
+			store.Users.Remove(user);
+			Step("DeleteUser " + user.Data.UserName);
+		}
+
+		public void SuspendUser(UserKey userKey)
+		{
+			RequireAdmin();
+			ResolveUser(userKey).Data.Enabled = false;
+		}
+
+		public void ResumeUser(UserKey userKey)
+		{
+			RequireAdmin();
+			ResolveUser(userKey).Data.Enabled = true;
+		}
+
+		// ---- the administrators of the caller's organization ----
+
+		private UserRecord ResolveAdmin(UserKey key)
+		{
+			UserRecord user = ResolveUser(key);
+			if (user.OU != caller.OU || !user.Data.IsAdmin)
+				throw new DBNoMatchException();
+			return user;
+		}
+
+		public UserInfoList GetAdminUserList(SearchObject search, bool fullDetails)
+		{
+			RequireAdmin();
+			ArrayList admins = new ArrayList();
+			foreach (UserRecord user in store.Users)
+			{
+				if (user.OU == caller.OU && user.Data.IsAdmin)
+					admins.Add(user);
+			}
+			return UserListOf(admins, search);
+		}
+
+		public UserInfo GetAdminUserInfo(UserKey adminKey)
+		{
+			RequireAdmin();
+			return UserInfoOf(ResolveAdmin(adminKey));
+		}
+
+		public void AddAdminUser(UserInfo info)
+		{
+			RequireAdmin();
+			UserData data = info.User;
+			if (data.UserName == null || data.UserName.Trim() == "")
+				throw new ValidationRequiredButEmptyException();
+			if (store.FindUser(data.UserName) != null)
+				throw new DuplicateUserNameException();
+			data.IsAdmin = true;
+			data.Role = UserRole.Admin;
+			UserRecord user = store.AddUser(caller.OU, data);
+			if (caller.OU == caller.Login.OU)
+				user.Roles = caller.Login.Roles;
+		}
+
+		public void SetAdminUserData(UserData data, string oldpassword)
+		{
+			RequireAdmin();
+			UserRecord user = ResolveAdmin(data.UserID);
+			ChangePassword(user, oldpassword, data.Password);
+			CopyDetails(data, user.Data);
+			if (user != caller.Login)
+				user.Data.Enabled = data.Enabled;
+		}
+
+		public void DeleteAdminUser(UserKey adminKey)
+		{
+			RequireAdmin();
+			UserRecord user = ResolveAdmin(adminKey);
+			if (user == caller.Login || String.Compare(user.Data.UserName, caller.OU.Data.AdminUserName, true) == 0)
+				throw new FailedByRequestException("DeleteAdminUser");
+			store.Users.Remove(user);
+		}
+	}
+}
