@@ -1,6 +1,7 @@
 #!/bin/bash
-# Builds the program and starts the web host: mono-fastcgi-server4 behind nginx on 127.0.0.1:8080,
-# serving the control panel (web/) at /admin. Runtime files go to run/; scripts/stop.sh stops it all.
+# Builds the program, starts the engine stand-in (stubs/ProvEngine, port MINONEX_PROVENGINE_PORT or 19639), then
+# the web host: mono-fastcgi-server4 behind nginx on 127.0.0.1:8080, serving the control panel (web/) at /admin.
+# Runtime files go to run/; scripts/stop.sh stops it all.
 set -e
 cd "$(dirname "$0")/.."
 root=$(pwd)
@@ -8,6 +9,14 @@ run=$root/run
 mkdir -p "$run" web/bin
 dotnet build Minonex.sln -nologo -v q >/dev/null
 cp bin/Debug/net48/*.dll web/bin/
+export MINONEX_PROVENGINE_PORT=${MINONEX_PROVENGINE_PORT:-19639}
+export MINONEX_PROVENGINE_URL=tcp://localhost:$MINONEX_PROVENGINE_PORT/MinonexProvEngineService
+nohup mono stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe >"$run/engine.log" 2>&1 &
+echo $! >"$run/engine.pid"
+for i in $(seq 1 30); do
+	if grep -q "stand-in at" "$run/engine.log"; then break; fi
+	sleep 1
+done
 nohup fastcgi-mono-server4 /applications=/admin:"$root/web" /socket=tcp:127.0.0.1:9001 \
 	>"$run/fastcgi.log" 2>&1 &
 echo $! >"$run/fastcgi.pid"

@@ -66,9 +66,17 @@ namespace Minonex.Tests
 			Hashtable props = new Hashtable();
 			props["port"] = port;
 			props["bindTo"] = "127.0.0.1";
+			props["name"] = "testengine";
 			ChannelServices.RegisterChannel(new TcpChannel(props, null, null), false);
 			RemotingConfiguration.RegisterWellKnownServiceType(typeof(RecordingEngine), "TestEngine", WellKnownObjectMode.Singleton);
-			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", "tcp://localhost:" + port + "/TestEngine");
+			Url = "tcp://localhost:" + port + "/TestEngine";
+		}
+
+		static string Url;
+
+		public EngineClientTests()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", Url);
 		}
 
 		static object[] LastCall()

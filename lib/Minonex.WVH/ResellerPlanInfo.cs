@@ -8,6 +8,12 @@ namespace Minonex.WVH
 	[Serializable]
 	public class ResellerPlanInfo : PlanDefInfo
 	{
+		/// <summary>A new plan: the wizards fill its data in.</summary>
+		public ResellerPlanInfo()
+		{
+			Data = new ResellerPlanData();
+		}
+
 		public ResellerPlanData ResellerPlan
 		{
 			get { return (ResellerPlanData) Data; }

@@ -8,5 +8,10 @@ namespace Minonex.WVH
 	[Serializable]
 	public class SitePlanInfo : PlanDefInfo
 	{
+		/// <summary>A new plan: the wizards fill its data in.</summary>
+		public SitePlanInfo()
+		{
+			Data = new PlanDefData();
+		}
 	}
 }

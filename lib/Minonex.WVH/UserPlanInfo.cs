@@ -8,6 +8,12 @@ namespace Minonex.WVH
 	[Serializable]
 	public class UserPlanInfo : PlanDefInfo
 	{
+		/// <summary>A new plan: the wizards fill its data in.</summary>
+		public UserPlanInfo()
+		{
+			Data = new PlanDefData();
+		}
+
 		public PlanDefData UserPlan
 		{
 			get { return (PlanDefData) Data; }

@@ -157,7 +157,7 @@ namespace Minonex.ProvEngine.WWP
 		public object Run(string method, object[] args)
 		{
 			MethodInfo target = Find(method, args == null ? 0 : args.Length);
-			bool logged = !(method.StartsWith("Get") || method.StartsWith("List") || method.StartsWith("Read")
+			bool logged = action != null || !(method.StartsWith("Get") || method.StartsWith("List") || method.StartsWith("Read")
 				|| method.StartsWith("Download") || method.StartsWith("Verify") || method == "CheckCompletion");
 			if (logged && action == null)
 				action = NewEntry(method, null, null);

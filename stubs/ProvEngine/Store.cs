@@ -274,6 +274,21 @@ namespace Minonex.ProvEngine.WWP
 				info.QuotaGroups = new QuotaGroupDetails[0];
 				store.Catalogue.Add(info);
 			}
+
+			foreach (XmlElement template in doc.DocumentElement.SelectNodes("emailtemplates/template"))
+			{
+				EmailTemplateData data = new EmailTemplateData();
+				data.EmailTemplateID = new EmailTemplateKey(store.NextId());
+				data.OUID = store.Isp.Data.OUID;
+				data.Name = template.GetAttribute("name");
+				data.DisplayName = template.GetAttribute("displayname");
+				data.Description = template.GetAttribute("description");
+				data.Type = template.GetAttribute("for") == "site" ? EngineCalls.SITE_TEMPLATE : EngineCalls.PROVIDER_TEMPLATE;
+				data.FromAddress = ((XmlElement) template.ParentNode).GetAttribute("from");
+				data.Subject = template.SelectSingleNode("subject").InnerText.Trim();
+				data.Data = template.SelectSingleNode("body").InnerText.Trim();
+				store.Isp.EmailTemplates.Add(data);
+			}
 			return store;
 		}
 	}
