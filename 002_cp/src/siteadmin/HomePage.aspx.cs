@@ -22,7 +22,7 @@ namespace Minonex.CP.siteadmin {
 				html += new CommandControlPanel(bar);
 			}
 
-			string customHtml = global::BrandingHelper.GetISPCustomizedHtml("siteadmin");
+			string customHtml = BrandingHelper.GetISPCustomizedHtml("siteadmin");
 			if (customHtml != null)
 				html += new LiteralControl("<br>" + customHtml);
 			this.SetHtml(html);

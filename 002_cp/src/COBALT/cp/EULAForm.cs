@@ -12,7 +12,6 @@ namespace Minonex.CP.login
 	using Minonex.WVH;
 	using Minonex.CP.Lib;
 	using LanmeFen.UI.Controls;
-    using LanmeFen.UI.ISPFormTable;
 	using Minonex.CP.ispadmin.appliance;
 
 	/// <summary>
@@ -45,7 +44,7 @@ namespace Minonex.CP.login
 			m_EULAform = new ShowEULAForm( Globals.ExactApplicationPath );
 				                
 			//Html + additional links
-			m_EULAform.Mode = FormTable.FormTableMode.New ;
+			m_EULAform.Mode = LanmeFen.UI.FormTable.FormTableMode.New ;
 			m_EULAform.Command += new CommandEventHandler(OnClick);
 			m_EULAform.Title = @_("MSGID_2289F9FD");
 			html += (m_EULAform );			

@@ -97,7 +97,7 @@ namespace Minonex.CP.login
 							{
 								try
 								{
-									BrandingHelper brandingHelper = BrandingHelper.getInstance();
+									Minonex.CP.Lib.BrandingHelper brandingHelper = Minonex.CP.Lib.BrandingHelper.getInstance();
 		
 									string[] outFileName = new string[1];
 									cssFilePath = brandingHelper.GetBrandingFile(outFileName, _cssfiletype);

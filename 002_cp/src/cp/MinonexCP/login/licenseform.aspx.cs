@@ -15,7 +15,6 @@ using LanmeFen.UI.Controls;
 using LanmeFen.UI.Login;
 using LanmeFen.UI.I18N;
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.UI;
 using Minonex.CP.services;
 using Minonex.CP.ispadmin.appliance;
 using Minonex.CP.login;

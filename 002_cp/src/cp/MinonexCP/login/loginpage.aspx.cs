@@ -12,7 +12,6 @@ using LanmeFen.UI.FormTable;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.I18N;
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.UI;
 using Minonex.WVH;
 
 namespace Minonex.CP.login 

@@ -4,7 +4,6 @@ using System.Web.Security;
 using Minonex.WVH;
 using LanmeFen.UI;
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.UI;
 
 namespace Minonex.CP.login {
 	public class Logout : Page {

@@ -5,7 +5,6 @@ using LanmeFen.UI;
 using LanmeFen.UI.FormTable; 
 using System.IO;
 using Minonex.CP.ispadmin.appliance; 
-using Minonex.CP.ispadmin.util;
 
 namespace Minonex.CP.ispadmin.appliance
 {

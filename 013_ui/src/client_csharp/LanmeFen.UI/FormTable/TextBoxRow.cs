@@ -14,7 +14,7 @@ namespace LanmeFen.UI.FormTable
 		private bool		m_StringLengthValidate;
 		private int			m_StringLenMin;
 		private int			m_StringLenMax;
-		private Unit		m_Width = Unit.Empty;
+		private Unit		m_Width = System.Web.UI.WebControls.Unit.Empty;
 		private int			m_numrows = 1;
 		private Units		m_Unit;
 
