@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading;
 using Minonex.WVH;
 
-using Minonex.ErrorLog;
 
 namespace LanmeFen.Backend
 {
