@@ -1,5 +1,6 @@
 #!/bin/bash
-# Builds the program, starts the engine stand-in (stubs/ProvEngine, port MINONEX_PROVENGINE_PORT or 19639), then
+# Builds the program, starts the engine stand-in (stubs/ProvEngine, port MINONEX_PROVENGINE_PORT or 19639), seeds the
+# registry and starts the remoting host (programs/RemotingHost, port MINONEX_REMOTING_PORT or 19638), then
 # the web host: mono-fastcgi-server4 behind nginx on 127.0.0.1:8080, serving the control panel (web/) at /admin.
 # Runtime files go to run/; scripts/stop.sh stops it all.
 set -e
@@ -15,6 +16,13 @@ nohup mono stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe >"$run/engine.log" 2>
 echo $! >"$run/engine.pid"
 for i in $(seq 1 30); do
 	if grep -q "stand-in at" "$run/engine.log"; then break; fi
+	sleep 1
+done
+mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >"$run/remoting.log" 2>&1
+nohup mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe >>"$run/remoting.log" 2>&1 &
+echo $! >"$run/remoting.pid"
+for i in $(seq 1 30); do
+	if grep -q "remoting host listening" "$run/remoting.log"; then break; fi
 	sleep 1
 done
 nohup fastcgi-mono-server4 /applications=/admin:"$root/web" /socket=tcp:127.0.0.1:9001 \

@@ -27,7 +27,7 @@ namespace Minonex.Services.WebHosting
 
 				foreach (String KeyName in SubKeyNames)
 				{
-					if (KeyName == WWP_REGISTRY_STR)
+					if (String.Compare(KeyName, WWP_REGISTRY_STR, true) == 0)
 						return true;
 				}
 				return false;

@@ -1,6 +1,6 @@
 using System;
 using System.Management;
-using Minonex.ErrorLog;
+using Minonex.WVH;
 
 namespace LanmeFen.Backend
 {

@@ -1,0 +1,104 @@
+// The remoting servers' host (missing from the tree, where a Windows service did it): serves the servers that
+// the service plug-ins call on each managed machine, as well-known singletons at tcp://<server>:<port>/<URI>,
+// on the loopback address and the port the setting MINONEX_REMOTING_PORT names (19638 by default).
+// With --seed it instead writes the installation's registry values that the servers and the plug-ins read
+// (HKLM\SOFTWARE\Minonex\WEBppliance) and exits.
+using System;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Serialization.Formatters;
+using System.Threading;
+using Microsoft.Win32;
+using Minonex.Services.Perl;
+using Minonex.Services.PHP;
+using SyteFen;
+
+namespace Minonex.RemotingHost
+{
+	/// <summary>
+	/// Starts the remoting servers, or with --seed seeds the registry.
+	/// </summary>
+	public class Program
+	{
+		public static int Main(string[] args)
+		{
+			if (args.Length > 0 && args[0] == "--seed")
+			{
+				Seed();
+				return 0;
+			}
+
+			string port = Environment.GetEnvironmentVariable("MINONEX_REMOTING_PORT");
+			if (port == null || port == "")
+				port = "19638";
+
+			BinaryServerFormatterSinkProvider server = new BinaryServerFormatterSinkProvider();
+			server.TypeFilterLevel = TypeFilterLevel.Full;
+			Hashtable props = new Hashtable();
+			props["port"] = Int32.Parse(port);
+			props["bindTo"] = "127.0.0.1";
+			ChannelServices.RegisterChannel(new TcpChannel(props, new BinaryClientFormatterSinkProvider(), server), false);
+
+			// the URIs the clients ask for; the other servers (mail, msftpBackendServer, WebHosting,
+			// frontpage, MSDE, ODBC) join here when their classes are in the build
+			Register(typeof(MinonexServiceBackend), "MinonexServiceBackend");
+			Register(typeof(PHPRemoteService), "PHP");
+			Register(typeof(PerlRemoteService), "Perl");
+
+			Console.WriteLine("Minonex remoting host listening on {0}", port);
+			Thread.Sleep(Timeout.Infinite);
+			return 0;
+		}
+
+		private static void Register(Type server, string uri)
+		{
+			RemotingConfiguration.RegisterWellKnownServiceType(server, uri, WellKnownObjectMode.Singleton);
+		}
+
+		/// <summary>
+		/// Writes this machine's installation values: its address (loopback), name, and the
+		/// product's folders under the repository's run/ folder (created here).
+		/// </summary>
+		private static void Seed()
+		{
+			string root = RepositoryRoot();
+			string install = Path.Combine(Path.Combine(root, "run"), "wvh") + Path.DirectorySeparatorChar;
+			string sitedata = Path.Combine(install, "sitedata") + Path.DirectorySeparatorChar;
+			Directory.CreateDirectory(sitedata);
+
+			RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Minonex\WEBppliance");
+			key.SetValue("ServerIP", "127.0.0.1");
+			key.SetValue("ServerMask", "255.0.0.0");
+			key.SetValue("NamebasedIP", "127.0.0.1:0");
+			key.SetValue("ServerFQDN", Dns.GetHostEntry(Dns.GetHostName()).HostName);
+			key.SetValue("InstallPath", install);
+			key.SetValue("SiteDataPath", sitedata);
+			key.SetValue("CPInstallPath", Path.Combine(root, "web"));
+			key.Close();
+
+			// the Perl server finds the interpreter where Perl's installer records it
+			if (File.Exists("/usr/bin/perl"))
+			{
+				key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Perl");
+				key.SetValue("BinDir", "/usr/bin/perl");
+				key.Close();
+			}
+			Console.WriteLine(@"Seeded HKLM\SOFTWARE\Minonex\WEBppliance (InstallPath {0})", install);
+		}
+
+		/// <summary>
+		/// The folder holding Minonex.csproj, above this program; else the current folder.
+		/// </summary>
+		private static string RepositoryRoot()
+		{
+			DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+			while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Minonex.csproj")))
+				dir = dir.Parent;
+			return dir != null ? dir.FullName : Directory.GetCurrentDirectory();
+		}
+	}
+}

@@ -1,0 +1,175 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Minonex.Remoting.Perl;
+using Minonex.Remoting.PHP;
+using SyteFen;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// Starts programs/RemotingHost on a free port over a registry of its own, seeded by the host's --seed.
+	public class RemotingHostFixture : IDisposable
+	{
+		private Process m_Process;
+		private string m_Registry = Path.Combine(Path.GetTempPath(), "minonex-registry-" + Guid.NewGuid().ToString("N"));
+		public string Url;
+
+		public RemotingHostFixture()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			Start("--seed", port).WaitForExit();
+			m_Process = Start("", port);
+			string line = m_Process.StandardOutput.ReadLine();
+			if (line != "Minonex remoting host listening on " + port)
+				throw new Exception("the remoting host did not start: " + line);
+			Url = "tcp://localhost:" + port + "/";
+		}
+
+		private Process Start(string args, int port)
+		{
+			string exe = Path.Combine(ProgramTests.Root, "programs/RemotingHost/bin/Debug/net48/RemotingHost.exe");
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = m_Registry;
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = port.ToString();
+			return Process.Start(info);
+		}
+
+		public void Dispose()
+		{
+			if (!m_Process.HasExited)
+				m_Process.Kill();
+			m_Process.WaitForExit();
+			Directory.Delete(m_Registry, true);
+		}
+	}
+
+	public class RemotingHostTests : IClassFixture<RemotingHostFixture>
+	{
+		private RemotingHostFixture m_Host;
+
+		public RemotingHostTests(RemotingHostFixture host)
+		{
+			m_Host = host;
+		}
+
+		[Fact]
+		public void EachUriServesItsServerWithTheSeededSettings()
+		{
+			// the way the plug-ins reach the agent: the interface's proxy, cast to the class
+			MinonexServiceBackend backend = (MinonexServiceBackend) Activator.GetObject(
+				typeof(ServiceBackendInterface), m_Host.Url + "MinonexServiceBackend");
+			Assert.Equal("127.0.0.1", backend.GetServerIPAddress());
+
+			PerlInterface perl = (PerlInterface) Activator.GetObject(typeof(PerlInterface), m_Host.Url + "Perl");
+			Assert.Contains(".pl,/usr/bin/perl \"%s\" %s", perl.GetPerlMapping(1));
+
+			object php = Activator.GetObject(typeof(PHPInterface), m_Host.Url + "PHP");
+			Assert.Equal("Minonex.Services.PHP.PHPRemoteService", php.ToString());
+		}
+	}
+
+	// MinonexServiceBackend in-process, on a folder of its own.
+	public class ServiceBackendTests : IDisposable
+	{
+		private MinonexServiceBackend m_Backend = new MinonexServiceBackend();
+		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-backend-" + Guid.NewGuid().ToString("N"));
+
+		public ServiceBackendTests()
+		{
+			Directory.CreateDirectory(m_Dir);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(m_Dir, true);
+		}
+
+		private string P(string relative)
+		{
+			return Path.Combine(m_Dir, relative);
+		}
+
+		[Fact]
+		public void LinksReachTheirTargetAndGoWithoutIt()
+		{
+			Hashtable dirs = new Hashtable();
+			dirs["wwwroot"] = P("site/wwwroot");
+			dirs["logs"] = P("site/logs");
+			m_Backend.CreateDirectories(dirs);
+			m_Backend.CreateFile(P("site/wwwroot/index.htm"), new string[] { "<html>", "</html>" });
+
+			m_Backend.CreateLink(P("home/admin/wwwroot"), P("site/wwwroot"));
+			Assert.Equal("<html>\n</html>\n", File.ReadAllText(P("home/admin/wwwroot/index.htm")));
+
+			m_Backend.DeleteLink(P("home/admin/wwwroot"));
+			Assert.False(m_Backend.ExistsDir(P("home/admin/wwwroot")));
+			Assert.True(m_Backend.ExistsFile(P("site/wwwroot/index.htm")));
+
+			m_Backend.DeleteDirectories(dirs);
+			Assert.False(m_Backend.ExistsDir(P("site/wwwroot")));
+			Assert.False(m_Backend.ExistsDir(P("site/logs")));
+		}
+
+		[Fact]
+		public void CopyAndDiskUsageLeaveOutLinksAndExcludedFolders()
+		{
+			m_Backend.CreateDirectory(P("site/sub"));
+			m_Backend.CreateDirectory(P("site/mail"));
+			File.WriteAllText(P("site/a.txt"), "abc");
+			File.WriteAllText(P("site/sub/b.txt"), "abcde");
+			File.WriteAllText(P("site/mail/c.txt"), "abcdefg");
+			m_Backend.CreateLink(P("site/sub/back"), P("site"));
+
+			Assert.Equal(15, m_Backend.GetDirectoryDiskUsage(P("site")));
+
+			m_Backend.RecursiveDirectoryCopy(P("site"), P("copy"), new string[] { P("site/mail") });
+			Assert.Equal("abcde", File.ReadAllText(P("copy/sub/b.txt")));
+			Assert.False(Directory.Exists(P("copy/mail")));
+			Assert.False(Directory.Exists(P("copy/sub/back")));
+			Assert.Equal(8, m_Backend.GetDirectoryDiskUsage(P("copy")));
+		}
+
+		[Fact]
+		public void IsExistingFSPathKeepsInsideItsBase()
+		{
+			m_Backend.CreateDirectory(P("site/docs"));
+			m_Backend.CreateDirectory(P("outside"));
+			File.WriteAllText(P("site/docs/footer.htm"), "");
+
+			Assert.True(m_Backend.IsExistingFSPath(P("site/docs"), P("site"), false, true));
+			Assert.True(m_Backend.IsExistingFSPath(P("site/docs/footer.htm"), P("site"), true, true));
+			Assert.False(m_Backend.IsExistingFSPath(P("site/docs/footer.htm"), P("site"), false, true));
+			Assert.False(m_Backend.IsExistingFSPath(P("site/../outside"), P("site"), false, true));
+			Assert.True(m_Backend.IsExistingFSPath(P("site/../outside"), P("site"), false, false));
+		}
+
+		[Fact]
+		public void SerializedFileReadsBack()
+		{
+			Hashtable zones = new Hashtable();
+			zones["example.com"] = new string[] { "www A 10.0.0.1", "mail MX 10 mx" };
+			m_Backend.SerializeToFile(P("zones.xml"), zones);
+
+			Hashtable back = (Hashtable) m_Backend.DeserializeFromFile(P("zones.xml"));
+			Assert.Equal((string[]) zones["example.com"], (string[]) back["example.com"]);
+			Assert.StartsWith("<SOAP-ENV:Envelope", File.ReadAllText(P("zones.xml")));
+		}
+
+		[Fact]
+		public void WindowsOnlyMembersFailWithThePlatformsError()
+		{
+			// the IIS metabase through ADSI, and disk quotas through WMI
+			Assert.Throws<UriFormatException>(() => m_Backend.GetProperty("IIS://localhost/w3svc/1", "ServerComment"));
+			Assert.Throws<NotImplementedException>(() => m_Backend.SetDiskQuotaEntry("/", "nobody", 10));
+		}
+	}
+}
