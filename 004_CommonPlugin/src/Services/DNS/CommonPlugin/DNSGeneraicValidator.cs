@@ -1,7 +1,5 @@
 using System;
 using System.Runtime;
-using Minonex.Services.Plugin.SC;
-using Minonex.Services.Plugin.VSC;
 using System.Text.RegularExpressions;
 
 

@@ -6,7 +6,6 @@ using System.Web;
 using Minonex;
 using Minonex.WVH;
 using LanmeFen.WVH;
-using Minonex.ServicePluginLib;
 using LanmeFen.Backend;
 using Microsoft.Win32;
 
