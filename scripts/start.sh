@@ -1,31 +1,41 @@
 #!/bin/bash
-# Builds the program, starts the engine stand-in (stubs/ProvEngine, port MINONEX_PROVENGINE_PORT or 19639), seeds the
-# registry and starts the remoting host (programs/RemotingHost, port MINONEX_REMOTING_PORT or 19638), then
-# the web host: mono-fastcgi-server4 behind nginx on 127.0.0.1:8080, serving the control panel (web/) at /admin.
-# Runtime files go to run/; scripts/stop.sh stops it all.
+# Builds the program and starts it: the engine stand-in (stubs/ProvEngine), the registry seed and the remoting
+# host (programs/RemotingHost), then the web host: mono-fastcgi-server4 behind nginx on 127.0.0.1, serving the
+# control panel (web/) at /admin. Settings (environment): MINONEX_HTTP_PORT (8080), MINONEX_FASTCGI_PORT (9001),
+# MINONEX_PROVENGINE_PORT (19639), MINONEX_REMOTING_PORT (19638), MINONEX_RUN (run/: logs and pid files),
+# MINONEX_WEB (web/: the site), MINONEX_NO_BUILD=1 to skip the build. scripts/stop.sh stops it all.
 set -e
 cd "$(dirname "$0")/.."
 root=$(pwd)
-run=$root/run
-mkdir -p "$run" web/bin
-dotnet build Minonex.sln -nologo -v q >/dev/null
-cp bin/Debug/net48/*.dll web/bin/
+run=${MINONEX_RUN:-$root/run}
+web=${MINONEX_WEB:-$root/web}
+http=${MINONEX_HTTP_PORT:-8080}
+fastcgi=${MINONEX_FASTCGI_PORT:-9001}
+mkdir -p "$run" "$web/bin"
+[ "${MINONEX_NO_BUILD:-}" = 1 ] || dotnet build Minonex.sln -nologo -v q >/dev/null
+cp bin/Debug/net48/*.dll "$web/bin/"
 export MINONEX_PROVENGINE_PORT=${MINONEX_PROVENGINE_PORT:-19639}
+export MINONEX_REMOTING_PORT=${MINONEX_REMOTING_PORT:-19638}
 export MINONEX_PROVENGINE_URL=tcp://localhost:$MINONEX_PROVENGINE_PORT/MinonexProvEngineService
+
+wait_for() {
+	for i in $(seq 1 60); do
+		if grep -q "$2" "$1" 2>/dev/null; then return 0; fi
+		sleep 0.5
+	done
+	echo "not started: see $1" >&2
+	return 1
+}
+
 nohup mono stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe >"$run/engine.log" 2>&1 &
 echo $! >"$run/engine.pid"
-for i in $(seq 1 30); do
-	if grep -q "stand-in at" "$run/engine.log"; then break; fi
-	sleep 1
-done
+wait_for "$run/engine.log" "stand-in at"
 mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >"$run/remoting.log" 2>&1
 nohup mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe >>"$run/remoting.log" 2>&1 &
 echo $! >"$run/remoting.pid"
-for i in $(seq 1 30); do
-	if grep -q "remoting host listening" "$run/remoting.log"; then break; fi
-	sleep 1
-done
-nohup fastcgi-mono-server4 /applications=/admin:"$root/web" /socket=tcp:127.0.0.1:9001 \
+wait_for "$run/remoting.log" "remoting host listening"
+
+nohup fastcgi-mono-server4 /applications=/admin:"$web" /socket=tcp:127.0.0.1:$fastcgi \
 	>"$run/fastcgi.log" 2>&1 &
 echo $! >"$run/fastcgi.pid"
 cat >"$run/nginx.conf" <<CONF
@@ -36,9 +46,9 @@ http {
   client_body_temp_path $run/b; fastcgi_temp_path $run/f; proxy_temp_path $run/p;
   uwsgi_temp_path $run/u; scgi_temp_path $run/s;
   server {
-    listen 127.0.0.1:8080;
+    listen 127.0.0.1:$http;
     location / {
-      fastcgi_pass 127.0.0.1:9001;
+      fastcgi_pass 127.0.0.1:$fastcgi;
       include /etc/nginx/fastcgi_params;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
       fastcgi_param PATH_INFO "";
@@ -47,9 +57,9 @@ http {
 }
 CONF
 nohup nginx -c "$run/nginx.conf" >"$run/nginx.log" 2>&1 &
-for i in $(seq 1 30); do
-	code=$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:8080/admin/ || true)
+for i in $(seq 1 120); do
+	code=$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:$http/admin/login/Login.aspx || true)
 	if [ "$code" != "000" ] && [ "$code" != "502" ]; then break; fi
-	sleep 1
+	sleep 0.5
 done
-echo "Minonex control panel: http://127.0.0.1:8080/admin/"
+echo "Minonex control panel: http://127.0.0.1:$http/admin/"

@@ -1,9 +1,9 @@
 #!/bin/bash
-# Stops what scripts/start.sh started.
+# Stops what scripts/start.sh started (MINONEX_RUN names its run folder, run/ by default).
 cd "$(dirname "$0")/.."
-[ -f run/nginx.pid ] && kill "$(cat run/nginx.pid)" 2>/dev/null
-[ -f run/fastcgi.pid ] && kill "$(cat run/fastcgi.pid)" 2>/dev/null
-[ -f run/engine.pid ] && kill "$(cat run/engine.pid)" 2>/dev/null
-[ -f run/remoting.pid ] && kill "$(cat run/remoting.pid)" 2>/dev/null
-rm -f run/nginx.pid run/fastcgi.pid run/engine.pid run/remoting.pid
+run=${MINONEX_RUN:-run}
+for name in nginx fastcgi remoting engine; do
+	[ -f "$run/$name.pid" ] && kill "$(cat "$run/$name.pid")" 2>/dev/null
+	rm -f "$run/$name.pid"
+done
 echo "stopped"

@@ -1,0 +1,170 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// Starts the whole program with README's start command (engine stand-in, remoting host, web host) on free
+	// ports, serving a copy of web/ that also holds the tests' own sign-in page (tests/web).
+	public class WebFixture : IDisposable
+	{
+		public string Base;
+		private string m_Dir;
+		private Hashtable m_Env = new Hashtable();
+
+		static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		static void Copy(string from, string to)
+		{
+			Directory.CreateDirectory(to);
+			foreach (string file in Directory.GetFiles(from))
+				File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
+			foreach (string dir in Directory.GetDirectories(from))
+				Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+		}
+
+		public WebFixture()
+		{
+			m_Dir = Path.Combine(Path.GetTempPath(), "minonex-web-" + Guid.NewGuid().ToString("N"));
+			Copy(Path.Combine(ProgramTests.Root, "web"), Path.Combine(m_Dir, "web"));
+			Copy(Path.Combine(ProgramTests.Root, "tests/web"), Path.Combine(m_Dir, "web"));
+			int http = FreePort();
+			m_Env["MINONEX_HTTP_PORT"] = http.ToString();
+			m_Env["MINONEX_FASTCGI_PORT"] = FreePort().ToString();
+			m_Env["MINONEX_PROVENGINE_PORT"] = FreePort().ToString();
+			m_Env["MINONEX_REMOTING_PORT"] = FreePort().ToString();
+			m_Env["MINONEX_RUN"] = Path.Combine(m_Dir, "run");
+			m_Env["MINONEX_WEB"] = Path.Combine(m_Dir, "web");
+			m_Env["MINONEX_NO_BUILD"] = "1";
+			Script("start.sh");
+			Base = "http://127.0.0.1:" + http + "/admin/";
+		}
+
+		void Script(string name)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("bash", Path.Combine(ProgramTests.Root, "scripts", name));
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			foreach (DictionaryEntry e in m_Env)
+				info.EnvironmentVariables[(string) e.Key] = (string) e.Value;
+			using (Process p = Process.Start(info))
+			{
+				p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+			}
+		}
+
+		public void Dispose()
+		{
+			Script("stop.sh");
+			try
+			{
+				Directory.Delete(m_Dir, true);
+			}
+			catch (IOException)
+			{
+			}
+		}
+	}
+
+	[CollectionDefinition("Web")]
+	public class WebCollection : ICollectionFixture<WebFixture>
+	{
+	}
+
+	// A browser's side: cookies kept, redirects reported rather than followed, forms posted back with their
+	// hidden state.
+	public class Browser
+	{
+		private CookieContainer m_Cookies = new CookieContainer();
+		private string m_Base;
+		public int Status;
+		public string Location;
+		public string Page;
+
+		public Browser(string baseUrl)
+		{
+			m_Base = baseUrl;
+		}
+
+		public Browser Get(string path)
+		{
+			return Send(path, null);
+		}
+
+		/// <summary>Posts the form of the last page with its hidden fields and these values.</summary>
+		public Browser Post(string path, params string[] fieldsAndValues)
+		{
+			StringBuilder body = new StringBuilder();
+			foreach (Match m in Regex.Matches(Page, "<input[^>]*type=\"hidden\"[^>]*>"))
+			{
+				Match name = Regex.Match(m.Value, "name=\"([^\"]*)\"");
+				Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
+				if (name.Success)
+					Add(body, name.Groups[1].Value, value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : "");
+			}
+			for (int i = 0; i < fieldsAndValues.Length; i += 2)
+				Add(body, fieldsAndValues[i], fieldsAndValues[i + 1]);
+			return Send(path, body.ToString());
+		}
+
+		static void Add(StringBuilder body, string name, string value)
+		{
+			if (body.Length > 0)
+				body.Append('&');
+			body.Append(HttpUtility.UrlEncode(name)).Append('=').Append(HttpUtility.UrlEncode(value));
+		}
+
+		Browser Send(string path, string form)
+		{
+			HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(new Uri(m_Base), path));
+			request.CookieContainer = m_Cookies;
+			request.AllowAutoRedirect = false;
+			if (form != null)
+			{
+				request.Method = "POST";
+				request.ContentType = "application/x-www-form-urlencoded";
+				byte[] data = Encoding.UTF8.GetBytes(form);
+				using (Stream stream = request.GetRequestStream())
+					stream.Write(data, 0, data.Length);
+			}
+			HttpWebResponse response;
+			try
+			{
+				response = (HttpWebResponse) request.GetResponse();
+			}
+			catch (WebException e)
+			{
+				response = (HttpWebResponse) e.Response;
+			}
+			using (response)
+			{
+				Status = (int) response.StatusCode;
+				Location = response.Headers["Location"];
+				using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+					Page = reader.ReadToEnd();
+			}
+			return this;
+		}
+
+		/// <summary>The page's text without its markup.</summary>
+		public string Text
+		{
+			get { return Regex.Replace(HttpUtility.HtmlDecode(Regex.Replace(Page, "<[^>]*>", " ")), "\\s+", " "); }
+		}
+	}
+}

@@ -1,0 +1,1 @@
+<%@ Application Inherits="Minonex.CP.Global" %>

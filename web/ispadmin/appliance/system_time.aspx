@@ -1,0 +1,3 @@
+<%@ Page language="c#" Inherits="Minonex.CP.ispadmin.appliance.system_time" %>
+<html><head><title></title></head>
+<body><form runat="server"></form></body></html>
