@@ -252,7 +252,7 @@ namespace Minonex.Tests
 
 			string resellers = admin.GetCSVReport(ReportType.Reseller);
 			Assert.StartsWith("Name,Domain,Service,Service Component,Resource,Units,Limit,Available,Sub-allocated,Usage\r\n", resellers);
-			Assert.Contains("\r\nReseller csv.test,csv.test,MSGID_SVC_MAIL,MSGID_1013,Mailboxes,count,100,70,30,10\r\n", resellers);
+			Assert.Contains("\r\nReseller csv.test,csv.test,Mail,MSGID_1013,Mailboxes,count,100,70,30,10\r\n", resellers);
 		}
 
 		[Fact]
