@@ -14,8 +14,8 @@ namespace Minonex.WVH
 		public const string PRIMARY_KEY = "IPAddressID";
 		public const string TABLE_NAME = "Minonex_WVH_Configuration.dbo.IPAddress";
 
-		public string IPAddress;
-		public string SubnetMask;
+		public long IPAddress;
+		public long SubnetMask;
 		public OUKey OUID;
 		public bool Reserved;
 		public string Description;

@@ -16,6 +16,7 @@ namespace Minonex.WVH
 
 		public ServiceKey ServiceID;
 		public string Name;
+		public string ServiceName;
 		public string Version;
 		public string DisplayName;
 		public bool ServiceStatus;

@@ -16,6 +16,8 @@ namespace Minonex.WVH
 
 		public VirtualServiceComponentKey VirtualServiceComponentID;
 		public VirtualServiceKey VirtualServiceID;
+		public OUKey OUID;
+		public string ADPath;
 		public ServiceKey ServiceID;
 		public string Name;
 		public string Version;

@@ -17,6 +17,8 @@ namespace Minonex.WVH
 		public VirtualServiceKey VirtualServiceID;
 		public ServiceKey ServiceID;
 		public OUKey OUID;
+		public string SiteName;
+		public string SiteShortName;
 		public string ServiceName;
 		public string ServiceVersion;
 		public string ServiceDisplayName;

@@ -5,7 +5,6 @@ using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
 using Minonex.WVH.ServicePlugin;
-using Minonex.WVH.ServicePluginLib;
 
 namespace  Minonex.Services.Ignite
 {

@@ -1,6 +1,5 @@
 using Minonex.WVH.ServicePlugin;
 using Minonex.WVH.ServiceBackendPlugin;
-using Minonex.Common;
 
 namespace Minonex.Services.Webalizer.Backend
 {

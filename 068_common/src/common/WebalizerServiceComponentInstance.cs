@@ -1,6 +1,5 @@
 using Minonex.WVH.ServiceBackendPlugin;
 using Minonex.WVH;
-using Minonex.Common;
 
 namespace Minonex.Services.Webalizer.Backend
 {

@@ -6,7 +6,6 @@ using System.DirectoryServices;
 using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
-using Minonex.WVH.SSM;
 using LanmeFen.Backend;
 
 // Minonex.Services.msftpsvc.Backend namespace

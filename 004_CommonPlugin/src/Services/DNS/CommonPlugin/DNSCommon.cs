@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Runtime;
 using LanmeFen.WVH;
-using Minonex.Services.Plugin.SC;
-using Minonex.Services.Plugin.VSC;
 using Minonex.WVH;
 using Minonex.WVH.ServicePlugin;
 

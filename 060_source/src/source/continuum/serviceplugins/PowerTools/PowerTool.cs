@@ -6,6 +6,7 @@ using System.IO;
 
 using Minonex;
 using Minonex.WVH;
+using Minonex.WVH.ServicePlugin;
 using LanmeFen.WVH;
 using LanmeFen.Backend;
 using Microsoft.Win32;

@@ -1,0 +1,9 @@
+using System;
+
+namespace Minonex.WVH.ServiceBackendPlugin
+{
+	/// <summary>
+	/// Reads a bool another plug-in exports (a config property or a property of the plug-in).
+	/// </summary>
+	public delegate bool BoolProperty();
+}

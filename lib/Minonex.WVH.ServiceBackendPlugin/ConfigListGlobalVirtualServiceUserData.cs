@@ -1,0 +1,11 @@
+using System;
+using LanmeFen.DataBase;
+using Minonex.WVH;
+
+namespace Minonex.WVH.ServiceBackendPlugin
+{
+	/// <summary>
+	/// The config manager's call listing the users of a service that match a search, over all organizations.
+	/// </summary>
+	public delegate VirtualServiceUserData[] ConfigListGlobalVirtualServiceUserData(SearchObject search, ServiceKey service);
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Minonex.WVH.ServicePlugin
+{
+	/// <summary>
+	/// A config property the organization's own administrator may set.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Property)]
+	public class OUModifiableAttribute : Attribute
+	{
+	}
+}
