@@ -18,6 +18,8 @@ namespace Minonex.Tests
 			}
 		}
 
+		internal static int ExitCode;
+
 		internal static string[] Run(string program, string args)
 		{
 			string exe = Path.Combine(Root, "programs", program, "bin", "Debug", "net48", program + ".exe");
@@ -30,6 +32,7 @@ namespace Minonex.Tests
 				string output = p.StandardOutput.ReadToEnd();
 				string error = p.StandardError.ReadToEnd();
 				p.WaitForExit();
+				ExitCode = p.ExitCode;
 				return new string[] { output, error };
 			}
 		}
@@ -48,6 +51,24 @@ namespace Minonex.Tests
 		{
 			Assert.Contains("Error running IgniteUtil: Invalid argument", Run("IgniteUtil", "/bogus")[1]);
 			Assert.Contains("Error running IgniteUtil: Missing an argument", Run("IgniteUtil", "/i")[1]);
+		}
+
+		[Fact]
+		public void ProvEngineStatusFailsAsThePlatformDoesWithoutCom()
+		{
+			string[] result = Run("ProvEngineStatus", "");
+
+			Assert.NotEqual(0, ExitCode);
+			Assert.Contains("BindToMoniker", result[1] + result[0]);
+		}
+
+		[Fact]
+		public void ReverseDnsRegistrarSwallowsTheMissingWmiDnsHost()
+		{
+			string[] result = Run("ReverseDnsRegistrar", "");
+
+			Assert.Equal(0, ExitCode);
+			Assert.Equal("", result[1]);
 		}
 	}
 }
