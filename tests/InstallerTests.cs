@@ -1,0 +1,99 @@
+using System;
+using System.Collections;
+using System.Configuration.Install;
+using System.Data.SqlClient;
+using System.IO;
+using System.Reflection;
+using Minonex.Service.Ignite.PEInstaller;
+using Minonex.Setup.CommonPEInstallClasses;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The installers run through their host as installutil runs them, with the scripts in sql/. Each
+	// checks that the SQL Server service (MSSQLSERVER) runs before it connects; there is no service
+	// control manager here, so that check is where each stops, with the platform's error, and is rolled back.
+	public class InstallerTests
+	{
+		private static string Scripts
+		{
+			get { return Path.Combine(ProgramTests.Root, "sql"); }
+		}
+
+		private static string[] RunHost(string installer, string parameters)
+		{
+			return ProgramTests.Run("InstallerHost", installer + " /sqlserver=(local) /scriptpath=\"" + Scripts + "\" " + parameters);
+		}
+
+		[Fact]
+		public void PeInstallerRunsItsFirstDatabaseInstallerUpToTheSqlServerServiceCheck()
+		{
+			string[] result = RunHost("Minonex.Setup.CommonPEInstallClasses.PEInstaller",
+				"/customeremail=admin@localhost /PERootDir=/tmp");
+
+			Assert.Equal(1, ProgramTests.ExitCode);
+			Assert.Contains("DBInstaller::Install starts", result[0]);
+			Assert.Contains("System.NotImplementedException", result[1]);
+			Assert.Contains("DBInstaller.EnsureDBServiceIsRunning", result[1]);
+			Assert.Contains("The Rollback phase completed successfully.", result[0]);
+		}
+
+		[Fact]
+		public void IgniteInstallerRunsItsTableInstallerUpToTheSqlServerServiceCheck()
+		{
+			string[] result = RunHost("Minonex.Service.Ignite.PEInstaller.MainInstaller", "");
+
+			Assert.Equal(1, ProgramTests.ExitCode);
+			Assert.Contains("DBInstaller::Install starts", result[0]);
+			Assert.Contains("System.NotImplementedException", result[1]);
+			Assert.Contains("Ignite.PEInstaller.DBInstaller.EnsureDBServiceIsRunning", result[1]);
+		}
+
+		// Past that check, each database installer reads its scripts from /scriptpath and sends them,
+		// split at GO, to SQL Server: every script it names is in sql/ and its first batch reaches
+		// SqlClient (which then wants the open connection that only a SQL Server gives).
+		[Fact]
+		public void EveryScriptTheDatabaseInstallersRunIsInSqlAndReachesSqlClient()
+		{
+			Installer[] installers = new Installer[] { new ResourceManagerDBInstaller(),
+				new ConfigurationDBInstaller("localhost"), new StatisticsDBInstaller(), new IgniteDBInstaller() };
+			foreach (Installer installer in installers)
+			{
+				Invoke(installer, "PrepareForInstall", new Hashtable());
+				IList files = (IList) installer.GetType().GetField("SQLCmdFiles",
+					BindingFlags.Instance | BindingFlags.NonPublic).GetValue(installer);
+				Assert.NotEmpty(files);
+				foreach (string file in files)
+				{
+					Exception e = Assert.Throws<InstallException>(delegate
+					{
+						Invoke(installer, "ExecuteSQLCmdFile", new SqlConnection(), Path.Combine(Scripts, file));
+					});
+					Assert.IsType<InvalidOperationException>(Inner(e));
+				}
+			}
+			Assert.True(File.Exists(Path.Combine(Scripts, "igniteServices.xml")));
+		}
+
+		// Mono's InstallException keeps its inner exception in a field of its own.
+		private static Exception Inner(Exception e)
+		{
+			if (e.InnerException != null)
+				return e.InnerException;
+			return (Exception) typeof(InstallException).GetField("innerException",
+				BindingFlags.Instance | BindingFlags.NonPublic).GetValue(e);
+		}
+
+		private static void Invoke(object target, string method, params object[] args)
+		{
+			try
+			{
+				target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				throw e.InnerException;
+			}
+		}
+	}
+}
