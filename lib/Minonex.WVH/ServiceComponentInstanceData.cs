@@ -10,7 +10,7 @@ namespace Minonex.WVH
 	/// A service component running on a server.
 	/// </summary>
 	[Serializable]
-	public class ServiceComponentInstanceData : Data
+	public class ServiceComponentInstanceData : ConfigData
 	{
 		public const string PRIMARY_KEY = "ServiceComponentInstanceID";
 		public const string TABLE_NAME = "Minonex_WVH_Configuration.dbo.ServiceComponentInstance";

@@ -17,6 +17,8 @@ namespace Minonex.WVH
 		public ServiceKey ServiceID;
 		public string Name;
 		public string ServiceName;
+		public string ServiceDisplayName;
+		public string ServiceVersion;
 		public string Version;
 		public string DisplayName;
 		public bool ServiceStatus;

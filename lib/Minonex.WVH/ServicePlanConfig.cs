@@ -14,6 +14,7 @@ namespace Minonex.WVH
 		public ServiceKey ServiceID;
 		public string Name;
 		public string Version;
+		public string DisplayName;
 		public string DefaultPoolName;
 
 		public ServicePlanConfig()

@@ -19,6 +19,8 @@ namespace Minonex.WVH
 		public OUKey OUID;
 		public string SiteName;
 		public string SiteShortName;
+		public bool SiteSuspended;
+		public bool EnableServices;
 		public string ServiceName;
 		public string ServiceVersion;
 		public string ServiceDisplayName;

@@ -23,6 +23,7 @@ namespace Minonex.WVH
 		public string ServiceVersion;
 		public string ServiceDisplayName;
 		public bool Enabled;
+		public bool Status;
 
 		public VirtualServiceUserData()
 		{

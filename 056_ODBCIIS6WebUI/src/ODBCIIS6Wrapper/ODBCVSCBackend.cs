@@ -1,4 +1,3 @@
-using LanmeFen.Services;
 using LanmeFen.WVH;
 using Minonex.WVH.ServiceFrontendPlugin;
 using Minonex.WVH.ServiceBackendPlugin;

@@ -6,14 +6,9 @@ namespace Minonex.Services.w3svc
 	using System.Web.UI.HtmlControls;	
 	using System.Web.UI.WebControls;
 	using LanmeFen.WVH;
-	using LanmeFen.WVH.Exceptions;
-	using LanmeFen.WVH.SoapClients;
 	using LanmeFen.UI;
 	using LanmeFen.UI.FormTable;
 	using Minonex.WVH;
-	using Minonex.WVH.Common;
-	using Minonex.WVH.System;
-	using Minonex.WVH.WebService.Client;
 	using Minonex.WVH.ServiceFrontendPlugin;
 
 	public class DotNetCheckBox : CheckBox

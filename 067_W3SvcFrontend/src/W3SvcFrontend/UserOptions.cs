@@ -5,11 +5,7 @@ namespace Minonex.Services.w3svc
 	using System.Collections;
 	using System.Web.UI.WebControls;
 	using Minonex.WVH;
-	using Minonex.WVH.Common;
-	using Minonex.WVH.Service;
-	using Minonex.WVH.WebService.Client;
 	using Minonex.WVH.ServiceFrontendPlugin;
-	using Minonex.WVH.WebService.Client.WVHCoreEntry;
 	using LanmeFen.UI;
 	using LanmeFen.UI.FormTable;
 	using LanmeFen.WVH;	

@@ -8,8 +8,6 @@ using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.Wizard;
 using Minonex.WVH;
-using Minonex.WVH.PVEBase;
-using Minonex.WVH.TMA;
 
 namespace Minonex.CP.ispadmin.reseller
 {

@@ -3,16 +3,13 @@ using System.Collections;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Minonex.UI;
 using Minonex.WVH;
-using Minonex.WVH.Plugin.Client;
 using LanmeFen;
 using LanmeFen.WVH;
 using LanmeFen.UI;
 using LanmeFen.UI.Fliplist;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.I18N;
-using LanmeFen.WVH.QuotaCalculator;
 using Minonex.WVH.ServiceFrontendPlugin ;
 
 

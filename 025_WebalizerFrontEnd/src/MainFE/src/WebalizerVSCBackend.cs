@@ -1,6 +1,5 @@
 using System;
 using Minonex.CP.siteadmin;
-using Minonex.UI;
 using LanmeFen;
 using LanmeFen.WVH;
 using LanmeFen.UI.I18N;

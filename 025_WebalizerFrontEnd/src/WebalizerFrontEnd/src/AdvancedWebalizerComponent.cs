@@ -1,4 +1,5 @@
 using System;
+using Minonex.WVH;
 using System.Collections;
 using Minonex.CP.siteadmin;
 using LanmeFen.UI.FormTable;

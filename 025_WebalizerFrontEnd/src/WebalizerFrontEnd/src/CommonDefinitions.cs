@@ -1,5 +1,6 @@
 using LanmeFen.UI.I18N;
 using Minonex.WVH.ServiceFrontendPlugin;
+using Minonex.WVH;
 
 namespace Minonex.Services.Webalizer
 {

@@ -1,4 +1,5 @@
 using Minonex.WVH.ServiceFrontendPlugin;
+using Minonex.WVH;
 using System;
 
 namespace Minonex.Services.Webalizer

@@ -11,7 +11,6 @@ using Minonex.WVH;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.I18N;
 using Minonex.WVH.ServiceFrontendPlugin;
-using Minonex.WVH.ServiceFrontendPlugin.ExceptionPropagation;
 
 namespace Minonex.Services.w3svc
 {

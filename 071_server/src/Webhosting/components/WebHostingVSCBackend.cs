@@ -2,9 +2,7 @@ using System;
 using LanmeFen.WVH;
 using LanmeFen;
 using Minonex.WVH;
-using Minonex.WVH.Validator;
 using Minonex.WVH.ServiceFrontendPlugin;
-using WVHDB = Minonex.WVH.Db.Provider;
 
 namespace Minonex.Services.WebHosting
 {

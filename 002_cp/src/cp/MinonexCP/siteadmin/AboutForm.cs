@@ -88,7 +88,7 @@ namespace Minonex.CP.siteadmin
 					new ServiceComponentID(service.Service.Name, service.Service.Version);
 				
 				VersionInfo svcVersion = PluginManager.Instance.GetVersionInfo(
-					scUID.ToString() + (int)ServicePlugin.PluginType.SYNCTASK);
+					scUID.ToString() + (int)Minonex.WVH.ServicePlugin.PluginType.SYNCTASK);
 
 				if (svcVersion != null)
 				{
@@ -100,7 +100,7 @@ namespace Minonex.CP.siteadmin
 						scUID = new ServiceComponentID(compData.Name, compData.Version);
 
 						VersionInfo compVersion = PluginManager.Instance.GetVersionInfo(
-							scUID.ToString() + (int)ServicePlugin.PluginType.COMPONENT);
+							scUID.ToString() + (int)Minonex.WVH.ServicePlugin.PluginType.COMPONENT);
 					
 						if(compVersion != null)
 						{
@@ -116,15 +116,15 @@ namespace Minonex.CP.siteadmin
 					FormTableRow row;
 					switch(vi.ComponentType) 
 					{
-						case ServicePlugin.PluginType.BACKUP:
-						case ServicePlugin.PluginType.RESTORE:
-						case ServicePlugin.PluginType.COMPONENT:
-						case ServicePlugin.PluginType.TRIGGER:
+						case Minonex.WVH.ServicePlugin.PluginType.BACKUP:
+						case Minonex.WVH.ServicePlugin.PluginType.RESTORE:
+						case Minonex.WVH.ServicePlugin.PluginType.COMPONENT:
+						case Minonex.WVH.ServicePlugin.PluginType.TRIGGER:
 							row = new TextBoxRow(uid+"product", vi.UID.ToString());
 							Rows.Add(row);
 							break;
 
-						case ServicePlugin.PluginType.SYNCTASK:
+						case Minonex.WVH.ServicePlugin.PluginType.SYNCTASK:
 						default:
 							row = new TextBoxRow(uid+"service", _("MSGID_980")); //Service
 							Rows.Add(row);
@@ -157,7 +157,7 @@ namespace Minonex.CP.siteadmin
 				foreach(VersionInfo vi in version_list)
 				{
 					string uid = vi.UID.ToString();
-					if(vi.ComponentType != ServicePlugin.PluginType.COMPONENT)
+					if(vi.ComponentType != Minonex.WVH.ServicePlugin.PluginType.COMPONENT)
 					{
 						if(!ht.ContainsKey(uid+"service"))
 						{

@@ -3,13 +3,11 @@ using System.Data;
 using Minonex;
 using LanmeFen;
 using LanmeFen.DataBase;
-using LanmeFen.DataUtil;
 using LanmeFen.UI;
 using LanmeFen.UI.Fliplist;
 using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.WVH.ServiceFrontendPlugin;
-using Minonex.Interfaces.Provisioning;
 using Minonex.CP.Lib;
 using Minonex.CP.services;
 

@@ -6,15 +6,11 @@ using System.Web.UI.HtmlControls;
 using Minonex.CP;
 using Minonex.CP.Lib;
 using Minonex.CP.siteadmin;
-using Minonex.CP.Session;
 using LanmeFen;
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 using LanmeFen.WVH;
-using Minonex.Ssl.WVH;
 using Minonex.WVH;
-using Minonex.WVH.Collections;
-using Minonex.WVH.Collections.ServiceFrontend;
 using ErrorHandler = LanmeFen.UI.ErrorHandler;
 
 namespace Minonex.Services.DNS

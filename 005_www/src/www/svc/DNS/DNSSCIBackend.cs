@@ -7,15 +7,11 @@ using System.Web.UI.HtmlControls;
 using LanmeFen;
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
-using Minonex.Ssl.WVH;
 using Minonex.WVH;
 using ErrorHandler = LanmeFen.UI.ErrorHandler;
 using Minonex.WVH.ServiceFrontendPlugin;
-using Minonex.WVH.Collections;
-using Minonex.WVH.Collections.ServiceFrontend;
 using LanmeFen.WVH;
 using LanmeFen.UI.I18N;
-using Minonex.UI.SCIBackend;
 
 namespace Minonex.Services.DNS
 {

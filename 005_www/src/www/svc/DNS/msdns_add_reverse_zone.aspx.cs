@@ -12,7 +12,6 @@ using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 using LanmeFen.WVH;
 using Minonex.WVH;
-using Minonex.WVH.Collections.ServiceFrontend;
 using ErrorHandler = LanmeFen.UI.ErrorHandler;
 using LanmeFen.UI.I18N;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using Minonex.WVH;
-using Minonex.WVH.IPP;
 using Minonex.WVH.ServiceFrontendPlugin;
 
 namespace Minonex.Services.msftpsvc

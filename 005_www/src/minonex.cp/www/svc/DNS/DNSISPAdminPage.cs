@@ -5,16 +5,12 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Minonex.CP;
 using Minonex.CP.ispadmin;
-using Minonex.CP.Session;
 using LanmeFen;
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
-using Minonex.Ssl.WVH;
 using Minonex.WVH;
 using ErrorHandler = LanmeFen.UI.ErrorHandler;
 using Minonex.WVH.ServiceFrontendPlugin;
-using Minonex.WVH.Collections;
-using Minonex.WVH.Collections.ServiceFrontend;
 using LanmeFen.WVH;
 
 namespace Minonex.Services.DNS

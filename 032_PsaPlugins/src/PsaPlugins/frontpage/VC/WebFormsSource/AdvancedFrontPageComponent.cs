@@ -1,4 +1,5 @@
 using Minonex.CP.debug;
+using Minonex.WVH;
 
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;

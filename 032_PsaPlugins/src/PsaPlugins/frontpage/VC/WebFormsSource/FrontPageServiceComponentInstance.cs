@@ -1,4 +1,5 @@
 using System;
+using Minonex.WVH;
 using System.Web.UI;
 using System.Collections;
 

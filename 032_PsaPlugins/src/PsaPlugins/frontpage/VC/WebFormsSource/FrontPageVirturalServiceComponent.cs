@@ -1,4 +1,5 @@
 using System;
+using Minonex.WVH;
 using System.Xml.XPath;
 using System.Web.UI;
 

@@ -160,14 +160,14 @@ namespace Minonex.CP.ispadmin
 				svc_id = new ServiceComponentID(service.Service.Name, service.Service.Version);
 
 				VersionInfo v_info;
-				v_info = PluginManager.Instance.GetVersionInfo (svc_id.ToString() + ServicePlugin.PluginType.Service.ToString());
+				v_info = PluginManager.Instance.GetVersionInfo (svc_id.ToString() + Minonex.WVH.ServicePlugin.PluginType.Service.ToString());
 				if (v_info != null)
 				{
 					version_list.Add(v_info);
 					foreach (ServiceComponentData compData in service.ServiceComponents)
 					{
 						svc_id = new ServiceComponentID(compData.Name, compData.Version);
-						v_info = PluginManager.Instance.GetVersionInfo (svc_id.ToString() + ServicePlugin.PluginType.Component.ToString());
+						v_info = PluginManager.Instance.GetVersionInfo (svc_id.ToString() + Minonex.WVH.ServicePlugin.PluginType.Component.ToString());
 						if (v_info != null)
 						{
 							version_list.Add(v_info);
@@ -180,16 +180,16 @@ namespace Minonex.CP.ispadmin
 					uid = ver.UID.ToString();
 					switch (ver.ComponentType)
 					{
-						case ServicePlugin.PluginType.ResellerComponent:
-						case ServicePlugin.PluginType.ResellerComponentMenu:
-						case ServicePlugin.PluginType.Component:
-						case ServicePlugin.PluginType.ComponentMenu:
+						case Minonex.WVH.ServicePlugin.PluginType.ResellerComponent:
+						case Minonex.WVH.ServicePlugin.PluginType.ResellerComponentMenu:
+						case Minonex.WVH.ServicePlugin.PluginType.Component:
+						case Minonex.WVH.ServicePlugin.PluginType.ComponentMenu:
 							row = new TextBoxRow (uid + PRODUCT, ver.UID.ToString());
 							Rows.Add (row);
 							break;
 
-						case ServicePlugin.PluginType.Service:
-						case ServicePlugin.PluginType.ServiceMenu:
+						case Minonex.WVH.ServicePlugin.PluginType.Service:
+						case Minonex.WVH.ServicePlugin.PluginType.ServiceMenu:
 						default:
 							row = new TextBoxRow (uid + SERVICE, _("MSGID_980"));
 							Rows.Add (row);
@@ -224,7 +224,7 @@ namespace Minonex.CP.ispadmin
 				foreach (VersionInfo ver in version_list)
 				{
 					uid = ver.UID.ToString();
-					if (ver.ComponentType != ServicePlugin.PluginType.Component && 
+					if (ver.ComponentType != Minonex.WVH.ServicePlugin.PluginType.Component && 
 						!form_data.ContainsKey(uid + SERVICE))
 					{
 						form_data.Add(uid + SERVICE, _(service.Service.DisplayName));

@@ -3,11 +3,9 @@ using System.Collections;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Minonex.Interfaces.FrontPage;
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.I18N;
-using LanmeFen.WebApi;
 using LanmeFen.WVH;
 using Minonex.CP.ispadmin; 
 

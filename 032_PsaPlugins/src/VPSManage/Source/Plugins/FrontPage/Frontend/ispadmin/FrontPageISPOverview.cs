@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.I18N;
-using LanmeFen.WebApi;
 using LanmeFen.WVH;
 using Minonex.CP.ispadmin;
 

@@ -3,7 +3,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Minonex.CP.siteadmin;
 using LanmeFen.UI.I18N;
-using LanmeFen.WebApi;
 
 namespace Minonex.Services.FrontPage
 {

@@ -1,6 +1,5 @@
 using Minonex.WVH.ServiceFrontendPlugin;
 using LanmeFen.WVH;
-using Minonex.WVH.Interfaces.BasicServices.file;
 
 namespace  Minonex.Services.msftpsvc
 {
