@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Configuration;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Tcp;
 using LanmeFen.DataBase;
 using LanmeFen.WVH;
 using Minonex.CP.PECalls;
@@ -22,8 +20,6 @@ namespace Minonex.PEConnection
 	public class ProvEngineConn : IProvEngineConn, IProvEngineConnProxy, ILogin
 	{
 		public const string DEFAULT_URL = "tcp://localhost:19639/MinonexProvEngineService";
-
-		private static object channelLock = new object();
 
 		private string m_User;
 		private string m_Password;
@@ -91,11 +87,6 @@ namespace Minonex.PEConnection
 
 		public object InvokeMethod(string method, params object[] args)
 		{
-			lock (channelLock)
-			{
-				if (ChannelServices.GetChannel("tcp") == null)
-					ChannelServices.RegisterChannel(new TcpClientChannel(), false);
-			}
 			IProvEngineService engine = (IProvEngineService) Activator.GetObject(typeof(IProvEngineService), EngineUrl);
 			return engine.Invoke_2(m_User, m_Password, m_ChildName, Guid.NewGuid(), method, args);
 		}

@@ -14,5 +14,17 @@ namespace Minonex.WVH
 		public bool WithAllUsers;
 		public bool WithAllServices;
 		public SiteServiceOptions[] SvcOptions;
+
+		public ExportImportOptionsSite()
+		{
+		}
+
+		public ExportImportOptionsSite(string siteName, string siteFolderLocation, SiteServiceOptions[] svcOptions, bool withAllUsers)
+		{
+			SiteName = siteName;
+			SiteFolderLocation = siteFolderLocation;
+			SvcOptions = svcOptions;
+			WithAllUsers = withAllUsers;
+		}
 	}
 }

@@ -18,6 +18,12 @@ namespace Minonex.WVH
 		public QuotaData[] Quotas;
 		public bool IsMandatory;
 
+		/// <summary>What names the component uniquely: its name and version.</summary>
+		public string UID
+		{
+			get { return ComponentName + " " + ComponentVersion; }
+		}
+
 		public ResellerServiceComponentData()
 		{
 		}

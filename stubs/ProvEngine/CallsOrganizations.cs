@@ -119,8 +119,15 @@ namespace Minonex.ProvEngine.WWP
 			if (siteInfo.Services != null)
 				ou.Services.AddRange(siteInfo.Services);
 			AddAdmin(ou, adminInfo);
+			ProvisionSite(ou);
 			Step("AddSite " + data.Name);
 		}
+
+		/// <summary>The host's part (CallsServices.cs): provisions a new site's services through their plug-ins.</summary>
+		partial void ProvisionSite(OURecord ou);
+
+		/// <summary>The host's part (CallsServices.cs): destroys a site's services through their plug-ins.</summary>
+		partial void DestroySite(OURecord ou, bool forced);
 
 		public void SetSiteData(OUKey site, SiteData data)
 		{
@@ -150,7 +157,9 @@ namespace Minonex.ProvEngine.WWP
 		public void DeleteSite(OUKey site, bool forced)
 		{
 			RequireProvider();
-			Remove(Resolve(site, OURecord.SITE));
+			OURecord ou = Resolve(site, OURecord.SITE);
+			DestroySite(ou, forced);
+			Remove(ou);
 		}
 
 		public void SuspendSiteServices(OUKey site)
@@ -214,8 +223,11 @@ namespace Minonex.ProvEngine.WWP
 			return info;
 		}
 
+		/// <summary>The reseller a key names, or with no key the caller's own ISP or reseller.</summary>
 		private OURecord ResellerOrOwn(OUKey key)
 		{
+			if (key == null && caller.OU.Type != OURecord.SITE)
+				return caller.OU;
 			if (caller.OU.Type != OURecord.SITE && key != null && caller.OU.Data.OUID.Equals(key))
 				return caller.OU;
 			if (caller.OU.Type != OURecord.SITE && key != null && key.ID == 0 && key.Name != null

@@ -63,6 +63,87 @@ namespace Minonex.ProvEngine.WWP
 	}
 
 	/// <summary>
+	/// The back-end plug-in classes (full type names in the Minonex assembly) that
+	/// serve a service or one of its components, as the catalogue names them; null
+	/// where no class is in the build.
+	/// </summary>
+	public class PluginClasses
+	{
+		/// <summary>Of a service: its Service, VirtualService and VirtualServiceUser classes.</summary>
+		public string Service;
+		public string VirtualService;
+		public string VirtualServiceUser;
+		/// <summary>Of a component: its ServiceComponent, ServiceComponentInstance, VirtualServiceComponent and VirtualServiceComponentUser classes.</summary>
+		public string Component;
+		public string Instance;
+		public string VirtualComponent;
+		public string VirtualComponentUser;
+	}
+
+	/// <summary>
+	/// A resource: a server registered into a pool for a service (with the service's
+	/// components it runs, their instances and configs, and its quotas), or a delegate
+	/// of one handed to another organization's pool (Root is then the registered one).
+	/// </summary>
+	public class ResourceRecord
+	{
+		public ResourceData Data;
+		public ServiceInfo Service;
+		public SystemServerData Server;
+		public ArrayList Components = new ArrayList();
+		public ArrayList Instances = new ArrayList();
+		public Hashtable Configs = new Hashtable();
+		public ArrayList Quotas = new ArrayList();
+		public ResourceRecord Parent;
+		public ResourceRecord Child;
+
+		/// <summary>The registered resource this one is (or was delegated from).</summary>
+		public ResourceRecord Root
+		{
+			get { return Parent == null ? this : Parent.Root; }
+		}
+	}
+
+	/// <summary>
+	/// A capacity: quotas of a quota group that a pool (Data.poolId) bought from another
+	/// (Data.debitPoolId).
+	/// </summary>
+	public class CapacityRecord
+	{
+		public CapacityData Data;
+		public ArrayList Quotas = new ArrayList();
+	}
+
+	/// <summary>An IP scope and its addresses (IPAddressData, in the order of the range).</summary>
+	public class ScopeRecord
+	{
+		public ScopeData Data;
+		public ArrayList IPs = new ArrayList();
+	}
+
+	/// <summary>
+	/// An amount a statistic counted for an organization (or a server) in the
+	/// collection interval that ended at Time; Bandwidth marks the traffic figures
+	/// of a site's virtual services.
+	/// </summary>
+	public class StatisticSample
+	{
+		public OURecord OU;
+		public string Server;
+		public string Name;
+		public bool Bandwidth;
+		public DateTime Time;
+		public double Value;
+	}
+
+	/// <summary>An export of a site or of users, and the organization that made it.</summary>
+	public class ExportRecord
+	{
+		public ExportImportData Data;
+		public OURecord Owner;
+	}
+
+	/// <summary>
 	/// The engine's records. Every call runs under the store's lock.
 	/// </summary>
 	public class Store
@@ -75,6 +156,15 @@ namespace Minonex.ProvEngine.WWP
 		public ArrayList Servers = new ArrayList();
 		public ArrayList Pools = new ArrayList();
 		public Hashtable GlobalConfig = new Hashtable();
+		public ArrayList QuotaGroups = new ArrayList();
+		public Hashtable Classes = new Hashtable();
+		public ArrayList Resources = new ArrayList();
+		public ArrayList Capacities = new ArrayList();
+		public ArrayList Scopes = new ArrayList();
+		public ArrayList MonitorLogs = new ArrayList();
+		public ArrayList Statistics = new ArrayList();
+		public DateTime LastCollection = DateTime.Now;
+		public ArrayList Exports = new ArrayList();
 		public OURecord Isp;
 		private int m_NextId = 1;
 
@@ -148,6 +238,136 @@ namespace Minonex.ProvEngine.WWP
 					return service;
 			}
 			return null;
+		}
+
+		public SystemServerData FindServer(string name)
+		{
+			foreach (SystemServerData server in Servers)
+			{
+				if (String.Compare(server.Name, name, true) == 0)
+					return server;
+			}
+			return null;
+		}
+
+		/// <summary>The pool of that name that the role (an organization's id) owns.</summary>
+		public PoolData FindPool(string name, int roleId)
+		{
+			foreach (PoolData pool in Pools)
+			{
+				if (pool.roleId == roleId && String.Compare(pool.name, name, true) == 0)
+					return pool;
+			}
+			return null;
+		}
+
+		public QuotaGroupDetails FindQuotaGroup(string id)
+		{
+			foreach (QuotaGroupDetails group in QuotaGroups)
+			{
+				if (id != null && String.Compare(group.quotaGroup.id, id, true) == 0)
+					return group;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Registers a server into a pool for a service: a new resource running the given
+		/// components (each with its config, an empty one where none is given, and an
+		/// instance on the server) with the given quotas, each completed from the quota
+		/// group's types; a quota type of the service that is not given is unlimited.
+		/// </summary>
+		public ResourceRecord AddResource(string name, SystemServerData server, PoolData pool, ServiceInfo service,
+			ServiceComponentData[] components, EDictionary[] configs, QuotaData[] quotas)
+		{
+			ResourceRecord resource = new ResourceRecord();
+			resource.Server = server;
+			resource.Service = service;
+			ResourceData data = new ResourceData();
+			data.id = NextId();
+			data.name = name;
+			data.config = new EDictionary();
+			data.poolId = pool.id;
+			data.poolData = pool;
+			data.numAllocations = 0;
+			QuotaGroupDetails group = service.QuotaGroups.Length == 0 ? null : service.QuotaGroups[0];
+			if (group != null)
+			{
+				data.quotaGroupId = group.quotaGroup.id;
+				data.quotaGroupData = group.quotaGroup;
+			}
+			data.resourceTypeId = 1;
+			data.resourceTypeData.id = 1;
+			data.resourceTypeData.name = "Server";
+			data.resourceTypeData.isDelegatable = true;
+			data.resourceTypeData.isSystem = false;
+			data.rootId = data.id;
+			resource.Data = data;
+			for (int i = 0; i < components.Length; i++)
+			{
+				ServiceComponentData component = components[i];
+				resource.Components.Add(component);
+				resource.Configs[component.ServiceComponentID.ID] = configs != null && i < configs.Length && configs[i] != null ? configs[i] : new EDictionary();
+				ServiceComponentInstanceData instance = new ServiceComponentInstanceData();
+				instance.ServiceComponentInstanceID = new ServiceComponentInstanceKey(NextId());
+				instance.ServiceComponentID = component.ServiceComponentID;
+				instance.DisplayName = component.DisplayName;
+				instance.DisplayVersion = component.Version;
+				instance.ServerName = server.Name;
+				PluginClasses classes = (PluginClasses) Classes[component.ServiceComponentID.ID];
+				instance.IsStartable = classes != null && classes.Instance != null;
+				instance.Status = true;
+				resource.Instances.Add(instance);
+			}
+			if (group != null)
+			{
+				foreach (QuotaTypeData type in group.quotaTypes)
+				{
+					QuotaData quota = null;
+					foreach (QuotaData given in quotas == null ? new QuotaData[0] : quotas)
+					{
+						if (given != null && String.Compare(given.quotaTypeId, type.id, true) == 0)
+							quota = given;
+					}
+					if (quota == null)
+					{
+						quota = new QuotaData();
+						quota.isFinite = false;
+					}
+					quota.id = NextId();
+					quota.quotaGroupId = group.quotaGroup.id;
+					quota.quotaTypeId = type.id;
+					quota.quotaTypeData = type;
+					if (quota.limit == QuotaData.QUOTA_INFINITY_LIMIT)
+						quota.isFinite = false;
+					if (!quota.isFinite)
+						quota.limit = QuotaData.QUOTA_INFINITY_LIMIT;
+					quota.real_limit = quota.limit;
+					resource.Quotas.Add(quota);
+				}
+			}
+			Resources.Add(resource);
+			return resource;
+		}
+
+		private static string Attribute(XmlElement element, string name)
+		{
+			string value = element.GetAttribute(name);
+			return value == "" ? null : value;
+		}
+
+		private static string[] Split(string list)
+		{
+			ArrayList items = new ArrayList();
+			if (list != null)
+			{
+				foreach (string item in list.Split(','))
+				{
+					if (item.Trim() != "")
+						items.Add(item.Trim());
+				}
+			}
+			return (string[]) items.ToArray(typeof(string));
 		}
 
 		/// <summary>Adds an organization's record, giving it its key.</summary>
@@ -242,6 +462,26 @@ namespace Minonex.ProvEngine.WWP
 				store.Pools.Add(data);
 			}
 
+			foreach (XmlElement group in doc.DocumentElement.SelectNodes("quotagroup"))
+			{
+				QuotaGroupData data = new QuotaGroupData();
+				data.id = group.GetAttribute("id");
+				data.name = group.GetAttribute("name");
+				data.description = group.GetAttribute("description");
+				data.allowOversell = group.GetAttribute("oversell") == "true";
+				ArrayList types = new ArrayList();
+				foreach (XmlElement type in group.SelectNodes("quotatype"))
+				{
+					QuotaTypeData t = new QuotaTypeData();
+					t.id = type.GetAttribute("id");
+					t.name = type.GetAttribute("name");
+					t.description = type.GetAttribute("description");
+					t.units = type.GetAttribute("units");
+					types.Add(t);
+				}
+				store.QuotaGroups.Add(new QuotaGroupDetails(data, (QuotaTypeData[]) types.ToArray(typeof(QuotaTypeData))));
+			}
+
 			foreach (XmlElement service in doc.DocumentElement.SelectNodes("service"))
 			{
 				ServiceInfo info = new ServiceInfo();
@@ -253,6 +493,13 @@ namespace Minonex.ProvEngine.WWP
 				data.DisplayName = service.GetAttribute("displayname");
 				data.ServiceStatus = true;
 				data.config = new EDictionary();
+				PluginClasses serviceClasses = new PluginClasses();
+				serviceClasses.Service = Attribute(service, "service");
+				serviceClasses.VirtualService = Attribute(service, "vs");
+				serviceClasses.VirtualServiceUser = Attribute(service, "vsu");
+				store.Classes[data.ServiceID.ID] = serviceClasses;
+				string quotaGroup = Attribute(service, "quotagroup");
+				ArrayList quotaTypes = new ArrayList(Split(Attribute(service, "quotatypes")));
 				ArrayList components = new ArrayList();
 				foreach (XmlElement component in service.SelectNodes("component"))
 				{
@@ -265,6 +512,15 @@ namespace Minonex.ProvEngine.WWP
 					c.DisplayName = component.GetAttribute("displayname");
 					c.IsMandatory = component.GetAttribute("mandatory") == "true";
 					c.config = new EDictionary();
+					c.QuotaGroupID = quotaGroup;
+					c.QuotaTypes = Split(Attribute(component, "quotatypes"));
+					quotaTypes.AddRange(c.QuotaTypes);
+					PluginClasses classes = new PluginClasses();
+					classes.Component = Attribute(component, "component");
+					classes.Instance = Attribute(component, "instance");
+					classes.VirtualComponent = Attribute(component, "vsc");
+					classes.VirtualComponentUser = Attribute(component, "vscu");
+					store.Classes[c.ServiceComponentID.ID] = classes;
 					components.Add(c);
 				}
 				info.ServiceID = data.ServiceID;
@@ -272,7 +528,38 @@ namespace Minonex.ProvEngine.WWP
 				info.Service = data;
 				info.ServiceComponents = (ServiceComponentData[]) components.ToArray(typeof(ServiceComponentData));
 				info.QuotaGroups = new QuotaGroupDetails[0];
+				QuotaGroupDetails group = store.FindQuotaGroup(quotaGroup);
+				if (group != null)
+				{
+					ArrayList types = new ArrayList();
+					foreach (QuotaTypeData type in group.quotaTypes)
+					{
+						if (quotaTypes.Contains(type.id))
+							types.Add(type);
+					}
+					info.QuotaGroups = new QuotaGroupDetails[] { new QuotaGroupDetails(group.quotaGroup, (QuotaTypeData[]) types.ToArray(typeof(QuotaTypeData))) };
+				}
 				store.Catalogue.Add(info);
+			}
+
+			foreach (XmlElement resource in doc.DocumentElement.SelectNodes("resource"))
+			{
+				SystemServerData server = store.FindServer(resource.GetAttribute("server"));
+				PoolData pool = store.FindPool(resource.GetAttribute("pool"), store.Isp.ID);
+				ServiceKey serviceKey = new ServiceKey();
+				serviceKey.Name = resource.GetAttribute("service");
+				ServiceInfo service = store.FindService(serviceKey);
+				ArrayList quotas = new ArrayList();
+				foreach (XmlElement quota in resource.SelectNodes("quota"))
+				{
+					QuotaData q = new QuotaData();
+					q.quotaTypeId = quota.GetAttribute("type");
+					q.isFinite = quota.GetAttribute("limit") != "unlimited";
+					if (q.isFinite)
+						q.limit = Double.Parse(quota.GetAttribute("limit"), System.Globalization.CultureInfo.InvariantCulture);
+					quotas.Add(q);
+				}
+				store.AddResource(server.Name, server, pool, service, service.ServiceComponents, null, (QuotaData[]) quotas.ToArray(typeof(QuotaData)));
 			}
 
 			foreach (XmlElement template in doc.DocumentElement.SelectNodes("emailtemplates/template"))

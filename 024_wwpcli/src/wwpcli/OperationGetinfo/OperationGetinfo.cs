@@ -1,7 +1,5 @@
 namespace Minonex.WinPro.CLI
 {
-	using MinonexLogger;
-	using LOG = MinonexLogger.Log;
 
 public class OperationGetinfo: Operation
 	{

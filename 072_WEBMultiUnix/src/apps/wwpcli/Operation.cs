@@ -119,8 +119,8 @@ namespace Minonex.WinPro.CLI
 							case 2:
 							{
 								ext_pos = -1;
-								XMLFileName = args[i].ToLower();
-								ext_pos = XMLFileName.LastIndexOf("xml");
+								XMLFileName = args[i];
+								ext_pos = XMLFileName.ToLower().LastIndexOf("xml");
 								if(ext_pos == -1)
 								{
 									throw new UsageException();

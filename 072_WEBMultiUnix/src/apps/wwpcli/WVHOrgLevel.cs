@@ -95,14 +95,6 @@ public class OrganizationObject: IObjectOperations
 	private	ExportImportOptionsSite[]	_PrepareOrgEIData(EXMLNode	root)
 	{
 		//=============================================================
-		// Hard coding service level options
-		//
-		SiteServiceOptions ssvco = new SiteServiceOptions();
-		ssvco.ServiceName = "WebHosting";
-		ssvco.ServiceVersion = "2.0.0";
-		SiteServiceOptions[] ssvcoArr = new SiteServiceOptions[1];
-
-		//=============================================================
 		// Loop all the org nodes...
 		//
 		EXMLNode[] orgnodes	=	root.GetElements("org");
@@ -112,6 +104,14 @@ public class OrganizationObject: IObjectOperations
 		int	entryCnt	=	0;
 		foreach(EXMLNode node	in	orgnodes)
 		{
+			//=============================================================
+			// Hard coding service level options
+			//
+			SiteServiceOptions ssvco = new SiteServiceOptions();
+			ssvco.ServiceName = "WebHosting";
+			ssvco.ServiceVersion = "2.0.0";
+			SiteServiceOptions[] ssvcoArr = new SiteServiceOptions[1];
+
 			ht	=	getnodehashtable(node);
 			ssvco.ConfigOnly	=	System.Convert.ToBoolean(ht["ConfigOnly"]);
 			ssvco.PoolID		=	1;

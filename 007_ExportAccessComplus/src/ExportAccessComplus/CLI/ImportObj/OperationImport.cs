@@ -1,12 +1,3 @@
-using Minonex.ComponentFramework;
-using Minonex.VPopMail;
-using Minonex.VPopMail.VPopMailObjectDS;
-using Minonex.DataTypes;
-using Minonex.ComponentFramework.Resources;
-using Minonex.CSXapi;
-using Minonex.DataLib;
-using Minonex.DBSupport;
-
 namespace Minonex.WinPro.CLI
 {
     public class OperationImport : Minonex.WinPro.CLI.Operation

@@ -125,11 +125,12 @@ namespace Minonex.WinPro.CLI
 				Console.WriteLine("");
 				for (int i = 0; i < resS.Quotas.Length; i++)
 				{
+					object limit = resS.Quotas[i].limit;
 					if (resS.Quotas[i].isFinite.ToString() == "False")
 					{
-						resS.Quotas[i].limit = "Unlimited";
+						limit = "Unlimited";
 					}
-					Console.WriteLine(resS.Quotas[i].quotaTypeData.name + "->  sold " + resS.Quotas[i].subAllocated + ", limit " + resS.Quotas[i].limit + ", usage " + resS.Quotas[i].usage);
+					Console.WriteLine(resS.Quotas[i].quotaTypeData.name + "->  sold " + resS.Quotas[i].subAllocated + ", limit " + limit + ", usage " + resS.Quotas[i].usage);
 				}
 				Console.WriteLine("");
 
@@ -142,11 +143,12 @@ namespace Minonex.WinPro.CLI
 
 					for (int k = 0; k < resS.ServiceComponents[j].Quotas.Length; k++)
 					{
+						object limit = resS.ServiceComponents[j].Quotas[k].limit;
 						if (resS.ServiceComponents[j].Quotas[k].isFinite.ToString() == "False")
 						{
-							resS.ServiceComponents[j].Quotas[k].limit = "Unlimited";
+							limit = "Unlimited";
 						}
-						Console.WriteLine(resS.ServiceComponents[j].Quotas[k].quotaTypeData.name + "->  sold " + resS.ServiceComponents[j].Quotas[k].subAllocated + ", limit " + resS.ServiceComponents[j].Quotas[k].limit + ", usage " + resS.ServiceComponents[j].Quotas[k].usage);
+						Console.WriteLine(resS.ServiceComponents[j].Quotas[k].quotaTypeData.name + "->  sold " + resS.ServiceComponents[j].Quotas[k].subAllocated + ", limit " + limit + ", usage " + resS.ServiceComponents[j].Quotas[k].usage);
 					}
 					Console.WriteLine("");
 				}
