@@ -127,7 +127,7 @@ namespace Minonex.ProvEngine.WWP
 			foreach (ExportImportOptionsSite option in exportimportoptions)
 			{
 				OURecord site = Resolve(new OUKey(option.SiteName), OURecord.SITE);
-				string folder = Folder(option.SiteFolderLocation, site.Name);
+				string folder = Folder(option.SiteFolderLocation, option.SiteName);
 				Directory.CreateDirectory(folder);
 				ArrayList services = new ArrayList();
 				foreach (VirtualServiceInfo info in site.Services)

@@ -443,9 +443,58 @@ namespace Minonex.ProvEngine.WWP
 			OURecord ou = oukey.ID != 0 ? store.FindOU(oukey.ID) : store.FindOU(oukey.Name);
 			if (ou == null || !ou.IsWithin(caller.OU) && !caller.OU.IsWithin(ou))
 				throw new DBNoMatchException();
-			if (ou.Type == OURecord.RESELLER)
-				return (ResellerServiceInfo[]) ou.Services.ToArray(typeof(ResellerServiceInfo));
-			return new ResellerServiceInfo[0];
+			if (ou.Type != OURecord.RESELLER)
+				return new ResellerServiceInfo[0];
+			ResellerServiceInfo[] services = (ResellerServiceInfo[]) ou.Services.ToArray(typeof(ResellerServiceInfo));
+			foreach (CapacityRecord capacity in store.Capacities)
+			{
+				if (PoolOwner(capacity.Data.poolData) == ou)
+					AddSold(services, capacity);
+			}
+			return services;
+		}
+
+		/// <summary>
+		/// Adds the quotas of a capacity sold to the reseller to the limits of its
+		/// services' quotas of the same type (copies: the stored ones stay as given).
+		/// </summary>
+		private static void AddSold(ResellerServiceInfo[] services, CapacityRecord capacity)
+		{
+			foreach (ResellerServiceInfo service in services)
+			{
+				if (service.Quotas == null)
+					continue;
+				for (int i = 0; i < service.Quotas.Length; i++)
+				{
+					foreach (QuotaData sold in capacity.Quotas)
+					{
+						QuotaData quota = service.Quotas[i];
+						if (quota == null || String.Compare(quota.quotaTypeId, sold.quotaTypeId, true) != 0)
+							continue;
+						QuotaData sum = new QuotaData();
+						sum.id = quota.id;
+						sum.quotaGroupId = quota.quotaGroupId;
+						sum.quotaTypeId = quota.quotaTypeId;
+						sum.quotaTypeData = quota.quotaTypeData;
+						sum.isFinite = quota.isFinite;
+						sum.limit = quota.limit;
+						sum.real_limit = quota.real_limit;
+						sum.usage = quota.usage;
+						sum.allocated = quota.allocated;
+						sum.subAllocated = quota.subAllocated;
+						if (!sold.isFinite || !sum.isFinite)
+						{
+							sum.isFinite = false;
+							sum.limit = QuotaData.QUOTA_INFINITY_LIMIT;
+						}
+						else
+						{
+							sum.limit = (sum.limit == null ? 0 : sum.limit) + sold.limit;
+						}
+						service.Quotas[i] = sum;
+					}
+				}
+			}
 		}
 	}
 }
