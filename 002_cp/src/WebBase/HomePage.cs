@@ -23,7 +23,7 @@ namespace Minonex.CP.useradmin {
 			html += us;
 
 			// Show any custom html for ISP admin panel
-			string ispContent = BrandingHelper.GetISPCustomizedHtml("useradmin");
+			string ispContent = Minonex.CP.Lib.BrandingHelper.GetISPCustomizedHtml("useradmin");
 			if (ispContent != null)
 				html += new LiteralControl("<br>" + ispContent);
 			

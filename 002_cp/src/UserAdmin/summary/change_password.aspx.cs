@@ -74,6 +74,19 @@ namespace Minonex.CP.useradmin.summary
 				engine.SetLoginPass( newpassword );
 		}
 
+		public override void RenderForm()
+		{
+			LanmeFen.UI.Html html = new LanmeFen.UI.Html();
+
+			base.SetDiveInToolbar(new UserSingularToolbar());
+			m_password_form = new PasswordForm();
+			m_password_form.Command += new CommandEventHandler(Action_Handler);
+			HelpId = "change_password";
+			html += m_password_form;
+
+			SetHtml(html);
+		}
+
 		protected override void OnInit(EventArgs e)
 		{
 			//

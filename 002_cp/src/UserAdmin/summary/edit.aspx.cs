@@ -79,6 +79,24 @@ namespace Minonex.CP.useradmin.summary
 			ConnectionManager.CurrentProvEngine().SetUserData(info.User, null);
 		}
 
+		public override void RenderForm()
+		{
+			LanmeFen.UI.Html html = new LanmeFen.UI.Html();
+
+			base.SetDiveInToolbar(new UserSingularToolbar());
+			userName = Minonex.CP.Lib.Globals.WorkingUsername;
+
+			m_user_form = new UsersForm();
+			m_user_form.Command += new CommandEventHandler(Action_Handler);
+			HelpId = "edit_settings";
+			m_user_form.services = GetUser().ServiceOptions;
+			m_user_form.Title = _("MSGID_31");
+			m_user_form.Mode = FormTableMode.Edit;
+			html += m_user_form;
+
+			SetHtml(html);
+		}
+
 		protected override void OnInit(EventArgs e)
 		{
 			//
