@@ -54,6 +54,16 @@ namespace Minonex.Tests
 			Base = "http://127.0.0.1:" + http + "/admin/";
 		}
 
+		/// <summary>A connection to the fixture's engine as the given login.</summary>
+		public Minonex.PEConnection.ProvEngineConn Engine(string user, string password)
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL",
+				"tcp://localhost:" + m_Env["MINONEX_PROVENGINE_PORT"] + "/MinonexProvEngineService");
+			Minonex.PEConnection.ProvEngineConn conn = new Minonex.PEConnection.ProvEngineConn();
+			conn.SetLoginInfo(user, password, null, true);
+			return conn;
+		}
+
 		void Script(string name)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("bash", Path.Combine(ProgramTests.Root, "scripts", name));
