@@ -10,6 +10,16 @@ namespace Minonex.WVH
 	{
 		public VirtualServiceComponentUserData[] ServiceOptions;
 
+		public UserInfo()
+		{
+		}
+
+		/// <summary>A user holding the given data and no services yet.</summary>
+		public UserInfo(UserData user)
+		{
+			User = user;
+		}
+
 		public UserData User
 		{
 			get { return (UserData) Data; }

@@ -440,7 +440,7 @@ namespace Minonex.ProvEngine.WWP
 
 		public ResellerServiceInfo[] GetResellerCapacity(OUKey oukey, PoolData pool)
 		{
-			OURecord ou = oukey.ID != 0 ? store.FindOU(oukey.ID) : store.FindOU(oukey.Name);
+			OURecord ou = oukey == null ? caller.OU : (oukey.ID != 0 ? store.FindOU(oukey.ID) : store.FindOU(oukey.Name));
 			if (ou == null || !ou.IsWithin(caller.OU) && !caller.OU.IsWithin(ou))
 				throw new DBNoMatchException();
 			if (ou.Type != OURecord.RESELLER)

@@ -7,6 +7,7 @@ namespace Minonex.CP.ispadmin.reseller {
 	using LanmeFen.UI;
 	using LanmeFen.UI.FormTable;
 	using Minonex.CP.common.widgets;
+	using ShortNameRow = Minonex.CP.common.widgets.ShortNameRow;
 
 	//A resellers add/modify form.  Works on 
 	//a hashtable of the required properties.

@@ -7,7 +7,6 @@ namespace Minonex.CP.ispadmin.settings
 	using Minonex.CP.Lib;
 	using Minonex.CP.ispadmin.reseller;
 	using LanmeFen;
-	using LanmeFen.Reporting;
 	using LanmeFen.UI;
 	using LanmeFen.UI.FormTable;
 	using LanmeFen.WVH;

@@ -7,16 +7,12 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using LanmeFen;
 using LanmeFen.UI;
-using LanmeFen.UI.HTML;
 using LanmeFen.UI.FormTable;
-using LanmeFen.UI.ComponentActivation;
-using Minonex.CoreLib.UI.WebControls;
 using Minonex.ResourceManager;
 using Minonex.WVH;
 using Minonex.CP;
 using Minonex.CP.Lib;
 using Minonex.CP.services;
-using Minonex.CP.ispadmin.components;
 
 namespace Minonex.CP.ispadmin.usage
 {

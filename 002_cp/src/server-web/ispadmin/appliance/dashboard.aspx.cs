@@ -8,15 +8,12 @@ using LanmeFen;
 using LanmeFen.UI; 
 using Minonex.CP.ispadmin;
 using Minonex.CP.Lib; 
-using Minonex.WVH.Extensions; 
 using WVH = Minonex.WVH;
-using Minonex.CP.ispadmin.util; 
 using Minonex.CP.ispadmin.admins;
 using Minonex.CP.ispadmin.usage;
 using Minonex.WVH; 
 using LanmeFen.WVH;
 using ProvisionEngine = Minonex.WVH; 
-using Minonex.CP.ispadmin.util.AccountMapping; 
 
 namespace Minonex.CP.ispadmin.appliance 
 {

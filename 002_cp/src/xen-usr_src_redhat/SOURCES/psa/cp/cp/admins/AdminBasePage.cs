@@ -1,8 +1,8 @@
 using System;
 using Minonex.CP.Lib;
 using Minonex.WVH;
-using Minonex.Interfaces.WVH;
 using Minonex.CP.services;
+using LanmeFen.UI;
 
 namespace Minonex.CP.ispadmin
 {

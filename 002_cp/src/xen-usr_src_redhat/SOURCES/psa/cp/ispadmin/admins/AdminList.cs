@@ -3,11 +3,9 @@ using System.Data;
 using System.Web.UI;
 using LanmeFen;
 using LanmeFen.UI;
-using LanmeFen.UI.Flip;
 using LanmeFen.UI.Fliplist;
 using LanmeFen.DataBase;
 using Minonex.WVH;
-using Minonex.Interfaces.WVH;
 using Minonex.CP.Lib;
 
 namespace Minonex.CP.ispadmin.admins

@@ -4,7 +4,6 @@ using System.Web.UI.WebControls;
 using LanmeFen;
 using LanmeFen.UI; 
 using LanmeFen.UI.FormTable;
-using LanmeFen.UI.Flip;
 using LanmeFen.UI.Fliplist;
 using LanmeFen.DataBase;
 using Minonex.WVH;

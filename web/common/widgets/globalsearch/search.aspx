@@ -1,0 +1,3 @@
+<%@ Page language="c#" Inherits="Minonex.CP.common.widgets.globalsearch.search" %>
+<html><head><title></title></head>
+<body><form runat="server"></form></body></html>
