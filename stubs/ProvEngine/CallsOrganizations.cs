@@ -129,24 +129,40 @@ namespace Minonex.ProvEngine.WWP
 		/// <summary>The host's part (CallsServices.cs): destroys a site's services through their plug-ins.</summary>
 		partial void DestroySite(OURecord ou, bool forced);
 
+		/// <summary>
+		/// Takes a new name for an organization; true (and no change) when another
+		/// organization already has it.
+		/// </summary>
+		private bool Rename(OUData stored, OUData data)
+		{
+			if (data.Name == null || String.Compare(data.Name, stored.Name, true) == 0)
+				return false;
+			if (store.FindOU(data.Name) != null)
+				return true;
+			stored.Name = data.Name;
+			stored.OUID.Name = data.Name;
+			return false;
+		}
+
+		/// <summary>The details anyone who may edit an organization may change.</summary>
+		private static void CopyDetails(OUData from, OUData to)
+		{
+			to.DisplayName = from.DisplayName;
+			to.ContactName = from.ContactName;
+			to.ContactEmail = from.ContactEmail;
+			to.ContactPhone = from.ContactPhone;
+			to.CustomField1 = from.CustomField1;
+			to.CustomField2 = from.CustomField2;
+		}
+
 		public void SetSiteData(OUKey site, SiteData data)
 		{
 			RequireAdmin();
 			OURecord ou = caller.OU.Type == OURecord.SITE && caller.OU.Data.OUID.Equals(site) ? caller.OU : Resolve(site, OURecord.SITE);
 			SiteData stored = (SiteData) ou.Data;
-			if (data.Name != null && String.Compare(data.Name, stored.Name, true) != 0)
-			{
-				if (store.FindOU(data.Name) != null)
-					throw new DuplicateShortnameException(data.Name);
-				stored.Name = data.Name;
-				stored.OUID.Name = data.Name;
-			}
-			stored.DisplayName = data.DisplayName;
-			stored.ContactName = data.ContactName;
-			stored.ContactEmail = data.ContactEmail;
-			stored.ContactPhone = data.ContactPhone;
-			stored.CustomField1 = data.CustomField1;
-			stored.CustomField2 = data.CustomField2;
+			if (Rename(stored, data))
+				throw new DuplicateShortnameException(data.Name);
+			CopyDetails(data, stored);
 			if (caller.IsProvider)
 			{
 				stored.EnableServices = data.EnableServices;
@@ -334,19 +350,9 @@ namespace Minonex.ProvEngine.WWP
 			RequireProvider();
 			OURecord ou = ResellerOrOwn(resellerKey);
 			ResellerData stored = (ResellerData) ou.Data;
-			if (data.Name != null && String.Compare(data.Name, stored.Name, true) != 0)
-			{
-				if (store.FindOU(data.Name) != null)
-					throw new DuplicateResellerException(data.Name);
-				stored.Name = data.Name;
-				stored.OUID.Name = data.Name;
-			}
-			stored.DisplayName = data.DisplayName;
-			stored.ContactName = data.ContactName;
-			stored.ContactEmail = data.ContactEmail;
-			stored.ContactPhone = data.ContactPhone;
-			stored.CustomField1 = data.CustomField1;
-			stored.CustomField2 = data.CustomField2;
+			if (Rename(stored, data))
+				throw new DuplicateResellerException(data.Name);
+			CopyDetails(data, stored);
 			if (ou != caller.OU)
 			{
 				stored.EnableServices = data.EnableServices;
