@@ -17,6 +17,8 @@ cp bin/Debug/net48/*.dll "$web/bin/"
 export MINONEX_PROVENGINE_PORT=${MINONEX_PROVENGINE_PORT:-19639}
 export MINONEX_REMOTING_PORT=${MINONEX_REMOTING_PORT:-19638}
 export MINONEX_PROVENGINE_URL=tcp://localhost:$MINONEX_PROVENGINE_PORT/MinonexProvEngineService
+# Mono keeps the Windows registry in files: the seeded installation keys live beside the run files
+export MONO_REGISTRY_PATH=${MONO_REGISTRY_PATH:-$run/registry}
 
 wait_for() {
 	for i in $(seq 1 60); do
