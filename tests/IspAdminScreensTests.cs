@@ -1,0 +1,156 @@
+using System;
+using System.Text.RegularExpressions;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The ISP admin's own screens (/admin/ispadmin): home, About, dashboard, global search, settings and contact
+	// information, signed in behind the licence check.
+	[Collection("Web")]
+	public class IspAdminScreensTests
+	{
+		private WebFixture web;
+
+		public IspAdminScreensTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		Browser Admin()
+		{
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			Assert.Contains("signed in as ispadmin", admin.Text);
+			return admin;
+		}
+
+		static string Form(Browser browser, string field)
+		{
+			Match m = Regex.Match(browser.Page, "name=\"([^\"]*\\$" + field + ")\"");
+			Assert.True(m.Success, field);
+			return m.Groups[1].Value;
+		}
+
+		/// <summary>The name of the form's submit button showing this text.</summary>
+		static string Button(Browser browser, string text)
+		{
+			Match m = Regex.Match(browser.Page, "<input type=\"submit\" name=\"(ctl[^\"]*)\" value=\"" + text + "\"");
+			Assert.True(m.Success, text);
+			return m.Groups[1].Value;
+		}
+
+		void AddSite(string name, string adminName)
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name;
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = adminName;
+			siteAdmin.Password = "pw";
+			web.Engine("admin", "minonex").AddSite(site, siteAdmin);
+		}
+
+		void AddReseller(string name, string adminName)
+		{
+			CreateResellerInfo reseller = new CreateResellerInfo();
+			reseller.Reseller = new ResellerData();
+			reseller.Reseller.Name = name;
+			UserData resellerAdmin = new UserData();
+			resellerAdmin.UserName = adminName;
+			resellerAdmin.Password = "pw";
+			web.Engine("admin", "minonex").AddReseller(reseller, resellerAdmin);
+		}
+
+		[Fact]
+		public void TheHomePageShowsTheMenuGroupsWithTheirPages()
+		{
+			Browser admin = Admin().Get("ispadmin/default.aspx");
+			Assert.Equal(200, admin.Status);
+			foreach (string group in new string[] { "Sites", "Resellers", "Servers and Resources", "Appliance", "Administration", "Reports" })
+				Assert.Contains(" " + group + " ", admin.Text);
+			Assert.Contains("admins/list.aspx", admin.Page);
+			Assert.Contains("appliance/dashboard.aspx", admin.Page);
+			Assert.Contains("settings/overview.aspx", admin.Page);
+		}
+
+		[Fact]
+		public void AboutShowsTheVersionOfTheControlPanel()
+		{
+			Browser admin = Admin().Get("ispadmin/About.aspx");
+			Assert.Equal(200, admin.Status);
+			Assert.Contains("Version: " + typeof(Minonex.CP.ispadmin.About).Assembly.GetName().Version, admin.Text);
+			Assert.Contains("Copyright", admin.Text);
+		}
+
+		static int Figure(Browser browser, string label)
+		{
+			Match m = Regex.Match(browser.Text, label + ": (\\d+)");
+			Assert.True(m.Success, label);
+			return int.Parse(m.Groups[1].Value);
+		}
+
+		[Fact]
+		public void TheDashboardCountsTheSitesTheEngineHolds()
+		{
+			Browser admin = Admin().Get("ispadmin/appliance/dashboard.aspx");
+			int sites = Figure(admin, "Domains");
+			int resellers = Figure(admin, "Customers");
+			AddSite("dash1.isp.test", "isp-dash1");
+			AddSite("dash2.isp.test", "isp-dash2");
+			AddReseller("dashreseller", "isp-dash3");
+			admin.Get("ispadmin/appliance/dashboard.aspx");
+			Assert.Equal(sites + 2, Figure(admin, "Domains"));
+			Assert.Equal(resellers + 1, Figure(admin, "Customers"));
+		}
+
+		[Fact]
+		public void GlobalSearchFindsSitesResellersAndUsersByPartOfTheirNameAndOpensTheOneFound()
+		{
+			AddSite("gsq-alpha.isp.test", "isp-gs1");
+			UserInfo user = new UserInfo();
+			user.User = new UserData();
+			user.User.UserName = "gsq-user";
+			user.User.Password = "pw";
+			web.Engine("isp-gs1", "pw").AddUser(user);
+			AddSite("gsq-beta.isp.test", "isp-gs2");
+			AddReseller("gsqreseller", "isp-gs3");
+			Browser admin = Admin().Get("common/widgets/globalsearch/search.aspx?SearchValue=gsq");
+			Assert.Equal(200, admin.Status);
+			Assert.Contains("gsq-alpha.isp.test", admin.Text);
+			Assert.Contains("gsq-beta.isp.test", admin.Text);
+			Assert.Contains("gsqreseller", admin.Text);
+			Assert.Contains("gsq-user User", admin.Text);
+			Assert.DoesNotContain("dash1.isp.test", admin.Text);
+
+			admin.Get("common/widgets/globalsearch/search.aspx?SearchValue=q-bet");
+			Assert.Equal(302, admin.Status);
+			Assert.Contains("sites/overview.aspx?siteName=gsq-beta.isp.test", admin.Location);
+			admin.Get("common/widgets/globalsearch/search.aspx?SearchValue=qresel");
+			Assert.Contains("reseller/overview.aspx?resellerName=gsqreseller", admin.Location);
+		}
+
+		[Fact]
+		public void TheSettingsAreEditedAndReadBack()
+		{
+			Browser admin = Admin().Get("ispadmin/settings/edit.aspx");
+			admin.Post("ispadmin/settings/edit.aspx", Form(admin, "billing1"), "https://billing.isp.test/a", Form(admin, "billing2"), "https://billing.isp.test/b",
+				Form(admin, "appxchange"), "", Form(admin, "registration"), "https://reg.isp.test", Button(admin, "Save"), "Save");
+			Assert.EndsWith("overview.aspx", admin.Location);
+			Assert.Equal("https://billing.isp.test/b", web.Engine("admin", "minonex").GetGlobalConfig("Settings", "None")["billing2"]);
+			Assert.Contains("https://reg.isp.test", admin.Get("ispadmin/settings/overview.aspx").Text);
+		}
+
+		[Fact]
+		public void TheContactInformationIsEditedAndReadBack()
+		{
+			Browser admin = Admin().Get("ispadmin/settings/contact_info_edit.aspx");
+			admin.Post("ispadmin/settings/contact_info_edit.aspx", Form(admin, "contactname"), "Ivy Contact", Form(admin, "email"), "ivy@isp.test",
+				Form(admin, "phone"), "555-0199", Button(admin, "Save"), "Save");
+			Assert.Equal(302, admin.Status);
+			Assert.Equal("ivy@isp.test", web.Engine("admin", "minonex").GetResellerInfo(null).Reseller.ContactEmail);
+			Browser overview = admin.Get("ispadmin/settings/contact_info_overview.aspx");
+			Assert.Contains("Ivy Contact", overview.Text);
+			Assert.Contains("555-0199", overview.Text);
+		}
+	}
+}
