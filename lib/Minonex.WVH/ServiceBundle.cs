@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Minonex.WVH
 {
@@ -10,6 +12,20 @@ namespace Minonex.WVH
 	{
 		public Data Data;
 		public ComponentBundle[] ServiceList;
+
+		/// <summary>
+		/// A deep copy (row and services), so that changes to one leave the other as it was.
+		/// </summary>
+		public object Clone()
+		{
+			BinaryFormatter formatter = new BinaryFormatter();
+			using (MemoryStream stream = new MemoryStream())
+			{
+				formatter.Serialize(stream, this);
+				stream.Position = 0;
+				return formatter.Deserialize(stream);
+			}
+		}
 
 		/// <summary>
 		/// The list as an array of the element type the caller asks for.

@@ -11,13 +11,8 @@ using Minonex.WVH;
 using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
-using LanmeFen.UI.FormTable.Controls;
-using LanmeFen.UI.Validators;
 
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.ControlPanel;
-using Minonex.CP.Lib.ControlPanel.HTML;
-using Minonex.CP.Lib.ControlPanel.Controls;
 
 
 namespace Minonex.CP.ispadmin.sites

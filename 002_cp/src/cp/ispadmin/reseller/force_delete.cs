@@ -51,7 +51,7 @@ namespace Minonex.CP.ispadmin.reseller
 			}
 		}
 
-		private LanmeFen.UI.Table CreateMessage(string sitename)
+		private LanmeFen.UI.HtmlStringTable CreateMessage(string sitename)
 		{
 			string encodedName = System.Web.HttpUtility.HtmlEncode( sitename );
 			string msg = "";
@@ -68,7 +68,7 @@ namespace Minonex.CP.ispadmin.reseller
 			msg += _("MSGID_395");
 			msg += "</b>";
 			msg += _("MSGID_2C38B109");
-			LanmeFen.UI.Table table = new LanmeFen.UI.Table();
+			LanmeFen.UI.HtmlStringTable table = new LanmeFen.UI.HtmlStringTable();
 			table.body_cell_class = "class=error";
 			table.Title = _("MSGID_737");
 			table.AddRow ( msg );

@@ -4,15 +4,10 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Minonex;
-using Minonex.HTTP;
-using Minonex.WLM;
 using Minonex.WVH;
 using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.ControlPanel;
-using Minonex.CP.Lib.ControlPanel.HTML;
-using Minonex.CP.Lib.ControlPanel.Controls;
 
 
 namespace Minonex.CP.ispadmin.sites

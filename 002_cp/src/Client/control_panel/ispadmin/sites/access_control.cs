@@ -9,9 +9,6 @@ using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.ControlPanel;
-using Minonex.CP.Lib.ControlPanel.HTML;
-using Minonex.CP.Lib.ControlPanel.Controls;
 
 namespace Minonex.CP.ispadmin.sites
 {
