@@ -46,7 +46,8 @@ namespace Minonex.ProvEngine.WWP
 				if (ou.Config.ContainsKey(key))
 					return (EDictionary) ou.Config[key];
 			}
-			return (EDictionary) store.GlobalConfig[key];
+			EDictionary global = (EDictionary) store.GlobalConfig[key];
+			return global != null ? global : new EDictionary();
 		}
 
 		public void SetOUConfig(string name, string category, EDictionary data)

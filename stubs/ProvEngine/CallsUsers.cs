@@ -119,7 +119,7 @@ namespace Minonex.ProvEngine.WWP
 
 		public void SetUserData(UserData userData, string oldpassword)
 		{
-			UserRecord user = ResolveUser(userData.UserID);
+			UserRecord user = ResolveUser(userData.UserID != null ? userData.UserID : new UserKey(userData.UserName));
 			ChangePassword(user, oldpassword, userData.Password);
 			CopyDetails(userData, user.Data);
 			if (caller.AsUser == null)

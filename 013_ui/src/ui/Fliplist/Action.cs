@@ -51,6 +51,12 @@ namespace LanmeFen.UI.Fliplist
 		{
 		}
 
+        /// <summary>The predefined overview action.</summary>
+        public static Action View
+        {
+            get { return new Action( ActionType.View ); }
+        }
+
         public Action( ActionType actionType, bool validatable)
             : this(actionType)
         {

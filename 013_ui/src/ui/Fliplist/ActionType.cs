@@ -30,7 +30,7 @@ namespace LanmeFen.UI.Fliplist
 		FLIP_STATUS = 103,
 		Link = 104,
 		Modify = Edit,
-		OTHER = 105,
+		OTHER = Custom,
 		Other = OTHER,
 		PREVIEW = 106,
 		REMOVE = Remove,

@@ -80,6 +80,16 @@ namespace Minonex.CP.siteadmin.admins
         }
     }
 
+	public override void RenderForm()
+	{
+		Html html = new Html();
+		m_password_form = new PasswordForm();
+		m_password_form.Command += new System.Web.UI.WebControls.CommandEventHandler(Action_Handler);
+		HelpId = "change_password";
+		html += m_password_form;
+		SetHtml(html);
+	}
+
 	#region Web Form Designer generated code
 	override protected void OnInit(EventArgs e)
 	{

@@ -14,6 +14,16 @@ namespace Minonex.CP.siteadmin.users
 
 		#endregion
 
+		protected override void RenderCanvas()
+		{
+			Html canvas = new Html();
+			_form = new PasswordForm();
+			_form.Command += new System.Web.UI.WebControls.CommandEventHandler(Action_Handler);
+			HelpId = "change_password";
+			canvas += _form;
+			SetHtml(canvas);
+		}
+
 		protected override void InitializePageData()
 		{
 			_form.LoadForm( UserInfo.User.FullName, UserInfo.User.UserName);

@@ -131,18 +131,71 @@ namespace Minonex.CP.siteadmin.users
 		}
 	} // end of UserFlipList
 
-	internal class UsersListData : DBDataSource
+	internal class UsersListData : LanmeFen.DBDataSource
 	{
+		protected override System.Data.DataView GetData(LanmeFen.DataBase.SearchObject search)
+		{
+			UserInfoList users = null;
+			try
+			{
+				users = ConnectionManager.CurrentProvEngine().GetUserInfoList(search, true);
+				itemCount = users.totalcount;
+			}
+			catch (Exception exc)
+			{
+				SetErrorMessage(_("MSGID_1097"), exc);
+				users = new UserInfoList();
+				users.users = new UserInfo[0];
+				users.totalcount = 0;
+			}
+			System.Data.DataTable dt = new System.Data.DataTable("Fliplist Data Table");
+			dt.Columns.Add(new System.Data.DataColumn("status", typeof(bool)));
+			dt.Columns.Add(new System.Data.DataColumn("userid", typeof(int)));
+			dt.Columns.Add(new System.Data.DataColumn("username", typeof(string)));
+			dt.Columns.Add(new System.Data.DataColumn("FullName", typeof(string)));
+			dt.Columns.Add(new System.Data.DataColumn("orgadmin", typeof(bool)));
+			dt.Columns.Add(new System.Data.DataColumn("servicesicons", typeof(string)));
+			dt.Columns.Add(new System.Data.DataColumn("hasservice", typeof(bool)));
+			dt.Columns.Add(new System.Data.DataColumn("user_actions", typeof(bool)));
+			foreach (UserInfo u in users.users)
+			{
+				UserData v = u.User;
+				System.Data.DataRow row = dt.NewRow();
+				row["status"] = v.Enabled;
+				row["userid"] = v.UserID.ID;
+				row["username"] = v.UserName;
+				row["FullName"] = v.FullName == null ? "" : v.FullName;
+				row["orgadmin"] = v.IsAdmin;
+				MinonexIconsList iconList = new MinonexIconsList();
+				foreach (VirtualServiceUserInfo serInfo in u.Services)
+				{
+					VirtualServiceUserData data = serInfo.User;
+					Minonex.WVH.ServiceFrontendPlugin.IVirtualService vsvc =
+						ServiceManager.GetVirtualService(new ServiceComponentID(data.ServiceName, data.ServiceVersion));
+					if (vsvc != null && vsvc.IconURL != null)
+					{
+						iconList += new MinonexIcon(vsvc.IconURL,
+							HtmlUtil.Encode(string.Format("{0} {1}", _(data.ServiceDisplayName), data.ServiceVersion)));
+					}
+				}
+				row["servicesicons"] = iconList;
+				row["hasservice"] = u.Services != null && u.Services.Length > 0;
+				row["user_actions"] = hasUserActions(u);
+				dt.Rows.Add(row);
+			}
+			return dt.DefaultView;
+		}
+
 		private bool hasUserActions(UserInfo userInfo)
 		{
 			Boolean retVal = false;
 			foreach (VirtualServiceComponentUserData vsdata in userInfo.ServiceOptions)
 			{
-				ServiceFrontendPlugin.IVirtualServiceComponentUser vsc = ServiceManager.GetVirtualServiceComponentUser(vsdata);
+				Minonex.WVH.ServiceFrontendPlugin.IVirtualServiceComponentUser vsc = ServiceManager.GetVirtualServiceComponentUser(vsdata);
 				if (vsc != null)
 				{
 					vsc.VirtualServiceComponentData = Globals.GetSiteVSCData(vsdata.VirtualServiceComponentID.ID);
-					ServiceFrontendPlugin.ShortcutLink[] actionLinks = vsc.ParentActionURLs;
+					Minonex.WVH.ServiceFrontendPlugin.ShortcutLink[] actionLinks = vsc.ParentActionURLs;
 					if (actionLinks != null)
 					{
 						retVal = true;

@@ -8,9 +8,6 @@ using LanmeFen.DataBase;
 using LanmeFen.UI;
 using Minonex.CP.email_templates;
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.UI;
-using Minonex.CP.Lib.Serialize;
-using Minonex.CP.Lib.Serialize.Xslt;
 
 #endregion
 

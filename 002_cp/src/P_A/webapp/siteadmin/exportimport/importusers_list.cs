@@ -8,7 +8,6 @@ using LanmeFen.UI.Fliplist;
 using Minonex.CP.Lib;
 using Minonex.CP.Lib.Pages;
 using Minonex.CP;
-using Minonex.CP.Lib.WebUtil;
 using System.Web.UI.WebControls;
 using LanmeFen.DataBase;
 

@@ -14,7 +14,7 @@ using Minonex.CP.Lib;
 using Minonex.CP.Lib.Pages;
 using Minonex.CP;
 using Minonex.CP.services;
-using Minonex.CP.Lib.WebUtil;
+using Action = LanmeFen.UI.Fliplist.Action;
 
 
 namespace Minonex.CP.siteadmin.services
@@ -129,7 +129,7 @@ namespace Minonex.CP.siteadmin.services
 			{
 				DataRow row = tbl.NewRow ();
 				row["ServiceName"] = _(svcInfo.VirtualService.ServiceDisplayName);
-				row["ServiceVersion"] = svcInfo.VirtualService.ServiceDisplayVersion;
+				row["ServiceVersion"] = svcInfo.VirtualService.ServiceVersion;
 				row["ServiceID"] = svcInfo.VirtualService.ServiceID.ID;
 				row["status"] = svcInfo.VirtualService.CurrentStatus;
 

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
-using LanmeFen.UI.FormTable.Controls;
 using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.WVH.ServiceFrontendPlugin;
@@ -348,7 +347,7 @@ namespace Minonex.CP.common
 					}
 					
 					thisrow.CssClass = cssClass;
-					thisrow.ComponentID = svccomp.ComponentID;
+					thisrow.ComponentID = svccomp.ServiceComponentID;
 					
 					if ( thisrow.SelectionBox != null )
 					{

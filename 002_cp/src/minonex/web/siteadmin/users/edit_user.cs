@@ -3,10 +3,8 @@ namespace Minonex.CP.siteadmin.users
     using System;
     using LanmeFen.UI;
     using Minonex.WVH;
-    using Minonex.WVH.SSEConfigurator;
     using Minonex.CP.Lib;
 	using Minonex.CP.common;
-    using Minonex.UI;
 
 	public class edit_user : UserPage
 	{

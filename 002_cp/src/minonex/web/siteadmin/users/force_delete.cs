@@ -3,7 +3,6 @@ namespace Minonex.CP.siteadmin.users
     using System;
     using System.Web.UI.WebControls;
     using LanmeFen.UI;
-    using Minonex.UI;
 
     public class force_delete : UserPage
     {
@@ -38,7 +37,7 @@ namespace Minonex.CP.siteadmin.users
             }
         }
 
-        private LanmeFen.UI.Table CreateMessage(string username)
+        private LanmeFen.UI.HtmlStringTable CreateMessage(string username)
         {
             string errorMessage = "Unable to remove user <b>'"+username+"'</b>" +
             				" as some of its services were not accessible. <br><br>" +
@@ -46,7 +45,7 @@ namespace Minonex.CP.siteadmin.users
             				"'</b>. Inaccessible services will have to be removed separately." +
             				"<br><br> Click <b>Cancel</b> if you don't want to proceed with the removal.";
             
-            LanmeFen.UI.Table table = new LanmeFen.UI.Table();
+            LanmeFen.UI.HtmlStringTable table = new LanmeFen.UI.HtmlStringTable();
             table.body_cell_class =  "class=error";
             table.Title = _("MSGID_737");
             table.AddRow(errorMessage);

@@ -14,10 +14,6 @@ using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.CP;
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.UI;
-using Minonex.CP.Lib.Serialize;
-using Minonex.CP.Lib.Serialize.Xslt;
-using Minonex.CP.UsageHistory;
 using Minonex.CP.services;
 
 #endregion
