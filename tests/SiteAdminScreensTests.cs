@@ -64,7 +64,7 @@ namespace Minonex.Tests
 			Assert.Contains("Contact sa2", admin.Get("siteadmin/summary/config.aspx").Text);
 			admin.Get("siteadmin/summary/edit.aspx");
 			admin.Post("siteadmin/summary/edit.aspx", Form(admin, "contactname"), "New Contact", Form(admin, "email"), "contact@sa2.site.test",
-				Form(admin, "phone"), "555-0102", Form(admin, "alerts"), "alerts@sa2.site.test", Form(admin, "ctl13"), "Save");
+				Form(admin, "phone"), "555-0102", Form(admin, "alerts"), "alerts@sa2.site.test", admin.Button("Save"), "Save");
 			Assert.EndsWith("config.aspx", admin.Location);
 			SiteData site = web.Engine("adm-sa2", "pw").GetSiteInfo(new OUKey("sa2.site.test")).Site;
 			Assert.Equal("New Contact", site.ContactName);
@@ -81,7 +81,7 @@ namespace Minonex.Tests
 			Browser admin = Admin("sa3");
 			admin.Get("siteadmin/admins/change_own_password.aspx");
 			string page = admin.Page;
-			string save = Form(admin, "ctl15");
+			string save = admin.Button("Save");
 			admin.Post("siteadmin/admins/change_own_password.aspx", Form(admin, "oldpassword"), "wrong", Form(admin, "password"), "new-pw", Form(admin, "confirm"), "new-pw", save, "Save");
 			Assert.Null(admin.Location);
 			Assert.Contains("signed in as siteadmin", new Browser(web.Base).Get("login/testlogin.aspx?user=adm-sa3&password=pw").Text);
@@ -131,7 +131,7 @@ namespace Minonex.Tests
 			string url = "siteadmin/users/edit_user.aspx?userid=" + UserId("adm-sa5", "sa5-ann");
 			admin.Get(url);
 			admin.Post(url, Form(admin, "firstname"), "Ann", Form(admin, "lastname"), "Lee", Form(admin, "enabled"), "on",
-				Form(admin, "email"), "ann@sa5.site.test", Form(admin, "phone"), "555-0105", Form(admin, "ctl35"), "Save");
+				Form(admin, "email"), "ann@sa5.site.test", Form(admin, "phone"), "555-0105", admin.Button("Save"), "Save");
 			Assert.EndsWith("overview.aspx", admin.Location);
 			UserData user = web.Engine("adm-sa5", "pw").GetUserInfo(new UserKey("sa5-ann")).User;
 			Assert.Equal("555-0105", user.Phone);
@@ -145,7 +145,7 @@ namespace Minonex.Tests
 			AddUser("adm-sa6", "sa6-ann");
 			string url = "siteadmin/users/change_password.aspx?userid=" + UserId("adm-sa6", "sa6-ann");
 			admin.Get(url);
-			admin.Post(url, Form(admin, "password"), "new-pw", Form(admin, "confirm"), "new-pw", Form(admin, "ctl15"), "Save");
+			admin.Post(url, Form(admin, "password"), "new-pw", Form(admin, "confirm"), "new-pw", admin.Button("Save"), "Save");
 			Assert.EndsWith("list.aspx", admin.Location);
 			Assert.Contains("signed in as useradmin", new Browser(web.Base).Get("login/testlogin.aspx?user=sa6-ann&password=new-pw").Text);
 		}
@@ -228,10 +228,10 @@ namespace Minonex.Tests
 			AddUser("adm-sa13", "sa13-bob");
 			admin.Get("siteadmin/exportimport/settings.aspx");
 			admin.Post("siteadmin/exportimport/settings.aspx", Form(admin, "Location"), "/tmp/sa13-export", Form(admin, "Description"), "nightly",
-				Form(admin, "BackupType"), "ConfigOnly", Form(admin, "ctl07"), "Save");
+				Form(admin, "BackupType"), "ConfigOnly", admin.Button("Save"), "Save");
 			Assert.EndsWith("exportuserlist.aspx", admin.Location);
 			admin.Get("siteadmin/exportimport/exportuserlist.aspx");
-			admin.Post("siteadmin/exportimport/exportuserlist.aspx", Form(admin, "CheckBox_selectSites_0"), "on", "ctl38", "Export");
+			admin.Post("siteadmin/exportimport/exportuserlist.aspx", Form(admin, "CheckBox_selectSites_0"), "on", admin.Button("Export"), "Export");
 			Assert.Contains("logs/async_status.aspx", admin.Location);
 			ExportList exports = web.Engine("adm-sa13", "pw").GetExportList(new LanmeFen.DataBase.SearchObject());
 			Assert.Equal(1, exports.totalCount);

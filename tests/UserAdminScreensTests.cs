@@ -57,7 +57,7 @@ namespace Minonex.Tests
 			Assert.Contains("ua1@site.test", user.Get("useradmin/summary/overview.aspx").Page);
 
 			user.Get("useradmin/summary/edit.aspx");
-			user.Post("useradmin/summary/edit.aspx", Form(user, "phone"), "555-0100", Form(user, "email"), "new@site.test", Form(user, "country"), "us", Form(user, "ctl35"), "Save");
+			user.Post("useradmin/summary/edit.aspx", Form(user, "phone"), "555-0100", Form(user, "email"), "new@site.test", Form(user, "country"), "us", user.Button("Save"), "Save");
 			Assert.EndsWith("overview.aspx", user.Location);
 			Assert.Equal("555-0100", web.Engine("adm-ua1", "pw").GetUserInfo(new UserKey("ua1")).User.Phone);
 			Assert.Contains("new@site.test", user.Get("useradmin/summary/overview.aspx").Page);
@@ -69,7 +69,7 @@ namespace Minonex.Tests
 			Browser user = User("ua2");
 			user.Get("useradmin/summary/change_password.aspx");
 			string page = user.Page;
-			string save = Form(user, "ctl15");
+			string save = user.Button("Save");
 
 			user.Post("useradmin/summary/change_password.aspx", Form(user, "oldpassword"), "wrong", Form(user, "password"), "new-pw", Form(user, "confirm"), "new-pw", save, "Save");
 			Assert.Contains("The old password is incorrect", user.Text);

@@ -171,6 +171,14 @@ namespace Minonex.Tests
 			return this;
 		}
 
+		/// <summary>The name of the page's submit button with this label.</summary>
+		public string Button(string label)
+		{
+			Match m = Regex.Match(Page, "<input type=\"submit\" name=\"([^\"]*)\" value=\"" + label + "\"");
+			Assert.True(m.Success, label);
+			return m.Groups[1].Value;
+		}
+
 		/// <summary>The page's text without its markup.</summary>
 		public string Text
 		{
