@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.common.BannerPage" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.common.BannerPage" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

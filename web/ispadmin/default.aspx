@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.ispadmin.HomePage" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.ispadmin.HomePage" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

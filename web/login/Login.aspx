@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.login.LoginPage" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.login.LoginPage" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.useradmin.x" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.useradmin.x" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.common.widgets.PieChartPage" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.common.widgets.PieChartPage" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

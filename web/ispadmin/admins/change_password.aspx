@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.ispadmin.admins.change_password" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.ispadmin.admins.change_password" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

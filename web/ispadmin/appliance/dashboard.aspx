@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.ispadmin.appliance.DashboardPage" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.ispadmin.appliance.DashboardPage" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

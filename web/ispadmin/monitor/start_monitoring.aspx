@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.ispadmin.monitor.start_monitoring" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.ispadmin.monitor.start_monitoring" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.ispadmin.reseller.access_control" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.ispadmin.reseller.access_control" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.ispadmin.settings.edit_contact_info" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.ispadmin.settings.edit_contact_info" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

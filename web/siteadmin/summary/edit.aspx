@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.siteadmin.edit" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.siteadmin.edit" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.siteadmin.users.force_delete" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.siteadmin.users.force_delete" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.useradmin.summary.overview" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.useradmin.summary.overview" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.CP.common.widgets.globalsearch.search" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.common.widgets.globalsearch.search" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.Services.DNS.msdns_add_reverse_zone" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.Services.DNS.msdns_add_reverse_zone" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

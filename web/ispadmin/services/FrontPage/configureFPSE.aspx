@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.Services.FrontPage.FrontPageISPConfigure" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.Services.FrontPage.FrontPageISPConfigure" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.Services.FileManager.SetDefaultPermission" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.Services.FileManager.SetDefaultPermission" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.Services.FileManager.ViewFileFolder" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.Services.FileManager.ViewFileFolder" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.Services.WebHosting.WebHostingDetails" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.Services.WebHosting.WebHostingDetails" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

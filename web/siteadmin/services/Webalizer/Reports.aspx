@@ -1,3 +1,3 @@
-<%@ Page language="c#" Inherits="Minonex.Services.Webalizer.ViewWebalizerReport" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.Services.Webalizer.ViewWebalizerReport" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>
