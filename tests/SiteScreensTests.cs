@@ -151,7 +151,7 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
-		public void DivingIntoASiteWorksAsItsAdministrator()
+		public void DivingIntoASiteWorksAsItsAdministratorAndLeavingComesBack()
 		{
 			AddSite("sv1.test");
 			Browser isp = Search(Isp(), "sv1");
@@ -162,6 +162,13 @@ namespace Minonex.Tests
 			isp.Post("ispadmin/sites/list.aspx", "__EVENTTARGET", dive.Groups[1].Value, "__EVENTARGUMENT", "diveIn");
 			Assert.EndsWith("/admin/siteadmin", isp.Location);
 			Assert.Contains("Logged in as adm-sv1.test Administered by admin", isp.Get("siteadmin/shortcuts.aspx").Text);
+
+			// leaving the site comes back to the ISP admin's own login
+			Assert.Equal(302, isp.Get("login/Logout.aspx").Status);
+			Assert.DoesNotContain("login/Login.aspx", isp.Location);
+			string home = isp.Get("ispadmin/default.aspx").Text;
+			Assert.Contains("Logged in as admin", home);
+			Assert.DoesNotContain("Administered by", home);
 		}
 	}
 }
