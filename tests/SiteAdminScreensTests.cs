@@ -18,28 +18,12 @@ namespace Minonex.Tests
 		/// <summary>A site made through the engine, its admin's browser signed in.</summary>
 		Browser Admin(string name)
 		{
-			IProvEngineConn isp = web.Engine("admin", "minonex");
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = name + ".site.test";
-			site.Site.ContactName = "Contact " + name;
-			site.Site.ContactEmail = "contact@" + name + ".site.test";
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-" + name;
-			siteAdmin.Password = "pw";
-			siteAdmin.Enabled = true;
-			isp.AddSite(site, siteAdmin);
+			web.AddSite(name);
 			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-" + name + "&password=pw");
 			Assert.Contains("signed in as siteadmin", browser.Text);
 			return browser;
 		}
 
-		static string Form(Browser browser, string field)
-		{
-			System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(browser.Page, "name=\"([^\"]*\\$" + field + ")\"");
-			Assert.True(m.Success, field);
-			return m.Groups[1].Value;
-		}
 
 		[Fact]
 		public void TheRouterSendsASiteAdminToItsHomeWithShortcutsAndPortal()
@@ -63,8 +47,8 @@ namespace Minonex.Tests
 			Browser admin = Admin("sa2");
 			Assert.Contains("Contact sa2", admin.Get("siteadmin/summary/config.aspx").Text);
 			admin.Get("siteadmin/summary/edit.aspx");
-			admin.Post("siteadmin/summary/edit.aspx", Form(admin, "contactname"), "New Contact", Form(admin, "email"), "contact@sa2.site.test",
-				Form(admin, "phone"), "555-0102", Form(admin, "alerts"), "alerts@sa2.site.test", admin.Button("Save"), "Save");
+			admin.Post("siteadmin/summary/edit.aspx", admin.Field("contactname"), "New Contact", admin.Field("email"), "contact@sa2.site.test",
+				admin.Field("phone"), "555-0102", admin.Field("alerts"), "alerts@sa2.site.test", admin.Button("Save"), "Save");
 			Assert.EndsWith("config.aspx", admin.Location);
 			SiteData site = web.Engine("adm-sa2", "pw").GetSiteInfo(new OUKey("sa2.site.test")).Site;
 			Assert.Equal("New Contact", site.ContactName);
@@ -82,12 +66,12 @@ namespace Minonex.Tests
 			admin.Get("siteadmin/admins/change_own_password.aspx");
 			string page = admin.Page;
 			string save = admin.Button("Save");
-			admin.Post("siteadmin/admins/change_own_password.aspx", Form(admin, "oldpassword"), "wrong", Form(admin, "password"), "new-pw", Form(admin, "confirm"), "new-pw", save, "Save");
+			admin.Post("siteadmin/admins/change_own_password.aspx", admin.Field("oldpassword"), "wrong", admin.Field("password"), "new-pw", admin.Field("confirm"), "new-pw", save, "Save");
 			Assert.Null(admin.Location);
 			Assert.Contains("signed in as siteadmin", new Browser(web.Base).Get("login/testlogin.aspx?user=adm-sa3&password=pw").Text);
 
 			admin.Page = page;
-			admin.Post("siteadmin/admins/change_own_password.aspx", Form(admin, "oldpassword"), "pw", Form(admin, "password"), "new-pw", Form(admin, "confirm"), "new-pw", save, "Save");
+			admin.Post("siteadmin/admins/change_own_password.aspx", admin.Field("oldpassword"), "pw", admin.Field("password"), "new-pw", admin.Field("confirm"), "new-pw", save, "Save");
 			Assert.NotNull(admin.Location);
 			Assert.Contains("signed in as siteadmin", new Browser(web.Base).Get("login/testlogin.aspx?user=adm-sa3&password=new-pw").Text);
 		}
@@ -130,8 +114,8 @@ namespace Minonex.Tests
 			AddUser("adm-sa5", "sa5-ann");
 			string url = "siteadmin/users/edit_user.aspx?userid=" + UserId("adm-sa5", "sa5-ann");
 			admin.Get(url);
-			admin.Post(url, Form(admin, "firstname"), "Ann", Form(admin, "lastname"), "Lee", Form(admin, "enabled"), "on",
-				Form(admin, "email"), "ann@sa5.site.test", Form(admin, "phone"), "555-0105", admin.Button("Save"), "Save");
+			admin.Post(url, admin.Field("firstname"), "Ann", admin.Field("lastname"), "Lee", admin.Field("enabled"), "on",
+				admin.Field("email"), "ann@sa5.site.test", admin.Field("phone"), "555-0105", admin.Button("Save"), "Save");
 			Assert.EndsWith("overview.aspx", admin.Location);
 			UserData user = web.Engine("adm-sa5", "pw").GetUserInfo(new UserKey("sa5-ann")).User;
 			Assert.Equal("555-0105", user.Phone);
@@ -145,7 +129,7 @@ namespace Minonex.Tests
 			AddUser("adm-sa6", "sa6-ann");
 			string url = "siteadmin/users/change_password.aspx?userid=" + UserId("adm-sa6", "sa6-ann");
 			admin.Get(url);
-			admin.Post(url, Form(admin, "password"), "new-pw", Form(admin, "confirm"), "new-pw", admin.Button("Save"), "Save");
+			admin.Post(url, admin.Field("password"), "new-pw", admin.Field("confirm"), "new-pw", admin.Button("Save"), "Save");
 			Assert.EndsWith("list.aspx", admin.Location);
 			Assert.Contains("signed in as useradmin", new Browser(web.Base).Get("login/testlogin.aspx?user=sa6-ann&password=new-pw").Text);
 		}
@@ -158,7 +142,7 @@ namespace Minonex.Tests
 			AddUser("adm-sa7", "sa7-bob");
 			string url = "siteadmin/users/removemsg.aspx?userid=" + UserId("adm-sa7", "sa7-ann");
 			admin.Get(url);
-			admin.Post(url, Form(admin, "yes"), "Yes");
+			admin.Post(url, admin.Field("yes"), "Yes");
 			Assert.EndsWith("list.aspx", admin.Location);
 			string list = admin.Get("siteadmin/users/list.aspx").Text;
 			Assert.DoesNotContain("sa7-ann", list);
@@ -227,11 +211,11 @@ namespace Minonex.Tests
 			AddUser("adm-sa13", "sa13-ann");
 			AddUser("adm-sa13", "sa13-bob");
 			admin.Get("siteadmin/exportimport/settings.aspx");
-			admin.Post("siteadmin/exportimport/settings.aspx", Form(admin, "Location"), "/tmp/sa13-export", Form(admin, "Description"), "nightly",
-				Form(admin, "BackupType"), "ConfigOnly", admin.Button("Save"), "Save");
+			admin.Post("siteadmin/exportimport/settings.aspx", admin.Field("Location"), "/tmp/sa13-export", admin.Field("Description"), "nightly",
+				admin.Field("BackupType"), "ConfigOnly", admin.Button("Save"), "Save");
 			Assert.EndsWith("exportuserlist.aspx", admin.Location);
 			admin.Get("siteadmin/exportimport/exportuserlist.aspx");
-			admin.Post("siteadmin/exportimport/exportuserlist.aspx", Form(admin, "CheckBox_selectSites_0"), "on", admin.Button("Export"), "Export");
+			admin.Post("siteadmin/exportimport/exportuserlist.aspx", admin.Field("CheckBox_selectSites_0"), "on", admin.Button("Export"), "Export");
 			Assert.Contains("logs/async_status.aspx", admin.Location);
 			ExportList exports = web.Engine("adm-sa13", "pw").GetExportList(new LanmeFen.DataBase.SearchObject());
 			Assert.Equal(1, exports.totalCount);

@@ -18,14 +18,7 @@ namespace Minonex.Tests
 		/// <summary>A site with one user, made through the engine; the user's browser signed in.</summary>
 		Browser User(string name)
 		{
-			IProvEngineConn admin = web.Engine("admin", "minonex");
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = name + ".site.test";
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-" + name;
-			siteAdmin.Password = "pw";
-			admin.AddSite(site, siteAdmin);
+			web.AddSite(name);
 			IProvEngineConn asSite = web.Engine("adm-" + name, "pw");
 			UserInfo user = new UserInfo();
 			user.User = new UserData();
@@ -40,12 +33,6 @@ namespace Minonex.Tests
 			return browser;
 		}
 
-		static string Form(Browser browser, string field)
-		{
-			System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(browser.Page, "name=\"([^\"]*\\$" + field + ")\"");
-			Assert.True(m.Success, field);
-			return m.Groups[1].Value;
-		}
 
 		[Fact]
 		public void TheRouterSendsAUserToItsAccountWhichItCanViewAndEdit()
@@ -57,7 +44,7 @@ namespace Minonex.Tests
 			Assert.Contains("ua1@site.test", user.Get("useradmin/summary/overview.aspx").Page);
 
 			user.Get("useradmin/summary/edit.aspx");
-			user.Post("useradmin/summary/edit.aspx", Form(user, "phone"), "555-0100", Form(user, "email"), "new@site.test", Form(user, "country"), "us", user.Button("Save"), "Save");
+			user.Post("useradmin/summary/edit.aspx", user.Field("phone"), "555-0100", user.Field("email"), "new@site.test", user.Field("country"), "us", user.Button("Save"), "Save");
 			Assert.EndsWith("overview.aspx", user.Location);
 			Assert.Equal("555-0100", web.Engine("adm-ua1", "pw").GetUserInfo(new UserKey("ua1")).User.Phone);
 			Assert.Contains("new@site.test", user.Get("useradmin/summary/overview.aspx").Page);
@@ -71,15 +58,15 @@ namespace Minonex.Tests
 			string page = user.Page;
 			string save = user.Button("Save");
 
-			user.Post("useradmin/summary/change_password.aspx", Form(user, "oldpassword"), "wrong", Form(user, "password"), "new-pw", Form(user, "confirm"), "new-pw", save, "Save");
+			user.Post("useradmin/summary/change_password.aspx", user.Field("oldpassword"), "wrong", user.Field("password"), "new-pw", user.Field("confirm"), "new-pw", save, "Save");
 			Assert.Contains("The old password is incorrect", user.Text);
 
 			user.Page = page;
-			user.Post("useradmin/summary/change_password.aspx", Form(user, "oldpassword"), "old-pw", Form(user, "password"), "new-pw", Form(user, "confirm"), "other", save, "Save");
+			user.Post("useradmin/summary/change_password.aspx", user.Field("oldpassword"), "old-pw", user.Field("password"), "new-pw", user.Field("confirm"), "other", save, "Save");
 			Assert.Contains("The passwords do not match", user.Text);
 
 			user.Page = page;
-			user.Post("useradmin/summary/change_password.aspx", Form(user, "oldpassword"), "old-pw", Form(user, "password"), "new-pw", Form(user, "confirm"), "new-pw", save, "Save");
+			user.Post("useradmin/summary/change_password.aspx", user.Field("oldpassword"), "old-pw", user.Field("password"), "new-pw", user.Field("confirm"), "new-pw", save, "Save");
 			Assert.EndsWith("default.aspx", user.Location);
 
 			Browser again = new Browser(web.Base).Get("login/Login.aspx");

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
+using Minonex.WVH;
 using Xunit;
 
 namespace Minonex.Tests
@@ -52,6 +53,24 @@ namespace Minonex.Tests
 			m_Env["MINONEX_NO_BUILD"] = "1";
 			Script("start.sh");
 			Base = "http://127.0.0.1:" + http + "/admin/";
+		}
+
+		/// <summary>
+		/// Adds a site "name.site.test" with its administrator "adm-name" (password "pw") through
+		/// the engine as the ISP administrator.
+		/// </summary>
+		public void AddSite(string name)
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name + ".site.test";
+			site.Site.ContactName = "Contact " + name;
+			site.Site.ContactEmail = "contact@" + name + ".site.test";
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			Engine("admin", "minonex").AddSite(site, siteAdmin);
 		}
 
 		/// <summary>A connection to the fixture's engine as the given login.</summary>
@@ -169,6 +188,14 @@ namespace Minonex.Tests
 					Page = reader.ReadToEnd();
 			}
 			return this;
+		}
+
+		/// <summary>The full name of the page's form field whose own id is this.</summary>
+		public string Field(string id)
+		{
+			Match m = Regex.Match(Page, "name=\"([^\"]*\\$" + id + ")\"");
+			Assert.True(m.Success, id);
+			return m.Groups[1].Value;
 		}
 
 		/// <summary>The name of the page's submit button with this label.</summary>
