@@ -152,5 +152,34 @@ namespace Minonex.Tests
 			Assert.Contains("Ivy Contact", overview.Text);
 			Assert.Contains("555-0199", overview.Text);
 		}
+
+		[Fact]
+		public void IspAdminsAreAddedListedViewedEditedAndDeleted()
+		{
+			Browser isp = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			foreach (string name in new string[] { "isp-adm1", "isp-adm2" })
+			{
+				isp.Get("ispadmin/admins/add.aspx");
+				isp.Post("ispadmin/admins/add.aspx", isp.Field("Username"), name, isp.Field("FullName"), "Admin " + name,
+					isp.Field("Email"), name + "@isp.test", isp.Field("Role"), "1", isp.Field("Password"), "pw-" + name,
+					isp.Field("Confirm"), "pw-" + name, isp.Button("Add"), "Add");
+				Assert.EndsWith("list.aspx", isp.Location);
+			}
+			string list = isp.Get("ispadmin/admins/list.aspx").Text;
+			Assert.Contains("isp-adm1", list);
+			Assert.Contains("isp-adm2", list);
+			Assert.Contains("isp-adm1@isp.test", isp.Get("ispadmin/admins/overview.aspx?AdminName=isp-adm1").Text);
+
+			isp.Get("ispadmin/admins/edit.aspx?AdminName=isp-adm1");
+			isp.Post("ispadmin/admins/edit.aspx?AdminName=isp-adm1", isp.Field("FullName"), "Renamed Admin",
+				isp.Field("Email"), "renamed@isp.test", isp.Field("Role"), "0", isp.Button("Save"), "Save");
+			Assert.Equal("Renamed Admin", web.Engine("admin", "minonex").GetAdminUserInfo(new UserKey("isp-adm1")).User.FullName);
+			Assert.Contains("signed in as ispadmin", new Browser(web.Base).Get("login/testlogin.aspx?user=isp-adm1&password=pw-isp-adm1").Text);
+
+			isp.Get("ispadmin/admins/removemsg.aspx?AdminName=isp-adm2");
+			isp.Post("ispadmin/admins/removemsg.aspx?AdminName=isp-adm2", isp.Button("Yes"), "Yes");
+			Assert.DoesNotContain("isp-adm2", isp.Get("ispadmin/admins/list.aspx").Text);
+			Assert.Contains("isp-adm1", isp.Text);
+		}
 	}
 }

@@ -199,11 +199,10 @@ namespace Minonex.ProvEngine.WWP
 		public void SetAdminUserData(UserData data, string oldpassword)
 		{
 			RequireAdmin();
-			UserRecord user = ResolveAdmin(data.UserID);
+			UserRecord user = ResolveAdmin(data.UserID != null ? data.UserID : new UserKey(data.UserName));
 			ChangePassword(user, oldpassword, data.Password);
 			CopyDetails(data, user.Data);
-			if (user != caller.Login)
-				user.Data.Enabled = data.Enabled;
+			user.Data.Role = data.Role;
 		}
 
 		public void DeleteAdminUser(UserKey adminKey)

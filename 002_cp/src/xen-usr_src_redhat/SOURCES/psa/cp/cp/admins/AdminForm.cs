@@ -7,6 +7,48 @@ namespace Minonex.CP.ispadmin.admins
 {
 	public class AdminForm : FormTable
 	{
+		// The rows the LoadForm/GetData methods read and write.
+		protected override void OnInit(System.EventArgs e)
+		{
+			base.OnInit(e);
+			TextBoxRow username = new TextBoxRow("Username", _("MSGID_179"), FormTableFlags.Required);
+			username.EditStyle = FormTableRowStyle.NonEditable;
+			Rows.Add(username);
+			Rows.Add(new TextBoxRow("FullName", _("MSGID_166")));
+			Rows.Add(new EmailRow("Email", _("MSGID_609"), FormTableFlags.Required));
+			if (Globals.HasAdminRoles)
+			{
+				RoleRow role = new RoleRow("Role", _("MSGID_379"));
+				role.AddItem("0", _("MSGID_1074"));
+				role.AddItem("1", _("MSGID_592"));
+				Rows.Add(role);
+			}
+			if (Mode == FormTableMode.Add)
+			{
+				Rows.Add(new PasswordRow("Password", _("MSGID_359"), FormTableFlags.Required));
+				Rows.Add(new ConfirmPWRow("Confirm", _("MSGID_844"), "Password", FormTableFlags.Required));
+			}
+		}
+
+		// An administrator's role: 0 or 1, as UserData.Role holds it.
+		private class RoleRow : DropDownListRow
+		{
+			public RoleRow(string id, string label) : base(id, label)
+			{
+			}
+
+			protected override void OnDataItem(object item)
+			{
+				base.OnDataItem(System.Convert.ToString(item));
+			}
+
+			protected override object GetDataItem()
+			{
+				object value = base.GetDataItem();
+				return value == null ? 0 : System.Convert.ToInt32(value);
+			}
+		}
+
 		// Called from Addnew Admin Page
 		public void LoadForm()
 		{
