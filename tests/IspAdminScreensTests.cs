@@ -181,5 +181,35 @@ namespace Minonex.Tests
 			Assert.DoesNotContain("isp-adm2", isp.Get("ispadmin/admins/list.aspx").Text);
 			Assert.Contains("isp-adm1", isp.Text);
 		}
+
+		[Fact]
+		public void AdminPasswordsChangeWithTheOldOneCheckedForOnesOwn()
+		{
+			UserInfo other = new UserInfo();
+			other.User = new UserData();
+			other.User.UserName = "isp-pw1";
+			other.User.Password = "old-pw";
+			other.User.Enabled = true;
+			web.Engine("admin", "minonex").AddAdminUser(other);
+			Browser own = new Browser(web.Base).Get("login/testlogin.aspx?user=isp-pw1&password=old-pw");
+
+			own.Get("ispadmin/admins/change_own_password.aspx");
+			string page = own.Page;
+			own.Post("ispadmin/admins/change_own_password.aspx", own.Field("oldpassword"), "wrong", own.Field("password"), "new-pw",
+				own.Field("confirm"), "new-pw", own.Button("Save"), "Save");
+			Assert.Contains("The old password is incorrect", own.Text);
+			own.Page = page;
+			own.Post("ispadmin/admins/change_own_password.aspx", own.Field("oldpassword"), "old-pw", own.Field("password"), "new-pw",
+				own.Field("confirm"), "new-pw", own.Button("Save"), "Save");
+			Assert.NotNull(own.Location);
+			Assert.Contains("signed in as ispadmin", new Browser(web.Base).Get("login/testlogin.aspx?user=isp-pw1&password=new-pw").Text);
+
+			Browser isp = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			isp.Get("ispadmin/admins/change_password.aspx?AdminName=isp-pw1");
+			isp.Post("ispadmin/admins/change_password.aspx?AdminName=isp-pw1", isp.Field("password"), "set-pw",
+				isp.Field("confirm"), "set-pw", isp.Button("Save"), "Save");
+			Assert.NotNull(isp.Location);
+			Assert.Contains("signed in as ispadmin", new Browser(web.Base).Get("login/testlogin.aspx?user=isp-pw1&password=set-pw").Text);
+		}
 	}
 }

@@ -29,6 +29,16 @@ namespace Minonex.CP.ispadmin.admins
 			base.ReadQueryString ();
 		}
 
+		protected override void RenderCanvas()
+		{
+			LanmeFen.UI.Html canvas = new LanmeFen.UI.Html();
+			m_password_form = new PasswordForm();
+			m_password_form.Command += new CommandEventHandler(Action_Handler);
+			HelpId = "change_password";
+			canvas += m_password_form;
+			SetHtml(canvas);
+		}
+
 		protected override void InitializePageData()
 		{
 			this.EnsureChildControls();
