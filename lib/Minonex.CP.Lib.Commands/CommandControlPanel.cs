@@ -7,7 +7,7 @@ namespace Minonex.CP.Lib.Commands
 	/// A bar of a menu shown as a control panel: its title over the icons of the
 	/// commands the login may use. A bar with none of them is not shown.
 	/// </summary>
-	public class CommandControlPanel : ControlPanel
+	public class CommandControlPanel : LanmeFen.UI.ControlPanel
 	{
 		public CommandControlPanel(CommandBar bar)
 		{
