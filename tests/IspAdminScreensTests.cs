@@ -211,5 +211,15 @@ namespace Minonex.Tests
 			Assert.NotNull(isp.Location);
 			Assert.Contains("signed in as ispadmin", new Browser(web.Base).Get("login/testlogin.aspx?user=isp-pw1&password=set-pw").Text);
 		}
+
+		// the chart's data goes to the page through the cache, once
+		[Fact]
+		public void BarChartPageDrawsTheDataABarChartHandsIt()
+		{
+			Browser admin = Admin().Get("common/barchart.aspx");
+			string src = System.Web.HttpUtility.HtmlDecode(Regex.Match(admin.Page, "<img src=\"/admin/([^\"]*BarChartPage.aspx[^\"]*)\"").Groups[1].Value);
+			Assert.StartsWith("GIF8", admin.Get(src).Page);
+			Assert.DoesNotContain("GIF8", admin.Get(src).Page);
+		}
 	}
 }
