@@ -46,6 +46,7 @@ namespace LanmeFen.UI.SlimTable { }
 namespace LanmeFen.UI.Styles { }
 namespace LanmeFen.UI.Tables { }
 namespace LanmeFen.UI.TreeFliplist { }
+namespace LanmeFen.UI.Validator { }
 namespace LanmeFen.UI.Wizard.PluginClasses { }
 namespace LanmeFen.Utilities { }
 namespace LanmeFen.Validation { }
@@ -67,6 +68,7 @@ namespace Minonex.CP.Common { }
 namespace Minonex.CP.KnowledgeBase { }
 namespace Minonex.CP.Lib.Base { }
 namespace Minonex.CP.Lib.CPExceptions { }
+namespace Minonex.CP.Lib.ControlPanel { }
 namespace Minonex.CP.Lib.ControlPanel.Controls { }
 namespace Minonex.CP.Lib.ControlPanel.HTML { }
 namespace Minonex.CP.Lib.Serialize { }
@@ -105,6 +107,7 @@ namespace Minonex.CP.sites { }
 namespace Minonex.Common { }
 namespace Minonex.Common.Logging { }
 namespace Minonex.Configuration { }
+namespace Minonex.ControlPanel { }
 namespace Minonex.CoreLib { }
 namespace Minonex.CoreLib.CP { }
 namespace Minonex.CoreLib.EventLogManager { }
@@ -167,6 +170,7 @@ namespace Minonex.WVH.ResourceFactory { }
 namespace Minonex.WVH.ResourcePlugin { }
 namespace Minonex.WVH.ServerPlugin { }
 namespace Minonex.WVH.ServiceComponentInstance { }
+namespace Minonex.WVH.ServiceFrontendPlugin.ControlPanel { }
 namespace Minonex.WVH.ServiceFrontendPlugin.ExceptionPropagation { }
 namespace Minonex.WVH.Shared.Exception { }
 namespace Minonex.WVH.States { }

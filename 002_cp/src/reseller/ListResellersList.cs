@@ -2,6 +2,7 @@ namespace Minonex.CP.ispadmin.reseller {
 	using System;
 	using LanmeFen;
 	using LanmeFen.UI.Fliplist;
+	using Action = LanmeFen.UI.Fliplist.Action;
 	using LanmeFen.DataBase;
 	using Minonex.WVH;
 	using Minonex.CP.Lib;

@@ -4,6 +4,7 @@ namespace Minonex.CP.ispadmin.reseller {
 	using LanmeFen.DataBase;
 	using LanmeFen.UI;
 	using LanmeFen.UI.Fliplist;
+	using Action = LanmeFen.UI.Fliplist.Action;
 	using Minonex.CP.Lib;
 	using System.Web.UI.WebControls;
 

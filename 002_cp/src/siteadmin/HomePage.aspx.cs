@@ -9,6 +9,7 @@ using Minonex.CP.Lib.Commands;
 using Minonex.CP.services;
 
 namespace Minonex.CP.siteadmin {
+	using ControlPanel = LanmeFen.UI.ControlPanel;
 	public class HomePage : SiteAdminPage {
 		private void Page_Load(object sender, EventArgs e) {
 		}

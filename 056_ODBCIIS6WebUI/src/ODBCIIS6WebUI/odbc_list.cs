@@ -8,6 +8,7 @@ using LanmeFen;
 using LanmeFen.UI;
 using LanmeFen.UI.I18N;
 using LanmeFen.UI.Fliplist;
+using Action = LanmeFen.UI.Fliplist.Action;
 using LanmeFen.WVH;
 using Minonex.CP.Lib.Pages;
 using Minonex.CP.siteadmin;

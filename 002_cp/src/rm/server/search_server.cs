@@ -13,6 +13,7 @@ namespace Minonex.CP.ispadmin.rm.server
 	using LanmeFen.UI;
 	using System.Collections;
 	using Minonex.CP.Lib;
+	using ISPAdminPage = Minonex.CP.Lib.ISPAdminPage;
 	using Minonex.CP.services;
 	using LanmeFen.UI.Fliplist;
 

@@ -10,6 +10,7 @@ using LanmeFen;
 using LanmeFen.WVH;
 using LanmeFen.UI;
 using LanmeFen.UI.Fliplist;
+using Action = LanmeFen.UI.Fliplist.Action;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.I18N;
 

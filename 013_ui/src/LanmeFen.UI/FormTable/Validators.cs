@@ -12,6 +12,8 @@ using System.Web.UI.WebControls;
 
 namespace LanmeFen.UI.FormTable
 {
+	using Validator = LanmeFen.WVH.Validator;
+
 	public class validate
 	{
 		public static void ValidationDefault(WebControls.BaseValidator val)

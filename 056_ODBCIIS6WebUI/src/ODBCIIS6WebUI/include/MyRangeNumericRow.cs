@@ -3,6 +3,7 @@ using System.Web.UI.WebControls;
 
 using LanmeFen.UI.I18N;
 using LanmeFen.UI.FormTable;
+using RangeValidator = LanmeFen.UI.FormTable.RangeValidator;
 
 namespace Minonex.Services.ODBC
 {

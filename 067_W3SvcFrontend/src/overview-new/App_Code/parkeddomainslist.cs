@@ -6,6 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using LanmeFen;
 using LanmeFen.UI.Fliplist;
+using Action = LanmeFen.UI.Fliplist.Action;
 using LanmeFen.WVH;
 using Minonex.WVH;
 using LanmeFen.UI.FormTable;

@@ -15,6 +15,7 @@ using LanmeFen.Security;
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.TreeWizard;
+using TreeNode = LanmeFen.UI.TreeWizard.TreeNode;
 using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.WVH.ServiceFrontendPlugin;

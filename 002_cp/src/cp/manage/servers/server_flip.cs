@@ -6,6 +6,7 @@ namespace Minonex.CP.ispadmin.sdpmgmt
 	using LanmeFen;
 	using LanmeFen.DataBase;
 	using LanmeFen.UI.Fliplist;
+	using Action = LanmeFen.UI.Fliplist.Action;
 	using Minonex.CP.Lib;
 	using Minonex.WVH;
 

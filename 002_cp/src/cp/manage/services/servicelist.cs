@@ -3,6 +3,7 @@ namespace Minonex.CP.ispadmin.services
 	using System;
 	using System.Web.UI.WebControls;
 	using LanmeFen.UI.Fliplist;
+	using Action = LanmeFen.UI.Fliplist.Action;
 
 	public class ServicesList : LanmeFen.UI.Fliplist.Fliplist
 	{

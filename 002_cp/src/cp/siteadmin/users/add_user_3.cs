@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Web.UI;
 using LanmeFen.UI.Wizard;
+using Wizard = LanmeFen.UI.Wizard.Wizard;
 using LanmeFen.WVH;
 using LanmeFen.UI.FormTable ;
 using LanmeFen.UI;

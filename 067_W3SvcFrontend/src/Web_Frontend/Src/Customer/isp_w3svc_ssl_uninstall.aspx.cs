@@ -7,7 +7,7 @@ using LanmeFen;
 using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
-using LanmeFen.UI.I18N.Helper;
+using static LanmeFen.UI.I18N.Helper;
 using Minonex.WVH.ServiceFrontendPlugin;
 
 namespace Minonex.Services.w3svc

@@ -7,7 +7,7 @@ using LanmeFen.DDF;
 using LanmeFen;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
-using LanmeFen.UI.I18N.Helper;
+using static LanmeFen.UI.I18N.Helper;
 
 namespace Minonex.Services.w3svc
 {

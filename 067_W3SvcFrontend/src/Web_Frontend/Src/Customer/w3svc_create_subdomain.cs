@@ -8,7 +8,7 @@ using LanmeFen;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
 using I18N=LanmeFen.UI.I18N ;
-using LanmeFen.UI.I18N.Helper;
+using static LanmeFen.UI.I18N.Helper;
 
 namespace Minonex.Services.w3svc
 {

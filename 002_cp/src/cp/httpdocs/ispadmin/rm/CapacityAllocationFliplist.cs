@@ -14,7 +14,7 @@ using Minonex.WVH;
 using Minonex.ResourceManager;
 
 namespace Minonex.CP.ispadmin.rm {
-public class CapacityAllocationFliplist : Fliplist.Fliplist
+public class CapacityAllocationFliplist : LanmeFen.UI.Fliplist.Fliplist
 {
 	protected override void OnInit(EventArgs e)
 	{	

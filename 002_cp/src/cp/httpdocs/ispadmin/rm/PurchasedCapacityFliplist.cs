@@ -14,7 +14,7 @@ using Minonex.WVH;
 using Minonex.ResourceManager;
 
 namespace Minonex.CP.ispadmin.rm {
-public class PurchasedCapacityFliplist : Fliplist.Fliplist
+public class PurchasedCapacityFliplist : LanmeFen.UI.Fliplist.Fliplist
 {
 	protected override void OnInit(EventArgs e)
 	{	

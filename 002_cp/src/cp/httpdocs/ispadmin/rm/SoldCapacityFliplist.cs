@@ -14,7 +14,7 @@ using Minonex.WVH;
 using Minonex.ResourceManager;
 
 namespace Minonex.CP.ispadmin.rm {
-public class SoldCapacityFliplist : Fliplist.Fliplist
+public class SoldCapacityFliplist : LanmeFen.UI.Fliplist.Fliplist
 {
 	public bool DisplayService = true;
 	public bool DisplayProvisioned = true;

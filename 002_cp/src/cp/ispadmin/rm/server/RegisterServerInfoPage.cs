@@ -9,6 +9,7 @@ using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.TreeWizard;
+using TreeNode = LanmeFen.UI.TreeWizard.TreeNode;
 
 using Minonex.WVH;
 

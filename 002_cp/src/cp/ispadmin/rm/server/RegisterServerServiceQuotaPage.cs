@@ -8,6 +8,7 @@ using System.Web.UI.WebControls;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.TreeWizard;
+using TreeNode = LanmeFen.UI.TreeWizard.TreeNode;
 
 using Minonex.ResourceManager;
 using Minonex.WVH;

@@ -12,6 +12,7 @@ using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.TreeWizard;
+using TreeNode = LanmeFen.UI.TreeWizard.TreeNode;
 
 using Minonex.CP.common;
 

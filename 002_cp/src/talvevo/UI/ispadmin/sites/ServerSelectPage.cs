@@ -2,6 +2,7 @@ using System;
 using System.Web.UI;
 using LanmeFen.UI;
 using LanmeFen.UI.Wizard;
+using Wizard = LanmeFen.UI.Wizard.Wizard;
 using Minonex.WVH;
 using Minonex.WVH.ServiceFrontendPlugin;
 using System.Collections;

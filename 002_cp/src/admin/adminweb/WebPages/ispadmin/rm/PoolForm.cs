@@ -5,6 +5,7 @@ using System.Web.UI.WebControls;
 using Minonex.CP.Lib;
 using LanmeFen.DbClient;
 using LanmeFen.UI.FormTable;
+using RangeValidator = LanmeFen.UI.FormTable.RangeValidator;
 using Minonex.ResourceManager;
 using Minonex.WVH;
 

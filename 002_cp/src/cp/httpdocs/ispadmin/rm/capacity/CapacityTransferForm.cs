@@ -15,7 +15,7 @@ using Minonex.WVH;
 using Minonex.ResourceManager;
 
 namespace Minonex.CP.ispadmin.rm.capacity {
-public class CapacityTransferForm : FormTable.FormTable
+public class CapacityTransferForm : LanmeFen.UI.FormTable.FormTable
 {
 	private int _poolID;
 

@@ -18,7 +18,7 @@ namespace Minonex.CP.ispadmin.rm.capacity {
 public class capacity_transfer : CapacityPage 
 {
 	private CapacityTransferForm	m_CapacityForm;
-	private FormTable.FormTable		m_Buttons;
+	private LanmeFen.UI.FormTable.FormTable		m_Buttons;
 	private EditResellerCapacityServiceQuotaTable			m_QuotaTable;
 
 	protected override void Page_Load(object sender, EventArgs e)
@@ -65,7 +65,7 @@ public class capacity_transfer : CapacityPage
 
 		html += HtmlUtil.Br();
 
-		m_Buttons = new FormTable.FormTable();
+		m_Buttons = new LanmeFen.UI.FormTable.FormTable();
 		m_Buttons.HasButtons = true;
 		m_Buttons.Mode = FormTableMode.Update;
 		m_Buttons.Command += Capacity_Handler;
