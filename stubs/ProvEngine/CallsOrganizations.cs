@@ -285,6 +285,10 @@ namespace Minonex.ProvEngine.WWP
 				info.ServiceID = service.ServiceID;
 				info.Name = service.Name;
 				info.Service = service.Service;
+				// reseller pages read the service's names under these fields
+				info.Service.ServiceName = service.Service.Name;
+				info.Service.ServiceDisplayName = service.Service.DisplayName;
+				info.Service.ServiceVersion = service.Service.Version;
 				info.Quotas = create.Quotas;
 				info.DefaultPoolName = create.Pool == null ? null : create.Pool.name;
 				ArrayList components = new ArrayList();

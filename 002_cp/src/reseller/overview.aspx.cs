@@ -2,6 +2,7 @@ namespace Minonex.CP.ispadmin.reseller {
 	using System;
 	using LanmeFen;
 	using LanmeFen.UI;
+	using LanmeFen.UI.FormTable;
 	using Minonex.CP.Lib;
 	using Minonex.WVH;
 	using System.Web.UI.WebControls;

@@ -16,7 +16,7 @@ namespace LanmeFen.UI.Fliplist
 		Install,
 		Uninstall,
 		Button = 100,
-		CommandLink = 101,
+		CommandLink = DiveIn,
 		Confirm = 102,
 		DELETE = Remove,
 		DETAIL = Overview,

@@ -31,7 +31,7 @@ namespace LanmeFen.UI.FormTable
 		Disabled = NonEditable,
 		Display = NonEditable,
 		DisplayEmpty = 106,
-		Double = 107,
+		Double = NonEditable,
 		EditMode = Editable,
 		FullWidth = 108,
 		Hidden = Invisible,

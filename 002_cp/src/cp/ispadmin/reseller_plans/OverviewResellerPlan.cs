@@ -3,6 +3,7 @@ namespace Minonex.CP.ispadmin.reseller_plans
 	using System;
 	using System.Collections;
 	using LanmeFen.UI;
+	using LanmeFen.UI.FormTable;
 	using LanmeFen.DataBase;
 	using Minonex.ResourceManager;
 	using Minonex.WVH;
@@ -90,12 +91,12 @@ namespace Minonex.CP.ispadmin.reseller_plans
 	        if (resellerService == null)
 	            throw new InternalErrorException (_ ("Invalid service data in plan."));
 	
-	        resellerService.Quotas = QuotaHashAsQuotaData (service.ServicePlanConfig.config);
+	        resellerService.Quotas = QuotaHashAsQuotaData ((Hashtable) service.ServicePlanConfig.config);
 	        ServiceComponentPlanConfigData[] serviceComponentQuotas  = service.ServiceComponentPlanConfigs;
 	        foreach (ServiceComponentPlanConfigData scQuotas in serviceComponentQuotas) {
 	            foreach (ResellerServiceComponentData rsc in resellerService.ServiceComponents) {
 	                if (rsc.ServiceComponentID.ID == scQuotas.ComponentID.ID) {
-	                    rsc.Quotas = QuotaHashAsQuotaData (scQuotas.config);;
+	                    rsc.Quotas = QuotaHashAsQuotaData ((Hashtable) scQuotas.config);;
 	                }
 	            }
 	        }

@@ -49,7 +49,7 @@ namespace Minonex.CP.ispadmin.reseller
         }
 
 
-        private LanmeFen.UI.Table CreateMessage(string sitename) 
+        private LanmeFen.UI.HtmlStringTable CreateMessage(string sitename) 
         {
             string encodedName = System.Web.HttpUtility.HtmlEncode(sitename);
             string errorString = 
@@ -61,8 +61,8 @@ namespace Minonex.CP.ispadmin.reseller
                 "<br>" + 
                 " Click <b>Cancel</b> if you don't want to proceed with the removal.";
             
-            LanmeFen.UI.Table mtable;
-            mtable = new LanmeFen.UI.Table ();
+            LanmeFen.UI.HtmlStringTable mtable;
+            mtable = new LanmeFen.UI.HtmlStringTable ();
             mtable.body_cell_class = "class=error";
             mtable.Title = _("MSGID_737");
             mtable.AddRow (errorString);

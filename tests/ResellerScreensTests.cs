@@ -1,0 +1,252 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Web;
+using LanmeFen.DataBase;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The ISP administrator's reseller screens (/admin/ispadmin/reseller, reseller-plans), signed in behind the
+	// licence check.
+	[Collection("Web")]
+	public class ResellerScreensTests
+	{
+		private WebFixture web;
+
+		public ResellerScreensTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		IProvEngineConn Admin()
+		{
+			return web.Engine("admin", "minonex");
+		}
+
+		/// <summary>A reseller "name" with its administrator "adm-name" (password "pw") and its contact.</summary>
+		void AddReseller(string name)
+		{
+			CreateResellerInfo reseller = new CreateResellerInfo();
+			reseller.Reseller = new ResellerData();
+			reseller.Reseller.Name = name;
+			reseller.Reseller.DisplayName = "Reseller " + name;
+			reseller.Reseller.ContactEmail = "contact@" + name;
+			reseller.Reseller.AdministrativeAccess = true;
+			UserData resellerAdmin = new UserData();
+			resellerAdmin.UserName = "adm-" + name;
+			resellerAdmin.Password = "pw";
+			resellerAdmin.Enabled = true;
+			Admin().AddReseller(reseller, resellerAdmin);
+		}
+
+		ResellerData Reseller(string name)
+		{
+			return Admin().GetResellerInfo(new OUKey(name)).Reseller;
+		}
+
+		bool Exists(string name)
+		{
+			try
+			{
+				return Admin().GetResellerInfo(new OUKey(name)) != null;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+		}
+
+		Browser Isp()
+		{
+			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			Assert.Contains("signed in as ispadmin", browser.Text);
+			return browser;
+		}
+
+		static string Button(Browser browser, string text)
+		{
+			Match m = Regex.Match(browser.Page, "name=\"([^\"]*)\" value=\"" + text + "\"");
+			Assert.True(m.Success, text);
+			return m.Groups[1].Value;
+		}
+
+		/// <summary>The resellers list searched on the login name.</summary>
+		static Browser Search(Browser isp, string text)
+		{
+			isp.Get("ispadmin/reseller/list.aspx");
+			return isp.Post("ispadmin/reseller/list.aspx", "resellers_list$Search$FieldList", "name", "resellers_list$Search$SearchText", text,
+				"resellers_list$Search$ctl03", "on", "resellers_list$Search$ctl04", "on", "resellers_list$Search$DoSearch", "");
+		}
+
+		/// <summary>The action log entry of an asynchronous task, found from the task status page's QueueID.</summary>
+		ActionLogEntryData Task(string location)
+		{
+			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), location).Query)["QueueID"];
+			SearchObject search = new SearchObject();
+			search.AddComparison("TransactionID", queue.Split(':')[1]);
+			for (int i = 0; i < 50; i++)
+			{
+				ActionLogList list = Admin().GetActionLogList(search);
+				if (list.totalCount > 0 && list.entries[0].EndTime.Year != 1)
+					return list.entries[0];
+				Thread.Sleep(100);
+			}
+			throw new TimeoutException(queue);
+		}
+
+		[Fact]
+		public void TheResellersListShowsEveryResellerAndSearchesOnTheLoginName()
+		{
+			AddReseller("rl-a1.test");
+			AddReseller("rl-a2.test");
+			AddReseller("rl-b1.test");
+			Browser isp = Isp().Get("ispadmin/reseller/list.aspx");
+			Assert.Contains("Reseller rl-a1.test", isp.Text);
+			Assert.Contains("Reseller rl-b1.test", isp.Text);
+			Search(isp, "rl-a");
+			Assert.Contains("resellerName=rl-a1.test", isp.Page);
+			Assert.Contains("resellerName=rl-a2.test", isp.Page);
+			Assert.DoesNotContain("rl-b1.test", isp.Page);
+		}
+
+		[Fact]
+		public void EditingResellersRefusesAnEmptyNameThenSavesWhatTheOverviewAndTheEngineShow()
+		{
+			foreach (string name in new string[] { "re1.test", "re2.test" })
+			{
+				AddReseller(name);
+				Browser isp = Isp().Get("ispadmin/reseller/overview.aspx?resellerName=" + name);
+				Assert.Contains("Reseller " + name, isp.Page);
+				isp.Get("ispadmin/reseller/edit.aspx");
+				string page = isp.Page;
+				string save = Button(isp, "Save");
+
+				isp.Post("ispadmin/reseller/edit.aspx", isp.Field("displayname"), "", isp.Field("email"), "sales@" + name, save, "Save");
+				Assert.Contains("Full Name is required.", isp.Text);
+				Assert.Equal("contact@" + name, Reseller(name).ContactEmail);
+
+				isp.Page = page;
+				isp.Post("ispadmin/reseller/edit.aspx", isp.Field("displayname"), "Renamed " + name, isp.Field("contactname"), "Ann " + name,
+					isp.Field("phone"), "555-0100", isp.Field("email"), "sales@" + name, save, "Save");
+				Assert.EndsWith("overview.aspx", isp.Location);
+				ResellerData data = Reseller(name);
+				Assert.Equal("Renamed " + name, data.DisplayName);
+				Assert.Equal("Ann " + name, data.ContactName);
+				Assert.Equal("sales@" + name, data.ContactEmail);
+				Assert.Contains("value=\"Renamed " + name + "\"", isp.Get("ispadmin/reseller/overview.aspx").Page);
+			}
+		}
+
+		[Fact]
+		public void EditingTheContactRefusesABadEmailThenChangesOnlyTheContact()
+		{
+			foreach (string name in new string[] { "rc1.test", "rc2.test" })
+			{
+				AddReseller(name);
+				Browser isp = Isp().Get("ispadmin/reseller/edit_contact.aspx?resellerName=" + name);
+				string page = isp.Page;
+				string save = Button(isp, "Save");
+
+				isp.Post("ispadmin/reseller/edit_contact.aspx", isp.Field("contactname"), "Bob", isp.Field("email"), "bad-mail", save, "Save");
+				Assert.Contains("Invalid e-mail address", isp.Text);
+				Assert.Equal("contact@" + name, Reseller(name).ContactEmail);
+
+				isp.Page = page;
+				isp.Post("ispadmin/reseller/edit_contact.aspx", isp.Field("contactname"), "Bob " + name, isp.Field("email"), "bob@" + name,
+					isp.Field("phone"), "555-0199", save, "Save");
+				Assert.Equal(302, isp.Status);
+				ResellerData data = Reseller(name);
+				Assert.Equal("Bob " + name, data.ContactName);
+				Assert.Equal("bob@" + name, data.ContactEmail);
+				Assert.Equal("555-0199", data.ContactPhone);
+				Assert.Equal("Reseller " + name, data.DisplayName);
+			}
+		}
+
+		[Fact]
+		public void AccessControlSuspendsAndResumesTheServicesAndTurnsTheControlPanelOff()
+		{
+			AddReseller("ra1.test");
+			Browser isp = Isp().Get("ispadmin/reseller/access_control.aspx?resellerName=ra1.test");
+			string page = isp.Page;
+			string save = Button(isp, "Save");
+			isp.Post("ispadmin/reseller/access_control.aspx", isp.Field("administrativeaccess"), "on", save, "Save");
+			Assert.True(Reseller("ra1.test").IsSuspended);
+			Assert.True(Reseller("ra1.test").AdministrativeAccess);
+
+			isp.Page = page;
+			isp.Post("ispadmin/reseller/access_control.aspx", isp.Field("isenabled"), "on", save, "Save");
+			Assert.False(Reseller("ra1.test").IsSuspended);
+			Assert.False(Reseller("ra1.test").AdministrativeAccess);
+			Assert.DoesNotContain("checked", Regex.Match(isp.Get("ispadmin/reseller/access_control.aspx").Page, "<input[^>]*administrativeaccess[^>]*>").Value);
+		}
+
+		[Fact]
+		public void ServicesAreAddedToAResellerAndListedAndAnEmptyChoiceIsRefused()
+		{
+			AddReseller("rs1.test");
+			Browser isp = Isp().Get("ispadmin/reseller/service_list.aspx?resellerName=rs1.test");
+			Assert.Contains("The reseller has no services.", isp.Text);
+			isp.Get("ispadmin/reseller/add_svc.aspx");
+			Assert.Contains("Mail 1.5.0", isp.Text);
+			string page = isp.Page;
+			string save = Button(isp, "Save");
+
+			isp.Post("ispadmin/reseller/add_svc.aspx", save, "Save");
+			Assert.Contains("Select at least one service.", isp.Text);
+
+			isp.Page = page;
+			string[] ids = new string[2];
+			int i = 0;
+			foreach (ServiceInfo service in Admin().GetServiceInfoList())
+			{
+				if (service.Service.Name == "mail" || service.Service.Name == "msdns")
+					ids[i++] = "serviceID" + service.ServiceID.ID;
+			}
+			isp.Post("ispadmin/reseller/add_svc.aspx", isp.Field(ids[0]), "on", isp.Field(ids[1]), "on", save, "Save");
+			Assert.EndsWith("service_list.aspx", isp.Location);
+			ResellerServiceInfo[] services = Admin().GetResellerInfo(new OUKey("rs1.test")).Services;
+			Assert.Equal(2, services.Length);
+			string list = isp.Get("ispadmin/reseller/service_list.aspx").Text;
+			Assert.Contains("Mail 1.5.0", list);
+			Assert.Contains("DNS 2.0.0", list);
+			Assert.DoesNotContain("Mail 1.5.0", isp.Get("ispadmin/reseller/add_svc.aspx").Text);
+		}
+
+		[Fact]
+		public void DeletingResellersAsksThenRunsAsATaskThatFallsBackToTheForcedDelete()
+		{
+			AddReseller("rd1.test");
+			AddReseller("rd2.test");
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "rd2site.test";
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-rd2site.test";
+			siteAdmin.Password = "pw";
+			web.Engine("adm-rd2.test", "pw").AddSite(site, siteAdmin);
+
+			Browser isp = Isp().Get("ispadmin/reseller/remove.aspx?resellerName=rd1.test");
+			isp.Post("ispadmin/reseller/remove.aspx", Button(isp, "Yes"), "Yes");
+			Assert.Contains("ispadmin/logs/async_status.aspx", isp.Location);
+			Task(isp.Location);
+			Assert.False(Exists("rd1.test"));
+
+			// a reseller with a site is refused; the task's page then leads to the forced delete
+			isp.Get("ispadmin/reseller/remove.aspx?resellerName=rd2.test");
+			isp.Post("ispadmin/reseller/remove.aspx", Button(isp, "Yes"), "Yes");
+			Assert.Contains(HttpUtility.UrlEncode("force_delete.aspx?resellerName=rd2.test"), isp.Location);
+			Task(isp.Location);
+			Assert.True(Exists("rd2.test"));
+			isp.Get("ispadmin/reseller/force_delete.aspx?resellerName=rd2.test");
+			Assert.Contains("Unable to remove reseller 'rd2.test'", isp.Text);
+			isp.Post("ispadmin/reseller/force_delete.aspx?resellerName=rd2.test", Button(isp, "Delete"), "Delete");
+			Assert.Contains("ispadmin/logs/async_status.aspx", isp.Location);
+			Task(isp.Location);
+			Assert.False(Exists("rd2.test"));
+			Assert.DoesNotContain("rd2.test", Search(isp, "rd").Page);
+		}
+	}
+}
