@@ -4,6 +4,9 @@ using System.Globalization;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
 
 namespace LanmeFen.WVH
 {
@@ -12,10 +15,11 @@ namespace LanmeFen.WVH
 	/// and plug-in configs, backend results). It converts from and to a Hashtable,
 	/// copies the public fields of a data object in and out (Class2EDictionary,
 	/// EDictionary2Class), and gives a config interface over itself (GetMapper):
-	/// each property of the interface reads and writes the entry of its name.
+	/// each property of the interface reads and writes the entry of its name. In SOAP
+	/// (the engine's web-service facade) each entry is an element with its key and type.
 	/// </summary>
 	[Serializable]
-	public class EDictionary : IDictionary, ICloneable
+	public class EDictionary : IDictionary, ICloneable, IXmlSerializable
 	{
 		private Hashtable m_table;
 
@@ -135,6 +139,71 @@ namespace LanmeFen.WVH
 		IEnumerator IEnumerable.GetEnumerator()
 		{
 			return m_table.GetEnumerator();
+		}
+
+		XmlSchema IXmlSerializable.GetSchema()
+		{
+			return null;
+		}
+
+		void IXmlSerializable.WriteXml(XmlWriter writer)
+		{
+			foreach (DictionaryEntry entry in m_table)
+			{
+				writer.WriteStartElement("entry");
+				writer.WriteAttributeString("key", entry.Key.ToString());
+				if (entry.Value != null)
+				{
+					writer.WriteAttributeString("type", entry.Value.GetType().AssemblyQualifiedName);
+					if (entry.Value is IConvertible)
+						writer.WriteString(Convert.ToString(entry.Value, CultureInfo.InvariantCulture));
+					else
+						new XmlSerializer(entry.Value.GetType()).Serialize(writer, entry.Value);
+				}
+				writer.WriteEndElement();
+			}
+		}
+
+		void IXmlSerializable.ReadXml(XmlReader reader)
+		{
+			bool empty = reader.IsEmptyElement;
+			reader.ReadStartElement();
+			if (empty)
+				return;
+			reader.MoveToContent();
+			while (reader.NodeType == XmlNodeType.Element)
+			{
+				string key = reader.GetAttribute("key");
+				string typeName = reader.GetAttribute("type");
+				object value = null;
+				if (typeName == null || reader.IsEmptyElement)
+				{
+					reader.Skip();
+				}
+				else
+				{
+					Type type = Type.GetType(typeName, true);
+					if (type.IsEnum)
+					{
+						value = Enum.Parse(type, reader.ReadElementString());
+					}
+					else if (typeof(IConvertible).IsAssignableFrom(type))
+					{
+						value = Convert.ChangeType(reader.ReadElementString(), type, CultureInfo.InvariantCulture);
+					}
+					else
+					{
+						reader.ReadStartElement();
+						reader.MoveToContent();
+						value = new XmlSerializer(type).Deserialize(reader);
+						reader.MoveToContent();
+						reader.ReadEndElement();
+					}
+				}
+				m_table[key] = value;
+				reader.MoveToContent();
+			}
+			reader.ReadEndElement();
 		}
 
 		public object Clone()
