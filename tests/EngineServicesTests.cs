@@ -165,6 +165,18 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
+		public void SuspendingASiteStopsItsPluginsAndResumingStartsThem()
+		{
+			ProvEngineConn admin = engine.Admin();
+			AddSite(admin, "pause.svc.test", "ignite");
+			admin.SuspendSiteServices(new OUKey("pause.svc.test"));
+			Assert.Equal(1, Step(admin, "Stop ignite for pause.svc.test").LogLevel);
+			Assert.True(admin.GetSiteInfo(new OUKey("pause.svc.test")).Site.IsSuspended);
+			admin.ResumeSiteServices(new OUKey("pause.svc.test"));
+			Assert.Equal(1, Step(admin, "Start ignite for pause.svc.test").LogLevel);
+		}
+
+		[Fact]
 		public void AServerRegisteredIntoAPoolIsListedInIt()
 		{
 			ProvEngineConn admin = engine.Admin();

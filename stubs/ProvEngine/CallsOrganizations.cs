@@ -181,13 +181,19 @@ namespace Minonex.ProvEngine.WWP
 		public void SuspendSiteServices(OUKey site)
 		{
 			RequireProvider();
-			Resolve(site, OURecord.SITE).Data.IsSuspended = true;
+			OURecord ou = Resolve(site, OURecord.SITE);
+			foreach (VirtualServiceInfo info in ou.Services)
+				SetVirtualServiceStatus(ou, info, false);
+			ou.Data.IsSuspended = true;
 		}
 
 		public void ResumeSiteServices(OUKey site)
 		{
 			RequireProvider();
-			Resolve(site, OURecord.SITE).Data.IsSuspended = false;
+			OURecord ou = Resolve(site, OURecord.SITE);
+			foreach (VirtualServiceInfo info in ou.Services)
+				SetVirtualServiceStatus(ou, info, true);
+			ou.Data.IsSuspended = false;
 		}
 
 		public SiteInfoList GetSiteInfoList(SearchObject search, bool fullDetail)

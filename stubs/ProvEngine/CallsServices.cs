@@ -820,12 +820,17 @@ namespace Minonex.ProvEngine.WWP
 			}
 		}
 
-		/// <summary>Stops (suspend) or starts (resume) each enabled component of a site's virtual service.</summary>
 		private void SetVirtualServiceStatus(VirtualServiceKey vskey, bool running)
 		{
 			RequireProvider();
 			OURecord site;
 			VirtualServiceInfo info = FindSiteService(vskey, out site);
+			SetVirtualServiceStatus(site, info, running);
+		}
+
+		/// <summary>Stops (suspend) or starts (resume) each enabled component of a site's virtual service.</summary>
+		private void SetVirtualServiceStatus(OURecord site, VirtualServiceInfo info, bool running)
+		{
 			if (info.VirtualService.CurrentStatus == running)
 				return;
 			SitePlugins plugins = LoadSite(site);
