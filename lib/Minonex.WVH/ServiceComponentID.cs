@@ -44,6 +44,21 @@ namespace Minonex.WVH
 			return Name == null ? ID : (Name + "/" + Version).ToLower().GetHashCode();
 		}
 
+		/// <summary>
+		/// The catalogue key of the component this names: callers hand a component record's
+		/// ComponentID to a ServiceComponentKey field or property as one and the same id.
+		/// </summary>
+		public static implicit operator ServiceComponentKey(ServiceComponentID id)
+		{
+			if (id == null)
+				return null;
+			ServiceComponentKey key = new ServiceComponentKey(id.ID);
+			key.Name = id.Name;
+			key.ComponentName = id.Name;
+			key.ComponentVersion = id.Version;
+			return key;
+		}
+
 		public override string ToString()
 		{
 			return Name + " " + Version;

@@ -18,6 +18,7 @@ using LanmeFen.DataBase;
 using LanmeFen.WVH;
 using Minonex.CP.services;
 using Minonex.CP.common.widgets;
+using ShortNameRow = Minonex.CP.common.widgets.ShortNameRow;
 using Minonex.CP.Lib;
 using Minonex.CP.ispadmin.rm;
 using Minonex.CP.common.widgets.plans;

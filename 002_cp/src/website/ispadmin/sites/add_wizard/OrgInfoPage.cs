@@ -7,6 +7,7 @@ using LanmeFen.UI.FormTable;
 using LanmeFen.UI.Wizard;
 using Minonex.CP.Lib;
 using Minonex.CP.common.widgets;
+using ShortNameRow = Minonex.CP.common.widgets.ShortNameRow;
 using Minonex.CP.common.widgets.plans;
 using Minonex.WVH;
 
