@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using LanmeFen.WVH;
+using Minonex.ResourceManager;
 
 namespace Minonex.WVH
 {
@@ -17,7 +18,7 @@ namespace Minonex.WVH
 		public string Name;
 		public string Version;
 		public string QuotaGroupID;
-		public string[] QuotaTypes;
+		public QuotaTypeData[] QuotaTypes;
 		public string ServerName;
 		public string SiteName;
 		public int ResourceID;

@@ -385,7 +385,7 @@ namespace Minonex.ProvEngine.WWP
 		/// <summary>The instance quota of a component: the first of its quota types (one per site that has it).</summary>
 		private static string InstanceQuota(ServiceComponentData component)
 		{
-			return component.QuotaTypes == null || component.QuotaTypes.Length == 0 ? null : component.QuotaTypes[0];
+			return component.QuotaTypes == null || component.QuotaTypes.Length == 0 ? null : component.QuotaTypes[0].id;
 		}
 
 		/// <summary>
@@ -504,7 +504,7 @@ namespace Minonex.ProvEngine.WWP
 				foreach (ServiceComponentData component in service.ServiceComponents)
 				{
 					ArrayList quotas = new ArrayList();
-					foreach (string type in component.QuotaTypes)
+					foreach (string type in Store.QuotaTypeIds(component))
 					{
 						PoolQuota figure = (PoolQuota) figures[TypeKey(type)];
 						if (figure != null)
@@ -525,7 +525,7 @@ namespace Minonex.ProvEngine.WWP
 				{
 					bool ofComponent = false;
 					foreach (ServiceComponentData component in service.ServiceComponents)
-						ofComponent |= Array.IndexOf(component.QuotaTypes, type.id) >= 0;
+						ofComponent |= Array.IndexOf(Store.QuotaTypeIds(component), type.id) >= 0;
 					PoolQuota figure = (PoolQuota) figures[TypeKey(type.id)];
 					if (!ofComponent && figure != null)
 						serviceQuotas.Add(PoolQuotaData(group, type, figure));
@@ -693,7 +693,7 @@ namespace Minonex.ProvEngine.WWP
 					ext.QuotaData = quota;
 					foreach (ServiceComponentData component in root.Service.ServiceComponents)
 					{
-						if (Array.IndexOf(component.QuotaTypes, quota.quotaTypeId) >= 0)
+						if (Array.IndexOf(Store.QuotaTypeIds(component), quota.quotaTypeId) >= 0)
 						{
 							ext.ServiceComponent = component;
 							ext.IsInstanceQuota = InstanceQuota(component) == quota.quotaTypeId;
@@ -1314,7 +1314,7 @@ namespace Minonex.ProvEngine.WWP
 					{
 						foreach (ServiceComponentData component in s.ServiceComponents)
 						{
-							if (Array.IndexOf(component.QuotaTypes, quota.quotaTypeId) >= 0)
+							if (Array.IndexOf(Store.QuotaTypeIds(component), quota.quotaTypeId) >= 0)
 							{
 								ext.ServiceComponent = component;
 								ext.IsInstanceQuota = InstanceQuota(component) == quota.quotaTypeId;

@@ -65,7 +65,7 @@ namespace Minonex.ProvEngine.WWP
 							if (vsc == null || component.QuotaTypes.Length == 0)
 								continue;
 							ArrayList quotas = new ArrayList();
-							foreach (string type in component.QuotaTypes)
+							foreach (string type in Store.QuotaTypeIds(component))
 							{
 								QuotaData quota = new QuotaData();
 								quota.quotaGroupId = component.QuotaGroupID;

@@ -261,6 +261,31 @@ namespace Minonex.ProvEngine.WWP
 			return null;
 		}
 
+		/// <summary>The quota types of a group that the ids name, in their order (ids the group lacks are skipped).</summary>
+		public QuotaTypeData[] QuotaTypesOf(string groupId, string[] ids)
+		{
+			ArrayList types = new ArrayList();
+			QuotaGroupDetails group = FindQuotaGroup(groupId);
+			foreach (string id in ids)
+			{
+				foreach (QuotaTypeData type in group == null ? new QuotaTypeData[0] : group.quotaTypes)
+				{
+					if (String.Compare(type.id, id, true) == 0)
+						types.Add(type);
+				}
+			}
+			return (QuotaTypeData[]) types.ToArray(typeof(QuotaTypeData));
+		}
+
+		/// <summary>The ids of a catalogue component's quota types.</summary>
+		public static string[] QuotaTypeIds(ServiceComponentData component)
+		{
+			string[] ids = new string[component.QuotaTypes == null ? 0 : component.QuotaTypes.Length];
+			for (int i = 0; i < ids.Length; i++)
+				ids[i] = component.QuotaTypes[i].id;
+			return ids;
+		}
+
 		public QuotaGroupDetails FindQuotaGroup(string id)
 		{
 			foreach (QuotaGroupDetails group in QuotaGroups)
@@ -513,8 +538,8 @@ namespace Minonex.ProvEngine.WWP
 					c.IsMandatory = component.GetAttribute("mandatory") == "true";
 					c.config = new EDictionary();
 					c.QuotaGroupID = quotaGroup;
-					c.QuotaTypes = Split(Attribute(component, "quotatypes"));
-					quotaTypes.AddRange(c.QuotaTypes);
+					c.QuotaTypes = store.QuotaTypesOf(quotaGroup, Split(Attribute(component, "quotatypes")));
+					quotaTypes.AddRange(QuotaTypeIds(c));
 					PluginClasses classes = new PluginClasses();
 					classes.Component = Attribute(component, "component");
 					classes.Instance = Attribute(component, "instance");

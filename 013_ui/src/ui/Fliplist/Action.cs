@@ -51,6 +51,12 @@ namespace LanmeFen.UI.Fliplist
 		{
 		}
 
+        /// <summary>The empty action: an actions column that offers nothing on its rows.</summary>
+        public static Action NoAction
+        {
+            get { return new Action( "", "", "" ); }
+        }
+
         /// <summary>The predefined overview action.</summary>
         public static Action View
         {

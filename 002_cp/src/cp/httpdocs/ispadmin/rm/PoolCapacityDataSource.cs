@@ -12,6 +12,7 @@ using LanmeFen.UI.Fliplist;
 using LanmeFen.DataBase;
 using Minonex.ResourceManager;
 using Minonex.CP.Lib;
+using Fliplist = LanmeFen.UI.Fliplist;
 
 namespace Minonex.CP.ispadmin.rm {
 public  abstract class PoolCapacityDataSource : DBDataSource

@@ -1093,7 +1093,7 @@ namespace Minonex.CP.ispadmin.rm {
 		}
 
 		protected override QuotaData[] GetServiceQuotaDatas() {
-			return _ResourceDetails.ServiceQuotas;
+			return QuotasOf(null);
 		}
 
 		protected override object[] GetServiceComponentObjects() {
@@ -1101,18 +1101,22 @@ namespace Minonex.CP.ispadmin.rm {
 		}
 
 		protected override string GetServiceComponentName(object svccomp) {
-			ServiceComponentInstanceData obj = (ServiceComponentInstanceData) svccomp;
+			ServiceComponentData obj = (ServiceComponentData) svccomp;
 			return _(obj.DisplayName);
 		}
 
 		protected override QuotaData[] GetServiceComponentQuotaDatas(object svccomp) {
-			ServiceComponentInstanceData obj = (ServiceComponentInstanceData) svccomp;
-			QuotaData[] q = new QuotaData[obj.Quotas.Length];
-			int i = 0;
-			foreach (QuotaExtData qed in obj.Quotas) {
-				q[i++] = qed.QuotaData;
+			return QuotasOf((ServiceComponentData) svccomp);
+		}
+
+		private QuotaData[] QuotasOf(ServiceComponentData obj) {
+			if (_ResourceDetails.ServiceQuotas == null) return null;
+			ArrayList q = new ArrayList();
+			foreach (QuotaExtData qed in _ResourceDetails.ServiceQuotas) {
+				if (obj == null ? qed.ServiceComponent == null : qed.ServiceComponent != null && qed.ServiceComponent.ServiceComponentID.ID == obj.ServiceComponentID.ID)
+					q.Add(qed.QuotaData);
 			}
-			return q;
+			return (QuotaData[]) q.ToArray(typeof(QuotaData));
 		}
 
 		#endregion Methods
