@@ -3,6 +3,8 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using LanmeFen.DataBase;
+using LanmeFen.WVH;
+using Minonex.ResourceManager;
 using Minonex.WVH;
 using Xunit;
 
@@ -94,6 +96,42 @@ namespace Minonex.Tests
 				Thread.Sleep(100);
 			}
 			throw new TimeoutException(queue);
+		}
+
+
+		/// <summary>A reseller plan of Web Hosting with this much disk space.</summary>
+		PlanDefKey AddPlan(string name, double disk)
+		{
+			ServiceInfo web = null;
+			foreach (ServiceInfo service in Admin().GetServiceInfoList())
+			{
+				if (service.Service.Name == "WebHosting")
+					web = service;
+			}
+			ServicePlanConfigInfo config = new ServicePlanConfigInfo();
+			config.ServiceID = web.ServiceID;
+			config.ServicePlanConfig = new ServicePlanConfig();
+			config.ServicePlanConfig.ServiceID = web.ServiceID;
+			config.ServicePlanConfig.config = new EDictionary();
+			foreach (QuotaTypeData type in web.QuotaGroups[0].quotaTypes)
+			{
+				if (type.name == "DiskSpace")
+					config.ServicePlanConfig.config[web.QuotaGroups[0].quotaGroup.id + ";" + type.id] = disk;
+			}
+			config.ServiceComponentPlanConfigs = new ServiceComponentPlanConfigData[0];
+			ResellerPlanInfo plan = new ResellerPlanInfo();
+			plan.ResellerPlan.Name = name;
+			plan.ResellerPlan.Description = "Plan " + name;
+			plan.ResellerPlan.Enabled = true;
+			plan.ServicePlanConfigs = new ServicePlanConfigInfo[] { config };
+			return Admin().AddResellerTemplate(plan);
+		}
+
+		/// <summary>A link's postback: its own event fields in place of the form's empty ones.</summary>
+		static Browser PostBack(Browser browser, string path, string target)
+		{
+			browser.Page = Regex.Replace(browser.Page, "<input[^>]*name=\"__EVENT(TARGET|ARGUMENT)\"[^>]*>", "");
+			return browser.Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", "");
 		}
 
 		[Fact]
@@ -247,6 +285,58 @@ namespace Minonex.Tests
 			Task(isp.Location);
 			Assert.False(Exists("rd2.test"));
 			Assert.DoesNotContain("rd2.test", Search(isp, "rd").Page);
+		}
+
+		[Fact]
+		public void ResellerPlansAreListedShownWithTheirQuotasSuspendedAndDeleted()
+		{
+			PlanDefKey gold = AddPlan("rp-gold", 2000);
+			PlanDefKey bronze = AddPlan("rp-bronze", 300);
+			Browser isp = Isp().Get("ispadmin/reseller-plans/list.aspx");
+			Assert.Contains("rp-gold Plan rp-gold", isp.Text);
+			Assert.Contains("rp-bronze Plan rp-bronze", isp.Text);
+
+			isp.Get("ispadmin/reseller-plans/overview.aspx?planDefID=" + gold.ID);
+			Assert.Contains("Plan name: rp-gold", isp.Text);
+			Assert.Contains("Web Hosting 2.0.0", isp.Text);
+			Assert.Contains("2000", isp.Text);
+			string suspend = Regex.Match(isp.Page, "__doPostBack\\(&#39;([^&]*suspend)&#39;").Groups[1].Value;
+			PostBack(isp, "ispadmin/reseller-plans/overview.aspx", suspend);
+			Assert.False(Admin().GetResellerTemplateInfo(gold).Plan.Enabled);
+			Assert.Contains("Activate", isp.Get("ispadmin/reseller-plans/overview.aspx?planDefID=" + gold.ID).Text);
+
+			isp.Get("ispadmin/reseller-plans/overview.aspx?planDefID=" + bronze.ID);
+			Assert.Contains("300", isp.Text);
+			string remove = Regex.Match(isp.Page, "__doPostBack\\(&#39;([^&]*remove)&#39;").Groups[1].Value;
+			PostBack(isp, "ispadmin/reseller-plans/overview.aspx", remove);
+			Assert.EndsWith("list.aspx", isp.Location);
+			Assert.Throws<SDPException>(() => Admin().GetResellerTemplateInfo(bronze));
+			Assert.DoesNotContain("rp-bronze", isp.Get("ispadmin/reseller-plans/list.aspx").Text);
+		}
+
+		[Fact]
+		public void AResellersAdministratorSeesOnlyItsOwnSitesAndSubResellers()
+		{
+			foreach (string name in new string[] { "rv1.test", "rv2.test" })
+			{
+				AddReseller(name);
+				SiteInfo site = new SiteInfo();
+				site.Site = new SiteData();
+				site.Site.Name = "site-" + name;
+				UserData siteAdmin = new UserData();
+				siteAdmin.UserName = "adm-site-" + name;
+				siteAdmin.Password = "pw";
+				web.Engine("adm-" + name, "pw").AddSite(site, siteAdmin);
+			}
+			Browser reseller = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-rv1.test&password=pw");
+			Assert.Contains("signed in as reseller", reseller.Text);
+			string sites = reseller.Get("ispadmin/sites/list.aspx").Text;
+			Assert.Contains("Logged in as adm-rv1.test", sites);
+			Assert.Contains("site-rv1.test", sites);
+			Assert.DoesNotContain("site-rv2.test", sites);
+			string resellers = reseller.Get("ispadmin/reseller/list.aspx").Text;
+			Assert.DoesNotContain("rv2.test", resellers);
+			Assert.DoesNotContain("rl-a1.test", resellers);
 		}
 	}
 }

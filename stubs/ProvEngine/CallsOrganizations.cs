@@ -242,7 +242,35 @@ namespace Minonex.ProvEngine.WWP
 			ResellerInfo info = new ResellerInfo();
 			info.Reseller = (ResellerData) ou.Data;
 			info.Services = (ResellerServiceInfo[]) ou.Services.ToArray(typeof(ResellerServiceInfo));
+			if (ou.Type == OURecord.ISP)
+				info.Services = IspServices();
 			return info;
+		}
+
+		/// <summary>
+		/// The ISP holds every service of the catalogue with all its components, without limits:
+		/// what its reseller plans and the resellers it makes can be given.
+		/// </summary>
+		private ResellerServiceInfo[] IspServices()
+		{
+			ArrayList services = new ArrayList();
+			foreach (ServiceInfo service in store.Catalogue)
+			{
+				CreateResellerServiceInfo create = new CreateResellerServiceInfo();
+				create.Service = service.ServiceID;
+				ArrayList components = new ArrayList();
+				foreach (ServiceComponentData sc in service.ServiceComponents)
+				{
+					CreateResellerServiceComponentInfo component = new CreateResellerServiceComponentInfo();
+					component.ServiceComponent = sc.ServiceComponentID;
+					components.Add(component);
+				}
+				create.ServiceComponents = (CreateResellerServiceComponentInfo[]) components.ToArray(typeof(CreateResellerServiceComponentInfo));
+				services.Add(create);
+			}
+			OURecord all = new OURecord();
+			ResellerAdd(all, (CreateResellerServiceInfo[]) services.ToArray(typeof(CreateResellerServiceInfo)));
+			return (ResellerServiceInfo[]) all.Services.ToArray(typeof(ResellerServiceInfo));
 		}
 
 		/// <summary>The reseller a key names, or with no key the caller's own ISP or reseller.</summary>
