@@ -190,10 +190,10 @@ namespace Minonex.Tests
 				Assert.Equal("node-list.svc.test", listed.items[0].Resource.name);
 				Assert.Equal("WebHosting", listed.items[0].Service.Name);
 				QuotaData disk = null;
-				foreach (QuotaExtData quota in listed.items[0].ServiceQuotas)
+				foreach (QuotaData quota in listed.items[0].ServiceQuotas)
 				{
-					if (quota.QuotaData.quotaTypeId == DISK)
-						disk = quota.QuotaData;
+					if (quota.quotaTypeId == DISK)
+						disk = quota;
 				}
 				Assert.Equal(500.0, disk.limit);
 				Assert.Equal(1, admin.GetSystemServerList(byName).totalCount);

@@ -4,14 +4,15 @@ using Minonex.ResourceManager;
 namespace Minonex.WVH
 {
 	/// <summary>
-	/// A server resource with the service it runs and the service's quotas and components.
+	/// A server resource with the service it runs, the service's own quotas on it and its
+	/// components' instances there (each with its component's quotas).
 	/// </summary>
 	[Serializable]
 	public class ResourceDetails
 	{
 		public ResourceData Resource;
 		public ServiceData Service;
-		public QuotaExtData[] ServiceQuotas;
-		public ServiceComponentData[] ServiceComponents;
+		public QuotaData[] ServiceQuotas;
+		public ServiceComponentInstanceData[] ServiceComponents;
 	}
 }

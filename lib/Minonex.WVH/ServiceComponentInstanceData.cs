@@ -23,7 +23,7 @@ namespace Minonex.WVH
 		public string SiteName;
 		public bool IsStartable;
 		public bool Status;
-		public QuotaData[] Quotas;
+		public QuotaExtData[] Quotas;
 
 		public ServiceComponentInstanceData()
 		{

@@ -674,7 +674,10 @@ namespace Minonex.ProvEngine.WWP
 			return row;
 		}
 
-		/// <summary>A resource with its service, the service's components it runs and its quotas (with what is allocated on it).</summary>
+		/// <summary>
+		/// A resource with its service, the service's own quotas (those of no component) and its components'
+		/// instances with their components' quotas (with what is allocated on it).
+		/// </summary>
 		private ResourceDetails DetailsOf(ResourceRecord resource, bool services, bool components, bool quotas)
 		{
 			ResourceDetails details = new ResourceDetails();
@@ -682,29 +685,49 @@ namespace Minonex.ProvEngine.WWP
 			ResourceRecord root = resource.Root;
 			if (services)
 				details.Service = root.Service.Service;
-			if (components)
-				details.ServiceComponents = (ServiceComponentData[]) root.Components.ToArray(typeof(ServiceComponentData));
+			ArrayList instances = new ArrayList();
+			Hashtable instanceQuotas = new Hashtable();
+			foreach (ServiceComponentData component in root.Components)
+			{
+				ServiceComponentInstanceData instance = new ServiceComponentInstanceData();
+				instance.ServiceComponentID = component.ServiceComponentID;
+				instance.DisplayName = component.DisplayName;
+				instance.DisplayVersion = component.Version;
+				instance.ServerName = details.Resource.name;
+				instances.Add(instance);
+				instanceQuotas[component.ServiceComponentID.ID] = new ArrayList();
+			}
+			ArrayList serviceQuotas = new ArrayList();
+			foreach (QuotaData quota in root.Quotas)
+			{
+				QuotaExtData ext = new QuotaExtData();
+				ext.QuotaData = quota;
+				foreach (ServiceComponentData component in root.Service.ServiceComponents)
+				{
+					if (Array.IndexOf(Store.QuotaTypeIds(component), quota.quotaTypeId) >= 0)
+					{
+						ext.ServiceComponent = component;
+						ext.IsInstanceQuota = InstanceQuota(component) == quota.quotaTypeId;
+					}
+				}
+				quota.allocated = ext.IsInstanceQuota ? InstanceAllocations(resource, ext.ServiceComponent) : 0;
+				quota.usage = quota.allocated;
+				if (ext.ServiceComponent == null)
+					serviceQuotas.Add(quota);
+				else if (instanceQuotas.Contains(ext.ServiceComponent.ServiceComponentID.ID))
+					((ArrayList) instanceQuotas[ext.ServiceComponent.ServiceComponentID.ID]).Add(ext);
+			}
 			if (quotas)
 			{
-				ArrayList list = new ArrayList();
-				foreach (QuotaData quota in root.Quotas)
+				details.ServiceQuotas = (QuotaData[]) serviceQuotas.ToArray(typeof(QuotaData));
+				for (int i = 0; i < instances.Count; i++)
 				{
-					QuotaExtData ext = new QuotaExtData();
-					ext.QuotaData = quota;
-					foreach (ServiceComponentData component in root.Service.ServiceComponents)
-					{
-						if (Array.IndexOf(Store.QuotaTypeIds(component), quota.quotaTypeId) >= 0)
-						{
-							ext.ServiceComponent = component;
-							ext.IsInstanceQuota = InstanceQuota(component) == quota.quotaTypeId;
-						}
-					}
-					quota.allocated = ext.IsInstanceQuota ? InstanceAllocations(resource, ext.ServiceComponent) : 0;
-					quota.usage = quota.allocated;
-					list.Add(ext);
+					ArrayList list = (ArrayList) instanceQuotas[((ServiceComponentData) root.Components[i]).ServiceComponentID.ID];
+					((ServiceComponentInstanceData) instances[i]).Quotas = (QuotaExtData[]) list.ToArray(typeof(QuotaExtData));
 				}
-				details.ServiceQuotas = (QuotaExtData[]) list.ToArray(typeof(QuotaExtData));
 			}
+			if (components)
+				details.ServiceComponents = (ServiceComponentInstanceData[]) instances.ToArray(typeof(ServiceComponentInstanceData));
 			return details;
 		}
 
@@ -910,9 +933,10 @@ namespace Minonex.ProvEngine.WWP
 			}
 			record.Data.poolId = newPool.id;
 			string reason = null;
-			foreach (QuotaExtData ext in DetailsOf(record, false, false, true).ServiceQuotas)
+			DetailsOf(record, false, false, true);
+			foreach (QuotaData quota in record.Root.Quotas)
 			{
-				if (ext.QuotaData.isFinite && ext.QuotaData.allocated > ext.QuotaData.limit)
+				if (quota.isFinite && quota.allocated > quota.limit)
 					reason = "New quotas are below the allocated quotas for the resource";
 			}
 			if (reason == null && (Overdrawn(PoolQuotas(oldPool)) != null || Overdrawn(PoolQuotas(newPool)) != null))

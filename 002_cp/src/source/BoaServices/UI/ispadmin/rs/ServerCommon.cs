@@ -1093,7 +1093,7 @@ namespace Minonex.CP.ispadmin.rm {
 		}
 
 		protected override QuotaData[] GetServiceQuotaDatas() {
-			return QuotasOf(null);
+			return _ResourceDetails.ServiceQuotas;
 		}
 
 		protected override object[] GetServiceComponentObjects() {
@@ -1101,22 +1101,18 @@ namespace Minonex.CP.ispadmin.rm {
 		}
 
 		protected override string GetServiceComponentName(object svccomp) {
-			ServiceComponentData obj = (ServiceComponentData) svccomp;
+			ServiceComponentInstanceData obj = (ServiceComponentInstanceData) svccomp;
 			return _(obj.DisplayName);
 		}
 
 		protected override QuotaData[] GetServiceComponentQuotaDatas(object svccomp) {
-			return QuotasOf((ServiceComponentData) svccomp);
-		}
-
-		private QuotaData[] QuotasOf(ServiceComponentData obj) {
-			if (_ResourceDetails.ServiceQuotas == null) return null;
-			ArrayList q = new ArrayList();
-			foreach (QuotaExtData qed in _ResourceDetails.ServiceQuotas) {
-				if (obj == null ? qed.ServiceComponent == null : qed.ServiceComponent != null && qed.ServiceComponent.ServiceComponentID.ID == obj.ServiceComponentID.ID)
-					q.Add(qed.QuotaData);
+			ServiceComponentInstanceData obj = (ServiceComponentInstanceData) svccomp;
+			QuotaData[] q = new QuotaData[obj.Quotas.Length];
+			int i = 0;
+			foreach (QuotaExtData qed in obj.Quotas) {
+				q[i++] = qed.QuotaData;
 			}
-			return (QuotaData[]) q.ToArray(typeof(QuotaData));
+			return q;
 		}
 
 		#endregion Methods
