@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using Minonex.Remoting.Perl;
 using Minonex.Remoting.PHP;
+using Minonex.Services.MSDE.backend;
 using SyteFen;
 using Xunit;
 
@@ -74,6 +75,9 @@ namespace Minonex.Tests
 
 			object php = Activator.GetObject(typeof(PHPInterface), m_Host.Url + "PHP");
 			Assert.Equal("Minonex.Services.PHP.PHPRemoteService", php.ToString());
+
+			object msde = Activator.GetObject(typeof(MSDERemoteInterface), m_Host.Url + "MSDE");
+			Assert.Equal("Minonex.Services.MSDE.backend.MSDEServer", msde.ToString());
 		}
 	}
 

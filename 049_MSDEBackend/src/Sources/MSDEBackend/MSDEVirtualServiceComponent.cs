@@ -48,7 +48,7 @@ namespace Minonex.Services.MSDE.backend
 			{	// create tcp channel with remote backend server 
 				try 
 				{ 
-					server = (MSDERemoteInterface) Activator.GetObject(typeof(MSDERemoteInterface),	"tcp://" + server + ":19638/MSDE"); 
+					server = (MSDERemoteInterface) Activator.GetObject(typeof(MSDERemoteInterface),	"tcp://" + vscData.ServerName + ":19638/MSDE"); 
 				} 
 				catch (Exception e) 
 				{ 
