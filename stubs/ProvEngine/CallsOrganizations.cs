@@ -489,7 +489,20 @@ namespace Minonex.ProvEngine.WWP
 				throw new DBNoMatchException();
 			if (ou.Type != OURecord.RESELLER)
 				return new ResellerServiceInfo[0];
-			ResellerServiceInfo[] services = (ResellerServiceInfo[]) ou.Services.ToArray(typeof(ResellerServiceInfo));
+			// copies with quota arrays of their own, which the capacities sold are added into
+			ArrayList copies = new ArrayList();
+			foreach (ResellerServiceInfo stored in ou.Services)
+			{
+				ResellerServiceInfo copy = new ResellerServiceInfo();
+				copy.ServiceID = stored.ServiceID;
+				copy.Name = stored.Name;
+				copy.Service = stored.Service;
+				copy.ServiceComponents = stored.ServiceComponents;
+				copy.DefaultPoolName = stored.DefaultPoolName;
+				copy.Quotas = stored.Quotas == null ? null : (QuotaData[]) stored.Quotas.Clone();
+				copies.Add(copy);
+			}
+			ResellerServiceInfo[] services = (ResellerServiceInfo[]) copies.ToArray(typeof(ResellerServiceInfo));
 			foreach (CapacityRecord capacity in store.Capacities)
 			{
 				if (PoolOwner(capacity.Data.poolData) == ou)

@@ -103,7 +103,7 @@ namespace LanmeFen.UI.FormTable
 		DisplayOnly = Overview,
 		EDIT = Edit,
 		EditForm = Edit,
-		EditMode = Edit,
+		EditMode = Client,
 		EditShow = Edit,
 		FORM_EDIT = Edit,
 		FORM_NEW = Add,

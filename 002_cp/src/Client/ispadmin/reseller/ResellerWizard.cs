@@ -22,6 +22,7 @@ using ShortNameRow = Minonex.CP.common.widgets.ShortNameRow;
 using Minonex.CP.Lib;
 using Minonex.CP.ispadmin.rm;
 using Minonex.CP.common.widgets.plans;
+using ServiceFrontendPlugin = Minonex.WVH.ServiceFrontendPlugin;
 
 namespace Minonex.CP.ispadmin.reseller
 {
