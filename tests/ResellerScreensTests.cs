@@ -338,5 +338,47 @@ namespace Minonex.Tests
 			Assert.DoesNotContain("rv2.test", resellers);
 			Assert.DoesNotContain("rl-a1.test", resellers);
 		}
+
+		[Fact]
+		public void ServersOfThePoolAreGivenToAResellerAndTheResourcesPageShowsItsServices()
+		{
+			AddReseller("rsv1.test");
+			PoolData pool = null;
+			foreach (PoolData each in Admin().ListPools(null).items)
+			{
+				if (each.isDefault)
+					pool = each;
+			}
+			string page = "ispadmin/reseller/reseller_add_server.aspx?resellerName=rsv1.test&poolID=" + pool.id;
+			Browser isp = Isp().Get(page);
+			MatchCollection boxes = Regex.Matches(isp.Page, "name=\"([^\"]*CheckBox_ResourceIDCollection_\\d+)\"");
+			int free = boxes.Count;
+			Assert.True(free >= 2);
+			isp.Post(page, boxes[0].Groups[1].Value, "on", boxes[1].Groups[1].Value, "on", Button(isp, "Add Servers"), "Add Servers");
+			ResourceDetailsList given = Admin().ListOUResources(new SearchObject(), new OUKey("rsv1.test"), false, false, false);
+			try
+			{
+				Assert.EndsWith("reseller_resources.aspx", isp.Location);
+				Assert.Equal(2, given.totalCount);
+				Assert.Equal(free - 2, Regex.Matches(isp.Get(page).Page, "CheckBox_ResourceIDCollection_\\d+\"").Count);
+			}
+			finally
+			{
+				// the servers go back to the pool the other tests' sites are placed in
+				foreach (ResourceDetails server in given.items)
+					Admin().UndelegateResource(server.Resource);
+			}
+
+			CreateResellerServiceInfo web = new CreateResellerServiceInfo();
+			foreach (ServiceInfo service in Admin().GetServiceInfoList())
+			{
+				if (service.Service.Name == "WebHosting")
+					web.Service = service.ServiceID;
+			}
+			Admin().ResellerAddServices(new OUKey("rsv1.test"), new CreateResellerServiceInfo[] { web });
+			string resources = isp.Get("ispadmin/reseller/reseller_resources.aspx").Text;
+			Assert.Contains("Web Hosting Description Limit Available Sold Usage", resources);
+			Assert.Contains("reseller_add_capacity.aspx?resellerName=rsv1.test&amp;serviceID=" + web.Service.ID, isp.Page);
+		}
 	}
 }

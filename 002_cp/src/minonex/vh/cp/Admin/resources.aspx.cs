@@ -15,6 +15,7 @@ using LanmeFen.UI.Controls;
 using LanmeFen.UI.Fliplist;
 using Minonex.ResourceManager;
 using Minonex.WVH;
+using ResourceState = Minonex.CP.ispadmin.rm.ResourceDataAccessor.ResourceState;
 
 namespace Minonex.CP.ispadmin.reseller
 {

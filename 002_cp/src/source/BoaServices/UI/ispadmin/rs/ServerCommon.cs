@@ -98,7 +98,7 @@ namespace Minonex.CP.ispadmin.rm {
 
 		#region Emum
 
-		public enum ResourceState { Free = 0, Shared, Dedicated };
+		public enum ResourceState { Free = 0, Shared, Dedicated, Unassigned = Free };
 
 		#endregion Emum
 
