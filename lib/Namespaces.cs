@@ -137,6 +137,7 @@ namespace Minonex.Remoting.Urchin { }
 namespace Minonex.Resource { }
 namespace Minonex.Resources { }
 namespace Minonex.Services.PowerTools.WVH { }
+namespace Minonex.Services.Webalizer.Common { }
 namespace Minonex.Services.WebHosting.EBH { }
 namespace Minonex.Singletons { }
 namespace Minonex.Ssl.WVH { }

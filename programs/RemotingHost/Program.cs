@@ -15,6 +15,7 @@ using System.Threading;
 using Microsoft.Win32;
 using Minonex.Services.Perl;
 using Minonex.Services.MSDE.backend;
+using Minonex.Services.ODBC.backend;
 using Minonex.Services.PHP;
 using SyteFen;
 
@@ -45,11 +46,12 @@ namespace Minonex.RemotingHost
 			ChannelServices.RegisterChannel(new TcpChannel(props, new BinaryClientFormatterSinkProvider(), server), false);
 
 			// the URIs the clients ask for; the other servers (mail, msftpBackendServer, WebHosting,
-			// frontpage, ODBC) join here when their classes are in the build
+			// frontpage) join here when their classes are in the build
 			Register(typeof(MinonexServiceBackend), "MinonexServiceBackend");
 			Register(typeof(PHPRemoteService), "PHP");
 			Register(typeof(PerlRemoteService), "Perl");
 			Register(typeof(MSDEServer), "MSDE");
+			Register(typeof(ODBCBackendServer), "ODBC");
 
 			Console.WriteLine("Minonex remoting host listening on {0}", port);
 			Thread.Sleep(Timeout.Infinite);

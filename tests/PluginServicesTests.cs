@@ -1,0 +1,66 @@
+using System;
+using LanmeFen.WVH;
+using Minonex.PEConnection;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// Service plug-ins run by the engine for a site, on this machine as README's start sets it up (its registry
+	// seeded, so the plug-ins reach their servers in-process).
+	[Collection("Web")]
+	public class PluginServicesTests
+	{
+		private WebFixture web;
+
+		public PluginServicesTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		static VirtualServiceComponentKey AddSite(ProvEngineConn admin, string name, string component)
+		{
+			SiteInfo info = new SiteInfo();
+			info.Site = new SiteData();
+			info.Site.Name = name;
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData data = new VirtualServiceComponentData();
+			data.ComponentName = component;
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { data };
+			info.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			admin.AddSite(info, siteAdmin);
+			foreach (VirtualServiceComponentData added in admin.GetSiteInfo(new OUKey(name)).Services[0].VirtualServiceComponents)
+			{
+				if (added.ComponentName == component)
+					return added.VirtualServiceComponentID;
+			}
+			return null;
+		}
+
+		static EDictionary SqlDataSource(string name)
+		{
+			EDictionary dsn = new EDictionary();
+			dsn["DataSourceName"] = name;
+			dsn["Driver"] = "SQL";
+			dsn["SQLServer"] = "localhost";
+			dsn["DefaultDatabase"] = name;
+			return dsn;
+		}
+
+		// ODBC's server writes the data source under HKLM\SOFTWARE\ODBC, after looking up the SQL Server driver's
+		// DLL in ODBCINST.INI: no ODBC driver is installed here, so the add fails there and lists nothing
+		[Fact]
+		public void AnOdbcDataSourceRunsUpToTheDriverLookupWhichThisHostLacks()
+		{
+			ProvEngineConn admin = web.Engine("admin", "minonex");
+			VirtualServiceComponentKey odbc = AddSite(admin, "odbc.plugin.test", "odbc");
+			SDPException failed = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnSite(odbc, "AddODBCDataSource", SqlDataSource("sales")));
+			Assert.Equal("Minonex.WVH.CatchAllODBCException", failed.ExcDetails.Type);
+			Assert.Equal(0, ((EDictionary) admin.InvokeSvcMethodOnSite(odbc, "GetAllDataSource")).Count);
+		}
+	}
+}
