@@ -8,6 +8,13 @@ namespace Minonex.WVH
 	[Serializable]
 	public class ServicePlanConfigInfo : ComponentBundle
 	{
+		/// <summary>A new service of a plan: the wizards fill its settings in and pick its components.</summary>
+		public ServicePlanConfigInfo()
+		{
+			Data = new ServicePlanConfig();
+			ComponentList = new ServiceComponentPlanConfigData[0];
+		}
+
 		public ServicePlanConfig ServicePlanConfig
 		{
 			get { return (ServicePlanConfig) Data; }

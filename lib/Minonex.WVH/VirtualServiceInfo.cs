@@ -8,6 +8,13 @@ namespace Minonex.WVH
 	[Serializable]
 	public class VirtualServiceInfo : ComponentBundle
 	{
+		/// <summary>A new service: the wizards fill its data in and pick its components.</summary>
+		public VirtualServiceInfo()
+		{
+			Data = new VirtualServiceData();
+			ComponentList = new VirtualServiceComponentData[0];
+		}
+
 		public VirtualServiceData VirtualService
 		{
 			get { return (VirtualServiceData) Data; }

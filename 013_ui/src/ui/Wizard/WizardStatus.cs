@@ -5,13 +5,13 @@ namespace LanmeFen.UI.Wizard {
         Add,
         Edit,
         Overview,
-        AddMode,
-        AddOrganization,
-        Creating,
-        EditMode,
-        Modify,
-        New,
-        Normal
+        AddMode = Add,
+        AddOrganization = Add,
+        Creating = Add,
+        EditMode = Edit,
+        Modify = Edit,
+        New = Add,
+        Normal = 10
     }
 
     public enum WizardStatus {
@@ -26,9 +26,9 @@ namespace LanmeFen.UI.Wizard {
         Previous = 1 << 1,
         Next = 1 << 2,
         Finish = 1 << 3,
-        CanBack = 16,
-        CanFinish = 32,
-        CanNext = 64,
+        CanBack = Previous,
+        CanFinish = Finish,
+        CanNext = Next,
         Close = 128,
         Custom = 256,
         Free = 512,

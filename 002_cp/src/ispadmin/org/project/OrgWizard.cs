@@ -120,6 +120,39 @@ public class OrgWizard : ServiceSelectionWizard {
 		}
 	}
 	
+	/// <summary>
+	/// Copies what the pages gathered into a site's info: the general page's fields into
+	/// its SiteData, the settings of each selected service into its services.
+	/// </summary>
+	public virtual void GetSiteInfo(SiteInfo info) {
+		if ( info.Site == null ) {
+			info.Site = new SiteData();
+		}
+		SiteData site = info.Site;
+		IDictionary generalDataDict = Data["generalData"] as IDictionary;
+		site.Name = generalDataDict["name"] as string;
+		site.DisplayName = generalDataDict["displayname"] as string;
+		if( Globals.HasShortName ) {
+			site.ShortName = generalDataDict["shortname"] as string;
+		}
+		site.ContactName = generalDataDict["contact_name"] as string;
+		site.ContactPhone = generalDataDict["contact_phone"] as string;
+		site.ContactEmail = generalDataDict["contact_email"] as string;
+		site.CustomField1 = generalDataDict["custom_field_1"] as string;
+		site.CustomField2 = generalDataDict["custom_field_2"] as string;
+
+		ArrayList services = new ArrayList();
+		IDictionary servicesSettings = (IDictionary)Data["servicesSettings"];
+		foreach (ComponentBundle service in SelectedServices) {
+			IDictionary serviceDict = servicesSettings[service.ServiceID.ID] as IDictionary;
+			VirtualServiceInfo serviceInfo = serviceDict == null ? null : serviceDict["config"] as VirtualServiceInfo;
+			if ( serviceInfo != null ) {
+				services.Add(serviceInfo);
+			}
+		}
+		info.Services = (VirtualServiceInfo[])services.ToArray(typeof(VirtualServiceInfo));
+	}
+
 	public SiteInfo OrginalSiteInfo { 
 		get {
 			object siteInfo = GetFromCache("siteInfoCacheKey");

@@ -269,6 +269,7 @@ namespace Minonex.CP.ispadmin.sites
 		{
 			VirtualServiceInfo vsinfo = new VirtualServiceInfo();
 			vsinfo.VirtualService.ServiceID = ServiceID;
+			vsinfo.ServiceID = ServiceID;
 			vsinfo.VirtualService.PoolID = Wizard.DefaultPoolID;
 			data["config"] = vsinfo;
 		}
@@ -435,6 +436,7 @@ namespace Minonex.CP.ispadmin.sites
 
             // copy service id
             vsinfo.VirtualService.ServiceID = ServiceID;
+            vsinfo.ServiceID = ServiceID;
 
             // if provisioning is boundary is active get the pool name for the
             // plan and set it as pool, plan pool name maps to virtual service pool name
