@@ -72,7 +72,7 @@ namespace Minonex.CP.ispadmin.sites
                 Minonex.WVH.ServiceInfo[] siList = (Minonex.WVH.ServiceInfo[])GetFromCache("servicesListCacheKey");
                 if (siList == null) 
                 {
-                    siList = base.Services;
+                    siList = (Minonex.WVH.ServiceInfo[])base.Services;
                     Hashtable serviceIDs = new Hashtable();
 
                     if (siList != null)

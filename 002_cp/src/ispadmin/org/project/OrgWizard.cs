@@ -130,16 +130,19 @@ public class OrgWizard : ServiceSelectionWizard {
 		}
 		SiteData site = info.Site;
 		IDictionary generalDataDict = Data["generalData"] as IDictionary;
-		site.Name = generalDataDict["name"] as string;
-		site.DisplayName = generalDataDict["displayname"] as string;
-		if( Globals.HasShortName ) {
-			site.ShortName = generalDataDict["shortname"] as string;
+		// a wizard without the general page (the add-service wizard) keeps the site's own
+		if ( generalDataDict != null && generalDataDict.Contains("name") ) {
+			site.Name = generalDataDict["name"] as string;
+			site.DisplayName = generalDataDict["displayname"] as string;
+			if( Globals.HasShortName ) {
+				site.ShortName = generalDataDict["shortname"] as string;
+			}
+			site.ContactName = generalDataDict["contact_name"] as string;
+			site.ContactPhone = generalDataDict["contact_phone"] as string;
+			site.ContactEmail = generalDataDict["contact_email"] as string;
+			site.CustomField1 = generalDataDict["custom_field_1"] as string;
+			site.CustomField2 = generalDataDict["custom_field_2"] as string;
 		}
-		site.ContactName = generalDataDict["contact_name"] as string;
-		site.ContactPhone = generalDataDict["contact_phone"] as string;
-		site.ContactEmail = generalDataDict["contact_email"] as string;
-		site.CustomField1 = generalDataDict["custom_field_1"] as string;
-		site.CustomField2 = generalDataDict["custom_field_2"] as string;
 
 		ArrayList services = new ArrayList();
 		IDictionary servicesSettings = (IDictionary)Data["servicesSettings"];

@@ -22,7 +22,7 @@ namespace Minonex.CP.ispadmin.sites
 			this.HelpId = "selling_services_to_an_organization";
 
 			Html html = new Html();
-			int OrgID = (int)Globals.LoginLevelData["orgID"];
+			int OrgID = ((OUKey)Globals.LoginLevelData["orgID"]).ID;
 			if (OrgID < 1)
 			{
 				InvalidRangeException e = new InvalidRangeException();
