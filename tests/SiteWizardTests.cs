@@ -13,6 +13,9 @@ namespace Minonex.Tests
 	public class SiteWizardTests
 	{
 		private const string ADD_ORG = "ispadmin/sites/add_org.aspx";
+		private const string ADD_PLAN = "ispadmin/site_plans/add_org_template.aspx";
+		private const string EDIT_PLAN = "ispadmin/site_plans/edit_org_template.aspx";
+		private const string FRONTPAGE = "ctl01\\$ctl01\\$service_component_selected";
 		private WebFixture web;
 
 		public SiteWizardTests(WebFixture web)
@@ -80,7 +83,7 @@ namespace Minonex.Tests
 			Next(admin, ADD_ORG, "serviceID5", "on");
 			Assert.Contains("Step 4: Service Options", admin.Text);
 			Assert.Contains("Web Hosting 2.0.0", admin.Text);
-			Next(admin, ADD_ORG, "ctl01\\$service_component_selected", "on"); // FrontPage Extensions
+			Next(admin, ADD_ORG, FRONTPAGE, "on");
 			Assert.Contains("Step 5: Summary", admin.Text);
 			Assert.Contains("wiz1.test", admin.Page);
 			ActionLogEntryData task = Finished(Step(admin, ADD_ORG, "Finish"));
@@ -116,6 +119,79 @@ namespace Minonex.Tests
 			ActionLogEntryData task = Finished(Step(admin, ADD_ORG, "Finish"));
 			Assert.Contains("DuplicateShortnameException", task.Exception);
 			Assert.Equal("adm-wiz3", web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz3.site.test")).Site.AdminUserName);
+		}
+
+		/// <summary>The plan wizard's steps: name and description, Web Hosting with FrontPage Extensions, summary, Finish.</summary>
+		static Browser PlanSteps(Browser admin, string path, string name, string description)
+		{
+			Next(admin, path, "name", name, "description", description);
+			Next(admin, path, "serviceID_5", "on");
+			Next(admin, path, "poolname", "Base Pool", FRONTPAGE, "on");
+			Assert.Contains("Review the plan below", admin.Text);
+			return Step(admin, path, "Finish");
+		}
+
+		SitePlanInfo Plan(string name)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("Name", name);
+			return web.Engine("admin", "minonex").GetSiteTemplateInfoList(search).plans[0];
+		}
+
+		[Fact]
+		public void AnIspAdminAddsASitePlanSeesItListedAndEditsIt()
+		{
+			Browser admin = PlanSteps(Admin().Get(ADD_PLAN), ADD_PLAN, "WizPlan", "Web with FrontPage");
+			Assert.Equal("/admin/ispadmin/site_plans/list_org_templates.aspx", admin.Location);
+			Assert.Contains("WizPlan Web with FrontPage", admin.Get("ispadmin/site_plans/list_org_templates.aspx").Text);
+			SitePlanInfo plan = Plan("WizPlan");
+			Assert.Equal("WebHosting", plan.ServicePlanConfigs[0].Name);
+			Assert.Equal("frontpage", plan.ServicePlanConfigs[0].ServiceComponentPlanConfigs[0].ComponentName);
+
+			string id = plan.Plan.PlanDefID.ID.ToString();
+			Assert.Contains("Web with FrontPage", admin.Get("ispadmin/site_plans/overview_org_template.aspx?planDefID=" + id).Text);
+			admin.Get(EDIT_PLAN + "?planDefID=" + id);
+			PlanSteps(admin, EDIT_PLAN, "WizPlan", "Edited plan");
+			Assert.Equal("Edited plan", Plan("WizPlan").Plan.Description);
+		}
+
+		[Fact]
+		public void ASecondSitePlanOfTheSameNameIsRefused()
+		{
+			SitePlanInfo first = new SitePlanInfo();
+			first.Plan.Name = "WizPlan2";
+			web.Engine("admin", "minonex").AddSiteTemplate(first);
+			Browser admin = PlanSteps(Admin().Get(ADD_PLAN), ADD_PLAN, "WizPlan2", "Second");
+			Assert.Contains("The site plan could not be added. The entry already exists", admin.Text);
+			Assert.Null(Plan("WizPlan2").Plan.Description);
+		}
+
+		[Fact]
+		public void ASiteAddedFromAPlanGetsThePlansServices()
+		{
+			SitePlanInfo plan = new SitePlanInfo();
+			plan.Plan.Name = "WizPlan3";
+			plan.Plan.Enabled = true;
+			ServicePlanConfigInfo hosting = new ServicePlanConfigInfo();
+			hosting.ServicePlanConfig.ServiceID = new ServiceKey(5);
+			ServiceComponentPlanConfigData frontpage = new ServiceComponentPlanConfigData();
+			frontpage.ComponentName = "frontpage";
+			frontpage.config = new LanmeFen.WVH.EDictionary();
+			hosting.ServiceComponentPlanConfigs = new ServiceComponentPlanConfigData[] { frontpage };
+			plan.ServicePlanConfigs = new ServicePlanConfigInfo[] { hosting };
+			web.Engine("admin", "minonex").AddSiteTemplate(plan);
+
+			Browser admin = Admin().Get(ADD_ORG);
+			Next(admin, ADD_ORG, "displayname", "Site wiz4", "name", "wiz4.test", "shortname", "wiz4",
+				"contact_email", "c@wiz4.test", "planname", "WizPlan3");
+			Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "wiz4adm", "password", "pw1", "confirm", "pw1");
+			Assert.Matches("serviceID5\" checked=\"checked\"", admin.Page);
+			Next(admin, ADD_ORG, "serviceID5", "on");
+			Assert.Matches("ctl01\\$ctl01\\$service_component_selected\"[^>]*checked=\"checked\"", admin.Page);
+			Next(admin, ADD_ORG, FRONTPAGE, "on");
+			Assert.Null(Finished(Step(admin, ADD_ORG, "Finish")).Exception);
+			VirtualServiceInfo service = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz4.test")).Services[0];
+			Assert.Equal("frontpage", service.VirtualServiceComponents[1].Name);
 		}
 	}
 }

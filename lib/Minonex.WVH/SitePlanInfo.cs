@@ -13,5 +13,12 @@ namespace Minonex.WVH
 		{
 			Data = new PlanDefData();
 		}
+
+		/// <summary>The plan's own row, as the site plan pages name it.</summary>
+		public PlanDefData SitePlan
+		{
+			get { return Plan; }
+			set { Plan = value; }
+		}
 	}
 }

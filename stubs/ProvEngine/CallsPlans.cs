@@ -53,9 +53,56 @@ namespace Minonex.ProvEngine.WWP
 			}
 		}
 
+		/// <summary>
+		/// Gives each service of a plan, and each of its components, their keys and names from the
+		/// catalogue, as the wizards name a service only by its plan config's ServiceID and a component
+		/// by its ServiceComponentID.
+		/// </summary>
+		private void CompletePlanServices(PlanDefInfo info)
+		{
+			if (info.ServiceList == null)
+				return;
+			foreach (ComponentBundle bundle in info.ServiceList)
+			{
+				ServicePlanConfigInfo service = bundle as ServicePlanConfigInfo;
+				if (service == null || service.ServicePlanConfig == null)
+					continue;
+				ServiceKey key = service.ServiceID != null ? service.ServiceID : service.ServicePlanConfig.ServiceID;
+				ServiceInfo known = key == null ? null : store.FindService(key);
+				if (known == null)
+					continue;
+				service.ServiceID = known.ServiceID;
+				service.Name = known.Name;
+				service.ServicePlanConfig.ServiceID = known.ServiceID;
+				service.ServicePlanConfig.Name = known.Name;
+				service.ServicePlanConfig.Version = known.Service.Version;
+				service.ServicePlanConfig.DisplayName = known.Service.DisplayName;
+				if (service.ComponentList == null)
+					continue;
+				foreach (ComponentData component in service.ComponentList)
+				{
+					ServiceComponentData catalogued = CatalogueComponent(known, component);
+					if (catalogued == null)
+						continue;
+					component.ServiceComponentID = catalogued.ServiceComponentID;
+					component.ComponentID = catalogued.ComponentID;
+					component.ComponentName = catalogued.ComponentName;
+					component.ComponentVersion = catalogued.ComponentVersion;
+					component.DisplayName = catalogued.DisplayName;
+					ServiceComponentPlanConfigData planned = component as ServiceComponentPlanConfigData;
+					if (planned != null)
+					{
+						planned.Name = catalogued.ComponentName;
+						planned.Version = catalogued.ComponentVersion;
+					}
+				}
+			}
+		}
+
 		private PlanDefKey AddPlan(string kind, PlanDefInfo info)
 		{
 			CheckPlanName(kind, info.Plan, null);
+			CompletePlanServices(info);
 			PlanRecord plan = new PlanRecord();
 			plan.ID = store.NextId();
 			plan.Kind = kind;
@@ -74,6 +121,7 @@ namespace Minonex.ProvEngine.WWP
 		{
 			PlanRecord plan = ResolvePlan(kind, info.Plan == null ? null : info.Plan.PlanDefID);
 			CheckPlanName(kind, info.Plan, plan);
+			CompletePlanServices(info);
 			info.Plan.PlanDefID = new PlanDefKey(plan.ID);
 			info.Plan.PlanDefID.Name = info.Plan.Name;
 			info.Plan.OUID = caller.OU.Data.OUID;

@@ -42,7 +42,7 @@ namespace Minonex.CP.ispadmin.site_plans
 				ProvEngine.AddSiteTemplate(_wizard.PlanInfo as SitePlanInfo);
 
 				// On success go back to the list page.
-				Response.Redirect("list.aspx", false);
+				Response.Redirect("list_org_templates.aspx", false);
 			}
 			catch (Exception ex)
 			{

@@ -13,7 +13,6 @@ using LanmeFen.UI.TreeWizard;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.FormTable.Controls;
 using LanmeFen.UI.Controls.TabbedControls;
-using LanmeFen.UI.Table;
 
 using Minonex.CP.Lib;
 using Minonex.CP.Lib.ControlPanel;

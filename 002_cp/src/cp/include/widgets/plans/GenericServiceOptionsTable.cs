@@ -237,7 +237,7 @@ namespace Minonex.CP.common
 		{
 			EnsureChildControls();
 			
-			ServiceComponentID key = new ServiceComponentID( data.ComponentName, data.ComponentVersion );
+			ServiceComponentID key = Minonex.CP.services.ServiceManager.IdOf( data );
 
 			return _componentRows[ key ] as ServiceOptionsRow;
 		}
