@@ -1,0 +1,197 @@
+using System;
+using System.Threading;
+using System.Web;
+using LanmeFen.DataBase;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The ISP admin's wizards for sites (issue 11): the add-site wizard (/ispadmin/sites/add_org.aspx), the
+	// add-service wizard (add_svc.aspx) and the site plans, run through the web host as a user would.
+	[Collection("Web")]
+	public class SiteWizardTests
+	{
+		private const string ADD_ORG = "ispadmin/sites/add_org.aspx";
+		private const string ADD_PLAN = "ispadmin/site_plans/add_org_template.aspx";
+		private const string EDIT_PLAN = "ispadmin/site_plans/edit_org_template.aspx";
+		private const string FRONTPAGE = "ctl01\\$ctl01\\$service_component_selected";
+		private WebFixture web;
+
+		public SiteWizardTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		Browser Admin()
+		{
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			Assert.Contains("signed in as ispadmin", admin.Text);
+			return admin;
+		}
+
+		/// <summary>Posts the wizard's current step with these fields (ids within the step) and its Next button.</summary>
+		static Browser Next(Browser browser, string path, params string[] idsAndValues)
+		{
+			return Step(browser, path, "Next", idsAndValues);
+		}
+
+		static Browser Step(Browser browser, string path, string button, params string[] idsAndValues)
+		{
+			string[] fields = new string[idsAndValues.Length + 2];
+			for (int i = 0; i < idsAndValues.Length; i += 2)
+			{
+				fields[i] = browser.Field(idsAndValues[i]);
+				fields[i + 1] = idsAndValues[i + 1];
+			}
+			fields[idsAndValues.Length] = browser.Button(button);
+			fields[idsAndValues.Length + 1] = button;
+			return browser.Post(path, fields);
+		}
+
+		/// <summary>The add-site wizard's first two steps: the site's information and its administrator.</summary>
+		static Browser SiteAndAdmin(Browser admin, string name, string adminName)
+		{
+			admin.Get(ADD_ORG);
+			Assert.Contains("Step 1: Add Organization", admin.Text);
+			Next(admin, ADD_ORG, "displayname", "Site " + name, "name", name, "shortname", name.Split('.')[0],
+				"contact_email", "contact@" + name);
+			Assert.Contains("Step 2: Organization Administrator Information", admin.Text);
+			return Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", adminName, "password", "pw1",
+				"confirm", "pw1", "adminemail", "ann@" + name);
+		}
+
+		/// <summary>Follows a wizard's finish to the task status page and waits for the engine's task to end.</summary>
+		ActionLogEntryData Finished(Browser browser)
+		{
+			Assert.Equal(302, browser.Status);
+			Assert.Contains("logs/async_status.aspx?QueueID=", browser.Location);
+			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), browser.Location).Query)["QueueID"];
+			IProvEngineConn engine = web.Engine("admin", "minonex");
+			for (int i = 0; i < 100 && !engine.CheckCompletion(queue); i++)
+				Thread.Sleep(100);
+			SearchObject search = new SearchObject();
+			search.AddComparison("TransactionID", queue.Substring(queue.IndexOf(':') + 1));
+			return engine.GetActionLogList(search).entries[0];
+		}
+
+		[Fact]
+		public void AnIspAdminAddsASiteWithItsAdminAndAServiceThroughTheWizard()
+		{
+			Browser admin = SiteAndAdmin(Admin(), "wiz1.test", "wiz1adm");
+			Assert.Contains("Step 3: Select Services to Add", admin.Text);
+			Next(admin, ADD_ORG, "serviceID5", "on");
+			Assert.Contains("Step 4: Service Options", admin.Text);
+			Assert.Contains("Web Hosting 2.0.0", admin.Text);
+			Next(admin, ADD_ORG, FRONTPAGE, "on");
+			Assert.Contains("Step 5: Summary", admin.Text);
+			Assert.Contains("wiz1.test", admin.Page);
+			ActionLogEntryData task = Finished(Step(admin, ADD_ORG, "Finish"));
+			Assert.Null(task.Exception);
+
+			SiteInfo site = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz1.test"));
+			Assert.Equal("Site wiz1.test", site.Site.DisplayName);
+			Assert.Equal("wiz1", site.Site.ShortName);
+			Assert.Equal("wiz1adm", site.Site.AdminUserName);
+			Assert.Equal("WebHosting", site.Services[0].Name);
+			Assert.Equal("frontpage", site.Services[0].VirtualServiceComponents[1].Name);
+			Assert.Contains("Site wiz1.test", admin.Get("ispadmin/sites/edit_org.aspx?siteName=wiz1.test").Page);
+		}
+
+		[Fact]
+		public void TheAddSiteWizardKeepsAStepWithAnEmptyNameOrMismatchedPasswords()
+		{
+			Browser admin = Admin().Get(ADD_ORG);
+			Next(admin, ADD_ORG, "displayname", "No name", "name", "", "shortname", "noname", "contact_email", "c@noname.test");
+			Assert.Contains("Step 1: Add Organization", admin.Text);
+
+			Next(admin, ADD_ORG, "displayname", "Wiz2", "name", "wiz2.test", "shortname", "wiz2", "contact_email", "c@wiz2.test");
+			Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "wiz2adm", "password", "pw1", "confirm", "pw2",
+				"adminemail", "ann@wiz2.test");
+			Assert.Contains("Step 2: Organization Administrator Information", admin.Text);
+		}
+
+		[Fact]
+		public void ASiteNamedAsAnExistingOneIsRefusedByTheEngineAndTheFirstStays()
+		{
+			web.AddSite("wiz3");
+			Browser admin = SiteAndAdmin(Admin(), "wiz3.site.test", "wiz3adm");
+			ActionLogEntryData task = Finished(Step(admin, ADD_ORG, "Finish"));
+			Assert.Contains("DuplicateShortnameException", task.Exception);
+			Assert.Equal("adm-wiz3", web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz3.site.test")).Site.AdminUserName);
+		}
+
+		/// <summary>The plan wizard's steps: name and description, Web Hosting with FrontPage Extensions, summary, Finish.</summary>
+		static Browser PlanSteps(Browser admin, string path, string name, string description)
+		{
+			Next(admin, path, "name", name, "description", description);
+			Next(admin, path, "serviceID_5", "on");
+			Next(admin, path, "poolname", "Base Pool", FRONTPAGE, "on");
+			Assert.Contains("Review the plan below", admin.Text);
+			return Step(admin, path, "Finish");
+		}
+
+		SitePlanInfo Plan(string name)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("Name", name);
+			return web.Engine("admin", "minonex").GetSiteTemplateInfoList(search).plans[0];
+		}
+
+		[Fact]
+		public void AnIspAdminAddsASitePlanSeesItListedAndEditsIt()
+		{
+			Browser admin = PlanSteps(Admin().Get(ADD_PLAN), ADD_PLAN, "WizPlan", "Web with FrontPage");
+			Assert.Equal("/admin/ispadmin/site_plans/list_org_templates.aspx", admin.Location);
+			Assert.Contains("WizPlan Web with FrontPage", admin.Get("ispadmin/site_plans/list_org_templates.aspx").Text);
+			SitePlanInfo plan = Plan("WizPlan");
+			Assert.Equal("WebHosting", plan.ServicePlanConfigs[0].Name);
+			Assert.Equal("frontpage", plan.ServicePlanConfigs[0].ServiceComponentPlanConfigs[0].ComponentName);
+
+			string id = plan.Plan.PlanDefID.ID.ToString();
+			Assert.Contains("Web with FrontPage", admin.Get("ispadmin/site_plans/overview_org_template.aspx?planDefID=" + id).Text);
+			admin.Get(EDIT_PLAN + "?planDefID=" + id);
+			PlanSteps(admin, EDIT_PLAN, "WizPlan", "Edited plan");
+			Assert.Equal("Edited plan", Plan("WizPlan").Plan.Description);
+		}
+
+		[Fact]
+		public void ASecondSitePlanOfTheSameNameIsRefused()
+		{
+			SitePlanInfo first = new SitePlanInfo();
+			first.Plan.Name = "WizPlan2";
+			web.Engine("admin", "minonex").AddSiteTemplate(first);
+			Browser admin = PlanSteps(Admin().Get(ADD_PLAN), ADD_PLAN, "WizPlan2", "Second");
+			Assert.Contains("The site plan could not be added. The entry already exists", admin.Text);
+			Assert.Null(Plan("WizPlan2").Plan.Description);
+		}
+
+		[Fact]
+		public void ASiteAddedFromAPlanGetsThePlansServices()
+		{
+			SitePlanInfo plan = new SitePlanInfo();
+			plan.Plan.Name = "WizPlan3";
+			plan.Plan.Enabled = true;
+			ServicePlanConfigInfo hosting = new ServicePlanConfigInfo();
+			hosting.ServicePlanConfig.ServiceID = new ServiceKey(5);
+			ServiceComponentPlanConfigData frontpage = new ServiceComponentPlanConfigData();
+			frontpage.ComponentName = "frontpage";
+			frontpage.config = new LanmeFen.WVH.EDictionary();
+			hosting.ServiceComponentPlanConfigs = new ServiceComponentPlanConfigData[] { frontpage };
+			plan.ServicePlanConfigs = new ServicePlanConfigInfo[] { hosting };
+			web.Engine("admin", "minonex").AddSiteTemplate(plan);
+
+			Browser admin = Admin().Get(ADD_ORG);
+			Next(admin, ADD_ORG, "displayname", "Site wiz4", "name", "wiz4.test", "shortname", "wiz4",
+				"contact_email", "c@wiz4.test", "planname", "WizPlan3");
+			Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "wiz4adm", "password", "pw1", "confirm", "pw1");
+			Assert.Matches("serviceID5\" checked=\"checked\"", admin.Page);
+			Next(admin, ADD_ORG, "serviceID5", "on");
+			Assert.Matches("ctl01\\$ctl01\\$service_component_selected\"[^>]*checked=\"checked\"", admin.Page);
+			Next(admin, ADD_ORG, FRONTPAGE, "on");
+			Assert.Null(Finished(Step(admin, ADD_ORG, "Finish")).Exception);
+			VirtualServiceInfo service = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz4.test")).Services[0];
+			Assert.Equal("frontpage", service.VirtualServiceComponents[1].Name);
+		}
+	}
+}
