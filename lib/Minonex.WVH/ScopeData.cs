@@ -22,6 +22,47 @@ namespace Minonex.WVH
 		public int TotalIPs;
 		public int Assigned;
 		public int Reserved;
+		public string Description;
+
+		/// <summary>The first address as IPAddress.Address holds it (the pages show it with new IPAddress(long)).</summary>
+		public long StartIP
+		{
+			get { return AddressNumber(StartIPAddress); }
+		}
+
+		public long EndIP
+		{
+			get { return AddressNumber(EndIPAddress); }
+		}
+
+		public long SubnetMask
+		{
+			get { return AddressNumber(SubnetMaskIPAddress); }
+		}
+
+		/// <summary>The addresses added to the scope.</summary>
+		public int TotalIPAddresses
+		{
+			get { return TotalIPs; }
+		}
+
+		public int ReservedIPAddresses
+		{
+			get { return Reserved; }
+		}
+
+		/// <summary>The addresses assigned to organizations.</summary>
+		public int IPAddressesUsed
+		{
+			get { return Assigned; }
+		}
+
+		private static long AddressNumber(string address)
+		{
+			if (address == null || address == "")
+				return 0;
+			return System.Net.IPAddress.Parse(address).Address;
+		}
 
 		public ScopeData()
 		{

@@ -264,6 +264,7 @@ namespace Minonex.ProvEngine.WWP
 			scope.Data = new ScopeData();
 			scope.Data.ID = store.NextId();
 			scope.Data.Name = given.Name;
+			scope.Data.Description = given.Description;
 			scope.Data.StartIPAddress = Dotted(HostOrder(given.StartIPAddress));
 			scope.Data.EndIPAddress = Dotted(HostOrder(given.EndIPAddress));
 			scope.Data.SubnetMaskIPAddress = Dotted(HostOrder(given.SubnetMaskIPAddress));
@@ -286,6 +287,7 @@ namespace Minonex.ProvEngine.WWP
 					throw new InvalidRangeException();
 			}
 			scope.Data.Name = sd.scope.Name;
+			scope.Data.Description = sd.scope.Description;
 			scope.Data.StartIPAddress = Dotted(start);
 			scope.Data.EndIPAddress = Dotted(end);
 			scope.Data.SubnetMaskIPAddress = Dotted(mask);

@@ -106,7 +106,7 @@ namespace LanmeFen.UI.Fliplist
 			this.EnableDisplayField = enableDisplayField;
 			this._actionType = actionType;
 			this.NavigateUrl = navigateUrl;
-			if( actionType != ActionType.Custom )
+			if( actionType != ActionType.Custom && PredefinedNames.Contains( actionType ) )
 			{
 				Predef predef = GetPredef( actionType );
 				ActionID = predef.ID;

@@ -35,7 +35,7 @@ namespace Minonex.CP.ispadmin.ip_manager
             Html html_canvas = new Html();
 
             stable = new ScopeSummaryTable(scopeid);
-            stable.Mode = FormTable.FormTableMode.READ_ONLY;
+            stable.Mode = LanmeFen.UI.FormTable.FormTableMode.READ_ONLY;
             html_canvas += stable;
 
             html_canvas += HtmlUtil.Br();

@@ -6,7 +6,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using LanmeFen.UI.FormTable;
 using Minonex.WVH;
-using LanmeFen.WebControls;
 using Microsoft.Web.UI.WebControls;
 
 namespace Minonex.CP.ispadmin.ip_manager

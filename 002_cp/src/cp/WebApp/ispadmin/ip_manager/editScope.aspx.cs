@@ -4,7 +4,6 @@ using LanmeFen.UI;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using LanmeFen.WebControls;
 using Minonex.WVH;
 using LanmeFen;
 using Minonex.CP.Lib;

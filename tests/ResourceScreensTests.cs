@@ -1,0 +1,158 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Web;
+using LanmeFen.DataBase;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The ISP administrator's servers and resources screens: IP scopes and their addresses, pools, servers and the
+	// monitor, signed in behind the licence check.
+	[Collection("Web")]
+	public class ResourceScreensTests
+	{
+		private WebFixture web;
+
+		public ResourceScreensTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		IProvEngineConn Engine()
+		{
+			return web.Engine("admin", "minonex");
+		}
+
+		Browser Isp()
+		{
+			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			Assert.Contains("signed in as ispadmin", browser.Text);
+			return browser;
+		}
+
+		/// <summary>Waits for the asynchronous task the task status page (the redirect's target) follows.</summary>
+		void Task(string location)
+		{
+			Assert.Contains("ispadmin/logs/async_status.aspx", location);
+			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), location).Query)["QueueID"];
+			SearchObject search = new SearchObject();
+			search.AddComparison("TransactionID", queue.Split(':')[1]);
+			for (int i = 0; i < 50; i++)
+			{
+				ActionLogList list = Engine().GetActionLogList(search);
+				if (list.totalCount > 0 && list.entries[0].EndTime.Year != 1)
+					return;
+				Thread.Sleep(100);
+			}
+			throw new TimeoutException(queue);
+		}
+
+		ScopeData Scope(string name)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("Name", name);
+			ScopeInfoList list = Engine().GetScopeInfoList(search, false);
+			return list.totalCount == 0 ? null : list.list[0].scope;
+		}
+
+		/// <summary>The scope's addresses with that status (U free, R reserved).</summary>
+		int Addresses(ScopeData scope, string status)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("Status", status);
+			return Engine().GetIPAddressDataCollection(search, new ScopeKey(scope.ID)).totalCount;
+		}
+
+		Browser AddScope(Browser isp, string name, string mask, string start, string end, bool addIPs)
+		{
+			isp.Get("ispadmin/ip_manager/addScope.aspx");
+			if (addIPs)
+				isp.Post("ispadmin/ip_manager/addScope.aspx", isp.Field("scopename"), name, isp.Field("description"), "About " + name,
+					isp.Field("subnetmask"), mask, isp.Field("startip"), start, "RadioGroupendip", "useendip", isp.Field("endipaddress"), end,
+					isp.Field("addips"), "on", isp.Button("Add"), "Add");
+			else
+				isp.Post("ispadmin/ip_manager/addScope.aspx", isp.Field("scopename"), name, isp.Field("description"), "About " + name,
+					isp.Field("subnetmask"), mask, isp.Field("startip"), start, "RadioGroupendip", "blnuseendip", isp.Button("Add"), "Add");
+			Task(isp.Location);
+			return isp;
+		}
+
+		[Fact]
+		public void IpScopesAreAddedListedEditedGivenAddressesAndRemoved()
+		{
+			Browser isp = Isp();
+			AddScope(isp, "scope-a", "255.255.255.0", "10.20.1.0", "10.20.1.9", true);
+			AddScope(isp, "scope-b", "255.255.255.0", "10.20.2.0", null, false);
+			ScopeData a = Scope("scope-a");
+			ScopeData b = Scope("scope-b");
+			Assert.Equal(9, a.TotalIPs); // without the subnet's own address
+			Assert.Equal("10.20.2.255", b.EndIPAddress);
+			Assert.Equal(0, b.TotalIPs);
+			string list = isp.Get("ispadmin/ip_manager/scope_list.aspx").Text;
+			Assert.Contains("scope-a 10.20.1.0 10.20.1.9 9 9 (100%)", list);
+			Assert.Contains("scope-b 10.20.2.0 10.20.2.255 0 0 (0%)", list);
+
+			// a range across two subnets is refused and the scope stays as it was
+			string edit = "ispadmin/ip_manager/editScope.aspx?scopeid=" + a.ID;
+			string page = isp.Get(edit).Page;
+			isp.Post(edit, isp.Field("scopename"), "scope-a1", isp.Field("endipaddress"), "10.20.3.9", "RadioGroupendip", "useendip", isp.Button("Save"), "Save");
+			Assert.Contains("Could not save the scope. The IP address range is invalid", isp.Text);
+			Assert.Equal("10.20.1.9", Scope("scope-a").EndIPAddress);
+			isp.Page = page;
+			isp.Post(edit, isp.Field("scopename"), "scope-a1", isp.Field("description"), "Renamed", isp.Field("endipaddress"), "10.20.1.99",
+				"RadioGroupendip", "useendip", isp.Button("Save"), "Save");
+			Assert.Contains("scope_list.aspx", isp.Location);
+			Assert.Null(Scope("scope-a"));
+			Assert.Equal("10.20.1.99", Scope("scope-a1").EndIPAddress);
+			Assert.Contains("Description: Renamed Subnet mask: 255.255.255.0 IP range: 10.20.1.0 - 10.20.1.99", isp.Get("ispadmin/ip_manager/scope_IPs.aspx?scopeid=" + a.ID).Text);
+
+			isp.Get("ispadmin/ip_manager/addIPAddress.aspx?scopeid=" + b.ID);
+			isp.Post("ispadmin/ip_manager/addIPAddress.aspx", isp.Field("startip"), "10.20.2.10", isp.Field("endip"), "10.20.2.14", isp.Button("Add"), "Add");
+			Task(isp.Location);
+			Assert.Equal(5, Scope("scope-b").TotalIPs);
+
+			Match remove = Regex.Match(isp.Get("ispadmin/ip_manager/scope_IPs.aspx?scopeid=" + b.ID).Page, "__doPostBack\\(&#39;([^&]*\\$remove)&#39;");
+			PostBack(isp, "ispadmin/ip_manager/scope_IPs.aspx?scopeid=" + b.ID, remove.Groups[1].Value);
+			Assert.Contains("scope_list.aspx", isp.Location);
+			for (int i = 0; i < 50 && Scope("scope-b") != null; i++)
+				Thread.Sleep(100);
+			Assert.Null(Scope("scope-b"));
+			Assert.DoesNotContain("scope-b", isp.Get("ispadmin/ip_manager/scope_list.aspx").Text);
+		}
+
+		[Fact]
+		public void AScopesAddressesAreReservedReleasedAndRemoved()
+		{
+			Browser isp = AddScope(Isp(), "scope-r", "255.255.255.0", "10.30.1.1", "10.30.1.5", true);
+			ScopeData scope = Scope("scope-r");
+			string ips = "ispadmin/ip_manager/scope_IPs.aspx?scopeid=" + scope.ID;
+			isp.Get(ips);
+			isp.Post(ips, Select(isp, "10.30.1.1"), "on", Select(isp, "10.30.1.2"), "on", isp.Button("Reserve"), "Reserve");
+			Assert.Equal(2, Addresses(scope, "R"));
+			Assert.Contains("10.30.1.1 Reserved 10.30.1.2 Reserved 10.30.1.3 Free", isp.Get(ips).Text);
+
+			isp.Post(ips, Select(isp, "10.30.1.2"), "on", isp.Button("Release"), "Release");
+			Assert.Equal(1, Addresses(scope, "R"));
+			isp.Get(ips).Post(ips, Select(isp, "10.30.1.4"), "on", Select(isp, "10.30.1.5"), "on", isp.Button("Remove"), "Remove");
+			Assert.Equal(2, Addresses(scope, "U"));
+			Assert.Contains("Capacity: 5 Available: 2 In use: 0 Reserved: 1", isp.Get(ips).Text);
+		}
+
+		/// <summary>Posts the page back as its script does for a toolbar item or link (__doPostBack).</summary>
+		static Browser PostBack(Browser browser, string path, string target)
+		{
+			browser.Page = browser.Page.Replace("name=\"__EVENTTARGET\"", "");
+			return browser.Post(path, "__EVENTTARGET", target);
+		}
+
+		/// <summary>The name of the selection box of the address's row.</summary>
+		static string Select(Browser browser, string ip)
+		{
+			Match m = Regex.Match(browser.Page, "name=\"([^\"]*CheckBox_selectScope_\\d+)\" /></span></td><td><span>" + Regex.Escape(ip) + "</span>");
+			Assert.True(m.Success, ip);
+			return m.Groups[1].Value;
+		}
+	}
+}
