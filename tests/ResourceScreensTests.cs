@@ -140,6 +140,71 @@ namespace Minonex.Tests
 			Assert.Contains("Capacity: 5 Available: 2 In use: 0 Reserved: 1", isp.Get(ips).Text);
 		}
 
+		Minonex.ResourceManager.PoolData Pool(string name)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("PoolName", name);
+			Minonex.ResourceManager.PoolDataList list = Engine().ListPools(search);
+			return list.totalCount == 0 ? null : list.items[0];
+		}
+
+		[Fact]
+		public void PoolsAreAddedWithANameListedAndEdited()
+		{
+			Browser isp = Isp().Get("ispadmin/rm/pool/pool_add.aspx");
+			string page = isp.Page;
+			isp.Post("ispadmin/rm/pool/pool_add.aspx", isp.Field("PoolName"), "", isp.Field("PoolDesc"), "No name", isp.Button("Add"), "Add");
+			Assert.Contains("Could not save the pool. A required value is empty.", isp.Text);
+			foreach (string name in new string[] { "pool-1", "pool-2" })
+			{
+				isp.Page = page;
+				isp.Post("ispadmin/rm/pool/pool_add.aspx", isp.Field("PoolName"), name, isp.Field("PoolDesc"), "About " + name,
+					isp.Field("WarningLevel"), "70", isp.Button("Add"), "Add");
+				Assert.Contains("pool_list.aspx", isp.Location);
+			}
+			Assert.Null(Pool(""));
+			Assert.Equal(70, Pool("pool-2").warningLevel);
+			string list = isp.Get("ispadmin/rm/pool/pool_list.aspx").Text;
+			Assert.Contains("pool-1 About pool-1 pool-2 About pool-2", list);
+
+			string edit = "ispadmin/rm/pool/pool_edit.aspx?PoolID=" + Pool("pool-2").id;
+			isp.Get(edit).Post(edit, isp.Field("PoolDesc"), "Second pool", isp.Field("WarningLevel"), "55", isp.Button("Save"), "Save");
+			Assert.Contains("pool_overview.aspx", isp.Location);
+			Assert.Equal("Second pool", Pool("pool-2").description);
+			Assert.Equal(55, Pool("pool-2").warningLevel);
+			Assert.Contains("pool-2 Second pool", isp.Get("ispadmin/rm/pool/pool_list.aspx").Text);
+		}
+
+		[Fact]
+		public void ServersAreListedEditedSuspendedAndResumedButNotRemovedWithResourcesOnThem()
+		{
+			SystemServerKey key = new SystemServerKey();
+			key.Name = "localhost";
+			SystemServerData server = Engine().GetSystemServer(key);
+			string detail = "ispadmin/sdpmgmt/server_detail.aspx?id=" + server.SystemServerID.ID;
+			string edit = "ispadmin/sdpmgmt/server_edit.aspx?id=" + server.SystemServerID.ID;
+			Browser isp = Isp().Get(edit);
+			isp.Post(edit, isp.Field("externalname"), "host.isp.test", isp.Button("Save"), "Save");
+			Assert.Equal("host.isp.test", Engine().GetSystemServer(server.SystemServerID).ExternalName);
+			Assert.Contains("localhost host.isp.test Provisioning Engine", isp.Get("ispadmin/sdpmgmt/server_list.aspx").Text);
+
+			Match suspend = Regex.Match(isp.Page, "__doPostBack\\('([^']*)','suspendresume\\?suspend'\\)");
+			isp.Page = isp.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
+			isp.Post("ispadmin/sdpmgmt/server_list.aspx", "__EVENTTARGET", suspend.Groups[1].Value, "__EVENTARGUMENT", "suspendresume?suspend");
+			Assert.False(Engine().GetSystemServer(server.SystemServerID).IsEnabled);
+
+			// the server's resources keep it from being removed
+			Match remove = Regex.Match(isp.Get(detail).Page, "__doPostBack\\(&#39;([^&]*\\$remove)&#39;");
+			PostBack(isp, detail, remove.Groups[1].Value);
+			Assert.Contains("Could not remove the server.", isp.Text);
+			Assert.NotNull(Engine().GetSystemServer(server.SystemServerID));
+
+			Match resume = Regex.Match(isp.Get(detail).Page, "__doPostBack\\(&#39;([^&]*\\$suspendresume\\?resume)&#39;");
+			PostBack(isp, detail, resume.Groups[1].Value);
+			Assert.True(Engine().GetSystemServer(server.SystemServerID).IsEnabled);
+			Engine().SetSystemServerData(server); // its display name back for the other tests
+		}
+
 		/// <summary>Posts the page back as its script does for a toolbar item or link (__doPostBack).</summary>
 		static Browser PostBack(Browser browser, string path, string target)
 		{

@@ -18,7 +18,7 @@ namespace Minonex.WVH
 		public string Name;
 		public string ExternalName;
 		public bool IsEnabled;
-		public int Type;
+		public string Type;
 
 		public SystemServerData()
 		{

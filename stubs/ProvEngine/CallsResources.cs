@@ -837,6 +837,7 @@ namespace Minonex.ProvEngine.WWP
 				server.Name = resourceData.name;
 				server.ExternalName = resourceData.name;
 				server.IsEnabled = true;
+				server.Type = "";
 				store.Servers.Add(server);
 			}
 			ResourceRecord resource = store.AddResource(resourceData.name, server, pool, service,

@@ -447,6 +447,7 @@ namespace Minonex.ProvEngine.WWP
 				data.SystemServerID = new SystemServerKey(store.NextId());
 				data.Name = server.GetAttribute("name");
 				data.ExternalName = server.GetAttribute("externalname");
+				data.Type = server.GetAttribute("type");
 				data.IsEnabled = true;
 				store.Servers.Add(data);
 			}

@@ -27,7 +27,7 @@ namespace LanmeFen.UI.Fliplist
 		Diveto = DiveIn,
 		EDIT = Edit,
 		EditPopup = Edit,
-		FLIP_STATUS = 103,
+		FLIP_STATUS = SuspendResume,
 		Link = 104,
 		Modify = Edit,
 		OTHER = Custom,

@@ -3,6 +3,7 @@ namespace Minonex.CP.ispadmin.sdpmgmt
 	using System;
 	using System.Collections;
 	using LanmeFen.UI.FormTable;
+	using Minonex.WVH;
 
 	public class SystemServerForm : FormTable
 	{

@@ -11,6 +11,7 @@ using Minonex.WVH;
 using LanmeFen;
 using LanmeFen.UI;
 using LanmeFen.UI.Fliplist;
+using LanmeFen.UI.FormTable;
 using LanmeFen.DataBase;
 
 // NTLocale Information

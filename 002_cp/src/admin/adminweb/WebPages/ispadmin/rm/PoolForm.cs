@@ -101,7 +101,7 @@ namespace Minonex.CP.ispadmin.rm
 			info.name = (string) formData["PoolName"];
 			info.description = (string) formData["PoolDesc"];
 			info.isDefault = (bool) formData["IsDefault"];
-			info.warningLevel = (formData["WarningLevel"] == null) ? null : (int?) formData["WarningLevel"];
+			info.warningLevel = (formData["WarningLevel"] == null) ? null : (double?) formData["WarningLevel"];
 
 			return info;
 		}
@@ -116,7 +116,7 @@ namespace Minonex.CP.ispadmin.rm
 			{
 				olddata.isDefault = (bool) formData["IsDefault"];
 			}
-			olddata.warningLevel = (formData["WarningLevel"] == null) ? null : (int?) formData["WarningLevel"];
+			olddata.warningLevel = (formData["WarningLevel"] == null) ? null : (double?) formData["WarningLevel"];
 
 			return olddata;
 		}
