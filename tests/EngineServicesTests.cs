@@ -165,6 +165,18 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
+		public void SuspendingASiteStopsItsPluginsAndResumingStartsThem()
+		{
+			ProvEngineConn admin = engine.Admin();
+			AddSite(admin, "pause.svc.test", "ignite");
+			admin.SuspendSiteServices(new OUKey("pause.svc.test"));
+			Assert.Equal(1, Step(admin, "Stop ignite for pause.svc.test").LogLevel);
+			Assert.True(admin.GetSiteInfo(new OUKey("pause.svc.test")).Site.IsSuspended);
+			admin.ResumeSiteServices(new OUKey("pause.svc.test"));
+			Assert.Equal(1, Step(admin, "Start ignite for pause.svc.test").LogLevel);
+		}
+
+		[Fact]
 		public void AServerRegisteredIntoAPoolIsListedInIt()
 		{
 			ProvEngineConn admin = engine.Admin();
@@ -178,10 +190,10 @@ namespace Minonex.Tests
 				Assert.Equal("node-list.svc.test", listed.items[0].Resource.name);
 				Assert.Equal("WebHosting", listed.items[0].Service.Name);
 				QuotaData disk = null;
-				foreach (QuotaExtData quota in listed.items[0].ServiceQuotas)
+				foreach (QuotaData quota in listed.items[0].ServiceQuotas)
 				{
-					if (quota.QuotaData.quotaTypeId == DISK)
-						disk = quota.QuotaData;
+					if (quota.quotaTypeId == DISK)
+						disk = quota;
 				}
 				Assert.Equal(500.0, disk.limit);
 				Assert.Equal(1, admin.GetSystemServerList(byName).totalCount);
