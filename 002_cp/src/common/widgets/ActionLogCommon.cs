@@ -20,6 +20,7 @@ using Minonex.CP.Lib;
 using Microsoft.Web.UI.WebControls;
 using TreeView = Microsoft.Web.UI.WebControls.TreeView;
 using TreeNode = Microsoft.Web.UI.WebControls.TreeNode;
+using ActionLogLevel = LanmeFen.Backend.LogLevel;
 namespace Minonex.CP.common.widgets.actionlog
 {
 	public class ActionLogCommonX
@@ -315,7 +316,7 @@ namespace Minonex.CP.common.widgets.actionlog
 							,new SDPException( c )
 						);
 
-						LanmeFen.UI.Table t = new LanmeFen.UI.Table();
+						LanmeFen.UI.HtmlStringTable t = new LanmeFen.UI.HtmlStringTable();
 						t.body_cell_class = "class=error";
 						t.Title  = _("MSGID_7EA8ED");
 						t.AddRow( eh.getMessage() );

@@ -270,6 +270,7 @@ namespace LanmeFen.UI.Fliplist
                     _predefinedNames[ ActionType.SuspendResume] = new Predef( "suspendresume", _("MSGID_552") );
                     _predefinedNames[ ActionType.Install ] =  new Predef( "install",   _("MSGID_A86C828") );
                     _predefinedNames[ ActionType.Uninstall ] =  new Predef( "uninstall",   _("MSGID_12E11937") );
+                    _predefinedNames[ ActionType.UsageReport ] = new Predef( "usage_report", _("MSGID_7893C16") );
                 }
                 return _predefinedNames;
             }

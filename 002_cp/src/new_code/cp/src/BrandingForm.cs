@@ -14,6 +14,7 @@ namespace Minonex.CP {
     using LanmeFen.UI;
     using LanmeFen.UI.Controls;
     using LanmeFen.UI.I18N;
+    using I18N = LanmeFen.UI.I18N;
     using Minonex.CP.Lib.Pages;
     using Minonex.CP.Lib;
     
@@ -49,7 +50,7 @@ public class BrandingForm : GenericUploadForm {
 
         _form = CreateBrandingFormTable(navform);
         _form.Command += new CommandEventHandler(navform.Action_Handler);
-        _form.Mode = FormTableMode.Edit;
+        _form.Mode = FormTableMode.Add;
 
         Html html = new Html();
         html += _resultPanel;

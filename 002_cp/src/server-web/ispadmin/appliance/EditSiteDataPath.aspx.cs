@@ -50,7 +50,7 @@ public class EditSiteDataPath : ISPAdminPage
         Html html = new Html( );
 
         m_EditSiteDataPath = new EditSiteDataPathForm(); 
-        m_EditSiteDataPath.Mode = FormTableMode.Add;
+        m_EditSiteDataPath.Mode = FormTableMode.Edit;
         m_EditSiteDataPath.Command += new CommandEventHandler (OnClick); 
         m_EditSiteDataPath.Title = _("MSGID_18ECF4E5"); 
         HelpId = "appliance_edit_site_data_path";
@@ -107,7 +107,7 @@ public class EditSiteDataPath : ISPAdminPage
     { 
         RegistryKey reg = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Minonex\\Webppliance\\",true);
         reg.SetValue("SiteDataPath", NewPath); 
-        LocalLog.Info("Site data path is change to {0}", NewPath);
+        LocalLog.Info(String.Format("Site data path is change to {0}", NewPath));
         reg.Close();
     }
  

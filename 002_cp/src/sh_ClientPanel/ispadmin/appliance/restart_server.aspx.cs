@@ -9,6 +9,7 @@ namespace Minonex.CP.ispadmin.appliance
     using Minonex.Win32;
     using Minonex.CP.Lib;
     using Minonex.WVH;
+    using System.Web.UI.WebControls;
 
 
 	/// <summary>

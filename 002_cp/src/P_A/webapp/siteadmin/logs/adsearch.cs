@@ -23,6 +23,18 @@ namespace Minonex.CP.siteadmin.logs
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 		}
+		public override void RenderForm()
+		{
+			// the search form with its date range (nothing else created it)
+			adsFormTable form = new adsFormTable();
+			r = new DateRangeRow(3);
+			form.Rows.Add(r);
+			form.Command += new CommandEventHandler(Action_Handler);
+			Html html = new Html();
+			html += form;
+			SetHtml(html);
+		}
+
 		public override void Action_Handler (object sender, CommandEventArgs e)
 		{
 

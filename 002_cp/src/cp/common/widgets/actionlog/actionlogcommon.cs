@@ -12,6 +12,7 @@ using LanmeFen.DataBase;
 using LanmeFen.UI.FormTable;
 using Minonex.WVH;
 using Microsoft.Web.UI.WebControls;
+using Table = LanmeFen.UI.HtmlStringTable;
 
 namespace Minonex.CP.common.widgets.actionlog
 {

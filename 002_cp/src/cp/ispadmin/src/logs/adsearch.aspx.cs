@@ -26,6 +26,18 @@ using Minonex.CP.common.widgets.actionlog;
 			// Put user code to initialize the page here
 		}
 
+		public override void RenderForm()
+		{
+			// the search form with its date range (nothing else created it)
+			adsFormTable form = new adsFormTable();
+			r = new DateRangeRow(3);
+			form.Rows.Add(r);
+			form.Command += new CommandEventHandler(Action_Handler);
+			Html html = new Html();
+			html += form;
+			SetHtml(html);
+		}
+
 		public override void Action_Handler(object sender, CommandEventArgs e)
 		{
 

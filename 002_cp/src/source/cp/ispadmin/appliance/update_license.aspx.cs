@@ -42,7 +42,7 @@ namespace  Minonex.CP.ispadmin.appliance
 				Html h = new Html();
 				
 				m_updatelicense = new UpdateLicenseForm();
-				m_updatelicense.Mode = FormTableMode.NEW;
+				m_updatelicense.Mode = FormTableMode.Edit;
 				m_updatelicense.Command += new CommandEventHandler(OnClick);
 				m_updatelicense.Title = _("MSGID_26221F8B");
 				HelpId = "appliance_update_license";

@@ -13,6 +13,10 @@ namespace LanmeFen.UI.FormTable
       this.colspan = colspan;
     }
 
+    public CustomControlRow(CustomControlRowMode mode) : this(3)
+    {
+    }
+
     private int colspan;
 
     private ArrayList m_ControlArray = new ArrayList();

@@ -71,15 +71,19 @@ namespace Minonex.CP.common
 			//Get the proper banner gif file path by login role.
 			switch(Login.role)
 			{
+				case LoginRole.ISPAdmin:
 				case LoginRole.ProvAdmin:
 					retVal= Globals.ApplicationPath + "/brandingfiles/isp/wwp_ispadmin.gif";
 					break;
+				case LoginRole.ResellerAdmin:
 				case LoginRole.Reseller:
 					retVal = BrandingHelper.getInstance().GetBrandingFile(items, "ResellerBanner");
 					break;
+				case LoginRole.SiteAdmin:
 				case LoginRole.Domain:
 					retVal = BrandingHelper.getInstance().GetBrandingFile(items, "OrganizationBanner");
 					break;
+				case LoginRole.UserAdmin:
 				case LoginRole.User:
 					retVal = BrandingHelper.getInstance().GetBrandingFile(items, "UserBanner");
 					break;
@@ -94,18 +98,22 @@ namespace Minonex.CP.common
 			//Get the proper logo gif file path by login role.
 			switch(Login.role)
 			{
+				case LoginRole.ISPAdmin:
 				case LoginRole.ProvAdmin:
 					items[0] = Globals.ApplicationPath + "/brandingfiles/isp/wwp_logo.gif";
                     items[1] = "left";
 					break;
+				case LoginRole.ResellerAdmin:
 				case LoginRole.Reseller:
 					items[0] = BrandingHelper.getInstance().GetBrandingFile(items, "ResellerLogo");
                     items[1] = BrandingHelper.getInstance().getLogoPosition("ResellerLogo");
 					break;
+				case LoginRole.SiteAdmin:
 				case LoginRole.Domain:
                     items[0] = BrandingHelper.getInstance().GetBrandingFile(items, "OrganizationLogo");
                     items[1] = BrandingHelper.getInstance().getLogoPosition("OrganizationLogo");
 					break;
+				case LoginRole.UserAdmin:
 				case LoginRole.User:
                     items[0] = BrandingHelper.getInstance().GetBrandingFile(items, "UserLogo");
                     items[1] = BrandingHelper.getInstance().getLogoPosition("UserLogo");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Runtime.Remoting;
 
 using LanmeFen.DataBase;
@@ -62,6 +63,36 @@ namespace Minonex.CP.common.widgets
 
 				return queue_ids[1];
 			}
+		}
+
+		/// <summary>
+		/// The rows the page shows (nothing else gave the table any): the task, its
+		/// status and, once it has ended, the way on; while it runs the page reloads
+		/// itself every REFRESH_TIME seconds.
+		/// </summary>
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			Mode = FormTableMode.ReadOnly;
+			Title = _("MSGID_5A3C0E1");
+			Hashtable values = new Hashtable();
+			if (ActionObject != null)
+			{
+				Rows.Add(new HyperLinkRow("task", _("MSGID_535"), "actionlog_detail.aspx?actionID=" + ActionID.ID));
+				values["task"] = Minonex.CP.common.widgets.actionlog.ActionLogCommon.Format(ActionObject.Description);
+			}
+			Rows.Add(new TextBoxRow("status", _("MSGID_699")));
+			ActionStatus status = Status;
+			values["status"] = _(status == ActionStatus.Running ? "MSGID_300" : status == ActionStatus.Succeeded ? "MSGID_322" : "MSGID_195");
+			string next = status == ActionStatus.Failed && _onError_url != null ? _onError_url : _return_url;
+			if (status == ActionStatus.Running)
+				System.Web.HttpContext.Current.Response.AppendHeader("Refresh", REFRESH_TIME);
+			else if (next != null)
+			{
+				Rows.Add(new HyperLinkRow("next", "", next));
+				values["next"] = _("MSGID_5A3C0E2");
+			}
+			SetFormProperties(values);
 		}
 
 		public enum ActionStatus {Running, Succeeded, Failed};
