@@ -177,6 +177,7 @@ namespace Minonex.WVH.States { }
 namespace Minonex.WVH.UMAPI { }
 namespace Minonex.WVH.Utilities { }
 namespace Minonex.WVH.VirtualServiceComponentSettingPlugin { }
+namespace Minonex.WVH.WebServices { }
 namespace Minonex.WVH._CSAtomic { }
 namespace Minonex.Warnings { }
 namespace Minonex.Web.Misc { }
