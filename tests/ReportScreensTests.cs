@@ -401,5 +401,63 @@ namespace Minonex.Tests
 				smtp.Stop();
 			}
 		}
+
+		/// <summary>A site whose administrator "adm-name" (password "pw") has an e-mail address, with two users who have one too.</summary>
+		void SiteWithUsers(string name)
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name + ".site.test";
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			siteAdmin.Email = "adm@" + name + ".site.test";
+			siteAdmin.Enabled = true;
+			web.Engine("admin", "minonex").AddSite(site, siteAdmin);
+			foreach (string user in new string[] { "ann", "bob" })
+			{
+				UserInfo info = new UserInfo();
+				info.User = new UserData();
+				info.User.UserName = name + "-" + user;
+				info.User.FullName = user;
+				info.User.Password = "pw";
+				info.User.Email = user + "@" + name + ".site.test";
+				web.Engine("adm-" + name, "pw").AddUser(info);
+			}
+		}
+
+		[Fact]
+		public void TheSiteAdminsActionLogShowsItsOwnTasksOnlyAndOpensOne()
+		{
+			SiteWithUsers("sal");
+			Browser site = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-sal&password=pw").Get("siteadmin/logs/actionlog_list.aspx");
+			MatchCollection tasks = Regex.Matches(site.Page, "actionlog_detail.aspx\\?actionID=(\\d+)\">AddUser<");
+			Assert.Equal(2, tasks.Count);
+			Assert.DoesNotContain(">AddSite<", site.Page);
+			site.Get("siteadmin/logs/actionlog_detail.aspx?actionID=" + tasks[1].Groups[1].Value);
+			Assert.Contains("Task Details", site.Text);
+			Assert.Contains("User: adm-sal", site.Text);
+		}
+
+		[Fact]
+		public void TheSiteAdminMailsItsChosenUsersThroughTheMailServer()
+		{
+			SiteWithUsers("sme");
+			Browser site = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-sme&password=pw").Get("siteadmin/email_templates/mass_email_notifn.aspx");
+			string users = Named(site, "EmailUsers");
+			Smtp smtp = new Smtp();
+			try
+			{
+				site.Post("siteadmin/email_templates/mass_email_notifn.aspx", users, Regex.Match(site.Page, "<option value=\"(\\d+)\">ann@").Groups[1].Value,
+					users, Regex.Match(site.Page, "<option value=\"(\\d+)\">bob@").Groups[1].Value, site.Field("fromAddress"), "adm@sme.site.test",
+					site.Field("subject"), "Backup", site.Field("data"), "Sunday", Named(site, "send"), "Send");
+				Assert.EndsWith("mass_email_notifn.aspx", site.Location);
+				Assert.Equal(new string[] { "ann@sme.site.test", "bob@sme.site.test" }, (string[]) smtp.Recipients.ToArray(typeof(string)));
+			}
+			finally
+			{
+				smtp.Stop();
+			}
+		}
 	}
 }

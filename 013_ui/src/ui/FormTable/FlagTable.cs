@@ -121,7 +121,7 @@ namespace LanmeFen.UI.FormTable
 		READ_ONLY = Overview,
 		ReadOnly = Overview,
 		Readonly = Overview,
-		RunTimeSetup = 102,
+		RunTimeSetup = Edit,
 		SHOW = Overview,
 		Server = 103,
 		Show = Overview,
