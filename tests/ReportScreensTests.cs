@@ -260,6 +260,16 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
+		public void TheApplianceResourcesShowTheServersQuotas()
+		{
+			Browser isp = Isp().Get("ispadmin/appliance/resources/overview.aspx");
+			Assert.Contains("Disk space [ MB ] 100000", isp.Text);
+			Assert.Contains("Web sites Unlimited", isp.Text);
+			isp.Get("ispadmin/appliance/resources/edit.aspx");
+			Assert.Contains("Disk space [ MB ] Unlimited 100000", isp.Text);
+		}
+
+		[Fact]
 		public void TheSiteDataPathIsShownAndAnEditIsRefusedOffAnNtfsDrive()
 		{
 			Browser isp = Isp().Get("ispadmin/appliance/sitedatapath.aspx");
@@ -294,6 +304,10 @@ namespace Minonex.Tests
 			Assert.Contains(",usreseller,", resellers);
 			Assert.DoesNotContain("us1.site.test", resellers);
 			Assert.Contains("us1.site.test", isp.Get("ispadmin/usage/organization.aspx").Text);
+			Match detail = Regex.Match(isp.Page, "href=\"(org_overview.aspx\\?roleid=\\d+)\"");
+			Assert.Contains("Services: 0", isp.Get("ispadmin/usage/" + detail.Groups[1].Value).Text);
+			int sitesCount = web.Engine("admin", "minonex").GetSiteInfoList(new SearchObject(), false).totalCount;
+			Assert.Contains("Domains: " + sitesCount, isp.Get("ispadmin/usage/overview.aspx").Text);
 			Assert.Contains("usreseller", isp.Get("ispadmin/usage/reseller.aspx").Text);
 
 			isp.Get("ispadmin/usage/start_metering.aspx");
