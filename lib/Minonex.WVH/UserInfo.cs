@@ -10,8 +10,11 @@ namespace Minonex.WVH
 	{
 		public VirtualServiceComponentUserData[] ServiceOptions;
 
+		/// <summary>A new user: the wizards fill its data in and pick its services.</summary>
 		public UserInfo()
 		{
+			Data = new UserData();
+			ServiceList = new VirtualServiceUserInfo[0];
 		}
 
 		/// <summary>A user holding the given data and no services yet.</summary>

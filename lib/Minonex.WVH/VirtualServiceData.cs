@@ -9,7 +9,7 @@ namespace Minonex.WVH
 	/// A service given to a site.
 	/// </summary>
 	[Serializable]
-	public class VirtualServiceData : ConfigData
+	public class VirtualServiceData : GenericServiceData
 	{
 		public const string PRIMARY_KEY = "VirtualServiceID";
 		public const string TABLE_NAME = "Minonex_WVH_Configuration.dbo.VirtualService";
@@ -21,9 +21,6 @@ namespace Minonex.WVH
 		public string SiteShortName;
 		public bool SiteSuspended;
 		public bool EnableServices;
-		public string ServiceName;
-		public string ServiceVersion;
-		public string ServiceDisplayName;
 		public bool CurrentStatus;
 		public int PoolID;
 

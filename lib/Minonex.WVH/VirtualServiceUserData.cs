@@ -9,7 +9,7 @@ namespace Minonex.WVH
 	/// A site's service given to one of its users.
 	/// </summary>
 	[Serializable]
-	public class VirtualServiceUserData : ConfigData
+	public class VirtualServiceUserData : GenericServiceData
 	{
 		public const string PRIMARY_KEY = "VirtualServiceUserID";
 		public const string TABLE_NAME = "Minonex_WVH_Configuration.dbo.VirtualServiceUser";
@@ -19,9 +19,6 @@ namespace Minonex.WVH
 		public ServiceKey ServiceID;
 		public UserKey UserID;
 		public string UserName;
-		public string ServiceName;
-		public string ServiceVersion;
-		public string ServiceDisplayName;
 		public bool Enabled;
 		public bool Status;
 

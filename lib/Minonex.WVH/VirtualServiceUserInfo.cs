@@ -8,6 +8,13 @@ namespace Minonex.WVH
 	[Serializable]
 	public class VirtualServiceUserInfo : ComponentBundle
 	{
+		/// <summary>A new service of a user: the wizards fill its settings in and pick its components.</summary>
+		public VirtualServiceUserInfo()
+		{
+			Data = new VirtualServiceUserData();
+			ComponentList = new VirtualServiceComponentUserData[0];
+		}
+
 		public VirtualServiceUserData User
 		{
 			get { return (VirtualServiceUserData) Data; }

@@ -82,6 +82,7 @@ namespace Minonex.ProvEngine.WWP
 
 		// ---- a site's users ----
 
+		/// <summary>Adds a user to the site; the services it is given are completed and provisioned as UserAddServices does, and if that fails the user is not added.</summary>
 		public UserKey AddUser(UserInfo userInfo)
 		{
 			RequireAdmin();
@@ -91,12 +92,21 @@ namespace Minonex.ProvEngine.WWP
 				throw new ValidationRequiredButEmptyException();
 			if (store.FindUser(data.UserName) != null)
 				throw new DuplicateUserNameException();
-			data.IsAdmin = false;
-			data.Role = UserRole.User;
+			data.Role = data.IsAdmin ? UserRole.Admin : UserRole.User;
 			UserRecord user = store.AddUser(site, data);
-			if (userInfo.Services != null)
-				user.Services.AddRange(userInfo.Services);
 			Step("AddUser " + data.UserName);
+			if (userInfo.Services != null && userInfo.Services.Length > 0)
+			{
+				try
+				{
+					UserAddServices(data.UserID, userInfo.Services);
+				}
+				catch (Exception)
+				{
+					store.Users.Remove(user);
+					throw;
+				}
+			}
 			return data.UserID;
 		}
 

@@ -5,13 +5,13 @@ namespace LanmeFen.UI.Wizard {
         Add,
         Edit,
         Overview,
-        AddMode,
-        AddOrganization,
-        Creating,
-        EditMode,
-        Modify,
-        New,
-        Normal
+        AddMode = Add,
+        AddOrganization = Add,
+        Creating = Add,
+        EditMode = Edit,
+        Modify = Edit,
+        New = Add,
+        Normal = 10
     }
 
     public enum WizardStatus {
@@ -26,12 +26,12 @@ namespace LanmeFen.UI.Wizard {
         Previous = 1 << 1,
         Next = 1 << 2,
         Finish = 1 << 3,
-        CanBack = 16,
-        CanFinish = 32,
-        CanNext = 64,
-        Close = 128,
+        CanBack = Previous,
+        CanFinish = Finish,
+        CanNext = Next,
+        Close = Cancel,
         Custom = 256,
-        Free = 512,
+        Free = Cancel | Previous | Next | Finish,
         NextOnly = 1024,
         None = 0,
         _Undefined = 4096

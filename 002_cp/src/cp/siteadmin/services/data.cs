@@ -82,6 +82,7 @@ namespace Minonex.CP.siteadmin.services {
                         row["status"] = vscdata.CurrentServiceStatus;
                     }
                 }
+                else { row["hasoverview"] = false; row["isconfigurable"] = false; row["defstatus"] = false; row["status"] = vscdata.CurrentStatus; }
 
                 ComponentIdentifierBundle cid = new ComponentIdentifierBundle();
                 cid.SCKey = vscdata.ServiceComponentID;

@@ -3,10 +3,12 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Web.UI;
 using LanmeFen.UI.Wizard;
+using Wizard = LanmeFen.UI.Wizard.Wizard;
 using LanmeFen.WVH;
 using LanmeFen.UI.FormTable ;
 using LanmeFen.UI;
 using Minonex.WVH;
+using Minonex.WVH.ServiceFrontendPlugin;
 using Minonex.CP.common ;
 using Minonex.CP.common.widgets ;
 using Minonex.CP.common.widgets.plans ;
@@ -271,10 +273,10 @@ namespace Minonex.CP.siteadmin.users {
 					VirtualServiceComponentUserData component = info[key] as VirtualServiceComponentUserData;
 					if (component == null) {
 						component = new VirtualServiceComponentUserData();
-						component.ServiceComponentID = componentData.ServiceComponentID;
+						component.ServiceComponentID = componentData.ServiceComponentID; component.ComponentID = componentData.ComponentID;
 						component.VirtualServiceComponentID = componentData.VirtualServiceComponentID;
-						component.Name = componentData.ComponentName;
-						component.Version = componentData.ComponentVersion;
+						component.Name = componentData.ComponentName; component.ComponentName = componentData.ComponentName;
+						component.Version = componentData.ComponentVersion; component.ComponentVersion = componentData.ComponentVersion;
 					}
 					component.config = components[key] as EDictionary;
 					arr.Add(component);
@@ -296,10 +298,10 @@ namespace Minonex.CP.siteadmin.users {
 				EDictionary config = componentConfigs[componentData.ServiceComponentID.ID] as EDictionary;
 				if (config != null) {
 					VirtualServiceComponentUserData component = new VirtualServiceComponentUserData();
-					component.ServiceComponentID = componentData.ServiceComponentID;
+					component.ServiceComponentID = componentData.ServiceComponentID; component.ComponentID = componentData.ComponentID;
 					component.VirtualServiceComponentID = componentData.VirtualServiceComponentID;
-					component.Name = componentData.ComponentName;
-					component.Version = componentData.ComponentVersion;
+					component.Name = componentData.ComponentName; component.ComponentName = componentData.ComponentName;
+					component.Version = componentData.ComponentVersion; component.ComponentVersion = componentData.ComponentVersion;
 					component.config = config;
 					arr.Add(component);
 				}

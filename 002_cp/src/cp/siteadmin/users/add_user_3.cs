@@ -7,6 +7,7 @@ using LanmeFen.WVH;
 using LanmeFen.UI.FormTable ;
 using LanmeFen.UI;
 using Minonex.WVH;
+using ExtendedComponentData = Minonex.WVH.ComponentData;
 using Minonex.CP.common ;
 using Minonex.CP.common.widgets ;
 using Minonex.CP.common.widgets.plans ;
@@ -82,6 +83,7 @@ namespace Minonex.CP.siteadmin.users {
 				IDictionary settings = servicesSettings[vsInfo.VirtualService.ServiceID.ID] as IDictionary;
 				config = settings["config"] as VirtualServiceUserInfo;
 				config.User.ServiceID = new ServiceKey (vsInfo.VirtualService.ServiceID);
+				config.ServiceID = config.User.ServiceID;
 				//Get the displayname of the service as well
 				((GenericServiceData)config.User).ServiceName = ((GenericServiceData)vsInfo.VirtualService).ServiceName;
 				((GenericServiceData)config.User).ServiceVersion = ((GenericServiceData)vsInfo.VirtualService).ServiceVersion;

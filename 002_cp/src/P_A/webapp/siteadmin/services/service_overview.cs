@@ -14,6 +14,7 @@ using Minonex.CP.Lib.Pages;
 using Minonex.CP;
 using Minonex.CP.services;
 using Minonex.CP.Lib.WebUtil;
+using Action = LanmeFen.UI.Fliplist.Action;
 
 namespace Minonex.CP.siteadmin.services
 {
@@ -57,8 +58,8 @@ namespace Minonex.CP.siteadmin.services
 			Title = _("MSGID_39");
 			ShowAlwaysAllItems = true;
 			ActionsColumn gac = new ActionsColumn ("servicecomp", _("MSGID_892"));
-			gac.Actions += new Action ("hasoverview", Action.View);
-			gac.Actions += new Action ("isconfigurable", Action.Edit);
+			gac.Actions += new Action ("hasoverview", ActionType.View);
+			gac.Actions += new Action ("isconfigurable", ActionType.Edit);
 			gac.Command += new CommandEventHandler(this.ParentCommandHandler);
 			AddColumn (gac);
 			StatusColumn sc = new StatusColumn ("status", _("MSGID_261"));

@@ -35,7 +35,7 @@ namespace LanmeFen.UI.Wizard
 		/// <summary>
 		/// The buttons to display on this page.
 		/// </summary>
-		private WizardNavigation _nav;
+		private WizardNavigation _nav = WizardNavigation.Custom;
 
 		/// <summary>
 		/// Hosts all the validators on this page.

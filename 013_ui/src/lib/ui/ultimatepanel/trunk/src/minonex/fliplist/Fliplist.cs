@@ -69,6 +69,22 @@ public class Fliplist : WebControl, INamingContainer, IGlobalization, IHelp
         _needsUpdateData = false;
     }
 
+    /// <summary>The predefined edit, overview and remove actions of a list's actions column.</summary>
+    public static Action Edit
+    {
+        get { return new Action(ActionType.Edit); }
+    }
+
+    public static Action View
+    {
+        get { return Action.View; }
+    }
+
+    public static Action Remove
+    {
+        get { return new Action(ActionType.Remove); }
+    }
+
     protected void InvalidateData()
     {
         _needsUpdateData = true;

@@ -1,0 +1,208 @@
+using System;
+using System.Collections;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// A site's admin adds users through the wizard, gives them services and edits their services' options, in the
+	// site's control panel (/admin/siteadmin), signed in behind the licence check.
+	[Collection("Web")]
+	public class SiteAdminWizardTests
+	{
+		private const string PAGE = "Wizard$WizardPage$ctl00$";
+		private WebFixture web;
+
+		public SiteAdminWizardTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		/// <summary>A site with Web Hosting (its FTP server for users) and Mail, its admin's browser signed in.</summary>
+		Browser Admin(string name)
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name + ".site.test";
+			VirtualServiceInfo hosting = new VirtualServiceInfo();
+			hosting.Name = "WebHosting";
+			VirtualServiceComponentData ftp = new VirtualServiceComponentData();
+			ftp.ComponentName = "msftpsvc";
+			hosting.VirtualServiceComponents = new VirtualServiceComponentData[] { ftp };
+			VirtualServiceInfo mail = new VirtualServiceInfo();
+			mail.Name = "mail";
+			site.Services = new VirtualServiceInfo[] { hosting, mail };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			web.Engine("admin", "minonex").AddSite(site, siteAdmin);
+			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-" + name + "&password=pw");
+			Assert.Contains("signed in as siteadmin", browser.Text);
+			return browser;
+		}
+
+		int ServiceId(string name)
+		{
+			return web.Engine("adm-" + name, "pw").GetSiteInfo(new OUKey(name + ".site.test")).Services[0].ServiceID.ID;
+		}
+
+		/// <summary>Posts the wizard's page with its checked boxes (a browser sends them, hidden ones too) and these values.</summary>
+		static void Post(Browser admin, string url, params string[] fieldsAndValues)
+		{
+			ArrayList fields = new ArrayList();
+			foreach (Match box in Regex.Matches(admin.Page, "<input[^>]*type=\"checkbox\"[^>]*checked=\"checked\"[^>]*>"))
+			{
+				fields.Add(Regex.Match(box.Value, "name=\"([^\"]*)\"").Groups[1].Value);
+				fields.Add("on");
+			}
+			fields.AddRange(fieldsAndValues);
+			admin.Post(url, (string[]) fields.ToArray(typeof(string)));
+		}
+
+		/// <summary>Waits for the engine to finish the queued task the wizard started.</summary>
+		UserInfo WaitForUser(string siteAdmin, string name, int services)
+		{
+			for (int i = 0; i < 50; i++)
+			{
+				try
+				{
+					UserInfo user = web.Engine(siteAdmin, "pw").GetUserInfo(new UserKey(name));
+					if (user.Services.Length >= services)
+						return user;
+				}
+				catch (SDPException)
+				{
+				}
+				Thread.Sleep(100);
+			}
+			throw new Exception("no user " + name);
+		}
+
+		static string Option(UserInfo user, string component, string option)
+		{
+			foreach (VirtualServiceComponentUserData data in user.Services[0].Components)
+			{
+				if (data.ComponentName == component)
+					return data.config[option].ToString();
+			}
+			return null;
+		}
+
+		[Fact]
+		public void UsersAreAddedThroughTheWizardWithTheirServicesAndListed()
+		{
+			Browser admin = Admin("sw1");
+			string url = "siteadmin/users/add_user.aspx";
+			foreach (string name in new string[] { "ann", "bob" })
+			{
+				admin.Get(url);
+				admin.Post(url, admin.Field("username"), name, admin.Field("firstname"), "First", admin.Field("lastname"), name,
+					admin.Field("password"), "pw1", admin.Field("pwconfirm"), "pw1", admin.Field("email"), name + "@sw1.site.test",
+					admin.Button("Next"), "Next");
+				Assert.Contains("Web Hosting 2.0.0", admin.Text);
+				Assert.DoesNotContain("Mail 1.5.0", admin.Text);
+				admin.Post(url, admin.Field("serviceID" + ServiceId("sw1")), "on", admin.Button("Next"), "Next");
+				Assert.Contains("FTP Server", admin.Text);
+				admin.Post(url, admin.Field("service_component_selected"), "on", admin.Field("IISPermRead"), "on", admin.Button("Next"), "Next");
+				Assert.Contains("Summary", admin.Text);
+				Assert.Contains("Username: " + name + " First Name: First", admin.Text);
+				Post(admin, url, admin.Button("Finish"), "Finish");
+				Assert.Contains("logs/async_status.aspx", admin.Location);
+				UserInfo user = WaitForUser("adm-sw1", name, 1);
+				Assert.Equal("First " + name, user.User.FullName);
+				Assert.Equal("WebHosting", user.Services[0].Name);
+				Assert.Equal("True", Option(user, "msftpsvc", "IISPermRead"));
+			}
+			string list = admin.Get("siteadmin/users/list.aspx").Text;
+			Assert.Contains("ann", list);
+			Assert.Contains("bob", list);
+			Assert.Contains("signed in as useradmin", new Browser(web.Base).Get("login/testlogin.aspx?user=bob&password=pw1").Text);
+		}
+
+		[Fact]
+		public void TheWizardKeepsAUserWhosePasswordsDifferOnItsFirstStep()
+		{
+			Browser admin = Admin("sw2");
+			string url = "siteadmin/users/add_user.aspx";
+			admin.Get(url);
+			admin.Post(url, admin.Field("username"), "ann", admin.Field("password"), "pw1", admin.Field("pwconfirm"), "pw2", admin.Button("Next"), "Next");
+			Assert.Contains("Step 1", admin.Text);
+			Assert.DoesNotContain("Select Services", admin.Text);
+			Assert.Throws<SDPException>(() => web.Engine("adm-sw2", "pw").GetUserInfo(new UserKey("ann")));
+		}
+
+		void AddUser(string siteAdmin, string name)
+		{
+			UserInfo user = new UserInfo();
+			user.User.UserName = name;
+			user.User.Password = "pw";
+			user.User.Enabled = true;
+			web.Engine(siteAdmin, "pw").AddUser(user);
+		}
+
+		int UserId(string siteAdmin, string name)
+		{
+			return web.Engine(siteAdmin, "pw").GetUserInfo(new UserKey(name)).User.UserID.ID;
+		}
+
+		[Fact]
+		public void ServicesAreAddedToUsersAndListedOnTheirServicesPage()
+		{
+			Browser admin = Admin("sw3");
+			foreach (string name in new string[] { "sw3-ann", "sw3-bob" })
+			{
+				AddUser("adm-sw3", name);
+				string list = "siteadmin/users/service_list.aspx?userid=" + UserId("adm-sw3", name);
+				Assert.DoesNotContain("Web Hosting", admin.Get(list).Text);
+				string url = "siteadmin/users/add_svcs.aspx?userid=" + UserId("adm-sw3", name);
+				admin.Get(url);
+				admin.Post(url, admin.Field("serviceID" + ServiceId("sw3")), "on", admin.Button("Next"), "Next");
+				admin.Post(url, admin.Field("service_component_selected"), "on", admin.Field("IISPermWrite"), "on", admin.Button("Next"), "Next");
+				Post(admin, url, admin.Button("Finish"), "Finish");
+				Assert.Contains("logs/async_status.aspx", admin.Location);
+				UserInfo user = WaitForUser("adm-sw3", name, 1);
+				Assert.Equal("True", Option(user, "msftpsvc", "IISPermWrite"));
+				Assert.Contains("Web Hosting 2.0.0", admin.Get(list).Text);
+			}
+		}
+
+		[Fact]
+		public void AUsersServiceOptionsAreEditedAndShownOnItsOverview()
+		{
+			Browser admin = Admin("sw4");
+			AddUser("adm-sw4", "sw4-ann");
+			string url = "siteadmin/users/add_svcs.aspx?userid=" + UserId("adm-sw4", "sw4-ann");
+			admin.Get(url);
+			admin.Post(url, admin.Field("serviceID" + ServiceId("sw4")), "on", admin.Button("Next"), "Next");
+			admin.Post(url, admin.Field("service_component_selected"), "on", admin.Field("IISPermRead"), "on", admin.Button("Next"), "Next");
+			Post(admin, url, admin.Button("Finish"), "Finish");
+			WaitForUser("adm-sw4", "sw4-ann", 1);
+
+			string edit = "siteadmin/users/service_edit.aspx?userid=" + UserId("adm-sw4", "sw4-ann") + "&serviceID=" + ServiceId("sw4");
+			admin.Get(edit);
+			Assert.Matches("name=\"[^\"]*IISPermRead\" checked=\"checked\"", admin.Page);
+			admin.Post(edit, admin.Field("service_component_selected"), "on", admin.Field("UserLog"), "on", admin.Button("Save"), "Save");
+			Assert.EndsWith("service_list.aspx", admin.Location);
+			UserInfo user = web.Engine("adm-sw4", "pw").GetUserInfo(new UserKey("sw4-ann"));
+			Assert.Equal("True", Option(user, "msftpsvc", "UserLog"));
+			Assert.Equal("False", Option(user, "msftpsvc", "IISPermRead"));
+			admin.Get("siteadmin/users/service_overview.aspx?serviceID=" + ServiceId("sw4"));
+			Assert.Contains("FTP Server", admin.Text);
+			Assert.Matches("id=\"[^\"]*UserLog\"[^>]*src=\"[^\"]*\\bcheck\\.gif\"", admin.Page);
+			Assert.Matches("id=\"[^\"]*IISPermRead\"[^>]*src=\"[^\"]*notchecked\\.gif\"", admin.Page);
+		}
+
+		[Fact]
+		public void TheSitesServiceOverviewListsItsComponents()
+		{
+			Browser admin = Admin("sw5");
+			string page = admin.Get("siteadmin/services/service_overview.aspx?serviceID=" + ServiceId("sw5")).Text;
+			Assert.Contains("FTP Server", page);
+			Assert.Contains("Web Hosting 2.0.0", page);
+			Assert.DoesNotContain("Mail 1.5.0", page);
+		}
+	}
+}
