@@ -1,5 +1,9 @@
 using System;
 using System.Collections;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Web;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Minonex.WVH;
@@ -203,6 +207,87 @@ namespace Minonex.Tests
 			Assert.Contains("FTP Server", page);
 			Assert.Contains("Web Hosting 2.0.0", page);
 			Assert.DoesNotContain("Mail 1.5.0", page);
+		}
+			/// <summary>
+		/// Opens the import page as the site's admin and sends its form with a file, as a browser uploads it
+		/// (in its own session: the fixture's browser posts no files); returns where the page sends the browser.
+		/// </summary>
+		string Upload(string siteAdmin, string url, string fileName, string content)
+		{
+			CookieContainer cookies = new CookieContainer();
+			Send(cookies, "login/testlogin.aspx?user=" + siteAdmin + "&password=pw", null, null);
+			string page = Send(cookies, url, null, null);
+			string boundary = "----minonex" + Guid.NewGuid().ToString("N");
+			StringBuilder body = new StringBuilder();
+			foreach (Match m in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*>"))
+			{
+				Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
+				Part(body, boundary, Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value, null,
+					value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : "");
+			}
+			Part(body, boundary, Regex.Match(page, "name=\"([^\"]*)\" value=\"Add\"").Groups[1].Value, null, "Add");
+			Part(body, boundary, Regex.Match(page, "name=\"([^\"]*\\$user_csvfile)\"").Groups[1].Value, fileName, content);
+			body.Append("--").Append(boundary).Append("--\r\n");
+			string[] location = new string[1];
+			Send(cookies, url, "multipart/form-data; boundary=" + boundary, Encoding.UTF8.GetBytes(body.ToString()), location);
+			return location[0];
+		}
+
+		string Send(CookieContainer cookies, string url, string contentType, byte[] data, params string[][] location)
+		{
+			HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(new Uri(web.Base), url));
+			request.AllowAutoRedirect = false;
+			request.CookieContainer = cookies;
+			if (data != null)
+			{
+				request.Method = "POST";
+				request.ContentType = contentType;
+				using (Stream stream = request.GetRequestStream())
+					stream.Write(data, 0, data.Length);
+			}
+			HttpWebResponse response;
+			try
+			{
+				response = (HttpWebResponse) request.GetResponse();
+			}
+			catch (WebException e)
+			{
+				response = (HttpWebResponse) e.Response;
+			}
+			using (response)
+			{
+				if (location.Length > 0)
+					location[0][0] = response.Headers["Location"];
+				using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+					return reader.ReadToEnd();
+			}
+		}
+
+		static void Part(StringBuilder body, string boundary, string name, string fileName, string value)
+		{
+			body.Append("--").Append(boundary).Append("\r\nContent-Disposition: form-data; name=\"").Append(name).Append("\"");
+			if (fileName != null)
+				body.Append("; filename=\"").Append(fileName).Append("\"\r\nContent-Type: text/plain");
+			body.Append("\r\n\r\n").Append(value).Append("\r\n");
+		}
+
+		[Fact]
+		public void UsersAreImportedFromAFileAndAFileWithATakenNameAddsNone()
+		{
+			Browser admin = Admin("sw6");
+			AddUser("adm-sw6", "sw6-old");
+			string url = "siteadmin/users/import_users.aspx";
+			Assert.Contains("User File", admin.Get(url).Text);
+			Assert.Contains("logs/async_status.aspx", Upload("adm-sw6", url, "users.csv", "sw6-ann,pw1,Ann Lee,ann@sw6.site.test\r\nsw6-bob,pw2\r\n"));
+			UserInfo ann = WaitForUser("adm-sw6", "sw6-ann", 0);
+			Assert.Equal("Ann Lee", ann.User.FullName);
+			Assert.Contains("signed in as useradmin", new Browser(web.Base).Get("login/testlogin.aspx?user=sw6-bob&password=pw2").Text);
+			Assert.Contains("sw6-bob", admin.Get("siteadmin/users/list.aspx").Text);
+
+			Upload("adm-sw6", url, "more.csv", "sw6-carl,pw3\r\nsw6-old,pw4\r\n");
+			Thread.Sleep(1000);
+			Assert.Throws<SDPException>(() => web.Engine("adm-sw6", "pw").GetUserInfo(new UserKey("sw6-carl")));
+			Assert.DoesNotContain("sw6-carl", admin.Get("siteadmin/users/list.aspx").Text);
 		}
 	}
 }

@@ -75,6 +75,12 @@ namespace Minonex.CP.Lib.Pages
 			HasTopToolBar = toolbar != null;
 		}
 
+		/// <summary>The same for a toolbar its page holds as a plain control (the user template overview's).</summary>
+		public void SetDiveInToolbar(WebControl toolbar)
+		{
+			SetDiveInToolbar((IEToolbar) toolbar);
+		}
+
 		/// <summary>Whether the login holds one of the roles (see SecRoleAccess).</summary>
 		public bool RequireRole(SecondaryLoginRole role)
 		{

@@ -110,6 +110,47 @@ namespace Minonex.ProvEngine.WWP
 			return data.UserID;
 		}
 
+		/// <summary>
+		/// Adds the users of an import file to a site, one a line: user name, password, full name and
+		/// e-mail address, separated by commas (the last two may be left out; blank lines are skipped).
+		/// The whole file is checked first: a line without a name or password, or with a name that is
+		/// taken (or given twice), adds none of them.
+		/// </summary>
+		public void ImportUsers(string[] users, OUKey oukey)
+		{
+			RequireAdmin();
+			OURecord site = caller.OU.Type == OURecord.SITE ? caller.OU : Resolve(oukey, OURecord.SITE);
+			ArrayList lines = new ArrayList();
+			Hashtable names = new Hashtable();
+			foreach (string line in users)
+			{
+				if (line == null || line.Trim() == "")
+					continue;
+				string[] fields = line.Split(',');
+				for (int i = 0; i < fields.Length; i++)
+					fields[i] = fields[i].Trim();
+				if (fields.Length < 2 || fields[0] == "" || fields[1] == "")
+					throw new ValidationRequiredButEmptyException();
+				string name = fields[0].ToLower();
+				if (names.Contains(name) || store.FindUser(fields[0]) != null)
+					throw new DuplicateUserNameException();
+				names[name] = name;
+				lines.Add(fields);
+			}
+			foreach (string[] fields in lines)
+			{
+				UserData data = new UserData();
+				data.UserName = fields[0];
+				data.Password = fields[1];
+				data.FullName = fields.Length > 2 ? fields[2] : null;
+				data.Email = fields.Length > 3 ? fields[3] : null;
+				data.Enabled = true;
+				data.Role = UserRole.User;
+				store.AddUser(site, data);
+				Step("ImportUsers " + data.UserName);
+			}
+		}
+
 		public UserInfo GetUserInfo(UserKey userKey)
 		{
 			return UserInfoOf(ResolveUser(userKey));

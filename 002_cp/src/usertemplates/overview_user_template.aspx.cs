@@ -10,7 +10,7 @@ using Minonex.CP.common;
 using Minonex.CP.common.widgets.plans;
 using Minonex.CP.Lib;
 using Minonex.CP.services;
-using Button=Microsoft.Web.UI.WebControls.Button;
+using Button=System.Web.UI.WebControls.Button;
 using WebControl=System.Web.UI.WebControls.WebControl;
 using ServiceComponentForm=Minonex.WVH.ServiceFrontendPlugin.ServiceComponentForm;
 

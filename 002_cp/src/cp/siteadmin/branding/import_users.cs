@@ -32,6 +32,16 @@ namespace Minonex.CP.siteadmin.branding
 			return fb;
 		}
 
+		public override void RenderForm()
+		{
+			Html html = new Html();
+			_form = CreateImportUserFormTable();
+			_form.Command += new CommandEventHandler(Action_Handler);
+			HelpId = "import_users";
+			html += _form;
+			SetHtml(html);
+		}
+
 		public override void Action_Handler(object sender, CommandEventArgs e)
 		{
 			switch(e.CommandName)
