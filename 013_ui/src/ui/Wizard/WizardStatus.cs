@@ -29,9 +29,9 @@ namespace LanmeFen.UI.Wizard {
         CanBack = Previous,
         CanFinish = Finish,
         CanNext = Next,
-        Close = 128,
+        Close = Cancel,
         Custom = 256,
-        Free = 512,
+        Free = Cancel | Previous | Next | Finish,
         NextOnly = 1024,
         None = 0,
         _Undefined = 4096
