@@ -137,7 +137,6 @@ namespace Minonex.Remoting.Urchin { }
 namespace Minonex.Resource { }
 namespace Minonex.Resources { }
 namespace Minonex.Services.PowerTools.WVH { }
-namespace Minonex.Services.WebHosting.EBH { }
 namespace Minonex.Singletons { }
 namespace Minonex.Ssl.WVH { }
 namespace Minonex.UI { }

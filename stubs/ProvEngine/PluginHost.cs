@@ -8,6 +8,9 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.Globalization;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Remoting.Messaging;
 using LanmeFen.Backend;
 using LanmeFen.DataBase;
 using LanmeFen.WVH;
@@ -196,6 +199,59 @@ namespace Minonex.ProvEngine.WWP
 		}
 	}
 
+	/// <summary>
+	/// The plug-ins' way to the remoting servers of a managed machine: they ask for
+	/// tcp://server:19638/URI (the port is fixed in their code); where the remoting
+	/// host of this machine serves another port (MINONEX_REMOTING_PORT), the call goes
+	/// there. Other addresses pass as they are.
+	/// </summary>
+	public class RemotingPortChannel : IChannelSender
+	{
+		private const string c_port = ":19638/";
+		private TcpClientChannel m_inner;
+		private string m_port;
+
+		private RemotingPortChannel(string port)
+		{
+			m_port = port;
+			Hashtable props = new Hashtable();
+			props["name"] = "minonex-remoting-client";
+			m_inner = new TcpClientChannel(props, new BinaryClientFormatterSinkProvider());
+		}
+
+		/// <summary>Registers the channel ahead of the others when the host serves another port.</summary>
+		public static void Register()
+		{
+			string port = Environment.GetEnvironmentVariable("MINONEX_REMOTING_PORT");
+			if (port == null || port == "" || port == "19638")
+				return;
+			ChannelServices.RegisterChannel(new RemotingPortChannel(port), false);
+		}
+
+		public string ChannelName
+		{
+			get { return "minonex-remoting-port"; }
+		}
+
+		public int ChannelPriority
+		{
+			get { return 10; }
+		}
+
+		public string Parse(string url, out string objectURI)
+		{
+			return m_inner.Parse(url, out objectURI);
+		}
+
+		public IMessageSink CreateMessageSink(string url, object remoteChannelData, out string objectURI)
+		{
+			objectURI = null;
+			if (url == null || !url.StartsWith("tcp://") || url.IndexOf(c_port) < 0)
+				return null;
+			return m_inner.CreateMessageSink(url.Replace(c_port, ":" + m_port + "/"), remoteChannelData, out objectURI);
+		}
+	}
+
 	public partial class EngineCalls
 	{
 		public delegate object PluginCall();
@@ -210,6 +266,7 @@ namespace Minonex.ProvEngine.WWP
 		static EngineCalls()
 		{
 			ActionLog.SetLogger(new PluginLog());
+			RemotingPortChannel.Register();
 		}
 
 		/// <summary>The engine call running a plug-in on this thread, or null.</summary>

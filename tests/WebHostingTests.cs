@@ -1,0 +1,173 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Xml;
+using LanmeFen;
+using LanmeFen.DataBase;
+using Minonex.PEConnection;
+using Minonex.Remoting.WebHosting;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The engine stand-in and the remoting host as a managed server runs them for the WebHosting back end:
+	// the host with Mono's Windows path mapping (MONO_IOMAP=all: the server code names its folders
+	// C:\-style) over a registry of its own, the engine with the catalogue's WebHosting service served by
+	// its back-end classes (WebHostingVirtualService, WebHostingVirtualServiceUser).
+	public class WebHostingHostFixture : IDisposable
+	{
+		private Process m_Engine;
+		private Process m_Host;
+		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-webhosting-" + Guid.NewGuid().ToString("N"));
+		public string EngineUrl;
+		public string HostUrl;
+
+		static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		public WebHostingHostFixture()
+		{
+			Directory.CreateDirectory(m_Dir);
+			string remoting = FreePort().ToString();
+			string engine = FreePort().ToString();
+			XmlDocument seed = new XmlDocument();
+			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
+			XmlElement service = (XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']");
+			service.SetAttribute("vs", "Minonex.Services.WebHosting.Backend.WebHostingVirtualService");
+			service.SetAttribute("vsu", "Minonex.Services.WebHosting.Backend.WebHostingVirtualServiceUser");
+			string seedFile = Path.Combine(m_Dir, "seed.xml");
+			seed.Save(seedFile);
+
+			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
+			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
+			m_Host.StandardOutput.ReadLine();
+			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
+			m_Engine.StandardOutput.ReadLine();
+			EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
+			HostUrl = "tcp://localhost:" + remoting + "/";
+		}
+
+		private Process Start(string exe, string args, string remoting, string engine)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
+			info.EnvironmentVariables["MONO_IOMAP"] = "all";
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
+			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
+			return Process.Start(info);
+		}
+
+		public ProvEngineConn Admin()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", EngineUrl);
+			ProvEngineConn conn = new ProvEngineConn();
+			conn.SetLoginInfo("admin", "minonex", null, true);
+			return conn;
+		}
+
+		public WebHostingInterface Server()
+		{
+			return (WebHostingInterface) Activator.GetObject(typeof(WebHostingInterface), HostUrl + "WebHosting");
+		}
+
+		public void Dispose()
+		{
+			foreach (Process p in new Process[] { m_Engine, m_Host })
+			{
+				if (!p.HasExited)
+					p.Kill();
+				p.WaitForExit();
+			}
+			Directory.Delete(m_Dir, true);
+		}
+	}
+
+	// The WebHosting plug-in: its back end run by the engine stand-in through the remoting host's
+	// WebHostingRemoteService.
+	public class WebHostingTests : IClassFixture<WebHostingHostFixture>
+	{
+		private WebHostingHostFixture host;
+
+		public WebHostingTests(WebHostingHostFixture host)
+		{
+			this.host = host;
+		}
+
+		static SiteInfo Site(string name)
+		{
+			SiteInfo info = new SiteInfo();
+			info.Site = new SiteData();
+			info.Site.Name = name;
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[0];
+			info.Services = new VirtualServiceInfo[] { service };
+			return info;
+		}
+
+		static ActionLogEntryData Step(IProvEngineConn conn, string description)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", description);
+			ActionLogList log = conn.GetActionLogList(search);
+			Assert.Equal(1, log.totalCount);
+			return log.entries[0];
+		}
+
+		// Adding a site provisions its hosting through WebHostingRemoteService: the site's folder is made
+		// under the data path the registry names; the disk quota (WMI) fails with Mono's error, the server
+		// takes the home directory back and the engine undoes the site, the error in its action log.
+		[Fact]
+		public void AddingASiteProvisionsItsHomeUntilTheDiskQuotaFailsOnThisPlatform()
+		{
+			ProvEngineConn admin = host.Admin();
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-wh1";
+			siteAdmin.Password = "pw";
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(Site("wh1.site.test"), siteAdmin));
+			Assert.Equal("Unable to provision webhosting service: The method or operation is not implemented.",
+				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
+
+			ActionLogEntryData step = Step(admin, "Provision WebHosting for wh1.site.test");
+			Assert.Equal(0, step.LogLevel);
+			Assert.Contains("The method or operation is not implemented.", step.Exception);
+			string domain = Path.Combine(Path.Combine(host.Server().GetWvhDataPath(), "Domains"), "wh1.site.test");
+			Assert.True(Directory.Exists(domain));
+			Assert.False(Directory.Exists(Path.Combine(domain, "ROOT")));
+			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("wh1.site.test")));
+		}
+
+		// The server's own file-system rules: a user's home is made before its ACL (Windows-only) fails;
+		// disk usage is given in megabytes to two decimals.
+		[Fact]
+		public void TheRemoteServiceMakesUserHomesAndMeasuresDiskUsage()
+		{
+			WebHostingInterface server = host.Server();
+			string home = Path.Combine(Path.Combine(server.GetWvhDataPath(), "Domains"), "wh2.site.test");
+			Hashtable user = new Hashtable();
+			user["userhomedir"] = home + "\\ROOT\\Users\\ann";
+			user["username"] = "ann";
+			Assert.ThrowsAny<Exception>(() => server.ProvisionWebHostingUser(ref user));
+			Assert.True(Directory.Exists(Path.Combine(home, "ROOT/Users/ann")));
+
+			File.WriteAllBytes(Path.Combine(home, "ROOT/Users/ann/a.bin"), new byte[1572864]);
+			File.WriteAllBytes(Path.Combine(home, "ROOT/b.bin"), new byte[10486]);
+			Assert.Equal(1.51, server.GetDiskUsage(home + "\\ROOT"));
+			server.DestroyWebHostingUser(ref user);
+			Assert.False(Directory.Exists(Path.Combine(home, "ROOT/Users/ann")));
+			Assert.Equal(0.01, server.GetDiskUsage(home + "\\ROOT"));
+		}
+	}
+}
