@@ -4,6 +4,7 @@ using System.Data;
 using LanmeFen;
 using LanmeFen.DataBase;
 using Minonex.WVH;
+using ServiceFrontendPlugin = Minonex.WVH.ServiceFrontendPlugin;
 
 using Minonex.CP.Lib;
 using Minonex.CP.services;

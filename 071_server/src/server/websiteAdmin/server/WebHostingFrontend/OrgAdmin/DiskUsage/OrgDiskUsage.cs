@@ -2,6 +2,7 @@ using System;
 using System.Web.UI.WebControls;
 using LanmeFen.UI;
 using LanmeFen.UI.Controls;
+using ProgressBar = Minonex.CP.Lib.Controls.ProgressBar;
 using LanmeFen.WVH;
 using Minonex.CP.siteadmin;
 

@@ -1,4 +1,5 @@
 using LanmeFen.UI.Controls;
+using ProgressBar = Minonex.CP.Lib.Controls.ProgressBar;
 using System.Web.UI.WebControls;
 using System;
 using System.Web.UI;

@@ -8,6 +8,7 @@ namespace Minonex.Services.WebHosting.Frontend {
     using Minonex.CP.Lib.Controls;
     using LanmeFen;
     using LanmeFen.UI;
+    using Minonex.Services.WebHosting.Frontend.OrgAdmin;
 
     internal class DashboardSection : MinonexTable {
 	private string _lang;
