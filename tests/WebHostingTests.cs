@@ -170,4 +170,52 @@ namespace Minonex.Tests
 			Assert.Equal(0.01, server.GetDiskUsage(home + "\\ROOT"));
 		}
 	}
+
+	// The ISP's WebHosting usage screens, driven as a user would through the web host.
+	[Collection("Web")]
+	public class WebHostingScreensTests
+	{
+		private WebFixture web;
+
+		public WebHostingScreensTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		Browser Isp()
+		{
+			return new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+		}
+
+		// Bandwidth of all resellers over a date range; a range that ends before it starts is refused.
+		[Fact]
+		public void TheIspSeesTheResellersBandwidthOverADateRange()
+		{
+			Browser isp = Isp().Get("ispadmin/services/WebHosting/bandwidth.aspx?roleid=ALL");
+			Assert.Contains("Bandwidth Usage of All Resellers", isp.Text);
+			isp.Post("ispadmin/services/WebHosting/bandwidth.aspx?roleid=ALL", isp.Field("fromDate"), "01/01/2026",
+				isp.Field("toDate"), "12/31/2026", isp.Button("Submit"), "Submit");
+			Assert.Contains("Bandwidth Usage HTTP In: 0 Gb HTTP Out: 0 Gb FTP In: 0 Gb FTP Out: 0 Gb Total Usage: 0 Gb", isp.Text);
+
+			isp.Post("ispadmin/services/WebHosting/bandwidth.aspx?roleid=ALL", isp.Field("fromDate"), "12/31/2026",
+				isp.Field("toDate"), "01/01/2026", isp.Button("Submit"), "Submit");
+			Assert.Contains("The From date must not be later than the To date.", isp.Text);
+		}
+
+		// A site's bandwidth, by its name: the form shows today's range and Submit gives its usage.
+		[Fact]
+		public void TheIspSeesASitesBandwidthOfToday()
+		{
+			web.AddSite("whbw1");
+			Browser isp = Isp().Get("ispadmin/services/WebHosting/sitebandwidth.aspx?name=whbw1.site.test");
+			Assert.Contains("Bandwidth Data Collection Settings For \"whbw1.site.test\"", isp.Text);
+			Assert.Contains("From Date: " + DateTime.Today.ToShortDateString(), isp.Text);
+			isp.Post("ispadmin/services/WebHosting/sitebandwidth.aspx?name=whbw1.site.test", isp.Button("Submit"), "Submit");
+			Assert.Contains("Bandwidth Usage HTTP In: 0 Gb HTTP Out: 0 Gb FTP In: 0 Gb FTP Out: 0 Gb Total Usage: 0 Gb", isp.Text);
+
+			isp.Get("ispadmin/services/WebHosting/sitebandwidth.aspx?name=nosuch.site.test");
+			isp.Post("ispadmin/services/WebHosting/sitebandwidth.aspx?name=nosuch.site.test", isp.Button("Submit"), "Submit");
+			Assert.Contains("Unable to get the bandwidth usage.", isp.Text);
+		}
+	}
 }

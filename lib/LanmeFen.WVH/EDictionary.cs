@@ -45,7 +45,18 @@ namespace LanmeFen.WVH
 			}
 		}
 
-		public ICollection Keys
+		/// <summary>The names of the entries, as an array (the callers cast it to object[] and read its Length).</summary>
+		public object[] Keys
+		{
+			get
+			{
+				object[] keys = new object[m_table.Count];
+				m_table.Keys.CopyTo(keys, 0);
+				return keys;
+			}
+		}
+
+		ICollection IDictionary.Keys
 		{
 			get
 			{

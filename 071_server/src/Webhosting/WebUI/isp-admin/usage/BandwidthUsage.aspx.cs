@@ -71,8 +71,8 @@ namespace Minonex.CP.ispadmin.usage
 					}
 					else
 					{
-						Double config		= Convert.ToDouble(bandwidthUsage[key].ToString());
-						dict["totalusage"]	= (config).ToString("F15");
+						Double first		= Convert.ToDouble(bandwidthUsage[key].ToString());
+						dict["totalusage"]	= (first).ToString("F15");
 					}
 				}
 				// Calculating TotalUsage

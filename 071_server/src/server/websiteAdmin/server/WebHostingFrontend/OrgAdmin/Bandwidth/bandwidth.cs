@@ -6,6 +6,7 @@ using System.Web.UI.HtmlControls;
 using Minonex.CP.siteadmin;
 using LanmeFen;
 using LanmeFen.UI;
+using FormTable = LanmeFen.UI.FormTable;
 using LanmeFen.WVH;
 using Minonex.WVH;
 using LanmeFen.UI.Controls;
