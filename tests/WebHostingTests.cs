@@ -217,5 +217,23 @@ namespace Minonex.Tests
 			isp.Post("ispadmin/services/WebHosting/sitebandwidth.aspx?name=nosuch.site.test", isp.Button("Submit"), "Submit");
 			Assert.Contains("Unable to get the bandwidth usage.", isp.Text);
 		}
+
+		// The reseller's bandwidth: this month's traffic by kind from WebHostingService, for the period chosen.
+		[Fact]
+		public void TheIspSeesItsBandwidthForThePeriodItChooses()
+		{
+			ServiceKey key = new ServiceKey();
+			key.Name = "WebHosting";
+			int sid = web.Engine("admin", "minonex").GetServiceInfo(key).ServiceID.ID;
+			Browser isp = Isp().Get("ispadmin/services/WebHosting/ResBWUsage.aspx?sid=" + sid);
+			Assert.Contains("Current Bandwidth Usage Bandwidth used: 0 Bytes Usage by Service Web traffic 0% FTP traffic 0% Bandwidth Usage History", isp.Text);
+			Assert.Contains("<option selected=\"selected\" value=\"billingcycle\">", isp.Page);
+			Assert.Contains("common/widgets/BarChartPage.aspx?width=600&amp;height=400", isp.Page);
+
+			string selection = System.Text.RegularExpressions.Regex.Match(isp.Page, "<select name=\"([^\"]*)\"").Groups[1].Value;
+			isp.Post("ispadmin/services/WebHosting/ResBWUsage.aspx?sid=" + sid, "__EVENTTARGET", selection, selection, "day");
+			Assert.Contains("<option selected=\"selected\" value=\"day\">", isp.Page);
+			Assert.Contains("Bandwidth used: 0 Bytes", isp.Text);
+		}
 	}
 }

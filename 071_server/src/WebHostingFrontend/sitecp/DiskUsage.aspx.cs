@@ -8,6 +8,42 @@ namespace Minonex.Services.WebHosting.Frontend
         public DateTime End;
         public string Type;
 
+        /// <summary>
+        /// The period a usage screen's selection names, up to now: this day, the last seven
+        /// days, this month, the billing cycle running (from its start day) or the last twelve months.
+        /// </summary>
+        public DateTimePeriod(string type, int billingCycleStartDay)
+        {
+            DateTime now = DateTime.Now;
+            Type = type;
+            switch (type)
+            {
+                case "day":
+                    Start = BeginningOfDay(now);
+                    End = EndOfDay(now);
+                    break;
+                case "week":
+                    Start = BeginningOfDay(now.AddDays(-6));
+                    End = EndOfDay(now);
+                    break;
+                case "month":
+                    Start = BeginningOfMonth(now);
+                    End = EndOfMonth(now);
+                    break;
+                case "billingcycle":
+                    DateTime month = now.Day >= billingCycleStartDay ? now : now.AddMonths(-1);
+                    Start = new DateTime(month.Year, month.Month, billingCycleStartDay);
+                    End = Start.AddMonths(1);
+                    break;
+                case "year":
+                    Start = BeginningOfMonth(now).AddMonths(-11);
+                    End = EndOfMonth(now);
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException();
+            }
+        }
+
         public Minonex.WVH.StatisticInterval Interval
         {
             get
