@@ -138,7 +138,6 @@ namespace Minonex.Resource { }
 namespace Minonex.Resources { }
 namespace Minonex.Services.PowerTools.WVH { }
 namespace Minonex.Services.Webalizer.Common { }
-namespace Minonex.Services.WebHosting.EBH { }
 namespace Minonex.Singletons { }
 namespace Minonex.Ssl.WVH { }
 namespace Minonex.UI { }

@@ -17,6 +17,7 @@ using Minonex.Services.Perl;
 using Minonex.Services.MSDE.backend;
 using Minonex.Services.ODBC.backend;
 using Minonex.Services.PHP;
+using Minonex.Services.WebHosting;
 using SyteFen;
 
 namespace Minonex.RemotingHost
@@ -52,6 +53,7 @@ namespace Minonex.RemotingHost
 			Register(typeof(PerlRemoteService), "Perl");
 			Register(typeof(MSDEServer), "MSDE");
 			Register(typeof(ODBCBackendServer), "ODBC");
+			Register(typeof(WebHostingRemoteService), "WebHosting");
 
 			Console.WriteLine("Minonex remoting host listening on {0}", port);
 			Thread.Sleep(Timeout.Infinite);
