@@ -24,6 +24,9 @@ namespace Minonex.WVH
 		public bool IsStartable;
 		public bool Status;
 		public QuotaData[] Quotas;
+		public string Name;
+		public string Version;
+		public bool IsConfigurable;
 
 		public ServiceComponentInstanceData()
 		{

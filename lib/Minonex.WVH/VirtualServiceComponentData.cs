@@ -32,6 +32,7 @@ namespace Minonex.WVH
 		public bool IsStartable;
 		public bool IsConfigurable;
 		public bool IsMandatory;
+		public bool IsRemotelyManagable;
 
 		public VirtualServiceComponentData()
 		{

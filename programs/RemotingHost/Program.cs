@@ -15,6 +15,7 @@ using System.Threading;
 using Microsoft.Win32;
 using Minonex.Services.Perl;
 using Minonex.Services.PHP;
+using Minonex.Services.w3svc.Backend;
 using SyteFen;
 
 namespace Minonex.RemotingHost
@@ -48,6 +49,7 @@ namespace Minonex.RemotingHost
 			Register(typeof(MinonexServiceBackend), "MinonexServiceBackend");
 			Register(typeof(PHPRemoteService), "PHP");
 			Register(typeof(PerlRemoteService), "Perl");
+			Register(typeof(w3svcBackendServer), "w3svc");
 
 			Console.WriteLine("Minonex remoting host listening on {0}", port);
 			Thread.Sleep(Timeout.Infinite);

@@ -395,10 +395,10 @@ public interface W3SvcConfig : IPluginConfig {
     [Default(false), OUModifiable]
     bool IISPermDirectoryBrowsing {get; set;}
 
-    [Default(false), ParentModifiable]
+    [Default(0), ParentModifiable]
     int IISPermExec {get; set;}
 
-    [Default(true), ParentModifiable]
+    [Default(1), ParentModifiable]
     int IISApplProtection {get; set;}
 }
 

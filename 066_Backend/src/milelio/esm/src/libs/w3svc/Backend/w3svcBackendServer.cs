@@ -13,6 +13,7 @@ using LanmeFen.Backend;
 
 namespace Minonex.Services.w3svc.Backend
 {
+	using FileManager = SyteFen.FileManager;
 #region Class w3svcBackendServer
 	public partial class w3svcBackendServer : MarshalByRefObject,w3svcRemotingInterface
 	{

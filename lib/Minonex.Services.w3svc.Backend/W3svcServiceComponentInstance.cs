@@ -1,0 +1,124 @@
+using System;
+using System.Collections;
+using System.IO;
+using LanmeFen.WVH;
+using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
+using SyteFen;
+
+namespace Minonex.Services.w3svc.Backend
+{
+	/// <summary>
+	/// The w3svc service component on one server: the IIS service itself (start, stop), its
+	/// application pools, and the standard (COM) components uploaded for the sites, kept in
+	/// componentList; the [SvcMethod]s W3SvcSCIBackend calls.
+	/// </summary>
+	public class W3svcServiceComponentInstance : ServiceComponentInstance
+	{
+		private const int c_timeout = 60000;
+
+		public W3SvcSCIConfig config = null;
+
+		private w3svcRemotingInterface m_RemoteObject;
+		private MinonexServiceBackend m_eblib;
+
+		public W3svcServiceComponentInstance(ServiceComponentInstanceData data)
+			: base(data)
+		{
+			if (Constants.APPLIANCE_MODE)
+			{
+				m_RemoteObject = new w3svcBackendServer();
+				m_eblib = new MinonexServiceBackend();
+			}
+			else
+			{
+				m_RemoteObject = (w3svcRemotingInterface) Activator.GetObject(typeof(w3svcRemotingInterface),
+					"tcp://" + data.ServerName + ":19638/w3svc");
+				m_eblib = (MinonexServiceBackend) Activator.GetObject(typeof(ServiceBackendInterface),
+					"tcp://" + data.ServerName + ":19638/MinonexServiceBackend");
+			}
+		}
+
+		public override void Start()
+		{
+			m_eblib.StartSCMService("W3SVC", c_timeout);
+		}
+
+		public override void Stop()
+		{
+			m_eblib.StopSCMService("W3SVC", c_timeout);
+		}
+
+		[SvcMethod(UpdateMode.ReadOnly)]
+		public EDictionary GetApplicationPoolList()
+		{
+			return (EDictionary) m_RemoteObject.GetApplicationPoolList();
+		}
+
+		[SvcMethod(UpdateMode.ReadOnly)]
+		public EDictionary GetApplicationPoolProperties(string poolname)
+		{
+			return (EDictionary) m_RemoteObject.GetApplicationPoolProperties(poolname);
+		}
+
+		/// <summary>Sets the pool's properties; returns them as the server left them.</summary>
+		[SvcMethod(UpdateMode.Immed)]
+		public EDictionary SetApplicationPoolProperties(string poolname, Hashtable props)
+		{
+			m_RemoteObject.SetApplicationPoolProperties(poolname, ref props);
+			return (EDictionary) props;
+		}
+
+		private ArrayList Components()
+		{
+			ArrayList list = new ArrayList();
+			if (config.componentList != null && config.componentList != "")
+				list.AddRange(config.componentList.Split(','));
+			return list;
+		}
+
+		private string ComponentsDir
+		{
+			get { return Path.Combine(m_eblib.GetWebhostingInstallPath(), "Components"); }
+		}
+
+		/// <summary>The uploaded components, numbered from 0.</summary>
+		[SvcMethod(UpdateMode.ReadOnly)]
+		public EDictionary ListStandardComponents()
+		{
+			EDictionary list = new EDictionary();
+			foreach (string name in Components())
+				list.Add(list.Count, name);
+			return list;
+		}
+
+		/// <summary>Stores the component on the server and registers it; returns its path. A name uploaded already is refused.</summary>
+		[SvcMethod(UpdateMode.Immed)]
+		public string uploadStandardComponent(byte[] data, string filename)
+		{
+			ArrayList list = Components();
+			if (list.Contains(filename))
+				throw new Exception(String.Format("The component {0} is uploaded already", filename));
+			m_RemoteObject.CreateCustomErrorFile(ComponentsDir, filename, data);
+			string path = ComponentsDir + "\\" + filename;
+			if (!m_RemoteObject.RegisterComponent(path))
+				throw new Exception(String.Format("The component {0} could not be registered", filename));
+			list.Add(filename);
+			config.componentList = String.Join(",", (string[]) list.ToArray(typeof(string)));
+			return path;
+		}
+
+		/// <summary>Unregisters the component and forgets it; false when it is not one of the uploaded ones.</summary>
+		[SvcMethod(UpdateMode.Immed)]
+		public bool removeStandardComponent(string filename)
+		{
+			ArrayList list = Components();
+			if (!list.Contains(filename))
+				return false;
+			bool done = m_RemoteObject.UnRegisterComponent(ComponentsDir + "\\" + filename);
+			list.Remove(filename);
+			config.componentList = String.Join(",", (string[]) list.ToArray(typeof(string)));
+			return done;
+		}
+	}
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Collections;
+using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
+using Minonex.WVH.ServicePlugin;
+
+namespace Minonex.Services.w3svc.Backend
+{
+	/// <summary>
+	/// The w3svc back end of one user of a site: the user's web folder under the site (its URL,
+	/// the site's anonymous user and the folder in the config), removed, started and stopped
+	/// through the server's w3svcBackendServer.
+	/// </summary>
+	public class W3svcVirtualServiceComponentUser : VirtualServiceComponentUser
+	{
+		public W3SvcVSCUConfig config = null;
+
+		[Import("Index", PluginType.Service, "w3svc")]
+		IntProperty IISIndex = null;
+
+		[Import("AnonymousUserName", PluginType.Service, "w3svc")]
+		StringProperty SiteAnonymousUserName = null;
+
+		[Import("homedir", PluginType.Service, optional = true)]
+		StringProperty HomeDirectory = null;
+
+		private UserData m_user;
+		private w3svcRemotingInterface m_RemoteObject;
+
+		public W3svcVirtualServiceComponentUser(VirtualServiceComponentUserData data, IVirtualServiceComponent vsc,
+			IVirtualService vs, IVirtualServiceUser user, UserData userData)
+			: base(data, vsc, vs, user, userData)
+		{
+			m_user = userData;
+			if (Constants.APPLIANCE_MODE)
+				m_RemoteObject = new w3svcBackendServer();
+			else
+				m_RemoteObject = (w3svcRemotingInterface) Activator.GetObject(typeof(w3svcRemotingInterface),
+					"tcp://" + vsc.Data.ServerName + ":19638/w3svc");
+		}
+
+		/// <summary>What the server's user calls read.</summary>
+		private Hashtable UserHashtable()
+		{
+			Hashtable ht = new Hashtable();
+			ht["SiteIndex"] = IISIndex();
+			ht["userName"] = m_user.UserName;
+			ht["AnonymousUserName"] = SiteAnonymousUserName();
+			ht["RootDir"] = HomeDirectory != null ? HomeDirectory() : config.HomeDir;
+			return ht;
+		}
+
+		public override void Provision()
+		{
+			config.AnonymousUserName = SiteAnonymousUserName();
+			config.URL = "/" + m_user.UserName.Split('@')[0];
+		}
+
+		public override void Destroy()
+		{
+			Hashtable ht = UserHashtable();
+			m_RemoteObject.DestroyW3SVCUser(ref ht);
+		}
+
+		public override void Start()
+		{
+			Hashtable ht = UserHashtable();
+			m_RemoteObject.StartW3SVCUser(ref ht);
+		}
+
+		public override void Stop()
+		{
+			Hashtable ht = UserHashtable();
+			m_RemoteObject.StopW3SVCUser(ref ht);
+		}
+	}
+}

@@ -1,0 +1,80 @@
+using System;
+using System.Collections;
+
+namespace Minonex.Services.w3svc.Backend
+{
+	/// <summary>
+	/// The half of w3svcBackendServer that 066's file lacks: whether an application pool is in the
+	/// metabase, and moving a reseller's sites from a site's dedicated pool back to the reseller's
+	/// shared pool (the reverse of ConvertFromSharedPoolToDedicatedPool).
+	/// </summary>
+	public partial class w3svcBackendServer
+	{
+		/// <summary>Whether the metabase has an application pool of that name.</summary>
+		private bool DoesPoolExists(string poolname)
+		{
+			ArrayList pools = m_eblib.ListMetaObjects(c_apppoolspath, "IISApplicationPool");
+			foreach (string pool in pools)
+			{
+				if (String.Compare(pool, poolname, true) == 0)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Moves the site and the sites in al from the site's dedicated pool to the reseller's shared
+		/// pool (created with its own identity when missing), then deletes the dedicated pool.
+		/// </summary>
+		/// <returns>The shared pool's name</returns>
+		private string ConvertFromDedicatedPoolToSharedPool(ref Hashtable ht, ref ArrayList al)
+		{
+			string sitename					= (string)ht["SiteName"];
+			string dedicatedpoolname		= sitename;
+			string newpoolname				= c_sharedpoolprefix + (string)ht["ResellerName"];
+			string rootpath					= "IIS://localhost/w3svc/1/ROOT/" + sitename;
+			bool bcreated					= false;
+
+			if (!DoesPoolExists(newpoolname))
+			{
+				try
+				{
+					CreateApplicationPool(newpoolname, c_iwamprefix + DateTime.Now.Ticks.ToString(), (string)ht["AnonymousUserPassword"], true);
+					bcreated = true;
+				}
+				catch
+				{
+					throw new Exception(_("MSGID_WVH_12B2FF7F"));
+				}
+			}
+			int i;
+			string path;
+			try
+			{
+				for (i = 0; i < al.Count; i++)
+				{
+					path = "IIS://localhost/w3svc/" + (string) al[i] + "/ROOT";
+					m_eblib.SetProperty(path, "AppPoolId", newpoolname);
+				}
+				m_eblib.SetProperty(rootpath, "AppPoolId", newpoolname);
+			}
+			catch
+			{
+				for (i = 0; i < al.Count; i++)
+				{
+					path = "IIS://localhost/w3svc/" + (string) al[i] + "/ROOT";
+					m_eblib.SetProperty(path, "AppPoolId", dedicatedpoolname);
+				}
+				if (bcreated)
+				{
+					DeleteApplicationPool(newpoolname, true);
+				}
+				throw new Exception(_("MSGID_WVH_12B2FF7F"));
+			}
+			DeleteApplicationPool(dedicatedpoolname, false);
+			return newpoolname;
+		}
+	}
+}

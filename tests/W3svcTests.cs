@@ -1,0 +1,117 @@
+using System;
+using System.Collections;
+using LanmeFen;
+using LanmeFen.DataBase;
+using LanmeFen.WVH;
+using Minonex.PEConnection;
+using Minonex.ResourceManager;
+using Minonex.Services.PHP.backend.PE;
+using Minonex.Services.w3svc;
+using Minonex.Services.w3svc.Backend;
+using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The w3svc back end (issue 22): the site's plug-in as the engine's framework creates and wires it
+	// (PHP importing its index, subdomains and events), its rules before the IIS metabase is reached,
+	// and the service-component and server-level plug-ins run by the engine stand-in. The IIS metabase
+	// does not exist here: each call that reaches it fails with the platform's error.
+	[Collection("Engine")]
+	public class W3svcTests
+	{
+		private EngineFixture engine;
+
+		public W3svcTests(EngineFixture engine)
+		{
+			this.engine = engine;
+		}
+
+		static W3svcVirtualServiceComponent WebSite(PluginWiring wiring, EDictionary config)
+		{
+			VirtualServiceComponentData data = new VirtualServiceComponentData();
+			data.ComponentName = "w3svc";
+			data.ServerName = "localhost";
+			data.config = config;
+			SiteData site = new SiteData();
+			site.Name = "web.w3svc.test";
+			site.ShortName = "web";
+			site.OUID = new OUKey(42);
+			return (W3svcVirtualServiceComponent) wiring.Create("w3svc", typeof(W3svcVirtualServiceComponent), data, null, site);
+		}
+
+		static ServiceComponentKey W3svcComponent(ProvEngineConn admin)
+		{
+			ServiceKey key = new ServiceKey();
+			key.Name = "WebHosting";
+			foreach (ServiceComponentData component in admin.GetServiceInfo(key).ServiceComponents)
+			{
+				if (component.ComponentName == "w3svc")
+					return component.ServiceComponentID;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void ProvisionIsWiredToTheOtherPluginsAndFailsAtTheIISMetabase()
+		{
+			PluginWiring wiring = new PluginWiring();
+			EDictionary config = new EDictionary();
+			W3svcVirtualServiceComponent web = WebSite(wiring, config);
+			VirtualServiceComponentData phpData = new VirtualServiceComponentData();
+			phpData.ComponentName = "php";
+			phpData.ServerName = "localhost";
+			object php = wiring.Create("php", typeof(PHPVirtualServiceComponent), phpData, null, new SiteData());
+			Assert.Empty(wiring.Wire(php));
+			Assert.Empty(wiring.Wire(web));
+
+			Exception failed = Assert.ThrowsAny<Exception>(() => web.Provision());
+			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
+			Assert.Equal("W#42", config["AnonymousUserName"]);
+			Assert.EndsWith(@"web.w3svc.test\Inetpub\wwwroot", (string) config["HomeDir"]);
+			Assert.Equal("", config["SubDomainList"]);
+		}
+
+		[Fact]
+		public void SubdomainsStopAtTheLimitAndOnlyTheSitesOwnAreTouched()
+		{
+			EDictionary config = new EDictionary();
+			config["Index"] = 7;
+			config["SubDomainList"] = "8";
+			config["CurrentSubDomainCount"] = 1;
+			config["MaxSubDomains"] = 1;
+			W3svcVirtualServiceComponent web = WebSite(new PluginWiring(), config);
+			SubDomainInfo sub = new SubDomainInfo();
+			sub.Name = "blog";
+			Exception full = Assert.Throws<Exception>(() => web.CreateSubDomain(EDictionary.Class2EDictionary(sub)));
+			Assert.Contains("its limit", full.Message);
+			Assert.Contains("not a subdomain", Assert.Throws<Exception>(() => web.DeleteSubDomain("9")).Message);
+			Assert.Contains("not a web site", Assert.Throws<Exception>(() => web.SetLogSchedule(9, 1, 0)).Message);
+			Assert.Equal("8", config["SubDomainList"]);
+		}
+
+		[Fact]
+		public void ParkedDomainsAreListedPerWorkingDomainAndNeedTheHostsWebSite()
+		{
+			ProvEngineConn admin = engine.Admin();
+			ServiceComponentKey w3svc = W3svcComponent(admin);
+			Assert.Equal(0, ((IDictionary) admin.InvokeSvcMethodOnServiceComponent(w3svc, "ListParkedDomains", "isp")).Count);
+			SDPException refused = Assert.Throws<SDPException>(() =>
+				admin.InvokeSvcMethodOnServiceComponent(w3svc, "AddParkedDomain", "localhost", "nosite.test", "parked.test", "isp"));
+			Assert.Contains("has no web site", ((ExceptionDetails) refused.ExcDetails.suberrors[0]).Format);
+		}
+
+		[Fact]
+		public void TheServersComponentListStartsEmptyAndAnUnknownOneIsNotRemoved()
+		{
+			ProvEngineConn admin = engine.Admin();
+			ServiceComponentKey w3svc = W3svcComponent(admin);
+			SearchObject servers = new SearchObject();
+			servers.AddComparison("ServiceName", "WebHosting");
+			ResourceData server = admin.ListResources(servers, false, false, false).items[0].Resource;
+			Assert.Equal(0, ((IDictionary) admin.InvokeSvcMethodOnServer(server, w3svc, "ListStandardComponents")).Count);
+			Assert.Equal(false, admin.InvokeSvcMethodOnServer(server, w3svc, "removeStandardComponent", "nothere.dll"));
+		}
+	}
+}
