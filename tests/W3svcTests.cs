@@ -8,8 +8,10 @@ using Minonex.ResourceManager;
 using Minonex.Services.PHP.backend.PE;
 using Minonex.Services.w3svc;
 using Minonex.Services.w3svc.Backend;
+using W3svcVirtualServiceComponent = Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponent;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
+using Minonex.CP;
 using Xunit;
 
 namespace Minonex.Tests
@@ -112,6 +114,71 @@ namespace Minonex.Tests
 			ResourceData server = admin.ListResources(servers, false, false, false).items[0].Resource;
 			Assert.Equal(0, ((IDictionary) admin.InvokeSvcMethodOnServer(server, w3svc, "ListStandardComponents")).Count);
 			Assert.Equal(false, admin.InvokeSvcMethodOnServer(server, w3svc, "removeStandardComponent", "nothere.dll"));
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The w3svc pages of a site's administrator, from sign-in, on a site with the web server component.
+	[Collection("Web")]
+	public class W3svcPagesTests
+	{
+		private WebFixture web;
+
+		public W3svcPagesTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		// A site with WebHosting's web server component, its administrator signed in; vscid: the component's key.
+		Browser WebSite(string name, out int vscid)
+		{
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name + ".w3svc.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData w3svc = new VirtualServiceComponentData();
+			w3svc.ComponentName = "w3svc";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { w3svc };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			isp.AddSite(site, siteAdmin);
+			vscid = 0;
+			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
+			{
+				if (data.ComponentName == "w3svc")
+					vscid = data.VirtualServiceComponentID.ID;
+			}
+			return new Browser(web.Base).Get("login/testlogin.aspx?user=adm-" + name + "&password=pw");
+		}
+
+		[Fact]
+		public void TheWebConfigIsShownAndEditedAndABadTimeoutRefused()
+		{
+			int vscid;
+			Browser admin = WebSite("cfg", out vscid);
+			string overview = admin.Get("siteadmin/services/w3svc/config_overview.aspx?vscid=" + vscid).Text;
+			Assert.Contains("Web Server Configuration", overview);
+			Assert.Contains("Log Format: W3C Extended Log File Format", overview);
+
+			string edit = "siteadmin/services/w3svc/config_edit.aspx?vscid=" + vscid;
+			admin.Get(edit);
+			admin.Post(edit, admin.Field("Timeout"), "soon", admin.Field("DefaultDocument"), "index.php", admin.Field("Read"), "on", admin.Button("Save"), "Save");
+			Assert.Null(admin.Location);
+			admin.Get(edit);
+			admin.Post(edit, admin.Field("Timeout"), "600", admin.Field("DefaultDocument"), "index.php", admin.Field("Read"), "on",
+				admin.Field("Write"), "on", admin.Button("Save"), "Save");
+			Assert.EndsWith("config_overview.aspx", admin.Location);
+			EDictionary config = web.Engine("admin", "minonex").GetVirtualServiceComponent(new VirtualServiceComponentKey(vscid)).config;
+			Assert.Equal(600, config["Timeout"]);
+			Assert.Equal("index.php", config["DefaultDocument"]);
+			Assert.Equal(true, config["IISPermWrite"]);
 		}
 	}
 }

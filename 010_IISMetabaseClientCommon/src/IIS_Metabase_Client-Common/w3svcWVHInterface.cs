@@ -191,7 +191,8 @@ public class ErrorClass {
 public enum ErrorMessageType {
         Default,
         FILE,
-        URL
+        URL,
+        File = FILE
 }
 
 [Serializable]

@@ -7,6 +7,7 @@ using LanmeFen.UI;
 using LanmeFen.UI.Fliplist;
 using LanmeFen.UI.Controls;
 using LanmeFen.WVH;
+using Action = LanmeFen.UI.Fliplist.Action;
 
 namespace Minonex.Services.w3svc
 {

@@ -4,6 +4,7 @@ using System.Collections;
 using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using LanmeFen.WVH;
+using Lib = LanmeFen;
 
 namespace Minonex.Services.w3svc
 {

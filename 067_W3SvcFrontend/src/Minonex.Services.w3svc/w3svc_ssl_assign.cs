@@ -4,6 +4,7 @@ using System.Collections;
 using LanmeFen.UI;
 using LanmeFen.UI.Fliplist;
 using LanmeFen;
+using Action = LanmeFen.UI.Fliplist.Action;
 
 namespace Minonex.Services.w3svc
 {

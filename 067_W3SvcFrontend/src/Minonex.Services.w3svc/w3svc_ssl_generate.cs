@@ -9,6 +9,7 @@ using System.Security.Principal;
 using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using Minonex.CP.Lib;
+using Lib = LanmeFen;
 
 namespace Minonex.Services.w3svc
 {

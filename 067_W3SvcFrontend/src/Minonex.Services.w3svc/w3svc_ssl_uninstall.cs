@@ -5,6 +5,7 @@ using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using LanmeFen;
 using LanmeFen.UI.Fliplist;
+using Action = LanmeFen.UI.Fliplist.Action;
 
 namespace Minonex.Services.w3svc
 {

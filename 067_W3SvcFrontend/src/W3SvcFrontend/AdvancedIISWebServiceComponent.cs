@@ -10,7 +10,6 @@ namespace Minonex.Services.w3svc
 	using LanmeFen.UI.FormTable;
 	using Minonex.WVH;
 	using Minonex.WVH.Common;
-	using Minonex.WVH.System;
 	using Minonex.WVH.ServiceFrontendPlugin;
 
 	public class AdvancedIISWebServiceComponent : ServiceComponentForm

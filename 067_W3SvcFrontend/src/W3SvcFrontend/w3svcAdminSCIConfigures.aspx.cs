@@ -101,7 +101,7 @@ using Minonex.DataLayer.DataObjects;
 			mW3SvcConfig.Title = _("MSGID_WVH_10129548");
 
 			HelpId = "wvh_changing_iis_bandwidth_sampling_interval_settings";
-			mW3SvcConfig.Mode = FormTable.FormTableMode.Edit;
+			mW3SvcConfig.Mode = FormTableMode.Edit;
 			mW3SvcConfig.Command += new CommandEventHandler(this.Form_Action_Handler);
 			Output += mW3SvcConfig;
 			SetHtml(Output);
@@ -166,7 +166,7 @@ using Minonex.DataLayer.DataObjects;
 			}
 			m_pdform = new ParkedDomainForm(pdhs);
 			m_pdform.Title = _("MSGID_WVH_19E25C30");
-			m_pdform.Mode = FormTable.FormTableMode.Add;
+			m_pdform.Mode = FormTableMode.Add;
 			HelpId = "wvh_adding_a_parked_domain";
 			m_pdform.Command +=new CommandEventHandler(Form_Action_Handler);
 			output += m_pdform;

@@ -11,7 +11,7 @@ using CP = Minonex.CP.Lib.Globals;
 namespace Minonex.Services.w3svc
 {
 	//------------------------------------------------------------------------------		
-	public class UploadGeneralForm : CP.GenericUploadForm
+	public class UploadGeneralForm : GenericUploadForm
 	{
 		public byte[] Data;
 		public string filename;

@@ -2,7 +2,6 @@ using System;
 using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.WVH.ServiceFrontendPlugin;
-using Object = LanmeFen.WVH.WVHObject;
 
 namespace Minonex.Services.w3svc
 {

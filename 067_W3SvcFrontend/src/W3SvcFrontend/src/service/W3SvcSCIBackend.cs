@@ -3,7 +3,6 @@ using System.Collections;
 using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.WVH.ServiceFrontendPlugin;
-using Object = LanmeFen.WVH.WVHObject;
 using IIS = w3svcCommon.IIS;
 
 namespace Minonex.Services.w3svc

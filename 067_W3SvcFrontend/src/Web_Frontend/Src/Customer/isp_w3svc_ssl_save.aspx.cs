@@ -9,6 +9,7 @@ using LanmeFen.UI.FormTable;
 using static LanmeFen.UI.I18N.Helper;
 using Minonex.WVH.ServiceFrontendPlugin;
 using LanmeFen.WVH;
+using I18N = LanmeFen.UI.I18N;
 
 	
 namespace Minonex.Services.w3svc

@@ -30,7 +30,7 @@ namespace LanmeFen.UI.FormTable
 		{
 			base.CreateRightEditColumn(cell);
 			if (!(m_dataControl is FiniteInfiniteBox))
-				((WebControl) m_dataControl).Width = Unit.Pixel(100);
+				((WebControl) m_dataControl).Width = System.Web.UI.WebControls.Unit.Pixel(100);
 		}
 
 		protected override void AddValidators(TableCell cell, Control text_control)

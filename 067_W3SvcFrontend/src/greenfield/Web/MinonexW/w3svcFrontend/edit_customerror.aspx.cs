@@ -21,7 +21,7 @@ public class edit_customerror : W3svcOrgAdminPage
         base.ReadQueryString();
         if (Request["customerrorinfo"] != null) 
         {
-			ErrorCodeInfo = new LanmeFen.WVH.IIS.CustomErrorInfo(Request["customerrorinfo"]);
+			ErrorCodeInfo = new CustomErrorInfo(Request["customerrorinfo"]);
 		}
 
 	}

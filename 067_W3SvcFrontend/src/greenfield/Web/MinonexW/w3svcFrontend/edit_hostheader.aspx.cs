@@ -12,6 +12,7 @@ using Minonex.Web.UI.WP2;
 using LanmeFen.CP;
 using LanmeFen.WVH;
 using Minonex.CoreLib.CP;
+using I18N = LanmeFen.UI.I18N;
 
 namespace Minonex.Services.w3svc
   {
@@ -24,7 +25,7 @@ namespace Minonex.Services.w3svc
 	      	base.ReadQueryString();
 	        if (Request["hhinfo"] != null) 
 	        {
-				hhinfo = new LanmeFen.WVH.HostHeaderInfo(Request["hhinfo"]);
+				hhinfo = new HostHeaderInfo(Request["hhinfo"]);
 			}
 
 	    }

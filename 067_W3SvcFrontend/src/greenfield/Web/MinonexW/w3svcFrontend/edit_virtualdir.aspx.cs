@@ -11,6 +11,7 @@ using Minonex.Web.Misc;
 using Minonex.Web.UI.WP2;
 using LanmeFen.WVH.IIS;
 using LanmeFen.WVH;
+using I18N = LanmeFen.UI.I18N;
 
 
 namespace Minonex.Services.w3svc

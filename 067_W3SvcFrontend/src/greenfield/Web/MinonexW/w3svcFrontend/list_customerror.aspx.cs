@@ -89,27 +89,27 @@ namespace Minonex.Services.w3svc
 
 				dt.Columns.Add(new DataColumn("type", typeof(string)));
 		        dt.Columns.Add(new DataColumn("description", typeof(string)));
-				dt.Columns.Add(new DataColumn("customerrorinfo",typeof(LanmeFen.WVH.IIS.CustomErrorInfo)));
+				dt.Columns.Add(new DataColumn("customerrorinfo",typeof(CustomErrorInfo)));
 		        
 				
-				foreach (LanmeFen.WVH.IIS.CustomErrorInfo cerrInfo in table.Values)
+				foreach (CustomErrorInfo cerrInfo in table.Values)
 		          {
 		            DataRow row;
 		            row = dt.NewRow();
 		            row["errorcode"] = cerrInfo.m_ErrorCode;
 					switch(cerrInfo.m_MessageType)
 					{
-                        case LanmeFen.WVH.IIS.ErrorMessageType.Default:
+                        case ErrorMessageType.Default:
 						{
 							row["type"] = _("MSGID_WVH_39C1AD5C");
 							break;
 						}
-						case LanmeFen.WVH.IIS.ErrorMessageType.File:
+						case ErrorMessageType.File:
 						{
 							row["type"] = _("MSGID_WVH_1D32CB84");
 							break;
 						}
-						case LanmeFen.WVH.IIS.ErrorMessageType.URL:
+						case ErrorMessageType.URL:
 						{
 							row["type"] = _("MSGID_WVH_3806D553");
 							break;

@@ -14,6 +14,7 @@ using LanmeFen.CP;
 using LanmeFen.WVH.IIS;
 using LanmeFen.WVH;
 using Minonex.CoreLib.CP;
+using Action = LanmeFen.UI.Fliplist.Action;
 
 namespace Minonex.Services.w3svc
   {
@@ -93,8 +94,8 @@ namespace Minonex.Services.w3svc
                 DataTable dt = new DataTable("Fliplist Data Table");
 		        dt.Columns.Add(new DataColumn("name", typeof(string)));
 		        dt.Columns.Add(new DataColumn("port", typeof(string)));
-		        dt.Columns.Add(new DataColumn("hhinfo", typeof(LanmeFen.WVH.HostHeaderInfo)));
-				foreach (LanmeFen.WVH.HostHeaderInfo hh in table.Values)
+		        dt.Columns.Add(new DataColumn("hhinfo", typeof(HostHeaderInfo)));
+				foreach (HostHeaderInfo hh in table.Values)
 		          {
 					if(hh.Name == "")
 						continue;

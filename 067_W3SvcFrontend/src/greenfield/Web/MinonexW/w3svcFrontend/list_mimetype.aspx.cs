@@ -11,6 +11,7 @@ using LanmeFen.WVH;
 using LanmeFen.WVH.IIS;
 using Minonex.Web.Misc;
 using Minonex.Web.UI.WP2;
+using Action = LanmeFen.UI.Fliplist.Action;
 
 namespace Minonex.Services.w3svc
   {
@@ -102,7 +103,7 @@ namespace Minonex.Services.w3svc
 		        dt.Columns.Add(new DataColumn("mimetype", typeof(string)));
 		        dt.Columns.Add(new DataColumn("extensionmimetype", typeof(MimeTypeInfo)));
 		        
-                foreach (LanmeFen.WVH.IIS.MimeTypeInfo mtinfo in table.Values)
+                foreach (MimeTypeInfo mtinfo in table.Values)
 		          {
 		            DataRow row;
 		            row = dt.NewRow();

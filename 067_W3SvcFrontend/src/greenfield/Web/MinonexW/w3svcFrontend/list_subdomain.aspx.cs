@@ -12,6 +12,8 @@ using LanmeFen.UI.Fliplist;
 using Minonex.Web.Misc;
 using Minonex.Web.UI.WP2;
 using Minonex.CoreLib.EventLogManager;
+using Action = LanmeFen.UI.Fliplist.Action;
+using I18N = LanmeFen.UI.I18N;
 
 namespace Minonex.Services.w3svc
   {
@@ -96,7 +98,7 @@ namespace Minonex.Services.w3svc
                 DataTable dt = new DataTable("Fliplist Data Table");
 		        dt.Columns.Add(new DataColumn("metaid", typeof(string)));
 		        dt.Columns.Add(new DataColumn("name", typeof(string)));
-		        foreach (LanmeFen.WVH.IIS.SubDomainInfo domInfo in table.Values)
+		        foreach (SubDomainInfo domInfo in table.Values)
 		          {
 		            DataRow row;
 		            row = dt.NewRow();

@@ -11,13 +11,12 @@ using Minonex.CP.ispadmin.usage;
 
 using LanmeFen;
 using LanmeFen.UI;
-using FB = LanmeFen.UI.FormBuilder;
 using FormTable = LanmeFen.UI.FormTable.FormTable;
 
 using Minonex.WVH;
 using Minonex.Services.w3svc;
 
-namespace Minonex.CP.ispadmin.usage
+namespace Minonex.Services.w3svc
 {
 	/// <summary>
 	/// Summary description for BwidthConfigure.

@@ -18,6 +18,7 @@ namespace Minonex.Services.w3svc
 	using LanmeFen;
 	using Minonex.CP.Lib;
 	using LanmeFen.ApplicationObject;
+	using I18N = LanmeFen.UI.I18N;
 
 	public class isp_w3svc_ssl_edit : W3SvcISPAdminPage
         {

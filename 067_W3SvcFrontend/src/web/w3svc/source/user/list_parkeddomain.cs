@@ -14,6 +14,7 @@ namespace Minonex.Services.w3svc
     using Minonex.WVH;
 	using Minonex.CP.Lib;
     using Minonex.WVH.ServiceFrontendPlugin;
+    using I18N = LanmeFen.UI.I18N;
 
 	public class list_parkeddomains : W3SvcISPAdminPage
 	{

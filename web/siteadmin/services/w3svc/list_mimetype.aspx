@@ -1,0 +1,3 @@
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.Services.w3svc.list_mimetype" %>
+<html><head><title></title></head>
+<body><form runat="server"></form></body></html>
