@@ -18,6 +18,7 @@ using Minonex.Services.MSDE.backend;
 using Minonex.Services.ODBC.backend;
 using Minonex.Services.PHP;
 using Minonex.Services.WebHosting;
+using Minonex.Services.w3svc.Backend;
 using SyteFen;
 
 namespace Minonex.RemotingHost
@@ -54,6 +55,7 @@ namespace Minonex.RemotingHost
 			Register(typeof(MSDEServer), "MSDE");
 			Register(typeof(ODBCBackendServer), "ODBC");
 			Register(typeof(WebHostingRemoteService), "WebHosting");
+			Register(typeof(w3svcBackendServer), "w3svc");
 
 			Console.WriteLine("Minonex remoting host listening on {0}", port);
 			Thread.Sleep(Timeout.Infinite);
