@@ -208,7 +208,66 @@ namespace Minonex.Tests
 			Assert.Contains("Web Hosting 2.0.0", page);
 			Assert.DoesNotContain("Mail 1.5.0", page);
 		}
-			/// <summary>
+			/// <summary>Adds a user template through its wizard: the Web Hosting service with its FTP server and one option set.</summary>
+		void AddTemplate(Browser admin, string name, string option)
+		{
+			string url = "siteadmin/usertemplates/add_user_template.aspx";
+			admin.Get(url);
+			admin.Post(url, admin.Field("name"), name, admin.Field("description"), "Plan " + name, admin.Button("Next"), "Next");
+			admin.Post(url, admin.Field("serviceID_" + ServiceId("sw7")), "on", admin.Button("Next"), "Next");
+			Assert.Contains("User Template - Web Hosting", admin.Text);
+			admin.Post(url, admin.Field("service_component_selected"), "on", admin.Field(option), "on", admin.Button("Next"), "Next");
+			Post(admin, url, admin.Button("Finish"), "Finish");
+		}
+
+		static PlanDefKey Template(IProvEngineConn engine, string name)
+		{
+			foreach (UserPlanInfo plan in engine.GetUserTemplateInfoList(new LanmeFen.DataBase.SearchObject()).plans)
+			{
+				if (plan.UserPlan.Name == name)
+					return plan.UserPlan.PlanDefID;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void UserTemplatesAreAddedEditedAndGiveANewUserTheirServices()
+		{
+			Browser admin = Admin("sw7");
+			IProvEngineConn engine = web.Engine("adm-sw7", "pw");
+			AddTemplate(admin, "gold", "IISPermWrite");
+			Assert.EndsWith("list_user_templates.aspx", admin.Location);
+			AddTemplate(admin, "silver", "UserLog");
+			string list = admin.Get("siteadmin/usertemplates/list_user_templates.aspx").Text;
+			Assert.Contains("Plan gold", list);
+			Assert.Contains("Plan silver", list);
+			Assert.Equal(2, engine.GetUserTemplateInfoList(new LanmeFen.DataBase.SearchObject()).totalCount);
+
+			AddTemplate(admin, "gold", "UserLog");
+			Assert.Null(admin.Location);
+			Assert.Equal(2, engine.GetUserTemplateInfoList(new LanmeFen.DataBase.SearchObject()).totalCount);
+
+			PlanDefKey gold = Template(engine, "gold");
+			string edit = "siteadmin/usertemplates/edit_user_template.aspx?planDefID=" + gold.ID;
+			admin.Get(edit);
+			admin.Post(edit, admin.Field("name"), "gold", admin.Field("description"), "Better gold", admin.Button("Next"), "Next");
+			Post(admin, edit, admin.Button("Next"), "Next");
+			Post(admin, edit, admin.Button("Next"), "Next");
+			Post(admin, edit, admin.Button("Finish"), "Finish");
+			Assert.Equal("Better gold", engine.GetUserTemplateInfo(gold).UserPlan.Description);
+			Assert.Contains("Better gold", admin.Get("siteadmin/usertemplates/overview_user_template.aspx?planDefID=" + gold.ID).Text);
+
+			string url = "siteadmin/users/add_user.aspx";
+			admin.Get(url);
+			admin.Post(url, admin.Field("planname"), "gold", admin.Field("username"), "sw7-ann", admin.Field("password"), "pw1",
+				admin.Field("pwconfirm"), "pw1", admin.Button("Next"), "Next");
+			Post(admin, url, admin.Button("Next"), "Next");
+			Post(admin, url, admin.Button("Next"), "Next");
+			Post(admin, url, admin.Button("Finish"), "Finish");
+			Assert.Equal("True", Option(WaitForUser("adm-sw7", "sw7-ann", 1), "msftpsvc", "IISPermWrite"));
+		}
+
+		/// <summary>
 		/// Opens the import page as the site's admin and sends its form with a file, as a browser uploads it
 		/// (in its own session: the fixture's browser posts no files); returns where the page sends the browser.
 		/// </summary>
