@@ -171,6 +171,21 @@ namespace Minonex.Tests
 				Assert.Equal("True", Option(user, "msftpsvc", "IISPermWrite"));
 				Assert.Contains("Web Hosting 2.0.0", admin.Get(list).Text);
 			}
+
+			// the list's remove action (a postback the page's script sends) takes the service away again
+			string bob = "siteadmin/users/service_list.aspx?userid=" + UserId("adm-sw3", "sw3-bob");
+			admin.Get(bob);
+			string target = Regex.Match(admin.Page, "__doPostBack\\('([^']*)','remove'\\)").Groups[1].Value;
+			admin.Page = admin.Page.Replace("id=\"__EVENTTARGET\" value=\"\"", "id=\"__EVENTTARGET\" value=\"" + target + "\"")
+				.Replace("id=\"__EVENTARGUMENT\" value=\"\"", "id=\"__EVENTARGUMENT\" value=\"remove\"");
+			admin.Post(bob);
+			Assert.Contains("logs/async_status.aspx", admin.Location);
+			for (int i = 0; i < 50 && web.Engine("adm-sw3", "pw").GetUserInfo(new UserKey("sw3-bob")).Services.Length > 0; i++)
+				Thread.Sleep(100);
+			Assert.Empty(web.Engine("adm-sw3", "pw").GetUserInfo(new UserKey("sw3-bob")).Services);
+			Assert.Single(web.Engine("adm-sw3", "pw").GetUserInfo(new UserKey("sw3-ann")).Services);
+			Assert.Contains("Services cannot be added/removed to the main administrator",
+				admin.Get("siteadmin/users/service_list.aspx?userid=" + UserId("adm-sw3", "adm-sw3")).Text);
 		}
 
 		[Fact]
