@@ -131,7 +131,7 @@ namespace Minonex.Tests
 			isp.Get(ips);
 			isp.Post(ips, Select(isp, "10.30.1.1"), "on", Select(isp, "10.30.1.2"), "on", isp.Button("Reserve"), "Reserve");
 			Assert.Equal(2, Addresses(scope, "R"));
-			Assert.Contains("10.30.1.1 Reserved 10.30.1.2 Reserved 10.30.1.3 Free", isp.Get(ips).Text);
+			Assert.Contains("10.30.1.1 Reserved 10.30.1.2 Reserved 10.30.1.3 Available", isp.Get(ips).Text);
 
 			isp.Post(ips, Select(isp, "10.30.1.2"), "on", isp.Button("Release"), "Release");
 			Assert.Equal(1, Addresses(scope, "R"));
