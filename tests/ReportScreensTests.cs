@@ -87,7 +87,7 @@ namespace Minonex.Tests
 			isp.Get("ispadmin/logs/actionlog_detail.aspx?actionID=" + ids[0].Groups[1].Value);
 			Assert.Contains("Task Details", isp.Text);
 			Assert.Contains("User: admin", isp.Text);
-			Assert.Contains("AddSite al2.site.test", isp.Text);
+			Assert.Contains("Info: AddSite al2.site.test", isp.Text);
 
 			DateTime yesterday = DateTime.Now.AddDays(-1);
 			isp.Get("ispadmin/logs/adsearch.aspx");
@@ -144,7 +144,7 @@ namespace Minonex.Tests
 			Assert.Contains("ExportSites Status: Failed", isp.Text);
 			Match task = Regex.Match(isp.Page, "actionlog_detail.aspx\\?actionID=(\\d+)");
 			isp.Get("ispadmin/logs/actionlog_detail.aspx?actionID=" + task.Groups[1].Value);
-			Assert.Contains("ExportSites", isp.Text);
+			Assert.Contains("Error: ExportSites", isp.Text);
 			Assert.Contains("Error details A required value is empty.", isp.Text);
 		}
 

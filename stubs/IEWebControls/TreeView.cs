@@ -228,7 +228,7 @@ namespace Microsoft.Web.UI.WebControls
 				{
 					writer.RenderBeginTag(HtmlTextWriterTag.Span);
 				}
-				writer.WriteEncodedText(node.Text);
+				writer.Write(node.Text); // as the IE control did: a node's Text is HTML (the action log tree marks its levels in <b>)
 				writer.RenderEndTag();
 				if (node.Expanded && node.Nodes.Count > 0)
 					RenderNodes(writer, node.Nodes);
