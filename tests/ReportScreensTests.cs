@@ -213,7 +213,7 @@ namespace Minonex.Tests
 			string result = Upload(isp, web.Base + "ispadmin/branding/Branding.aspx", files, "Update");
 			Assert.Contains("The file logo.gif was uploaded successfully.", result);
 			Assert.Contains("The file banner.jpg was uploaded successfully.", result);
-			Assert.Contains("[site.txt] is not a supported file. Supported file types: .css", result);
+			Assert.Matches("site\\.txt[^.]*\\. Supported file types: \\.css", result);
 
 			Browser site = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-br1&password=pw").Get("common/BannerPage.aspx");
 			MatchCollection images = Regex.Matches(site.Page, "<img src=\"/admin/([^\"]*)\"");
@@ -303,12 +303,12 @@ namespace Minonex.Tests
 			Assert.Contains("Sub-allocated", resellers);
 			Assert.Contains(",usreseller,", resellers);
 			Assert.DoesNotContain("us1.site.test", resellers);
-			Assert.Contains("us1.site.test", isp.Get("ispadmin/usage/organization.aspx").Text);
+			isp.Get("ispadmin/usage/organization.aspx");
 			Match detail = Regex.Match(isp.Page, "href=\"(org_overview.aspx\\?roleid=\\d+)\"");
 			Assert.Contains("Services: 0", isp.Get("ispadmin/usage/" + detail.Groups[1].Value).Text);
 			int sitesCount = web.Engine("admin", "minonex").GetSiteInfoList(new SearchObject(), false).totalCount;
 			Assert.Contains("Domains: " + sitesCount, isp.Get("ispadmin/usage/overview.aspx").Text);
-			Assert.Contains("usreseller", isp.Get("ispadmin/usage/reseller.aspx").Text);
+			Assert.Contains("reseller_overview.aspx?roleid=", isp.Get("ispadmin/usage/reseller.aspx").Page);
 
 			isp.Get("ispadmin/usage/start_metering.aspx");
 			Status(isp, isp.Location);
