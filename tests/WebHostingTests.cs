@@ -187,27 +187,44 @@ namespace Minonex.Tests
 			return new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
 		}
 
-		// Bandwidth of all resellers over a date range; a range that ends before it starts is refused.
+		// Bandwidth by reseller: the resellers' list links each to its bandwidth over a date range;
+		// a range that ends before it starts is refused.
 		[Fact]
-		public void TheIspSeesTheResellersBandwidthOverADateRange()
+		public void TheIspSeesAResellersBandwidthOverADateRange()
 		{
-			Browser isp = Isp().Get("ispadmin/services/WebHosting/bandwidth.aspx?roleid=ALL");
-			Assert.Contains("Bandwidth Usage of All Resellers", isp.Text);
-			isp.Post("ispadmin/services/WebHosting/bandwidth.aspx?roleid=ALL", isp.Field("fromDate"), "01/01/2026",
+			CreateResellerInfo info = new CreateResellerInfo();
+			info.Reseller = new ResellerData();
+			info.Reseller.Name = "whres1";
+			info.Reseller.DisplayName = "Reseller whres1";
+			UserData admin = new UserData();
+			admin.UserName = "adm-whres1";
+			admin.Password = "pw";
+			web.Engine("admin", "minonex").AddReseller(info, admin);
+
+			Browser isp = Isp().Get("ispadmin/services/WebHosting/reseller.aspx");
+			Assert.Contains("Reseller whres1 whres1", isp.Text);
+			Assert.Contains("bandwidth.aspx?roleid=whres1", isp.Page);
+			isp.Get("ispadmin/services/WebHosting/bandwidth.aspx?roleid=whres1");
+			Assert.Contains("Bandwidth Usage of Reseller whres1", isp.Text);
+			isp.Post("ispadmin/services/WebHosting/bandwidth.aspx?roleid=whres1", isp.Field("fromDate"), "01/01/2026",
 				isp.Field("toDate"), "12/31/2026", isp.Button("Submit"), "Submit");
 			Assert.Contains("Bandwidth Usage HTTP In: 0 Gb HTTP Out: 0 Gb FTP In: 0 Gb FTP Out: 0 Gb Total Usage: 0 Gb", isp.Text);
 
-			isp.Post("ispadmin/services/WebHosting/bandwidth.aspx?roleid=ALL", isp.Field("fromDate"), "12/31/2026",
+			isp.Post("ispadmin/services/WebHosting/bandwidth.aspx?roleid=whres1", isp.Field("fromDate"), "12/31/2026",
 				isp.Field("toDate"), "01/01/2026", isp.Button("Submit"), "Submit");
 			Assert.Contains("The From date must not be later than the To date.", isp.Text);
 		}
 
-		// A site's bandwidth, by its name: the form shows today's range and Submit gives its usage.
+		// Bandwidth by site: the sites' list links each to its bandwidth form, which shows today's
+		// range; Submit gives its usage; a site that doesn't exist gives the error.
 		[Fact]
 		public void TheIspSeesASitesBandwidthOfToday()
 		{
 			web.AddSite("whbw1");
-			Browser isp = Isp().Get("ispadmin/services/WebHosting/sitebandwidth.aspx?name=whbw1.site.test");
+			Browser isp = Isp().Get("ispadmin/services/WebHosting/organization.aspx");
+			Assert.Contains("Sites", isp.Text);
+			Assert.Matches("sitebandwidth.aspx\\?name=[^\"]*\\.site\\.test", isp.Page);
+			isp.Get("ispadmin/services/WebHosting/sitebandwidth.aspx?name=whbw1.site.test");
 			Assert.Contains("Bandwidth Data Collection Settings For \"whbw1.site.test\"", isp.Text);
 			Assert.Contains("From Date: " + DateTime.Today.ToShortDateString(), isp.Text);
 			isp.Post("ispadmin/services/WebHosting/sitebandwidth.aspx?name=whbw1.site.test", isp.Button("Submit"), "Submit");

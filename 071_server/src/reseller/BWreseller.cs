@@ -1,4 +1,4 @@
-namespace Minonex.CP.ispadmin.usage{
+namespace Minonex.CP.ispadmin.usage.WebHosting{
 	using System;
 	using System.Net.Sockets;
 	using System.Web;

@@ -1,3 +1,3 @@
-<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.ispadmin.usage.BWorganization" %>
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.ispadmin.usage.WebHosting.BWorganization" %>
 <html><head><title></title></head>
 <body><form runat="server"></form></body></html>

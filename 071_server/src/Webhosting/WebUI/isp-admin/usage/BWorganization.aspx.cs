@@ -5,7 +5,7 @@ using LanmeFen.UI;
 
 using Minonex.CP.usage.sites;
 
-namespace Minonex.CP.ispadmin.usage
+namespace Minonex.CP.ispadmin.usage.WebHosting
 {
 	/// <summary>
 	/// Lists Sites as per the bandwidth u

@@ -11,7 +11,7 @@ using LanmeFen.UI.Fliplist;
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 
-namespace Minonex.CP.ispadmin.usage
+namespace Minonex.CP.ispadmin.usage.WebHosting
 {
 	public class SitesUsageList : Fliplist
 	{
