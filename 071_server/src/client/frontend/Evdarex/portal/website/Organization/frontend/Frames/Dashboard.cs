@@ -20,8 +20,8 @@ namespace Minonex.Services.WebHosting.Frontend.OrgAdmin
 	public void PrepareDashboards()
 	{
 	    // Ignite, Webalizer
-	    if (this.ServiceAccess.HasVirtualServiceComponent("ignite")
-		|| this.ServiceAccess.HasVirtualServiceComponent("webalizer")) 
+	    if (ServiceAccess.HasVirtualServiceComponent("ignite")
+		|| ServiceAccess.HasVirtualServiceComponent("webalizer")) 
 	    {
 		Dashboards.Add(new WebhostingDashboardSection());
 	    }
