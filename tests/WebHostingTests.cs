@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Xml;
 using LanmeFen;
 using LanmeFen.DataBase;
+using LanmeFen.WVH;
 using Minonex.PEConnection;
 using Minonex.Remoting.WebHosting;
 using Minonex.WVH;
@@ -147,6 +148,22 @@ namespace Minonex.Tests
 			Assert.True(Directory.Exists(domain));
 			Assert.False(Directory.Exists(Path.Combine(domain, "ROOT")));
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("wh1.site.test")));
+		}
+
+		// The ISP's usage by reseller: the service plug-in (WebHostingService) sums this month's web and
+		// FTP traffic of the reseller named, the ISP's own when none is; an unknown reseller is refused.
+		[Fact]
+		public void TheServicePluginGivesAResellersTrafficByKind()
+		{
+			ProvEngineConn admin = host.Admin();
+			ServiceKey service = new ServiceKey();
+			service.Name = "WebHosting";
+			EDictionary traffic = (EDictionary) admin.InvokeSvcMethodOnService(service, "GetResellerBandwidthUsage", "");
+			Assert.Equal(2, traffic.Count);
+			Assert.Equal(0L, traffic["Web traffic"]);
+			Assert.Equal(0L, traffic["FTP traffic"]);
+			SDPException unknown = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnService(service, "GetResellerBandwidthUsage", "nosuch"));
+			Assert.Equal("Minonex.WVH.DBNoMatchException", unknown.ExcDetails.Type);
 		}
 
 		// The server's own file-system rules: a user's home is made before its ACL (Windows-only) fails;
