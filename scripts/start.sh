@@ -33,7 +33,8 @@ nohup mono stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe >"$run/engine.log" 2>
 echo $! >"$run/engine.pid"
 wait_for "$run/engine.log" "stand-in at"
 mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >"$run/remoting.log" 2>&1
-nohup mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe >>"$run/remoting.log" 2>&1 &
+# the servers write Windows-style paths (Domains\site\ROOT) under the data path: Mono maps them to folders
+MONO_IOMAP=all nohup mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe >>"$run/remoting.log" 2>&1 &
 echo $! >"$run/remoting.pid"
 wait_for "$run/remoting.log" "remoting host listening"
 
