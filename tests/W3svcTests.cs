@@ -114,6 +114,12 @@ namespace Minonex.Tests
 			ResourceData server = admin.ListResources(servers, false, false, false).items[0].Resource;
 			Assert.Equal(0, ((IDictionary) admin.InvokeSvcMethodOnServer(server, w3svc, "ListStandardComponents")).Count);
 			Assert.Equal(false, admin.InvokeSvcMethodOnServer(server, w3svc, "removeStandardComponent", "nothere.dll"));
+
+			// the ISP's SSL list reads the server's certificate store through crypt32, which Mono lacks
+			SDPException ssl = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, w3svc, "SSLEnumerateCertificateForSite"));
+			ExceptionDetails cause = (ExceptionDetails) ssl.ExcDetails.suberrors[0];
+			Assert.Equal("System.DllNotFoundException", cause.Type);
+			Assert.StartsWith("crypt32.dll", cause.Format);
 		}
 	}
 }
@@ -179,6 +185,47 @@ namespace Minonex.Tests
 			Assert.Equal(600, config["Timeout"]);
 			Assert.Equal("index.php", config["DefaultDocument"]);
 			Assert.Equal(true, config["IISPermWrite"]);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// programs/DefaultCertInstaller (027) run as a process, in a folder of its own that holds the
+	// DefaultCertificateImporter.exe it starts: SSLManager writes the openssl config, openssl makes the
+	// default certificate and its PFX; the certificate-store and IIS steps then fail here (crypt32 and
+	// the metabase are Windows-only), which the program ignores as it does every error.
+	public class DefaultCertInstallerTests
+	{
+		[Fact]
+		public void TheInstallerMakesTheDefaultCertificateWithOpenssl()
+		{
+			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dci-" + Guid.NewGuid().ToString("N"));
+			System.IO.Directory.CreateDirectory(dir);
+			try
+			{
+				string programs = System.IO.Path.Combine(ProgramTests.Root, "programs");
+				System.IO.File.Copy(System.IO.Path.Combine(programs, "DefaultCertificateImporter/bin/Debug/net48/DefaultCertificateImporter.exe"),
+					System.IO.Path.Combine(dir, "DefaultCertificateImporter.exe"));
+				System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono",
+					"\"" + System.IO.Path.Combine(programs, "DefaultCertInstaller/bin/Debug/net48/DefaultCertInstaller.exe") + "\"");
+				info.UseShellExecute = false;
+				info.RedirectStandardOutput = true;
+				info.RedirectStandardError = true;
+				info.WorkingDirectory = dir;
+				System.Diagnostics.Process process = System.Diagnostics.Process.Start(info);
+				process.StandardError.ReadToEnd();
+				process.WaitForExit();
+				Assert.Equal(0, process.ExitCode);
+				// Environment.SystemDirectory is empty on Mono: the files are named "\site.cnf"... in the working folder
+				Assert.Contains("CN                     = Default Web Site", System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "\\site.cnf")));
+				Assert.Contains("BEGIN CERTIFICATE", System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "\\cacert.pem")));
+				Assert.True(new System.IO.FileInfo(System.IO.Path.Combine(dir, "\\file.pfx")).Length > 0);
+			}
+			finally
+			{
+				System.IO.Directory.Delete(dir, true);
+			}
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System.IO;
 using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
+using SSL;
 using SyteFen;
 
 namespace Minonex.Services.w3svc.Backend
@@ -119,6 +120,66 @@ namespace Minonex.Services.w3svc.Backend
 			list.Remove(filename);
 			config.componentList = String.Join(",", (string[]) list.ToArray(typeof(string)));
 			return done;
+		}
+
+		// ---- SSL of the server's sites, for the ISP: the certificates of the server's store, through SSLManager ----
+
+		/// <summary>The server's own web site (Default Web Site), whose SSL flag the ISP pages set.</summary>
+		private const int c_defaultsite = 1;
+
+		[SvcMethod(UpdateMode.Immed)]
+		public string SSLGenerateRequest(EDictionary data, string strOrgName, int intSiteIndex)
+		{
+			return new SSLManager(strOrgName, intSiteIndex).GenRequest(W3svcVirtualServiceComponent.SSLRequest(data));
+		}
+
+		/// <summary>Every certificate of the server's store, by key id.</summary>
+		[SvcMethod(UpdateMode.ReadOnly)]
+		public EDictionary SSLEnumerateCertificateForSite()
+		{
+			return W3svcVirtualServiceComponent.SSLCertificates(new SSLManager().EnumerateCertForReseller());
+		}
+
+		[SvcMethod(UpdateMode.Immed)]
+		public void SSLInstallCertForSite(string CertificateText, string strOrgName, int intSiteIndex)
+		{
+			new SSLManager(strOrgName, intSiteIndex).InstallCertForReseller(CertificateText);
+		}
+
+		[SvcMethod(UpdateMode.Immed)]
+		public void SSLAssignCertificateToSite(byte[] KeyId, int intSiteIndex, string strOrgName)
+		{
+			new SSLManager(strOrgName, intSiteIndex).AssignCertToSite(KeyId);
+		}
+
+		[SvcMethod(UpdateMode.Immed)]
+		public void SSLRemoveCertificateFromSite(string strOrgName, int intSiteIndex)
+		{
+			new SSLManager(strOrgName, intSiteIndex).RemoveCertFromSite();
+		}
+
+		[SvcMethod(UpdateMode.Immed)]
+		public void SSLUninstallCertificate(byte[] KeyId, string strOrgName, int intSiteIndex)
+		{
+			new SSLManager(strOrgName, intSiteIndex).UnInstallCertForReseller(KeyId);
+		}
+
+		[SvcMethod(UpdateMode.ReadOnly)]
+		public EDictionary SSLGetSiteCertInfo(string strOrgName, int intSiteIndex)
+		{
+			return EDictionary.Class2EDictionary(W3svcVirtualServiceComponent.SSLCertificate(new SSLManager(strOrgName, intSiteIndex).GetSiteCertInfo()));
+		}
+
+		[SvcMethod(UpdateMode.ReadOnly)]
+		public bool GetRequiresSSLFlag()
+		{
+			return new SSLManager(Data.ServerName, c_defaultsite).RequireSSL;
+		}
+
+		[SvcMethod(UpdateMode.Immed)]
+		public void SetRequiresSSLFlag(bool newFlag)
+		{
+			new SSLManager(Data.ServerName, c_defaultsite).RequireSSL = newFlag;
 		}
 	}
 }

@@ -5,6 +5,8 @@ using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
 using Minonex.WVH.ServicePlugin;
+using Microsoft.Win32;
+using SSL;
 using SyteFen;
 
 namespace Minonex.Services.w3svc.Backend
@@ -495,6 +497,131 @@ namespace Minonex.Services.w3svc.Backend
 		public void UploadCustomErrorFile(byte[] data, string filename)
 		{
 			m_RemoteObject.CreateCustomErrorFile(config.HomeDir + @"\CustomErrorFiles", filename, data);
+		}
+
+		// ---- SSL: the site's certificates, through SSLManager ----
+
+		private SSLManager SiteSSL()
+		{
+			return new SSLManager(m_site.Name, config.Index);
+		}
+
+		/// <summary>A certificate request for the subject given (W3SVCSSLCertificate's fields).</summary>
+		[SvcMethod(UpdateMode.Immed)]
+		public string SSLGenerateRequest(EDictionary data)
+		{
+			return SiteSSL().GenRequest(SSLRequest(data));
+		}
+
+		/// <summary>The site's registered certificates, by key id.</summary>
+		[SvcMethod(UpdateMode.ReadOnly)]
+		public EDictionary SSLEnumerateCertificateForSite()
+		{
+			return SSLCertificates(SiteSSL().EnumerateCertForOrganization());
+		}
+
+		/// <summary>Installs the issued certificate, keeps its text under the site's SSL folder and registers it to the site.</summary>
+		[SvcMethod(UpdateMode.Immed)]
+		public void SSLInstallCertForSite(string CertificteText)
+		{
+			m_eblib.CreateDirectory(DomainFSTPath + @"\SSL");
+			SiteSSL().InstallCertForOrganization(CertificteText, DomainFSTPath + @"\SSL\" + DateTime.Now.Ticks + ".cer");
+		}
+
+		[SvcMethod(UpdateMode.Immed)]
+		public void SSLAssignCertificateToSite(byte[] KeyId)
+		{
+			SiteSSL().AssignCertToSite(KeyId);
+			config.SecureURL = "https://www." + m_site.Name;
+		}
+
+		[SvcMethod(UpdateMode.Immed)]
+		public void SSLRemoveCertificateFromSite()
+		{
+			SiteSSL().RemoveCertFromSite();
+			config.SecureURL = "";
+		}
+
+		/// <summary>Removes a certificate of the site: from the store, its registration and its kept file.</summary>
+		[SvcMethod(UpdateMode.Immed)]
+		public void SSLUninstallCertificate(byte[] KeyId)
+		{
+			SiteSSL().UnInstallCertForOrganization(KeyId, RegisteredCertPath(m_site.Name, KeyId));
+		}
+
+		[SvcMethod(UpdateMode.ReadOnly)]
+		public EDictionary SSLGetSiteCertInfo()
+		{
+			return EDictionary.Class2EDictionary(SSLCertificate(SiteSSL().GetSiteCertInfo()));
+		}
+
+		[SvcMethod(UpdateMode.ReadOnly)]
+		public bool GetRequiresSSLFlag()
+		{
+			return SiteSSL().RequireSSL;
+		}
+
+		[SvcMethod(UpdateMode.Immed)]
+		public void SetRequiresSSLFlag(bool newFlag)
+		{
+			SiteSSL().RequireSSL = newFlag;
+		}
+
+		/// <summary>SSLManager's request properties from W3SVCSSLCertificate's fields.</summary>
+		internal static Hashtable SSLRequest(EDictionary data)
+		{
+			W3SVCSSLCertificate cert = (W3SVCSSLCertificate) EDictionary.EDictionary2Class(data, new W3SVCSSLCertificate());
+			Hashtable request = new Hashtable();
+			request["Country"] = cert.CountryCode;
+			request["State"] = cert.State;
+			request["Location"] = cert.City;
+			request["Email"] = cert.Email;
+			request["Organization"] = cert.Company;
+			request["OrgUnit"] = cert.Organization;
+			request["CommonName"] = cert.CommonName;
+			return request;
+		}
+
+		/// <summary>A certificate as CertManager describes it, as the pages take it.</summary>
+		internal static W3SVCSSLCertificate SSLCertificate(Hashtable info)
+		{
+			W3SVCSSLCertificate cert = new W3SVCSSLCertificate();
+			cert.CommonName = (string) info["CommonName"];
+			cert.Issuer = (string) info["Issuer"];
+			cert.ValidFrom = (string) info["ValidFrom"];
+			cert.ValidTill = (string) info["ValidTill"];
+			cert.KeyId = (byte[]) info["KeyId"];
+			return cert;
+		}
+
+		internal static EDictionary SSLCertificates(Hashtable certificates)
+		{
+			EDictionary list = new EDictionary();
+			foreach (DictionaryEntry entry in certificates)
+				list.Add(entry.Key, SSLCertificate((Hashtable) entry.Value));
+			return list;
+		}
+
+		/// <summary>The file a certificate of the organization was kept in when it was registered (the registry value's name).</summary>
+		internal static string RegisteredCertPath(string organization, byte[] KeyId)
+		{
+			RegistryKey org = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Minonex\\SSL\\" + organization);
+			if (org == null)
+				return "";
+			try
+			{
+				foreach (string name in org.GetValueNames())
+				{
+					byte[] id = (byte[]) org.GetValue(name);
+					if (Convert.ToBase64String(id) == Convert.ToBase64String(KeyId))
+						return name;
+				}
+				return "";
+			}
+			finally
+			{
+				org.Close();
+			}
 		}
 	}
 }
