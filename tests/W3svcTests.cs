@@ -164,6 +164,29 @@ namespace Minonex.Tests
 			return new Browser(web.Base).Get("login/testlogin.aspx?user=adm-" + name + "&password=pw");
 		}
 
+		// The ISP's parked domains (the service component's list): none yet, and none can be added
+		// while no site's web server hosts parked domains (UseAsPDH).
+		[Fact]
+		public void TheParkedDomainsListAndAddWithoutAHostSite()
+		{
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			ServiceKey key = new ServiceKey();
+			key.Name = "WebHosting";
+			int scid = 0;
+			foreach (ServiceComponentData component in isp.GetServiceInfo(key).ServiceComponents)
+			{
+				if (component.ComponentName == "w3svc")
+					scid = component.ServiceComponentID.ID;
+			}
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			string list = admin.Get("ispadmin/services/w3svc/list_parkeddomains.aspx?scid=" + scid).Text;
+			Assert.Contains("Add Parked Domain", list);
+			Assert.Contains("Host Site", list);
+			admin.Get("ispadmin/services/w3svc/create_parkeddomain.aspx?scid=" + scid);
+			Assert.EndsWith("list_parkeddomains.aspx", admin.Location);
+			Assert.Contains("There is no site that can host parked domains", admin.Get(admin.Location.Substring("/admin/".Length) + "?scid=" + scid).Text);
+		}
+
 		[Fact]
 		public void TheWebConfigIsShownAndEditedAndABadTimeoutRefused()
 		{
