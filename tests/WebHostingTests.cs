@@ -219,6 +219,7 @@ namespace Minonex.Tests
 			web.Engine("admin", "minonex").AddReseller(info, admin);
 
 			Browser isp = Isp().Get("ispadmin/services/WebHosting/reseller.aspx");
+			isp.Post("ispadmin/services/WebHosting/reseller.aspx", isp.Field("SearchText"), "whres1", isp.Field("DoSearch"), "");
 			Assert.Contains("Reseller whres1 whres1", isp.Text);
 			Assert.Contains("bandwidth.aspx?roleid=whres1", isp.Page);
 			isp.Get("ispadmin/services/WebHosting/bandwidth.aspx?roleid=whres1");
