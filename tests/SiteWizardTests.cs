@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using LanmeFen.DataBase;
@@ -15,7 +17,6 @@ namespace Minonex.Tests
 		private const string ADD_ORG = "ispadmin/sites/add_org.aspx";
 		private const string ADD_PLAN = "ispadmin/site_plans/add_org_template.aspx";
 		private const string EDIT_PLAN = "ispadmin/site_plans/edit_org_template.aspx";
-		private const string FRONTPAGE = "ctl01\\$ctl01\\$service_component_selected";
 		private WebFixture web;
 
 		public SiteWizardTests(WebFixture web)
@@ -36,17 +37,44 @@ namespace Minonex.Tests
 			return Step(browser, path, "Next", idsAndValues);
 		}
 
+		/// <summary>
+		/// Posts the step as a browser does: these fields (ids within the step), the values the page's other
+		/// text boxes, ticked boxes and chosen radio buttons show, and the button.
+		/// </summary>
 		static Browser Step(Browser browser, string path, string button, params string[] idsAndValues)
 		{
-			string[] fields = new string[idsAndValues.Length + 2];
+			ArrayList fields = new ArrayList();
 			for (int i = 0; i < idsAndValues.Length; i += 2)
 			{
-				fields[i] = browser.Field(idsAndValues[i]);
-				fields[i + 1] = idsAndValues[i + 1];
+				fields.Add(browser.Field(idsAndValues[i]));
+				fields.Add(idsAndValues[i + 1]);
 			}
-			fields[idsAndValues.Length] = browser.Button(button);
-			fields[idsAndValues.Length + 1] = button;
-			return browser.Post(path, fields);
+			foreach (Match m in Regex.Matches(browser.Page, "<input type=\"text\" value=\"(?<value>[^\"]*)\" name=\"(?<name>Wizard\\$[^\"]*)\""
+				+ "|<input id=\"[^\"]*\" type=\"checkbox\" name=\"(?<name>Wizard\\$[^\"]*)\" checked=\"checked\""
+				+ "|<input value=\"(?<value>[^\"]*)\" id=\"[^\"]*\" type=\"radio\" name=\"(?<name>[^\"]*)\" checked=\"checked\""))
+			{
+				string name = m.Groups["name"].Value;
+				if (!fields.Contains(name))
+				{
+					fields.Add(name);
+					fields.Add(m.Groups["value"].Success ? HttpUtility.HtmlDecode(m.Groups["value"].Value) : "on");
+				}
+			}
+			fields.Add(browser.Button(button));
+			fields.Add(button);
+			return browser.Post(path, (string[]) fields.ToArray(typeof(string)));
+		}
+
+		/// <summary>
+		/// The service options step's selection box of the component with this label, as an id within
+		/// the step; with mustBeChecked, only if the step shows it selected.
+		/// </summary>
+		static string Component(Browser browser, string label, bool mustBeChecked)
+		{
+			Match m = Regex.Match(browser.Page, "name=\"Wizard\\$WizardPage\\$([^\"]*service_component_selected)\"([^>]*)/>"
+				+ "<span class=\"subhead\">" + label + "</span>");
+			Assert.True(m.Success && (!mustBeChecked || m.Groups[2].Value.Contains("checked=\"checked\"")), label);
+			return Regex.Escape(m.Groups[1].Value);
 		}
 
 		/// <summary>The add-site wizard's first two steps: the site's information and its administrator.</summary>
@@ -83,7 +111,7 @@ namespace Minonex.Tests
 			Next(admin, ADD_ORG, "serviceID5", "on");
 			Assert.Contains("Step 4: Service Options", admin.Text);
 			Assert.Contains("Web Hosting 2.0.0", admin.Text);
-			Next(admin, ADD_ORG, FRONTPAGE, "on");
+			Next(admin, ADD_ORG, Component(admin, "FrontPage Extensions", false), "on");
 			Assert.Contains("Step 5: Summary", admin.Text);
 			Assert.Contains("wiz1.test", admin.Page);
 			ActionLogEntryData task = Finished(Step(admin, ADD_ORG, "Finish"));
@@ -126,7 +154,7 @@ namespace Minonex.Tests
 		{
 			Next(admin, path, "name", name, "description", description);
 			Next(admin, path, "serviceID_5", "on");
-			Next(admin, path, "poolname", "Base Pool", FRONTPAGE, "on");
+			Next(admin, path, "poolname", "Base Pool", Component(admin, "FrontPage Extensions", false), "on");
 			Assert.Contains("Review the plan below", admin.Text);
 			return Step(admin, path, "Finish");
 		}
@@ -187,8 +215,7 @@ namespace Minonex.Tests
 			Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "wiz4adm", "password", "pw1", "confirm", "pw1");
 			Assert.Matches("serviceID5\" checked=\"checked\"", admin.Page);
 			Next(admin, ADD_ORG, "serviceID5", "on");
-			Assert.Matches("ctl01\\$ctl01\\$service_component_selected\"[^>]*checked=\"checked\"", admin.Page);
-			Next(admin, ADD_ORG, FRONTPAGE, "on");
+			Next(admin, ADD_ORG, Component(admin, "FrontPage Extensions", true), "on");
 			Assert.Null(Finished(Step(admin, ADD_ORG, "Finish")).Exception);
 			VirtualServiceInfo service = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz4.test")).Services[0];
 			Assert.Equal("frontpage", service.VirtualServiceComponents[1].Name);
