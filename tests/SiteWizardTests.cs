@@ -9,8 +9,9 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// The ISP admin's wizards for sites (issue 11): the add-site wizard (/ispadmin/sites/add_org.aspx), the
-	// add-service wizard (add_svc.aspx) and the site plans, run through the web host as a user would.
+	// The ISP admin's wizards for sites (issue 11): the add-site wizard (/ispadmin/sites/add_org.aspx) and the
+	// site plans, run through the web host as a user would; each test removes the sites and plans it made, so
+	// that the paged lists of the other tests keep their rows.
 	[Collection("Web")]
 	public class SiteWizardTests
 	{
@@ -124,6 +125,7 @@ namespace Minonex.Tests
 			Assert.Equal("WebHosting", site.Services[0].Name);
 			Assert.Equal("frontpage", site.Services[0].VirtualServiceComponents[1].Name);
 			Assert.Contains("Site wiz1.test", admin.Get("ispadmin/sites/edit_org.aspx?siteName=wiz1.test").Page);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("wiz1.test"), true);
 		}
 
 		[Fact]
@@ -147,6 +149,7 @@ namespace Minonex.Tests
 			ActionLogEntryData task = Finished(Step(admin, ADD_ORG, "Finish"));
 			Assert.Contains("DuplicateShortnameException", task.Exception);
 			Assert.Equal("adm-wiz3", web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz3.site.test")).Site.AdminUserName);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("wiz3.site.test"), true);
 		}
 
 		/// <summary>The plan wizard's steps: name and description, Web Hosting with FrontPage Extensions, summary, Finish.</summary>
@@ -181,6 +184,7 @@ namespace Minonex.Tests
 			admin.Get(EDIT_PLAN + "?planDefID=" + id);
 			PlanSteps(admin, EDIT_PLAN, "WizPlan", "Edited plan");
 			Assert.Equal("Edited plan", Plan("WizPlan").Plan.Description);
+			web.Engine("admin", "minonex").DeleteSiteTemplate(plan.Plan.PlanDefID);
 		}
 
 		[Fact]
@@ -192,6 +196,7 @@ namespace Minonex.Tests
 			Browser admin = PlanSteps(Admin().Get(ADD_PLAN), ADD_PLAN, "WizPlan2", "Second");
 			Assert.Contains("The site plan could not be added. The entry already exists", admin.Text);
 			Assert.Null(Plan("WizPlan2").Plan.Description);
+			web.Engine("admin", "minonex").DeleteSiteTemplate(Plan("WizPlan2").Plan.PlanDefID);
 		}
 
 		[Fact]
@@ -219,6 +224,8 @@ namespace Minonex.Tests
 			Assert.Null(Finished(Step(admin, ADD_ORG, "Finish")).Exception);
 			VirtualServiceInfo service = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz4.test")).Services[0];
 			Assert.Equal("frontpage", service.VirtualServiceComponents[1].Name);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("wiz4.test"), true);
+			web.Engine("admin", "minonex").DeleteSiteTemplate(Plan("WizPlan3").Plan.PlanDefID);
 		}
 	}
 }
