@@ -1056,6 +1056,11 @@ namespace Minonex.PEConnection
 			return (string) InvokeMethod("AsyncResumeVirtualService", new object[] { vskey });
 		}
 
+		public string AsyncResumeVirtualServiceComponent(VirtualServiceComponentKey vscompkey)
+		{
+			return (string) InvokeMethod("AsyncResumeVirtualServiceComponent", new object[] { vscompkey });
+		}
+
 		public string AsyncSetSiteData(OUKey site, SiteData data)
 		{
 			return (string) InvokeMethod("AsyncSetSiteData", new object[] { site, data });

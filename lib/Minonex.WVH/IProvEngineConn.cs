@@ -41,6 +41,7 @@ namespace Minonex.WVH
 		string AsyncMoveVirtualService(VirtualServiceKey vskey, int resourceId);
 		string AsyncResumeSiteServices(OUKey site);
 		string AsyncResumeVirtualService(VirtualServiceKey vskey);
+		string AsyncResumeVirtualServiceComponent(VirtualServiceComponentKey vscompkey);
 		string AsyncSetSiteData(OUKey site, SiteData data);
 		string AsyncSiteAddServices(OUKey site, VirtualServiceInfo[] newServices);
 		string AsyncSiteUpdateServices(OUKey site, VirtualServiceInfo[] existingServices);

@@ -449,6 +449,8 @@ namespace Minonex.ProvEngine.WWP
 			OURecord ou = oukey == null ? caller.OU : (oukey.ID != 0 ? store.FindOU(oukey.ID) : store.FindOU(oukey.Name));
 			if (ou == null || !ou.IsWithin(caller.OU) && !caller.OU.IsWithin(ou))
 				throw new DBNoMatchException();
+			if (ou.Type == OURecord.SITE)
+				return SiteCapacity(ou);
 			if (ou.Type != OURecord.RESELLER)
 				return new ResellerServiceInfo[0];
 			ResellerServiceInfo[] services = (ResellerServiceInfo[]) ou.Services.ToArray(typeof(ResellerServiceInfo));

@@ -1170,5 +1170,98 @@ namespace Minonex.ProvEngine.WWP
 				record.Services.Remove(dead);
 			}
 		}
+
+		// ---- a site's capacity ----
+
+		/// <summary>
+		/// What a site has of its services' quotas: for each service it holds, the
+		/// service's own quota types and, for each component it holds, the component's.
+		/// The stand-in keeps no limits for a site (they are unlimited); the usage is
+		/// one site for a component's instance quota, the site's users for the users
+		/// quota and otherwise the last figure the usage collection took.
+		/// </summary>
+		internal ResellerServiceInfo[] SiteCapacity(OURecord site)
+		{
+			ArrayList result = new ArrayList();
+			foreach (VirtualServiceInfo held in site.Services)
+			{
+				ServiceInfo service = store.FindService(held.ServiceID);
+				if (service == null)
+					continue;
+				ArrayList own = new ArrayList();
+				if (service.QuotaGroups.Length > 0)
+				{
+					foreach (QuotaTypeData type in service.QuotaGroups[0].quotaTypes)
+					{
+						bool ofComponent = false;
+						foreach (ServiceComponentData component in service.ServiceComponents)
+							ofComponent |= Array.IndexOf(Store.QuotaTypeIds(component), type.id) >= 0;
+						if (!ofComponent)
+							own.Add(SiteQuota(site, service.QuotaGroups[0].quotaGroup.id, type, false));
+					}
+				}
+				ArrayList components = new ArrayList();
+				foreach (ServiceComponentData component in service.ServiceComponents)
+				{
+					bool present = false;
+					foreach (VirtualServiceComponentData data in held.VirtualServiceComponents)
+						present |= data.ServiceComponentID != null && data.ServiceComponentID.ID == component.ServiceComponentID.ID;
+					if (!present)
+						continue;
+					ArrayList quotas = new ArrayList();
+					for (int i = 0; i < component.QuotaTypes.Length; i++)
+						quotas.Add(SiteQuota(site, component.QuotaGroupID, component.QuotaTypes[i], i == 0));
+					ResellerServiceComponentData rsc = new ResellerServiceComponentData();
+					rsc.ServiceComponentID = component.ServiceComponentID;
+					rsc.ComponentID = component.ComponentID;
+					rsc.ComponentName = component.ComponentName;
+					rsc.ComponentVersion = component.ComponentVersion;
+					rsc.DisplayName = component.DisplayName;
+					rsc.IsMandatory = component.IsMandatory;
+					rsc.Quotas = (QuotaData[]) quotas.ToArray(typeof(QuotaData));
+					components.Add(rsc);
+				}
+				ResellerServiceInfo info = new ResellerServiceInfo();
+				info.ServiceID = service.ServiceID;
+				info.Name = service.Name;
+				info.Service = service.Service;
+				info.Quotas = (QuotaData[]) own.ToArray(typeof(QuotaData));
+				info.ServiceComponents = (ResellerServiceComponentData[]) components.ToArray(typeof(ResellerServiceComponentData));
+				result.Add(info);
+			}
+			return (ResellerServiceInfo[]) result.ToArray(typeof(ResellerServiceInfo));
+		}
+
+		private QuotaData SiteQuota(OURecord site, string group, QuotaTypeData type, bool instance)
+		{
+			QuotaData quota = new QuotaData();
+			quota.quotaGroupId = group;
+			quota.quotaTypeId = type.id;
+			quota.quotaTypeData = type;
+			quota.isFinite = false;
+			quota.limit = QuotaData.QUOTA_INFINITY_LIMIT;
+			double usage = 0;
+			if (instance)
+				usage = 1;
+			else if (type.name == "NumUsers")
+			{
+				foreach (UserRecord user in store.Users)
+				{
+					if (user.OU == site)
+						usage++;
+				}
+			}
+			else
+			{
+				foreach (StatisticSample sample in store.Statistics)
+				{
+					if (sample.OU == site && sample.Name == type.name)
+						usage = sample.Value;
+				}
+			}
+			quota.usage = usage;
+			quota.allocated = usage;
+			return quota;
+		}
 	}
 }

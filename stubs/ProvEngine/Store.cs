@@ -261,6 +261,36 @@ namespace Minonex.ProvEngine.WWP
 			return null;
 		}
 
+		/// <summary>
+		/// The ISP holds every service of the catalogue with all its components, as a
+		/// reseller holds the services sold to it (the pages of the ISP's sites read
+		/// them as the working organization's).
+		/// </summary>
+		private static ResellerServiceInfo IspService(ServiceInfo service)
+		{
+			ResellerServiceInfo info = new ResellerServiceInfo();
+			info.ServiceID = service.ServiceID;
+			info.Name = service.Name;
+			info.Service = service.Service;
+			info.Quotas = new QuotaData[0];
+			ArrayList components = new ArrayList();
+			foreach (ServiceComponentData component in service.ServiceComponents)
+			{
+				ResellerServiceComponentData data = new ResellerServiceComponentData();
+				data.ServiceComponentID = component.ServiceComponentID;
+				data.ComponentID = component.ComponentID;
+				data.ComponentName = component.ComponentName;
+				data.ComponentVersion = component.ComponentVersion;
+				data.DisplayName = component.DisplayName;
+				data.IsMandatory = component.IsMandatory;
+				data.config = component.config;
+				data.Quotas = new QuotaData[0];
+				components.Add(data);
+			}
+			info.ServiceComponents = (ResellerServiceComponentData[]) components.ToArray(typeof(ResellerServiceComponentData));
+			return info;
+		}
+
 		/// <summary>The quota types of a group that the ids name, in their order (ids the group lacks are skipped).</summary>
 		public QuotaTypeData[] QuotaTypesOf(string groupId, string[] ids)
 		{
@@ -516,6 +546,9 @@ namespace Minonex.ProvEngine.WWP
 				data.Name = service.GetAttribute("name");
 				data.Version = service.GetAttribute("version");
 				data.DisplayName = service.GetAttribute("displayname");
+				data.ServiceName = data.Name;
+				data.ServiceVersion = data.Version;
+				data.ServiceDisplayName = data.DisplayName;
 				data.ServiceStatus = true;
 				data.config = new EDictionary();
 				PluginClasses serviceClasses = new PluginClasses();
@@ -565,6 +598,7 @@ namespace Minonex.ProvEngine.WWP
 					info.QuotaGroups = new QuotaGroupDetails[] { new QuotaGroupDetails(group.quotaGroup, (QuotaTypeData[]) types.ToArray(typeof(QuotaTypeData))) };
 				}
 				store.Catalogue.Add(info);
+				store.Isp.Services.Add(IspService(info));
 			}
 
 			foreach (XmlElement resource in doc.DocumentElement.SelectNodes("resource"))

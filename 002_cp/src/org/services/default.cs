@@ -56,7 +56,7 @@ public	class service_edit: OrgServiceBasePage {
 		IVirtualServiceComponent serviceContainer = ServiceManager.GetVirtualServiceComponent(rsvccomp);
 		if ( serviceContainer == null ) { throw new PluginMissingException(_(rsvccomp.DisplayName)); }
 		serviceContainer.VirtualServiceComponentData = GetServiceComponentData(svccomp);
-		serviceContainer.ServiceComponentID = svccomp.ComponentID;
+		serviceContainer.ServiceComponentID = svccomp.ServiceComponentID;
 		return serviceContainer.EditForm();
 	}
 
@@ -76,7 +76,7 @@ public	class service_edit: OrgServiceBasePage {
 			if ( ! IsValid ) { return; }
 
 			// update service-instance data
-			EDictionary config = _options.GetServiceConfig();
+			EDictionary config = _options.GetServiceConfig() ?? VirtualServiceInfo.VirtualService.config;
 			IDictionary compOptions = _options.GetServiceComponentConfigs();
 			
 			VirtualServiceInfo serviceInfo = VirtualServiceInfo;

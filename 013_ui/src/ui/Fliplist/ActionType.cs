@@ -41,7 +41,7 @@ namespace LanmeFen.UI.Fliplist
 		ToolTip = 110,
 		UsageReport = 111,
 		User = 112,
-		UserStatus = 113,
+		UserStatus = SuspendResume,
 		VIEW = Overview,
 		View = Overview,
 		delete = Remove,

@@ -112,7 +112,7 @@ namespace LanmeFen.UI.FormTable
 		Modify = Edit,
 		NEW = Add,
 		New = Add,
-		Normal = 101,
+		Normal = Edit,
 		OVERVIEW = Overview,
 		OverView = Overview,
 		OverviewForm = Overview,

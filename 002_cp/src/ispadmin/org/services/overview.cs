@@ -70,7 +70,7 @@ public class service_overview: OrgServiceBasePage {
 		IVirtualServiceComponent serviceContainer = ServiceManager.GetVirtualServiceComponent(vsvcComp);
 		if ( serviceContainer == null ) { throw new PluginMissingException(_(vsvcComp.DisplayName)); }
 		serviceContainer.VirtualServiceComponentData = GetServiceComponentData(svccomp);
-		serviceContainer.ServiceComponentID = svccomp.ComponentID;
+		serviceContainer.ServiceComponentID = svccomp.ServiceComponentID;
 		return serviceContainer.OverviewForm();
 	}
 

@@ -1,0 +1,226 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Web;
+using LanmeFen.DataBase;
+using Minonex.ResourceManager;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The ISP administrator's pages of a site's services (/admin/ispadmin/sites): the site's overview with its
+	// quotas, the services list, a service's overview, edit and components, and moving a service.
+	[Collection("Web")]
+	public class SiteServicesTests
+	{
+		private WebFixture web;
+
+		public SiteServicesTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		IProvEngineConn Admin()
+		{
+			return web.Engine("admin", "minonex");
+		}
+
+		/// <summary>Adds a site with WebHosting (and these of its components) and, if asked, DNS.</summary>
+		void AddSite(string name, int pool, bool dns, params string[] components)
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name;
+			VirtualServiceInfo hosting = new VirtualServiceInfo();
+			hosting.Name = "WebHosting";
+			hosting.VirtualService = new VirtualServiceData();
+			hosting.VirtualService.PoolID = pool;
+			hosting.VirtualServiceComponents = new VirtualServiceComponentData[components.Length];
+			for (int i = 0; i < components.Length; i++)
+			{
+				hosting.VirtualServiceComponents[i] = new VirtualServiceComponentData();
+				hosting.VirtualServiceComponents[i].ComponentName = components[i];
+			}
+			VirtualServiceInfo msdns = new VirtualServiceInfo();
+			msdns.Name = "msdns";
+			msdns.VirtualServiceComponents = new VirtualServiceComponentData[0];
+			site.Services = dns ? new VirtualServiceInfo[] { hosting, msdns } : new VirtualServiceInfo[] { hosting };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			Admin().AddSite(site, siteAdmin);
+		}
+
+		Browser Isp()
+		{
+			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			Assert.Contains("signed in as ispadmin", browser.Text);
+			return browser;
+		}
+
+		VirtualServiceInfo Service(string site, string name)
+		{
+			foreach (VirtualServiceInfo info in Admin().GetSiteInfo(new OUKey(site)).Services)
+			{
+				if (info.Name == name)
+					return info;
+			}
+			return null;
+		}
+
+		/// <summary>Posts a fliplist row's action back (the row's n-th record of the action bar's script).</summary>
+		static Browser Action(Browser browser, string path, int row, string command)
+		{
+			MatchCollection actions = Regex.Matches(browser.Page, "__doPostBack\\('([^']*)','" + Regex.Escape(command) + "'\\)");
+			string target = actions[row].Groups[1].Value;
+			browser.Page = Regex.Replace(browser.Page, "<input[^>]*name=\"__EVENT(TARGET|ARGUMENT)\"[^>]*>", "");
+			return browser.Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", command);
+		}
+
+		/// <summary>The action log entry of the task the task status page was sent for, once it ended.</summary>
+		ActionLogEntryData Task(string location)
+		{
+			Assert.Contains("logs/async_status.aspx", location);
+			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), location).Query)["QueueID"];
+			SearchObject search = new SearchObject();
+			search.AddComparison("TransactionID", queue.Split(':')[1]);
+			for (int i = 0; i < 50; i++)
+			{
+				ActionLogList list = Admin().GetActionLogList(search);
+				if (list.totalCount > 0 && list.entries[0].EndTime.Year != 1)
+					return list.entries[0];
+				Thread.Sleep(100);
+			}
+			throw new TimeoutException(queue);
+		}
+
+		[Fact]
+		public void TheOverviewShowsTheSiteAndTheQuotasOfTheServicesItHolds()
+		{
+			AddSite("ov1.svc.test", 0, true, "w3svc");
+			AddSite("ov2.svc.test", 0, false);
+			Browser isp = Isp();
+			string one = isp.Get("ispadmin/sites/overview.aspx?siteName=ov1.svc.test").Text;
+			Assert.Contains("Domain Name: ov1.svc.test", one);
+			Assert.Contains("Web Hosting 2.0.0 Description Limit Usage Service Disk space [ MB ] Unlimited 0", one);
+			Assert.Contains("Web Server Web sites Unlimited 1", one);
+			Assert.Contains("DNS 2.0.0", one);
+			string two = isp.Get("ispadmin/sites/overview.aspx?siteName=ov2.svc.test").Text;
+			Assert.Contains("Web Hosting 2.0.0", two);
+			Assert.DoesNotContain("Web Server", two);
+			Assert.DoesNotContain("DNS 2.0.0", two);
+		}
+
+		[Fact]
+		public void TheServiceListListsRemovesAndSuspendsTheSitesServices()
+		{
+			AddSite("sl1.svc.test", 0, true);
+			Browser isp = Isp();
+			string list = isp.Get("ispadmin/sites/service_list.aspx?siteName=sl1.svc.test").Text;
+			Assert.Contains("Status Service Version Web Hosting 2.0.0 DNS 2.0.0", list);
+
+			Action(isp, "ispadmin/sites/service_list.aspx", 1, "remove");
+			Assert.Equal(302, isp.Status);
+			Assert.EndsWith("service_list.aspx", isp.Location);
+			Assert.Null(Service("sl1.svc.test", "msdns"));
+			Assert.DoesNotContain("DNS", isp.Get("ispadmin/sites/service_list.aspx").Text);
+
+			Action(isp, "ispadmin/sites/service_list.aspx", 0, "suspendresume?suspend");
+			Assert.Equal(1, Task(isp.Location).LogLevel);
+			Assert.False(Service("sl1.svc.test", "WebHosting").VirtualService.CurrentStatus);
+		}
+
+		[Fact]
+		public void EditingAServiceAddsAComponentWithItsOptionsAndItsOverviewShowsThem()
+		{
+			AddSite("ed1.svc.test", 0, false);
+			Browser isp = Isp();
+			isp.Get("ispadmin/sites/service_list.aspx?siteName=ed1.svc.test");
+			int id = Service("ed1.svc.test", "WebHosting").ServiceID.ID;
+			isp.Get("ispadmin/sites/org_service_edit.aspx?serviceID=" + id + "&returnTo=service_list.aspx");
+			Assert.Contains("FrontPage Extensions", isp.Text);
+			string selected = Regex.Match(isp.Page, "name=\"([^\"]*)\" id=\"[^\"]*\" type=\"checkbox\"[^>]*options_ctl02_content").Groups[1].Value;
+			isp.Post("ispadmin/sites/org_service_edit.aspx?serviceID=" + id + "&returnTo=service_list.aspx",
+				selected, "on", isp.Field("EnableAuthoring"), "on", isp.Field("MailSender"), "web@ed1.svc.test", isp.Button("Save"), "Save");
+			Assert.Equal(1, Task(isp.Location).LogLevel);
+
+			VirtualServiceComponentData frontpage = null;
+			foreach (VirtualServiceComponentData data in Service("ed1.svc.test", "WebHosting").VirtualServiceComponents)
+			{
+				if (data.ComponentName == "frontpage")
+					frontpage = data;
+			}
+			Assert.NotNull(frontpage);
+			Assert.Equal(true, frontpage.config["EnableAuthoring"]);
+			Assert.Equal("web@ed1.svc.test", frontpage.config["MailSender"]);
+			Assert.Contains("FrontPage Extensions", isp.Get("ispadmin/sites/org_service_overview.aspx?serviceID=" + id).Text);
+			Assert.Contains("web@ed1.svc.test", isp.Page);
+		}
+
+		[Fact]
+		public void TheComponentListRemovesAComponent()
+		{
+			AddSite("cl1.svc.test", 0, false, "frontpage");
+			Browser isp = Isp();
+			isp.Get("ispadmin/sites/service_list.aspx?siteName=cl1.svc.test");
+			isp.Get("ispadmin/sites/org_service_overview.aspx?serviceID=" + Service("cl1.svc.test", "WebHosting").ServiceID.ID);
+			Assert.Contains("Web Hosting 2.0.0 FrontPage Extensions 2.0.0", isp.Get("ispadmin/sites/svc_component_list.aspx").Text);
+
+			Action(isp, "ispadmin/sites/svc_component_list.aspx", 1, "remove");
+			Assert.Equal(1, Task(isp.Location).LogLevel);
+			VirtualServiceComponentData[] left = Service("cl1.svc.test", "WebHosting").VirtualServiceComponents;
+			Assert.Equal(1, left.Length);
+			Assert.Equal("WebHosting", left[0].ComponentName);
+		}
+
+		[Fact]
+		public void AServiceMovesToAnotherServerOfItsPoolAndIsRefusedWhenThereIsNone()
+		{
+			IProvEngineConn admin = Admin();
+			PoolData pool = new PoolData();
+			pool.name = "move.svc.test";
+			pool = admin.AddPool(pool);
+			ServiceKey hosting = new ServiceKey();
+			hosting.Name = "WebHosting";
+			ServiceComponentData[] components = admin.GetServiceInfo(hosting).ServiceComponents;
+			ServiceComponentKey[] keys = new ServiceComponentKey[components.Length];
+			for (int i = 0; i < keys.Length; i++)
+				keys[i] = components[i].ServiceComponentID;
+			ResourceData first = new ResourceData();
+			first.name = "node1.move.svc.test";
+			first.poolId = pool.id;
+			first = admin.RegisterServer(first, keys, null, new QuotaData[0]);
+			AddSite("mv1.svc.test", (int) pool.id, false);
+			int id = Service("mv1.svc.test", "WebHosting").ServiceID.ID;
+
+			// one server only: nowhere to move to
+			Browser isp = Isp();
+			isp.Get("ispadmin/sites/service_list.aspx?siteName=mv1.svc.test");
+			isp.Get("ispadmin/sites/service_move.aspx?serviceID=" + id);
+			Assert.EndsWith("service_list.aspx", isp.Location);
+			Assert.Contains("The service cannot be moved", isp.Get("ispadmin/sites/service_list.aspx").Text);
+
+			ResourceData second = new ResourceData();
+			second.name = "node2.move.svc.test";
+			second.poolId = pool.id;
+			second = admin.RegisterServer(second, keys, null, new QuotaData[0]);
+			isp.Get("ispadmin/sites/service_move.aspx?serviceID=" + id);
+			Assert.Contains("node2.move.svc.test", isp.Page);
+			Assert.DoesNotContain("node1.move.svc.test", isp.Page);
+			isp.Post("ispadmin/sites/service_move.aspx?serviceID=" + id, isp.Field("moveToServer"), second.id.ToString(), isp.Button("Save"), "Save");
+			Assert.Equal(1, Task(isp.Location).LogLevel);
+			Assert.Equal("node2.move.svc.test", Service("mv1.svc.test", "WebHosting").VirtualServiceComponents[0].ServerName);
+
+			admin.DeleteSite(new OUKey("mv1.svc.test"), false);
+			foreach (ResourceData server in new ResourceData[] { first, second })
+			{
+				admin.UnregisterServer(server);
+				SystemServerKey key = new SystemServerKey();
+				key.Name = server.name;
+				admin.DeleteSystemServer(key);
+			}
+			admin.DeletePool(pool);
+		}
+	}
+}
