@@ -156,6 +156,7 @@ namespace Minonex.Tests
 			Assert.Equal("web@ed1.svc.test", frontpage.config["MailSender"]);
 			Assert.Contains("FrontPage Extensions", isp.Get("ispadmin/sites/org_service_overview.aspx?serviceID=" + id).Text);
 			Assert.Contains("web@ed1.svc.test", isp.Page);
+			Assert.Contains("Advanced Settings", isp.Get("ispadmin/sites/org_service_advanced_settings.aspx?serviceID=" + id).Text);
 		}
 
 		[Fact]
