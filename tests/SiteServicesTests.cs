@@ -69,13 +69,26 @@ namespace Minonex.Tests
 			return null;
 		}
 
-		/// <summary>Posts a fliplist row's action back (the row's n-th record of the action bar's script).</summary>
+		/// <summary>Posts the action of a fliplist row back (the row's record in the action bar's script).</summary>
 		static Browser Action(Browser browser, string path, int row, string command)
 		{
-			MatchCollection actions = Regex.Matches(browser.Page, "__doPostBack\\('([^']*)','" + Regex.Escape(command) + "'\\)");
-			string target = actions[row].Groups[1].Value;
+			MatchCollection rows = Regex.Matches(browser.Page, "new Array\\('[^']*', new Array\\((.*?)\\]\\)\\)", RegexOptions.Singleline);
+			Match action = Regex.Match(rows[row].Groups[1].Value, "__doPostBack\\('([^']*)','" + Regex.Escape(command) + "'\\)");
+			Assert.True(action.Success, rows[row].Groups[1].Value);
+			string target = action.Groups[1].Value;
 			browser.Page = Regex.Replace(browser.Page, "<input[^>]*name=\"__EVENT(TARGET|ARGUMENT)\"[^>]*>", "");
 			return browser.Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", command);
+		}
+
+		/// <summary>
+		/// Waits until the engine shows what a task did (pages that go back to their list after
+		/// sending the task status page may end on the list, as Mono's Response.End lets them).
+		/// </summary>
+		static void Until(Func<bool> done)
+		{
+			for (int i = 0; i < 50 && !done(); i++)
+				Thread.Sleep(100);
+			Assert.True(done());
 		}
 
 		/// <summary>The action log entry of the task the task status page was sent for, once it ended.</summary>
@@ -127,8 +140,7 @@ namespace Minonex.Tests
 			Assert.DoesNotContain("DNS", isp.Get("ispadmin/sites/service_list.aspx").Text);
 
 			Action(isp, "ispadmin/sites/service_list.aspx", 0, "suspendresume?suspend");
-			Assert.Equal(1, Task(isp.Location).LogLevel);
-			Assert.False(Service("sl1.svc.test", "WebHosting").VirtualService.CurrentStatus);
+			Until(() => !Service("sl1.svc.test", "WebHosting").VirtualService.CurrentStatus);
 		}
 
 		[Fact]
@@ -160,19 +172,26 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
-		public void TheComponentListRemovesAComponent()
+		public void TheComponentListSuspendsResumesAndRemovesAComponent()
 		{
-			AddSite("cl1.svc.test", 0, false, "frontpage");
+			AddSite("cl1.svc.test", 0, false, "frontpage", "ignite");
 			Browser isp = Isp();
 			isp.Get("ispadmin/sites/service_list.aspx?siteName=cl1.svc.test");
 			isp.Get("ispadmin/sites/org_service_overview.aspx?serviceID=" + Service("cl1.svc.test", "WebHosting").ServiceID.ID);
-			Assert.Contains("Web Hosting 2.0.0 FrontPage Extensions 2.0.0", isp.Get("ispadmin/sites/svc_component_list.aspx").Text);
+			Assert.Contains("Web Hosting 2.0.0 FrontPage Extensions 2.0.0 Ignite 1.0.0", isp.Get("ispadmin/sites/svc_component_list.aspx").Text);
 
+			Action(isp, "ispadmin/sites/svc_component_list.aspx", 2, "suspendresume?suspend");
+			Until(() => !Service("cl1.svc.test", "WebHosting").VirtualServiceComponents[2].Status);
+			isp.Get("ispadmin/sites/svc_component_list.aspx");
+			Action(isp, "ispadmin/sites/svc_component_list.aspx", 2, "suspendresume?resume");
+			Until(() => Service("cl1.svc.test", "WebHosting").VirtualServiceComponents[2].Status);
+
+			isp.Get("ispadmin/sites/svc_component_list.aspx");
 			Action(isp, "ispadmin/sites/svc_component_list.aspx", 1, "remove");
-			Assert.Equal(1, Task(isp.Location).LogLevel);
+			Until(() => Service("cl1.svc.test", "WebHosting").VirtualServiceComponents.Length == 2);
 			VirtualServiceComponentData[] left = Service("cl1.svc.test", "WebHosting").VirtualServiceComponents;
-			Assert.Equal(1, left.Length);
-			Assert.Equal("WebHosting", left[0].ComponentName);
+			Assert.Equal(2, left.Length);
+			Assert.Equal("ignite", left[1].ComponentName);
 		}
 
 		[Fact]
