@@ -138,7 +138,6 @@ namespace Minonex.Resource { }
 namespace Minonex.Resources { }
 namespace Minonex.Services.PowerTools.WVH { }
 namespace Minonex.Services.Webalizer.Common { }
-namespace Minonex.Services.WebHosting.EBH { }
 namespace Minonex.Singletons { }
 namespace Minonex.Ssl.WVH { }
 namespace Minonex.UI { }
@@ -178,6 +177,7 @@ namespace Minonex.WVH.States { }
 namespace Minonex.WVH.UMAPI { }
 namespace Minonex.WVH.Utilities { }
 namespace Minonex.WVH.VirtualServiceComponentSettingPlugin { }
+namespace Minonex.WVH.WebServices { }
 namespace Minonex.WVH._CSAtomic { }
 namespace Minonex.Warnings { }
 namespace Minonex.Web.Misc { }

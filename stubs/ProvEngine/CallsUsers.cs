@@ -82,6 +82,7 @@ namespace Minonex.ProvEngine.WWP
 
 		// ---- a site's users ----
 
+		/// <summary>Adds a user to the site; the services it is given are completed and provisioned as UserAddServices does, and if that fails the user is not added.</summary>
 		public UserKey AddUser(UserInfo userInfo)
 		{
 			RequireAdmin();
@@ -91,13 +92,63 @@ namespace Minonex.ProvEngine.WWP
 				throw new ValidationRequiredButEmptyException();
 			if (store.FindUser(data.UserName) != null)
 				throw new DuplicateUserNameException();
-			data.IsAdmin = false;
-			data.Role = UserRole.User;
+			data.Role = data.IsAdmin ? UserRole.Admin : UserRole.User;
 			UserRecord user = store.AddUser(site, data);
-			if (userInfo.Services != null)
-				user.Services.AddRange(userInfo.Services);
 			Step("AddUser " + data.UserName);
+			if (userInfo.Services != null && userInfo.Services.Length > 0)
+			{
+				try
+				{
+					UserAddServices(data.UserID, userInfo.Services);
+				}
+				catch (Exception)
+				{
+					store.Users.Remove(user);
+					throw;
+				}
+			}
 			return data.UserID;
+		}
+
+		/// <summary>
+		/// Adds the users of an import file to a site, one a line: user name, password, full name and
+		/// e-mail address, separated by commas (the last two may be left out; blank lines are skipped).
+		/// The whole file is checked first: a line without a name or password, or with a name that is
+		/// taken (or given twice), adds none of them.
+		/// </summary>
+		public void ImportUsers(string[] users, OUKey oukey)
+		{
+			RequireAdmin();
+			OURecord site = caller.OU.Type == OURecord.SITE ? caller.OU : Resolve(oukey, OURecord.SITE);
+			ArrayList lines = new ArrayList();
+			Hashtable names = new Hashtable();
+			foreach (string line in users)
+			{
+				if (line == null || line.Trim() == "")
+					continue;
+				string[] fields = line.Split(',');
+				for (int i = 0; i < fields.Length; i++)
+					fields[i] = fields[i].Trim();
+				if (fields.Length < 2 || fields[0] == "" || fields[1] == "")
+					throw new ValidationRequiredButEmptyException();
+				string name = fields[0].ToLower();
+				if (names.Contains(name) || store.FindUser(fields[0]) != null)
+					throw new DuplicateUserNameException();
+				names[name] = name;
+				lines.Add(fields);
+			}
+			foreach (string[] fields in lines)
+			{
+				UserData data = new UserData();
+				data.UserName = fields[0];
+				data.Password = fields[1];
+				data.FullName = fields.Length > 2 ? fields[2] : null;
+				data.Email = fields.Length > 3 ? fields[3] : null;
+				data.Enabled = true;
+				data.Role = UserRole.User;
+				store.AddUser(site, data);
+				Step("ImportUsers " + data.UserName);
+			}
 		}
 
 		public UserInfo GetUserInfo(UserKey userKey)

@@ -1,0 +1,384 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Web;
+using LanmeFen.DataBase;
+using LanmeFen.WVH;
+using Minonex.ResourceManager;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The ISP administrator's reseller screens (/admin/ispadmin/reseller, reseller-plans), signed in behind the
+	// licence check.
+	[Collection("Web")]
+	public class ResellerScreensTests
+	{
+		private WebFixture web;
+
+		public ResellerScreensTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		IProvEngineConn Admin()
+		{
+			return web.Engine("admin", "minonex");
+		}
+
+		/// <summary>A reseller "name" with its administrator "adm-name" (password "pw") and its contact.</summary>
+		void AddReseller(string name)
+		{
+			CreateResellerInfo reseller = new CreateResellerInfo();
+			reseller.Reseller = new ResellerData();
+			reseller.Reseller.Name = name;
+			reseller.Reseller.DisplayName = "Reseller " + name;
+			reseller.Reseller.ContactEmail = "contact@" + name;
+			reseller.Reseller.AdministrativeAccess = true;
+			UserData resellerAdmin = new UserData();
+			resellerAdmin.UserName = "adm-" + name;
+			resellerAdmin.Password = "pw";
+			resellerAdmin.Enabled = true;
+			Admin().AddReseller(reseller, resellerAdmin);
+		}
+
+		ResellerData Reseller(string name)
+		{
+			return Admin().GetResellerInfo(new OUKey(name)).Reseller;
+		}
+
+		bool Exists(string name)
+		{
+			try
+			{
+				return Admin().GetResellerInfo(new OUKey(name)) != null;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+		}
+
+		Browser Isp()
+		{
+			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			Assert.Contains("signed in as ispadmin", browser.Text);
+			return browser;
+		}
+
+		static string Button(Browser browser, string text)
+		{
+			Match m = Regex.Match(browser.Page, "name=\"([^\"]*)\" value=\"" + text + "\"");
+			Assert.True(m.Success, text);
+			return m.Groups[1].Value;
+		}
+
+		/// <summary>The resellers list searched on the login name.</summary>
+		static Browser Search(Browser isp, string text)
+		{
+			isp.Get("ispadmin/reseller/list.aspx");
+			return isp.Post("ispadmin/reseller/list.aspx", "resellers_list$Search$FieldList", "name", "resellers_list$Search$SearchText", text,
+				"resellers_list$Search$ctl03", "on", "resellers_list$Search$ctl04", "on", "resellers_list$Search$DoSearch", "");
+		}
+
+		/// <summary>The action log entry of an asynchronous task, found from the task status page's QueueID.</summary>
+		ActionLogEntryData Task(string location)
+		{
+			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), location).Query)["QueueID"];
+			SearchObject search = new SearchObject();
+			search.AddComparison("TransactionID", queue.Split(':')[1]);
+			for (int i = 0; i < 50; i++)
+			{
+				ActionLogList list = Admin().GetActionLogList(search);
+				if (list.totalCount > 0 && list.entries[0].EndTime.Year != 1)
+					return list.entries[0];
+				Thread.Sleep(100);
+			}
+			throw new TimeoutException(queue);
+		}
+
+
+		/// <summary>A reseller plan of Web Hosting with this much disk space.</summary>
+		PlanDefKey AddPlan(string name, double disk)
+		{
+			ServiceInfo web = null;
+			foreach (ServiceInfo service in Admin().GetServiceInfoList())
+			{
+				if (service.Service.Name == "WebHosting")
+					web = service;
+			}
+			ServicePlanConfigInfo config = new ServicePlanConfigInfo();
+			config.ServiceID = web.ServiceID;
+			config.ServicePlanConfig = new ServicePlanConfig();
+			config.ServicePlanConfig.ServiceID = web.ServiceID;
+			config.ServicePlanConfig.config = new EDictionary();
+			foreach (QuotaTypeData type in web.QuotaGroups[0].quotaTypes)
+			{
+				if (type.name == "DiskSpace")
+					config.ServicePlanConfig.config[web.QuotaGroups[0].quotaGroup.id + ";" + type.id] = disk;
+			}
+			config.ServiceComponentPlanConfigs = new ServiceComponentPlanConfigData[0];
+			ResellerPlanInfo plan = new ResellerPlanInfo();
+			plan.ResellerPlan.Name = name;
+			plan.ResellerPlan.Description = "Plan " + name;
+			plan.ResellerPlan.Enabled = true;
+			plan.ServicePlanConfigs = new ServicePlanConfigInfo[] { config };
+			return Admin().AddResellerTemplate(plan);
+		}
+
+		/// <summary>A link's postback: its own event fields in place of the form's empty ones.</summary>
+		static Browser PostBack(Browser browser, string path, string target)
+		{
+			browser.Page = Regex.Replace(browser.Page, "<input[^>]*name=\"__EVENT(TARGET|ARGUMENT)\"[^>]*>", "");
+			return browser.Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", "");
+		}
+
+		[Fact]
+		public void TheResellersListShowsEveryResellerAndSearchesOnTheLoginName()
+		{
+			AddReseller("rl-a1.test");
+			AddReseller("rl-a2.test");
+			AddReseller("rl-b1.test");
+			Browser isp = Isp().Get("ispadmin/reseller/list.aspx");
+			Assert.Contains("Reseller rl-a1.test", isp.Text);
+			Assert.Contains("Reseller rl-b1.test", isp.Text);
+			Search(isp, "rl-a");
+			Assert.Contains("resellerName=rl-a1.test", isp.Page);
+			Assert.Contains("resellerName=rl-a2.test", isp.Page);
+			Assert.DoesNotContain("rl-b1.test", isp.Page);
+		}
+
+		[Fact]
+		public void EditingResellersRefusesAnEmptyNameThenSavesWhatTheOverviewAndTheEngineShow()
+		{
+			foreach (string name in new string[] { "re1.test", "re2.test" })
+			{
+				AddReseller(name);
+				Browser isp = Isp().Get("ispadmin/reseller/overview.aspx?resellerName=" + name);
+				Assert.Contains("Reseller " + name, isp.Page);
+				isp.Get("ispadmin/reseller/edit.aspx");
+				string page = isp.Page;
+				string save = Button(isp, "Save");
+
+				isp.Post("ispadmin/reseller/edit.aspx", isp.Field("displayname"), "", isp.Field("email"), "sales@" + name, save, "Save");
+				Assert.Contains("Full Name is required.", isp.Text);
+				Assert.Equal("contact@" + name, Reseller(name).ContactEmail);
+
+				isp.Page = page;
+				isp.Post("ispadmin/reseller/edit.aspx", isp.Field("displayname"), "Renamed " + name, isp.Field("contactname"), "Ann " + name,
+					isp.Field("phone"), "555-0100", isp.Field("email"), "sales@" + name, save, "Save");
+				Assert.EndsWith("overview.aspx", isp.Location);
+				ResellerData data = Reseller(name);
+				Assert.Equal("Renamed " + name, data.DisplayName);
+				Assert.Equal("Ann " + name, data.ContactName);
+				Assert.Equal("sales@" + name, data.ContactEmail);
+				Assert.Contains("value=\"Renamed " + name + "\"", isp.Get("ispadmin/reseller/overview.aspx").Page);
+			}
+		}
+
+		[Fact]
+		public void EditingTheContactRefusesABadEmailThenChangesOnlyTheContact()
+		{
+			foreach (string name in new string[] { "rc1.test", "rc2.test" })
+			{
+				AddReseller(name);
+				Browser isp = Isp().Get("ispadmin/reseller/edit_contact.aspx?resellerName=" + name);
+				string page = isp.Page;
+				string save = Button(isp, "Save");
+
+				isp.Post("ispadmin/reseller/edit_contact.aspx", isp.Field("contactname"), "Bob", isp.Field("email"), "bad-mail", save, "Save");
+				Assert.Contains("Invalid e-mail address", isp.Text);
+				Assert.Equal("contact@" + name, Reseller(name).ContactEmail);
+
+				isp.Page = page;
+				isp.Post("ispadmin/reseller/edit_contact.aspx", isp.Field("contactname"), "Bob " + name, isp.Field("email"), "bob@" + name,
+					isp.Field("phone"), "555-0199", save, "Save");
+				Assert.Equal(302, isp.Status);
+				ResellerData data = Reseller(name);
+				Assert.Equal("Bob " + name, data.ContactName);
+				Assert.Equal("bob@" + name, data.ContactEmail);
+				Assert.Equal("555-0199", data.ContactPhone);
+				Assert.Equal("Reseller " + name, data.DisplayName);
+			}
+		}
+
+		[Fact]
+		public void AccessControlSuspendsAndResumesTheServicesAndTurnsTheControlPanelOff()
+		{
+			AddReseller("ra1.test");
+			Browser isp = Isp().Get("ispadmin/reseller/access_control.aspx?resellerName=ra1.test");
+			string page = isp.Page;
+			string save = Button(isp, "Save");
+			isp.Post("ispadmin/reseller/access_control.aspx", isp.Field("administrativeaccess"), "on", save, "Save");
+			Assert.True(Reseller("ra1.test").IsSuspended);
+			Assert.True(Reseller("ra1.test").AdministrativeAccess);
+
+			isp.Page = page;
+			isp.Post("ispadmin/reseller/access_control.aspx", isp.Field("isenabled"), "on", save, "Save");
+			Assert.False(Reseller("ra1.test").IsSuspended);
+			Assert.False(Reseller("ra1.test").AdministrativeAccess);
+			Assert.DoesNotContain("checked", Regex.Match(isp.Get("ispadmin/reseller/access_control.aspx").Page, "<input[^>]*administrativeaccess[^>]*>").Value);
+		}
+
+		[Fact]
+		public void ServicesAreAddedToAResellerAndListedAndAnEmptyChoiceIsRefused()
+		{
+			AddReseller("rs1.test");
+			Browser isp = Isp().Get("ispadmin/reseller/service_list.aspx?resellerName=rs1.test");
+			Assert.Contains("The reseller has no services.", isp.Text);
+			isp.Get("ispadmin/reseller/add_svc.aspx");
+			Assert.Contains("Mail 1.5.0", isp.Text);
+			string page = isp.Page;
+			string save = Button(isp, "Save");
+
+			isp.Post("ispadmin/reseller/add_svc.aspx", save, "Save");
+			Assert.Contains("Select at least one service.", isp.Text);
+
+			isp.Page = page;
+			string[] ids = new string[2];
+			int i = 0;
+			foreach (ServiceInfo service in Admin().GetServiceInfoList())
+			{
+				if (service.Service.Name == "mail" || service.Service.Name == "msdns")
+					ids[i++] = "serviceID" + service.ServiceID.ID;
+			}
+			isp.Post("ispadmin/reseller/add_svc.aspx", isp.Field(ids[0]), "on", isp.Field(ids[1]), "on", save, "Save");
+			Assert.EndsWith("service_list.aspx", isp.Location);
+			ResellerServiceInfo[] services = Admin().GetResellerInfo(new OUKey("rs1.test")).Services;
+			Assert.Equal(2, services.Length);
+			string list = isp.Get("ispadmin/reseller/service_list.aspx").Text;
+			Assert.Contains("Mail 1.5.0", list);
+			Assert.Contains("DNS 2.0.0", list);
+			Assert.DoesNotContain("Mail 1.5.0", isp.Get("ispadmin/reseller/add_svc.aspx").Text);
+		}
+
+		[Fact]
+		public void DeletingResellersAsksThenRunsAsATaskThatFallsBackToTheForcedDelete()
+		{
+			AddReseller("rd1.test");
+			AddReseller("rd2.test");
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "rd2site.test";
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-rd2site.test";
+			siteAdmin.Password = "pw";
+			web.Engine("adm-rd2.test", "pw").AddSite(site, siteAdmin);
+
+			Browser isp = Isp().Get("ispadmin/reseller/remove.aspx?resellerName=rd1.test");
+			isp.Post("ispadmin/reseller/remove.aspx", Button(isp, "Yes"), "Yes");
+			Assert.Contains("ispadmin/logs/async_status.aspx", isp.Location);
+			Task(isp.Location);
+			Assert.False(Exists("rd1.test"));
+
+			// a reseller with a site is refused; the task's page then leads to the forced delete
+			isp.Get("ispadmin/reseller/remove.aspx?resellerName=rd2.test");
+			isp.Post("ispadmin/reseller/remove.aspx", Button(isp, "Yes"), "Yes");
+			Assert.Contains(HttpUtility.UrlEncode("force_delete.aspx?resellerName=rd2.test"), isp.Location);
+			Task(isp.Location);
+			Assert.True(Exists("rd2.test"));
+			isp.Get("ispadmin/reseller/force_delete.aspx?resellerName=rd2.test");
+			Assert.Contains("Unable to remove reseller 'rd2.test'", isp.Text);
+			isp.Post("ispadmin/reseller/force_delete.aspx?resellerName=rd2.test", Button(isp, "Delete"), "Delete");
+			Assert.Contains("ispadmin/logs/async_status.aspx", isp.Location);
+			Task(isp.Location);
+			Assert.False(Exists("rd2.test"));
+			Assert.DoesNotContain("rd2.test", Search(isp, "rd").Page);
+		}
+
+		[Fact]
+		public void ResellerPlansAreListedShownWithTheirQuotasSuspendedAndDeleted()
+		{
+			PlanDefKey gold = AddPlan("rp-gold", 2000);
+			PlanDefKey bronze = AddPlan("rp-bronze", 300);
+			Browser isp = Isp().Get("ispadmin/reseller-plans/list.aspx");
+			Assert.Contains("rp-gold Plan rp-gold", isp.Text);
+			Assert.Contains("rp-bronze Plan rp-bronze", isp.Text);
+
+			isp.Get("ispadmin/reseller-plans/overview.aspx?planDefID=" + gold.ID);
+			Assert.Contains("Plan name: rp-gold", isp.Text);
+			Assert.Contains("Web Hosting 2.0.0", isp.Text);
+			Assert.Contains("2000", isp.Text);
+			string suspend = Regex.Match(isp.Page, "__doPostBack\\(&#39;([^&]*suspend)&#39;").Groups[1].Value;
+			PostBack(isp, "ispadmin/reseller-plans/overview.aspx", suspend);
+			Assert.False(Admin().GetResellerTemplateInfo(gold).Plan.Enabled);
+			Assert.Contains("Activate", isp.Get("ispadmin/reseller-plans/overview.aspx?planDefID=" + gold.ID).Text);
+
+			isp.Get("ispadmin/reseller-plans/overview.aspx?planDefID=" + bronze.ID);
+			Assert.Contains("300", isp.Text);
+			string remove = Regex.Match(isp.Page, "__doPostBack\\(&#39;([^&]*remove)&#39;").Groups[1].Value;
+			PostBack(isp, "ispadmin/reseller-plans/overview.aspx", remove);
+			Assert.EndsWith("list.aspx", isp.Location);
+			Assert.Throws<SDPException>(() => Admin().GetResellerTemplateInfo(bronze));
+			Assert.DoesNotContain("rp-bronze", isp.Get("ispadmin/reseller-plans/list.aspx").Text);
+		}
+
+		[Fact]
+		public void AResellersAdministratorSeesOnlyItsOwnSitesAndSubResellers()
+		{
+			foreach (string name in new string[] { "rv1.test", "rv2.test" })
+			{
+				AddReseller(name);
+				SiteInfo site = new SiteInfo();
+				site.Site = new SiteData();
+				site.Site.Name = "site-" + name;
+				UserData siteAdmin = new UserData();
+				siteAdmin.UserName = "adm-site-" + name;
+				siteAdmin.Password = "pw";
+				web.Engine("adm-" + name, "pw").AddSite(site, siteAdmin);
+			}
+			Browser reseller = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-rv1.test&password=pw");
+			Assert.Contains("signed in as reseller", reseller.Text);
+			string sites = reseller.Get("ispadmin/sites/list.aspx").Text;
+			Assert.Contains("Logged in as adm-rv1.test", sites);
+			Assert.Contains("site-rv1.test", sites);
+			Assert.DoesNotContain("site-rv2.test", sites);
+			string resellers = reseller.Get("ispadmin/reseller/list.aspx").Text;
+			Assert.DoesNotContain("rv2.test", resellers);
+			Assert.DoesNotContain("rl-a1.test", resellers);
+		}
+
+		[Fact]
+		public void ServersOfThePoolAreGivenToAResellerAndTheResourcesPageShowsItsServices()
+		{
+			AddReseller("rsv1.test");
+			PoolData pool = null;
+			foreach (PoolData each in Admin().ListPools(null).items)
+			{
+				if (each.isDefault)
+					pool = each;
+			}
+			string page = "ispadmin/reseller/reseller_add_server.aspx?resellerName=rsv1.test&poolID=" + pool.id;
+			Browser isp = Isp().Get(page);
+			MatchCollection boxes = Regex.Matches(isp.Page, "name=\"([^\"]*CheckBox_ResourceIDCollection_\\d+)\"");
+			int free = boxes.Count;
+			Assert.True(free >= 2);
+			isp.Post(page, boxes[0].Groups[1].Value, "on", boxes[1].Groups[1].Value, "on", Button(isp, "Add Servers"), "Add Servers");
+			ResourceDetailsList given = Admin().ListOUResources(new SearchObject(), new OUKey("rsv1.test"), false, false, false);
+			try
+			{
+				Assert.EndsWith("reseller_resources.aspx", isp.Location);
+				Assert.Equal(2, given.totalCount);
+				Assert.Equal(free - 2, Regex.Matches(isp.Get(page).Page, "CheckBox_ResourceIDCollection_\\d+\"").Count);
+			}
+			finally
+			{
+				// the servers go back to the pool the other tests' sites are placed in
+				foreach (ResourceDetails server in given.items)
+					Admin().UndelegateResource(server.Resource);
+			}
+
+			CreateResellerServiceInfo web = new CreateResellerServiceInfo();
+			foreach (ServiceInfo service in Admin().GetServiceInfoList())
+			{
+				if (service.Service.Name == "WebHosting")
+					web.Service = service.ServiceID;
+			}
+			Admin().ResellerAddServices(new OUKey("rsv1.test"), new CreateResellerServiceInfo[] { web });
+			string resources = isp.Get("ispadmin/reseller/reseller_resources.aspx").Text;
+			Assert.Contains("Web Hosting Description Limit Available Sold Usage", resources);
+			Assert.Contains("reseller_add_capacity.aspx?resellerName=rsv1.test&amp;serviceID=" + web.Service.ID, isp.Page);
+		}
+	}
+}

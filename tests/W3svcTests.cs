@@ -1,0 +1,184 @@
+using System;
+using System.Collections;
+using LanmeFen;
+using LanmeFen.DataBase;
+using LanmeFen.WVH;
+using Minonex.PEConnection;
+using Minonex.ResourceManager;
+using Minonex.Services.PHP.backend.PE;
+using Minonex.Services.w3svc;
+using Minonex.Services.w3svc.Backend;
+using W3svcVirtualServiceComponent = Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponent;
+using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
+using Minonex.CP;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The w3svc back end (issue 22): the site's plug-in as the engine's framework creates and wires it
+	// (PHP importing its index, subdomains and events), its rules before the IIS metabase is reached,
+	// and the service-component and server-level plug-ins run by the engine stand-in. The IIS metabase
+	// does not exist here: each call that reaches it fails with the platform's error.
+	[Collection("Engine")]
+	public class W3svcTests
+	{
+		private EngineFixture engine;
+
+		public W3svcTests(EngineFixture engine)
+		{
+			this.engine = engine;
+		}
+
+		static W3svcVirtualServiceComponent WebSite(PluginWiring wiring, EDictionary config)
+		{
+			VirtualServiceComponentData data = new VirtualServiceComponentData();
+			data.ComponentName = "w3svc";
+			data.ServerName = "localhost";
+			data.config = config;
+			SiteData site = new SiteData();
+			site.Name = "web.w3svc.test";
+			site.ShortName = "web";
+			site.OUID = new OUKey(42);
+			return (W3svcVirtualServiceComponent) wiring.Create("w3svc", typeof(W3svcVirtualServiceComponent), data, null, site);
+		}
+
+		static ServiceComponentKey W3svcComponent(ProvEngineConn admin)
+		{
+			ServiceKey key = new ServiceKey();
+			key.Name = "WebHosting";
+			foreach (ServiceComponentData component in admin.GetServiceInfo(key).ServiceComponents)
+			{
+				if (component.ComponentName == "w3svc")
+					return component.ServiceComponentID;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void ProvisionIsWiredToTheOtherPluginsAndFailsAtTheIISMetabase()
+		{
+			PluginWiring wiring = new PluginWiring();
+			EDictionary config = new EDictionary();
+			W3svcVirtualServiceComponent web = WebSite(wiring, config);
+			VirtualServiceComponentData phpData = new VirtualServiceComponentData();
+			phpData.ComponentName = "php";
+			phpData.ServerName = "localhost";
+			object php = wiring.Create("php", typeof(PHPVirtualServiceComponent), phpData, null, new SiteData());
+			Assert.Empty(wiring.Wire(php));
+			Assert.Empty(wiring.Wire(web));
+
+			Exception failed = Assert.ThrowsAny<Exception>(() => web.Provision());
+			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
+			Assert.Equal("W#42", config["AnonymousUserName"]);
+			Assert.EndsWith(@"web.w3svc.test\Inetpub\wwwroot", (string) config["HomeDir"]);
+			Assert.Equal("", config["SubDomainList"]);
+		}
+
+		[Fact]
+		public void SubdomainsStopAtTheLimitAndOnlyTheSitesOwnAreTouched()
+		{
+			EDictionary config = new EDictionary();
+			config["Index"] = 7;
+			config["SubDomainList"] = "8";
+			config["CurrentSubDomainCount"] = 1;
+			config["MaxSubDomains"] = 1;
+			W3svcVirtualServiceComponent web = WebSite(new PluginWiring(), config);
+			SubDomainInfo sub = new SubDomainInfo();
+			sub.Name = "blog";
+			Exception full = Assert.Throws<Exception>(() => web.CreateSubDomain(EDictionary.Class2EDictionary(sub)));
+			Assert.Contains("its limit", full.Message);
+			Assert.Contains("not a subdomain", Assert.Throws<Exception>(() => web.DeleteSubDomain("9")).Message);
+			Assert.Contains("not a web site", Assert.Throws<Exception>(() => web.SetLogSchedule(9, 1, 0)).Message);
+			Assert.Equal("8", config["SubDomainList"]);
+		}
+
+		[Fact]
+		public void ParkedDomainsAreListedPerWorkingDomainAndNeedTheHostsWebSite()
+		{
+			ProvEngineConn admin = engine.Admin();
+			ServiceComponentKey w3svc = W3svcComponent(admin);
+			Assert.Equal(0, ((IDictionary) admin.InvokeSvcMethodOnServiceComponent(w3svc, "ListParkedDomains", "isp")).Count);
+			SDPException refused = Assert.Throws<SDPException>(() =>
+				admin.InvokeSvcMethodOnServiceComponent(w3svc, "AddParkedDomain", "localhost", "nosite.test", "parked.test", "isp"));
+			Assert.Contains("has no web site", ((ExceptionDetails) refused.ExcDetails.suberrors[0]).Format);
+		}
+
+		[Fact]
+		public void TheServersComponentListStartsEmptyAndAnUnknownOneIsNotRemoved()
+		{
+			ProvEngineConn admin = engine.Admin();
+			ServiceComponentKey w3svc = W3svcComponent(admin);
+			SearchObject servers = new SearchObject();
+			servers.AddComparison("ServiceName", "WebHosting");
+			ResourceData server = admin.ListResources(servers, false, false, false).items[0].Resource;
+			Assert.Equal(0, ((IDictionary) admin.InvokeSvcMethodOnServer(server, w3svc, "ListStandardComponents")).Count);
+			Assert.Equal(false, admin.InvokeSvcMethodOnServer(server, w3svc, "removeStandardComponent", "nothere.dll"));
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The w3svc pages of a site's administrator, from sign-in, on a site with the web server component.
+	[Collection("Web")]
+	public class W3svcPagesTests
+	{
+		private WebFixture web;
+
+		public W3svcPagesTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		// A site with WebHosting's web server component, its administrator signed in; vscid: the component's key.
+		Browser WebSite(string name, out int vscid)
+		{
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name + ".w3svc.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData w3svc = new VirtualServiceComponentData();
+			w3svc.ComponentName = "w3svc";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { w3svc };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			isp.AddSite(site, siteAdmin);
+			vscid = 0;
+			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
+			{
+				if (data.ComponentName == "w3svc")
+					vscid = data.VirtualServiceComponentID.ID;
+			}
+			return new Browser(web.Base).Get("login/testlogin.aspx?user=adm-" + name + "&password=pw");
+		}
+
+		[Fact]
+		public void TheWebConfigIsShownAndEditedAndABadTimeoutRefused()
+		{
+			int vscid;
+			Browser admin = WebSite("cfg", out vscid);
+			string overview = admin.Get("siteadmin/services/w3svc/config_overview.aspx?vscid=" + vscid).Text;
+			Assert.Contains("Web Server Configuration", overview);
+			Assert.Contains("Log Format: W3C Extended Log File Format", overview);
+
+			string edit = "siteadmin/services/w3svc/config_edit.aspx?vscid=" + vscid;
+			admin.Get(edit);
+			admin.Post(edit, admin.Field("Timeout"), "soon", admin.Field("DefaultDocument"), "index.php", admin.Field("Read"), "on", admin.Button("Save"), "Save");
+			Assert.Null(admin.Location);
+			admin.Get(edit);
+			admin.Post(edit, admin.Field("Timeout"), "600", admin.Field("DefaultDocument"), "index.php", admin.Field("Read"), "on",
+				admin.Field("Write"), "on", admin.Button("Save"), "Save");
+			Assert.EndsWith("config_overview.aspx", admin.Location);
+			EDictionary config = web.Engine("admin", "minonex").GetVirtualServiceComponent(new VirtualServiceComponentKey(vscid)).config;
+			Assert.Equal(600, config["Timeout"]);
+			Assert.Equal("index.php", config["DefaultDocument"]);
+			Assert.Equal(true, config["IISPermWrite"]);
+		}
+	}
+}
