@@ -143,31 +143,45 @@ namespace Minonex.Tests
 			Until(() => !Service("sl1.svc.test", "WebHosting").VirtualService.CurrentStatus);
 		}
 
+		/// <summary>The selection box of the options row that holds a form field (by the field's full name).</summary>
+		static string Selection(string field)
+		{
+			return field.Substring(0, field.IndexOf("$ctl03$ctl00$")) + "$service_component_selected";
+		}
+
 		[Fact]
-		public void EditingAServiceAddsAComponentWithItsOptionsAndItsOverviewShowsThem()
+		public void EditingAServiceRefusesAMissingOptionThenAddsComponentsWithTheirOptions()
 		{
 			AddSite("ed1.svc.test", 0, false);
 			Browser isp = Isp();
 			isp.Get("ispadmin/sites/service_list.aspx?siteName=ed1.svc.test");
 			int id = Service("ed1.svc.test", "WebHosting").ServiceID.ID;
-			isp.Get("ispadmin/sites/org_service_edit.aspx?serviceID=" + id + "&returnTo=service_list.aspx");
-			Assert.Contains("FrontPage Extensions", isp.Text);
-			string selected = Regex.Match(isp.Page, "name=\"([^\"]*)\" id=\"[^\"]*\" type=\"checkbox\"[^>]*options_ctl02_content").Groups[1].Value;
-			isp.Post("ispadmin/sites/org_service_edit.aspx?serviceID=" + id + "&returnTo=service_list.aspx",
-				selected, "on", isp.Field("EnableAuthoring"), "on", isp.Field("MailSender"), "web@ed1.svc.test", isp.Button("Save"), "Save");
-			Assert.Equal(1, Task(isp.Location).LogLevel);
+			string edit = "ispadmin/sites/org_service_edit.aspx?serviceID=" + id + "&returnTo=service_list.aspx";
+			isp.Get(edit);
+			string timeout = isp.Field("Timeout");
+			string web = timeout.Substring(0, timeout.Length - "Timeout".Length);
+			string sender = isp.Field("MailSender");
+			string save = isp.Button("Save");
 
-			VirtualServiceComponentData frontpage = null;
-			foreach (VirtualServiceComponentData data in Service("ed1.svc.test", "WebHosting").VirtualServiceComponents)
-			{
-				if (data.ComponentName == "frontpage")
-					frontpage = data;
-			}
-			Assert.NotNull(frontpage);
-			Assert.Equal(true, frontpage.config["EnableAuthoring"]);
-			Assert.Equal("web@ed1.svc.test", frontpage.config["MailSender"]);
-			Assert.Contains("FrontPage Extensions", isp.Get("ispadmin/sites/org_service_overview.aspx?serviceID=" + id).Text);
-			Assert.Contains("web@ed1.svc.test", isp.Page);
+			// the web server's connection timeout is required
+			isp.Post(edit, Selection(timeout), "on", "FiniteInfiniteRadioGroup" + web + "MaxSubDomains", "rbFinite", web + "MaxSubDomains$TextBox", "5",
+				"FiniteInfiniteRadioGroup" + web + "MaxConnections", "rbFinite", web + "MaxConnections$TextBox", "100", web + "BandwidthQuota", "10", save, "Save");
+			Assert.Equal(200, isp.Status);
+			Assert.Contains("Connection Timeout (seconds) is required.", isp.Text);
+			Assert.Equal(1, Service("ed1.svc.test", "WebHosting").VirtualServiceComponents.Length);
+
+			isp.Get(edit);
+			isp.Post(edit, Selection(timeout), "on", "FiniteInfiniteRadioGroup" + web + "MaxSubDomains", "rbFinite", web + "MaxSubDomains$TextBox", "5",
+				web + "Timeout", "120", "FiniteInfiniteRadioGroup" + web + "MaxConnections", "rbFinite", web + "MaxConnections$TextBox", "100",
+				web + "BandwidthQuota", "10", Selection(sender), "on", sender, "web@ed1.svc.test", save, "Save");
+			Assert.Equal(1, Task(isp.Location).LogLevel);
+			VirtualServiceComponentData[] components = Service("ed1.svc.test", "WebHosting").VirtualServiceComponents;
+			Assert.Equal(3, components.Length);
+			Assert.Equal("w3svc", components[1].ComponentName);
+			Assert.Equal("120", components[1].config["Timeout"].ToString());
+			Assert.Equal("frontpage", components[2].ComponentName);
+			Assert.Equal("web@ed1.svc.test", components[2].config["MailSender"]);
+			Assert.Contains("web@ed1.svc.test", isp.Get("ispadmin/sites/org_service_overview.aspx?serviceID=" + id).Page);
 			Assert.Contains("Advanced Settings", isp.Get("ispadmin/sites/org_service_advanced_settings.aspx?serviceID=" + id).Text);
 		}
 
