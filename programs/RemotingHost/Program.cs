@@ -17,6 +17,8 @@ using Minonex.Services.Perl;
 using Minonex.Services.MSDE.backend;
 using Minonex.Services.ODBC.backend;
 using Minonex.Services.PHP;
+using Minonex.Services.WebHosting;
+using Minonex.Services.w3svc.Backend;
 using SyteFen;
 
 namespace Minonex.RemotingHost
@@ -52,6 +54,8 @@ namespace Minonex.RemotingHost
 			Register(typeof(PerlRemoteService), "Perl");
 			Register(typeof(MSDEServer), "MSDE");
 			Register(typeof(ODBCBackendServer), "ODBC");
+			Register(typeof(WebHostingRemoteService), "WebHosting");
+			Register(typeof(w3svcBackendServer), "w3svc");
 
 			Console.WriteLine("Minonex remoting host listening on {0}", port);
 			Thread.Sleep(Timeout.Infinite);
