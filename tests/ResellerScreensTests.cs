@@ -13,9 +13,10 @@ namespace Minonex.Tests
 	// The ISP administrator's reseller screens (/admin/ispadmin/reseller, reseller-plans), signed in behind the
 	// licence check.
 	[Collection("Web")]
-	public class ResellerScreensTests
+	public class ResellerScreensTests : IDisposable
 	{
 		private WebFixture web;
+		private System.Collections.ArrayList added = new System.Collections.ArrayList();
 
 		public ResellerScreensTests(WebFixture web)
 		{
@@ -41,6 +42,17 @@ namespace Minonex.Tests
 			resellerAdmin.Password = "pw";
 			resellerAdmin.Enabled = true;
 			Admin().AddReseller(reseller, resellerAdmin);
+			added.Add(name);
+		}
+
+		/// <summary>The resellers a test added go again, so that the other screens' lists stay short.</summary>
+		public void Dispose()
+		{
+			foreach (string name in added)
+			{
+				if (Exists(name))
+					Admin().DeleteReseller(new OUKey(name), true);
+			}
 		}
 
 		ResellerData Reseller(string name)
