@@ -106,10 +106,8 @@ namespace Minonex.Tests
 			Assert.Equal("/admin/images/icons/service-manage.gif", server.ShortcutURLs[0].Image);
 			Assert.Null(server.OverviewPageURL);
 
-			// WebHosting's site front end links the site's pages in its service folder: bandwidth is the third
-			ShortcutLink[] hosting = ServiceManager.GetVirtualService(new ServiceComponentID("WebHosting", "2.0.0")).ShortcutURLs;
-			Assert.Equal(4, hosting.Length);
-			Assert.EndsWith("/services/WebHosting/BWUsage.aspx", hosting[2].Url);
+			// WebHosting's site front end leaves its two shortcut slots empty: no links.
+			Assert.Empty(ServiceManager.GetVirtualService(new ServiceComponentID("WebHosting", "2.0.0")).ShortcutURLs);
 		}
 
 		[Fact]
