@@ -131,7 +131,7 @@ namespace Minonex.Tests
 			isp.Get(ips);
 			isp.Post(ips, Select(isp, "10.30.1.1"), "on", Select(isp, "10.30.1.2"), "on", isp.Button("Reserve"), "Reserve");
 			Assert.Equal(2, Addresses(scope, "R"));
-			Assert.Contains("10.30.1.1 Reserved 10.30.1.2 Reserved 10.30.1.3 Free", isp.Get(ips).Text);
+			Assert.Contains("10.30.1.1 Reserved 10.30.1.2 Reserved 10.30.1.3 Available", isp.Get(ips).Text);
 
 			isp.Post(ips, Select(isp, "10.30.1.2"), "on", isp.Button("Release"), "Release");
 			Assert.Equal(1, Addresses(scope, "R"));
@@ -173,6 +173,36 @@ namespace Minonex.Tests
 			Assert.Equal("Second pool", Pool("pool-2").description);
 			Assert.Equal(55, Pool("pool-2").warningLevel);
 			Assert.Contains("pool-2 Second pool", isp.Get("ispadmin/rm/pool/pool_list.aspx").Text);
+
+			// the default pool cannot be removed; another pool with nothing in it can
+			string overview = "ispadmin/rm/pool/pool_overview.aspx?PoolID=" + Pool("pool-1").id;
+			Assert.DoesNotContain("$remove", isp.Get("ispadmin/rm/pool/pool_overview.aspx?PoolID=" + Pool("Base Pool").id).Page);
+			Match remove = Regex.Match(isp.Get(overview).Page, "__doPostBack\\(&#39;([^&]*\\$remove)&#39;");
+			Assert.Contains("Full Name: pool-1 Description: About pool-1", isp.Text);
+			PostBack(isp, overview, remove.Groups[1].Value);
+			Assert.Contains("pool_list.aspx", isp.Location);
+			Assert.Null(Pool("pool-1"));
+			Assert.DoesNotContain("pool-1", isp.Get("ispadmin/rm/pool/pool_list.aspx").Text);
+		}
+
+		[Fact]
+		public void ResourcesAreSearchedViewedAndListedWithTheirPoolAndSoldCapacity()
+		{
+			Browser isp = Isp().Get("ispadmin/rm/server/resource_list.aspx");
+			string page = isp.Page;
+			MatchCollection ids = Regex.Matches(page, "resource_overview.aspx\\?ResourceID=(\\d+)");
+			Assert.True(ids.Count >= 2);
+			Assert.Contains("localhost Base Pool Free", isp.Text);
+			isp.Post("ispadmin/rm/server/resource_list.aspx", isp.Field("Search\\$FieldList"), "ResourceName",
+				isp.Field("Search\\$SearchText"), "no-such-host", isp.Field("Search\\$DoSearch"), "");
+			Assert.DoesNotContain("localhost", isp.Text);
+
+			string id = ids[0].Groups[1].Value;
+			isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + id);
+			Assert.Contains("Full Name: localhost", isp.Text);
+			Assert.Contains("Resource Pool Name Base Pool Status: Free", isp.Text);
+			Assert.Contains("Customer Revoke Sale Customer", isp.Get("ispadmin/rm/server/resource_sold_capacity_list.aspx?ResourceID=" + id).Text);
+			Assert.Contains("resource_overview.aspx?ResourceID=" + id, isp.Get("ispadmin/rm/pool/pool_server_list.aspx?PoolID=" + Pool("Base Pool").id).Page);
 		}
 
 		[Fact]

@@ -14,6 +14,15 @@ namespace Minonex.WVH
 		public ComponentData[] ComponentList;
 
 		/// <summary>
+		/// A copy of the bundle, of its own type, whose lists can be replaced without
+		/// touching this one's.
+		/// </summary>
+		public object Clone()
+		{
+			return MemberwiseClone();
+		}
+
+		/// <summary>
 		/// The list as an array of the element type the caller asks for.
 		/// </summary>
 		protected static Array Typed(Array items, Type elementType)

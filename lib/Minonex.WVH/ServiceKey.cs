@@ -20,6 +20,11 @@ namespace Minonex.WVH
 		{
 		}
 
+		/// <summary>The key of the service the data describes.</summary>
+		public ServiceKey(ServiceData service) : base(service.ServiceID)
+		{
+		}
+
 		public override string getPrimaryKey()
 		{
 			return PRIMARY_KEY;

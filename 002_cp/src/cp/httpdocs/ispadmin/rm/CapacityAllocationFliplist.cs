@@ -12,6 +12,7 @@ using LanmeFen.DataBase;
 using Minonex.CP.Lib;
 using Minonex.WVH;
 using Minonex.ResourceManager;
+using Fliplist = LanmeFen.UI.Fliplist;
 
 namespace Minonex.CP.ispadmin.rm {
 public class CapacityAllocationFliplist : LanmeFen.UI.Fliplist.Fliplist

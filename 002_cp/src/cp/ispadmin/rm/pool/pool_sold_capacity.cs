@@ -37,7 +37,7 @@ namespace Minonex.CP.ispadmin.rm.pool
 		{
 			SoldCapacityFliplist capacitylist = new SoldCapacityFliplist();
 			HelpId = "pool_capacity_page";
-			capacitylist.DataSource = new LanmeFen.UI.Fliplist.PoolSoldCapacityDataSource(this.PoolID, this.PoolRoleID);			
+			capacitylist.DataSource = new PoolSoldCapacityDataSource(this.PoolID, this.PoolRoleID);			
 			capacitylist.Command += new CommandEventHandler(CapacityList_Action_Handler);
 			html = html + capacitylist;							// adds the capacitylist fliplist to the html			
 		}

@@ -43,7 +43,7 @@ public partial class pool_server_list : SinglePoolPage
 		if (!Minonex.CP.Lib.Globals.IsISP)
 		{
 			capacitylist = new PurchasedCapacityFliplist();
-			capacitylist.DataSource = new LanmeFen.UI.Fliplist.PoolPurchasedCapacityDataSource(this.PoolID,this.PoolRoleID );			
+			capacitylist.DataSource = new PoolPurchasedCapacityDataSource(this.PoolID,this.PoolRoleID );			
 			capacitylist.Command += new CommandEventHandler(CapacityList_Action_Handler);
 			html = html + capacitylist;							// adds the capacitylist fliplist to the html						
 		}

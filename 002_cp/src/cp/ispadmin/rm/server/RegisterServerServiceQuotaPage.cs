@@ -12,6 +12,7 @@ using TreeNode = LanmeFen.UI.TreeWizard.TreeNode;
 
 using Minonex.ResourceManager;
 using Minonex.WVH;
+using ServiceFrontendPlugin = Minonex.WVH.ServiceFrontendPlugin;
 
 using Minonex.CP.common;
 

@@ -18,10 +18,9 @@ using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.TreeWizard;
+using TreeNode = LanmeFen.UI.TreeWizard.TreeNode;
 
-using CP.speclinks;
 
-using RV = Minonex.CP.services.Resources;
 
 namespace Minonex.CP.ispadmin.rm.server
 {

@@ -3,10 +3,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using RV = Minonex.CP.services.Resources;
 
 using Minonex.ResourceManager;
 using Minonex.WVH;
+using ServiceFrontendPlugin = Minonex.WVH.ServiceFrontendPlugin;
 
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;

@@ -9,12 +9,12 @@ using LanmeFen.UI;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.TreeWizard;
+using TreeNode = LanmeFen.UI.TreeWizard.TreeNode;
 
 using Minonex.ResourceManager;
 
 using Minonex.CP.ispadmin.mr.suppserver;
 
-using RV = Minonex.CP.services.Resources;
 
 namespace Minonex.CP.ispadmin.rm.server
 {

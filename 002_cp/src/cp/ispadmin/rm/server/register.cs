@@ -30,6 +30,17 @@ namespace Minonex.CP.ispadmin.rm.server
 	{
 		private RegisterServerWizard _wizard = null;
 
+		public override void RenderForm()
+		{
+			_wizard = new RegisterServerWizard();
+			_wizard.Submit += new EventHandler(WizardSubmit);
+			_wizard.CancelUrl = "resource_list.aspx";
+			_wizard.DoneUrl = "resource_list.aspx";
+			LanmeFen.UI.Html html = new LanmeFen.UI.Html();
+			html += _wizard;
+			SetHtml(html);
+		}
+
 		private void WizardSubmit(Object sender, EventArgs e) 
 		{
 

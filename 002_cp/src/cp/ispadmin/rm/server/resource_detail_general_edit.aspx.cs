@@ -45,7 +45,7 @@ namespace Minonex.CP.ispadmin.rm.server
 
             m_Buttons = new LanmeFen.UI.FormTable.FormTable();
             m_Buttons.HasButtons = true;
-			m_Buttons.Mode = FormTableMode.Add;
+			m_Buttons.Mode = FormTableMode.Edit;
 			m_Buttons.Command += new CommandEventHandler( FormTable_Command );
 
             m_QuotaTable = new EditResourceServiceQuotaTable();

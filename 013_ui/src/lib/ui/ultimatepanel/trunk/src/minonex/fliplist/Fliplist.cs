@@ -350,6 +350,17 @@ public class Fliplist : WebControl, INamingContainer, IGlobalization, IHelp
         AddColumn(field, header, false, false, false);
     }
 
+    /// <summary>A column that is sortable and searched simply as asked, never in the advanced search.</summary>
+    public virtual void AddColumn(string field, string header, bool sortable, bool simplesearch)
+    {
+        AddColumn(field, header, sortable, simplesearch, false);
+    }
+
+    public virtual void AddColumn(BoundColumn col, bool sortable, bool simplesearch)
+    {
+        AddColumn(col, sortable, simplesearch, false);
+    }
+
     public virtual void AddColumn(BoundColumn col, bool sortable, bool simplesearch, bool advancedsearch)
     {
         string columnName   = col.HeaderText;

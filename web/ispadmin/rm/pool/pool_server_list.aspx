@@ -1,0 +1,3 @@
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.CP.ispadmin.rm.pool.pool_server_list" %>
+<html><head><title></title></head>
+<body><form runat="server"></form></body></html>
