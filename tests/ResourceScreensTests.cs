@@ -235,6 +235,51 @@ namespace Minonex.Tests
 			Engine().SetSystemServerData(server); // its display name back for the other tests
 		}
 
+		[Fact]
+		public void TheMonitorChecksTheServersComponentsAndLogsEachCheck()
+		{
+			Browser isp = Isp();
+			for (int run = 0; run < 2; run++)
+			{
+				isp.Get("ispadmin/monitor/start_monitoring.aspx");
+				Task(isp.Location);
+			}
+			MonitorLogDataList logs = Engine().GetServerStatusLogs(new SearchObject());
+			Assert.True(logs.totalCount >= 4);
+			MonitorLogDataList current = Engine().GetCurrentServerStatus(new SearchObject());
+			Assert.Equal(logs.totalCount / 2, current.totalCount);
+
+			string status = isp.Get("ispadmin/monitor/monitor.aspx").Text;
+			Assert.Contains("Current Status", status);
+			foreach (MonitorLogData log in current.monitorlogs)
+				Assert.Contains(log.ServerName + " " + log.DisplayName, status);
+			Assert.Equal(current.totalCount, Regex.Matches(isp.Page, "status_(up|down).gif").Count);
+			string logged = isp.Get("ispadmin/monitor/monitor_logs.aspx").Text;
+			Assert.Contains("Monitor Logs", logged);
+			Assert.Equal(2, Regex.Matches(logged, "localhost " + Regex.Escape(current.monitorlogs[0].DisplayName) + " ").Count); // one a check
+		}
+
+		[Fact]
+		public void NameBasedIpsAreListedAndCheckedButTheInterfaceIsWindowsOnly()
+		{
+			Browser isp = Isp().Get("ispadmin/appliance/list_namebasedip.aspx");
+			Assert.Contains("IP address Sites using it 127.0.0.1 0", isp.Text);
+			Match remove = Regex.Match(isp.Page, "__doPostBack\\('([^']*)','remove'\\)");
+			isp.Page = isp.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
+			isp.Post("ispadmin/appliance/list_namebasedip.aspx", "__EVENTTARGET", remove.Groups[1].Value, "__EVENTARGUMENT", "remove");
+			Assert.Contains("Cannot delete Server IP", isp.Text);
+
+			isp.Get("ispadmin/appliance/add_namebasedip.aspx");
+			string page = isp.Page;
+			isp.Post("ispadmin/appliance/add_namebasedip.aspx", isp.Field("ipaddress"), "10.9.9", isp.Button("Add"), "Add");
+			Assert.Contains("Invalid IP address.", isp.Text);
+			// the address goes onto the network interface through WMI, which this host lacks
+			isp.Page = page;
+			isp.Post("ispadmin/appliance/add_namebasedip.aspx", isp.Field("ipaddress"), "10.9.9.9", isp.Button("Add"), "Add");
+			Assert.Contains("Could not add the IP address.", isp.Text);
+			Assert.DoesNotContain("10.9.9.9", isp.Get("ispadmin/appliance/list_namebasedip.aspx").Text);
+		}
+
 		/// <summary>Posts the page back as its script does for a toolbar item or link (__doPostBack).</summary>
 		static Browser PostBack(Browser browser, string path, string target)
 		{

@@ -59,7 +59,7 @@ public class AddNamebased_IP : ISPAdminPage
     { 
         switch(e.CommandName)
         {
-        case "save":
+        case "add":
             try
             {
                if(this.Page.IsValid) 
