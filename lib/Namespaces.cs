@@ -137,7 +137,7 @@ namespace Minonex.Remoting.Urchin { }
 namespace Minonex.Resource { }
 namespace Minonex.Resources { }
 namespace Minonex.Services.PowerTools.WVH { }
-namespace Minonex.Services.WebHosting.EBH { }
+namespace Minonex.Services.Webalizer.Common { }
 namespace Minonex.Singletons { }
 namespace Minonex.Ssl.WVH { }
 namespace Minonex.UI { }
@@ -177,6 +177,7 @@ namespace Minonex.WVH.States { }
 namespace Minonex.WVH.UMAPI { }
 namespace Minonex.WVH.Utilities { }
 namespace Minonex.WVH.VirtualServiceComponentSettingPlugin { }
+namespace Minonex.WVH.WebServices { }
 namespace Minonex.WVH._CSAtomic { }
 namespace Minonex.Warnings { }
 namespace Minonex.Web.Misc { }

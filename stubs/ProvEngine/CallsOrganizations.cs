@@ -242,7 +242,35 @@ namespace Minonex.ProvEngine.WWP
 			ResellerInfo info = new ResellerInfo();
 			info.Reseller = (ResellerData) ou.Data;
 			info.Services = (ResellerServiceInfo[]) ou.Services.ToArray(typeof(ResellerServiceInfo));
+			if (ou.Type == OURecord.ISP)
+				info.Services = IspServices();
 			return info;
+		}
+
+		/// <summary>
+		/// The ISP holds every service of the catalogue with all its components, without limits:
+		/// what its reseller plans and the resellers it makes can be given.
+		/// </summary>
+		private ResellerServiceInfo[] IspServices()
+		{
+			ArrayList services = new ArrayList();
+			foreach (ServiceInfo service in store.Catalogue)
+			{
+				CreateResellerServiceInfo create = new CreateResellerServiceInfo();
+				create.Service = service.ServiceID;
+				ArrayList components = new ArrayList();
+				foreach (ServiceComponentData sc in service.ServiceComponents)
+				{
+					CreateResellerServiceComponentInfo component = new CreateResellerServiceComponentInfo();
+					component.ServiceComponent = sc.ServiceComponentID;
+					components.Add(component);
+				}
+				create.ServiceComponents = (CreateResellerServiceComponentInfo[]) components.ToArray(typeof(CreateResellerServiceComponentInfo));
+				services.Add(create);
+			}
+			OURecord all = new OURecord();
+			ResellerAdd(all, (CreateResellerServiceInfo[]) services.ToArray(typeof(CreateResellerServiceInfo)));
+			return (ResellerServiceInfo[]) all.Services.ToArray(typeof(ResellerServiceInfo));
 		}
 
 		/// <summary>The reseller a key names, or with no key the caller's own ISP or reseller.</summary>
@@ -291,6 +319,10 @@ namespace Minonex.ProvEngine.WWP
 				info.ServiceID = service.ServiceID;
 				info.Name = service.Name;
 				info.Service = service.Service;
+				// reseller pages read the service's names under these fields
+				info.Service.ServiceName = service.Service.Name;
+				info.Service.ServiceDisplayName = service.Service.DisplayName;
+				info.Service.ServiceVersion = service.Service.Version;
 				info.Quotas = create.Quotas;
 				info.DefaultPoolName = create.Pool == null ? null : create.Pool.name;
 				ArrayList components = new ArrayList();
@@ -457,7 +489,20 @@ namespace Minonex.ProvEngine.WWP
 				throw new DBNoMatchException();
 			if (ou.Type != OURecord.RESELLER)
 				return new ResellerServiceInfo[0];
-			ResellerServiceInfo[] services = (ResellerServiceInfo[]) ou.Services.ToArray(typeof(ResellerServiceInfo));
+			// copies with quota arrays of their own, which the capacities sold are added into
+			ArrayList copies = new ArrayList();
+			foreach (ResellerServiceInfo stored in ou.Services)
+			{
+				ResellerServiceInfo copy = new ResellerServiceInfo();
+				copy.ServiceID = stored.ServiceID;
+				copy.Name = stored.Name;
+				copy.Service = stored.Service;
+				copy.ServiceComponents = stored.ServiceComponents;
+				copy.DefaultPoolName = stored.DefaultPoolName;
+				copy.Quotas = stored.Quotas == null ? null : (QuotaData[]) stored.Quotas.Clone();
+				copies.Add(copy);
+			}
+			ResellerServiceInfo[] services = (ResellerServiceInfo[]) copies.ToArray(typeof(ResellerServiceInfo));
 			foreach (CapacityRecord capacity in store.Capacities)
 			{
 				if (PoolOwner(capacity.Data.poolData) == ou)
