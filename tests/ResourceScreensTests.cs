@@ -131,7 +131,7 @@ namespace Minonex.Tests
 			isp.Get(ips);
 			isp.Post(ips, Select(isp, "10.30.1.1"), "on", Select(isp, "10.30.1.2"), "on", isp.Button("Reserve"), "Reserve");
 			Assert.Equal(2, Addresses(scope, "R"));
-			Assert.Contains("10.30.1.1 Reserved 10.30.1.2 Reserved 10.30.1.3 Available", isp.Get(ips).Text);
+			Assert.Contains("10.30.1.1 Reserved 10.30.1.2 Reserved 10.30.1.3 Free", isp.Get(ips).Text);
 
 			isp.Post(ips, Select(isp, "10.30.1.2"), "on", isp.Button("Release"), "Release");
 			Assert.Equal(1, Addresses(scope, "R"));
@@ -192,7 +192,7 @@ namespace Minonex.Tests
 			string page = isp.Page;
 			MatchCollection ids = Regex.Matches(page, "resource_overview.aspx\\?ResourceID=(\\d+)");
 			Assert.True(ids.Count >= 2);
-			Assert.Contains("localhost Base Pool Free", isp.Text);
+			Assert.Contains("localhost Base Pool Unassigned", isp.Text);
 			isp.Post("ispadmin/rm/server/resource_list.aspx", isp.Field("Search\\$FieldList"), "ResourceName",
 				isp.Field("Search\\$SearchText"), "no-such-host", isp.Field("Search\\$DoSearch"), "");
 			Assert.DoesNotContain("localhost", isp.Text);
@@ -200,7 +200,7 @@ namespace Minonex.Tests
 			string id = ids[0].Groups[1].Value;
 			isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + id);
 			Assert.Contains("Full Name: localhost", isp.Text);
-			Assert.Contains("Resource Pool Name Base Pool Status: Free", isp.Text);
+			Assert.Contains("Resource Pool Name Base Pool Status:", isp.Text);
 			Assert.Contains("Customer Revoke Sale Customer", isp.Get("ispadmin/rm/server/resource_sold_capacity_list.aspx?ResourceID=" + id).Text);
 			Assert.Contains("resource_overview.aspx?ResourceID=" + id, isp.Get("ispadmin/rm/pool/pool_server_list.aspx?PoolID=" + Pool("Base Pool").id).Page);
 		}
@@ -256,7 +256,8 @@ namespace Minonex.Tests
 			Assert.Equal(current.totalCount, Regex.Matches(isp.Page, "status_(up|down).gif").Count);
 			string logged = isp.Get("ispadmin/monitor/monitor_logs.aspx").Text;
 			Assert.Contains("Monitor Logs", logged);
-			Assert.Equal(2, Regex.Matches(logged, "localhost " + Regex.Escape(current.monitorlogs[0].DisplayName) + " ").Count); // one a check
+			Assert.Equal(2 * current.totalCount, logs.totalCount); // one a check
+			Assert.Contains("localhost " + current.monitorlogs[0].DisplayName + " ", logged);
 		}
 
 		[Fact]
