@@ -173,6 +173,36 @@ namespace Minonex.Tests
 			Assert.Equal("Second pool", Pool("pool-2").description);
 			Assert.Equal(55, Pool("pool-2").warningLevel);
 			Assert.Contains("pool-2 Second pool", isp.Get("ispadmin/rm/pool/pool_list.aspx").Text);
+
+			// the default pool cannot be removed; another pool with nothing in it can
+			string overview = "ispadmin/rm/pool/pool_overview.aspx?PoolID=" + Pool("pool-1").id;
+			Assert.DoesNotContain("$remove", isp.Get("ispadmin/rm/pool/pool_overview.aspx?PoolID=" + Pool("Base Pool").id).Page);
+			Match remove = Regex.Match(isp.Get(overview).Page, "__doPostBack\\(&#39;([^&]*\\$remove)&#39;");
+			Assert.Contains("Full Name: pool-1 Description: About pool-1", isp.Text);
+			PostBack(isp, overview, remove.Groups[1].Value);
+			Assert.Contains("pool_list.aspx", isp.Location);
+			Assert.Null(Pool("pool-1"));
+			Assert.DoesNotContain("pool-1", isp.Get("ispadmin/rm/pool/pool_list.aspx").Text);
+		}
+
+		[Fact]
+		public void ResourcesAreSearchedViewedAndListedWithTheirPoolAndSoldCapacity()
+		{
+			Browser isp = Isp().Get("ispadmin/rm/server/resource_list.aspx");
+			string page = isp.Page;
+			MatchCollection ids = Regex.Matches(page, "resource_overview.aspx\\?ResourceID=(\\d+)");
+			Assert.True(ids.Count >= 2);
+			Assert.Contains("localhost Base Pool Unassigned", isp.Text);
+			isp.Post("ispadmin/rm/server/resource_list.aspx", isp.Field("Search\\$FieldList"), "ResourceName",
+				isp.Field("Search\\$SearchText"), "no-such-host", isp.Field("Search\\$DoSearch"), "");
+			Assert.DoesNotContain("localhost", isp.Text);
+
+			string id = ids[0].Groups[1].Value;
+			isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + id);
+			Assert.Contains("Full Name: localhost", isp.Text);
+			Assert.Contains("Resource Pool Name Base Pool Status:", isp.Text);
+			Assert.Contains("Customer Revoke Sale Customer", isp.Get("ispadmin/rm/server/resource_sold_capacity_list.aspx?ResourceID=" + id).Text);
+			Assert.Contains("resource_overview.aspx?ResourceID=" + id, isp.Get("ispadmin/rm/pool/pool_server_list.aspx?PoolID=" + Pool("Base Pool").id).Page);
 		}
 
 		[Fact]
@@ -203,6 +233,52 @@ namespace Minonex.Tests
 			PostBack(isp, detail, resume.Groups[1].Value);
 			Assert.True(Engine().GetSystemServer(server.SystemServerID).IsEnabled);
 			Engine().SetSystemServerData(server); // its display name back for the other tests
+		}
+
+		[Fact]
+		public void TheMonitorChecksTheServersComponentsAndLogsEachCheck()
+		{
+			Browser isp = Isp();
+			for (int run = 0; run < 2; run++)
+			{
+				isp.Get("ispadmin/monitor/start_monitoring.aspx");
+				Task(isp.Location);
+			}
+			MonitorLogDataList logs = Engine().GetServerStatusLogs(new SearchObject());
+			Assert.True(logs.totalCount >= 4);
+			MonitorLogDataList current = Engine().GetCurrentServerStatus(new SearchObject());
+			Assert.Equal(logs.totalCount / 2, current.totalCount);
+
+			string status = isp.Get("ispadmin/monitor/monitor.aspx").Text;
+			Assert.Contains("Current Status", status);
+			foreach (MonitorLogData log in current.monitorlogs)
+				Assert.Contains(log.ServerName + " " + log.DisplayName, status);
+			Assert.Equal(current.totalCount, Regex.Matches(isp.Page, "status_(up|down).gif").Count);
+			string logged = isp.Get("ispadmin/monitor/monitor_logs.aspx").Text;
+			Assert.Contains("Monitor Logs", logged);
+			Assert.Equal(2 * current.totalCount, logs.totalCount); // one a check
+			Assert.Contains("localhost " + current.monitorlogs[0].DisplayName + " ", logged);
+		}
+
+		[Fact]
+		public void NameBasedIpsAreListedAndCheckedButTheInterfaceIsWindowsOnly()
+		{
+			Browser isp = Isp().Get("ispadmin/appliance/list_namebasedip.aspx");
+			Assert.Contains("IP address Sites using it 127.0.0.1 0", isp.Text);
+			Match remove = Regex.Match(isp.Page, "__doPostBack\\('([^']*)','remove'\\)");
+			isp.Page = isp.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
+			isp.Post("ispadmin/appliance/list_namebasedip.aspx", "__EVENTTARGET", remove.Groups[1].Value, "__EVENTARGUMENT", "remove");
+			Assert.Contains("Cannot delete Server IP", isp.Text);
+
+			isp.Get("ispadmin/appliance/add_namebasedip.aspx");
+			string page = isp.Page;
+			isp.Post("ispadmin/appliance/add_namebasedip.aspx", isp.Field("ipaddress"), "10.9.9", isp.Button("Add"), "Add");
+			Assert.Contains("Invalid IP address.", isp.Text);
+			// the address goes onto the network interface through WMI, which this host lacks
+			isp.Page = page;
+			isp.Post("ispadmin/appliance/add_namebasedip.aspx", isp.Field("ipaddress"), "10.9.9.9", isp.Button("Add"), "Add");
+			Assert.Contains("Could not add the IP address.", isp.Text);
+			Assert.DoesNotContain("10.9.9.9", isp.Get("ispadmin/appliance/list_namebasedip.aspx").Text);
 		}
 
 		/// <summary>Posts the page back as its script does for a toolbar item or link (__doPostBack).</summary>
