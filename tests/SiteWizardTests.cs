@@ -16,6 +16,7 @@ namespace Minonex.Tests
 	public class SiteWizardTests
 	{
 		private const string ADD_ORG = "ispadmin/sites/add_org.aspx";
+		private const string ADD_SVC = "ispadmin/sites/add_svc.aspx";
 		private const string ADD_PLAN = "ispadmin/site_plans/add_org_template.aspx";
 		private const string EDIT_PLAN = "ispadmin/site_plans/edit_org_template.aspx";
 		private WebFixture web;
@@ -126,6 +127,22 @@ namespace Minonex.Tests
 			Assert.Equal("frontpage", site.Services[0].VirtualServiceComponents[1].Name);
 			Assert.Contains("Site wiz1.test", admin.Get("ispadmin/sites/edit_org.aspx?siteName=wiz1.test").Page);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("wiz1.test"), true);
+		}
+
+		[Fact]
+		public void AServiceIsAddedToASiteFromItsServicesListThroughTheAddServiceWizard()
+		{
+			web.AddSite("svcwiz");
+			Browser admin = Admin().Get("ispadmin/sites/service_list.aspx?siteName=svcwiz.site.test").Get(ADD_SVC);
+			Assert.Contains("Step 1: Select Services to Add", admin.Text);
+			Next(admin, ADD_SVC, "serviceID5", "on");
+			Assert.Contains("Step 2: Service Options", admin.Text);
+			Step(admin, ADD_SVC, "Finish", Component(admin, "FrontPage Extensions", false), "on");
+			ActionLogEntryData task = Finished(admin);
+			Assert.Null(task.Exception);
+			SiteInfo site = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("svcwiz.site.test"));
+			Assert.Equal("WebHosting", site.Services[0].Name);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("svcwiz.site.test"), true);
 		}
 
 		[Fact]
