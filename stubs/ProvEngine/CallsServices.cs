@@ -62,12 +62,41 @@ namespace Minonex.ProvEngine.WWP
 
 		public ServiceInfo[] GetServiceInfoList()
 		{
-			return (ServiceInfo[]) store.Catalogue.ToArray(typeof(ServiceInfo));
+			ArrayList list = new ArrayList();
+			foreach (ServiceInfo info in store.Catalogue)
+				list.Add(ServiceOut(info));
+			return (ServiceInfo[]) list.ToArray(typeof(ServiceInfo));
 		}
 
 		public ServiceInfo GetServiceInfo(ServiceKey service)
 		{
-			return ResolveService(service);
+			return ServiceOut(ResolveService(service));
+		}
+
+		/// <summary>
+		/// A catalogue service as the control panel reads it: its quota group holds the service's own quota
+		/// types, those of none of its components (each component carries its own), so that a quota table
+		/// shows each quota once.
+		/// </summary>
+		private static ServiceInfo ServiceOut(ServiceInfo info)
+		{
+			ServiceInfo copy = (ServiceInfo) info.Clone();
+			if (info.QuotaGroups.Length == 0)
+				return copy;
+			ArrayList own = new ArrayList();
+			foreach (QuotaTypeData type in info.QuotaGroups[0].quotaTypes)
+			{
+				bool ofComponent = false;
+				foreach (ServiceComponentData component in info.ServiceComponents)
+				{
+					if (Array.IndexOf(Store.QuotaTypeIds(component), type.id) >= 0)
+						ofComponent = true;
+				}
+				if (!ofComponent)
+					own.Add(type);
+			}
+			copy.QuotaGroups = new QuotaGroupDetails[] { new QuotaGroupDetails(info.QuotaGroups[0].quotaGroup, (QuotaTypeData[]) own.ToArray(typeof(QuotaTypeData))) };
+			return copy;
 		}
 
 		/// <summary>Disables a service for every site: each site's enabled components of it are stopped.</summary>
