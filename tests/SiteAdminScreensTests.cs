@@ -223,5 +223,29 @@ namespace Minonex.Tests
 			Assert.Equal("/tmp/sa13-export", exports.entries[0].Location);
 			Assert.Equal("nightly", exports.entries[0].Description);
 		}
+
+		// the site's usage page: each service the site holds with its quotas' limits and what is used
+		[Fact]
+		public void TheUsagePageShowsTheSitesServicesWithTheirQuotasAndUse()
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "usage.site.test";
+			VirtualServiceInfo hosting = new VirtualServiceInfo();
+			hosting.Name = "WebHosting";
+			VirtualServiceComponentData frontpage = new VirtualServiceComponentData();
+			frontpage.ComponentName = "frontpage";
+			hosting.VirtualServiceComponents = new VirtualServiceComponentData[] { frontpage };
+			site.Services = new VirtualServiceInfo[] { hosting };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-usage";
+			siteAdmin.Password = "pw";
+			web.Engine("admin", "minonex").AddSite(site, siteAdmin);
+
+			string usage = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-usage&password=pw").Get("siteadmin/summary/usage.aspx").Text;
+			Assert.Contains("Web Hosting", usage);
+			Assert.Contains("Users Unlimited 1", usage);
+			Assert.Contains("FrontPage sites Unlimited 1", usage);
+		}
 	}
 }

@@ -229,10 +229,47 @@ namespace Minonex.ProvEngine.WWP
 			return list;
 		}
 
+		/// <summary>
+		/// A site's capacity (the caller's own site where none is named): each service it holds with the
+		/// service's quotas and its components' (the first of a component's quotas counts its instances).
+		/// </summary>
 		public CapacityDetails[] GetSiteCapacity(OUKey site, PoolData pool)
 		{
-			Resolve(site, OURecord.SITE);
-			return new CapacityDetails[0];
+			OURecord ou = site == null && caller.OU.Type == OURecord.SITE ? caller.OU : Resolve(site, OURecord.SITE);
+			ArrayList result = new ArrayList();
+			foreach (ResellerServiceInfo held in SiteCapacity(ou))
+			{
+				ArrayList quotas = new ArrayList();
+				foreach (QuotaData quota in held.Quotas)
+					quotas.Add(QuotaExt(quota, null, false));
+				ServiceInfo service = store.FindService(held.ServiceID);
+				foreach (ResellerServiceComponentData rsc in held.ServiceComponents)
+				{
+					ServiceComponentData component = null;
+					foreach (ServiceComponentData c in service.ServiceComponents)
+					{
+						if (c.ServiceComponentID.ID == rsc.ServiceComponentID.ID)
+							component = c;
+					}
+					for (int i = 0; i < rsc.Quotas.Length; i++)
+						quotas.Add(QuotaExt(rsc.Quotas[i], component, i == 0));
+				}
+				CapacityDetails details = new CapacityDetails();
+				details.CapacityData = new CapacityData();
+				details.Service = held.Service;
+				details.CapacityQuotas = (QuotaExtData[]) quotas.ToArray(typeof(QuotaExtData));
+				result.Add(details);
+			}
+			return (CapacityDetails[]) result.ToArray(typeof(CapacityDetails));
+		}
+
+		private static QuotaExtData QuotaExt(QuotaData quota, ServiceComponentData component, bool instance)
+		{
+			QuotaExtData ext = new QuotaExtData();
+			ext.QuotaData = quota;
+			ext.ServiceComponent = component;
+			ext.IsInstanceQuota = instance;
+			return ext;
 		}
 
 		// ---- resellers ----
