@@ -247,5 +247,12 @@ namespace Minonex.Tests
 			Assert.Contains("Users Unlimited 1", usage);
 			Assert.Contains("FrontPage sites Unlimited 1", usage);
 		}
+
+		// the site's main administrator is its full Administrator, which the branding page asks for
+		[Fact]
+		public void TheSitesAdministratorGetsTheBrandingForm()
+		{
+			Assert.Contains("User Logo (.gif/.jpg)", Admin("brand").Get("siteadmin/branding/Branding.aspx").Text);
+		}
 	}
 }

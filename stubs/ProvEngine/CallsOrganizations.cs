@@ -60,7 +60,10 @@ namespace Minonex.ProvEngine.WWP
 			admin.Enabled = true;
 			admin.Role = ou.Type == OURecord.RESELLER ? UserRole.ResAdmin : UserRole.Admin;
 			ou.Data.AdminUserName = admin.UserName;
-			return store.AddUser(ou, admin);
+			// an organization's main administrator is its full Administrator, which holds every role
+			UserRecord record = store.AddUser(ou, admin);
+			record.Roles = SecondaryLoginRole.Administrator;
+			return record;
 		}
 
 		private void Remove(OURecord ou)
