@@ -473,5 +473,14 @@ namespace Minonex.Tests
 				smtp.Stop();
 			}
 		}
+
+		// the appliance's service components: this server's components of the services it runs, with their versions
+		[Fact]
+		public void TheServiceComponentsPageListsThisServersComponents()
+		{
+			string page = Isp().Get("ispadmin/appliance/service_components.aspx").Text;
+			Assert.Contains("Web Server 2.0.0", page);
+			Assert.Contains("ODBC Data Sources 2.0.0", page);
+		}
 	}
 }

@@ -36,7 +36,7 @@ namespace LanmeFen.UI.Fliplist
 		REMOVE = Remove,
 		RemoveItem = Remove,
 		SCRIPTSIMPLE = 107,
-		SingleState = 108,
+		SingleState = SuspendResume,
 		SysCommand = 109,
 		ToolTip = 110,
 		UsageReport = 111,

@@ -2,6 +2,7 @@ namespace Minonex.CP.ispadmin.appliance
 {
 	using System;
 	using System.Web;
+	using System.Web.UI.WebControls;
 	using Minonex.CP.Lib;
 	using Minonex.CP.Lib.UI;
 	using LanmeFen;
