@@ -482,5 +482,12 @@ namespace Minonex.Tests
 			Assert.Contains("Web Server 2.0.0", page);
 			Assert.Contains("ODBC Data Sources 2.0.0", page);
 		}
+
+		[Fact]
+		public void TheSystemTimePageShowsTheServersClock()
+		{
+			Assert.Contains("System Time: " + DateTime.UtcNow.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture),
+				Isp().Get("ispadmin/appliance/system_time.aspx").Text);
+		}
 	}
 }
