@@ -28,7 +28,14 @@ namespace Minonex.ProvEngine.WWP
 			UserInfo info = new UserInfo();
 			info.User = user.Data;
 			info.Services = (VirtualServiceUserInfo[]) user.Services.ToArray(typeof(VirtualServiceUserInfo));
-			info.ServiceOptions = new VirtualServiceComponentUserData[0];
+			// the user's components across its services
+			ArrayList options = new ArrayList();
+			foreach (VirtualServiceUserInfo service in user.Services)
+			{
+				if (service.Components != null)
+					options.AddRange(service.Components);
+			}
+			info.ServiceOptions = (VirtualServiceComponentUserData[]) options.ToArray(typeof(VirtualServiceComponentUserData));
 			return info;
 		}
 
