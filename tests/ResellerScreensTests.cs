@@ -391,6 +391,10 @@ namespace Minonex.Tests
 			string resources = isp.Get("ispadmin/reseller/reseller_resources.aspx").Text;
 			Assert.Contains("Web Hosting Description Limit Available Sold Usage", resources);
 			Assert.Contains("reseller_add_capacity.aspx?resellerName=rsv1.test&amp;serviceID=" + web.Service.ID, isp.Page);
+			// the capacity page lists each quota of the service once, to be sold from a pool
+			isp.Get("ispadmin/reseller/reseller_add_capacity.aspx?resellerName=rsv1.test&serviceID=" + web.Service.ID);
+			Assert.Contains("Web Hosting Description Limit Capacity to Add Service Disk space", isp.Text);
+			Assert.Equal(1, Regex.Matches(isp.Page, "name=\"[^\"]*F0758450-3059-459E-8549-999EFD94A8E9\\$TextBox\"").Count);
 		}
 	}
 }
