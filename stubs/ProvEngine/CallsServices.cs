@@ -1223,16 +1223,11 @@ namespace Minonex.ProvEngine.WWP
 				if (service == null)
 					continue;
 				ArrayList own = new ArrayList();
-				if (service.QuotaGroups.Length > 0)
+				ServiceInfo served = ServiceOut(service);
+				if (served.QuotaGroups.Length > 0)
 				{
-					foreach (QuotaTypeData type in service.QuotaGroups[0].quotaTypes)
-					{
-						bool ofComponent = false;
-						foreach (ServiceComponentData component in service.ServiceComponents)
-							ofComponent |= Array.IndexOf(Store.QuotaTypeIds(component), type.id) >= 0;
-						if (!ofComponent)
-							own.Add(SiteQuota(site, service.QuotaGroups[0].quotaGroup.id, type, false));
-					}
+					foreach (QuotaTypeData type in served.QuotaGroups[0].quotaTypes)
+						own.Add(SiteQuota(site, served.QuotaGroups[0].quotaGroup.id, type, false));
 				}
 				ArrayList components = new ArrayList();
 				foreach (ServiceComponentData component in service.ServiceComponents)
