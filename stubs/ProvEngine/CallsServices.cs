@@ -1240,15 +1240,7 @@ namespace Minonex.ProvEngine.WWP
 					ArrayList quotas = new ArrayList();
 					for (int i = 0; i < component.QuotaTypes.Length; i++)
 						quotas.Add(SiteQuota(site, component.QuotaGroupID, component.QuotaTypes[i], i == 0));
-					ResellerServiceComponentData rsc = new ResellerServiceComponentData();
-					rsc.ServiceComponentID = component.ServiceComponentID;
-					rsc.ComponentID = component.ComponentID;
-					rsc.ComponentName = component.ComponentName;
-					rsc.ComponentVersion = component.ComponentVersion;
-					rsc.DisplayName = component.DisplayName;
-					rsc.IsMandatory = component.IsMandatory;
-					rsc.Quotas = (QuotaData[]) quotas.ToArray(typeof(QuotaData));
-					components.Add(rsc);
+					components.Add(ResellerComponent(component, quotas));
 				}
 				ResellerServiceInfo info = new ResellerServiceInfo();
 				info.ServiceID = service.ServiceID;
