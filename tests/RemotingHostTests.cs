@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using Minonex.Remoting.Perl;
 using Minonex.Remoting.PHP;
 using Minonex.Services.MSDE.backend;
+using Minonex.Services.frontpage;
 using SyteFen;
 using Xunit;
 
@@ -78,6 +79,12 @@ namespace Minonex.Tests
 
 			object msde = Activator.GetObject(typeof(MSDERemoteInterface), m_Host.Url + "MSDE");
 			Assert.Equal("Minonex.Services.MSDE.backend.MSDEServer", msde.ToString());
+
+			// FrontPage's server is made on its first call, from the registry key of the FrontPage Server
+			// Extensions' install, which this host has not got
+			object frontpage = Activator.GetObject(typeof(frontpageRemotingInterface), m_Host.Url + "frontpage");
+			Exception failed = Assert.Throws<System.Reflection.TargetInvocationException>(() => frontpage.ToString());
+			Assert.IsType<NullReferenceException>(failed.InnerException);
 		}
 	}
 

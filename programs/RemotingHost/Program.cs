@@ -18,6 +18,7 @@ using Minonex.Services.MSDE.backend;
 using Minonex.Services.ODBC.backend;
 using Minonex.Services.PHP;
 using Minonex.Services.WebHosting;
+using Minonex.Services.frontpage.Backend;
 using Minonex.Services.w3svc.Backend;
 using SyteFen;
 
@@ -47,8 +48,8 @@ namespace Minonex.RemotingHost
 			props["bindTo"] = "127.0.0.1";
 			ChannelServices.RegisterChannel(new TcpChannel(props, new BinaryClientFormatterSinkProvider(), server), false);
 
-			// the URIs the clients ask for; the other servers (mail, msftpBackendServer, WebHosting,
-			// frontpage) join here when their classes are in the build
+			// the URIs the clients ask for; the other servers (mail, msftpBackendServer) join here when
+			// their classes are in the build
 			Register(typeof(MinonexServiceBackend), "MinonexServiceBackend");
 			Register(typeof(PHPRemoteService), "PHP");
 			Register(typeof(PerlRemoteService), "Perl");
@@ -56,6 +57,7 @@ namespace Minonex.RemotingHost
 			Register(typeof(ODBCBackendServer), "ODBC");
 			Register(typeof(WebHostingRemoteService), "WebHosting");
 			Register(typeof(w3svcBackendServer), "w3svc");
+			Register(typeof(frontpageBackendServer), "frontpage");
 
 			Console.WriteLine("Minonex remoting host listening on {0}", port);
 			Thread.Sleep(Timeout.Infinite);
