@@ -374,15 +374,7 @@ namespace Minonex.ProvEngine.WWP
 						{
 							if (sc.ServiceComponentID.ID == c.ServiceComponent.ID)
 							{
-								ResellerServiceComponentData rsc = new ResellerServiceComponentData();
-								rsc.ServiceComponentID = sc.ServiceComponentID;
-								rsc.ComponentID = sc.ComponentID;
-								rsc.ComponentName = sc.ComponentName;
-								rsc.ComponentVersion = sc.ComponentVersion;
-								rsc.DisplayName = sc.DisplayName;
-								rsc.IsMandatory = sc.IsMandatory;
-								rsc.Quotas = c.Quotas;
-								components.Add(rsc);
+								components.Add(Store.ResellerComponent(sc, c.Quotas));
 							}
 						}
 					}

@@ -511,7 +511,7 @@ namespace Minonex.ProvEngine.WWP
 							quotas.Add(PoolQuotaData(group, QuotaType(type), figure));
 					}
 					any |= quotas.Count > 0;
-					components.Add(ResellerComponent(component, quotas));
+					components.Add(Store.ResellerComponent(component, (QuotaData[]) quotas.ToArray(typeof(QuotaData))));
 				}
 				foreach (QuotaTypeData type in service.QuotaGroups[0].quotaTypes)
 				{
@@ -1637,20 +1637,6 @@ namespace Minonex.ProvEngine.WWP
 			CapacityRecord moved = HeldCapacity(target, source, group.quotaGroup);
 			AddQuotas(moved, group.quotaGroup, quotas);
 			return CapacityOut(moved);
-		}
-
-		/// <summary>A catalogue component as an organization holds it, with these quotas.</summary>
-		private static ResellerServiceComponentData ResellerComponent(ServiceComponentData component, ArrayList quotas)
-		{
-			ResellerServiceComponentData data = new ResellerServiceComponentData();
-			data.ServiceComponentID = component.ServiceComponentID;
-			data.ComponentID = component.ComponentID;
-			data.ComponentName = component.ComponentName;
-			data.ComponentVersion = component.ComponentVersion;
-			data.DisplayName = component.DisplayName;
-			data.IsMandatory = component.IsMandatory;
-			data.Quotas = (QuotaData[]) quotas.ToArray(typeof(QuotaData));
-			return data;
 		}
 	}
 }

@@ -1240,7 +1240,7 @@ namespace Minonex.ProvEngine.WWP
 					ArrayList quotas = new ArrayList();
 					for (int i = 0; i < component.QuotaTypes.Length; i++)
 						quotas.Add(SiteQuota(site, component.QuotaGroupID, component.QuotaTypes[i], i == 0));
-					components.Add(ResellerComponent(component, quotas));
+					components.Add(Store.ResellerComponent(component, (QuotaData[]) quotas.ToArray(typeof(QuotaData))));
 				}
 				ResellerServiceInfo info = new ResellerServiceInfo();
 				info.ServiceID = service.ServiceID;

@@ -261,6 +261,20 @@ namespace Minonex.ProvEngine.WWP
 			return null;
 		}
 
+		/// <summary>A catalogue component as an organization holds it, with these quotas.</summary>
+		internal static ResellerServiceComponentData ResellerComponent(ServiceComponentData component, QuotaData[] quotas)
+		{
+			ResellerServiceComponentData data = new ResellerServiceComponentData();
+			data.ServiceComponentID = component.ServiceComponentID;
+			data.ComponentID = component.ComponentID;
+			data.ComponentName = component.ComponentName;
+			data.ComponentVersion = component.ComponentVersion;
+			data.DisplayName = component.DisplayName;
+			data.IsMandatory = component.IsMandatory;
+			data.Quotas = quotas;
+			return data;
+		}
+
 		/// <summary>
 		/// The ISP holds every service of the catalogue with all its components, as a
 		/// reseller holds the services sold to it (the pages of the ISP's sites read
@@ -276,15 +290,8 @@ namespace Minonex.ProvEngine.WWP
 			ArrayList components = new ArrayList();
 			foreach (ServiceComponentData component in service.ServiceComponents)
 			{
-				ResellerServiceComponentData data = new ResellerServiceComponentData();
-				data.ServiceComponentID = component.ServiceComponentID;
-				data.ComponentID = component.ComponentID;
-				data.ComponentName = component.ComponentName;
-				data.ComponentVersion = component.ComponentVersion;
-				data.DisplayName = component.DisplayName;
-				data.IsMandatory = component.IsMandatory;
+				ResellerServiceComponentData data = ResellerComponent(component, new QuotaData[0]);
 				data.config = component.config;
-				data.Quotas = new QuotaData[0];
 				components.Add(data);
 			}
 			info.ServiceComponents = (ResellerServiceComponentData[]) components.ToArray(typeof(ResellerServiceComponentData));
