@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
@@ -15,6 +16,10 @@ namespace Minonex.Tests
 	[Collection("Web")]
 	public class ResellerScreensTests : IDisposable
 	{
+		/// <summary>Web Hosting's disk space quota type.</summary>
+		private const string DISK_SPACE = "F0758450-3059-459E-8549-999EFD94A8E9";
+		/// <summary>Web Hosting's quota group.</summary>
+		private const string WEB_HOSTING = "A053B184-325C-4F0B-9F45-0A3E095667CE";
 		private WebFixture web;
 		private System.Collections.ArrayList added = new System.Collections.ArrayList();
 
@@ -111,7 +116,7 @@ namespace Minonex.Tests
 		}
 
 
-		/// <summary>A reseller plan of Web Hosting with this much disk space.</summary>
+		/// <summary>A reseller plan of Web Hosting with this much disk space (keyed as the plan pages write it).</summary>
 		PlanDefKey AddPlan(string name, double disk)
 		{
 			ServiceInfo web = null;
@@ -128,7 +133,7 @@ namespace Minonex.Tests
 			foreach (QuotaTypeData type in web.QuotaGroups[0].quotaTypes)
 			{
 				if (type.name == "DiskSpace")
-					config.ServicePlanConfig.config[web.QuotaGroups[0].quotaGroup.id + ";" + type.id] = disk;
+					config.ServicePlanConfig.config[(web.QuotaGroups[0].quotaGroup.id + ";" + type.id).ToUpper()] = disk;
 			}
 			config.ServiceComponentPlanConfigs = new ServiceComponentPlanConfigData[0];
 			ResellerPlanInfo plan = new ResellerPlanInfo();
@@ -137,6 +142,49 @@ namespace Minonex.Tests
 			plan.ResellerPlan.Enabled = true;
 			plan.ServicePlanConfigs = new ServicePlanConfigInfo[] { config };
 			return Admin().AddResellerTemplate(plan);
+		}
+
+		/// <summary>The ISP's default pool.</summary>
+		PoolData BasePool()
+		{
+			foreach (PoolData pool in Admin().ListPools(null).items)
+			{
+				if (pool.isDefault)
+					return pool;
+			}
+			return null;
+		}
+
+		/// <summary>Gives a reseller Web Hosting without limits, as the add-services page does.</summary>
+		ServiceKey AddWebHosting(string reseller)
+		{
+			CreateResellerServiceInfo web = new CreateResellerServiceInfo();
+			foreach (ServiceInfo service in Admin().GetServiceInfoList())
+			{
+				if (service.Service.Name == "WebHosting")
+					web.Service = service.ServiceID;
+			}
+			Admin().ResellerAddServices(new OUKey(reseller), new CreateResellerServiceInfo[] { web });
+			return web.Service;
+		}
+
+		/// <summary>
+		/// Posts a capacity page with this much disk space (the other quotas as the page shows them)
+		/// and its Save button.
+		/// </summary>
+		static Browser SaveCapacity(Browser isp, string page, int disk)
+		{
+			ArrayList fields = new ArrayList();
+			foreach (Match m in Regex.Matches(isp.Page, "<input type=\"text\" value=\"(?<value>[^\"]*)\" name=\"(?<name>[^\"]*\\$TextBox)\""
+				+ "|<input value=\"(?<value>[^\"]*)\" id=\"[^\"]*\" type=\"radio\" name=\"(?<name>[^\"]*)\" checked=\"checked\""))
+			{
+				string name = m.Groups["name"].Value;
+				fields.Add(name);
+				fields.Add(name.EndsWith(DISK_SPACE + "$TextBox") ? disk.ToString() : m.Groups["value"].Value);
+			}
+			fields.Add(isp.Button("Save"));
+			fields.Add("Save");
+			return isp.Post(page, (string[]) fields.ToArray(typeof(string)));
 		}
 
 		/// <summary>A link's postback: its own event fields in place of the form's empty ones.</summary>
@@ -355,13 +403,8 @@ namespace Minonex.Tests
 		public void ServersOfThePoolAreGivenToAResellerAndTheResourcesPageShowsItsServices()
 		{
 			AddReseller("rsv1.test");
-			PoolData pool = null;
-			foreach (PoolData each in Admin().ListPools(null).items)
-			{
-				if (each.isDefault)
-					pool = each;
-			}
-			string page = "ispadmin/reseller/reseller_add_server.aspx?resellerName=rsv1.test&poolID=" + pool.id;
+			// the servers of all the ISP's pools, as the page first shows them
+			string page = "ispadmin/reseller/reseller_add_server.aspx?resellerName=rsv1.test";
 			Browser isp = Isp().Get(page);
 			MatchCollection boxes = Regex.Matches(isp.Page, "name=\"([^\"]*CheckBox_ResourceIDCollection_\\d+)\"");
 			int free = boxes.Count;
@@ -381,20 +424,105 @@ namespace Minonex.Tests
 					Admin().UndelegateResource(server.Resource);
 			}
 
-			CreateResellerServiceInfo web = new CreateResellerServiceInfo();
-			foreach (ServiceInfo service in Admin().GetServiceInfoList())
-			{
-				if (service.Service.Name == "WebHosting")
-					web.Service = service.ServiceID;
-			}
-			Admin().ResellerAddServices(new OUKey("rsv1.test"), new CreateResellerServiceInfo[] { web });
+			ServiceKey web = AddWebHosting("rsv1.test");
 			string resources = isp.Get("ispadmin/reseller/reseller_resources.aspx").Text;
 			Assert.Contains("Web Hosting Description Limit Available Sold Usage", resources);
-			Assert.Contains("reseller_add_capacity.aspx?resellerName=rsv1.test&amp;serviceID=" + web.Service.ID, isp.Page);
+			Assert.Contains("reseller_add_capacity.aspx?resellerName=rsv1.test&amp;serviceID=" + web.ID, isp.Page);
 			// the capacity page lists each quota of the service once, to be sold from a pool
-			isp.Get("ispadmin/reseller/reseller_add_capacity.aspx?resellerName=rsv1.test&serviceID=" + web.Service.ID);
+			isp.Get("ispadmin/reseller/reseller_add_capacity.aspx?resellerName=rsv1.test&serviceID=" + web.ID);
 			Assert.Contains("Web Hosting Description Limit Capacity to Add Service Disk space", isp.Text);
 			Assert.Equal(1, Regex.Matches(isp.Page, "name=\"[^\"]*F0758450-3059-459E-8549-999EFD94A8E9\\$TextBox\"").Count);
+		}
+
+		[Fact]
+		public void AnIspAdminAddsAResellerFromAPlanThroughTheWizardAndMismatchedPasswordsKeepTheStep()
+		{
+			const string ADD = "ispadmin/reseller/add_reseller.aspx";
+			PlanDefKey plan = AddPlan("rw-plan", 450);
+			added.Add("rwiz.test");
+			Browser isp = Isp().Get(ADD);
+			Assert.Contains("Step 1: Add Organization", isp.Text);
+			SiteWizardTests.Next(isp, ADD, "displayname", "Res Wiz", "name", "rwiz.test", "shortname", "rwiz",
+				"contact_email", "c@rwiz.test", "planname", "rw-plan");
+			SiteWizardTests.Next(isp, ADD, "adminname", "Rob Admin", "username", "rwizadm", "password", "pw1", "confirm", "pw2",
+				"adminemail", "rob@rwiz.test");
+			Assert.Contains("Step 2: Organization Administrator Information", isp.Text);
+			SiteWizardTests.Next(isp, ADD, "adminname", "Rob Admin", "username", "rwizadm", "password", "pw1", "confirm", "pw1",
+				"adminemail", "rob@rwiz.test");
+			Assert.Contains("Step 3: Reseller Options", isp.Text);
+			SiteWizardTests.Next(isp, ADD);
+			// the plan's service comes chosen, with the plan's limits
+			Assert.Contains("Step 4: Select Services to Add", isp.Text);
+			Assert.Matches("name=\"[^\"]*serviceID5\" checked=\"checked\"", isp.Page);
+			SiteWizardTests.Next(isp, ADD);
+			Assert.Contains("Step 5: Web Hosting Limits", isp.Text);
+			SiteWizardTests.Next(isp, ADD);
+			Assert.Contains("Step 6: Summary", isp.Text);
+			Assert.Contains("Disk space [ MB ] 450", isp.Text);
+			SiteWizardTests.Step(isp, ADD, "Finish");
+			Assert.EndsWith("reseller/list.aspx", isp.Location);
+			Admin().DeleteResellerTemplate(plan);
+
+			Assert.Equal("Res Wiz", Reseller("rwiz.test").DisplayName);
+			Assert.Equal("rwizadm", Reseller("rwiz.test").AdminUserName);
+			// the limits are capacity sold to it from the ISP's pool
+			string resources = isp.Get("ispadmin/reseller/reseller_resources.aspx?resellerName=rwiz.test").Text;
+			Assert.Contains("Disk space [ MB ] 450 450 (100%)", resources);
+		}
+
+		[Fact]
+		public void ResellerPlansAreAddedAndEditedThroughTheWizard()
+		{
+			const string ADD = "ispadmin/reseller-plans/add_reseller_template.aspx";
+			Browser isp = Isp().Get(ADD);
+			SiteWizardTests.Next(isp, ADD, "name", "rp-wiz", "description", "Plan by wizard");
+			Assert.Contains("Select Services to Add", isp.Text);
+			SiteWizardTests.Next(isp, ADD, "serviceID_5", "on");
+			Assert.Contains("Set the limits of the service in the plan.", isp.Text);
+			SiteWizardTests.Next(isp, ADD, WEB_HOSTING + ";" + DISK_SPACE + "\\$TextBox", "700");
+			SiteWizardTests.Step(isp, ADD, "Finish");
+			Assert.EndsWith("reseller-plans/list.aspx", isp.Location);
+			string id = Regex.Match(isp.Get("ispadmin/reseller-plans/list.aspx").Page, "overview.aspx\\?planDefID=(\\d+)\">rp-wiz<").Groups[1].Value;
+			PlanDefKey plan = new PlanDefKey(int.Parse(id));
+			try
+			{
+				string edit = "ispadmin/reseller-plans/edit_reseller_template.aspx?planDefID=" + id;
+				isp.Get(edit);
+				Assert.Contains("value=\"Plan by wizard\"", isp.Page);
+				SiteWizardTests.Next(isp, edit, "description", "Plan edited");
+				SiteWizardTests.Next(isp, edit);
+				Assert.Contains("value=\"700\"", isp.Page);
+				SiteWizardTests.Next(isp, edit, WEB_HOSTING + ";" + DISK_SPACE + "\\$TextBox", "900");
+				SiteWizardTests.Step(isp, edit, "Finish");
+
+				isp.Get("ispadmin/reseller-plans/overview.aspx?planDefID=" + id);
+				Assert.Contains("Description: Plan edited", isp.Text);
+				Assert.Contains("Disk space [ MB ] 900", isp.Text);
+				Assert.Equal("Plan edited", Admin().GetResellerTemplateInfo(plan).Plan.Description);
+			}
+			finally
+			{
+				Admin().DeleteResellerTemplate(plan);
+			}
+		}
+
+		[Fact]
+		public void CapacityIsSoldToAResellerAndRevokedButNotPastWhatItHolds()
+		{
+			AddReseller("rcap.test");
+			ServiceKey web = AddWebHosting("rcap.test");
+			string pool = "&poolID=" + BasePool().id;
+			string add = "ispadmin/reseller/reseller_add_capacity.aspx?resellerName=rcap.test&serviceID=" + web.ID + pool;
+			string revoke = "ispadmin/reseller/reseller_revoke_capacity.aspx?resellerName=rcap.test&serviceID=" + web.ID + pool;
+			Browser isp = Isp().Get(add);
+			SaveCapacity(isp, add, 300);
+			Assert.EndsWith("reseller_resources.aspx", isp.Location);
+			Assert.Contains("Disk space [ MB ] 300 300 (100%)", isp.Get("ispadmin/reseller/reseller_resources.aspx").Text);
+
+			SaveCapacity(isp.Get(revoke), revoke, 500);
+			Assert.Contains("Enter a number from 0 to the limit for Disk space.", isp.Text);
+			SaveCapacity(isp.Get(revoke), revoke, 120);
+			Assert.Contains("Disk space [ MB ] 180 180 (100%)", isp.Get("ispadmin/reseller/reseller_resources.aspx").Text);
 		}
 	}
 }

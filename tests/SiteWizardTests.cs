@@ -34,7 +34,7 @@ namespace Minonex.Tests
 		}
 
 		/// <summary>Posts the wizard's current step with these fields (ids within the step) and its Next button.</summary>
-		static Browser Next(Browser browser, string path, params string[] idsAndValues)
+		internal static Browser Next(Browser browser, string path, params string[] idsAndValues)
 		{
 			return Step(browser, path, "Next", idsAndValues);
 		}
@@ -43,7 +43,7 @@ namespace Minonex.Tests
 		/// Posts the step as a browser does: these fields (ids within the step), the values the page's other
 		/// text boxes, ticked boxes and chosen radio buttons show, and the button.
 		/// </summary>
-		static Browser Step(Browser browser, string path, string button, params string[] idsAndValues)
+		internal static Browser Step(Browser browser, string path, string button, params string[] idsAndValues)
 		{
 			ArrayList fields = new ArrayList();
 			for (int i = 0; i < idsAndValues.Length; i += 2)

@@ -17,8 +17,10 @@ namespace Minonex.WVH
 		public string DisplayName;
 		public string DefaultPoolName;
 
+		/// <summary>A new plan's service: its settings start empty.</summary>
 		public ServicePlanConfig()
 		{
+			config = new EDictionary();
 		}
 
 		public ServicePlanConfig(IDictionary dict) : base(dict)

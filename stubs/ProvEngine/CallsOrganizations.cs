@@ -363,7 +363,8 @@ namespace Minonex.ProvEngine.WWP
 				info.Service.ServiceName = service.Service.Name;
 				info.Service.ServiceDisplayName = service.Service.DisplayName;
 				info.Service.ServiceVersion = service.Service.Version;
-				info.Quotas = create.Quotas;
+				info.Quotas = create.Pool != null && create.Quotas != null && create.Quotas.Length > 0
+					? SellLimits(ou, create.Pool, create.Quotas) : create.Quotas;
 				info.DefaultPoolName = create.Pool == null ? null : create.Pool.name;
 				ArrayList components = new ArrayList();
 				if (create.ServiceComponents != null)
@@ -533,16 +534,48 @@ namespace Minonex.ProvEngine.WWP
 				copy.Service = stored.Service;
 				copy.ServiceComponents = stored.ServiceComponents;
 				copy.DefaultPoolName = stored.DefaultPoolName;
-				copy.Quotas = stored.Quotas == null ? null : (QuotaData[]) stored.Quotas.Clone();
+				copy.Quotas = GivenQuotas(stored);
 				copies.Add(copy);
 			}
 			ResellerServiceInfo[] services = (ResellerServiceInfo[]) copies.ToArray(typeof(ResellerServiceInfo));
 			foreach (CapacityRecord capacity in store.Capacities)
 			{
-				if (PoolOwner(capacity.Data.poolData) == ou)
+				if (PoolOwner(CapacityOut(capacity).poolData) == ou)
 					AddSold(services, capacity);
 			}
 			return services;
+		}
+
+		/// <summary>
+		/// A reseller's quotas of a service as it was given them: one of each of the service's own quota
+		/// types, nought where it was given none (a service added without limits holds only what is sold to it).
+		/// </summary>
+		private QuotaData[] GivenQuotas(ResellerServiceInfo stored)
+		{
+			ServiceInfo service = store.FindService(stored.ServiceID);
+			ServiceInfo served = service == null ? null : ServiceOut(service);
+			if (served == null || served.QuotaGroups.Length == 0)
+				return stored.Quotas == null ? null : (QuotaData[]) stored.Quotas.Clone();
+			ArrayList quotas = new ArrayList();
+			foreach (QuotaTypeData type in served.QuotaGroups[0].quotaTypes)
+			{
+				QuotaData quota = new QuotaData();
+				quota.quotaGroupId = served.QuotaGroups[0].quotaGroup.id;
+				quota.quotaTypeId = type.id;
+				quota.isFinite = true;
+				quota.limit = 0;
+				foreach (QuotaData given in stored.Quotas == null ? new QuotaData[0] : stored.Quotas)
+				{
+					if (given != null && String.Compare(given.quotaTypeId, type.id, true) == 0)
+					{
+						quota.isFinite = given.isFinite;
+						quota.limit = given.limit;
+					}
+				}
+				quota.quotaTypeData = type;
+				quotas.Add(quota);
+			}
+			return (QuotaData[]) quotas.ToArray(typeof(QuotaData));
 		}
 
 		/// <summary>

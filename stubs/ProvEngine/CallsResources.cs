@@ -1092,7 +1092,8 @@ namespace Minonex.ProvEngine.WWP
 		{
 			RequireProvider();
 			ArrayList found = new ArrayList();
-			foreach (ResourceRecord resource in ResourcesInPools(null, OwnPool(pool)))
+			// with no pool named, the servers of all the caller's own pools
+			foreach (ResourceRecord resource in pool == null ? ResourcesInPools(caller.OU, null) : ResourcesInPools(null, OwnPool(pool)))
 			{
 				if (resource.Child == null && resource.Data.resourceTypeData.isDelegatable != false && Allocations(resource) == 0
 					&& (qg == null || qg.id == null || String.Compare(qg.id, resource.Data.quotaGroupId, true) == 0))
@@ -1558,6 +1559,29 @@ namespace Minonex.ProvEngine.WWP
 					store.Pools.Remove(holder);
 				throw;
 			}
+		}
+
+		/// <summary>
+		/// The limits a reseller is given a service with in one of the caller's pools: sold to it as
+		/// capacity from that pool, so that they can be added to and revoked; the service's own
+		/// quotas keep nought of each, and the capacity sold is added to them when read.
+		/// </summary>
+		private QuotaData[] SellLimits(OURecord reseller, PoolData pool, QuotaData[] quotas)
+		{
+			QuotaGroupDetails group = store.FindQuotaGroup(quotas[0].quotaGroupId);
+			if (group == null)
+				throw new DBNoMatchException();
+			Sell(OwnPool(pool), DefaultPool(reseller, true), group, quotas);
+			QuotaData[] kept = new QuotaData[quotas.Length];
+			for (int i = 0; i < quotas.Length; i++)
+			{
+				kept[i] = new QuotaData();
+				kept[i].quotaGroupId = quotas[i].quotaGroupId;
+				kept[i].quotaTypeId = quotas[i].quotaTypeId;
+				kept[i].isFinite = true;
+				kept[i].limit = 0;
+			}
+			return kept;
 		}
 
 		/// <summary>Takes quotas back from a capacity sold (all of it when quotas is null).</summary>
