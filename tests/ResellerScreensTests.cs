@@ -465,6 +465,9 @@ namespace Minonex.Tests
 
 			Assert.Equal("Res Wiz", Reseller("rwiz.test").DisplayName);
 			Assert.Equal("rwizadm", Reseller("rwiz.test").AdminUserName);
+			// its overview links to the service it sells
+			Assert.Contains("href=\"reseller_resources.aspx?serviceID=5\">Web Hosting 2.0.0</a>",
+				isp.Get("ispadmin/reseller/overview.aspx?resellerName=rwiz.test").Page);
 			// the limits are capacity sold to it from the ISP's pool
 			string resources = isp.Get("ispadmin/reseller/reseller_resources.aspx?resellerName=rwiz.test").Text;
 			Assert.Contains("Disk space [ MB ] 450 450 (100%)", resources);

@@ -103,9 +103,11 @@ namespace Minonex.CP.ispadmin.reseller {
 						{
 							//its a hyperlink
 							string href = string.Format ("reseller_resources.aspx?serviceID={0}", ((Key)service.ServiceID).ID);
-							Rows.Add (new HyperLinkRow("service" + i,
+							HyperLinkRow hlr = new HyperLinkRow("service" + i,
 									"",
-									href));
+									href);
+							hlr.EditStyle = FormTableRowStyle.Double;
+							Rows.Add(hlr);
 						}
 						else
 						{
