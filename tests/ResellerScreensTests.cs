@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
@@ -168,23 +167,11 @@ namespace Minonex.Tests
 			return web.Service;
 		}
 
-		/// <summary>
-		/// Posts a capacity page with this much disk space (the other quotas as the page shows them)
-		/// and its Save button.
-		/// </summary>
+		/// <summary>Posts a capacity page with this much disk space (the other quotas as the page shows them).</summary>
 		static Browser SaveCapacity(Browser isp, string page, int disk)
 		{
-			ArrayList fields = new ArrayList();
-			foreach (Match m in Regex.Matches(isp.Page, "<input type=\"text\" value=\"(?<value>[^\"]*)\" name=\"(?<name>[^\"]*\\$TextBox)\""
-				+ "|<input value=\"(?<value>[^\"]*)\" id=\"[^\"]*\" type=\"radio\" name=\"(?<name>[^\"]*)\" checked=\"checked\""))
-			{
-				string name = m.Groups["name"].Value;
-				fields.Add(name);
-				fields.Add(name.EndsWith(DISK_SPACE + "$TextBox") ? disk.ToString() : m.Groups["value"].Value);
-			}
-			fields.Add(isp.Button("Save"));
-			fields.Add("Save");
-			return isp.Post(page, (string[]) fields.ToArray(typeof(string)));
+			Match box = Regex.Match(isp.Page, "name=\"([^\"]*" + DISK_SPACE + "\\$TextBox)\"");
+			return isp.Submit(page, "Save", box.Groups[1].Value, disk.ToString());
 		}
 
 		/// <summary>A link's postback: its own event fields in place of the form's empty ones.</summary>

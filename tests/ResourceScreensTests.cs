@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using LanmeFen.DataBase;
+using Minonex.ResourceManager;
 using Minonex.WVH;
 using Xunit;
 
@@ -154,7 +155,7 @@ namespace Minonex.Tests
 			Browser isp = Isp().Get("ispadmin/rm/pool/pool_add.aspx");
 			string page = isp.Page;
 			isp.Post("ispadmin/rm/pool/pool_add.aspx", isp.Field("PoolName"), "", isp.Field("PoolDesc"), "No name", isp.Button("Add"), "Add");
-			Assert.Contains("Could not save the pool. A required value is empty.", isp.Text);
+			Assert.Contains("Full Name is required.", isp.Text);
 			foreach (string name in new string[] { "pool-1", "pool-2" })
 			{
 				isp.Page = page;
@@ -279,6 +280,46 @@ namespace Minonex.Tests
 			isp.Post("ispadmin/appliance/add_namebasedip.aspx", isp.Field("ipaddress"), "10.9.9.9", isp.Button("Add"), "Add");
 			Assert.Contains("Could not add the IP address.", isp.Text);
 			Assert.DoesNotContain("10.9.9.9", isp.Get("ispadmin/appliance/list_namebasedip.aspx").Text);
+		}
+
+		[Fact]
+		public void AServerIsRegisteredThroughTheWizardAndItsQuotasEditedUnlimitedOrWithAnEnforcementLimit()
+		{
+			const string REGISTER = "ispadmin/rm/server/register.aspx";
+			const string DISK = "A053B184-325C-4F0B-9F45-0A3E095667CE;F0758450-3059-459E-8549-999EFD94A8E9";
+			Browser isp = Isp().Get(REGISTER);
+			SiteWizardTests.Next(isp, REGISTER, "hostname", "", "service_selection", "Wizard_WizardPage_ctl00_service_selection_0");
+			Assert.Contains("Host Name is required.", isp.Text);
+			SiteWizardTests.Next(isp, REGISTER, "hostname", "srvwiz.test", "desc", "Wizard server",
+				"service_selection", "Wizard_WizardPage_ctl00_service_selection_0");
+			Assert.Contains("Set the quotas of the service on this server.", isp.Text);
+			SiteWizardTests.Next(isp, REGISTER, DISK + "\\$TextBox", "5000", "RealLimit" + DISK, "6000");
+			Assert.Contains("Disk space [ MB ] 5000 6000", isp.Text);
+			SiteWizardTests.Step(isp, REGISTER, "Finish");
+			Assert.EndsWith("resource_list.aspx", isp.Location);
+			string id = Regex.Match(isp.Get("ispadmin/rm/server/resource_list.aspx").Page,
+				"resource_overview.aspx\\?ResourceID=(\\d+)\">srvwiz.test<").Groups[1].Value;
+			ResourceData server = new ResourceData(int.Parse(id));
+			try
+			{
+				Assert.Contains("Disk space [ MB ] 5000 6000 5000 (100%)", isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + id).Text);
+
+				// disk space down to 4000 to be enforced at 4500, bandwidth unlimited
+				string edit = "ispadmin/rm/server/resource_edit.aspx?ResourceID=" + id;
+				MatchCollection boxes = Regex.Matches(isp.Get(edit).Page, "name=\"X(\\d+)\\$TextBox\"");
+				string disk = boxes[0].Groups[1].Value, bandwidth = boxes[1].Groups[1].Value;
+				isp.Submit(edit, "Save", "ctl56$ResourceDesc", "Edited server", "X" + disk + "$TextBox", "4000", "R" + disk, "4500",
+					"FiniteInfiniteRadioGroupX" + bandwidth, "rbInfinite");
+				Assert.EndsWith("resource_overview.aspx", isp.Location);
+				string overview = isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + id).Text;
+				Assert.Contains("Description: Edited server", overview);
+				Assert.Contains("Disk space [ MB ] 4000 4500 4000 (100%)", overview);
+				Assert.Contains("Bandwidth [ MB ] Unlimited 0 Unlimited", overview);
+			}
+			finally
+			{
+				Engine().UnregisterServer(server);
+			}
 		}
 
 		/// <summary>Posts the page back as its script does for a toolbar item or link (__doPostBack).</summary>

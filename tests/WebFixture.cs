@@ -151,6 +151,28 @@ namespace Minonex.Tests
 			return Send(path, body.ToString());
 		}
 
+		/// <summary>
+		/// Posts the form as a browser does: its text boxes and chosen radio buttons as the page shows them,
+		/// these fields (full names) with these values instead, and the submit button with this label.
+		/// </summary>
+		public Browser Submit(string path, string button, params string[] fieldsAndValues)
+		{
+			ArrayList fields = new ArrayList(fieldsAndValues);
+			foreach (Match m in Regex.Matches(Page, "<input type=\"text\" value=\"(?<value>[^\"]*)\" name=\"(?<name>[^\"]*)\""
+				+ "|<input value=\"(?<value>[^\"]*)\" id=\"[^\"]*\" type=\"radio\" name=\"(?<name>[^\"]*)\" checked=\"checked\""))
+			{
+				string name = m.Groups["name"].Value;
+				if (!fields.Contains(name))
+				{
+					fields.Add(name);
+					fields.Add(HttpUtility.HtmlDecode(m.Groups["value"].Value));
+				}
+			}
+			fields.Add(Button(button));
+			fields.Add(button);
+			return Post(path, (string[]) fields.ToArray(typeof(string)));
+		}
+
 		static void Add(StringBuilder body, string name, string value)
 		{
 			if (body.Length > 0)

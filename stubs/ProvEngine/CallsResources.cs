@@ -913,6 +913,7 @@ namespace Minonex.ProvEngine.WWP
 					QuotaData copy = new QuotaData();
 					copy.isFinite = quota.isFinite;
 					copy.limit = quota.limit;
+					copy.real_limit = quota.real_limit;
 					oldQuotas.Add(copy);
 					foreach (QuotaData given in quotas)
 					{
@@ -920,7 +921,7 @@ namespace Minonex.ProvEngine.WWP
 							continue;
 						quota.isFinite = !Unlimited(given);
 						quota.limit = quota.isFinite ? given.limit : QuotaData.QUOTA_INFINITY_LIMIT;
-						quota.real_limit = quota.limit;
+						quota.real_limit = !quota.isFinite ? null : given.real_limit != null ? given.real_limit : quota.limit;
 					}
 				}
 			}
@@ -941,7 +942,8 @@ namespace Minonex.ProvEngine.WWP
 				{
 					QuotaData quota = (QuotaData) root.Quotas[i];
 					quota.isFinite = ((QuotaData) oldQuotas[i]).isFinite;
-					quota.limit = quota.real_limit = ((QuotaData) oldQuotas[i]).limit;
+					quota.limit = ((QuotaData) oldQuotas[i]).limit;
+					quota.real_limit = ((QuotaData) oldQuotas[i]).real_limit;
 				}
 				throw new ResourceQuotasNotUpdatableException(record.Data.name, (int) record.Data.id, reason);
 			}

@@ -404,7 +404,11 @@ namespace Minonex.ProvEngine.WWP
 						quota.isFinite = false;
 					if (!quota.isFinite)
 						quota.limit = QuotaData.QUOTA_INFINITY_LIMIT;
-					quota.real_limit = quota.limit;
+					// the enforcement limit of a finite limit (its limit unless another is given); an unlimited quota has none
+					if (!quota.isFinite)
+						quota.real_limit = null;
+					else if (quota.real_limit == null)
+						quota.real_limit = quota.limit;
 					resource.Quotas.Add(quota);
 				}
 			}
@@ -626,7 +630,9 @@ namespace Minonex.ProvEngine.WWP
 						q.limit = Double.Parse(quota.GetAttribute("limit"), System.Globalization.CultureInfo.InvariantCulture);
 					quotas.Add(q);
 				}
-				store.AddResource(server.Name, server, pool, service, service.ServiceComponents, null, (QuotaData[]) quotas.ToArray(typeof(QuotaData)));
+				// warned at 80% used, as the register-server wizard proposes
+				store.AddResource(server.Name, server, pool, service, service.ServiceComponents, null,
+					(QuotaData[]) quotas.ToArray(typeof(QuotaData))).Data.warningLevel = 80;
 			}
 
 			foreach (XmlElement template in doc.DocumentElement.SelectNodes("emailtemplates/template"))
