@@ -143,19 +143,11 @@ namespace Minonex.Tests
 			return Admin().AddResellerTemplate(plan);
 		}
 
-		/// <summary>The ISP's default pool.</summary>
-		PoolData BasePool()
-		{
-			foreach (PoolData pool in Admin().ListPools(null).items)
-			{
-				if (pool.isDefault)
-					return pool;
-			}
-			return null;
-		}
-
-		/// <summary>Gives a reseller Web Hosting without limits, as the add-services page does.</summary>
-		ServiceKey AddWebHosting(string reseller)
+		/// <summary>
+		/// Gives a reseller Web Hosting: without limits, as the add-services page does, or with this much
+		/// disk space sold to it from the seller's pool.
+		/// </summary>
+		ServiceKey AddWebHosting(IProvEngineConn seller, string reseller, PoolData pool, double disk)
 		{
 			CreateResellerServiceInfo web = new CreateResellerServiceInfo();
 			foreach (ServiceInfo service in Admin().GetServiceInfoList())
@@ -163,8 +155,28 @@ namespace Minonex.Tests
 				if (service.Service.Name == "WebHosting")
 					web.Service = service.ServiceID;
 			}
-			Admin().ResellerAddServices(new OUKey(reseller), new CreateResellerServiceInfo[] { web });
+			if (pool != null)
+			{
+				web.Pool = pool;
+				web.Quotas = new QuotaData[] { new QuotaData() };
+				web.Quotas[0].quotaGroupId = WEB_HOSTING;
+				web.Quotas[0].quotaTypeId = DISK_SPACE;
+				web.Quotas[0].isFinite = true;
+				web.Quotas[0].limit = disk;
+			}
+			seller.ResellerAddServices(new OUKey(reseller), new CreateResellerServiceInfo[] { web });
 			return web.Service;
+		}
+
+		/// <summary>The default pool of the connection's organization.</summary>
+		static PoolData DefaultPool(IProvEngineConn owner)
+		{
+			foreach (PoolData pool in owner.ListPools(null).items)
+			{
+				if (pool.isDefault)
+					return pool;
+			}
+			return null;
 		}
 
 		/// <summary>Posts a capacity page with this much disk space (the other quotas as the page shows them).</summary>
@@ -177,8 +189,13 @@ namespace Minonex.Tests
 		/// <summary>A link's postback: its own event fields in place of the form's empty ones.</summary>
 		static Browser PostBack(Browser browser, string path, string target)
 		{
+			return PostBack(browser, path, target, "");
+		}
+
+		static Browser PostBack(Browser browser, string path, string target, string argument)
+		{
 			browser.Page = Regex.Replace(browser.Page, "<input[^>]*name=\"__EVENT(TARGET|ARGUMENT)\"[^>]*>", "");
-			return browser.Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", "");
+			return browser.Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", argument);
 		}
 
 		[Fact]
@@ -411,7 +428,7 @@ namespace Minonex.Tests
 					Admin().UndelegateResource(server.Resource);
 			}
 
-			ServiceKey web = AddWebHosting("rsv1.test");
+			ServiceKey web = AddWebHosting(Admin(), "rsv1.test", null, 0);
 			string resources = isp.Get("ispadmin/reseller/reseller_resources.aspx").Text;
 			Assert.Contains("Web Hosting Description Limit Available Sold Usage", resources);
 			Assert.Contains("reseller_add_capacity.aspx?resellerName=rsv1.test&amp;serviceID=" + web.ID, isp.Page);
@@ -500,8 +517,8 @@ namespace Minonex.Tests
 		public void CapacityIsSoldToAResellerAndRevokedButNotPastWhatItHolds()
 		{
 			AddReseller("rcap.test");
-			ServiceKey web = AddWebHosting("rcap.test");
-			string pool = "&poolID=" + BasePool().id;
+			ServiceKey web = AddWebHosting(Admin(), "rcap.test", null, 0);
+			string pool = "&poolID=" + DefaultPool(Admin()).id;
 			string add = "ispadmin/reseller/reseller_add_capacity.aspx?resellerName=rcap.test&serviceID=" + web.ID + pool;
 			string revoke = "ispadmin/reseller/reseller_revoke_capacity.aspx?resellerName=rcap.test&serviceID=" + web.ID + pool;
 			Browser isp = Isp().Get(add);
@@ -513,6 +530,63 @@ namespace Minonex.Tests
 			Assert.Contains("Enter a number from 0 to the limit for Disk space.", isp.Text);
 			SaveCapacity(isp.Get(revoke), revoke, 120);
 			Assert.Contains("Disk space [ MB ] 180 180 (100%)", isp.Get("ispadmin/reseller/reseller_resources.aspx").Text);
+
+			// the pool lists the sale, and revokes what is left of it
+			string sold = "ispadmin/rm/pool/pool_sold_capacity_list.aspx?PoolID=" + DefaultPool(Admin()).id;
+			string row = Regex.Match(isp.Get(sold).Page, "id=\"([^\"]*)\" type=\"radio\"[^>]*/></td><td><span>Web Hosting</span></td><td><span>rcap.test<").Groups[1].Value;
+			PostBack(isp, sold, Regex.Match(isp.Page, "'" + row + "', new Array\\(.*?__doPostBack\\('([^']*)','remove'\\)").Groups[1].Value, "remove");
+			Assert.DoesNotContain("rcap.test", isp.Get(sold).Text);
+			Assert.Contains("Disk space [ MB ] 0 0", isp.Get("ispadmin/reseller/reseller_resources.aspx").Text);
+		}
+
+		[Fact]
+		public void AResellerTransfersCapacityItBoughtToAnotherOfItsPoolsAndSeesWhatItSoldOn()
+		{
+			AddReseller("rcx.test");
+			ResellerData data = Reseller("rcx.test");
+			data.EnableSubResellers = true;
+			Admin().SetResellerData(new OUKey("rcx.test"), data);
+			AddWebHosting(Admin(), "rcx.test", DefaultPool(Admin()), 700);
+			IProvEngineConn reseller = web.Engine("adm-rcx.test", "pw");
+			PoolData own = DefaultPool(reseller);
+			PoolData second = new PoolData();
+			second.name = "rcx-second";
+			second.warningLevel = 80;
+			second = reseller.AddPool(second);
+			// a sub-reseller buys 100 MB of it
+			CreateResellerInfo sub = new CreateResellerInfo();
+			sub.Reseller = new ResellerData();
+			sub.Reseller.Name = "rcx-sub.test";
+			sub.Reseller.ContactEmail = "c@rcx-sub.test";
+			UserData subAdmin = new UserData();
+			subAdmin.UserName = "adm-rcx-sub.test";
+			subAdmin.Password = "pw";
+			reseller.AddReseller(sub, subAdmin);
+			added.Insert(0, "rcx-sub.test");
+			AddWebHosting(reseller, "rcx-sub.test", own, 100);
+
+			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-rcx.test&password=pw");
+			string servers = "ispadmin/rm/pool/pool_server_list.aspx?PoolID=" + own.id;
+			string transfer = Regex.Match(browser.Get(servers).Page, "__doPostBack\\('([^']*)','transfer_capacity'\\)").Groups[1].Value;
+			PostBack(browser, servers, transfer, "transfer_capacity");
+			Assert.EndsWith("capacity_transfer.aspx", browser.Location);
+			const string TRANSFER = "ispadmin/rm/capacity/capacity_transfer.aspx";
+			browser.Get(TRANSFER);
+			Assert.Contains("Current pool: rcx.test Target pool: rcx-second", browser.Text);
+			Assert.Contains("Disk space [ MB ] 700", browser.Text);
+			string disk = Regex.Match(browser.Page, "name=\"(X\\d+)\"").Groups[1].Value;
+			browser.Submit(TRANSFER, "Save", disk, "5000");
+			Assert.Contains("Could not transfer the capacity.", browser.Text);
+			browser.Get(TRANSFER).Submit(TRANSFER, "Save", disk, "300");
+			Assert.Contains("pool_overview.aspx?PoolID=" + own.id, browser.Location);
+			Assert.Contains("Disk space [ MB ] 400 400 (100%) 100 (25%)", browser.Get("ispadmin/rm/pool/pool_overview.aspx?PoolID=" + own.id).Text);
+			Assert.Contains("Disk space [ MB ] 300 300 (100%)", browser.Get("ispadmin/rm/pool/pool_overview.aspx?PoolID=" + second.id).Text);
+
+			// the capacity's overview, by the transfer page's cancel, and what it sold on
+			browser.Get(TRANSFER).Submit(TRANSFER, "Cancel");
+			Assert.EndsWith("capacity_overview.aspx", browser.Location);
+			Assert.Contains("Disk space [ MB ] 400", browser.Get("ispadmin/rm/capacity/capacity_overview.aspx").Text);
+			Assert.Contains("Web Hosting rcx-sub.test", browser.Get("ispadmin/rm/capacity/allocation_list.aspx").Text);
 		}
 	}
 }

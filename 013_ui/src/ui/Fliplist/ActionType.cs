@@ -17,7 +17,7 @@ namespace LanmeFen.UI.Fliplist
 		Uninstall,
 		Button = 100,
 		CommandLink = DiveIn,
-		Confirm = 102,
+		Confirm = Remove,
 		DELETE = Remove,
 		DETAIL = Overview,
 		DIVE_IN = DiveIn,

@@ -38,7 +38,7 @@ namespace LanmeFen.UI.FormTable
 		LabelStyle = 109,
 		Mask = 110,
 		MultiLine = 111,
-		None = Invisible,
+		None = Editable,
 		Normal = 112,
 		NotEditable = NonEditable,
 		READ = NonEditable,
