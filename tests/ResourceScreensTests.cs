@@ -322,11 +322,46 @@ namespace Minonex.Tests
 			}
 		}
 
+		[Fact]
+		public void AServersComponentsAreStoppedAndStartedAndOpenTheirShortcuts()
+		{
+			Browser isp = Isp();
+			string overview = null;
+			foreach (Match m in Regex.Matches(isp.Get("ispadmin/rm/server/resource_list.aspx").Page, "resource_overview.aspx\\?ResourceID=(\\d+)\">localhost<"))
+			{
+				if (isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value).Text.Contains("Web Server 2.0.0"))
+					overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value;
+			}
+			PostBack(isp.Get(overview), overview, RowAction(isp, "PHP", "suspendresume?suspend"), "suspendresume?suspend");
+			Assert.Contains("title=\"Disabled\" src=\"/admin/images/status_down.gif\" /></td><td><a title=\"There is no link to display\" style=\"color:#000000;\">PHP<", isp.Page);
+			PostBack(isp.Get(overview), overview, RowAction(isp, "PHP", "suspendresume?resume"), "suspendresume?resume");
+			Assert.Contains("title=\"Enabled\" src=\"/admin/images/status_up.gif\" /></td><td><a title=\"There is no link to display\" style=\"color:#000000;\">PHP<", isp.Page);
+
+			string shortcuts = Regex.Match(isp.Page, "href=\"/admin/(ispadmin/svc-comp-inst/shortcuts.aspx[^\"]*)\">Web Server<").Groups[1].Value;
+			Assert.Contains("Shortcuts The tasks of this service component on the server. Web Server Application Pools SSL Components",
+				isp.Get(HttpUtility.HtmlDecode(shortcuts)).Text);
+		}
+
 		/// <summary>Posts the page back as its script does for a toolbar item or link (__doPostBack).</summary>
 		static Browser PostBack(Browser browser, string path, string target)
 		{
-			browser.Page = browser.Page.Replace("name=\"__EVENTTARGET\"", "");
-			return browser.Post(path, "__EVENTTARGET", target);
+			return PostBack(browser, path, target, "");
+		}
+
+		static Browser PostBack(Browser browser, string path, string target, string argument)
+		{
+			browser.Page = Regex.Replace(browser.Page, "<input[^>]*name=\"__EVENT(TARGET|ARGUMENT)\"[^>]*>", "");
+			return browser.Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", argument);
+		}
+
+		/// <summary>The postback target of a list action on the row whose link reads label.</summary>
+		static string RowAction(Browser browser, string label, string action)
+		{
+			string row = Regex.Match(browser.Page, "id=\"([^\"]*)\" type=\"radio\"(?:(?!type=\"radio\").)*?>" + Regex.Escape(label) + "</a>",
+				RegexOptions.Singleline).Groups[1].Value;
+			Match m = Regex.Match(browser.Page, "'" + row + "', new Array\\(.*?__doPostBack\\('([^']*)','" + Regex.Escape(action) + "'\\)");
+			Assert.True(m.Success, label + " " + action);
+			return m.Groups[1].Value;
 		}
 
 		/// <summary>The name of the selection box of the address's row.</summary>

@@ -49,6 +49,12 @@ namespace Minonex.CP.Lib.Pages
 			get { return ConnectionManager.CurrentProvEngine(); }
 		}
 
+		/// <summary>The login of the current login level.</summary>
+		public LoginInfo Login
+		{
+			get { return ProvEngine.Login; }
+		}
+
 		/// <summary>The toolbar of the object the page shows, above the content.</summary>
 		public IEToolbar TopToolBar
 		{

@@ -24,6 +24,13 @@ namespace Minonex.CP.ispadmin
 		protected virtual void ReadQueryString()
 		{
 			ControlPanelContext.ReadQueryString(Request);
+			// the server's component list links here with both in the address
+			string resource = Request.QueryString["SelectedResourceID"];
+			if (resource != null)
+				Minonex.CP.Lib.Globals.LoginLevelData["SelectedResourceID"] = Int32.Parse(resource);
+			string component = Request.QueryString["SelectedServiceComponentID"];
+			if (component != null)
+				ControlPanelContext.ServiceComponent = new ServiceComponentKey(Int32.Parse(component));
 		}
 
 		/// <summary>The component on the server, as the engine has it.</summary>

@@ -12,6 +12,7 @@ using LanmeFen.UI.ShortCut;
 using Minonex.WVH;
 using Minonex.CP.services;
 using Minonex.CP.Lib;
+using ServiceFrontendPlugin = Minonex.WVH.ServiceFrontendPlugin;
 
 namespace Minonex.CP.ispadmin.svc_comp_inst
 {

@@ -5,6 +5,7 @@ namespace Minonex.CP.ispadmin.services
 	using LanmeFen.UI;
 	using LanmeFen.UI.FormTable;
 	using Minonex.WVH;
+	using Table = LanmeFen.UI.HtmlStringTable;
 
 	public class ServiceListForm : ISPAdminPage 
 	{
