@@ -457,8 +457,15 @@ namespace Minonex.Tests
 		public void TheSiteAdminMailsItsChosenUsersThroughTheMailServer()
 		{
 			SiteWithUsers("sme");
+			// a user without an e-mail address is not offered: the administrator, ann and bob are
+			UserInfo noMail = new UserInfo();
+			noMail.User = new UserData();
+			noMail.User.UserName = "sme-cid";
+			noMail.User.Password = "pw";
+			web.Engine("adm-sme", "pw").AddUser(noMail);
 			Browser site = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-sme&password=pw").Get("siteadmin/email_templates/mass_email_notifn.aspx");
 			string users = Named(site, "EmailUsers");
+			Assert.Equal(3, Regex.Matches(site.Page, "<option value=\"\\d+\">").Count);
 			Smtp smtp = new Smtp();
 			try
 			{

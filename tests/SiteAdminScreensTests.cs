@@ -242,10 +242,16 @@ namespace Minonex.Tests
 			siteAdmin.Password = "pw";
 			web.Engine("admin", "minonex").AddSite(site, siteAdmin);
 
-			string usage = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-usage&password=pw").Get("siteadmin/summary/usage.aspx").Text;
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-usage&password=pw");
+			string usage = admin.Get("siteadmin/summary/usage.aspx").Text;
 			Assert.Contains("Web Hosting", usage);
 			Assert.Contains("Users Unlimited 1", usage);
 			Assert.Contains("FrontPage sites Unlimited 1", usage);
+			// the same as a CSV report
+			string report = admin.Get("siteadmin/summary/csvreport.aspx").Page;
+			Assert.StartsWith("Service,Service Component,Resource,Units,Total,Usage\r\n", report);
+			Assert.Contains("\r\nWeb Hosting,Service Options,Users,,Unlimited,1\r\n", report);
+			Assert.Contains("\r\nWeb Hosting,FrontPage Extensions,FrontPage sites,,Unlimited,1\r\n", report);
 		}
 
 		// the site's main administrator is its full Administrator, which the branding page asks for

@@ -62,7 +62,7 @@ namespace Minonex.ProvEngine.WWP
 			to.FirstName = from.FirstName;
 			to.MiddleName = from.MiddleName;
 			to.LastName = from.LastName;
-			to.Email = from.Email;
+			to.Email = from.Email == null ? "" : from.Email;
 			to.Phone = from.Phone;
 			to.Company = from.Company;
 			to.Department = from.Department;

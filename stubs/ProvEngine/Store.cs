@@ -466,6 +466,9 @@ namespace Minonex.ProvEngine.WWP
 			data.OUName = ou.Data.Name;
 			data.EPassword = Encrypt(data.Password);
 			data.Password = null;
+			// a user without an e-mail address holds an empty one, as the pages that mail users expect
+			if (data.Email == null)
+				data.Email = "";
 			Users.Add(user);
 			return user;
 		}

@@ -68,7 +68,7 @@ namespace Minonex.CP.siteadmin.summary {
 			if((bool)(object)qdata.isFinite) {
 				limitstr = limit.ToString();
 			} else {
-				limitstr = _("MSGID_1016");
+				limitstr = _("MSGID_977");
 			}
 			res += limitstr +",";
 			
