@@ -150,6 +150,29 @@ namespace Minonex.Tests
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("wh1.site.test")));
 		}
 
+		// Deleting a site fires the engine's events before and after it; the hosting service's handlers,
+		// subscribed when the engine loads it, log that they ran.
+		[Fact]
+		public void DeletingASiteFiresTheEventsTheHostingServiceListensTo()
+		{
+			ProvEngineConn admin = host.Admin();
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "wh9.site.test";
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-wh9";
+			siteAdmin.Password = "pw";
+			admin.AddSite(site, siteAdmin);
+			admin.DeleteSite(new OUKey("wh9.site.test"), false);
+
+			ActionLogEntryData pre = Step(admin, "PreDeleteOrgEvent dummyservicePreDeleteOrgEvent");
+			ActionLogEntryData deleted = Step(admin, "DeleteSite wh9.site.test");
+			ActionLogEntryData post = Step(admin, "PostDeleteOrgEvent dummyservicePostDeleteOrgEvent");
+			Assert.True(pre.ID.ID < deleted.ID.ID && deleted.ID.ID < post.ID.ID);
+			Assert.Equal(pre.ID.ID, Step(admin, "Into PreDeleteOrgEventHandler").ParentID.ID);
+			Assert.Equal(post.ID.ID, Step(admin, "Into PostDeleteOrgEventHandler").ParentID.ID);
+		}
+
 		// The ISP's usage by reseller: the service plug-in (WebHostingService) sums this month's web and
 		// FTP traffic of the reseller named, the ISP's own when none is; an unknown reseller is refused.
 		[Fact]

@@ -177,8 +177,10 @@ namespace Minonex.ProvEngine.WWP
 		{
 			RequireProvider();
 			OURecord ou = Resolve(site, OURecord.SITE);
+			FireTrigger("PreDeleteOrgEvent", ou.Data);
 			DestroySite(ou, forced);
 			Remove(ou);
+			FireTrigger("PostDeleteOrgEvent", ou.Data);
 		}
 
 		public void SuspendSiteServices(OUKey site)

@@ -17,6 +17,7 @@ using LanmeFen.WVH;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
 using Minonex.WVH.ServicePlugin;
+using Minonex.WVH.Site;
 
 namespace Minonex.ProvEngine.WWP
 {
@@ -682,6 +683,51 @@ namespace Minonex.ProvEngine.WWP
 			IService plugin = (IService) CreatePlugin(wiring, service.Name, PluginClass(classes.Service),
 				new object[] { service, new ServiceInstantiator() });
 			return plugin;
+		}
+
+		/// <summary>
+		/// Fires an engine event ("PreDeleteOrgEvent", "PostDeleteOrgEvent") at the handlers that the services'
+		/// plug-ins subscribe to it when the engine loads them (Service.RegisterListeners), each a step of the call.
+		/// </summary>
+		private void FireTrigger(string name, object source)
+		{
+			Triggers triggers = new Triggers();
+			foreach (ServiceInfo service in store.Catalogue)
+			{
+				Minonex.WVH.ServiceBackendPlugin.Service plugin = ClassesOf(service.ServiceID.ID).Service == null ? null
+					: ServicePlugin(NewWiring(), service) as Minonex.WVH.ServiceBackendPlugin.Service;
+				if (plugin != null)
+					plugin.RegisterListeners(triggers);
+			}
+			foreach (DictionaryEntry handler in triggers.Of(new TriggerEvent(name)))
+			{
+				TriggerDelegate call = (TriggerDelegate) handler.Value;
+				PluginStep(name + " " + handler.Key, delegate
+				{
+					call(source, new TriggerEventArgs(), new TriggerResponse());
+					return null;
+				});
+			}
+		}
+
+		/// <summary>The handlers subscribed to the engine's events, each under its name.</summary>
+		private class Triggers : ITriggerManager
+		{
+			private Hashtable m_Events = new Hashtable();
+
+			public void subscribe(TriggerEvent evt, string name, TriggerDelegate handler)
+			{
+				SortedList handlers = (SortedList) m_Events[evt];
+				if (handlers == null)
+					m_Events[evt] = handlers = new SortedList();
+				handlers[name] = handler;
+			}
+
+			public IDictionary Of(TriggerEvent evt)
+			{
+				IDictionary handlers = (IDictionary) m_Events[evt];
+				return handlers == null ? new SortedList() : handlers;
+			}
 		}
 
 		/// <summary>A component's plug-in object (ServiceComponent), or PluginMissingException.</summary>
