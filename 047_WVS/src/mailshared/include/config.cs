@@ -131,7 +131,7 @@ namespace Minonex.Services.mail
 
 	[InstanceQuota( GUIDs.NumInstances )]
 	[QuotaGroup( QuotaGroupID.WebHosting )]
-	public interface mailConfig : IPluginConfig
+	public interface mailVSCConfig : IPluginConfig
 	{
 		[Default( 0 )]
 		[SystemGenerated]

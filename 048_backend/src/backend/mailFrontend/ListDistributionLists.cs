@@ -9,6 +9,7 @@ using LanmeFen.UI;
 using LanmeFen.UI.I18N;
 
 using Minonex.CP.Lib.Pages;
+using I18N = LanmeFen.UI.I18N;
 
 namespace Minonex.Services.mail
 {

@@ -9,6 +9,8 @@ using LanmeFen.UI;
 using LanmeFen.UI.I18N;
 
 using Minonex.CP.Lib.Pages;
+using I18N = LanmeFen.UI.I18N;
+using FormTable = LanmeFen.UI.FormTable;
 
 namespace Minonex.Services.mail
 {

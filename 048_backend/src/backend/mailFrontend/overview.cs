@@ -9,6 +9,7 @@ using LanmeFen.UI;
 using LanmeFen.UI.I18N;
 
 using Minonex.CP.Lib.Pages;
+using FormTable = LanmeFen.UI.FormTable;
 
 namespace Minonex.Services.mail
 {

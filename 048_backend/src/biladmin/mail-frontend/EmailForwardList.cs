@@ -8,6 +8,7 @@ using System.Web.UI.WebControls;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.Fliplist;
 using LanmeFen.UI;
+using DataSource = LanmeFen.DataSource;
 
 namespace Minonex.Services.mail
 {

@@ -1,0 +1,319 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization;
+using System.Xml;
+using LanmeFen;
+using LanmeFen.DataBase;
+using LanmeFen.WVH;
+using Minonex.PEConnection;
+using Minonex.ResourceManager;
+using Minonex.Services.mail;
+using Minonex.Services.mail.Backend;
+using MailVirtualServiceComponent = Minonex.Services.mail.Backend.MailVirtualServiceComponent;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The mail back end's own rules, before the mail server is reached.
+	public class MailTests
+	{
+		[Fact]
+		public void UserAliasNamesAreCheckedForTheirCharacters()
+		{
+			string error;
+			Assert.False(MailGeneraicValidator.UserAliasNameValidate("-ann", out error));
+			Assert.Equal("Invalid character '-' at the begining", error);
+			Assert.False(MailGeneraicValidator.UserAliasNameValidate("ann smith", out error));
+			Assert.Equal("Input contains invalid characters", error);
+			Assert.True(MailGeneraicValidator.UserAliasNameValidate("ann.smith_1", out error));
+			Assert.Equal("", error);
+		}
+
+		// A spam filter must be a domain, an e-mail address or an IP address; anything else is refused
+		// before the mail server is called (the plug-in is taken without its constructor, which reaches
+		// the mail server).
+		[Fact]
+		public void ASpamFilterThatIsNoDomainAddressOrIPIsRefused()
+		{
+			MailVirtualServiceComponent mail = (MailVirtualServiceComponent)
+				FormatterServices.GetUninitializedObject(typeof(MailVirtualServiceComponent));
+			CatchAllMailException refused = Assert.Throws<CatchAllMailException>(() => mail.AddSpamFilter("no such filter!"));
+			Assert.Equal(new string[] { "EAddSpamFilter", "Invalid spam filter address specified" }, refused.ExcDetails.Args);
+		}
+
+		// The mail server finds the third-party mail server's API from the mail add-on's registry key,
+		// which this machine has not got.
+		[Fact]
+		public void TheMailServerNeedsTheMailAddonsRegistryKey()
+		{
+			Exception missing = Assert.Throws<Exception>(() => new mailBackendServer());
+			Assert.Equal("Mail addon is not installed OR is found to be corrupt", missing.Message);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The engine stand-in and the remoting host as a managed server runs them for the mail back end, over a
+	// registry of their own seeded by the host's --seed (the mail add-on's key is not in it): the engine with
+	// a copy of the catalogue that names mail's server, site and user classes (the default one leaves them out).
+	public class MailHostFixture : IDisposable
+	{
+		private Process m_Engine;
+		private Process m_Host;
+		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-mail-" + Guid.NewGuid().ToString("N"));
+		public string EngineUrl;
+
+		static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		public MailHostFixture()
+		{
+			Directory.CreateDirectory(m_Dir);
+			string remoting = FreePort().ToString();
+			string engine = FreePort().ToString();
+			XmlDocument seed = new XmlDocument();
+			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
+			XmlElement component = (XmlElement) seed.SelectSingleNode("/engine/service[@name='mail']/component[@name='mail']");
+			component.SetAttribute("instance", "Minonex.Services.mail.Backend.MailServiceComponentInstance");
+			component.SetAttribute("vsc", "Minonex.Services.mail.Backend.MailVirtualServiceComponent");
+			component.SetAttribute("vscu", "Minonex.Services.mail.Backend.MailVirtualServiceComponentUser");
+			string seedFile = Path.Combine(m_Dir, "seed.xml");
+			seed.Save(seedFile);
+
+			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
+			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
+			m_Host.StandardOutput.ReadLine();
+			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
+			m_Engine.StandardOutput.ReadLine();
+			EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
+		}
+
+		private Process Start(string exe, string args, string remoting, string engine)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
+			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
+			return Process.Start(info);
+		}
+
+		public ProvEngineConn Admin()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", EngineUrl);
+			ProvEngineConn conn = new ProvEngineConn();
+			conn.SetLoginInfo("admin", "minonex", null, true);
+			return conn;
+		}
+
+		public void Dispose()
+		{
+			foreach (Process p in new Process[] { m_Engine, m_Host })
+			{
+				if (!p.HasExited)
+					p.Kill();
+				p.WaitForExit();
+			}
+			Directory.Delete(m_Dir, true);
+		}
+	}
+
+	// The mail back end run by the engine stand-in: its plug-ins reach the mail server (in-process, as on an
+	// appliance), which fails without the mail add-on's registry key.
+	public class MailEngineTests : IClassFixture<MailHostFixture>
+	{
+		private MailHostFixture host;
+
+		public MailEngineTests(MailHostFixture host)
+		{
+			this.host = host;
+		}
+
+		static ExceptionDetails Cause(SDPException e)
+		{
+			ExceptionDetails details = e.ExcDetails;
+			while (details.suberrors.Count > 0)
+				details = (ExceptionDetails) details.suberrors[0];
+			return details;
+		}
+
+		// Enabling mail on a site provisions its mail plug-in, which reaches the mail server when it is
+		// made: that fails, the step is in the action log and the engine undoes the site.
+		[Fact]
+		public void EnablingMailOnASiteFailsAtTheMailServerAndTheSiteIsUndone()
+		{
+			ProvEngineConn admin = host.Admin();
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "m1.mail.test";
+			VirtualServiceInfo mail = new VirtualServiceInfo();
+			mail.Name = "mail";
+			VirtualServiceComponentData component = new VirtualServiceComponentData();
+			component.ComponentName = "mail";
+			mail.VirtualServiceComponents = new VirtualServiceComponentData[] { component };
+			site.Services = new VirtualServiceInfo[] { mail };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-m1";
+			siteAdmin.Password = "pw";
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			Assert.Equal("Mail addon is not installed OR is found to be corrupt", Cause(failed).Format);
+
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", "Load Minonex.Services.mail.Backend.MailVirtualServiceComponent");
+			ActionLogList log = admin.GetActionLogList(search);
+			Assert.Equal(1, log.totalCount);
+			Assert.Contains("Mail addon is not installed OR is found to be corrupt", log.entries[0].Exception);
+			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("m1.mail.test")));
+		}
+
+		// The server's mail component is started through its instance plug-in, which runs the mail server's
+		// EStartMailServer script: the mail server fails first.
+		[Fact]
+		public void StartingTheServersMailFailsAtTheMailServer()
+		{
+			ProvEngineConn admin = host.Admin();
+			ServiceKey key = new ServiceKey();
+			key.Name = "mail";
+			ServiceComponentKey mail = admin.GetServiceInfo(key).ServiceComponents[0].ServiceComponentID;
+			SearchObject servers = new SearchObject();
+			servers.AddComparison("ServiceName", "mail");
+			ResourceData server = admin.ListResources(servers, false, false, false).items[0].Resource;
+			SDPException failed = Assert.Throws<SDPException>(() => admin.StartServiceComponentInstance(server, mail));
+			Assert.Equal("Mail addon is not installed OR is found to be corrupt", Cause(failed).Format);
+		}
+	}
+
+	// mailBackendServer served by the remoting host at the URI the mail back end asks for ("mail").
+	public class MailRemotingTests : IClassFixture<RemotingHostFixture>
+	{
+		private RemotingHostFixture m_Host;
+
+		public MailRemotingTests(RemotingHostFixture host)
+		{
+			m_Host = host;
+		}
+
+		[Fact]
+		public void TheHostServesTheMailServerWhichNeedsTheMailAddon()
+		{
+			mailRemotingInterface mail = (mailRemotingInterface) Activator.GetObject(typeof(mailRemotingInterface), m_Host.Url + "mail");
+			Exception failed = Assert.ThrowsAny<Exception>(() => mail.NeedBackwardCompatibility());
+			Exception cause = failed;
+			while (cause.InnerException != null)
+				cause = cause.InnerException;
+			Assert.Equal("Mail addon is not installed OR is found to be corrupt", cause.Message);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The mail pages, from sign-in, on a site with mail and a user with mail. The default catalogue names no
+	// site or user class for mail (they reach the mail server, which fails here, when they are made), so each
+	// page's call to the back end stops at the engine: it has no mail plug-in for the site or the user.
+	[Collection("Web")]
+	public class MailPagesTests
+	{
+		private const string Missing = "The plug-in for mail is not installed";
+		private WebFixture web;
+
+		public MailPagesTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		// A site "name.mail.test" with mail, its administrator adm-name and its user name-ann with mail
+		// (password pw); vscid and vscuid: the keys of the site's and the user's mail.
+		void MailSite(string name, out int vscid, out int vscuid)
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name + ".mail.test";
+			VirtualServiceInfo mail = new VirtualServiceInfo();
+			mail.Name = "mail";
+			VirtualServiceComponentData component = new VirtualServiceComponentData();
+			component.ComponentName = "mail";
+			mail.VirtualServiceComponents = new VirtualServiceComponentData[] { component };
+			site.Services = new VirtualServiceInfo[] { mail };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			web.Engine("admin", "minonex").AddSite(site, siteAdmin);
+			vscid = web.Engine("admin", "minonex").GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents[0].VirtualServiceComponentID.ID;
+
+			UserInfo user = new UserInfo();
+			user.User = new UserData();
+			user.User.UserName = name + "-ann";
+			user.User.FullName = "Ann";
+			user.User.Password = "pw";
+			user.User.Enabled = true;
+			VirtualServiceUserInfo userMail = new VirtualServiceUserInfo();
+			userMail.Name = "mail";
+			VirtualServiceComponentUserData userComponent = new VirtualServiceComponentUserData();
+			userComponent.ComponentName = "mail";
+			userMail.Components = new VirtualServiceComponentUserData[] { userComponent };
+			user.Services = new VirtualServiceUserInfo[] { userMail };
+			IProvEngineConn admin = web.Engine("adm-" + name, "pw");
+			admin.AddUser(user);
+			vscuid = admin.GetUserInfo(new UserKey(name + "-ann")).Services[0].Components[0].VirtualServiceComponentUserID.ID;
+		}
+
+		static void Refused(Browser browser, string message)
+		{
+			Assert.Equal(500, browser.Status);
+			Assert.Contains(message, browser.Text);
+		}
+
+		// The site administrator's mail pages: the mail overview, the domain aliases, distribution lists,
+		// mailing lists (and a list's members) and spam filters; a site without mail is told so.
+		[Fact]
+		public void TheSitesMailPagesAskTheEngineForTheSitesMailPlugin()
+		{
+			int vscid, vscuid;
+			MailSite("mp1", out vscid, out vscuid);
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp1&password=pw");
+			foreach (string page in new string[] { "Overview", "ListDomainAliases", "ListDistributionLists", "ListMailingLists", "ListSpamFilters" })
+				Refused(admin.Get("siteadmin/services/mail/" + page + ".aspx?vscid=" + vscid), Missing);
+			Refused(admin.Get("siteadmin/services/mail/ListMailingListMembers.aspx?vscid=" + vscid + "&selectedMailingList=staff"), Missing);
+
+			web.AddSite("mp1none");
+			Browser none = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp1none&password=pw");
+			Refused(none.Get("siteadmin/services/mail/Overview.aspx"), "The service is currently disabled");
+		}
+
+		// The user's own mail pages: the overview (which shows its webmail notes without the mailbox's
+		// name and address when the calls fail), the forwards and the auto-responder. The site
+		// administrator's page on a user's aliases works on the user chosen by the user's mail actions in
+		// the site's user list; with none chosen, on the administrator's own mail, which it has not.
+		[Fact]
+		public void TheUsersMailPagesAskTheEngineForTheUsersMailPlugin()
+		{
+			int vscid, vscuid;
+			MailSite("mp2", out vscid, out vscuid);
+			string query = ".aspx?vcsid=" + vscid + "&vscuid=" + vscuid;
+			Browser user = new Browser(web.Base).Get("login/testlogin.aspx?user=mp2-ann&password=pw");
+			string overview = user.Get("useradmin/services/mail/Overview" + query).Text;
+			Assert.Equal(200, user.Status);
+			Assert.Contains("Imail You are now connected with webmail server", overview);
+			Assert.Contains("with your username. \"\" The login name", overview);
+			foreach (string page in new string[] { "ListUserForwards", "SetupAutoResponder" })
+				Refused(user.Get("useradmin/services/mail/" + page + query), Missing);
+
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp2&password=pw");
+			Refused(admin.Get("siteadmin/services/mail/ListUserAliases.aspx?vscid=" + vscid + "&vscuid=" + vscuid), "The service is currently disabled");
+		}
+	}
+}
