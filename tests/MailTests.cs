@@ -4,6 +4,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Serialization;
+using System.Text.RegularExpressions;
+using System.Web;
 using System.Xml;
 using LanmeFen;
 using LanmeFen.DataBase;
@@ -285,7 +287,16 @@ namespace Minonex.Tests
 			int vscid, vscuid;
 			MailSite("mp1", out vscid, out vscuid);
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp1&password=pw");
-			foreach (string page in new string[] { "Overview", "ListDomainAliases", "ListDistributionLists", "ListMailingLists", "ListSpamFilters" })
+			// the site's services list: mail's overview action, then the mail plug-in's overview page
+			admin.Get("siteadmin/services/list.aspx");
+			string target = Regex.Match(admin.Page, "__doPostBack\\('([^']*)','overview'\\)").Groups[1].Value;
+			admin.Page = admin.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
+			admin.Post("siteadmin/services/list.aspx", "__EVENTTARGET", target, "__EVENTARGUMENT", "overview");
+			Assert.EndsWith("service_overview.aspx", admin.Location);
+			Match link = Regex.Match(admin.Get("siteadmin/services/service_overview.aspx").Page, "href=\"/admin/(siteadmin/services/mail/Overview.aspx\\?[^\"]*)\"");
+			Assert.True(link.Success);
+			Refused(admin.Get(HttpUtility.HtmlDecode(link.Groups[1].Value)), Missing);
+			foreach (string page in new string[] { "ListDomainAliases", "ListDistributionLists", "ListMailingLists", "ListSpamFilters" })
 				Refused(admin.Get("siteadmin/services/mail/" + page + ".aspx?vscid=" + vscid), Missing);
 			Refused(admin.Get("siteadmin/services/mail/ListMailingListMembers.aspx?vscid=" + vscid + "&selectedMailingList=staff"), Missing);
 

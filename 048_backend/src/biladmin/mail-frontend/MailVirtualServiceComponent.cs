@@ -60,7 +60,7 @@ namespace Minonex.Services.mail
         {
             get
             {
-                return "overview.aspx";
+                return "Overview.aspx";
             }
         }
 
@@ -78,7 +78,7 @@ namespace Minonex.Services.mail
                 get
                 {
                     ArrayList tmpShortcuts=new ArrayList();
-                    tmpShortcuts.Add(new ShortcutLink(_("MSGID_MAIL_222564C8"), "Overview.gif", "overview.aspx","_top"));
+                    tmpShortcuts.Add(new ShortcutLink(_("MSGID_MAIL_222564C8"), "Overview.gif", "Overview.aspx","_top"));
                     if (Config.EnableDistributionLists)
                         tmpShortcuts.Add(new ShortcutLink(_("MSGID_MAIL_31728953"), "DistributionLists.gif", "ListDistributionLists.aspx","_top"));
                     if (Config.EnableSpamFilters)
