@@ -197,6 +197,71 @@ namespace Minonex.Tests
 		}
 	}
 
+	// The mail server on a machine where a mail vendor's add-on is recorded in the registry (its key written
+	// here as Mono keeps the registry, in files) but none of its API scripts is installed.
+	public class MailServerTests : IDisposable
+	{
+		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-mailserver-" + Guid.NewGuid().ToString("N"));
+		private Process m_Host;
+		private string m_Url;
+
+		public MailServerTests()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			Start("--seed", port).WaitForExit();
+			// the product installed in a folder of the test's own, holding a script outside mailapi
+			string product = Path.Combine(m_Dir, "LocalMachine/software/minonex/webppliance/values.xml");
+			File.WriteAllText(product, Regex.Replace(File.ReadAllText(product), "(name=\"InstallPath\"\ntype=\"string\">)[^<]*", "${1}" + m_Dir + "/wvh/"));
+			Directory.CreateDirectory(Path.Combine(m_Dir, "wvh"));
+			File.WriteAllText(Path.Combine(m_Dir, "wvh/x.pl"), "");
+			string key = Path.Combine(m_Dir, "LocalMachine/software/minonex/webppliance/mailaddon");
+			Directory.CreateDirectory(key);
+			string values = "<values>\n";
+			foreach (string name in new string[] { "VendorName", "MailServerName", "MailServerVersion", "MailAPIExtension", "MailAPIInterpreter", "MailAPIInterpreterParams" })
+				values += "<value name=\"" + name + "\"\ntype=\"string\">" + (name == "MailAPIExtension" ? "pl" : name == "MailAPIInterpreter" ? "perl" : "") + "</value>\n";
+			File.WriteAllText(Path.Combine(key, "values.xml"), values + "</values>\n");
+			m_Host = Start("", port);
+			m_Host.StandardOutput.ReadLine();
+			m_Url = "tcp://localhost:" + port + "/mail";
+		}
+
+		private Process Start(string args, int port)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, "programs/RemotingHost/bin/Debug/net48/RemotingHost.exe") + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = m_Dir;
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = port.ToString();
+			return Process.Start(info);
+		}
+
+		// The scripts' arguments follow the current API unless the add-on marks it 3.x-compliant; an API
+		// is run from the mailapi folder below the install path, and one that is not there is reported
+		// as not implemented by the vendor, as is a name that leads out of that folder to a script there.
+		[Fact]
+		public void AnApiWhoseScriptIsMissingIsNotImplementedByTheVendor()
+		{
+			mailRemotingInterface mail = (mailRemotingInterface) Activator.GetObject(typeof(mailRemotingInterface), m_Url);
+			Assert.False(mail.NeedBackwardCompatibility());
+			string stdout;
+			Exception missing = Assert.ThrowsAny<Exception>(() => mail.InvokeMailAPI("EGetDomainAliasList", new string[] { "m.test" }, out stdout));
+			Assert.EndsWith("mailapi\\EGetDomainAliasList.pl is not implemented by the mail vendor", missing.Message);
+			Exception outside = Assert.ThrowsAny<Exception>(() => mail.InvokeMailAPI("../../x", new string[0], out stdout));
+			Assert.Equal(m_Dir + "/wvh/\\mailapi\\../../x.pl is not implemented by the mail vendor", outside.Message);
+		}
+
+		public void Dispose()
+		{
+			if (!m_Host.HasExited)
+				m_Host.Kill();
+			m_Host.WaitForExit();
+			Directory.Delete(m_Dir, true);
+		}
+	}
+
 	// mailBackendServer served by the remoting host at the URI the mail back end asks for ("mail").
 	public class MailRemotingTests : IClassFixture<RemotingHostFixture>
 	{
