@@ -82,7 +82,7 @@ namespace Minonex.WVH.ServiceFrontendPlugin
 
 		/// <summary>
 		/// The user whose services are worked on: the one the site administrator
-		/// chose ("SelectedUser"), else the login's own.
+		/// chose ("SelectedUser": a key, name or id), else the login's own.
 		/// </summary>
 		public static UserKey User
 		{
@@ -93,6 +93,8 @@ namespace Minonex.WVH.ServiceFrontendPlugin
 					return (UserKey) value;
 				if (value is string)
 					return new UserKey((string) value);
+				if (value is int)
+					return new UserKey((int) value);
 				return new UserKey(Globals.WorkingUsername);
 			}
 		}
