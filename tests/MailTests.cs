@@ -370,6 +370,36 @@ namespace Minonex.Tests
 			Refused(none.Get("siteadmin/services/mail/Overview.aspx"), "The service is currently disabled");
 		}
 
+		// The ISP's add-site wizard with mail: mail's options step (the plug-in's options form, with its
+		// defaults) sets the site's mail features, which the engine keeps as the site's mail config.
+		[Fact]
+		public void TheIspEnablesMailOnASiteThroughTheWizardWithItsFeatures()
+		{
+			const string ADD_ORG = "ispadmin/sites/add_org.aspx";
+			ServiceKey key = new ServiceKey();
+			key.Name = "mail";
+			int mail = web.Engine("admin", "minonex").GetServiceInfo(key).ServiceID.ID;
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex").Get(ADD_ORG);
+			SiteWizardTests.Next(admin, ADD_ORG, "displayname", "Site mw1", "name", "mw1.mail.test", "shortname", "mw1", "contact_email", "c@mw1.mail.test");
+			SiteWizardTests.Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "adm-mw1", "password", "pw1", "confirm", "pw1", "adminemail", "ann@mw1.mail.test");
+			SiteWizardTests.Next(admin, ADD_ORG, "serviceID" + mail, "on");
+			Assert.Contains("Mail Features", admin.Text);
+			Assert.Contains("Enable distribution lists", admin.Text);
+			SiteWizardTests.Next(admin, ADD_ORG, Regex.Escape(Regex.Match(admin.Page, "name=\"Wizard\\$WizardPage\\$([^\"]*EnableMailingLists)\"").Groups[1].Value), "on");
+			Assert.Contains("Summary", admin.Text);
+			SiteWizardTests.Step(admin, ADD_ORG, "Finish");
+			Assert.Contains("logs/async_status.aspx?QueueID=", admin.Location);
+
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), admin.Location).Query)["QueueID"];
+			for (int i = 0; i < 100 && !isp.CheckCompletion(queue); i++)
+				System.Threading.Thread.Sleep(100);
+			EDictionary config = isp.GetSiteInfo(new OUKey("mw1.mail.test")).Services[0].VirtualServiceComponents[0].config;
+			Assert.Equal(true, config["EnableMailingLists"]);
+			Assert.Equal(false, config["EnableDomainAliases"]);
+			Assert.Equal(true, config["EnableDistributionLists"]);
+		}
+
 		// The user's own mail pages: the overview (which shows its webmail notes without the mailbox's
 		// name and address when the calls fail), the forwards and the auto-responder. The site
 		// administrator's page on a user's aliases works on the user chosen by the user's mail actions in
