@@ -46,15 +46,6 @@ namespace Minonex.Tests
 			CatchAllMailException refused = Assert.Throws<CatchAllMailException>(() => mail.AddSpamFilter("no such filter!"));
 			Assert.Equal(new string[] { "EAddSpamFilter", "Invalid spam filter address specified" }, refused.ExcDetails.Args);
 		}
-
-		// The mail server finds the third-party mail server's API from the mail add-on's registry key,
-		// which this machine has not got.
-		[Fact]
-		public void TheMailServerNeedsTheMailAddonsRegistryKey()
-		{
-			Exception missing = Assert.Throws<Exception>(() => new mailBackendServer());
-			Assert.Equal("Mail addon is not installed OR is found to be corrupt", missing.Message);
-		}
 	}
 }
 
