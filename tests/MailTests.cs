@@ -1,0 +1,416 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Xml;
+using LanmeFen;
+using LanmeFen.DataBase;
+using LanmeFen.WVH;
+using Minonex.PEConnection;
+using Minonex.ResourceManager;
+using Minonex.Services.mail;
+using Minonex.Services.mail.Backend;
+using MailVirtualServiceComponent = Minonex.Services.mail.Backend.MailVirtualServiceComponent;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The mail back end's own rules, before the mail server is reached.
+	public class MailTests
+	{
+		[Fact]
+		public void UserAliasNamesAreCheckedForTheirCharacters()
+		{
+			string error;
+			Assert.False(MailGeneraicValidator.UserAliasNameValidate("-ann", out error));
+			Assert.Equal("Invalid character '-' at the begining", error);
+			Assert.False(MailGeneraicValidator.UserAliasNameValidate("ann smith", out error));
+			Assert.Equal("Input contains invalid characters", error);
+			Assert.True(MailGeneraicValidator.UserAliasNameValidate("ann.smith_1", out error));
+			Assert.Equal("", error);
+		}
+
+		// A spam filter must be a domain, an e-mail address or an IP address; anything else is refused
+		// before the mail server is called (the plug-in is taken without its constructor, which reaches
+		// the mail server).
+		[Fact]
+		public void ASpamFilterThatIsNoDomainAddressOrIPIsRefused()
+		{
+			MailVirtualServiceComponent mail = (MailVirtualServiceComponent)
+				FormatterServices.GetUninitializedObject(typeof(MailVirtualServiceComponent));
+			CatchAllMailException refused = Assert.Throws<CatchAllMailException>(() => mail.AddSpamFilter("no such filter!"));
+			Assert.Equal(new string[] { "EAddSpamFilter", "Invalid spam filter address specified" }, refused.ExcDetails.Args);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The engine stand-in and the remoting host as a managed server runs them for the mail back end, over a
+	// registry of their own seeded by the host's --seed (the mail add-on's key is not in it): the engine with
+	// a copy of the catalogue that names mail's server, site and user classes (the default one leaves them out).
+	public class MailHostFixture : IDisposable
+	{
+		private Process m_Engine;
+		private Process m_Host;
+		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-mail-" + Guid.NewGuid().ToString("N"));
+		public string EngineUrl;
+
+		static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		public MailHostFixture()
+		{
+			Directory.CreateDirectory(m_Dir);
+			string remoting = FreePort().ToString();
+			string engine = FreePort().ToString();
+			XmlDocument seed = new XmlDocument();
+			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
+			XmlElement component = (XmlElement) seed.SelectSingleNode("/engine/service[@name='mail']/component[@name='mail']");
+			component.SetAttribute("instance", "Minonex.Services.mail.Backend.MailServiceComponentInstance");
+			component.SetAttribute("vsc", "Minonex.Services.mail.Backend.MailVirtualServiceComponent");
+			component.SetAttribute("vscu", "Minonex.Services.mail.Backend.MailVirtualServiceComponentUser");
+			string seedFile = Path.Combine(m_Dir, "seed.xml");
+			seed.Save(seedFile);
+
+			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
+			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
+			m_Host.StandardOutput.ReadLine();
+			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
+			m_Engine.StandardOutput.ReadLine();
+			EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
+		}
+
+		private Process Start(string exe, string args, string remoting, string engine)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
+			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
+			return Process.Start(info);
+		}
+
+		public ProvEngineConn Admin()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", EngineUrl);
+			ProvEngineConn conn = new ProvEngineConn();
+			conn.SetLoginInfo("admin", "minonex", null, true);
+			return conn;
+		}
+
+		public void Dispose()
+		{
+			foreach (Process p in new Process[] { m_Engine, m_Host })
+			{
+				if (!p.HasExited)
+					p.Kill();
+				p.WaitForExit();
+			}
+			Directory.Delete(m_Dir, true);
+		}
+	}
+
+	// The mail back end run by the engine stand-in: its plug-ins reach the mail server (in-process, as on an
+	// appliance), which fails without the mail add-on's registry key.
+	public class MailEngineTests : IClassFixture<MailHostFixture>
+	{
+		private MailHostFixture host;
+
+		public MailEngineTests(MailHostFixture host)
+		{
+			this.host = host;
+		}
+
+		static ExceptionDetails Cause(SDPException e)
+		{
+			ExceptionDetails details = e.ExcDetails;
+			while (details.suberrors.Count > 0)
+				details = (ExceptionDetails) details.suberrors[0];
+			return details;
+		}
+
+		// Enabling mail on a site provisions its mail plug-in, which reaches the mail server when it is
+		// made: that fails, the step is in the action log and the engine undoes the site.
+		[Fact]
+		public void EnablingMailOnASiteFailsAtTheMailServerAndTheSiteIsUndone()
+		{
+			ProvEngineConn admin = host.Admin();
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "m1.mail.test";
+			VirtualServiceInfo mail = new VirtualServiceInfo();
+			mail.Name = "mail";
+			VirtualServiceComponentData component = new VirtualServiceComponentData();
+			component.ComponentName = "mail";
+			mail.VirtualServiceComponents = new VirtualServiceComponentData[] { component };
+			site.Services = new VirtualServiceInfo[] { mail };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-m1";
+			siteAdmin.Password = "pw";
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			Assert.Equal("Mail addon is not installed OR is found to be corrupt", Cause(failed).Format);
+
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", "Load Minonex.Services.mail.Backend.MailVirtualServiceComponent");
+			ActionLogList log = admin.GetActionLogList(search);
+			Assert.Equal(1, log.totalCount);
+			Assert.Contains("Mail addon is not installed OR is found to be corrupt", log.entries[0].Exception);
+			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("m1.mail.test")));
+		}
+
+		// The server's mail component is started through its instance plug-in, which runs the mail server's
+		// EStartMailServer script: the mail server fails first.
+		[Fact]
+		public void StartingTheServersMailFailsAtTheMailServer()
+		{
+			ProvEngineConn admin = host.Admin();
+			ServiceKey key = new ServiceKey();
+			key.Name = "mail";
+			ServiceComponentKey mail = admin.GetServiceInfo(key).ServiceComponents[0].ServiceComponentID;
+			SearchObject servers = new SearchObject();
+			servers.AddComparison("ServiceName", "mail");
+			ResourceData server = admin.ListResources(servers, false, false, false).items[0].Resource;
+			SDPException failed = Assert.Throws<SDPException>(() => admin.StartServiceComponentInstance(server, mail));
+			Assert.Equal("Mail addon is not installed OR is found to be corrupt", Cause(failed).Format);
+		}
+	}
+
+	// The mail server on a machine where a mail vendor's add-on is recorded in the registry (its key written
+	// here as Mono keeps the registry, in files) but none of its API scripts is installed.
+	public class MailServerTests : IDisposable
+	{
+		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-mailserver-" + Guid.NewGuid().ToString("N"));
+		private Process m_Host;
+		private string m_Url;
+
+		public MailServerTests()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			Start("--seed", port).WaitForExit();
+			// the product installed in a folder of the test's own, holding a script outside mailapi
+			string product = Path.Combine(m_Dir, "LocalMachine/software/minonex/webppliance/values.xml");
+			File.WriteAllText(product, Regex.Replace(File.ReadAllText(product), "(name=\"InstallPath\"\ntype=\"string\">)[^<]*", "${1}" + m_Dir + "/wvh/"));
+			Directory.CreateDirectory(Path.Combine(m_Dir, "wvh"));
+			File.WriteAllText(Path.Combine(m_Dir, "wvh/x.pl"), "");
+			string key = Path.Combine(m_Dir, "LocalMachine/software/minonex/webppliance/mailaddon");
+			Directory.CreateDirectory(key);
+			string values = "<values>\n";
+			foreach (string name in new string[] { "VendorName", "MailServerName", "MailServerVersion", "MailAPIExtension", "MailAPIInterpreter", "MailAPIInterpreterParams" })
+				values += "<value name=\"" + name + "\"\ntype=\"string\">" + (name == "MailAPIExtension" ? "pl" : name == "MailAPIInterpreter" ? "perl" : "") + "</value>\n";
+			File.WriteAllText(Path.Combine(key, "values.xml"), values + "</values>\n");
+			m_Host = Start("", port);
+			m_Host.StandardOutput.ReadLine();
+			m_Url = "tcp://localhost:" + port + "/mail";
+		}
+
+		private Process Start(string args, int port)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, "programs/RemotingHost/bin/Debug/net48/RemotingHost.exe") + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = m_Dir;
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = port.ToString();
+			return Process.Start(info);
+		}
+
+		// The scripts' arguments follow the current API unless the add-on marks it 3.x-compliant; an API
+		// is run from the mailapi folder below the install path, and one that is not there is reported
+		// as not implemented by the vendor, as is a name that leads out of that folder to a script there.
+		[Fact]
+		public void AnApiWhoseScriptIsMissingIsNotImplementedByTheVendor()
+		{
+			mailRemotingInterface mail = (mailRemotingInterface) Activator.GetObject(typeof(mailRemotingInterface), m_Url);
+			Assert.False(mail.NeedBackwardCompatibility());
+			string stdout;
+			Exception missing = Assert.ThrowsAny<Exception>(() => mail.InvokeMailAPI("EGetDomainAliasList", new string[] { "m.test" }, out stdout));
+			Assert.EndsWith("mailapi\\EGetDomainAliasList.pl is not implemented by the mail vendor", missing.Message);
+			Exception outside = Assert.ThrowsAny<Exception>(() => mail.InvokeMailAPI("../../x", new string[0], out stdout));
+			Assert.Equal(m_Dir + "/wvh/\\mailapi\\../../x.pl is not implemented by the mail vendor", outside.Message);
+		}
+
+		public void Dispose()
+		{
+			if (!m_Host.HasExited)
+				m_Host.Kill();
+			m_Host.WaitForExit();
+			Directory.Delete(m_Dir, true);
+		}
+	}
+
+	// mailBackendServer served by the remoting host at the URI the mail back end asks for ("mail").
+	public class MailRemotingTests : IClassFixture<RemotingHostFixture>
+	{
+		private RemotingHostFixture m_Host;
+
+		public MailRemotingTests(RemotingHostFixture host)
+		{
+			m_Host = host;
+		}
+
+		[Fact]
+		public void TheHostServesTheMailServerWhichNeedsTheMailAddon()
+		{
+			mailRemotingInterface mail = (mailRemotingInterface) Activator.GetObject(typeof(mailRemotingInterface), m_Host.Url + "mail");
+			Exception failed = Assert.ThrowsAny<Exception>(() => mail.NeedBackwardCompatibility());
+			Exception cause = failed;
+			while (cause.InnerException != null)
+				cause = cause.InnerException;
+			Assert.Equal("Mail addon is not installed OR is found to be corrupt", cause.Message);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The mail pages, from sign-in, on a site with mail and a user with mail. The default catalogue names no
+	// site or user class for mail (they reach the mail server, which fails here, when they are made), so each
+	// page's call to the back end stops at the engine: it has no mail plug-in for the site or the user.
+	[Collection("Web")]
+	public class MailPagesTests
+	{
+		private const string Missing = "The plug-in for mail is not installed";
+		private WebFixture web;
+
+		public MailPagesTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		// A site "name.mail.test" with mail, its administrator adm-name and its user name-ann with mail
+		// (password pw); vscid and vscuid: the keys of the site's and the user's mail.
+		void MailSite(string name, out int vscid, out int vscuid)
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name + ".mail.test";
+			VirtualServiceInfo mail = new VirtualServiceInfo();
+			mail.Name = "mail";
+			VirtualServiceComponentData component = new VirtualServiceComponentData();
+			component.ComponentName = "mail";
+			mail.VirtualServiceComponents = new VirtualServiceComponentData[] { component };
+			site.Services = new VirtualServiceInfo[] { mail };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			web.Engine("admin", "minonex").AddSite(site, siteAdmin);
+			vscid = web.Engine("admin", "minonex").GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents[0].VirtualServiceComponentID.ID;
+
+			UserInfo user = new UserInfo();
+			user.User = new UserData();
+			user.User.UserName = name + "-ann";
+			user.User.FullName = "Ann";
+			user.User.Password = "pw";
+			user.User.Enabled = true;
+			VirtualServiceUserInfo userMail = new VirtualServiceUserInfo();
+			userMail.Name = "mail";
+			VirtualServiceComponentUserData userComponent = new VirtualServiceComponentUserData();
+			userComponent.ComponentName = "mail";
+			userMail.Components = new VirtualServiceComponentUserData[] { userComponent };
+			user.Services = new VirtualServiceUserInfo[] { userMail };
+			IProvEngineConn admin = web.Engine("adm-" + name, "pw");
+			admin.AddUser(user);
+			vscuid = admin.GetUserInfo(new UserKey(name + "-ann")).Services[0].Components[0].VirtualServiceComponentUserID.ID;
+		}
+
+		static void Refused(Browser browser, string message)
+		{
+			Assert.Equal(500, browser.Status);
+			Assert.Contains(message, browser.Text);
+		}
+
+		// The site administrator's mail pages: the mail overview, the domain aliases, distribution lists,
+		// mailing lists (and a list's members) and spam filters; a site without mail is told so.
+		[Fact]
+		public void TheSitesMailPagesAskTheEngineForTheSitesMailPlugin()
+		{
+			int vscid, vscuid;
+			MailSite("mp1", out vscid, out vscuid);
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp1&password=pw");
+			// the site's services list: mail's overview action, then the mail plug-in's overview page
+			admin.Get("siteadmin/services/list.aspx");
+			string target = Regex.Match(admin.Page, "__doPostBack\\('([^']*)','overview'\\)").Groups[1].Value;
+			admin.Page = admin.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
+			admin.Post("siteadmin/services/list.aspx", "__EVENTTARGET", target, "__EVENTARGUMENT", "overview");
+			Assert.EndsWith("service_overview.aspx", admin.Location);
+			Match link = Regex.Match(admin.Get("siteadmin/services/service_overview.aspx").Page, "href=\"/admin/(siteadmin/services/mail/Overview.aspx\\?[^\"]*)\"");
+			Assert.True(link.Success);
+			Refused(admin.Get(HttpUtility.HtmlDecode(link.Groups[1].Value)), Missing);
+			foreach (string page in new string[] { "ListDomainAliases", "ListDistributionLists", "ListMailingLists", "ListSpamFilters" })
+				Refused(admin.Get("siteadmin/services/mail/" + page + ".aspx?vscid=" + vscid), Missing);
+			Refused(admin.Get("siteadmin/services/mail/ListMailingListMembers.aspx?vscid=" + vscid + "&selectedMailingList=staff"), Missing);
+
+			web.AddSite("mp1none");
+			Browser none = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp1none&password=pw");
+			Refused(none.Get("siteadmin/services/mail/Overview.aspx"), "The service is currently disabled");
+		}
+
+		// The ISP's add-site wizard with mail: mail's options step (the plug-in's options form, with its
+		// defaults) sets the site's mail features, which the engine keeps as the site's mail config.
+		[Fact]
+		public void TheIspEnablesMailOnASiteThroughTheWizardWithItsFeatures()
+		{
+			const string ADD_ORG = "ispadmin/sites/add_org.aspx";
+			ServiceKey key = new ServiceKey();
+			key.Name = "mail";
+			int mail = web.Engine("admin", "minonex").GetServiceInfo(key).ServiceID.ID;
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex").Get(ADD_ORG);
+			SiteWizardTests.Next(admin, ADD_ORG, "displayname", "Site mw1", "name", "mw1.mail.test", "shortname", "mw1", "contact_email", "c@mw1.mail.test");
+			SiteWizardTests.Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "adm-mw1", "password", "pw1", "confirm", "pw1", "adminemail", "ann@mw1.mail.test");
+			SiteWizardTests.Next(admin, ADD_ORG, "serviceID" + mail, "on");
+			Assert.Contains("Mail Features", admin.Text);
+			Assert.Contains("Enable distribution lists", admin.Text);
+			SiteWizardTests.Next(admin, ADD_ORG, Regex.Escape(Regex.Match(admin.Page, "name=\"Wizard\\$WizardPage\\$([^\"]*EnableMailingLists)\"").Groups[1].Value), "on");
+			Assert.Contains("Summary", admin.Text);
+			SiteWizardTests.Step(admin, ADD_ORG, "Finish");
+			Assert.Contains("logs/async_status.aspx?QueueID=", admin.Location);
+
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), admin.Location).Query)["QueueID"];
+			for (int i = 0; i < 100 && !isp.CheckCompletion(queue); i++)
+				System.Threading.Thread.Sleep(100);
+			EDictionary config = isp.GetSiteInfo(new OUKey("mw1.mail.test")).Services[0].VirtualServiceComponents[0].config;
+			Assert.Equal(true, config["EnableMailingLists"]);
+			Assert.Equal(false, config["EnableDomainAliases"]);
+			Assert.Equal(true, config["EnableDistributionLists"]);
+		}
+
+		// The user's own mail pages: the overview (which shows its webmail notes without the mailbox's
+		// name and address when the calls fail), the forwards and the auto-responder. The site
+		// administrator's page on a user's aliases works on the user chosen by the user's mail actions in
+		// the site's user list; with none chosen, on the administrator's own mail, which it has not.
+		[Fact]
+		public void TheUsersMailPagesAskTheEngineForTheUsersMailPlugin()
+		{
+			int vscid, vscuid;
+			MailSite("mp2", out vscid, out vscuid);
+			string query = ".aspx?vcsid=" + vscid + "&vscuid=" + vscuid;
+			Browser user = new Browser(web.Base).Get("login/testlogin.aspx?user=mp2-ann&password=pw");
+			string overview = user.Get("useradmin/services/mail/Overview" + query).Text;
+			Assert.Equal(200, user.Status);
+			Assert.Contains("Imail You are now connected with webmail server", overview);
+			Assert.Contains("with your username. \"\" The login name", overview);
+			foreach (string page in new string[] { "ListUserForwards", "SetupAutoResponder" })
+				Refused(user.Get("useradmin/services/mail/" + page + query), Missing);
+
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp2&password=pw");
+			Refused(admin.Get("siteadmin/services/mail/ListUserAliases.aspx?vscid=" + vscid + "&vscuid=" + vscuid), "The service is currently disabled");
+		}
+	}
+}
