@@ -107,7 +107,7 @@ namespace Minonex.Tests
 					admin.Field("password"), "pw1", admin.Field("pwconfirm"), "pw1", admin.Field("email"), name + "@sw1.site.test",
 					admin.Button("Next"), "Next");
 				Assert.Contains("Web Hosting 2.0.0", admin.Text);
-				Assert.DoesNotContain("Mail 1.5.0", admin.Text);
+				Assert.Contains("Mail 1.5.0", admin.Text);
 				admin.Post(url, admin.Field("serviceID" + ServiceId("sw1")), "on", admin.Button("Next"), "Next");
 				Assert.Contains("FTP Server", admin.Text);
 				admin.Post(url, admin.Field("service_component_selected"), "on", admin.Field("IISPermRead"), "on", admin.Button("Next"), "Next");
