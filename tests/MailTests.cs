@@ -411,6 +411,15 @@ namespace Minonex.Tests
 
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp2&password=pw");
 			Refused(admin.Get("siteadmin/services/mail/ListUserAliases.aspx?vscid=" + vscid + "&vscuid=" + vscuid), "The service is currently disabled");
+			// the user's actions in the site's user list: its mail's aliases, now for that user
+			int ann = web.Engine("adm-mp2", "pw").GetUserInfo(new UserKey("mp2-ann")).User.UserID.ID;
+			string actions = "siteadmin/users/user_actions.aspx?userid=" + ann;
+			Match aliases = Regex.Match(admin.Get(actions).Page, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">User Aliases<");
+			Assert.Contains("Actions for Ann Mail mail User Aliases", admin.Text);
+			admin.Page = admin.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
+			admin.Post(actions, "__EVENTTARGET", aliases.Groups[1].Value, "__EVENTARGUMENT", "");
+			Assert.Contains("siteadmin/services/mail/ListUserAliases.aspx", admin.Location);
+			Refused(admin.Get(admin.Location.Substring(admin.Location.IndexOf("siteadmin/"))), Missing);
 		}
 	}
 }
