@@ -133,7 +133,6 @@ namespace Minonex.Management { }
 namespace Minonex.Management.LRM { }
 namespace Minonex.ObjectIndex { }
 namespace Minonex.ProvisioningEngine.ExternalTypes.ServiceYVersions.UsEn { }
-namespace Minonex.Remoting.Urchin { }
 namespace Minonex.Resource { }
 namespace Minonex.Resources { }
 namespace Minonex.Services.PowerTools.WVH { }
