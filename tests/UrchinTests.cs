@@ -4,6 +4,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Xml;
+using LanmeFen;
+using LanmeFen.DataBase;
 using LanmeFen.WVH;
 using Minonex.PEConnection;
 using Minonex.Remoting.Urchin;
@@ -118,6 +120,154 @@ namespace Minonex.Tests
 			UrchinError removed = server.DeleteOrganization("a.test", "adm", @"D:\Sites\a.test");
 			Assert.Equal(-99, removed.ErrorCode);
 			Assert.StartsWith("uconf-driver action=delete table=profile name=\"a.test\": ", removed.ErrorMessage);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The Urchin report page of a site's administrator, from sign-in, as README's start runs it: the default
+	// catalogue names no Urchin back end (its Provision fails on this machine, which would undo the site), so
+	// the page opens with the engine's answer in place of the Urchin account.
+	[Collection("Web")]
+	public class UrchinPagesTests
+	{
+		private WebFixture web;
+
+		public UrchinPagesTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		[Fact]
+		public void TheReportPageOpensForASiteWithUrchin()
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "rep.urchin.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData urchin = new VirtualServiceComponentData();
+			urchin.ComponentName = "urchin";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { urchin };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-urchinrep";
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			ProvEngineConn isp = web.Engine("admin", "minonex");
+			isp.AddSite(site, siteAdmin);
+			int vscid = 0;
+			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
+			{
+				if (data.ComponentName == "urchin")
+					vscid = data.VirtualServiceComponentID.ID;
+			}
+
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-urchinrep&password=pw");
+			string page = admin.Get("siteadmin/services/Urchin/Reports.aspx?vscid=" + vscid).Text;
+			Assert.Equal(200, admin.Status);
+			Assert.Contains("The Urchin reports are not available", page);
+			Assert.Contains("The Urchin account of your site could not be read: The plug-in for urchin is not installed", page);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The engine stand-in with a copy of the catalogue that names the Urchin back end (UrchinServiceComponent,
+	// ...Instance, UrchinVirtualServiceComponent), over a registry of its own seeded as README's start seeds it.
+	public class UrchinEngineFixture : IDisposable
+	{
+		private Process m_Engine;
+		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-urchin-" + Guid.NewGuid().ToString("N"));
+		private string m_Url;
+
+		public UrchinEngineFixture()
+		{
+			Directory.CreateDirectory(m_Dir);
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string port = ((IPEndPoint) probe.LocalEndpoint).Port.ToString();
+			probe.Stop();
+			XmlDocument seed = new XmlDocument();
+			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
+			XmlElement urchin = (XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='urchin']");
+			urchin.SetAttribute("component", "Minonex.Services.Urchin.backend.PE.UrchinServiceComponent");
+			urchin.SetAttribute("instance", "Minonex.Services.Urchin.backend.PE.UrchinServiceComponentInstance");
+			urchin.SetAttribute("vsc", "Minonex.Services.Urchin.backend.PE.UrchinVirtualServiceComponent");
+			string seedFile = Path.Combine(m_Dir, "seed.xml");
+			seed.Save(seedFile);
+			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", port).WaitForExit();
+			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", port);
+			m_Engine.StandardOutput.ReadLine();
+			m_Url = "tcp://localhost:" + port + "/MinonexProvEngineService";
+		}
+
+		private Process Start(string exe, string args, string port)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
+			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = port;
+			return Process.Start(info);
+		}
+
+		public ProvEngineConn Admin()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", m_Url);
+			ProvEngineConn conn = new ProvEngineConn();
+			conn.SetLoginInfo("admin", "minonex", null, true);
+			return conn;
+		}
+
+		public void Dispose()
+		{
+			if (!m_Engine.HasExited)
+				m_Engine.Kill();
+			m_Engine.WaitForExit();
+			Directory.Delete(m_Dir, true);
+		}
+	}
+
+	public class UrchinEngineTests : IClassFixture<UrchinEngineFixture>
+	{
+		private UrchinEngineFixture engine;
+
+		public UrchinEngineTests(UrchinEngineFixture engine)
+		{
+			this.engine = engine;
+		}
+
+		// Enabling Urchin on a new site runs its back end's Provision as a step of the action log. The catalogue
+		// names no w3svc back end (its Provision needs the IIS metabase), so the site's IIS log folder is not
+		// exported and Provision stops before the server; the engine undoes the site.
+		[Fact]
+		public void EnablingUrchinOnASiteRunsItsProvisionWhichNeedsTheWebServersLogExports()
+		{
+			ProvEngineConn admin = engine.Admin();
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "on.urchin.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData urchin = new VirtualServiceComponentData();
+			urchin.ComponentName = "urchin";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { urchin };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-urchinon";
+			siteAdmin.Password = "pw";
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			Assert.Equal("IIS LogDirectory for on.urchin.test not exported", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
+
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", "Provision urchin for on.urchin.test");
+			ActionLogList log = admin.GetActionLogList(search);
+			Assert.Equal(1, log.totalCount);
+			Assert.Equal(0, log.entries[0].LogLevel);
+			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.urchin.test")));
 		}
 	}
 }

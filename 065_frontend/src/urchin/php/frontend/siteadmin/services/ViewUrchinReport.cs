@@ -45,7 +45,7 @@ namespace Minonex.Services.Urchin {
             if (!Page.IsPostBack)
             {
                 EnsureChildControls();
-                urchinReportForm.LoadData(getDisplayContent(url, user, password));
+                if (urchinReportForm != null) urchinReportForm.LoadData(getDisplayContent(url, user, password));
             }
         }
 
