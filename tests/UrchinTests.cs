@@ -1,0 +1,273 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Xml;
+using LanmeFen;
+using LanmeFen.DataBase;
+using LanmeFen.WVH;
+using Minonex.PEConnection;
+using Minonex.Remoting.Urchin;
+using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
+using Minonex.WVH.ServicePlugin;
+using UrchinBackEnd = Minonex.Services.Urchin.backend.PE.UrchinVirtualServiceComponent;
+using W3svcVirtualServiceComponent = Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponent;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The Urchin plug-in (issue 17): its back end wired as the engine wires it (w3svc's log exports, the site's
+	// home and main administrator), and UrchinBackendServer, which keeps a site's Urchin profile, log sources and
+	// user through Urchin's uconf-driver. Urchin is not installed here: each job runs up to that tool and fails
+	// with the platform's error.
+	public class UrchinTests
+	{
+		// What the WebHosting plug-in and the engine's configuration manager export to the Urchin back end.
+		public class SiteOwner
+		{
+			[Export]
+			public string homedir
+			{
+				get { return @"D:\Sites\web.urchin.test"; }
+			}
+
+			[Export]
+			public UserData GetMainAdminData(OUKey ouid)
+			{
+				UserData admin = new UserData();
+				admin.UserName = "adm-urchin";
+				admin.Password = "secret";
+				return admin;
+			}
+		}
+
+		static UrchinBackEnd Site(PluginWiring wiring)
+		{
+			SiteOwner owner = new SiteOwner();
+			wiring.AddExporter("WebHosting", owner);
+			wiring.AddExporter("ConfigManager", owner);
+			SiteData site = new SiteData();
+			site.Name = "web.urchin.test";
+			site.AdminUserName = "adm-urchin";
+			site.ContactName = "Ann Urchin";
+			site.OUID = new OUKey(42);
+			VirtualServiceComponentData data = new VirtualServiceComponentData();
+			data.ComponentName = "urchin";
+			data.ServerName = "localhost";
+			data.SiteName = site.Name;
+			data.OUID = site.OUID;
+			data.config = new EDictionary();
+			return (UrchinBackEnd) wiring.Create("urchin", typeof(UrchinBackEnd), data, null, site);
+		}
+
+		// Provision adds the site to Urchin from w3svc's exports (its log folder W3SVC<index>, log type): the
+		// server runs uconf-driver from Urchin's install path, which this machine lacks.
+		[Fact]
+		public void ProvisionReachesTheServerAndStopsWhereUrchinsToolIsMissing()
+		{
+			PluginWiring wiring = new PluginWiring();
+			VirtualServiceComponentData web = new VirtualServiceComponentData();
+			web.ComponentName = "w3svc";
+			web.ServerName = "localhost";
+			web.config = new EDictionary();
+			web.config["Index"] = 7;
+			web.config["IISLogDir"] = @"D:\Sites\web.urchin.test\LogFiles";
+			web.config["LogType"] = "NCSA Common Log File Format";
+			web.config["SubDomainList"] = "";
+			wiring.Create("w3svc", typeof(W3svcVirtualServiceComponent), web, null, new SiteData());
+			UrchinBackEnd urchin = Site(wiring);
+			Assert.Empty(wiring.Wire(urchin));
+
+			UrchinProvisionException failed = Assert.Throws<UrchinProvisionException>(() => urchin.Provision());
+			// the back end wraps its own UrchinProvisionException once more in its catch-all
+			string said = failed.InnerException.InnerException.Message;
+			Assert.StartsWith(@"uconf-driver action=add table=logfile name=""web.urchin.test"" cs_logpath=""D:\Sites\web.urchin.test\LogFiles\W3SVC7\nc*.log"" cs_logformat=""ncsa"": ", said);
+			Assert.Contains(@"\util\uconf-driver.exe", said);
+			Assert.Contains("Cannot find the specified file", said);
+		}
+
+		// The site's Urchin account as the report page reads it: the site's administrator (on an appliance),
+		// the main administrator's password, and the site on Urchin's default port while its own cannot be read.
+		[Fact]
+		public void TheReportAccountIsTheSitesAdministratorOnUrchinsDefaultPort()
+		{
+			UrchinBackEnd urchin = Site(new PluginWiring());
+			Assert.Equal("adm-urchin", urchin.GetUrchinUser()["user"]);
+			Assert.Equal("secret", urchin.GetUrchinPassword()["user"]);
+			Assert.Equal("web.urchin.test:9999", urchin.GetUrchinUrl()["url"]);
+			// suspending the site removes its Urchin user, which fails at the tool as well
+			Assert.Contains("action=delete table=user name=\"adm-urchin\"", Assert.Throws<Exception>(() => urchin.Stop()).Message);
+		}
+
+		// The server's names and paths: a subdomain's logs lie under LogFiles in the site's home, read by the
+		// file prefix of the IIS log type; a log type Urchin does not read is refused before the tool is run.
+		[Fact]
+		public void TheServerReadsSubdomainLogsFromTheSitesHomeByLogType()
+		{
+			Assert.Equal(@"D:\Sites\a.test\LogFiles\W3SVC12", UrchinBackendServer.SubDomainLogDir(@"D:\Sites\a.test", 12));
+			Assert.Equal(@"D:\L\W3SVC12\ex*.log", UrchinBackendServer.LogFiles(@"D:\L\W3SVC12", "W3C Extended Log File Format"));
+			Assert.Equal(@"D:\L\W3SVC12\in*.log", UrchinBackendServer.LogFiles(@"D:\L\W3SVC12", "Microsoft IIS Log File Format"));
+			Assert.Equal("a.test-W3SVC12", UrchinBackendServer.SubDomainProfile("a.test", 12));
+			UrchinBackendServer server = new UrchinBackendServer();
+			Assert.Throws<ArgumentException>(() => server.AddSubDomainLogs(12, "a.test", "adm", "pw", "Ann", @"D:\Sites\a.test", "ODBC Logging"));
+			Exception missing = Assert.Throws<Exception>(() => server.AddSubDomainLogs(12, "a.test", "adm", "pw", "Ann", @"D:\Sites\a.test", "W3C Extended Log File Format"));
+			Assert.StartsWith(@"uconf-driver action=add table=logfile name=""W3SVC12"" cs_logpath=""D:\Sites\a.test\LogFiles\W3SVC12\ex*.log""", missing.Message);
+			// a subdomain's log source is renamed by its index, the site's by its name
+			Assert.StartsWith(@"uconf-driver action=set_parameter table=logfile name=""W3SVC12"" cs_logpath=""D:\L\W3SVC12\in*.log"" cs_logformat=""iis""",
+				Assert.Throws<Exception>(() => server.UpdateLogFileName(12, null, @"D:\L\W3SVC12", "Microsoft IIS Log File Format", true)).Message);
+			UrchinError removed = server.DeleteOrganization("a.test", "adm", @"D:\Sites\a.test");
+			Assert.Equal(-99, removed.ErrorCode);
+			Assert.StartsWith("uconf-driver action=delete table=profile name=\"a.test\": ", removed.ErrorMessage);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The Urchin report page of a site's administrator, from sign-in, as README's start runs it: the default
+	// catalogue names no Urchin back end (its Provision fails on this machine, which would undo the site), so
+	// the page opens with the engine's answer in place of the Urchin account.
+	[Collection("Web")]
+	public class UrchinPagesTests
+	{
+		private WebFixture web;
+
+		public UrchinPagesTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		[Fact]
+		public void TheReportPageOpensForASiteWithUrchin()
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "rep.urchin.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData urchin = new VirtualServiceComponentData();
+			urchin.ComponentName = "urchin";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { urchin };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-urchinrep";
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			ProvEngineConn isp = web.Engine("admin", "minonex");
+			isp.AddSite(site, siteAdmin);
+			int vscid = 0;
+			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
+			{
+				if (data.ComponentName == "urchin")
+					vscid = data.VirtualServiceComponentID.ID;
+			}
+
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-urchinrep&password=pw");
+			string page = admin.Get("siteadmin/services/Urchin/Reports.aspx?vscid=" + vscid).Text;
+			Assert.Equal(200, admin.Status);
+			Assert.Contains("The Urchin reports are not available", page);
+			Assert.Contains("The Urchin account of your site could not be read: The plug-in for urchin is not installed", page);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The engine stand-in with a copy of the catalogue that names the Urchin back end (UrchinServiceComponent,
+	// ...Instance, UrchinVirtualServiceComponent), over a registry of its own seeded as README's start seeds it.
+	public class UrchinEngineFixture : IDisposable
+	{
+		private Process m_Engine;
+		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-urchin-" + Guid.NewGuid().ToString("N"));
+		private string m_Url;
+
+		public UrchinEngineFixture()
+		{
+			Directory.CreateDirectory(m_Dir);
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string port = ((IPEndPoint) probe.LocalEndpoint).Port.ToString();
+			probe.Stop();
+			XmlDocument seed = new XmlDocument();
+			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
+			XmlElement urchin = (XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='urchin']");
+			urchin.SetAttribute("component", "Minonex.Services.Urchin.backend.PE.UrchinServiceComponent");
+			urchin.SetAttribute("instance", "Minonex.Services.Urchin.backend.PE.UrchinServiceComponentInstance");
+			urchin.SetAttribute("vsc", "Minonex.Services.Urchin.backend.PE.UrchinVirtualServiceComponent");
+			string seedFile = Path.Combine(m_Dir, "seed.xml");
+			seed.Save(seedFile);
+			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", port).WaitForExit();
+			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", port);
+			m_Engine.StandardOutput.ReadLine();
+			m_Url = "tcp://localhost:" + port + "/MinonexProvEngineService";
+		}
+
+		private Process Start(string exe, string args, string port)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
+			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = port;
+			return Process.Start(info);
+		}
+
+		public ProvEngineConn Admin()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", m_Url);
+			ProvEngineConn conn = new ProvEngineConn();
+			conn.SetLoginInfo("admin", "minonex", null, true);
+			return conn;
+		}
+
+		public void Dispose()
+		{
+			if (!m_Engine.HasExited)
+				m_Engine.Kill();
+			m_Engine.WaitForExit();
+			Directory.Delete(m_Dir, true);
+		}
+	}
+
+	public class UrchinEngineTests : IClassFixture<UrchinEngineFixture>
+	{
+		private UrchinEngineFixture engine;
+
+		public UrchinEngineTests(UrchinEngineFixture engine)
+		{
+			this.engine = engine;
+		}
+
+		// Enabling Urchin on a new site runs its back end's Provision as a step of the action log. The catalogue
+		// names no w3svc back end (its Provision needs the IIS metabase), so the site's IIS log folder is not
+		// exported and Provision stops before the server; the engine undoes the site.
+		[Fact]
+		public void EnablingUrchinOnASiteRunsItsProvisionWhichNeedsTheWebServersLogExports()
+		{
+			ProvEngineConn admin = engine.Admin();
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "on.urchin.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData urchin = new VirtualServiceComponentData();
+			urchin.ComponentName = "urchin";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { urchin };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-urchinon";
+			siteAdmin.Password = "pw";
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			Assert.Equal("IIS LogDirectory for on.urchin.test not exported", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
+
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", "Provision urchin for on.urchin.test");
+			ActionLogList log = admin.GetActionLogList(search);
+			Assert.Equal(1, log.totalCount);
+			Assert.Equal(0, log.entries[0].LogLevel);
+			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.urchin.test")));
+		}
+	}
+}
