@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Xml;
 using Minonex.PEConnection;
 using Xunit;
 
@@ -58,5 +59,90 @@ namespace Minonex.Tests
 	[CollectionDefinition("Engine")]
 	public class EngineCollection : ICollectionFixture<EngineFixture>
 	{
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The engine stand-in with a copy of the catalogue that names back-end classes the default one leaves out
+	// (their Provision fails on this platform, which would undo every site), and the remoting host beside it,
+	// both over a registry of their own seeded by the host's --seed, as README's start seeds it.
+	public abstract class CatalogueHostFixture : IDisposable
+	{
+		private Process m_Engine;
+		private Process m_Host;
+		protected string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-catalogue-" + Guid.NewGuid().ToString("N"));
+		public string EngineUrl;
+		public string HostUrl;
+
+		/// <summary>Names the plug-in classes in the copy of the catalogue.</summary>
+		protected abstract void Name(XmlDocument catalogue);
+
+		/// <summary>Whether the programs run with Mono's Windows path mapping (MONO_IOMAP=all).</summary>
+		protected virtual bool MapsWindowsPaths
+		{
+			get { return false; }
+		}
+
+		static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		protected CatalogueHostFixture()
+		{
+			Directory.CreateDirectory(m_Dir);
+			string remoting = FreePort().ToString();
+			string engine = FreePort().ToString();
+			XmlDocument seed = new XmlDocument();
+			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
+			Name(seed);
+			string seedFile = Path.Combine(m_Dir, "seed.xml");
+			seed.Save(seedFile);
+
+			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
+			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
+			m_Host.StandardOutput.ReadLine();
+			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
+			m_Engine.StandardOutput.ReadLine();
+			EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
+			HostUrl = "tcp://localhost:" + remoting + "/";
+		}
+
+		private Process Start(string exe, string args, string remoting, string engine)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
+			if (MapsWindowsPaths)
+				info.EnvironmentVariables["MONO_IOMAP"] = "all";
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
+			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
+			return Process.Start(info);
+		}
+
+		public ProvEngineConn Admin()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", EngineUrl);
+			ProvEngineConn conn = new ProvEngineConn();
+			conn.SetLoginInfo("admin", "minonex", null, true);
+			return conn;
+		}
+
+		public void Dispose()
+		{
+			foreach (Process p in new Process[] { m_Engine, m_Host })
+			{
+				if (!p.HasExited)
+					p.Kill();
+				p.WaitForExit();
+			}
+			Directory.Delete(m_Dir, true);
+		}
 	}
 }

@@ -54,72 +54,14 @@ namespace Minonex.Tests
 	// The engine stand-in and the remoting host as a managed server runs them for the mail back end, over a
 	// registry of their own seeded by the host's --seed (the mail add-on's key is not in it): the engine with
 	// a copy of the catalogue that names mail's server, site and user classes (the default one leaves them out).
-	public class MailHostFixture : IDisposable
+	public class MailHostFixture : CatalogueHostFixture
 	{
-		private Process m_Engine;
-		private Process m_Host;
-		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-mail-" + Guid.NewGuid().ToString("N"));
-		public string EngineUrl;
-
-		static int FreePort()
+		protected override void Name(XmlDocument catalogue)
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
-		public MailHostFixture()
-		{
-			Directory.CreateDirectory(m_Dir);
-			string remoting = FreePort().ToString();
-			string engine = FreePort().ToString();
-			XmlDocument seed = new XmlDocument();
-			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
-			XmlElement component = (XmlElement) seed.SelectSingleNode("/engine/service[@name='mail']/component[@name='mail']");
+			XmlElement component = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='mail']/component[@name='mail']");
 			component.SetAttribute("instance", "Minonex.Services.mail.Backend.MailServiceComponentInstance");
 			component.SetAttribute("vsc", "Minonex.Services.mail.Backend.MailVirtualServiceComponent");
 			component.SetAttribute("vscu", "Minonex.Services.mail.Backend.MailVirtualServiceComponentUser");
-			string seedFile = Path.Combine(m_Dir, "seed.xml");
-			seed.Save(seedFile);
-
-			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
-			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
-			m_Host.StandardOutput.ReadLine();
-			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
-			m_Engine.StandardOutput.ReadLine();
-			EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
-		}
-
-		private Process Start(string exe, string args, string remoting, string engine)
-		{
-			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
-			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
-			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
-			return Process.Start(info);
-		}
-
-		public ProvEngineConn Admin()
-		{
-			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", EngineUrl);
-			ProvEngineConn conn = new ProvEngineConn();
-			conn.SetLoginInfo("admin", "minonex", null, true);
-			return conn;
-		}
-
-		public void Dispose()
-		{
-			foreach (Process p in new Process[] { m_Engine, m_Host })
-			{
-				if (!p.HasExited)
-					p.Kill();
-				p.WaitForExit();
-			}
-			Directory.Delete(m_Dir, true);
 		}
 	}
 

@@ -177,57 +177,14 @@ namespace Minonex.Tests
 {
 	// The engine stand-in with a copy of the catalogue that names the Urchin back end (UrchinServiceComponent,
 	// ...Instance, UrchinVirtualServiceComponent), over a registry of its own seeded as README's start seeds it.
-	public class UrchinEngineFixture : IDisposable
+	public class UrchinEngineFixture : CatalogueHostFixture
 	{
-		private Process m_Engine;
-		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-urchin-" + Guid.NewGuid().ToString("N"));
-		private string m_Url;
-
-		public UrchinEngineFixture()
+		protected override void Name(XmlDocument catalogue)
 		{
-			Directory.CreateDirectory(m_Dir);
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string port = ((IPEndPoint) probe.LocalEndpoint).Port.ToString();
-			probe.Stop();
-			XmlDocument seed = new XmlDocument();
-			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
-			XmlElement urchin = (XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='urchin']");
+			XmlElement urchin = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='urchin']");
 			urchin.SetAttribute("component", "Minonex.Services.Urchin.backend.PE.UrchinServiceComponent");
 			urchin.SetAttribute("instance", "Minonex.Services.Urchin.backend.PE.UrchinServiceComponentInstance");
 			urchin.SetAttribute("vsc", "Minonex.Services.Urchin.backend.PE.UrchinVirtualServiceComponent");
-			string seedFile = Path.Combine(m_Dir, "seed.xml");
-			seed.Save(seedFile);
-			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", port).WaitForExit();
-			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", port);
-			m_Engine.StandardOutput.ReadLine();
-			m_Url = "tcp://localhost:" + port + "/MinonexProvEngineService";
-		}
-
-		private Process Start(string exe, string args, string port)
-		{
-			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
-			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = port;
-			return Process.Start(info);
-		}
-
-		public ProvEngineConn Admin()
-		{
-			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", m_Url);
-			ProvEngineConn conn = new ProvEngineConn();
-			conn.SetLoginInfo("admin", "minonex", null, true);
-			return conn;
-		}
-
-		public void Dispose()
-		{
-			if (!m_Engine.HasExited)
-				m_Engine.Kill();
-			m_Engine.WaitForExit();
-			Directory.Delete(m_Dir, true);
 		}
 	}
 

@@ -19,79 +19,23 @@ namespace Minonex.Tests
 	// the host with Mono's Windows path mapping (MONO_IOMAP=all: the server code names its folders
 	// C:\-style) over a registry of its own, the engine with the catalogue's WebHosting service served by
 	// its back-end classes (WebHostingVirtualService, WebHostingVirtualServiceUser).
-	public class WebHostingHostFixture : IDisposable
+	public class WebHostingHostFixture : CatalogueHostFixture
 	{
-		private Process m_Engine;
-		private Process m_Host;
-		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-webhosting-" + Guid.NewGuid().ToString("N"));
-		public string EngineUrl;
-		public string HostUrl;
-
-		static int FreePort()
+		protected override void Name(XmlDocument catalogue)
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
-		public WebHostingHostFixture()
-		{
-			Directory.CreateDirectory(m_Dir);
-			string remoting = FreePort().ToString();
-			string engine = FreePort().ToString();
-			XmlDocument seed = new XmlDocument();
-			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
-			XmlElement service = (XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']");
+			XmlElement service = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']");
 			service.SetAttribute("vs", "Minonex.Services.WebHosting.Backend.WebHostingVirtualService");
 			service.SetAttribute("vsu", "Minonex.Services.WebHosting.Backend.WebHostingVirtualServiceUser");
-			string seedFile = Path.Combine(m_Dir, "seed.xml");
-			seed.Save(seedFile);
-
-			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
-			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
-			m_Host.StandardOutput.ReadLine();
-			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
-			m_Engine.StandardOutput.ReadLine();
-			EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
-			HostUrl = "tcp://localhost:" + remoting + "/";
 		}
 
-		private Process Start(string exe, string args, string remoting, string engine)
+		protected override bool MapsWindowsPaths
 		{
-			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
-			info.EnvironmentVariables["MONO_IOMAP"] = "all";
-			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
-			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
-			return Process.Start(info);
-		}
-
-		public ProvEngineConn Admin()
-		{
-			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", EngineUrl);
-			ProvEngineConn conn = new ProvEngineConn();
-			conn.SetLoginInfo("admin", "minonex", null, true);
-			return conn;
+			get { return true; }
 		}
 
 		public WebHostingInterface Server()
 		{
 			return (WebHostingInterface) Activator.GetObject(typeof(WebHostingInterface), HostUrl + "WebHosting");
-		}
-
-		public void Dispose()
-		{
-			foreach (Process p in new Process[] { m_Engine, m_Host })
-			{
-				if (!p.HasExited)
-					p.Kill();
-				p.WaitForExit();
-			}
-			Directory.Delete(m_Dir, true);
 		}
 	}
 
