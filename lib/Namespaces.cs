@@ -136,6 +136,7 @@ namespace Minonex.ProvisioningEngine.ExternalTypes.ServiceYVersions.UsEn { }
 namespace Minonex.Remoting.Urchin { }
 namespace Minonex.Resource { }
 namespace Minonex.Resources { }
+namespace Minonex.Services.GenericService.IService { }
 namespace Minonex.Services.PowerTools.WVH { }
 namespace Minonex.Services.Webalizer.Common { }
 namespace Minonex.Singletons { }

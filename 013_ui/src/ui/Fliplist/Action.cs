@@ -63,6 +63,18 @@ namespace LanmeFen.UI.Fliplist
             get { return new Action( ActionType.View ); }
         }
 
+        /// <summary>The predefined edit action.</summary>
+        public static Action Edit
+        {
+            get { return new Action( ActionType.Edit ); }
+        }
+
+        /// <summary>The predefined delete action.</summary>
+        public static Action Delete
+        {
+            get { return new Action( ActionType.Delete ); }
+        }
+
         public Action( ActionType actionType, bool validatable)
             : this(actionType)
         {

@@ -330,6 +330,49 @@ namespace Minonex.Services.DNS.Backend
             return 0;
         }
 
+        //This function will delete a record of any type from the zone
+        [SvcMethod(UpdateMode.SYSTEM)]
+        public int DeleteDNSRecord(string Host, string Type, string Data, string ZoneName)
+        {
+            try
+            {
+                ManagementScope scope = ConnectToDNS();
+                ManagementPath path = new ManagementPath("\\root\\MicrosoftDNS:MicrosoftDNS_" + Type + "Type");
+                ObjectGetOptions options = new ObjectGetOptions ();
+                ManagementClass classObj1 = new ManagementClass(scope, path, options);
+                foreach (ManagementObject obj1 in classObj1.GetInstances())
+                {
+                    if ((obj1["ContainerName"].ToString () == ZoneName.ToLower()) && (obj1["RecordData"].ToString () == Data) && (obj1["OwnerName"].ToString () == Host))
+                    {
+                        obj1.Delete();
+                        ActionLog.Info("Deleted record " + Host + " from Zone " + ZoneName);
+                        return 0;
+                    }
+                }
+            }
+            catch(Exception)
+            {
+                throw new DNSRecordDeleteException(ZoneName, Type);
+            }
+            return 0;
+        }
+
+        //This function will return the reverse zones of the network given (its octets right to left, as AddDNSRevZone takes it)
+        [SvcMethod(UpdateMode.SYSTEM)]
+        public string [] ListDNSRevZones(string Host)
+        {
+            string network = (Host + ".in-addr.arpa").ToUpper();
+            System.Collections.ArrayList listZones = new System.Collections.ArrayList();
+            foreach (string sZoneName in GetZones())
+            {
+                if (sZoneName.ToUpper() == network || sZoneName.ToUpper().EndsWith("." + network))
+                {
+                    listZones.Add(sZoneName);
+                }
+            }
+            return (string[]) listZones.ToArray(typeof(string));
+        }
+
         //This function will create a new reverse zone.
         [SvcMethod(UpdateMode.SYSTEM)]
         public bool AddDNSRevZone(string Host)

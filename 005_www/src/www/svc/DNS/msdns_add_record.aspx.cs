@@ -87,7 +87,7 @@ namespace Minonex.Services.DNS
 			if (""!=OwnerName)
 			{
 				String reason = null;
-				if (!DNSGeneraicValidator.RecordNameValidate(OwnerName, ref reason))
+				if (!DNSGeneraicValidator.RecordNameValidate(OwnerName, out reason))
 					throw new DNSGenericException(reason);
 			}
 

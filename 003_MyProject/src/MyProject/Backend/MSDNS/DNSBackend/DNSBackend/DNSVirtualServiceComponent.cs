@@ -12,6 +12,7 @@ using Minonex.WVH.ServiceBackendPlugin;
 using SyteFen;
 using Microsoft.Win32;
 using System.ServiceProcess;
+using RegistryManager = LanmeFen.Backend.RegistryManager;
 
 namespace Minonex.Services.DNS.Backend
 {

@@ -1,6 +1,7 @@
 using System.Collections;
 using LanmeFen.UI.FormTable;
 using Minonex.WVH.ServiceFrontendPlugin;
+using ServiceComponentID = Minonex.WVH.ServiceComponentID;
 
 namespace Minonex.Services.DNS
 {
