@@ -440,9 +440,21 @@ namespace Minonex.Tests
 			admin.Get(add).Post(add, admin.Field("Zone"), "shop", admin.Button("Add"), "Add");
 			Assert.Contains("Could not add the zone: The plug-in for msdns is not installed", admin.Text);
 
-			// the zone's records and SOA record, which the plug-in would read from the DNS server
+			// the zone's records and SOA record, which the plug-in would read from the DNS server; a record's
+			// name and the SOA fields are checked by the pages first
 			Assert.EndsWith("list_zones.aspx", admin.Get("siteadmin/services/DNS/list.aspx?ZoneName=pages.dns.test").Location);
-			Assert.Contains("Error The plug-in for msdns is not installed", admin.Get("siteadmin/services/DNS/edit_soa.aspx").Text);
+			string record = "siteadmin/services/DNS/add_record.aspx?type=A";
+			admin.Get(record).Post(record, admin.Field("Host"), "www.shop", admin.Field("IPAddr"), "10.0.0.1", admin.Button("Add"), "Add");
+			Assert.Contains("Could not add the record: Error: Input contains invalid characters", admin.Text);
+			admin.Get(record).Post(record, admin.Field("Host"), "www", admin.Field("IPAddr"), "10.0.0.1", admin.Button("Add"), "Add");
+			Assert.Contains("Could not add the record: The plug-in for msdns is not installed", admin.Text);
+			string soa = "siteadmin/services/DNS/edit_soa.aspx";
+			admin.Get(soa).Post(soa, admin.Field("AdminEmail"), "hostmaster.", admin.Field("RefreshInterval"), "60", admin.Field("RetryInterval"), "10",
+				admin.Field("ExpireInterval"), "7", admin.Field("MinimumTTL"), "3600", admin.Button("Save"), "Save");
+			Assert.Contains("Could not save the SOA record: Error: Responsible person cannot start or end with period(.)", admin.Text);
+			admin.Get(soa).Post(soa, admin.Field("AdminEmail"), "hostmaster.pages.dns.test", admin.Field("RefreshInterval"), "60", admin.Field("RetryInterval"), "10",
+				admin.Field("ExpireInterval"), "7", admin.Field("MinimumTTL"), "3600", admin.Button("Save"), "Save");
+			Assert.Contains("Could not save the SOA record: The plug-in for msdns is not installed", admin.Text);
 			isp.DeleteSite(new OUKey("pages.dns.test"), false);
 		}
 	}

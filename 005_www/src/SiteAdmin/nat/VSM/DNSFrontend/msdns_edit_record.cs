@@ -290,7 +290,7 @@ namespace Minonex.Services.DNS // DO NOT CHANGE OR DELETE.  Required to link int
 	    m_DNSRecordForm.Title = formTitle;
 	    m_DNSRecordForm.RecordType = (string) Session["DNSRecordType"];
 	    m_DNSRecordForm.ZoneName = GetSelectedZone();
-	    m_DNSRecordForm.Mode = LanmeFen.UI.FormTable.FormTableMode.EditMode;
+	    m_DNSRecordForm.Mode = LanmeFen.UI.FormTable.FormTableMode.Edit;
 	    m_DNSRecordForm.allowReverse = VSCBackend.Config.AllowReverseZone;
 	    m_DNSRecordForm.Command += new System.Web.UI.WebControls.CommandEventHandler(Form_Action_Handler);
 		

@@ -131,7 +131,7 @@ namespace Minonex.Services.DNS // DO NOT CHANGE OR DELETE.  Required to link int
 	    // set the help ID
 	    this.HelpId = "edit_soa";
 	    // Set this DNSEditForm to edit mode.
-	    m_SOAForm.Mode = LanmeFen.UI.FormTable.FormTableMode.EditMode;
+	    m_SOAForm.Mode = LanmeFen.UI.FormTable.FormTableMode.Edit;
 
 	    m_SOAForm.Command += new System.Web.UI.WebControls.CommandEventHandler(Form_Action_Handler);
 	    html += m_SOAForm;
