@@ -135,6 +135,7 @@ namespace Minonex.ObjectIndex { }
 namespace Minonex.ProvisioningEngine.ExternalTypes.ServiceYVersions.UsEn { }
 namespace Minonex.Resource { }
 namespace Minonex.Resources { }
+namespace Minonex.Services.GenericService.IService { }
 namespace Minonex.Services.PowerTools.WVH { }
 namespace Minonex.Services.Webalizer.Common { }
 namespace Minonex.Singletons { }
