@@ -294,6 +294,7 @@ namespace Minonex.Tests
 				"service_selection", "Wizard_WizardPage_ctl00_service_selection_0");
 			Assert.Contains("Set the quotas of the service on this server.", isp.Text);
 			SiteWizardTests.Next(isp, REGISTER, DISK + "\\$TextBox", "5000", "RealLimit" + DISK, "6000");
+			Assert.Contains("Warning Level: 80 %", isp.Text);
 			Assert.Contains("Disk space [ MB ] 5000 6000", isp.Text);
 			SiteWizardTests.Step(isp, REGISTER, "Finish");
 			Assert.EndsWith("resource_list.aspx", isp.Location);

@@ -150,15 +150,15 @@ namespace LanmeFen.UI.FormTable
         GBcycle,
         Bytes,
         DAYS = Days,
-        MINUTES,
-        MegaBytes,
-        MegaBytesPerMonth,
+        MINUTES = Min,
+        MegaBytes = MBytes,
+        MegaBytesPerMonth = 10,
         NONE = None,
         Percent = percent,
-        Percentage,
-        PlainText,
-        SECONDS,
-        Seconds = SECONDS,
-        Time
+        Percentage = percent,
+        PlainText = 11,
+        SECONDS = Sec,
+        Seconds = Sec,
+        Time = 12
     }
 }
