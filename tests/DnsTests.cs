@@ -228,49 +228,12 @@ namespace Minonex.Tests
 
 	// The engine stand-in with the catalogue's DNS component served by its site-level class too
 	// (DNSVirtualServiceComponent, left out of the default catalogue: its Provision needs the DNS server).
-	public class DnsEngineFixture : IDisposable
+	public class DnsEngineFixture : CatalogueHostFixture
 	{
-		private Process m_Engine;
-		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-dns-" + Guid.NewGuid().ToString("N"));
-		public string Url;
-
-		public DnsEngineFixture()
+		protected override void Name(XmlDocument catalogue)
 		{
-			Directory.CreateDirectory(m_Dir);
-			XmlDocument seed = new XmlDocument();
-			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
-			XmlElement component = (XmlElement) seed.SelectSingleNode("/engine/service[@name='msdns']/component[@name='msdns']");
+			XmlElement component = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='msdns']/component[@name='msdns']");
 			component.SetAttribute("vsc", "Minonex.Services.DNS.Backend.DNSVirtualServiceComponent");
-			string seedFile = Path.Combine(m_Dir, "seed.xml");
-			seed.Save(seedFile);
-
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
-			probe.Stop();
-			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, "stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe") + "\" \"" + seedFile + "\"");
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = port.ToString();
-			m_Engine = Process.Start(info);
-			m_Engine.StandardOutput.ReadLine();
-			Url = "tcp://localhost:" + port + "/MinonexProvEngineService";
-		}
-
-		public ProvEngineConn Admin()
-		{
-			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", Url);
-			ProvEngineConn conn = new ProvEngineConn();
-			conn.SetLoginInfo("admin", "minonex", null, true);
-			return conn;
-		}
-
-		public void Dispose()
-		{
-			if (!m_Engine.HasExited)
-				m_Engine.Kill();
-			m_Engine.WaitForExit();
-			Directory.Delete(m_Dir, true);
 		}
 	}
 
