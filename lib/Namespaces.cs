@@ -138,6 +138,7 @@ namespace Minonex.Resource { }
 namespace Minonex.Resources { }
 namespace Minonex.Services.PowerTools.WVH { }
 namespace Minonex.Services.Webalizer.Common { }
+namespace Minonex.Services.msftpsvc.Remote { }
 namespace Minonex.Singletons { }
 namespace Minonex.Ssl.WVH { }
 namespace Minonex.UI { }

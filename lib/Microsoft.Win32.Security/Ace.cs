@@ -11,6 +11,7 @@ namespace Microsoft.Win32.Security
 		FILE_GENERIC_EXECUTE	= 0x001200A0,
 		FILE_GENERIC_MODIFY		= 0x001301BF,
 		FILE_ALL_ACCESS			= 0x001F01FF,
+		FILE_TRAVERSE			= 0x00000020,
 	}
 
 	/// <summary>Which parts of a security descriptor a call reads or writes.</summary>

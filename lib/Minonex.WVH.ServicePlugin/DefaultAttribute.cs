@@ -5,7 +5,7 @@ namespace Minonex.WVH.ServicePlugin
 	/// <summary>
 	/// The value a config property has until someone sets it.
 	/// </summary>
-	[AttributeUsage(AttributeTargets.Property)]
+	[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
 	public class DefaultAttribute : Attribute
 	{
 		private object m_value;

@@ -23,6 +23,9 @@ namespace Minonex.WVH
 		public string SiteName;
 		public int ResourceID;
 		public bool IsMandatory;
+		public bool IsStartable;
+		public bool IsConfigurable;
+		public bool IsRemotelyManagable;
 
 		public ServiceComponentData()
 		{

@@ -19,6 +19,7 @@ using Minonex.Services.ODBC.backend;
 using Minonex.Services.PHP;
 using Minonex.Services.WebHosting;
 using Minonex.Services.frontpage.Backend;
+using Minonex.Services.msftpsvc.Backend;
 using Minonex.Services.w3svc.Backend;
 using SyteFen;
 
@@ -48,7 +49,7 @@ namespace Minonex.RemotingHost
 			props["bindTo"] = "127.0.0.1";
 			ChannelServices.RegisterChannel(new TcpChannel(props, new BinaryClientFormatterSinkProvider(), server), false);
 
-			// the URIs the clients ask for; the other servers (mail, msftpBackendServer) join here when
+			// the URIs the clients ask for; the other server (mail) joins here when
 			// their classes are in the build
 			Register(typeof(MinonexServiceBackend), "MinonexServiceBackend");
 			Register(typeof(PHPRemoteService), "PHP");
@@ -58,6 +59,7 @@ namespace Minonex.RemotingHost
 			Register(typeof(WebHostingRemoteService), "WebHosting");
 			Register(typeof(w3svcBackendServer), "w3svc");
 			Register(typeof(frontpageBackendServer), "frontpage");
+			Register(typeof(msftpBackendServer), "msftpBackendServer");
 
 			Console.WriteLine("Minonex remoting host listening on {0}", port);
 			Thread.Sleep(Timeout.Infinite);

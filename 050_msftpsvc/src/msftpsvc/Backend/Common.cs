@@ -20,6 +20,7 @@ namespace Minonex.Services.msftpsvc.Backend
         public static readonly string LOGFILESDIR = "LogFiles";
         public static readonly string SERVICENAME = "msftpsvc";
         public static readonly string PUBLICDIR = @"Users\Public";
+        public const int BYTESINMB = 1048576;
 
         public FTPConstants()
         {

@@ -10,6 +10,8 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 
 using SyteFen;
+using LanmeFen;
+using RegistryManager = LanmeFen.Backend.RegistryManager;
 
 using System.IO;
 

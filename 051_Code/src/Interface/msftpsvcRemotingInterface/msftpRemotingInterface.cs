@@ -1,4 +1,4 @@
-namespace Minonex.Services.msftpsvc.Remote
+namespace Minonex.Services.msftpsvc
 {
 	public interface msftpRemotingInterface 
 	{
@@ -40,5 +40,13 @@ namespace Minonex.Services.msftpsvc.Remote
 		void SetLogSchedule(int index, System.Collections.Hashtable ht);
 
 		int GetLogScheduleProperty(int index, string propertyname);
+
+		void SetSitePermissions(string domainfstpath, string anonuser, string uploadergrpname);
+
+		void SetUserPermissions(string path, string username, bool bEnable);
+
+		void DisableUploader(string username, string groupname, string userdir);
+
+		void DeleteVDUnderDefaultFTPSite(string name, bool bremoveperm);
 	}
 }

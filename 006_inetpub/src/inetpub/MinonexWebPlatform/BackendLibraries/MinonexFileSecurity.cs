@@ -13,6 +13,7 @@ namespace SyteFen
 		Execute	= 0x00000004,
 		Modify	= 0x00000008,
 		FullControl	= 0x00000010,
+		Traverse	= 0x00000020,
 	}
 	public enum InheritanceFlags
 	{
@@ -24,6 +25,8 @@ namespace SyteFen
 		filesandsubfolders =		0x00000004,
 		filesonly =					0x00000005,
 		subfoldersonly =			0x00000006,
+		None =						Thisfolderonly,
+		ContainerInherit =			Thisfolderandsubfolders,
 	}
 
 	public class PermissionsInfo
@@ -67,6 +70,10 @@ namespace SyteFen
 			if ((m_accessmask & AccessMask.Modify) == AccessMask.Modify)
 			{
 				m_accesstype |= FileAccessType.FILE_GENERIC_MODIFY;
+			}
+			if ((m_accessmask & AccessMask.Traverse) == AccessMask.Traverse)
+			{
+				m_accesstype |= FileAccessType.FILE_TRAVERSE;
 			}
 		}
 		/// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 
 using Minonex.WVH;
+using Minonex.WVH.ServicePlugin;
 using LanmeFen.WVH;
 
 namespace Minonex.Services.msftpsvc

@@ -745,6 +745,21 @@ namespace Minonex.Services.msftpsvc.Backend
       }
 
       /// <summary>
+      /// Service method for the disk usage of each FTP user's home directory.
+      /// </summary>
+      [SvcMethod(UpdateMode.Recursive)]
+      public EDictionary GetUserDiskUsage()
+      {
+         EDictionary usage = new EDictionary();
+         foreach (VirtualServiceComponentUserData user in GetUserList())
+         {
+            MSFTPVSCUserConfig userConf = (MSFTPVSCUserConfig)user.config.GetMapper(typeof(MSFTPVSCUserConfig));
+            usage.Add(user.UserName, m_eblib_RemoteObject.GetDirectoryDiskUsage(userConf.homedir));
+         }
+         return usage;
+      }
+
+      /// <summary>
       /// Service method to set log schedule details.
       /// </summary>
       /// <param name="index">

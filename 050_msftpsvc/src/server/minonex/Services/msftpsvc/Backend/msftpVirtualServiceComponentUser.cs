@@ -5,9 +5,7 @@ using System.Runtime.Remoting;
 using LanmeFen;
 using Minonex.WVH;
 using Minonex.Ftp;
-using Minonex.Backend.Projections;
 using Minonex.ApplicationFramework;
-using Minonex.Backend;
 using LanmeFen.Backend;
 using LanmeFen.Collections;
 using Minonex.WVH.Backend;
@@ -17,8 +15,6 @@ using Minonex.WVH.ServerPlugin;
 using Minonex.WVH.ResourcePlugin;
 using Minonex.WVH.ServiceBackendPlugin;
 
-using FileInfoPi = LanmeFen.IO.FileInfoPi;
-using DirectoryPi = LanmeFen.IO.DirectoryPi;
 using Minonex.Services.msftpsvc;
 
 namespace Minonex.Services.msftpsvc.Backend

@@ -8,6 +8,7 @@ using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.Fliplist;
 using LanmeFen.WVH;
+using LanmeFen;
 
 namespace Minonex.Services.msftpsvc
 {

@@ -6,10 +6,12 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using LanmeFen.UI.Fliplist;
 using LanmeFen.WVH;
+using LanmeFen;
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.Controls;
 using Minonex.CP.Lib;
+using Action = LanmeFen.UI.Fliplist.Action;
 
 
 namespace Minonex.Services.msftpsvc

@@ -43,7 +43,7 @@ namespace Minonex.Services.msftpsvc
 						if ( Page.IsValid )
 						{
 							CreateVirtualDirectory();
-							Response.Redirect("ListVirtualdir.aspx?dir=" + 
+							Response.Redirect("ListVirtualDir.aspx?dir=" + 
 												Request.QueryString["dir"].ToString());}
 					} 
 					catch (Exception ec) 

@@ -2,6 +2,7 @@ using System;
 using System.Web.UI.WebControls;
 using System.Collections;
 using Minonex.CP;
+using Minonex.CP.ispadmin;
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
 using LanmeFen;
@@ -10,7 +11,7 @@ using Minonex.WVH.Interfaces.BasicServices.file;
 
 using Minonex.Services.msftpsvc;
 
-namespace Minonex.CP.ispadmin.usage
+namespace Minonex.Services.msftpsvc
 {
     public class bwidthConfigure : ServicePage
     {
