@@ -177,3 +177,229 @@ namespace Minonex.Tests
 		}
 	}
 }
+
+namespace Minonex.Tests
+{
+	// The engine stand-in with the catalogue's FTP component served by its site and user plug-ins
+	// (msftpVirtualServiceComponent, msftpVirtualServiceComponentUser) and the remoting host that serves
+	// msftpBackendServer: enabling FTP on a site runs its Provision.
+	public class FtpHostFixture : IDisposable
+	{
+		private System.Diagnostics.Process m_Engine;
+		private System.Diagnostics.Process m_Host;
+		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-ftp-" + Guid.NewGuid().ToString("N"));
+		public string EngineUrl;
+
+		static int FreePort()
+		{
+			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		public FtpHostFixture()
+		{
+			Directory.CreateDirectory(m_Dir);
+			string remoting = FreePort().ToString();
+			string engine = FreePort().ToString();
+			System.Xml.XmlDocument seed = new System.Xml.XmlDocument();
+			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
+			System.Xml.XmlElement ftp = (System.Xml.XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='msftpsvc']");
+			ftp.SetAttribute("vsc", "Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponent");
+			ftp.SetAttribute("vscu", "Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponentUser");
+			string seedFile = Path.Combine(m_Dir, "seed.xml");
+			seed.Save(seedFile);
+			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
+			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
+			m_Host.StandardOutput.ReadLine();
+			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
+			m_Engine.StandardOutput.ReadLine();
+			EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
+		}
+
+		private System.Diagnostics.Process Start(string exe, string args, string remoting, string engine)
+		{
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
+			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
+			return System.Diagnostics.Process.Start(info);
+		}
+
+		public Minonex.PEConnection.ProvEngineConn Admin()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", EngineUrl);
+			Minonex.PEConnection.ProvEngineConn conn = new Minonex.PEConnection.ProvEngineConn();
+			conn.SetLoginInfo("admin", "minonex", null, true);
+			return conn;
+		}
+
+		public void Dispose()
+		{
+			foreach (System.Diagnostics.Process p in new System.Diagnostics.Process[] { m_Engine, m_Host })
+			{
+				if (!p.HasExited)
+					p.Kill();
+				p.WaitForExit();
+			}
+			Directory.Delete(m_Dir, true);
+		}
+	}
+
+	public class FtpProvisionTests : IClassFixture<FtpHostFixture>
+	{
+		private FtpHostFixture host;
+
+		public FtpProvisionTests(FtpHostFixture host)
+		{
+			this.host = host;
+		}
+
+		// Adding a site with FTP runs the FTP plug-in's Provision as a step of the engine's task.
+		[Fact]
+		public void EnablingFtpOnASiteRunsItsProvision()
+		{
+			Minonex.PEConnection.ProvEngineConn admin = host.Admin();
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "ftp1.site.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData ftp = new VirtualServiceComponentData();
+			ftp.ComponentName = "msftpsvc";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { ftp };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-ftp1";
+			siteAdmin.Password = "pw";
+			Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+
+			// the step ran the FTP plug-in's Provision; it stops at the hosting facts the WebHosting virtual
+			// service exports (homedir, IsIpbased, ip), left out of the catalogue as its own Provision fails at
+			// the disk quota; the engine then undoes the site
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", "Provision msftpsvc for ftp1.site.test");
+			ActionLogList log = admin.GetActionLogList(search);
+			Assert.Equal(1, log.totalCount);
+			Assert.Contains("System.NullReferenceException", log.entries[0].Exception);
+			Assert.ThrowsAny<Exception>(() => admin.GetSiteInfo(new OUKey("ftp1.site.test")));
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The FTP pages of a site's administrator, from sign-in, on a site with the FTP component. The default
+	// catalogue names no site plug-in for FTP (its Provision fails here), so the site holds the component's
+	// settings only and the jobs that call its plug-in stop at the engine's "not installed".
+	[Collection("Web")]
+	public class FtpPagesTests
+	{
+		private WebFixture web;
+
+		public FtpPagesTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		// A site with WebHosting's FTP component, its administrator signed in; query: the component's keys.
+		Browser FtpSite(string name, out string query)
+		{
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name + ".ftp.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData ftp = new VirtualServiceComponentData();
+			ftp.ComponentName = "msftpsvc";
+			ftp.config = new EDictionary();
+			ftp.config["Timeout"] = 600;
+			ftp.config["SiteLogs"] = true;
+			ftp.config["LogType"] = "Microsoft IIS Log File Format";
+			ftp.config["IISPermRead"] = true;
+			ftp.config["IISPermWrite"] = false;
+			ftp.config["MessageWelcome"] = "Hello";
+			ftp.config["MessageExit"] = "Bye";
+			ftp.config["MessageMaxClients"] = "Full";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { ftp };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			isp.AddSite(site, siteAdmin);
+			query = null;
+			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
+			{
+				if (data.ComponentName == "msftpsvc")
+					query = "vscid=" + data.VirtualServiceComponentID.ID;
+			}
+			return new Browser(web.Base).Get("login/testlogin.aspx?user=adm-" + name + "&password=pw");
+		}
+
+		// The site's FTP settings as its configuration holds them, on the overview and in the edit form (which,
+		// in its edit mode, MSFTPForm shows without buttons).
+		[Fact]
+		public void TheSitesFtpSettingsAreShownOnTheOverviewAndInTheEditForm()
+		{
+			string query;
+			Browser admin = FtpSite("fcfg", out query);
+			string overview = admin.Get("siteadmin/services/msftpsvc/overview.aspx?" + query).Text;
+			Assert.Contains("FTP Overview", overview);
+			Assert.Contains("Connection Timeout (seconds): 600", overview);
+			Assert.Contains("Log Format: Microsoft IIS Log File Format", overview);
+			Assert.Contains("Login Message: Hello", overview);
+
+			admin.Get("siteadmin/services/msftpsvc/edit.aspx?" + query);
+			Assert.Contains("Edit FTP Settings", admin.Text);
+			Assert.Contains("value=\"600\" name=\"" + admin.Field("ConnectionTimeout") + "\"", admin.Page);
+			Assert.Contains("<option selected=\"selected\" value=\"Microsoft IIS Log File Format\"", admin.Page);
+			Remove("fcfg");
+		}
+
+		[Fact]
+		public void TheVirtualDirectoryJobsReachTheEngineWhichHasNoFtpPlugin()
+		{
+			string query;
+			Browser admin = FtpSite("fvd", out query);
+			admin.Get("siteadmin/services/msftpsvc/ListVirtualDir.aspx?" + query);
+			Assert.Equal(500, admin.Status);
+			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+
+			string create = "siteadmin/services/msftpsvc/CreateVirtualDir.aspx?dir=&" + query;
+			admin.Get(create);
+			Assert.Contains("The virtual directory is added under the FTP site's root", admin.Text);
+			admin.Post(create, admin.Field("Name"), "pub", admin.Field("HomeDir"), "pub", admin.Field("IISPermRead"), "on",
+				admin.Button("Add"), "Add");
+			Assert.Null(admin.Location);
+			Assert.Contains("Failed to add the virtual directory", admin.Text);
+			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Remove("fvd");
+		}
+
+		[Fact]
+		public void TheLogPagesAndTheUsersDiskUsage()
+		{
+			string query;
+			Browser admin = FtpSite("flog", out query);
+			string logs = admin.Get("siteadmin/services/msftpsvc/viewlogs.aspx?" + query).Text;
+			Assert.Contains("To view the FTP log files", logs);
+			admin.Get("siteadmin/services/msftpsvc/managelogs.aspx?" + query);
+			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			admin.Get("siteadmin/services/msftpsvc/listUserDiskUsage.aspx?" + query);
+			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Remove("flog");
+		}
+
+		// Removes the test's site, so that the other tests' paged lists keep their rows.
+		void Remove(string name)
+		{
+			web.Engine("admin", "minonex").DeleteSite(new OUKey(name + ".ftp.test"), true);
+		}
+	}
+}
