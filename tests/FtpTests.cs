@@ -396,6 +396,66 @@ namespace Minonex.Tests
 			Remove("flog");
 		}
 
+		// A user of the site with FTP: the user's overview and edit form (without buttons in its edit mode, as
+		// the site's) show the user's settings, the log page its link to the file manager.
+		[Fact]
+		public void AUsersFtpOverviewEditAndLogs()
+		{
+			string query;
+			FtpSite("fusr", out query);
+			UserInfo info = new UserInfo();
+			info.User = new UserData();
+			info.User.UserName = "fusr-ann";
+			info.User.Password = "pw";
+			info.User.Enabled = true;
+			VirtualServiceUserInfo hosting = new VirtualServiceUserInfo();
+			hosting.Name = "WebHosting";
+			VirtualServiceComponentUserData ftp = new VirtualServiceComponentUserData();
+			ftp.ComponentName = "msftpsvc";
+			ftp.config = new EDictionary();
+			ftp.config["UserLog"] = true;
+			ftp.config["IISPermRead"] = true;
+			ftp.config["IISPermWrite"] = false;
+			ftp.config["URL"] = "ftp://fusr.ftp.test";
+			ftp.config["port"] = 10021;
+			hosting.Components = new VirtualServiceComponentUserData[] { ftp };
+			info.Services = new VirtualServiceUserInfo[] { hosting };
+			IProvEngineConn site = web.Engine("adm-fusr", "pw");
+			site.AddUser(info);
+			SearchObject search = new SearchObject();
+			search.AddComparison("UserName", "fusr-ann");
+			UserInfo added = site.GetUserInfoList(search, true).users[0];
+			string user = "vscuid=" + added.Services[0].Components[0].VirtualServiceComponentUserID.ID + "&" + query;
+
+			Browser ann = new Browser(web.Base).Get("login/testlogin.aspx?user=fusr-ann&password=pw");
+			ann.Get("useradmin/services/msftpsvc/overview.aspx?" + user);
+			Assert.Contains("FTP Overview Settings Log Access:", ann.Text);
+			Assert.Contains("src=\"/admin/images/check.gif\"", ann.Page);
+			ann.Get("useradmin/services/msftpsvc/edit.aspx?" + user);
+			Assert.Contains("Edit FTP Settings FTP Account", ann.Text);
+			Assert.Contains("value=\"10021\" name=\"" + ann.Field("port") + "\"", ann.Page);
+			Assert.Contains("href=\"http://localhost/fmweb/\">View Log", ann.Get("useradmin/services/msftpsvc/viewlogs.aspx?" + user).Page);
+			Remove("fusr");
+		}
+
+		// The ISP's FTP pages: with no server chosen (the component instance's shortcuts page, which chooses
+		// one, is not built), the overview shows that; the bandwidth sampling interval must be a number above
+		// zero, and a good one is sent to the servers through the engine, where no FTP server plug-in takes it.
+		[Fact]
+		public void TheIspsFtpOverviewAndBandwidthSampling()
+		{
+			Browser isp = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			Assert.Contains("Status: The web server is not configured on this server", isp.Get("ispadmin/services/msftpsvc/overviewMSFTPSVC.aspx").Text);
+			string sampling = "ispadmin/services/msftpsvc/bwidthConfigure.aspx";
+			isp.Get(sampling);
+			Assert.Contains("Bandwidth Sampling Sampling Interval:", isp.Text);
+			isp.Post(sampling, isp.Field("timeInterval"), "0", isp.Button("Save"), "Save");
+			Assert.Contains("Please enter a number", isp.Text);
+			isp.Post(sampling, isp.Field("timeInterval"), "5", isp.Button("Save"), "Save");
+			Assert.Null(isp.Location);
+			Assert.Contains("Unable to set the Time Interval", isp.Text);
+		}
+
 		// Removes the test's site, so that the other tests' paged lists keep their rows.
 		void Remove(string name)
 		{
