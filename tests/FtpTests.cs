@@ -104,6 +104,33 @@ namespace Minonex.Tests
 			Assert.Equal("System.NotImplementedException", Metabase(() => ftp.SetLogSchedule(3, 1, 20)).GetType().FullName);
 		}
 
+		// A change of the site's FTP settings: port 21 is refused for a name-based site, an empty port keeps the
+		// old one, and the changes go on to the FTP site in the metabase.
+		[Fact]
+		public void ASettingsChangeKeepsAnEmptyPortAndFailsAtTheMetabase()
+		{
+			EDictionary config = new EDictionary();
+			config["Index"] = 3;
+			config["FtpPort"] = 21;
+			System.Reflection.MethodInfo update = typeof(msftpVirtualServiceComponent).GetMethod("UpdateItems",
+				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null,
+				new Type[] { typeof(string[]), typeof(IPluginConfig) }, null);
+			EDictionary old = new EDictionary();
+			old["FtpPort"] = 10003;
+			IPluginConfig oldConfig = (IPluginConfig) old.GetMapper(typeof(MSFTPVSCConfig));
+			msftpVirtualServiceComponent ftp = FtpSite(config, false);
+			Exception refused = Assert.Throws<System.Reflection.TargetInvocationException>(() =>
+				update.Invoke(ftp, new object[] { new string[] { "FtpPort" }, oldConfig })).InnerException;
+			Assert.IsType<FTPOrgProvisionInvalidPortException>(refused);
+
+			config["FtpPort"] = 0;
+			config["Timeout"] = 60;
+			Exception failed = Assert.Throws<System.Reflection.TargetInvocationException>(() =>
+				update.Invoke(ftp, new object[] { new string[] { "FtpPort", "Timeout" }, oldConfig })).InnerException;
+			Assert.Equal("The method or operation is not implemented.", ((FTPOrgUpdateException) failed).ExcDetails.Args[0]);
+			Assert.Equal(10003, config["FtpPort"]);
+		}
+
 		// What the call threw, from the metabase's DirectoryEntry.
 		static Exception Metabase(Action call)
 		{
@@ -460,6 +487,29 @@ namespace Minonex.Tests
 		void Remove(string name)
 		{
 			web.Engine("admin", "minonex").DeleteSite(new OUKey(name + ".ftp.test"), true);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// msftpBackendServer served by the remoting host at the URI the FTP back end asks for.
+	public class FtpRemotingTests : IClassFixture<RemotingHostFixture>
+	{
+		private RemotingHostFixture m_Host;
+
+		public FtpRemotingTests(RemotingHostFixture host)
+		{
+			m_Host = host;
+		}
+
+		[Fact]
+		public void TheHostServesTheFtpServerAtItsUri()
+		{
+			msftpRemotingInterface server = (msftpRemotingInterface) Activator.GetObject(typeof(msftpRemotingInterface), m_Host.Url + "msftpBackendServer");
+			// an FTP site's log schedule is read from the IIS metabase, which is not here
+			Exception failed = Assert.ThrowsAny<Exception>(() => server.GetLogScheduleProperty(1, "LogFilePeriod"));
+			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
 		}
 	}
 }
