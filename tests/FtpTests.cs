@@ -1,0 +1,515 @@
+using System;
+using System.Collections;
+using System.IO;
+using LanmeFen.DataBase;
+using LanmeFen.WVH;
+using Minonex.Services.msftpsvc;
+using Minonex.Services.msftpsvc.Backend;
+using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
+using Minonex.WVH.ServicePlugin;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The FTP plug-in's back end (issue 21): the site's and the user's plug-ins as the engine's framework
+	// creates and wires them, with the site's hosting (WebHosting's exports) given by the test. Their own
+	// rules come first; the real work is the IIS FTP metabase and Windows accounts and ACLs, reached through
+	// msftpBackendServer, where each call fails with the platform's error.
+	public class FtpBackendTests
+	{
+		// The users the engine lists for the site.
+		static VirtualServiceComponentUserData[] s_Users = new VirtualServiceComponentUserData[0];
+
+		// What WebHosting's virtual service exports to the site's components, and the engine's user list.
+		public class Hosting
+		{
+			public string Home;
+			public bool IpBased;
+
+			[Export]
+			public string homedir { get { return Home; } }
+
+			[Export]
+			public bool IsIpbased { get { return IpBased; } }
+
+			[Export]
+			public string ip { get { return "127.0.0.1"; } }
+
+			[Export]
+			public bool GlobalChangeIPNotification { get { return false; } }
+
+			[Export]
+			public VirtualServiceComponentUserData[] ListGlobalVirtualServiceComponentUserData(SearchObject search, ServiceComponentKey component)
+			{
+				return s_Users;
+			}
+		}
+
+		static msftpVirtualServiceComponent FtpSite(EDictionary config, bool ipBased)
+		{
+			PluginWiring wiring = new PluginWiring();
+			Hosting hosting = new Hosting();
+			hosting.Home = Path.Combine(Path.GetTempPath(), "ftp.site.test");
+			hosting.IpBased = ipBased;
+			wiring.AddExporter("WebHosting", hosting);
+			wiring.AddExporter("ConfigManager", hosting);
+			VirtualServiceComponentData data = new VirtualServiceComponentData();
+			data.ComponentName = "msftpsvc";
+			data.ServerName = "localhost";
+			data.OUID = new OUKey(21);
+			data.config = config;
+			SiteData site = new SiteData();
+			site.Name = "ftp.site.test";
+			site.ShortName = "ftp";
+			site.OUID = new OUKey(21);
+			site.AdminUserName = "adm-ftp";
+			msftpVirtualServiceComponent ftp = (msftpVirtualServiceComponent) wiring.Create("msftpsvc", typeof(msftpVirtualServiceComponent), data, null, site);
+			wiring.Wire(ftp);
+			return ftp;
+		}
+
+		// A site's FTP is provisioned on the server as the site's anonymous Windows account, a new IIS FTP site and
+		// its folders; the port of the default FTP site (21) is only for an IP-based site.
+		[Fact]
+		public void ProvisionRefusesPort21ForANameBasedSiteAndElseFailsAtTheWindowsAccount()
+		{
+			EDictionary config = new EDictionary();
+			config["FtpPort"] = 21;
+			Assert.Throws<FTPOrgProvisionInvalidPortException>(() => FtpSite(config, false).Provision());
+
+			config["FtpPort"] = 0;
+			FTPOrgProvisionException failed = Assert.Throws<FTPOrgProvisionException>(() => FtpSite(config, false).Provision());
+			Assert.Equal("Unable to create anonymous user for the ftp site", failed.ExcDetails.Args[0]);
+			Assert.Equal("uploaders#21", config["UploaderGrpName"]);
+		}
+
+		// A virtual directory's content folder must lie inside the site's folder and its name have at most 255
+		// characters; the list, a directory's path and the log schedule are read and written in the IIS metabase.
+		[Fact]
+		public void AVirtualDirectoryOutsideTheSiteIsRefusedAndTheMetabaseJobsFail()
+		{
+			EDictionary config = new EDictionary();
+			config["Index"] = 3;
+			msftpVirtualServiceComponent ftp = FtpSite(config, true);
+			Exception outside = Assert.Throws<ArgumentException>(() => ftp.CreateVirtualDirectory(VirtualDir("pub", "../../etc")));
+			Assert.Contains("within the site folder", outside.Message);
+			Hashtable longName = new Hashtable();
+			longName["Name"] = new string('d', 256);
+			Assert.Contains("255 characters", Assert.Throws<Exception>(() => new msftpBackendServer().CreateVirtualDirectory(longName)).Message);
+
+			Assert.Equal("System.UriFormatException", Metabase(() => ftp.ListVirtualDirectory("")).GetType().FullName);
+			Assert.Equal("System.UriFormatException", Metabase(() => ftp.GetVirtualDirectoryPath("", "pub")).GetType().FullName);
+			Assert.Equal("System.UriFormatException", Metabase(() => ftp.GetLogSchedule(3)).GetType().FullName);
+			Assert.Equal("System.NotImplementedException", Metabase(() => ftp.SetLogSchedule(3, 1, 20)).GetType().FullName);
+		}
+
+		// A change of the site's FTP settings: port 21 is refused for a name-based site, an empty port keeps the
+		// old one, and the changes go on to the FTP site in the metabase.
+		[Fact]
+		public void ASettingsChangeKeepsAnEmptyPortAndFailsAtTheMetabase()
+		{
+			EDictionary config = new EDictionary();
+			config["Index"] = 3;
+			config["FtpPort"] = 21;
+			System.Reflection.MethodInfo update = typeof(msftpVirtualServiceComponent).GetMethod("UpdateItems",
+				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null,
+				new Type[] { typeof(string[]), typeof(IPluginConfig) }, null);
+			EDictionary old = new EDictionary();
+			old["FtpPort"] = 10003;
+			IPluginConfig oldConfig = (IPluginConfig) old.GetMapper(typeof(MSFTPVSCConfig));
+			msftpVirtualServiceComponent ftp = FtpSite(config, false);
+			Exception refused = Assert.Throws<System.Reflection.TargetInvocationException>(() =>
+				update.Invoke(ftp, new object[] { new string[] { "FtpPort" }, oldConfig })).InnerException;
+			Assert.IsType<FTPOrgProvisionInvalidPortException>(refused);
+
+			config["FtpPort"] = 0;
+			config["Timeout"] = 60;
+			Exception failed = Assert.Throws<System.Reflection.TargetInvocationException>(() =>
+				update.Invoke(ftp, new object[] { new string[] { "FtpPort", "Timeout" }, oldConfig })).InnerException;
+			Assert.Equal("The method or operation is not implemented.", ((FTPOrgUpdateException) failed).ExcDetails.Args[0]);
+			Assert.Equal(10003, config["FtpPort"]);
+		}
+
+		// What the call threw, from the metabase's DirectoryEntry.
+		static Exception Metabase(Action call)
+		{
+			Exception failed = Assert.ThrowsAny<Exception>(call);
+			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
+			return failed;
+		}
+
+		// The site's users' disk usage: each FTP user's home directory, in bytes.
+		[Fact]
+		public void TheUsersDiskUsageIsWhatTheirHomesHold()
+		{
+			string home = Path.Combine(Path.GetTempPath(), "ftp-user-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(home, "docs"));
+			File.WriteAllBytes(Path.Combine(home, "a.txt"), new byte[300]);
+			File.WriteAllBytes(Path.Combine(home, "docs/b.txt"), new byte[700]);
+			try
+			{
+				VirtualServiceComponentUserData user = new VirtualServiceComponentUserData();
+				user.UserName = "ann";
+				user.config = new EDictionary();
+				user.config["homedir"] = home;
+				s_Users = new VirtualServiceComponentUserData[] { user };
+				EDictionary usage = FtpSite(new EDictionary(), true).GetUserDiskUsage();
+				Assert.Equal(1, usage.Count);
+				Assert.Equal(1000L, usage["ann"]);
+			}
+			finally
+			{
+				s_Users = new VirtualServiceComponentUserData[0];
+				Directory.Delete(home, true);
+			}
+		}
+
+		// A user's FTP is a virtual directory of the site's FTP site, made in the metabase; the site's user
+		// count only grows when it is made.
+		[Fact]
+		public void AUsersProvisionFailsAtTheMetabaseAndTheSiteCountsNoUser()
+		{
+			EDictionary siteConfig = new EDictionary();
+			siteConfig["Index"] = 3;
+			siteConfig["CurrentUsersCount"] = 0L;
+			msftpVirtualServiceComponent ftp = FtpSite(siteConfig, true);
+			PluginWiring wiring = new PluginWiring();
+			Hosting hosting = new Hosting();
+			hosting.Home = Path.Combine(Path.GetTempPath(), "ftp.site.test");
+			wiring.AddExporter("WebHosting", hosting);
+			VirtualServiceComponentUserData data = new VirtualServiceComponentUserData();
+			data.ComponentName = "msftpsvc";
+			data.ServerName = "localhost";
+			data.SiteName = "ftp.site.test";
+			data.config = new EDictionary();
+			UserData user = new UserData();
+			user.UserName = "ann";
+			object ftpUser = wiring.Create("msftpsvc", typeof(msftpVirtualServiceComponent).Assembly.GetType("Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponentUser"),
+				data, ftp, null, null, user);
+			wiring.Wire(ftpUser);
+			FtpUserProvisionException failed = Assert.Throws<FtpUserProvisionException>(() => ((VirtualServiceComponentUser) ftpUser).Provision());
+			Assert.Equal("ann", failed.ExcDetails.Args[1]);
+			Assert.Equal(0L, Convert.ToInt64(siteConfig["CurrentUsersCount"]));
+		}
+
+		static EDictionary VirtualDir(string name, string homedir)
+		{
+			VirtualDirectoryInfo info = new VirtualDirectoryInfo();
+			info.ParentPath = "";
+			info.Name = name;
+			info.HomeDir = homedir;
+			info.IISPermRead = true;
+			return new EDictionary(info.ToHashtable());
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The engine stand-in with the catalogue's FTP component served by its site and user plug-ins
+	// (msftpVirtualServiceComponent, msftpVirtualServiceComponentUser) and the remoting host that serves
+	// msftpBackendServer: enabling FTP on a site runs its Provision.
+	public class FtpHostFixture : IDisposable
+	{
+		private System.Diagnostics.Process m_Engine;
+		private System.Diagnostics.Process m_Host;
+		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-ftp-" + Guid.NewGuid().ToString("N"));
+		public string EngineUrl;
+
+		static int FreePort()
+		{
+			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		public FtpHostFixture()
+		{
+			Directory.CreateDirectory(m_Dir);
+			string remoting = FreePort().ToString();
+			string engine = FreePort().ToString();
+			System.Xml.XmlDocument seed = new System.Xml.XmlDocument();
+			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
+			System.Xml.XmlElement ftp = (System.Xml.XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='msftpsvc']");
+			ftp.SetAttribute("vsc", "Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponent");
+			ftp.SetAttribute("vscu", "Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponentUser");
+			string seedFile = Path.Combine(m_Dir, "seed.xml");
+			seed.Save(seedFile);
+			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
+			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
+			m_Host.StandardOutput.ReadLine();
+			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
+			m_Engine.StandardOutput.ReadLine();
+			EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
+		}
+
+		private System.Diagnostics.Process Start(string exe, string args, string remoting, string engine)
+		{
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
+			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
+			return System.Diagnostics.Process.Start(info);
+		}
+
+		public Minonex.PEConnection.ProvEngineConn Admin()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", EngineUrl);
+			Minonex.PEConnection.ProvEngineConn conn = new Minonex.PEConnection.ProvEngineConn();
+			conn.SetLoginInfo("admin", "minonex", null, true);
+			return conn;
+		}
+
+		public void Dispose()
+		{
+			foreach (System.Diagnostics.Process p in new System.Diagnostics.Process[] { m_Engine, m_Host })
+			{
+				if (!p.HasExited)
+					p.Kill();
+				p.WaitForExit();
+			}
+			Directory.Delete(m_Dir, true);
+		}
+	}
+
+	public class FtpProvisionTests : IClassFixture<FtpHostFixture>
+	{
+		private FtpHostFixture host;
+
+		public FtpProvisionTests(FtpHostFixture host)
+		{
+			this.host = host;
+		}
+
+		// Adding a site with FTP runs the FTP plug-in's Provision as a step of the engine's task.
+		[Fact]
+		public void EnablingFtpOnASiteRunsItsProvision()
+		{
+			Minonex.PEConnection.ProvEngineConn admin = host.Admin();
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "ftp1.site.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData ftp = new VirtualServiceComponentData();
+			ftp.ComponentName = "msftpsvc";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { ftp };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-ftp1";
+			siteAdmin.Password = "pw";
+			Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+
+			// the step ran the FTP plug-in's Provision; it stops at the hosting facts the WebHosting virtual
+			// service exports (homedir, IsIpbased, ip), left out of the catalogue as its own Provision fails at
+			// the disk quota; the engine then undoes the site
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", "Provision msftpsvc for ftp1.site.test");
+			ActionLogList log = admin.GetActionLogList(search);
+			Assert.Equal(1, log.totalCount);
+			Assert.Contains("System.NullReferenceException", log.entries[0].Exception);
+			Assert.ThrowsAny<Exception>(() => admin.GetSiteInfo(new OUKey("ftp1.site.test")));
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The FTP pages of a site's administrator, from sign-in, on a site with the FTP component. The default
+	// catalogue names no site plug-in for FTP (its Provision fails here), so the site holds the component's
+	// settings only and the jobs that call its plug-in stop at the engine's "not installed".
+	[Collection("Web")]
+	public class FtpPagesTests
+	{
+		private WebFixture web;
+
+		public FtpPagesTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		// A site with WebHosting's FTP component, its administrator signed in; query: the component's keys.
+		Browser FtpSite(string name, out string query)
+		{
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name + ".ftp.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData ftp = new VirtualServiceComponentData();
+			ftp.ComponentName = "msftpsvc";
+			ftp.config = new EDictionary();
+			ftp.config["Timeout"] = 600;
+			ftp.config["SiteLogs"] = true;
+			ftp.config["LogType"] = "Microsoft IIS Log File Format";
+			ftp.config["IISPermRead"] = true;
+			ftp.config["IISPermWrite"] = false;
+			ftp.config["MessageWelcome"] = "Hello";
+			ftp.config["MessageExit"] = "Bye";
+			ftp.config["MessageMaxClients"] = "Full";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { ftp };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + name;
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			isp.AddSite(site, siteAdmin);
+			query = null;
+			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
+			{
+				if (data.ComponentName == "msftpsvc")
+					query = "vscid=" + data.VirtualServiceComponentID.ID;
+			}
+			return new Browser(web.Base).Get("login/testlogin.aspx?user=adm-" + name + "&password=pw");
+		}
+
+		// The site's FTP settings as its configuration holds them, on the overview and in the edit form (which,
+		// in its edit mode, MSFTPForm shows without buttons).
+		[Fact]
+		public void TheSitesFtpSettingsAreShownOnTheOverviewAndInTheEditForm()
+		{
+			string query;
+			Browser admin = FtpSite("fcfg", out query);
+			string overview = admin.Get("siteadmin/services/msftpsvc/overview.aspx?" + query).Text;
+			Assert.Contains("FTP Overview", overview);
+			Assert.Contains("Connection Timeout (seconds): 600", overview);
+			Assert.Contains("Log Format: Microsoft IIS Log File Format", overview);
+			Assert.Contains("Login Message: Hello", overview);
+
+			admin.Get("siteadmin/services/msftpsvc/edit.aspx?" + query);
+			Assert.Contains("Edit FTP Settings", admin.Text);
+			Assert.Contains("value=\"600\" name=\"" + admin.Field("ConnectionTimeout") + "\"", admin.Page);
+			Assert.Contains("<option selected=\"selected\" value=\"Microsoft IIS Log File Format\"", admin.Page);
+			Remove("fcfg");
+		}
+
+		[Fact]
+		public void TheVirtualDirectoryJobsReachTheEngineWhichHasNoFtpPlugin()
+		{
+			string query;
+			Browser admin = FtpSite("fvd", out query);
+			admin.Get("siteadmin/services/msftpsvc/ListVirtualDir.aspx?" + query);
+			Assert.Equal(500, admin.Status);
+			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+
+			string create = "siteadmin/services/msftpsvc/CreateVirtualDir.aspx?dir=&" + query;
+			admin.Get(create);
+			Assert.Contains("The virtual directory is added under the FTP site's root", admin.Text);
+			admin.Post(create, admin.Field("Name"), "pub", admin.Field("HomeDir"), "pub", admin.Field("IISPermRead"), "on",
+				admin.Button("Add"), "Add");
+			Assert.Null(admin.Location);
+			Assert.Contains("Failed to add the virtual directory", admin.Text);
+			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Remove("fvd");
+		}
+
+		[Fact]
+		public void TheLogPagesAndTheUsersDiskUsage()
+		{
+			string query;
+			Browser admin = FtpSite("flog", out query);
+			string logs = admin.Get("siteadmin/services/msftpsvc/viewlogs.aspx?" + query).Text;
+			Assert.Contains("To view the FTP log files", logs);
+			admin.Get("siteadmin/services/msftpsvc/managelogs.aspx?" + query);
+			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			admin.Get("siteadmin/services/msftpsvc/listUserDiskUsage.aspx?" + query);
+			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Remove("flog");
+		}
+
+		// A user of the site with FTP: the user's overview and edit form (without buttons in its edit mode, as
+		// the site's) show the user's settings, the log page its link to the file manager.
+		[Fact]
+		public void AUsersFtpOverviewEditAndLogs()
+		{
+			string query;
+			FtpSite("fusr", out query);
+			UserInfo info = new UserInfo();
+			info.User = new UserData();
+			info.User.UserName = "fusr-ann";
+			info.User.Password = "pw";
+			info.User.Enabled = true;
+			VirtualServiceUserInfo hosting = new VirtualServiceUserInfo();
+			hosting.Name = "WebHosting";
+			VirtualServiceComponentUserData ftp = new VirtualServiceComponentUserData();
+			ftp.ComponentName = "msftpsvc";
+			ftp.config = new EDictionary();
+			ftp.config["UserLog"] = true;
+			ftp.config["IISPermRead"] = true;
+			ftp.config["IISPermWrite"] = false;
+			ftp.config["URL"] = "ftp://fusr.ftp.test";
+			ftp.config["port"] = 10021;
+			hosting.Components = new VirtualServiceComponentUserData[] { ftp };
+			info.Services = new VirtualServiceUserInfo[] { hosting };
+			IProvEngineConn site = web.Engine("adm-fusr", "pw");
+			site.AddUser(info);
+			SearchObject search = new SearchObject();
+			search.AddComparison("UserName", "fusr-ann");
+			UserInfo added = site.GetUserInfoList(search, true).users[0];
+			string user = "vscuid=" + added.Services[0].Components[0].VirtualServiceComponentUserID.ID + "&" + query;
+
+			Browser ann = new Browser(web.Base).Get("login/testlogin.aspx?user=fusr-ann&password=pw");
+			ann.Get("useradmin/services/msftpsvc/overview.aspx?" + user);
+			Assert.Contains("FTP Overview Settings Log Access:", ann.Text);
+			Assert.Contains("src=\"/admin/images/check.gif\"", ann.Page);
+			ann.Get("useradmin/services/msftpsvc/edit.aspx?" + user);
+			Assert.Contains("Edit FTP Settings FTP Account", ann.Text);
+			Assert.Contains("value=\"10021\" name=\"" + ann.Field("port") + "\"", ann.Page);
+			Assert.Contains("href=\"http://localhost/fmweb/\">View Log", ann.Get("useradmin/services/msftpsvc/viewlogs.aspx?" + user).Page);
+			Remove("fusr");
+		}
+
+		// The ISP's FTP pages: with no server chosen (the component instance's shortcuts page, which chooses
+		// one, is not built), the overview shows that; the bandwidth sampling interval must be a number above
+		// zero, and a good one is sent to the servers through the engine, where no FTP server plug-in takes it.
+		[Fact]
+		public void TheIspsFtpOverviewAndBandwidthSampling()
+		{
+			Browser isp = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			Assert.Contains("Status: The web server is not configured on this server", isp.Get("ispadmin/services/msftpsvc/overviewMSFTPSVC.aspx").Text);
+			string sampling = "ispadmin/services/msftpsvc/bwidthConfigure.aspx";
+			isp.Get(sampling);
+			Assert.Contains("Bandwidth Sampling Sampling Interval:", isp.Text);
+			isp.Post(sampling, isp.Field("timeInterval"), "0", isp.Button("Save"), "Save");
+			Assert.Contains("Please enter a number", isp.Text);
+			isp.Post(sampling, isp.Field("timeInterval"), "5", isp.Button("Save"), "Save");
+			Assert.Null(isp.Location);
+			Assert.Contains("Unable to set the Time Interval", isp.Text);
+		}
+
+		// Removes the test's site, so that the other tests' paged lists keep their rows.
+		void Remove(string name)
+		{
+			web.Engine("admin", "minonex").DeleteSite(new OUKey(name + ".ftp.test"), true);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// msftpBackendServer served by the remoting host at the URI the FTP back end asks for.
+	public class FtpRemotingTests : IClassFixture<RemotingHostFixture>
+	{
+		private RemotingHostFixture m_Host;
+
+		public FtpRemotingTests(RemotingHostFixture host)
+		{
+			m_Host = host;
+		}
+
+		[Fact]
+		public void TheHostServesTheFtpServerAtItsUri()
+		{
+			msftpRemotingInterface server = (msftpRemotingInterface) Activator.GetObject(typeof(msftpRemotingInterface), m_Host.Url + "msftpBackendServer");
+			// an FTP site's log schedule is read from the IIS metabase, which is not here
+			Exception failed = Assert.ThrowsAny<Exception>(() => server.GetLogScheduleProperty(1, "LogFilePeriod"));
+			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
+		}
+	}
+}
