@@ -4,6 +4,8 @@
 # control panel (web/) at /admin. Settings (environment): MINONEX_HTTP_PORT (8080), MINONEX_FASTCGI_PORT (9001),
 # MINONEX_PROVENGINE_PORT (19639), MINONEX_REMOTING_PORT (19638), MINONEX_RUN (run/: logs and pid files),
 # MINONEX_WEB (web/: the site), MINONEX_NO_BUILD=1 to skip the build. scripts/stop.sh stops it all.
+# The File Manager web application (fmweb/) is served at /FMWeb by a second mono-fastcgi-server4 on a socket in
+# the run folder, with Mono's Windows path mapping (its code names the site's folders C:\-style).
 set -e
 cd "$(dirname "$0")/.."
 root=$(pwd)
@@ -14,6 +16,9 @@ fastcgi=${MINONEX_FASTCGI_PORT:-9001}
 mkdir -p "$run" "$web/bin"
 [ "${MINONEX_NO_BUILD:-}" = 1 ] || dotnet build Minonex.sln -nologo -v q >/dev/null
 cp bin/Debug/net48/*.dll "$web/bin/"
+fmweb=$root/fmweb
+mkdir -p "$fmweb/bin"
+cp bin/Debug/net48/*.dll "$fmweb/bin/"
 export MINONEX_PROVENGINE_PORT=${MINONEX_PROVENGINE_PORT:-19639}
 export MINONEX_REMOTING_PORT=${MINONEX_REMOTING_PORT:-19638}
 export MINONEX_PROVENGINE_URL=tcp://localhost:$MINONEX_PROVENGINE_PORT/MinonexProvEngineService
@@ -41,6 +46,10 @@ wait_for "$run/remoting.log" "remoting host listening"
 nohup fastcgi-mono-server4 /applications=/admin:"$web" /socket=tcp:127.0.0.1:$fastcgi \
 	>"$run/fastcgi.log" 2>&1 &
 echo $! >"$run/fastcgi.pid"
+# (its socket open to nginx's worker user)
+(umask 000; MONO_IOMAP=all exec nohup fastcgi-mono-server4 /applications=/FMWeb:"$fmweb" /socket=unix:"$run/fmweb.sock" \
+	>"$run/fmweb.log" 2>&1) &
+echo $! >"$run/fmweb.pid"
 cat >"$run/nginx.conf" <<CONF
 daemon off; pid $run/nginx.pid; error_log $run/nginx.err;
 events {}
@@ -50,6 +59,12 @@ http {
   uwsgi_temp_path $run/u; scgi_temp_path $run/s;
   server {
     listen 127.0.0.1:$http;
+    location /FMWeb/ {
+      fastcgi_pass unix:$run/fmweb.sock;
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+      fastcgi_param PATH_INFO "";
+    }
     location / {
       fastcgi_pass 127.0.0.1:$fastcgi;
       include /etc/nginx/fastcgi_params;
@@ -62,7 +77,8 @@ CONF
 nohup nginx -c "$run/nginx.conf" >"$run/nginx.log" 2>&1 &
 for i in $(seq 1 120); do
 	code=$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:$http/admin/login/Login.aspx || true)
-	if [ "$code" != "000" ] && [ "$code" != "502" ]; then break; fi
+	fmcode=$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:$http/FMWeb/timeout.aspx || true)
+	if [ "$code" != "000" ] && [ "$code" != "502" ] && [ "$fmcode" != "000" ] && [ "$fmcode" != "502" ]; then break; fi
 	sleep 0.5
 done
 echo "Minonex control panel: http://127.0.0.1:$http/admin/"

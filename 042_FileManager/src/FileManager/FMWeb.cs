@@ -951,7 +951,8 @@ namespace Minonex.Services.FileManager
 		public string GetRelativePath(string fullPath) {
 			string relativePath;
 			// get the file system root
-			string fileSystemRoot = SID.FileSystemRoot;
+			string fileSystemRoot = SID.FileSystemRoot.Replace(System.IO.Path.DirectorySeparatorChar, '\\');
+			fullPath = fullPath == null ? null : fullPath.Replace(System.IO.Path.DirectorySeparatorChar, '\\');
 
 			if (fullPath == null) // set to root
 				relativePath = @"\";
@@ -1011,7 +1012,7 @@ namespace Minonex.Services.FileManager
 		}
 
 		private bool IsSubDirectory(string dir) {
-			if (System.IO.Path.GetFullPath(dir).StartsWith(SID.FileSystemRoot))
+			if (GetRelativePath(System.IO.Path.GetFullPath(dir)) != @"\")
 				return true;
 			return false;
 		}

@@ -108,7 +108,7 @@ namespace Minonex.Services.FileManager
                 }
                 else {
                     arrlist = pathlist.Split(arysplit);
-                    FileManagerRemoteInterface remObj = FMWeb.FMWeb.GetRemoteInterface();
+                    FileManagerRemoteInterface remObj = FMWeb.GetRemoteInterface();
                     try {
                         SID = remObj.getSession((string)Session["FMWebSID"]);
                     }
@@ -180,15 +180,15 @@ namespace Minonex.Services.FileManager
             OnFileOrFolderDeleted();
             try
             {
-                ((FMWeb.FMWeb)this.Page).SID = ((FMWeb.FMWeb)this.Page).mRemoteObject.getSession((string)Session["FMWebSID"]);
+                ((FMWeb)this.Page).SID = ((FMWeb)this.Page).mRemoteObject.getSession((string)Session["FMWebSID"]);
             }
             catch (Exception)
             {
                 Response.Redirect("timeout.aspx");
             }
-            string target = ((FMWeb.FMWeb)this.Page).SID.FMCurrDir;
+            string target = ((FMWeb)this.Page).SID.FMCurrDir;
             if (FileinList) {
-                Response.Redirect( ((FMWeb.FMWeb)this.Page).pagename + "?SID=" + ((FMWeb.FMWeb)this.Page).session
+                Response.Redirect( ((FMWeb)this.Page).pagename + "?SID=" + ((FMWeb)this.Page).session
                     + "&target=" + Server.UrlEncode(target)
                     + "&FileManagerAction=" + Request.QueryString["FileManagerAction"]
                     + "&FolderOperations=" + Request.QueryString["FolderOperations"]
@@ -199,7 +199,7 @@ namespace Minonex.Services.FileManager
             }
             else {
 
-                Response.Redirect( ((FMWeb.FMWeb)this.Page).pagename + "?SID=" + ((FMWeb.FMWeb)this.Page).session
+                Response.Redirect( ((FMWeb)this.Page).pagename + "?SID=" + ((FMWeb)this.Page).session
                     + "&target=" + Server.UrlEncode(target)
                     + "&FileManagerAction=" + Request.QueryString["FileManagerAction"]
                     + "&FolderOperations=" + Request.QueryString["FolderOperations"]

@@ -36,7 +36,7 @@ namespace Minonex.Services.FileManager
 				{
 					if(session != null && file != null)
 					{
-						mRO = FMWeb.FMWeb.GetRemoteInterface();
+						mRO = FMWeb.GetRemoteInterface();
 						try
 						{
 							SID = mRO.getSession(session);

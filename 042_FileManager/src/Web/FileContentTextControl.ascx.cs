@@ -56,7 +56,7 @@ namespace Minonex.Services.FileManager
             try
             {
                 //connect to remoting interface
-                mRemoteObject = FMWeb.FMWeb.GetRemoteInterface();
+                mRemoteObject = FMWeb.GetRemoteInterface();
             }
             catch(Exception)
             {
@@ -100,14 +100,14 @@ namespace Minonex.Services.FileManager
             // Put user code to initialize the page here
             if(this.IsPostBack == false & this.Visible == true)  //important for live scenario
             {
-                string fileextension = System.IO.Path.GetExtension(((FMWeb.FMWeb)this.Page).SID.FMCurrFile);
+                string fileextension = System.IO.Path.GetExtension(((FMWeb)this.Page).SID.FMCurrFile);
                 if(fileextension != null && ".log" == fileextension.ToLower())
                 {
                     DisableButtons();
                 }
             }
 
-            ((FMWeb.FMWeb)this.Page).CurrentFileFolder.Text = ((FMWeb.FMWeb)this.Page).SID.ParentDomain.DomainName + " : " + Request.QueryString["target"] + Request.QueryString["file"];
+            ((FMWeb)this.Page).CurrentFileFolder.Text = ((FMWeb)this.Page).SID.ParentDomain.DomainName + " : " + Request.QueryString["target"] + Request.QueryString["file"];
         }
 
         #endregion
@@ -157,7 +157,7 @@ namespace Minonex.Services.FileManager
         private string GetCurrentDirectory()
         {
             string target = null;
-            if(((FMWeb.FMWeb)this.Page).SID.FMCurrDir == "")
+            if(((FMWeb)this.Page).SID.FMCurrDir == "")
             {
                 if(Request.QueryString ["target"] != null)
                 {
@@ -170,7 +170,7 @@ namespace Minonex.Services.FileManager
             }
             else
             {
-                target = ((FMWeb.FMWeb)this.Page).SID.FMCurrDir;
+                target = ((FMWeb)this.Page).SID.FMCurrDir;
             }
             return target;
         }

@@ -424,6 +424,14 @@ namespace Minonex.Remoting.FileManager
 			}
 			return fmdirs;
 		}
+		public FMFileInfo[] GetFiles()
+		{
+			FileInfo[] files = new DirectoryInfo(this._FullName).GetFiles();
+			FMFileInfo[] fmfiles = new FMFileInfo[files.Length];
+			for (int i = 0 ; i < files.Length ; i++)
+				fmfiles[i] = new FMFileInfo(files[i].FullName);
+			return fmfiles;
+		}
 	}
 
 	[Serializable]

@@ -40,7 +40,7 @@ namespace Minonex.Services.FileManager
 
         public static string _ ( string str )
 		{
-			return Minonex . Lib . UI . I18N . GlobalStrings . GetString ( str );
+			return LanmeFen . UI . I18N . GlobalStrings . GetString ( str );
 		}
         #endregion
 

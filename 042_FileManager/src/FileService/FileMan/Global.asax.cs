@@ -7,7 +7,7 @@ namespace FMWeb
 	using System . Globalization ;
 	using System.Resources ;
 	using System . Threading ;
-	using Minonex . Lib . UI . I18N ;
+	using LanmeFen . UI . I18N ;
 
 	/// <summary>
 	/// Summary description for Global.

@@ -526,8 +526,11 @@ namespace Minonex.Services.FileManager
 
 			try
 			{
+				DomainStruct[] domains = new DomainStruct[W3SVCIndex.Length];
+				for(int i = 0; i < W3SVCIndex.Length; i++)
+					domains[i] = new DomainStruct(W3SVCIndex[i]);
 				FMSessionStruct newsess = new FMSessionStruct(ADPath,fstRoot,
-					DateTime.Now, W3SVCIndex,FTPIndex);
+					DateTime.Now, domains,FTPIndex);
 
 				ArrayList entriestoremove = new ArrayList(FMSessionHt.Count);
 				foreach(object entry in FMSessionHt.Keys)
@@ -709,28 +712,28 @@ namespace Minonex.Services.FileManager
 			string aceString;
 			switch(accessmask)
 			{
-				case AccessMask.GENERIC_READ:
+				case AccessMask.Read:
 					aceString = "R";
 					break;
-				case AccessMask.GENERIC_WRITE:
+				case AccessMask.Write:
 					aceString = "W";
 					break;
-				case AccessMask.GENERIC_EXECUTE:
+				case AccessMask.Execute:
 					aceString = "X";
 					break;
-				case AccessMask.GENERIC_READ | AccessMask.GENERIC_WRITE:
+				case AccessMask.Read | AccessMask.Write:
 					aceString = "RW";
 					break;
-				case AccessMask.GENERIC_READ | AccessMask.GENERIC_EXECUTE:
+				case AccessMask.Read | AccessMask.Execute:
 					aceString = "RX";
 					break;
-				case AccessMask.GENERIC_READ | AccessMask.GENERIC_WRITE | AccessMask.GENERIC_EXECUTE:
+				case AccessMask.Read | AccessMask.Write | AccessMask.Execute:
 					aceString = "RWX";
 					break;
-				case AccessMask.GENERIC_WRITE | AccessMask.GENERIC_EXECUTE:
+				case AccessMask.Write | AccessMask.Execute:
 					aceString = "WX";
 					break;
-				case AccessMask.GENERIC_ALL:
+				case AccessMask.FullControl:
 					aceString = "F";
 					break;
 				default:
@@ -766,18 +769,18 @@ namespace Minonex.Services.FileManager
 			AccessMask perm;
 
 			if(ace.FullControl == true)
-				perm = AccessMask.GENERIC_ALL;
+				perm = AccessMask.FullControl;
 			else
 			{
 				perm = 0;
 				if (ace.Read == true)
-					perm = perm | AccessMask.GENERIC_READ;
+					perm = perm | AccessMask.Read;
 
 				if (ace.Write == true)
-					perm = perm | AccessMask.GENERIC_WRITE;
+					perm = perm | AccessMask.Write;
 
 				if (ace.Execute == true)
-					perm = perm | AccessMask.GENERIC_EXECUTE;
+					perm = perm | AccessMask.Execute;
 			}
 
 			PermissionsInfo [] permsinput = new PermissionsInfo[] 
@@ -1121,7 +1124,7 @@ namespace Minonex.Services.FileManager
 				string fstRoot = Path.GetFullPath(FMSession.FileSystemRoot);
 				if(filepath.ToUpper() == fstRoot.ToUpper())
 					return_val = 1;
-				else if(filepath.StartsWith(fstRoot.TrimEnd('\\') + "\\"))
+				else if(filepath.StartsWith(fstRoot.TrimEnd('\\', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
 					return_val = 0;
 				else
 					return_val = -1;
