@@ -1,0 +1,407 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using LanmeFen;
+using LanmeFen.WVH;
+using Minonex.Remoting.FileManager;
+using Minonex.Services.FileManager;
+using Minonex.Services.w3svc.Backend;
+using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
+using Xunit;
+using FileManagerVSC = Minonex.Services.FileManager.backend.PE.FileManagerVirtualServiceComponent;
+
+namespace Minonex.Tests
+{
+	// The File Manager's service (FileManagerRemoteService, in-process as FMWeb and the plug-in use it): its
+	// sessions and the rule that every path stays under the site's root. NTFS permissions, WinNT:// users and
+	// the IIS metabase are not on this platform: those calls fail with its error.
+	public class FileManagerServiceTests : IDisposable
+	{
+		private string m_Root = Path.Combine(Path.GetTempPath(), "minonex-fm-" + Guid.NewGuid().ToString("N"));
+		private FileManagerRemoteService service = new FileManagerRemoteService();
+
+		public FileManagerServiceTests()
+		{
+			Directory.CreateDirectory(m_Root);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(m_Root, true);
+		}
+
+		string Session()
+		{
+			string sid = Guid.NewGuid().ToString("N");
+			Assert.True(service.CreateSID(sid, "", m_Root, -1, -1));
+			return sid;
+		}
+
+		[Fact]
+		public void PathsOutsideTheSitesRootAreRefused()
+		{
+			string sid = Session();
+			string docs = Path.Combine(m_Root, "docs");
+			Assert.Equal(0, service.CreateFolder(docs, sid));
+			Assert.Equal(1, service.CreateFolder(docs, sid));
+			Assert.Equal(0, service.IsWithinFileSystem(Path.Combine(docs, "a.txt"), sid));
+			Assert.Equal(-1, service.IsWithinFileSystem(m_Root + "-other/a.txt", sid));
+			Assert.Throws<OutOfFileSystemException>(() => service.CreateFolder(Path.Combine(m_Root, "../escaped"), sid));
+			Assert.Throws<OutOfFileSystemException>(() => service.ReadTextFromFile("/etc/hostname", sid));
+			Assert.Throws<OutOfFileSystemException>(() => service.DeleteFileFolder(m_Root + "/..", true, sid));
+			Assert.False(Directory.Exists(Path.Combine(Path.GetDirectoryName(m_Root), "escaped")));
+			// a session needs a root
+			Assert.False(service.CreateSID(Guid.NewGuid().ToString("N"), "", "", -1, -1));
+		}
+
+		[Fact]
+		public void ASessionExpiresAfterTwentyIdleMinutesAndAnUnknownOneIsRefused()
+		{
+			string sid = Session();
+			Assert.Equal(m_Root + @"\", service.getSession(sid).FileSystemRoot);
+			Hashtable sessions = (Hashtable) typeof(FileManagerRemoteService).GetField("FMSessionHt", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			FMSessionStruct idle = (FMSessionStruct) sessions[sid];
+			idle.ModificationTime = DateTime.Now.AddMinutes(-21);
+			sessions[sid] = idle;
+			Assert.Equal("MSGID_WVH_93AC3EF", Assert.Throws<Exception>(() => service.getSession(sid)).Message);
+			Assert.Equal("MSGID_WVH_20C89D06", Assert.Throws<Exception>(() => service.getSession(sid)).Message);
+			Assert.Equal(-1, service.IsWithinFileSystem(Path.Combine(m_Root, "a.txt"), sid));
+		}
+
+		[Fact]
+		public void PermissionsAndTheOrganizationsUsersFailOnThisPlatform()
+		{
+			string sid = Session();
+			// NTFS permissions go through advapi32, WinNT:// through ADSI: neither is here
+			Exception acl = Assert.ThrowsAny<Exception>(() => service.getACE("adm-fm", "adm-fm", false, m_Root, sid));
+			Assert.True(acl is DllNotFoundException || acl is EntryPointNotFoundException || acl is NotImplementedException
+				|| acl is TypeInitializationException, acl.GetType().FullName);
+			Assert.Null(service.getOrgUsers(sid));
+		}
+
+		// The back-end plug-in as the engine's framework creates it: its File Manager address and its
+		// Provision (the FMWeb virtual directory) read the IIS metabase, which fails here.
+		[Fact]
+		public void ThePlugInsAddressAndProvisionStopAtTheIISMetabase()
+		{
+			PluginWiring wiring = new PluginWiring();
+			VirtualServiceComponentData webData = new VirtualServiceComponentData();
+			webData.ComponentName = "w3svc";
+			webData.ServerName = "localhost";
+			webData.config = new EDictionary();
+			webData.config["Index"] = 7;
+			SiteData site = new SiteData();
+			site.Name = "fm.site.test";
+			site.AdminUserName = "adm-fm";
+			object web = wiring.Create("w3svc", typeof(W3svcVirtualServiceComponent), webData, null, site);
+			VirtualServiceComponentData data = new VirtualServiceComponentData();
+			data.ComponentName = "filemanager";
+			data.ServerName = "localhost";
+			data.config = new EDictionary();
+			FileManagerVSC fm = (FileManagerVSC) wiring.Create("filemanager", typeof(FileManagerVSC), data, null, site);
+			wiring.Wire(web);
+			wiring.Wire(fm);
+
+			// (both wrap the metabase's error in a string id of their own)
+			Assert.Equal("MSGID_651", Assert.ThrowsAny<Exception>(() => fm.Provision()).Message);
+			Assert.Equal("MSGID_WVH_2395BB54", Assert.ThrowsAny<Exception>(() => fm.GetFileManagerUrl()).Message);
+			// the address's first step: the web site's protocol from the metabase
+			Exception url = Assert.ThrowsAny<Exception>(() => new FileManagerRemoteService().CreateURL("x", "", m_Root, 1, -1));
+			Assert.Contains("System.DirectoryServices", url.StackTrace);
+		}
+	}
+
+	// FMWeb, the File Manager web application at /FMWeb, as a site administrator uses it after the control
+	// panel opened it (FileManager.aspx with the session, the site's root and its web/FTP site indexes, the
+	// control panel's page as the referrer): the site's folder is a folder of this machine.
+	[Collection("Web")]
+	public class FileManagerTests : IDisposable
+	{
+		private WebFixture web;
+		private string m_Root = Path.Combine(Path.GetTempPath(), "minonex-fmweb-" + Guid.NewGuid().ToString("N"));
+
+		public FileManagerTests(WebFixture web)
+		{
+			this.web = web;
+			Directory.CreateDirectory(Path.Combine(m_Root, "sub"));
+			File.WriteAllText(Path.Combine(m_Root, "index.html"), "<html>home</html>");
+			File.WriteAllText(Path.Combine(m_Root, "sub/notes.txt"), "first notes");
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(m_Root, true);
+		}
+
+		// A browser that came from the control panel: cookies kept, the control panel as referrer, redirects reported.
+		class FMBrowser
+		{
+			private CookieContainer m_Cookies = new CookieContainer();
+			private string m_Base;
+			public string Location;
+			public string Page;
+			public string Sid = Guid.NewGuid().ToString("N");
+
+			public FMBrowser(string adminBase)
+			{
+				m_Base = adminBase.Replace("/admin/", "/FMWeb/");
+			}
+
+			public string Url(string operation, string target)
+			{
+				return "FileManager.aspx?SID=" + Sid + "&target=" + HttpUtility.UrlEncode(target) + "&FileManagerAction=FOLDEROP&FolderOperations="
+					+ operation + "&FullPath=&StatusBar_Message_Error=&StatusBar_Message_Warning=&StatusBar_Message_Succes=";
+			}
+
+			public FMBrowser Open(string root, string operation)
+			{
+				return Get(Url(operation, @"\") + "&ADPath=&FSTRoot=" + HttpUtility.UrlEncode(root) + "&w3svc=-1&ftp=-1&orgadmin=adm-fm");
+			}
+
+			public FMBrowser Get(string path)
+			{
+				return Send(path, null, null);
+			}
+
+			/// <summary>Follows the last redirect.</summary>
+			public FMBrowser Follow()
+			{
+				return Get(Location.StartsWith("/FMWeb/") ? Location.Substring("/FMWeb/".Length) : Location);
+			}
+
+			public FMBrowser Post(string path, params string[] fieldsAndValues)
+			{
+				StringBuilder body = new StringBuilder();
+				foreach (DictionaryEntry field in Fields(fieldsAndValues))
+				{
+					if (body.Length > 0)
+						body.Append('&');
+					body.Append(HttpUtility.UrlEncode((string) field.Key)).Append('=').Append(HttpUtility.UrlEncode((string) field.Value));
+				}
+				return Send(path, "application/x-www-form-urlencoded", Encoding.UTF8.GetBytes(body.ToString()));
+			}
+
+			/// <summary>Posts the form as multipart/form-data with one file.</summary>
+			public FMBrowser Upload(string path, string fileField, string fileName, byte[] content, params string[] fieldsAndValues)
+			{
+				string boundary = "----fm" + Guid.NewGuid().ToString("N");
+				MemoryStream body = new MemoryStream();
+				foreach (DictionaryEntry field in Fields(fieldsAndValues))
+					Write(body, "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field.Key + "\"\r\n\r\n" + field.Value + "\r\n");
+				Write(body, "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + fileField + "\"; filename=\"" + fileName
+					+ "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+				body.Write(content, 0, content.Length);
+				Write(body, "\r\n--" + boundary + "--\r\n");
+				return Send(path, "multipart/form-data; boundary=" + boundary, body.ToArray());
+			}
+
+			static void Write(MemoryStream stream, string text)
+			{
+				byte[] data = Encoding.UTF8.GetBytes(text);
+				stream.Write(data, 0, data.Length);
+			}
+
+			Hashtable Fields(string[] fieldsAndValues)
+			{
+				Hashtable fields = new Hashtable();
+				foreach (Match m in Regex.Matches(Page, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+					fields[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value);
+				for (int i = 0; i < fieldsAndValues.Length; i += 2)
+					fields[fieldsAndValues[i]] = fieldsAndValues[i + 1];
+				return fields;
+			}
+
+			FMBrowser Send(string path, string contentType, byte[] data)
+			{
+				HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(new Uri(m_Base), path));
+				request.CookieContainer = m_Cookies;
+				request.AllowAutoRedirect = false;
+				request.Referer = m_Base.Replace("/FMWeb/", "/admin/siteadmin/services/FileManager/ViewFileFolder.aspx");
+				if (data != null)
+				{
+					request.Method = "POST";
+					request.ContentType = contentType;
+					using (Stream stream = request.GetRequestStream())
+						stream.Write(data, 0, data.Length);
+				}
+				HttpWebResponse response;
+				try
+				{
+					response = (HttpWebResponse) request.GetResponse();
+				}
+				catch (WebException e)
+				{
+					response = (HttpWebResponse) e.Response;
+				}
+				using (response)
+				{
+					Location = response.Headers["Location"];
+					using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+						Page = reader.ReadToEnd();
+				}
+				return this;
+			}
+
+			public string Text
+			{
+				get { return Regex.Replace(HttpUtility.HtmlDecode(Regex.Replace(Page, "<[^>]*>", " ")), "\\s+", " "); }
+			}
+		}
+
+		FMBrowser Open(string operation)
+		{
+			return new FMBrowser(web.Base).Open(m_Root, operation);
+		}
+
+		// The site's File Manager page asks the site's plug-in for FMWeb's address; the catalogue names no
+		// site-level class for the File Manager (its Provision makes an IIS virtual directory, which fails
+		// here and would undo the site), so the page reports the engine's error.
+		[Fact]
+		public void TheSitesFileManagerPageAsksThePlugInForFMWebsAddress()
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "fm1.site.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData fm = new VirtualServiceComponentData();
+			fm.ComponentName = "filemanager";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { fm };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData admin = new UserData();
+			admin.UserName = "adm-fm1";
+			admin.Password = "pw";
+			admin.Enabled = true;
+			web.Engine("admin", "minonex").AddSite(site, admin);
+			int vscid = 0;
+			foreach (VirtualServiceComponentData data in web.Engine("admin", "minonex").GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
+			{
+				if (data.ComponentName == "filemanager")
+					vscid = data.VirtualServiceComponentID.ID;
+			}
+			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-fm1&password=pw");
+			string page = browser.Get("siteadmin/services/FileManager/ViewFileFolder.aspx?vscid=" + vscid).Text;
+			// (the wrapper's message is its string id: its _() passes ids through)
+			Assert.Contains("Can't redirect to File Manager. MSGID_WVH_164D7919", page);
+			Assert.Throws<SDPException>(() => web.Engine("adm-fm1", "pw").InvokeSvcMethodOnSite(new VirtualServiceComponentKey(vscid), "GetFileManagerUrl"));
+			// (the site goes again: the usage reports of the shared fixture count sites' services)
+			web.Engine("admin", "minonex").DeleteSite(new OUKey(site.Site.Name), false);
+		}
+
+		[Fact]
+		public void BrowseTheSitesFolders()
+		{
+			FMBrowser fm = Open("UPLOAD");
+			Assert.Contains("index.html", fm.Text);
+			Assert.Contains("sub", fm.Text);
+			Assert.DoesNotContain("notes.txt", fm.Text);
+			fm.Get(fm.Url("UPLOAD", @"\sub\"));
+			Assert.Contains("notes.txt", fm.Text);
+			Assert.DoesNotContain("index.html", fm.Text);
+			Assert.Contains(@"\sub\", fm.Page);
+			// a target above the root shows the root
+			fm.Get(fm.Url("UPLOAD", @"\..\..\"));
+			Assert.Contains("index.html", fm.Text);
+		}
+
+		[Fact]
+		public void CreateAFolderAndAFileAndAnEmptyNameIsRefused()
+		{
+			FMBrowser fm = Open("NEWFOLDER");
+			string url = fm.Url("NEWFOLDER", @"\");
+			fm.Post(url, "FolderOperationsCtl$NewFolderControl$FolderName", "docs", "FolderOperationsCtl$NewFolderControl$NewFolder", "Create");
+			Assert.Contains("Folder \"docs\" created", HttpUtility.UrlDecode(fm.Location));
+			Assert.True(Directory.Exists(Path.Combine(m_Root, "docs")));
+
+			fm.Get(fm.Url("NEWFILE", @"\docs\"));
+			url = fm.Url("NEWFILE", @"\docs\");
+			fm.Post(url, "FolderOperationsCtl$NewFileContent$FileNameT", "", "FolderOperationsCtl$NewFileContent$FileContent", "text",
+				"FolderOperationsCtl$NewFileContent$Save", "Save");
+			Assert.Contains("Enter a file name.", HttpUtility.UrlDecode(fm.Location));
+			fm.Get(url);
+			fm.Post(url, "FolderOperationsCtl$NewFileContent$FileNameT", "readme.txt", "FolderOperationsCtl$NewFileContent$FileContent", "hello",
+				"FolderOperationsCtl$NewFileContent$Save", "Save");
+			Assert.Equal("hello", File.ReadAllText(Path.Combine(m_Root, "docs/readme.txt")));
+			Assert.Equal(new string[] { Path.Combine(m_Root, "docs/readme.txt") }, Directory.GetFiles(Path.Combine(m_Root, "docs")));
+		}
+
+		[Fact]
+		public void UploadAndDownloadAFile()
+		{
+			FMBrowser fm = Open("UPLOAD");
+			string url = fm.Url("UPLOAD", @"\");
+			byte[] content = new byte[] { 1, 2, 3, 250, 0, 7 };
+			fm.Upload(url, "FolderOperationsCtl$UploadControl$filename1", "local.bin", content,
+				"FolderOperationsCtl$UploadControl$savename1", "photo.bin", "FolderOperationsCtl$UploadControl$Save", "Upload");
+			Assert.Equal(content, File.ReadAllBytes(Path.Combine(m_Root, "photo.bin")));
+
+			fm.Get(url);
+			Assert.Contains("Download.aspx?SID=" + fm.Sid + "&file=index.html", HttpUtility.HtmlDecode(fm.Page));
+			fm.Get("Download.aspx?SID=" + fm.Sid + "&file=index.html");
+			Assert.Equal("<html>home</html>", fm.Page);
+		}
+
+		[Fact]
+		public void EditAFile()
+		{
+			FMBrowser fm = Open("EDIT");
+			fm.Get(fm.Url("EDIT", @"\sub\") + "&file=notes.txt");
+			Assert.Contains("FolderOperations=EDIT", fm.Location);
+			string edit = fm.Location.Substring("/FMWeb/".Length);
+			fm.Get(edit);
+			Assert.Contains("first notes</textarea>", fm.Page);
+			fm.Post(edit, "FolderOperationsCtl$FileContents$FileContent", "second notes", "FolderOperationsCtl$FileContents$SaveButton", "Save");
+			Assert.Contains("File \"notes.txt\" saved", HttpUtility.UrlDecode(fm.Location));
+			Assert.Equal("second notes", File.ReadAllText(Path.Combine(m_Root, "sub/notes.txt")));
+		}
+
+		[Fact]
+		public void RenameAndDeleteFiles()
+		{
+			FMBrowser fm = Open("RENAME");
+			string url = fm.Url("RENAME", @"\");
+			fm.Post(url, "filelist", HttpUtility.UrlEncode(@"\") + @"\index.html", "FolderOperationsCtl$RenameFileFolderControl$RenameTo", "home.html",
+				"FolderOperationsCtl$RenameFileFolderControl$Rename", "Rename");
+			Assert.True(File.Exists(Path.Combine(m_Root, "home.html")));
+			Assert.False(File.Exists(Path.Combine(m_Root, "index.html")));
+
+			url = fm.Url("DELETE", @"\");
+			fm.Get(url);
+			// a folder with files stays unless its contents go with it
+			fm.Post(url, "filelist", HttpUtility.UrlEncode(@"\sub\"), "FolderOperationsCtl$DeleteFileFolderControl$Delete", "Delete");
+			Assert.True(Directory.Exists(Path.Combine(m_Root, "sub")));
+			fm.Get(url);
+			fm.Post(url, "filelist", HttpUtility.UrlEncode(@"\") + @"\home.html," + HttpUtility.UrlEncode(@"\sub\"),
+				"FolderOperationsCtl$DeleteFileFolderControl$ForceDelete", "on", "FolderOperationsCtl$DeleteFileFolderControl$Delete", "Delete");
+			Assert.Empty(Directory.GetFileSystemEntries(m_Root));
+		}
+
+		// The permissions of a folder list the organization's users, read through WinNT://, which this
+		// platform lacks: the table stays empty.
+		[Fact]
+		public void AFoldersPermissionsListNoUsersHere()
+		{
+			FMBrowser fm = Open("UPLOAD");
+			fm.Get(fm.Url("UPLOAD", @"\sub\").Replace("FileManagerAction=FOLDEROP", "FileManagerAction=PERMISSION"));
+			Assert.Contains("Organization Users Read Write Execute Full Control", fm.Text);
+			Assert.DoesNotContain("aclr0", fm.Page);
+			Assert.DoesNotContain("Folder Operations :", fm.Text);
+		}
+
+		[Fact]
+		public void AnUnknownSessionGoesToTheTimeoutPage()
+		{
+			FMBrowser fm = new FMBrowser(web.Base);
+			fm.Get(fm.Url("UPLOAD", @"\"));
+			Assert.Equal("/FMWeb/timeout.aspx", fm.Location);
+			fm.Follow();
+			Assert.Contains("session has expired", fm.Text);
+		}
+	}
+}
