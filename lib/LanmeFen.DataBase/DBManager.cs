@@ -634,6 +634,37 @@ namespace LanmeFen.DataBase
 			}
 		}
 
+		/// <summary>
+		/// Sets columns (name to value) of the matching rows of a table; queued by Data.set.
+		/// </summary>
+		public class Update : SQLStatement
+		{
+			private string table;
+			private Hashtable values;
+			private SearchString where;
+
+			public Update(string table, Hashtable values, SearchString where)
+			{
+				this.table = table;
+				this.values = values;
+				this.where = where;
+			}
+
+			public override string SQL
+			{
+				get
+				{
+					string[] sets = new string[values.Count];
+					int i = 0;
+					foreach (DictionaryEntry entry in values)
+					{
+						sets[i++] = entry.Key + " = " + Literal(entry.Value);
+					}
+					return "UPDATE " + table + " SET " + String.Join(", ", sets) + SearchString.WhereSQL(where);
+				}
+			}
+		}
+
 		#endregion
 	}
 }

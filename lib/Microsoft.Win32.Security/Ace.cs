@@ -66,6 +66,10 @@ namespace Microsoft.Win32.Security
 		public AceAccessAllowed(Sid sid, AccessType access, AceFlags flags) : base(AceType.ACCESS_ALLOWED_ACE_TYPE, sid, access, flags)
 		{
 		}
+
+		public AceAccessAllowed(Sid sid, AccessType access) : this(sid, access, AceFlags.OBJECT_ONLY_ACE)
+		{
+		}
 	}
 
 	/// <summary>An entry that denies the rights.</summary>

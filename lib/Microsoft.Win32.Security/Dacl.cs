@@ -30,6 +30,16 @@ namespace Microsoft.Win32.Security
 			get { return m_aces.Count; }
 		}
 
+		public int AceCount
+		{
+			get { return m_aces.Count; }
+		}
+
+		public Ace GetAce(int index)
+		{
+			return (Ace) m_aces[index];
+		}
+
 		public IEnumerator GetEnumerator()
 		{
 			return m_aces.GetEnumerator();

@@ -51,6 +51,32 @@ namespace Microsoft.Win32.Security
 				}
 				return dacl;
 			}
+			set { SetDacl(value); }
+		}
+
+		public Sid Owner
+		{
+			get { return m_sd.Owner == null ? null : new Sid(m_sd.Owner); }
+			set { m_sd.Owner = value == null ? null : value.Identifier; }
+		}
+
+		public Sid Group
+		{
+			get { return m_sd.Group == null ? null : new Sid(m_sd.Group); }
+			set { m_sd.Group = value == null ? null : value.Identifier; }
+		}
+
+		/// <summary>The descriptor in its self-relative binary form, copied to unmanaged memory for advapi32's calls.</summary>
+		public IntPtr Ptr
+		{
+			get
+			{
+				byte[] buffer = new byte[m_sd.BinaryLength];
+				m_sd.GetBinaryForm(buffer, 0);
+				IntPtr ptr = Marshal.AllocHGlobal(buffer.Length);
+				Marshal.Copy(buffer, 0, ptr, buffer.Length);
+				return ptr;
+			}
 		}
 
 		public void SetDacl(Dacl dacl)

@@ -22,12 +22,14 @@ namespace Minonex.WVH.ServiceFrontendPlugin
 			CreateService = Create,
 			CreateDomain = Create,
 			CREATE_NORMAL = Create,
+			GENERIC = Create,
 
 			Edit = 1,
 			EditForm = Edit,
 			EditService = Edit,
 			EditDomain = Edit,
 			EDIT_NORMAL = Edit,
+			EDIT = Edit,
 
 			Overview = 2,
 			View = Overview,
@@ -35,9 +37,11 @@ namespace Minonex.WVH.ServiceFrontendPlugin
 			OverviewService = Overview,
 			OverviewDomain = Overview,
 			OVERVIEW_NORMAL = Overview,
+			OVERVIEW = Overview,
 
 			CreateSitePlan = 3,
 			CREATE_SITE_PLAN = CreateSitePlan,
+			CREATE_SITEPLAN = CreateSitePlan,
 			AddPlan = CreateSitePlan,
 			AddInstance = CreateSitePlan,
 			DragDrop = CreateSitePlan,
@@ -47,6 +51,7 @@ namespace Minonex.WVH.ServiceFrontendPlugin
 
 			EditSitePlan = 4,
 			EDIT_SITE_PLAN = EditSitePlan,
+			EDIT_SITEPLAN = EditSitePlan,
 			EditPlan = EditSitePlan,
 			EditInstance = EditSitePlan,
 			SitePlanEdit = EditSitePlan,
@@ -55,6 +60,7 @@ namespace Minonex.WVH.ServiceFrontendPlugin
 
 			OverviewSitePlan = 5,
 			OVERVIEW_SITE_PLAN = OverviewSitePlan,
+			OVERVIEW_SITEPLAN = OverviewSitePlan,
 			ViewSitePlan = OverviewSitePlan,
 			OverviewInstance = OverviewSitePlan,
 			SitePlanOverview = OverviewSitePlan,

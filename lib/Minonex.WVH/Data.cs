@@ -77,6 +77,32 @@ namespace Minonex.WVH
 		/// </summary>
 		public void insertQ(DBManager dbm)
 		{
+			dbm.QueueRequests(new DBManager.SQLStatement[] { new DBManager.Insert(getTableName(), OwnColumns()) });
+		}
+
+		/// <summary>
+		/// Inserts this row's own columns at once, as insertQ leaves them out.
+		/// </summary>
+		public void insert(DBManager dbm)
+		{
+			dbm.insert(getTableName(), OwnColumns());
+		}
+
+		/// <summary>
+		/// Writes this row's own columns over the stored row of its primary key.
+		/// </summary>
+		public void set(DBManager dbm)
+		{
+			Hashtable row = OwnColumns();
+			object id = row[getPrimaryKey()];
+			row.Remove(getPrimaryKey());
+			DBManager.SearchString where = new DBManager.SearchString(getPrimaryKey() + " = " + DBManager.Literal(id));
+			dbm.QueueRequests(new DBManager.SQLStatement[] { new DBManager.Update(getTableName(), row, where) });
+		}
+
+		/// <summary>This row's own columns that are set (an unset primary key, an identity, left out).</summary>
+		private Hashtable OwnColumns()
+		{
 			Hashtable row = ToHashtable(false);
 			foreach (object column in new ArrayList(row.Keys))
 			{
@@ -84,7 +110,7 @@ namespace Minonex.WVH
 				if (value == null || (value is int && (int) value == 0 && (string) column == getPrimaryKey()))
 					row.Remove(column);
 			}
-			dbm.QueueRequests(new DBManager.SQLStatement[] { new DBManager.Insert(getTableName(), row) });
+			return row;
 		}
 
 		private void SetField(string name, object value)

@@ -8,6 +8,20 @@ namespace Minonex.WVH
 	[Serializable]
 	public class SiteInfo : ServiceBundle
 	{
+		public SiteInfo()
+		{
+		}
+
+		public SiteInfo(SiteData site) : this(site, null)
+		{
+		}
+
+		public SiteInfo(SiteData site, VirtualServiceInfo[] services)
+		{
+			Site = site;
+			Services = services;
+		}
+
 		public SiteData Site
 		{
 			get { return (SiteData) Data; }

@@ -58,6 +58,7 @@ namespace Minonex.RemotingHost
 			Register(typeof(WebHostingRemoteService), "WebHosting");
 			Register(typeof(w3svcBackendServer), "w3svc");
 			Register(typeof(frontpageBackendServer), "frontpage");
+			Register(typeof(Minonex.Services.PowerTools.Backend.PowerToolsBackendServer), "PowerTools");
 
 			Console.WriteLine("Minonex remoting host listening on {0}", port);
 			Thread.Sleep(Timeout.Infinite);

@@ -17,6 +17,7 @@ using Minonex.Services.PowerTools.Frontend.Interfaces;
 using Minonex.Services.PowerTools.Frontend.OrgAdmin;
 using Minonex.WVH.ServiceFrontendPlugin;
 using Minonex.WVH.ServiceFrontendPlugin.ControlPanel;
+using Operation = Minonex.WVH.ServiceFrontendPlugin.ContextObject.Operation;
 
 namespace Minonex.Services.PowerTools.Frontend
 {

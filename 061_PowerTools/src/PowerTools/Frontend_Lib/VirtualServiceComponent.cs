@@ -4,6 +4,7 @@ using Minonex.WVH;
 using Minonex.CP;
 using Minonex.WVH.ServiceFrontendPlugin;
 using Minonex.WVH.ServiceFrontendPlugin.ControlPanel;
+using Operation = Minonex.WVH.ServiceFrontendPlugin.ContextObject.Operation;
 
 namespace Minonex.Services.PowerTools.Frontend.Interfaces
 {

@@ -28,7 +28,7 @@ namespace Minonex.Services.PowerTools.Frontend.OrgAdmin
 
 
             ActionsColumn actionsColumn = new ActionsColumn("typeid");
-            actionsColumn.Actions += new ActionLink(ActionType.Install, "Install.aspx?typeid={0}");
+            actionsColumn.Actions += new ActionLink(LanmeFen.UI.Fliplist.ActionType.Install, "Install.aspx?typeid={0}");
             ActionLink installationsLink = new ActionLink("installations", _("MSGID_WVH_1FB04908"),
                 "ListInstallations.aspx?typeid={0}");
             installationsLink.EnableDisplayField = "installed";

@@ -3,9 +3,6 @@ using LanmeFen;
 using LanmeFen.WVH;
 using LanmeFen.UI;
 using LanmeFen.UI.FormTable;
-using XMLData = LanmeFen.XML.XMLData;
-using SPOption = LanmeFen.XML.Service.Option;
-using ValueList = LanmeFen.XML.Service.ValueList;
 
 namespace Minonex.Services.PowerTools.Frontend.OrgAdmin
 {

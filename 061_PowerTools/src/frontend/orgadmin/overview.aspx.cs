@@ -13,7 +13,6 @@ using LanmeFen.XML.Service;
 using LanmeFen.UI.Controls;
 using LanmeFen.UI.FormTable;
 using LanmeFen.UI.Limits;
-using LanmeFen.UI.Table;
 using LanmeFen.WVH;
 using Minonex.CP.Lib;
 using Minonex.CP.Lib.Base;

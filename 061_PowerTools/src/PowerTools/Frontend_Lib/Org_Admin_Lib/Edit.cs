@@ -55,6 +55,11 @@ namespace Minonex.Services.PowerTools.Frontend.OrgAdmin
 
 		protected override void OnLoad(EventArgs e)
 		{
+			if(!this.Page.IsPostBack)
+			{
+				EnsureChildControls();
+				this.OptionsTable.SetFormProperties((IDictionary) LanmeFen.WVH.MinonexFormatter.Deserialize(VSCBackend.GetPowerToolInstanceData(_ptikey).InstanceData));
+			}
 			base.OnLoad (e);
 		}
 		
@@ -62,7 +67,12 @@ namespace Minonex.Services.PowerTools.Frontend.OrgAdmin
 		{
 			// very simple for now... 
 			LanmeFen.UI.Html html = new LanmeFen.UI.Html();
-			html += new LanmeFen.UI.Controls.EncLabel("Not supported for beta");			
+			TypeID = VSCBackend.GetPowerToolInstanceData(_ptikey).TypeID;
+			OptionsTable = new OptionsFormTable(VSCBackend.GetPowerToolXMLData(TypeID), new OptionsFormCondition(IsReconfigure));
+			OptionsTable.Mode = FormTableMode.EDIT;
+			OptionsTable.HasButtons = true;
+			OptionsTable.Command += new CommandEventHandler(HandleButtonClick);
+			html += OptionsTable;
 			SetHtml(html);
 		}
 

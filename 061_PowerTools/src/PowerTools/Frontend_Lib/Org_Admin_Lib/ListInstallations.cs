@@ -97,8 +97,8 @@ namespace Minonex.Services.PowerTools.Frontend.OrgAdmin
 			ActionsColumn actionCol = new ActionsColumn("instanceid" );
 			actionCol.Command += new CommandEventHandler( this.ParentCommandHandler );
 			actionCol.ItemStyle.Width = new Unit( 30, UnitType.Pixel );
-			actionCol.Actions += new ActionLink( ActionType.PREVIEW, "Overview.aspx?ptinstanceid={0}" );
-			Action uninstallAction = new Action( ActionType.DELETE );
+			actionCol.Actions += new ActionLink( LanmeFen.UI.Fliplist.ActionType.PREVIEW, "Overview.aspx?ptinstanceid={0}" );
+			LanmeFen.UI.Fliplist.Action uninstallAction = new LanmeFen.UI.Fliplist.Action( LanmeFen.UI.Fliplist.ActionType.DELETE );
 			uninstallAction.ConfirmationMsg = this._("MSGID_WVH_31728953");
 			actionCol.Actions += uninstallAction;
 

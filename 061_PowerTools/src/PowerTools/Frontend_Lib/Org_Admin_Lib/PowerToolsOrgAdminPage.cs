@@ -2,6 +2,7 @@ using System;
 using Minonex.CP;
 using Minonex.CP.siteadmin;
 using Minonex.CP.Lib;
+using Minonex.WVH;
 using Minonex.WVH.ServiceFrontendPlugin;
 
 namespace Minonex.Services.PowerTools.Frontend.OrgAdmin

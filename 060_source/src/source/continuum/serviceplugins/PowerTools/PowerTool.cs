@@ -358,7 +358,7 @@ namespace Minonex.Services.PowerTools
 	}
 
 	[Serializable]
-	public enum PowerToolOptionType {None, Boolean, ExclusiveSelect, MultiSelect, SingleInput, MultiInput, Label}
+	public enum PowerToolOptionType {None, Boolean, ExclusiveSelect, MultiSelect, SingleInput, MultiInput, Label, Readonly = SingleInput}
 	[Serializable]
 	public class PowerToolOption
 	{

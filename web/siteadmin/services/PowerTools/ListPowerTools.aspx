@@ -1,0 +1,3 @@
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Minonex.Services.PowerTools.Frontend.OrgAdmin.ListPowerTools" %>
+<html><head><title></title></head>
+<body><form runat="server"></form></body></html>
