@@ -207,6 +207,27 @@ namespace Minonex.Tests
 		}
 	}
 
+	// PowerToolsBackendServer served by the remoting host: it reads the tools of its archive from the registry
+	// key that the PowerTools install writes (serviceComponents\powertools\tools), which this server lacks.
+	public class PowerToolsRemotingTests : IClassFixture<RemotingHostFixture>
+	{
+		private RemotingHostFixture m_Host;
+
+		public PowerToolsRemotingTests(RemotingHostFixture host)
+		{
+			m_Host = host;
+		}
+
+		[Fact]
+		public void TheHostServesThePowerToolsServerWhichNeedsTheToolsInstalled()
+		{
+			PowerToolsRemotingInterface server = (PowerToolsRemotingInterface) Activator.GetObject(typeof(PowerToolsRemotingInterface), m_Host.Url + "PowerTools");
+			Exception failed = Assert.ThrowsAny<Exception>(() => server.GetPowerToolsList());
+			Assert.IsType<NullReferenceException>(failed);
+			Assert.Contains("PTManager.GetToolsFromArchive", failed.StackTrace);
+		}
+	}
+
 	// The library's own rules: a tool's description (dsp2.xml) read into its key, options and upgrades, the
 	// names it gives a tool's database, and what a tool's DAPI script needs to compile.
 	public class PowerToolsLibraryTests
@@ -259,6 +280,20 @@ namespace Minonex.Tests
 			string prefix = PowerTool.DBMapSiteName2DBName("www.blog.test");
 			Assert.Equal("www_blog_test___", prefix);
 			Assert.Equal("www_blog_test___blogdb", PowerTool.DBFindFreeDBName(prefix, "blogdb"));
+		}
+
+		// A tool's instance is worked on as its site's database user (MySQLBackendLib's name for the site's
+		// administrator), which needs MySQL's install: its registry key is absent here.
+		[Fact]
+		public void AToolOfASiteNeedsTheMySQLInstall()
+		{
+			SiteData site = new SiteData();
+			site.Name = "www.blog.test";
+			site.AdminUserName = "adm-blog";
+			PowerToolXMLData data = new PowerToolXMLData(new StringReader(Dsp));
+			TypeInitializationException failed = Assert.Throws<TypeInitializationException>(() => new PowerTool(new SiteInfo(site, new VirtualServiceInfo[0]), data));
+			Assert.Equal("Minonex.Services.MySQL.backend.MySQLBackendLib", failed.TypeName);
+			Assert.Contains("MySQLBackendLib.GetRootPassword", failed.InnerException.StackTrace);
 		}
 
 		// The scripts are compiled against the PowerTools assemblies by name (PowerToolsCommon,
