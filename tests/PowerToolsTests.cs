@@ -71,7 +71,10 @@ namespace Minonex.Tests
 		[Fact]
 		public void EditingAnInstallation()
 		{
-			AtTheEngine(Open("edit", "Edit.aspx?ptinstanceid=3"), "GetPowerToolInstanceData");
+			// the options table is made from the installation's tool, as the install page makes its own
+			Browser edit = Open("edit", "Edit.aspx?ptinstanceid=3");
+			AtTheEngine(edit, "GetPowerToolInstanceData");
+			Assert.Contains("OrgAdmin.Edit.RenderForm", edit.Text);
 		}
 
 		[Fact]
