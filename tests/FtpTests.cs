@@ -210,70 +210,13 @@ namespace Minonex.Tests
 	// The engine stand-in with the catalogue's FTP component served by its site and user plug-ins
 	// (msftpVirtualServiceComponent, msftpVirtualServiceComponentUser) and the remoting host that serves
 	// msftpBackendServer: enabling FTP on a site runs its Provision.
-	public class FtpHostFixture : IDisposable
+	public class FtpHostFixture : CatalogueHostFixture
 	{
-		private System.Diagnostics.Process m_Engine;
-		private System.Diagnostics.Process m_Host;
-		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-ftp-" + Guid.NewGuid().ToString("N"));
-		public string EngineUrl;
-
-		static int FreePort()
+		protected override void Name(System.Xml.XmlDocument catalogue)
 		{
-			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
-		public FtpHostFixture()
-		{
-			Directory.CreateDirectory(m_Dir);
-			string remoting = FreePort().ToString();
-			string engine = FreePort().ToString();
-			System.Xml.XmlDocument seed = new System.Xml.XmlDocument();
-			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
-			System.Xml.XmlElement ftp = (System.Xml.XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='msftpsvc']");
+			System.Xml.XmlElement ftp = (System.Xml.XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='msftpsvc']");
 			ftp.SetAttribute("vsc", "Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponent");
 			ftp.SetAttribute("vscu", "Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponentUser");
-			string seedFile = Path.Combine(m_Dir, "seed.xml");
-			seed.Save(seedFile);
-			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
-			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
-			m_Host.StandardOutput.ReadLine();
-			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
-			m_Engine.StandardOutput.ReadLine();
-			EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
-		}
-
-		private System.Diagnostics.Process Start(string exe, string args, string remoting, string engine)
-		{
-			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
-			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
-			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
-			return System.Diagnostics.Process.Start(info);
-		}
-
-		public Minonex.PEConnection.ProvEngineConn Admin()
-		{
-			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", EngineUrl);
-			Minonex.PEConnection.ProvEngineConn conn = new Minonex.PEConnection.ProvEngineConn();
-			conn.SetLoginInfo("admin", "minonex", null, true);
-			return conn;
-		}
-
-		public void Dispose()
-		{
-			foreach (System.Diagnostics.Process p in new System.Diagnostics.Process[] { m_Engine, m_Host })
-			{
-				if (!p.HasExited)
-					p.Kill();
-				p.WaitForExit();
-			}
-			Directory.Delete(m_Dir, true);
 		}
 	}
 
