@@ -1,5 +1,6 @@
 using System;
 using Minonex.WVH.ServiceFrontendPlugin;
+using ServiceComponentID = Minonex.WVH.ServiceComponentID;
 
 	namespace Minonex.Services.Webalizer
 	{

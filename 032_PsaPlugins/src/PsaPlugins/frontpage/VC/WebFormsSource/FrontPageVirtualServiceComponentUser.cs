@@ -5,6 +5,7 @@ using VSCUBackend = Minonex.WVH.ServiceFrontendPlugin.VirtualServiceComponentUse
 using Minonex.CP.debug;
 
 using Minonex.WVH.ServiceFrontendPlugin;
+using ServiceComponentID = Minonex.WVH.ServiceComponentID;
 using LanmeFen.WVH;
 using Minonex.CP.Lib.Pages;
 using LanmeFen.UI.FormTable;

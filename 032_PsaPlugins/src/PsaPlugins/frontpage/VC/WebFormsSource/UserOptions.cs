@@ -9,6 +9,8 @@ using LanmeFen.UI.FormTable;
 using LanmeFen.WVH;
 using Minonex.CP.useradmin;
 using Minonex.WVH.ServiceFrontendPlugin;
+using ServiceComponentID = Minonex.WVH.ServiceComponentID;
+using IDictionary = System.Collections.IDictionary;
 
 
 namespace Minonex.Services.FrontPage {
