@@ -62,5 +62,22 @@ namespace Minonex.Tests
 			Assert.Equal("Minonex.WVH.CatchAllODBCException", failed.ExcDetails.Type);
 			Assert.Equal(0, ((EDictionary) admin.InvokeSvcMethodOnSite(odbc, "GetAllDataSource")).Count);
 		}
+
+		// the site administrator's ODBC pages: the data sources list, its add page refusing an empty name, and an
+		// add that reaches the back end, whose failure here (see above) the page shows
+		[Fact]
+		public void TheOdbcAddPageRefusesAnEmptyNameAndShowsTheBackEndsFailure()
+		{
+			VirtualServiceComponentKey odbc = AddSite(web.Engine("admin", "minonex"), "odbcpage.plugin.test", "odbc");
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-odbcpage.plugin.test&password=pw");
+			Assert.Contains("Add SQL Server Data Source Add Access Data Source", admin.Get("siteadmin/services/ODBC/list.aspx?vscid=" + odbc.ID).Text);
+			const string ADD = "siteadmin/services/ODBC/add.aspx?type=sql";
+			admin.Get(ADD).Submit(ADD, "Add", admin.Field("DataSourceName"), "", admin.Field("Server"), "localhost", admin.Field("Database"), "sales");
+			Assert.Contains("Data Source Name is required.", admin.Text);
+			admin.Get(ADD).Submit(ADD, "Add", admin.Field("DataSourceName"), "sales", admin.Field("Server"), "localhost", admin.Field("Database"), "sales");
+			Assert.Contains("Could not add the data source:", admin.Text);
+			Assert.Equal(0, ((EDictionary) web.Engine("admin", "minonex").InvokeSvcMethodOnSite(odbc, "GetAllDataSource")).Count);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("odbcpage.plugin.test"), true);
+		}
 	}
 }

@@ -19,6 +19,10 @@ namespace Minonex.WVH.ServiceFrontendPlugin
 		{
 		}
 
+		public ShortcutLink(string text, string url, string target) : this(text, null, url, target)
+		{
+		}
+
 		public ShortcutLink(string text, string image, string url, string target)
 		{
 			Text = text;

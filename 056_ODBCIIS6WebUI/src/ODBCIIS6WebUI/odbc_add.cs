@@ -4,6 +4,8 @@ using System.Web.UI.WebControls;
 
 using LanmeFen.WVH;
 using LanmeFen.UI.I18N;
+using Html = LanmeFen.UI.Html;
+using I18N = LanmeFen.UI.I18N;
 using Minonex.WVH;
 
 namespace Minonex.Services.ODBC
