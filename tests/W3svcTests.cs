@@ -43,7 +43,7 @@ namespace Minonex.Tests
 			return (W3svcVirtualServiceComponent) wiring.Create("w3svc", typeof(W3svcVirtualServiceComponent), data, null, site);
 		}
 
-		static ServiceComponentKey W3svcComponent(ProvEngineConn admin)
+		internal static ServiceComponentKey W3svcComponent(ProvEngineConn admin)
 		{
 			ServiceKey key = new ServiceKey();
 			key.Name = "WebHosting";
@@ -185,6 +185,103 @@ namespace Minonex.Tests
 			admin.Get("ispadmin/services/w3svc/create_parkeddomain.aspx?scid=" + scid);
 			Assert.EndsWith("list_parkeddomains.aspx", admin.Location);
 			Assert.Contains("There is no site that can host parked domains", admin.Get(admin.Location.Substring("/admin/".Length) + "?scid=" + scid).Text);
+		}
+
+		// The ISP signed in; query: the web server component on this server as the server's component
+		// list links it (server and w3svc: the same, for the engine).
+		Browser IspOnServer(out string query, out ResourceData server, out ServiceComponentKey w3svc)
+		{
+			ProvEngineConn isp = web.Engine("admin", "minonex");
+			w3svc = W3svcTests.W3svcComponent(isp);
+			SearchObject servers = new SearchObject();
+			servers.AddComparison("ServiceName", "WebHosting");
+			server = isp.ListResources(servers, false, false, false).items[0].Resource;
+			query = "SelectedResourceID=" + server.id + "&SelectedServiceComponentID=" + w3svc.ID;
+			return new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+		}
+
+		// The platform's error behind an engine call's failure.
+		static ExceptionDetails Cause(System.Action call)
+		{
+			SDPException failed = Assert.Throws<SDPException>(() => call());
+			return (ExceptionDetails) failed.ExcDetails.suberrors[0];
+		}
+
+		// Bandwidth sampling: the server's interval shown, set on the configure page (a zero refused)
+		// and on the bandwidth page, which sets it on each server that runs the web server.
+		[Fact]
+		public void TheBandwidthSamplingIntervalIsShownAndConfigured()
+		{
+			string query;
+			ResourceData server;
+			ServiceComponentKey w3svc;
+			Browser isp = IspOnServer(out query, out server, out w3svc);
+			Assert.Contains("Sampling Interval: 3", isp.Get("ispadmin/services/w3svc/overviewW3SVC.aspx?" + query).Text);
+			ServiceKey key = new ServiceKey();
+			key.Name = "WebHosting";
+			ProvEngineConn engine = web.Engine("admin", "minonex");
+			string bandwidth = "ispadmin/services/w3svc/bwidthConfigure.aspx?sid=" + engine.GetServiceInfo(key).Service.ServiceID.ID;
+			isp.Get(bandwidth);
+			isp.Post(bandwidth, isp.Field("timeInterval"), "4", isp.Button("Save"), "Save");
+			Assert.EndsWith("bwidthConfigure.aspx?mode=overview&value=4", isp.Location);
+			Assert.Equal(4, engine.InvokeSvcMethodOnServer(server, w3svc, "GetBWTimeInterval"));
+			Assert.Contains("Sampling Interval: 4", isp.Get("ispadmin/services/w3svc/overviewW3SVC.aspx?" + query).Text);
+		}
+
+		// An application pool's settings are read from the IIS metabase, which is not here.
+		[Fact]
+		public void AnApplicationPoolsSettingsStopAtTheIISMetabase()
+		{
+			string query;
+			ResourceData server;
+			ServiceComponentKey w3svc;
+			Browser isp = IspOnServer(out query, out server, out w3svc);
+			isp.Get("ispadmin/services/w3svc/configureAppPools.aspx?poolName=DefaultAppPool&" + query);
+			Assert.Equal(500, isp.Status);
+			ExceptionDetails cause = Cause(delegate { web.Engine("admin", "minonex").InvokeSvcMethodOnServer(server, w3svc, "GetApplicationPoolProperties", "DefaultAppPool"); });
+			Assert.Equal("System.NotImplementedException", cause.Type);
+		}
+
+		// The ISP's SSL: a request whose country code is not of two letters is refused, a good one goes
+		// to the certificate enrollment (CEnroll, COM); the certificate lists read the machine's store
+		// through crypt32: both are Windows-only, the lists then show none.
+		[Fact]
+		public void TheIspsSslRequestAndCertificatesStopAtTheWindowsCertificateServices()
+		{
+			string query;
+			ResourceData server;
+			ServiceComponentKey w3svc;
+			Browser isp = IspOnServer(out query, out server, out w3svc);
+			string generate = "ispadmin/services/w3svc/ssl_generate.aspx";
+			isp.Get(generate + "?" + query);
+			string[] subject = new string[] { isp.Field("State"), "WA", isp.Field("City"), "Seattle", isp.Field("Company"), "Isp",
+				isp.Field("Organization"), "Web", isp.Field("Email"), "admin@isp.test" };
+			isp.Submit(generate, "Submit", Concat(subject, isp.Field("CountryCode"), "USA"));
+			Assert.Contains("Country code has to be exact 2 characters.", isp.Text);
+			isp.Submit(generate, "Submit", Concat(subject, isp.Field("CountryCode"), "US"));
+			Assert.Contains("Failed to generate the certificate request:", isp.Text);
+			ProvEngineConn engine = web.Engine("admin", "minonex");
+			EDictionary request = new EDictionary();
+			request["CountryCode"] = "US";
+			ExceptionDetails enrollment = Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGenerateRequest", request, "Default Web Site", 1); });
+			Assert.Equal("System.DllNotFoundException", enrollment.Type);
+			Assert.StartsWith("ole32.dll", enrollment.Format);
+
+			// the lists are empty: the store's certificates are not readable here (crypt32)
+			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_assign.aspx").Text);
+			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_uninstall.aspx").Text);
+			Assert.Equal("System.DllNotFoundException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLEnumerateCertificateForSite"); }).Type);
+			// the site's current certificate is read from the IIS metabase
+			Assert.Contains("Certificate Not Available", isp.Get("ispadmin/services/w3svc/ssl_view.aspx").Text);
+			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGetSiteCertInfo", "Default Web Site", 1); }).Type);
+		}
+
+		static string[] Concat(string[] fields, params string[] more)
+		{
+			string[] all = new string[fields.Length + more.Length];
+			fields.CopyTo(all, 0);
+			more.CopyTo(all, fields.Length);
+			return all;
 		}
 
 		[Fact]

@@ -70,6 +70,22 @@ namespace Minonex.Services.w3svc.Backend
 			return (EDictionary) props;
 		}
 
+		/// <summary>How often, in hours, the bandwidth the server's sites use is sampled.</summary>
+		[SvcMethod(UpdateMode.ReadOnly)]
+		public int GetBWTimeInterval()
+		{
+			return config.ServerSamplingInterval;
+		}
+
+		/// <summary>Sets the bandwidth sampling interval (hours); one below an hour is refused.</summary>
+		[SvcMethod(UpdateMode.Immed)]
+		public void UpdateBWTimeInterval(int interval)
+		{
+			if (interval < 1)
+				throw new Exception(String.Format("The sampling interval {0} is not a number of hours", interval));
+			config.ServerSamplingInterval = interval;
+		}
+
 		private ArrayList Components()
 		{
 			ArrayList list = new ArrayList();

@@ -17,7 +17,7 @@ namespace Minonex.WVH.ServiceBackendPlugin
 		protected ServiceComponentInstance(ServiceComponentInstanceData data)
 		{
 			m_data = data;
-			PluginLoader.Attach(this, null);
+			PluginLoader.Attach(this, data);
 		}
 
 		public ServiceComponentInstanceData Data

@@ -175,7 +175,11 @@ namespace Minonex.ProvEngine.WWP
 			foreach (ServiceComponentInstanceData instance in resource.Root.Instances)
 			{
 				if (instance.ServiceComponentID.Equals(key) || (key.ID == 0 && instance.ServiceComponentID.Equals(ResolveComponent(key).ServiceComponentID)))
+				{
+					// the component's config on the server, which its plug-in reads and changes
+					instance.config = (EDictionary) resource.Root.Configs[instance.ServiceComponentID.ID];
 					return instance;
+				}
 			}
 			throw new DBNoMatchException();
 		}
@@ -304,10 +308,33 @@ namespace Minonex.ProvEngine.WWP
 			return SvcMethod(ServicePlugin(NewWiring(), service), service.Name, method, args);
 		}
 
-		/// <summary>Runs a [SvcMethod] of a component's plug-in on a server (its instance).</summary>
+		/// <summary>
+		/// Runs a [SvcMethod] of a component's plug-in on a server (its instance); with no server
+		/// named, on each registered server that runs the component (the last one's answer).
+		/// </summary>
 		public object InvokeSvcMethodOnServer(ResourceData resource, ServiceComponentKey scKey, string method, params object[] args)
 		{
 			RequireProvider();
+			if (resource == null)
+			{
+				ArrayList servers = new ArrayList();
+				foreach (ResourceRecord each in store.Resources)
+				{
+					if (each.Parent != null || PoolOf(each) == null || !PoolOwner(PoolOf(each)).IsWithin(caller.OU))
+						continue;
+					foreach (ServiceComponentInstanceData running in each.Instances)
+					{
+						if (running.ServiceComponentID.Equals(scKey) || (scKey.ID == 0 && running.ServiceComponentID.Equals(ResolveComponent(scKey).ServiceComponentID)))
+							servers.Add(each.Data);
+					}
+				}
+				if (servers.Count == 0)
+					throw new DBNoMatchException();
+				object last = null;
+				foreach (ResourceData server in servers)
+					last = InvokeSvcMethodOnServer(server, scKey, method, args);
+				return last;
+			}
 			ResourceRecord record = ResolveResource(resource);
 			ServiceComponentInstanceData instance = Instance(record, scKey);
 			ServiceComponentData component = ResolveComponent(instance.ServiceComponentID);

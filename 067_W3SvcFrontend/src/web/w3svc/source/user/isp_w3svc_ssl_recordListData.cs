@@ -58,6 +58,7 @@ namespace Minonex.Services.w3svc
 			dt.Columns.Add(new DataColumn("ValidTill", typeof(System.String)));
 
 			ArrayList Act_KeyArray = new ArrayList();
+			if (AllCerts == null) return dt.DefaultView;
 			foreach (String key in CertTable.Keys) {
 			    Act_KeyArray.Add(key.Substring("certificate".Length));
 			}
