@@ -93,6 +93,61 @@ namespace Minonex.Tests
 			Assert.Equal("8", config["SubDomainList"]);
 		}
 
+		// The error a job fails with: its type and message.
+		static string Fails(System.Action job)
+		{
+			Exception failed = Assert.ThrowsAny<Exception>(() => job());
+			return failed.GetType().FullName + ": " + failed.Message;
+		}
+
+		// A site's web jobs as W3SvcVSCBackend calls them, each on the site's own IIS site: host headers,
+		// MIME types, virtual directories, custom errors, log rotation and SSL reach the IIS metabase
+		// (Mono's DirectoryEntry takes only LDAP paths), IIS's MIME map (COM) and the certificate
+		// services (COM, crypt32), none of which is here; the server's own rules come first: a virtual
+		// directory needs its folder, an error page's URL must be one of the site's, an uploaded error
+		// file is kept under the site's CustomErrorFiles and not overwritten.
+		[Fact]
+		public void TheSitesWebJobsFollowTheServersRulesAndReachIIS()
+		{
+			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "w3svc-" + Guid.NewGuid().ToString("N"));
+			System.IO.Directory.CreateDirectory(dir);
+			try
+			{
+				EDictionary config = new EDictionary();
+				config["Index"] = 7;
+				config["HomeDir"] = System.IO.Path.Combine(dir, "wwwroot");
+				W3svcVirtualServiceComponent web = WebSite(new PluginWiring(), config);
+				HostHeaderInfo header = new HostHeaderInfo();
+				header.Name = "shop.web.w3svc.test";
+				header.Port = "80";
+				MimeTypeInfo mime = new MimeTypeInfo();
+				mime.Extension = ".w3t";
+				mime.Mimetype = "text/plain";
+				string metabase = "System.UriFormatException: LdapUrl: URL scheme is not ldap";
+				Assert.Equal(metabase, Fails(delegate { web.AddHostHeader(EDictionary.Class2EDictionary(header)); }));
+				Assert.Equal(metabase, Fails(delegate { web.ListHostHeader(); }));
+				Assert.StartsWith("System.DllNotFoundException: ole32.dll", Fails(delegate { web.AddMimeType(EDictionary.Class2EDictionary(mime)); }));
+				Assert.Equal("System.Exception: Unable to get the MIME types of the website.LdapUrl: URL scheme is not ldap", Fails(delegate { web.ListMimeType(); }));
+				Assert.Equal("System.Exception: The specified content directory does not exist.", Fails(delegate { web.CreateVirtualDirectory("", "docs", "docs"); }));
+				Assert.Equal(metabase, Fails(delegate { web.ListVirtualDirectory("/"); }));
+				Assert.Equal("System.Exception: Invalid custom error URL specified", Fails(delegate { web.SetCustomError("404", "URL", "/missing.htm"); }));
+				Assert.Equal(metabase, Fails(delegate { web.ListCustomErrors(); }));
+				Assert.Equal("System.NotImplementedException: The method or operation is not implemented.", Fails(delegate { web.SetLogSchedule(7, 1, 0); }));
+				Assert.StartsWith("System.DllNotFoundException: ole32.dll", Fails(delegate { web.SSLGenerateRequest(new EDictionary()); }));
+				Assert.StartsWith("System.DllNotFoundException: crypt32.dll", Fails(delegate { web.SSLEnumerateCertificateForSite(); }));
+				Assert.Equal(metabase, Fails(delegate { web.SSLGetSiteCertInfo(); }));
+
+				// Windows paths: the folder and file names hold the backslashes here
+				web.UploadCustomErrorFile(new byte[] { 60, 104, 49, 62 }, "404.htm");
+				Assert.Equal("<h1>", System.IO.File.ReadAllText((string) config["HomeDir"] + @"\CustomErrorFiles\404.htm"));
+				Assert.Equal("System.Exception: File Already Exist with this name.", Fails(delegate { web.UploadCustomErrorFile(new byte[] { 1 }, "404.htm"); }));
+			}
+			finally
+			{
+				System.IO.Directory.Delete(dir, true);
+			}
+		}
+
 		[Fact]
 		public void ParkedDomainsAreListedPerWorkingDomainAndNeedTheHostsWebSite()
 		{
@@ -305,6 +360,127 @@ namespace Minonex.Tests
 			Assert.Equal(600, config["Timeout"]);
 			Assert.Equal("index.php", config["DefaultDocument"]);
 			Assert.Equal(true, config["IISPermWrite"]);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The engine stand-in with a copy of the catalogue that names w3svc's site-level classes
+	// (W3svcVirtualServiceComponent, W3svcVirtualServiceComponentUser), and the remoting host.
+	public class W3svcSiteFixture : IDisposable
+	{
+		private System.Diagnostics.Process m_Engine;
+		private System.Diagnostics.Process m_Host;
+		private string m_Dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "minonex-w3svc-" + Guid.NewGuid().ToString("N"));
+		private string m_EngineUrl;
+
+		static string FreePort()
+		{
+			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port.ToString();
+		}
+
+		public W3svcSiteFixture()
+		{
+			System.IO.Directory.CreateDirectory(m_Dir);
+			string remoting = FreePort();
+			string engine = FreePort();
+			System.Xml.XmlDocument seed = new System.Xml.XmlDocument();
+			seed.Load(System.IO.Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
+			System.Xml.XmlElement w3svc = (System.Xml.XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='w3svc']");
+			w3svc.SetAttribute("vsc", "Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponent");
+			w3svc.SetAttribute("vscu", "Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponentUser");
+			string seedFile = System.IO.Path.Combine(m_Dir, "seed.xml");
+			seed.Save(seedFile);
+			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
+			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
+			m_Host.StandardOutput.ReadLine();
+			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
+			m_Engine.StandardOutput.ReadLine();
+			m_EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
+		}
+
+		private System.Diagnostics.Process Start(string exe, string args, string remoting, string engine)
+		{
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + System.IO.Path.Combine(ProgramTests.Root, exe) + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = System.IO.Path.Combine(m_Dir, "registry");
+			info.EnvironmentVariables["MONO_IOMAP"] = "all";
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
+			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
+			return System.Diagnostics.Process.Start(info);
+		}
+
+		public ProvEngineConn Admin()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", m_EngineUrl);
+			ProvEngineConn conn = new ProvEngineConn();
+			conn.SetLoginInfo("admin", "minonex", null, true);
+			return conn;
+		}
+
+		public void Dispose()
+		{
+			foreach (System.Diagnostics.Process p in new System.Diagnostics.Process[] { m_Engine, m_Host })
+			{
+				if (!p.HasExited)
+					p.Kill();
+				p.WaitForExit();
+			}
+			System.IO.Directory.Delete(m_Dir, true);
+		}
+	}
+
+	// Enabling the web server on a site, with the site-level classes in the catalogue.
+	public class W3svcSiteTests : IClassFixture<W3svcSiteFixture>
+	{
+		private W3svcSiteFixture host;
+
+		public W3svcSiteTests(W3svcSiteFixture host)
+		{
+			this.host = host;
+		}
+
+		// The site's plug-ins are created together, PHP's imports of w3svc's exports bound (no
+		// warning), and w3svc's Provision reaches the IIS metabase on the server, which fails here:
+		// the engine then undoes the site, the error in its action log.
+		[Fact]
+		public void EnablingTheWebServerProvisionsItWithPhpBoundUntilTheMetabaseFails()
+		{
+			ProvEngineConn admin = host.Admin();
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "on.w3svc.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData w3svc = new VirtualServiceComponentData();
+			w3svc.ComponentName = "w3svc";
+			VirtualServiceComponentData php = new VirtualServiceComponentData();
+			php.ComponentName = "php";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { w3svc, php };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-on";
+			siteAdmin.Password = "pw";
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			ExceptionDetails cause = (ExceptionDetails) failed.ExcDetails.suberrors[0];
+			Assert.Equal("System.UriFormatException", cause.Type);
+			Assert.Equal("LdapUrl: URL scheme is not ldap", cause.Format);
+
+			bool provisioned = false;
+			foreach (ActionLogEntryData entry in admin.GetActionLogList(new SearchObject()).entries)
+			{
+				Assert.DoesNotContain("nothing exports", entry.Description);
+				if (entry.Description == "Provision w3svc for on.w3svc.test")
+					provisioned = entry.Exception.Contains("LdapUrl");
+			}
+			Assert.True(provisioned);
+			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.w3svc.test")));
 		}
 	}
 }
