@@ -339,6 +339,60 @@ namespace Minonex.Tests
 			return all;
 		}
 
+		// A host header and a subdomain added from their pages: a host header that is not a domain name is
+		// refused on the page; a subdomain goes to the site's w3svc plug-in, which the default catalogue
+		// leaves out (README): the engine answers that it is not installed (W3svcTests and W3svcSiteTests
+		// run the plug-in's side up to IIS).
+		[Fact]
+		public void AHostHeaderAndASubdomainAreAddedFromTheirPagesUpToThePlugin()
+		{
+			int vscid;
+			Browser admin = WebSite("hh", out vscid);
+			string create = "siteadmin/services/w3svc/create_hostheader.aspx";
+			admin.Get(create + "?vscid=" + vscid);
+			admin.Post(create, admin.Field("name"), "shop", admin.Button("Add"), "Add");
+			Assert.Contains("Host Header Name: - Invalid domain name.", admin.Text);
+
+			create = "siteadmin/services/w3svc/create_subdomain.aspx";
+			admin.Get(create);
+			admin.Post(create, admin.Field("name"), "blog", admin.Button("Add"), "Add");
+			Assert.Contains("Failed to add the subdomain The plug-in for w3svc is not installed", admin.Text);
+		}
+
+		// A user of a site with the web server opens the web overview of their component: its settings
+		// as the engine keeps them.
+		[Fact]
+		public void AUsersWebOverviewShowsTheirWebSettings()
+		{
+			int vscid;
+			WebSite("uo", out vscid);
+			UserInfo user = new UserInfo();
+			user.User = new UserData();
+			user.User.UserName = "uo-ann";
+			user.User.Password = "pw";
+			user.User.Enabled = true;
+			VirtualServiceUserInfo service = new VirtualServiceUserInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentUserData w3svc = new VirtualServiceComponentUserData();
+			w3svc.ComponentName = "w3svc";
+			service.Components = new VirtualServiceComponentUserData[] { w3svc };
+			user.Services = new VirtualServiceUserInfo[] { service };
+			web.Engine("adm-uo", "pw").AddUser(user);
+			int vscuid = 0;
+			foreach (VirtualServiceUserInfo added in web.Engine("adm-uo", "pw").GetUserInfo(new UserKey("uo-ann")).Services)
+			{
+				foreach (VirtualServiceComponentUserData component in added.Components)
+				{
+					if (component.ComponentName == "w3svc")
+						vscuid = component.VirtualServiceComponentUserID.ID;
+				}
+			}
+			Browser ann = new Browser(web.Base).Get("login/testlogin.aspx?user=uo-ann&password=pw");
+			Assert.Contains("Web Settings Web Site Message:", ann.Get("useradmin/services/w3svc/overview.aspx?vscuid=" + vscuid).Text);
+			// the link to the user's pages: their URL, which their plug-in sets (not in the default catalogue)
+			Assert.Contains("_URL\"><a href= target=new>", ann.Page);
+		}
+
 		[Fact]
 		public void TheWebConfigIsShownAndEditedAndABadTimeoutRefused()
 		{
