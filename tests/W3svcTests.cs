@@ -331,6 +331,91 @@ namespace Minonex.Tests
 			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGetSiteCertInfo", "Default Web Site", 1); }).Type);
 		}
 
+		// Posts the upload form of the page last fetched at path, as a browser does (multipart), with a
+		// file under the file field's name and the submit button's label; returns the answer's text.
+		static string Upload(System.Net.CookieContainer cookies, string url, string page, string fileField, string fileName, byte[] data, string button)
+		{
+			string boundary = "----w3svc" + Guid.NewGuid().ToString("N");
+			System.IO.MemoryStream body = new System.IO.MemoryStream();
+			System.Text.StringBuilder head = new System.Text.StringBuilder();
+			foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+				head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + m.Groups[1].Value + "\"\r\n\r\n" + System.Web.HttpUtility.HtmlDecode(m.Groups[2].Value) + "\r\n");
+			string submit = System.Text.RegularExpressions.Regex.Match(page, "<input type=\"submit\" name=\"([^\"]*)\" value=\"" + button + "\"").Groups[1].Value;
+			head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + submit + "\"\r\n\r\n" + button + "\r\n");
+			string file = System.Text.RegularExpressions.Regex.Match(page, "name=\"([^\"]*\\$" + fileField + ")\"").Groups[1].Value;
+			head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + file + "\"; filename=\"" + fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(head.ToString());
+			body.Write(bytes, 0, bytes.Length);
+			body.Write(data, 0, data.Length);
+			bytes = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
+			body.Write(bytes, 0, bytes.Length);
+			System.Net.HttpWebRequest request = (System.Net.HttpWebRequest) System.Net.WebRequest.Create(url);
+			request.CookieContainer = cookies;
+			request.AllowAutoRedirect = false;
+			request.Method = "POST";
+			request.ContentType = "multipart/form-data; boundary=" + boundary;
+			byte[] all = body.ToArray();
+			using (System.IO.Stream stream = request.GetRequestStream())
+				stream.Write(all, 0, all.Length);
+			System.Net.HttpWebResponse response;
+			try
+			{
+				response = (System.Net.HttpWebResponse) request.GetResponse();
+			}
+			catch (System.Net.WebException e)
+			{
+				response = (System.Net.HttpWebResponse) e.Response;
+			}
+			using (response)
+			using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream()))
+				return System.Text.RegularExpressions.Regex.Replace(System.Web.HttpUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(reader.ReadToEnd(), "<[^>]*>", " ")), "\\s+", " ");
+		}
+
+		// A GET with these cookies; the page's markup.
+		static string Fetch(System.Net.CookieContainer cookies, string url)
+		{
+			System.Net.HttpWebRequest request = (System.Net.HttpWebRequest) System.Net.WebRequest.Create(url);
+			request.CookieContainer = cookies;
+			using (System.Net.WebResponse response = request.GetResponse())
+			using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream()))
+				return reader.ReadToEnd();
+		}
+
+		// An ASP component uploaded from its page: a file that is no DLL is refused on the page; a DLL is
+		// stored on the server, whose registration (regsvr32) is not here: the page says it failed and
+		// the list stays empty; the same name again is refused by the server, the file being there. (The
+		// page takes the name after the last backslash of the client's path, as IE sent it; Mono hands
+		// over "C:\dir\x.dll" as "x.dll", so the files are named "\x" here.)
+		[Fact]
+		public void AnAspComponentIsUploadedAndItsRegistrationFails()
+		{
+			string query;
+			ResourceData server;
+			ServiceComponentKey w3svc;
+			IspOnServer(out query, out server, out w3svc);
+			// the server keeps it under the installation's Components folder (run/wvh here), its name with the backslash
+			string[] stored = new string[] { System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components\\w3t.dll"),
+				System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components/w3t.dll") };
+			try
+			{
+				System.Net.CookieContainer cookies = new System.Net.CookieContainer();
+				Fetch(cookies, web.Base + "login/testlogin.aspx?user=admin&password=minonex");
+				string upload = web.Base + "ispadmin/services/w3svc/uploadComponents.aspx?" + query;
+				Assert.Contains("Selected file is not a dll/ocx file",
+					Upload(cookies, upload, Fetch(cookies, upload), "uploadgeneral", @"\notes.txt", new byte[] { 1, 2 }, "Upload"));
+				Assert.Contains("Failed to Register Component.",
+					Upload(cookies, upload, Fetch(cookies, upload), "uploadgeneral", @"\w3t.dll", new byte[] { 77, 90 }, "Upload"));
+				Assert.DoesNotContain("w3t.dll", Fetch(cookies, web.Base + "ispadmin/services/w3svc/listComponents.aspx"));
+				ExceptionDetails again = Cause(delegate { web.Engine("admin", "minonex").InvokeSvcMethodOnServer(server, w3svc, "uploadStandardComponent", new byte[] { 77, 90 }, "w3t.dll"); });
+				Assert.Equal("File Already Exist with this name.", again.Format);
+			}
+			finally
+			{
+				foreach (string file in stored)
+					System.IO.File.Delete(file);
+			}
+		}
+
 		static string[] Concat(string[] fields, params string[] more)
 		{
 			string[] all = new string[fields.Length + more.Length];

@@ -109,20 +109,19 @@ namespace Minonex.Services.w3svc.Backend
 			return list;
 		}
 
-		/// <summary>Stores the component on the server and registers it; returns its path. A name uploaded already is refused.</summary>
+		/// <summary>
+		/// Stores the component on the server and registers it; returns its name, which the upload page
+		/// adds to componentList. A name uploaded already is refused.
+		/// </summary>
 		[SvcMethod(UpdateMode.Immed)]
 		public string uploadStandardComponent(byte[] data, string filename)
 		{
-			ArrayList list = Components();
-			if (list.Contains(filename))
+			if (Components().Contains(filename))
 				throw new Exception(String.Format("The component {0} is uploaded already", filename));
 			m_RemoteObject.CreateCustomErrorFile(ComponentsDir, filename, data);
-			string path = ComponentsDir + "\\" + filename;
-			if (!m_RemoteObject.RegisterComponent(path))
+			if (!m_RemoteObject.RegisterComponent(ComponentsDir + "\\" + filename))
 				throw new Exception(String.Format("The component {0} could not be registered", filename));
-			list.Add(filename);
-			config.componentList = String.Join(",", (string[]) list.ToArray(typeof(string)));
-			return path;
+			return filename;
 		}
 
 		/// <summary>Unregisters the component and forgets it; false when it is not one of the uploaded ones.</summary>
