@@ -283,18 +283,24 @@ namespace Minonex.Tests
 			Assert.Contains("Sampling Interval: 4", isp.Get("ispadmin/services/w3svc/overviewW3SVC.aspx?" + query).Text);
 		}
 
-		// An application pool's settings are read from the IIS metabase, which is not here.
+		// The server's application pools and a pool's settings are read from the IIS metabase, which is
+		// not here: both pages fail with its error.
 		[Fact]
-		public void AnApplicationPoolsSettingsStopAtTheIISMetabase()
+		public void TheApplicationPoolsStopAtTheIISMetabase()
 		{
 			string query;
 			ResourceData server;
 			ServiceComponentKey w3svc;
 			Browser isp = IspOnServer(out query, out server, out w3svc);
-			isp.Get("ispadmin/services/w3svc/configureAppPools.aspx?poolName=DefaultAppPool&" + query);
+			isp.Get("ispadmin/services/w3svc/listAppPools.aspx?" + query);
 			Assert.Equal(500, isp.Status);
-			ExceptionDetails cause = Cause(delegate { web.Engine("admin", "minonex").InvokeSvcMethodOnServer(server, w3svc, "GetApplicationPoolProperties", "DefaultAppPool"); });
-			Assert.Equal("System.NotImplementedException", cause.Type);
+			Assert.Contains("Minonex.WVH.SDPException", isp.Text);
+			ProvEngineConn engine = web.Engine("admin", "minonex");
+			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "GetApplicationPoolList"); }).Type);
+			isp.Get("ispadmin/services/w3svc/configureAppPools.aspx?poolName=DefaultAppPool");
+			Assert.Equal(500, isp.Status);
+			Assert.Contains("Minonex.WVH.SDPException", isp.Text);
+			Assert.Equal("System.NotImplementedException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "GetApplicationPoolProperties", "DefaultAppPool"); }).Type);
 		}
 
 		// The ISP's SSL: a request whose country code is not of two letters is refused, a good one goes

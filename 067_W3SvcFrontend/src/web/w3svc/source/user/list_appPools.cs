@@ -25,6 +25,15 @@ namespace Minonex.Services.w3svc
             }
         }
 
+        public override void RenderForm()
+        {
+            apppools = new listApplicationPools();
+            apppools.DataSource = new AppPoolsListData(SCIBackend.GetApplicationPoolList());
+            Html html = new Html();
+            html += apppools;
+            SetHtml(html);
+        }
+
         protected override void OnInit(EventArgs e)
         {
             //
