@@ -328,10 +328,23 @@ namespace Minonex.Tests
 			Assert.Equal("System.DllNotFoundException", enrollment.Type);
 			Assert.StartsWith("ole32.dll", enrollment.Format);
 
+			// the issued certificate is installed through the enrollment too
+			string save = "ispadmin/services/w3svc/ssl_save.aspx";
+			isp.Get(save);
+			isp.Post(save, isp.Field("CertificateText"), "-----BEGIN CERTIFICATE-----", isp.Button("Save"), "Save");
+			Assert.Contains("Error The certificate text is not valid", isp.Text);
+			ExceptionDetails install = Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLInstallCertForSite", "-----BEGIN CERTIFICATE-----", "Default Web Site", 1); });
+			Assert.Equal("System.DllNotFoundException", install.Type);
+			Assert.StartsWith("ole32.dll", install.Format);
+
 			// the lists are empty: the store's certificates are not readable here (crypt32)
 			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_assign.aspx").Text);
 			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_uninstall.aspx").Text);
 			Assert.Equal("System.DllNotFoundException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLEnumerateCertificateForSite"); }).Type);
+			// so no certificate can be chosen to assign or uninstall on these pages; assigning one and
+			// removing the site's reach the store and the metabase
+			Assert.Equal("System.DllNotFoundException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLAssignCertificateToSite", new byte[] { 1, 2 }, 1, "Default Web Site"); }).Type);
+			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLRemoveCertificateFromSite", "Default Web Site", 1); }).Type);
 			// the site's current certificate is read from the IIS metabase
 			Assert.Contains("Certificate Not Available", isp.Get("ispadmin/services/w3svc/ssl_view.aspx").Text);
 			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGetSiteCertInfo", "Default Web Site", 1); }).Type);
