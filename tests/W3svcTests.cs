@@ -443,12 +443,12 @@ namespace Minonex.Tests
 			return all;
 		}
 
-		// A host header and a subdomain added from their pages: a host header that is not a domain name is
-		// refused on the page; a subdomain goes to the site's w3svc plug-in, which the default catalogue
+		// A host header, a subdomain and a MIME type added from their pages: a host header that is not a
+		// domain name is refused on the page; a subdomain and a MIME type go to the site's w3svc plug-in, which the default catalogue
 		// leaves out (README): the engine answers that it is not installed (W3svcTests and W3svcSiteTests
 		// run the plug-in's side up to IIS).
 		[Fact]
-		public void AHostHeaderAndASubdomainAreAddedFromTheirPagesUpToThePlugin()
+		public void HostHeadersSubdomainsAndMimeTypesAreAddedFromTheirPagesUpToThePlugin()
 		{
 			int vscid;
 			Browser admin = WebSite("hh", out vscid);
@@ -461,6 +461,11 @@ namespace Minonex.Tests
 			admin.Get(create);
 			admin.Post(create, admin.Field("name"), "blog", admin.Button("Add"), "Add");
 			Assert.Contains("Failed to add the subdomain The plug-in for w3svc is not installed", admin.Text);
+
+			create = "siteadmin/services/w3svc/create_mimetype.aspx";
+			admin.Get(create);
+			admin.Post(create, admin.Field("extension"), ".w3t", admin.Field("mimetype"), "text/plain", admin.Button("Add"), "Add");
+			Assert.Contains("Failed to add the MIME type The plug-in for w3svc is not installed", admin.Text);
 		}
 
 		// A user of a site with the web server opens the web overview of their component: its settings

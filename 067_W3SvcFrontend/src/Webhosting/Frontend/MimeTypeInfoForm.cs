@@ -18,7 +18,7 @@ namespace Minonex.Services.w3svc
 		//EventHandlers
 
 		protected override void OnInit(EventArgs e) 
-		{	if(Mode == FormTableMode.ChangeInfo)
+		{	if(Mode == FormTableMode.Add)
 		   {   Rows.Add(new SubtitleRow(_("Modify Mime Type")) );	
 		       TextBoxRow tb2 = new TextBoxRow("extension", _("Extension:"), FormTableFlags.EditModeMandatory);
 			    tb2.EditStyle = FormTableRowStyle.Normal;
