@@ -350,9 +350,9 @@ namespace Minonex.Tests
 			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGetSiteCertInfo", "Default Web Site", 1); }).Type);
 		}
 
-		// Posts the upload form of the page last fetched at path, as a browser does (multipart), with a
-		// file under the file field's name and the submit button's label; returns the answer's text.
-		static string Upload(System.Net.CookieContainer cookies, string url, string page, string fileField, string fileName, byte[] data, string button)
+		// Posts the upload form of the page fetched from url, as a browser does (multipart): a file under
+		// the file field's id, the submit button's label and text fields by id; returns the answer's text.
+		static string Upload(System.Net.CookieContainer cookies, string url, string page, string fileField, string fileName, byte[] data, string button, params string[] fields)
 		{
 			string boundary = "----w3svc" + Guid.NewGuid().ToString("N");
 			System.IO.MemoryStream body = new System.IO.MemoryStream();
@@ -361,6 +361,11 @@ namespace Minonex.Tests
 				head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + m.Groups[1].Value + "\"\r\n\r\n" + System.Web.HttpUtility.HtmlDecode(m.Groups[2].Value) + "\r\n");
 			string submit = System.Text.RegularExpressions.Regex.Match(page, "<input type=\"submit\" name=\"([^\"]*)\" value=\"" + button + "\"").Groups[1].Value;
 			head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + submit + "\"\r\n\r\n" + button + "\r\n");
+			for (int i = 0; i < fields.Length; i += 2)
+			{
+				string name = System.Text.RegularExpressions.Regex.Match(page, "name=\"([^\"]*\\$" + fields[i] + ")\"").Groups[1].Value;
+				head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + name + "\"\r\n\r\n" + fields[i + 1] + "\r\n");
+			}
 			string file = System.Text.RegularExpressions.Regex.Match(page, "name=\"([^\"]*\\$" + fileField + ")\"").Groups[1].Value;
 			head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + file + "\"; filename=\"" + fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
 			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(head.ToString());
@@ -500,6 +505,20 @@ namespace Minonex.Tests
 			Assert.Contains("Web Settings Web Site Message:", ann.Get("useradmin/services/w3svc/overview.aspx?vscuid=" + vscuid).Text);
 			// the link to the user's pages: their URL, which their plug-in sets (not in the default catalogue)
 			Assert.Contains("_URL\"><a href= target=new>", ann.Page);
+		}
+
+		// An error page uploaded from its page (multipart) goes to the site's w3svc plug-in, which the
+		// default catalogue leaves out: the engine's answer (W3svcTests stores the file through the plug-in).
+		[Fact]
+		public void AnErrorFileIsUploadedFromItsPageUpToThePlugin()
+		{
+			int vscid;
+			WebSite("ef", out vscid);
+			System.Net.CookieContainer cookies = new System.Net.CookieContainer();
+			Fetch(cookies, web.Base + "login/testlogin.aspx?user=adm-ef&password=pw");
+			string upload = web.Base + "siteadmin/services/w3svc/upload_errorfile.aspx?vscid=" + vscid;
+			Assert.Contains("Retrieving Error file failed The plug-in for w3svc is not installed",
+				Upload(cookies, upload, Fetch(cookies, upload), "custerrfile", @"\404.htm", new byte[] { 60, 104, 49, 62 }, "Upload", "saveas", "404.htm"));
 		}
 
 		[Fact]
