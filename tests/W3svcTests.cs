@@ -43,7 +43,7 @@ namespace Minonex.Tests
 			return (W3svcVirtualServiceComponent) wiring.Create("w3svc", typeof(W3svcVirtualServiceComponent), data, null, site);
 		}
 
-		static ServiceComponentKey W3svcComponent(ProvEngineConn admin)
+		internal static ServiceComponentKey W3svcComponent(ProvEngineConn admin)
 		{
 			ServiceKey key = new ServiceKey();
 			key.Name = "WebHosting";
@@ -91,6 +91,61 @@ namespace Minonex.Tests
 			Assert.Contains("not a subdomain", Assert.Throws<Exception>(() => web.DeleteSubDomain("9")).Message);
 			Assert.Contains("not a web site", Assert.Throws<Exception>(() => web.SetLogSchedule(9, 1, 0)).Message);
 			Assert.Equal("8", config["SubDomainList"]);
+		}
+
+		// The error a job fails with: its type and message.
+		static string Fails(System.Action job)
+		{
+			Exception failed = Assert.ThrowsAny<Exception>(() => job());
+			return failed.GetType().FullName + ": " + failed.Message;
+		}
+
+		// A site's web jobs as W3SvcVSCBackend calls them, each on the site's own IIS site: host headers,
+		// MIME types, virtual directories, custom errors, log rotation and SSL reach the IIS metabase
+		// (Mono's DirectoryEntry takes only LDAP paths), IIS's MIME map (COM) and the certificate
+		// services (COM, crypt32), none of which is here; the server's own rules come first: a virtual
+		// directory needs its folder, an error page's URL must be one of the site's, an uploaded error
+		// file is kept under the site's CustomErrorFiles and not overwritten.
+		[Fact]
+		public void TheSitesWebJobsFollowTheServersRulesAndReachIIS()
+		{
+			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "w3svc-" + Guid.NewGuid().ToString("N"));
+			System.IO.Directory.CreateDirectory(dir);
+			try
+			{
+				EDictionary config = new EDictionary();
+				config["Index"] = 7;
+				config["HomeDir"] = System.IO.Path.Combine(dir, "wwwroot");
+				W3svcVirtualServiceComponent web = WebSite(new PluginWiring(), config);
+				HostHeaderInfo header = new HostHeaderInfo();
+				header.Name = "shop.web.w3svc.test";
+				header.Port = "80";
+				MimeTypeInfo mime = new MimeTypeInfo();
+				mime.Extension = ".w3t";
+				mime.Mimetype = "text/plain";
+				string metabase = "System.UriFormatException: LdapUrl: URL scheme is not ldap";
+				Assert.Equal(metabase, Fails(delegate { web.AddHostHeader(EDictionary.Class2EDictionary(header)); }));
+				Assert.Equal(metabase, Fails(delegate { web.ListHostHeader(); }));
+				Assert.StartsWith("System.DllNotFoundException: ole32.dll", Fails(delegate { web.AddMimeType(EDictionary.Class2EDictionary(mime)); }));
+				Assert.Equal("System.Exception: Unable to get the MIME types of the website.LdapUrl: URL scheme is not ldap", Fails(delegate { web.ListMimeType(); }));
+				Assert.Equal("System.Exception: The specified content directory does not exist.", Fails(delegate { web.CreateVirtualDirectory("", "docs", "docs"); }));
+				Assert.Equal(metabase, Fails(delegate { web.ListVirtualDirectory("/"); }));
+				Assert.Equal("System.Exception: Invalid custom error URL specified", Fails(delegate { web.SetCustomError("404", "URL", "/missing.htm"); }));
+				Assert.Equal(metabase, Fails(delegate { web.ListCustomErrors(); }));
+				Assert.Equal("System.NotImplementedException: The method or operation is not implemented.", Fails(delegate { web.SetLogSchedule(7, 1, 0); }));
+				Assert.StartsWith("System.DllNotFoundException: ole32.dll", Fails(delegate { web.SSLGenerateRequest(new EDictionary()); }));
+				Assert.StartsWith("System.DllNotFoundException: crypt32.dll", Fails(delegate { web.SSLEnumerateCertificateForSite(); }));
+				Assert.Equal(metabase, Fails(delegate { web.SSLGetSiteCertInfo(); }));
+
+				// Windows paths: the folder and file names hold the backslashes here
+				web.UploadCustomErrorFile(new byte[] { 60, 104, 49, 62 }, "404.htm");
+				Assert.Equal("<h1>", System.IO.File.ReadAllText((string) config["HomeDir"] + @"\CustomErrorFiles\404.htm"));
+				Assert.Equal("System.Exception: File Already Exist with this name.", Fails(delegate { web.UploadCustomErrorFile(new byte[] { 1 }, "404.htm"); }));
+			}
+			finally
+			{
+				System.IO.Directory.Delete(dir, true);
+			}
 		}
 
 		[Fact]
@@ -187,6 +242,285 @@ namespace Minonex.Tests
 			Assert.Contains("There is no site that can host parked domains", admin.Get(admin.Location.Substring("/admin/".Length) + "?scid=" + scid).Text);
 		}
 
+		// The ISP signed in; query: the web server component on this server as the server's component
+		// list links it (server and w3svc: the same, for the engine).
+		Browser IspOnServer(out string query, out ResourceData server, out ServiceComponentKey w3svc)
+		{
+			ProvEngineConn isp = web.Engine("admin", "minonex");
+			w3svc = W3svcTests.W3svcComponent(isp);
+			SearchObject servers = new SearchObject();
+			servers.AddComparison("ServiceName", "WebHosting");
+			server = isp.ListResources(servers, false, false, false).items[0].Resource;
+			query = "SelectedResourceID=" + server.id + "&SelectedServiceComponentID=" + w3svc.ID;
+			return new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+		}
+
+		// The platform's error behind an engine call's failure.
+		static ExceptionDetails Cause(System.Action call)
+		{
+			SDPException failed = Assert.Throws<SDPException>(() => call());
+			return (ExceptionDetails) failed.ExcDetails.suberrors[0];
+		}
+
+		// Bandwidth sampling: the server's interval shown, set on the configure page (a zero refused)
+		// and on the bandwidth page, which sets it on each server that runs the web server.
+		[Fact]
+		public void TheBandwidthSamplingIntervalIsShownAndConfigured()
+		{
+			string query;
+			ResourceData server;
+			ServiceComponentKey w3svc;
+			Browser isp = IspOnServer(out query, out server, out w3svc);
+			Assert.Contains("Sampling Interval: 3", isp.Get("ispadmin/services/w3svc/overviewW3SVC.aspx?" + query).Text);
+			ServiceKey key = new ServiceKey();
+			key.Name = "WebHosting";
+			ProvEngineConn engine = web.Engine("admin", "minonex");
+			string bandwidth = "ispadmin/services/w3svc/bwidthConfigure.aspx?sid=" + engine.GetServiceInfo(key).Service.ServiceID.ID;
+			isp.Get(bandwidth);
+			isp.Post(bandwidth, isp.Field("timeInterval"), "4", isp.Button("Save"), "Save");
+			Assert.EndsWith("bwidthConfigure.aspx?mode=overview&value=4", isp.Location);
+			Assert.Equal(4, engine.InvokeSvcMethodOnServer(server, w3svc, "GetBWTimeInterval"));
+			Assert.Contains("Sampling Interval: 4", isp.Get("ispadmin/services/w3svc/overviewW3SVC.aspx?" + query).Text);
+		}
+
+		// The server's application pools and a pool's settings are read from the IIS metabase, which is
+		// not here: both pages fail with its error.
+		[Fact]
+		public void TheApplicationPoolsStopAtTheIISMetabase()
+		{
+			string query;
+			ResourceData server;
+			ServiceComponentKey w3svc;
+			Browser isp = IspOnServer(out query, out server, out w3svc);
+			isp.Get("ispadmin/services/w3svc/listAppPools.aspx?" + query);
+			Assert.Equal(500, isp.Status);
+			Assert.Contains("Minonex.WVH.SDPException", isp.Text);
+			ProvEngineConn engine = web.Engine("admin", "minonex");
+			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "GetApplicationPoolList"); }).Type);
+			isp.Get("ispadmin/services/w3svc/configureAppPools.aspx?poolName=DefaultAppPool");
+			Assert.Equal(500, isp.Status);
+			Assert.Contains("Minonex.WVH.SDPException", isp.Text);
+			Assert.Equal("System.NotImplementedException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "GetApplicationPoolProperties", "DefaultAppPool"); }).Type);
+		}
+
+		// The ISP's SSL: a request whose country code is not of two letters is refused, a good one goes
+		// to the certificate enrollment (CEnroll, COM); the certificate lists read the machine's store
+		// through crypt32: both are Windows-only, the lists then show none.
+		[Fact]
+		public void TheIspsSslRequestAndCertificatesStopAtTheWindowsCertificateServices()
+		{
+			string query;
+			ResourceData server;
+			ServiceComponentKey w3svc;
+			Browser isp = IspOnServer(out query, out server, out w3svc);
+			string generate = "ispadmin/services/w3svc/ssl_generate.aspx";
+			isp.Get(generate + "?" + query);
+			string[] subject = new string[] { isp.Field("State"), "WA", isp.Field("City"), "Seattle", isp.Field("Company"), "Isp",
+				isp.Field("Organization"), "Web", isp.Field("Email"), "admin@isp.test" };
+			isp.Submit(generate, "Submit", Concat(subject, isp.Field("CountryCode"), "USA"));
+			Assert.Contains("Country code has to be exact 2 characters.", isp.Text);
+			isp.Submit(generate, "Submit", Concat(subject, isp.Field("CountryCode"), "US"));
+			Assert.Contains("Failed to generate the certificate request:", isp.Text);
+			ProvEngineConn engine = web.Engine("admin", "minonex");
+			EDictionary request = new EDictionary();
+			request["CountryCode"] = "US";
+			ExceptionDetails enrollment = Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGenerateRequest", request, "Default Web Site", 1); });
+			Assert.Equal("System.DllNotFoundException", enrollment.Type);
+			Assert.StartsWith("ole32.dll", enrollment.Format);
+
+			// the issued certificate is installed through the enrollment too
+			string save = "ispadmin/services/w3svc/ssl_save.aspx";
+			isp.Get(save);
+			isp.Post(save, isp.Field("CertificateText"), "-----BEGIN CERTIFICATE-----", isp.Button("Save"), "Save");
+			Assert.Contains("Error The certificate text is not valid", isp.Text);
+			ExceptionDetails install = Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLInstallCertForSite", "-----BEGIN CERTIFICATE-----", "Default Web Site", 1); });
+			Assert.Equal("System.DllNotFoundException", install.Type);
+			Assert.StartsWith("ole32.dll", install.Format);
+
+			// the lists are empty: the store's certificates are not readable here (crypt32)
+			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_assign.aspx").Text);
+			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_uninstall.aspx").Text);
+			Assert.Equal("System.DllNotFoundException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLEnumerateCertificateForSite"); }).Type);
+			// so no certificate can be chosen to assign or uninstall on these pages; assigning one and
+			// removing the site's reach the store and the metabase
+			Assert.Equal("System.DllNotFoundException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLAssignCertificateToSite", new byte[] { 1, 2 }, 1, "Default Web Site"); }).Type);
+			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLRemoveCertificateFromSite", "Default Web Site", 1); }).Type);
+			// the site's current certificate is read from the IIS metabase
+			Assert.Contains("Certificate Not Available", isp.Get("ispadmin/services/w3svc/ssl_view.aspx").Text);
+			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGetSiteCertInfo", "Default Web Site", 1); }).Type);
+		}
+
+		// Posts the upload form of the page fetched from url, as a browser does (multipart): a file under
+		// the file field's id, the submit button's label and text fields by id; returns the answer's text.
+		static string Upload(System.Net.CookieContainer cookies, string url, string page, string fileField, string fileName, byte[] data, string button, params string[] fields)
+		{
+			string boundary = "----w3svc" + Guid.NewGuid().ToString("N");
+			System.IO.MemoryStream body = new System.IO.MemoryStream();
+			System.Text.StringBuilder head = new System.Text.StringBuilder();
+			foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+				head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + m.Groups[1].Value + "\"\r\n\r\n" + System.Web.HttpUtility.HtmlDecode(m.Groups[2].Value) + "\r\n");
+			string submit = System.Text.RegularExpressions.Regex.Match(page, "<input type=\"submit\" name=\"([^\"]*)\" value=\"" + button + "\"").Groups[1].Value;
+			head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + submit + "\"\r\n\r\n" + button + "\r\n");
+			for (int i = 0; i < fields.Length; i += 2)
+			{
+				string name = System.Text.RegularExpressions.Regex.Match(page, "name=\"([^\"]*\\$" + fields[i] + ")\"").Groups[1].Value;
+				head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + name + "\"\r\n\r\n" + fields[i + 1] + "\r\n");
+			}
+			string file = System.Text.RegularExpressions.Regex.Match(page, "name=\"([^\"]*\\$" + fileField + ")\"").Groups[1].Value;
+			head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + file + "\"; filename=\"" + fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(head.ToString());
+			body.Write(bytes, 0, bytes.Length);
+			body.Write(data, 0, data.Length);
+			bytes = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
+			body.Write(bytes, 0, bytes.Length);
+			System.Net.HttpWebRequest request = (System.Net.HttpWebRequest) System.Net.WebRequest.Create(url);
+			request.CookieContainer = cookies;
+			request.AllowAutoRedirect = false;
+			request.Method = "POST";
+			request.ContentType = "multipart/form-data; boundary=" + boundary;
+			byte[] all = body.ToArray();
+			using (System.IO.Stream stream = request.GetRequestStream())
+				stream.Write(all, 0, all.Length);
+			System.Net.HttpWebResponse response;
+			try
+			{
+				response = (System.Net.HttpWebResponse) request.GetResponse();
+			}
+			catch (System.Net.WebException e)
+			{
+				response = (System.Net.HttpWebResponse) e.Response;
+			}
+			using (response)
+			using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream()))
+				return System.Text.RegularExpressions.Regex.Replace(System.Web.HttpUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(reader.ReadToEnd(), "<[^>]*>", " ")), "\\s+", " ");
+		}
+
+		// A GET with these cookies; the page's markup.
+		static string Fetch(System.Net.CookieContainer cookies, string url)
+		{
+			System.Net.HttpWebRequest request = (System.Net.HttpWebRequest) System.Net.WebRequest.Create(url);
+			request.CookieContainer = cookies;
+			using (System.Net.WebResponse response = request.GetResponse())
+			using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream()))
+				return reader.ReadToEnd();
+		}
+
+		// An ASP component uploaded from its page: a file that is no DLL is refused on the page; a DLL is
+		// stored on the server, whose registration (regsvr32) is not here: the page says it failed and
+		// the list stays empty; the same name again is refused by the server, the file being there. (The
+		// page takes the name after the last backslash of the client's path, as IE sent it; Mono hands
+		// over "C:\dir\x.dll" as "x.dll", so the files are named "\x" here.)
+		[Fact]
+		public void AnAspComponentIsUploadedAndItsRegistrationFails()
+		{
+			string query;
+			ResourceData server;
+			ServiceComponentKey w3svc;
+			IspOnServer(out query, out server, out w3svc);
+			// the server keeps it under the installation's Components folder (run/wvh here), its name with the backslash
+			string[] stored = new string[] { System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components\\w3t.dll"),
+				System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components/w3t.dll") };
+			try
+			{
+				System.Net.CookieContainer cookies = new System.Net.CookieContainer();
+				Fetch(cookies, web.Base + "login/testlogin.aspx?user=admin&password=minonex");
+				string upload = web.Base + "ispadmin/services/w3svc/uploadComponents.aspx?" + query;
+				Assert.Contains("Selected file is not a dll/ocx file",
+					Upload(cookies, upload, Fetch(cookies, upload), "uploadgeneral", @"\notes.txt", new byte[] { 1, 2 }, "Upload"));
+				Assert.Contains("Failed to Register Component.",
+					Upload(cookies, upload, Fetch(cookies, upload), "uploadgeneral", @"\w3t.dll", new byte[] { 77, 90 }, "Upload"));
+				Assert.DoesNotContain("w3t.dll", Fetch(cookies, web.Base + "ispadmin/services/w3svc/listComponents.aspx"));
+				ExceptionDetails again = Cause(delegate { web.Engine("admin", "minonex").InvokeSvcMethodOnServer(server, w3svc, "uploadStandardComponent", new byte[] { 77, 90 }, "w3t.dll"); });
+				Assert.Equal("File Already Exist with this name.", again.Format);
+			}
+			finally
+			{
+				foreach (string file in stored)
+					System.IO.File.Delete(file);
+			}
+		}
+
+		static string[] Concat(string[] fields, params string[] more)
+		{
+			string[] all = new string[fields.Length + more.Length];
+			fields.CopyTo(all, 0);
+			more.CopyTo(all, fields.Length);
+			return all;
+		}
+
+		// A host header, a subdomain and a MIME type added from their pages: a host header that is not a
+		// domain name is refused on the page; a subdomain and a MIME type go to the site's w3svc plug-in, which the default catalogue
+		// leaves out (README): the engine answers that it is not installed (W3svcTests and W3svcSiteTests
+		// run the plug-in's side up to IIS).
+		[Fact]
+		public void HostHeadersSubdomainsAndMimeTypesAreAddedFromTheirPagesUpToThePlugin()
+		{
+			int vscid;
+			Browser admin = WebSite("hh", out vscid);
+			string create = "siteadmin/services/w3svc/create_hostheader.aspx";
+			admin.Get(create + "?vscid=" + vscid);
+			admin.Post(create, admin.Field("name"), "shop", admin.Button("Add"), "Add");
+			Assert.Contains("Host Header Name: - Invalid domain name.", admin.Text);
+
+			create = "siteadmin/services/w3svc/create_subdomain.aspx";
+			admin.Get(create);
+			admin.Post(create, admin.Field("name"), "blog", admin.Button("Add"), "Add");
+			Assert.Contains("Failed to add the subdomain The plug-in for w3svc is not installed", admin.Text);
+
+			create = "siteadmin/services/w3svc/create_mimetype.aspx";
+			admin.Get(create);
+			admin.Post(create, admin.Field("extension"), ".w3t", admin.Field("mimetype"), "text/plain", admin.Button("Add"), "Add");
+			Assert.Contains("Failed to add the MIME type The plug-in for w3svc is not installed", admin.Text);
+		}
+
+		// A user of a site with the web server opens the web overview of their component: its settings
+		// as the engine keeps them.
+		[Fact]
+		public void AUsersWebOverviewShowsTheirWebSettings()
+		{
+			int vscid;
+			WebSite("uo", out vscid);
+			UserInfo user = new UserInfo();
+			user.User = new UserData();
+			user.User.UserName = "uo-ann";
+			user.User.Password = "pw";
+			user.User.Enabled = true;
+			VirtualServiceUserInfo service = new VirtualServiceUserInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentUserData w3svc = new VirtualServiceComponentUserData();
+			w3svc.ComponentName = "w3svc";
+			service.Components = new VirtualServiceComponentUserData[] { w3svc };
+			user.Services = new VirtualServiceUserInfo[] { service };
+			web.Engine("adm-uo", "pw").AddUser(user);
+			int vscuid = 0;
+			foreach (VirtualServiceUserInfo added in web.Engine("adm-uo", "pw").GetUserInfo(new UserKey("uo-ann")).Services)
+			{
+				foreach (VirtualServiceComponentUserData component in added.Components)
+				{
+					if (component.ComponentName == "w3svc")
+						vscuid = component.VirtualServiceComponentUserID.ID;
+				}
+			}
+			Browser ann = new Browser(web.Base).Get("login/testlogin.aspx?user=uo-ann&password=pw");
+			Assert.Contains("Web Settings Web Site Message:", ann.Get("useradmin/services/w3svc/overview.aspx?vscuid=" + vscuid).Text);
+			// the link to the user's pages: their URL, which their plug-in sets (not in the default catalogue)
+			Assert.Contains("_URL\"><a href= target=new>", ann.Page);
+		}
+
+		// An error page uploaded from its page (multipart) goes to the site's w3svc plug-in, which the
+		// default catalogue leaves out: the engine's answer (W3svcTests stores the file through the plug-in).
+		[Fact]
+		public void AnErrorFileIsUploadedFromItsPageUpToThePlugin()
+		{
+			int vscid;
+			WebSite("ef", out vscid);
+			System.Net.CookieContainer cookies = new System.Net.CookieContainer();
+			Fetch(cookies, web.Base + "login/testlogin.aspx?user=adm-ef&password=pw");
+			string upload = web.Base + "siteadmin/services/w3svc/upload_errorfile.aspx?vscid=" + vscid;
+			Assert.Contains("Retrieving Error file failed The plug-in for w3svc is not installed",
+				Upload(cookies, upload, Fetch(cookies, upload), "custerrfile", @"\404.htm", new byte[] { 60, 104, 49, 62 }, "Upload", "saveas", "404.htm"));
+		}
+
 		[Fact]
 		public void TheWebConfigIsShownAndEditedAndABadTimeoutRefused()
 		{
@@ -208,6 +542,127 @@ namespace Minonex.Tests
 			Assert.Equal(600, config["Timeout"]);
 			Assert.Equal("index.php", config["DefaultDocument"]);
 			Assert.Equal(true, config["IISPermWrite"]);
+		}
+	}
+}
+
+namespace Minonex.Tests
+{
+	// The engine stand-in with a copy of the catalogue that names w3svc's site-level classes
+	// (W3svcVirtualServiceComponent, W3svcVirtualServiceComponentUser), and the remoting host.
+	public class W3svcSiteFixture : IDisposable
+	{
+		private System.Diagnostics.Process m_Engine;
+		private System.Diagnostics.Process m_Host;
+		private string m_Dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "minonex-w3svc-" + Guid.NewGuid().ToString("N"));
+		private string m_EngineUrl;
+
+		static string FreePort()
+		{
+			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port.ToString();
+		}
+
+		public W3svcSiteFixture()
+		{
+			System.IO.Directory.CreateDirectory(m_Dir);
+			string remoting = FreePort();
+			string engine = FreePort();
+			System.Xml.XmlDocument seed = new System.Xml.XmlDocument();
+			seed.Load(System.IO.Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
+			System.Xml.XmlElement w3svc = (System.Xml.XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='w3svc']");
+			w3svc.SetAttribute("vsc", "Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponent");
+			w3svc.SetAttribute("vscu", "Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponentUser");
+			string seedFile = System.IO.Path.Combine(m_Dir, "seed.xml");
+			seed.Save(seedFile);
+			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
+			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
+			m_Host.StandardOutput.ReadLine();
+			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
+			m_Engine.StandardOutput.ReadLine();
+			m_EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
+		}
+
+		private System.Diagnostics.Process Start(string exe, string args, string remoting, string engine)
+		{
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + System.IO.Path.Combine(ProgramTests.Root, exe) + "\" " + args);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = System.IO.Path.Combine(m_Dir, "registry");
+			info.EnvironmentVariables["MONO_IOMAP"] = "all";
+			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
+			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
+			return System.Diagnostics.Process.Start(info);
+		}
+
+		public ProvEngineConn Admin()
+		{
+			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", m_EngineUrl);
+			ProvEngineConn conn = new ProvEngineConn();
+			conn.SetLoginInfo("admin", "minonex", null, true);
+			return conn;
+		}
+
+		public void Dispose()
+		{
+			foreach (System.Diagnostics.Process p in new System.Diagnostics.Process[] { m_Engine, m_Host })
+			{
+				if (!p.HasExited)
+					p.Kill();
+				p.WaitForExit();
+			}
+			System.IO.Directory.Delete(m_Dir, true);
+		}
+	}
+
+	// Enabling the web server on a site, with the site-level classes in the catalogue.
+	public class W3svcSiteTests : IClassFixture<W3svcSiteFixture>
+	{
+		private W3svcSiteFixture host;
+
+		public W3svcSiteTests(W3svcSiteFixture host)
+		{
+			this.host = host;
+		}
+
+		// The site's plug-ins are created together, PHP's imports of w3svc's exports bound (no
+		// warning), and w3svc's Provision reaches the IIS metabase on the server, which fails here:
+		// the engine then undoes the site, the error in its action log.
+		[Fact]
+		public void EnablingTheWebServerProvisionsItWithPhpBoundUntilTheMetabaseFails()
+		{
+			ProvEngineConn admin = host.Admin();
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "on.w3svc.test";
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			VirtualServiceComponentData w3svc = new VirtualServiceComponentData();
+			w3svc.ComponentName = "w3svc";
+			VirtualServiceComponentData php = new VirtualServiceComponentData();
+			php.ComponentName = "php";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { w3svc, php };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-on";
+			siteAdmin.Password = "pw";
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			ExceptionDetails cause = (ExceptionDetails) failed.ExcDetails.suberrors[0];
+			Assert.Equal("System.UriFormatException", cause.Type);
+			Assert.Equal("LdapUrl: URL scheme is not ldap", cause.Format);
+
+			bool provisioned = false;
+			foreach (ActionLogEntryData entry in admin.GetActionLogList(new SearchObject()).entries)
+			{
+				Assert.DoesNotContain("nothing exports", entry.Description);
+				if (entry.Description == "Provision w3svc for on.w3svc.test")
+					provisioned = entry.Exception.Contains("LdapUrl");
+			}
+			Assert.True(provisioned);
+			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.w3svc.test")));
 		}
 	}
 }
