@@ -502,7 +502,7 @@ namespace Minonex.Tests
 				}
 			}
 			Browser ann = new Browser(web.Base).Get("login/testlogin.aspx?user=uo-ann&password=pw");
-			Assert.Contains("Web Settings Web Site Message:", ann.Get("useradmin/services/w3svc/overview.aspx?vscuid=" + vscuid).Text);
+			Assert.Contains("Web Settings Service Details Message:", ann.Get("useradmin/services/w3svc/overview.aspx?vscuid=" + vscuid).Text);
 			// the link to the user's pages: their URL, which their plug-in sets (not in the default catalogue)
 			Assert.Contains("_URL\"><a href= target=new>", ann.Page);
 		}
