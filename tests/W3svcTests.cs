@@ -550,71 +550,18 @@ namespace Minonex.Tests
 {
 	// The engine stand-in with a copy of the catalogue that names w3svc's site-level classes
 	// (W3svcVirtualServiceComponent, W3svcVirtualServiceComponentUser), and the remoting host.
-	public class W3svcSiteFixture : IDisposable
+	public class W3svcSiteFixture : CatalogueHostFixture
 	{
-		private System.Diagnostics.Process m_Engine;
-		private System.Diagnostics.Process m_Host;
-		private string m_Dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "minonex-w3svc-" + Guid.NewGuid().ToString("N"));
-		private string m_EngineUrl;
-
-		static string FreePort()
+		protected override void Name(System.Xml.XmlDocument catalogue)
 		{
-			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port.ToString();
-		}
-
-		public W3svcSiteFixture()
-		{
-			System.IO.Directory.CreateDirectory(m_Dir);
-			string remoting = FreePort();
-			string engine = FreePort();
-			System.Xml.XmlDocument seed = new System.Xml.XmlDocument();
-			seed.Load(System.IO.Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
-			System.Xml.XmlElement w3svc = (System.Xml.XmlElement) seed.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='w3svc']");
+			System.Xml.XmlElement w3svc = (System.Xml.XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='w3svc']");
 			w3svc.SetAttribute("vsc", "Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponent");
 			w3svc.SetAttribute("vscu", "Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponentUser");
-			string seedFile = System.IO.Path.Combine(m_Dir, "seed.xml");
-			seed.Save(seedFile);
-			Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "--seed", remoting, engine).WaitForExit();
-			m_Host = Start("programs/RemotingHost/bin/Debug/net48/RemotingHost.exe", "", remoting, engine);
-			m_Host.StandardOutput.ReadLine();
-			m_Engine = Start("stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe", "\"" + seedFile + "\"", remoting, engine);
-			m_Engine.StandardOutput.ReadLine();
-			m_EngineUrl = "tcp://localhost:" + engine + "/MinonexProvEngineService";
 		}
 
-		private System.Diagnostics.Process Start(string exe, string args, string remoting, string engine)
+		protected override bool MapsWindowsPaths
 		{
-			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + System.IO.Path.Combine(ProgramTests.Root, exe) + "\" " + args);
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = System.IO.Path.Combine(m_Dir, "registry");
-			info.EnvironmentVariables["MONO_IOMAP"] = "all";
-			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
-			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
-			return System.Diagnostics.Process.Start(info);
-		}
-
-		public ProvEngineConn Admin()
-		{
-			Environment.SetEnvironmentVariable("MINONEX_PROVENGINE_URL", m_EngineUrl);
-			ProvEngineConn conn = new ProvEngineConn();
-			conn.SetLoginInfo("admin", "minonex", null, true);
-			return conn;
-		}
-
-		public void Dispose()
-		{
-			foreach (System.Diagnostics.Process p in new System.Diagnostics.Process[] { m_Engine, m_Host })
-			{
-				if (!p.HasExited)
-					p.Kill();
-				p.WaitForExit();
-			}
-			System.IO.Directory.Delete(m_Dir, true);
+			get { return true; }
 		}
 	}
 
