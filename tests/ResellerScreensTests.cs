@@ -186,16 +186,10 @@ namespace Minonex.Tests
 			return isp.Submit(page, "Save", box.Groups[1].Value, disk.ToString());
 		}
 
-		/// <summary>A link's postback: its own event fields in place of the form's empty ones.</summary>
+		/// <summary>A link's postback, with no argument.</summary>
 		static Browser PostBack(Browser browser, string path, string target)
 		{
-			return PostBack(browser, path, target, "");
-		}
-
-		static Browser PostBack(Browser browser, string path, string target, string argument)
-		{
-			browser.Page = Regex.Replace(browser.Page, "<input[^>]*name=\"__EVENT(TARGET|ARGUMENT)\"[^>]*>", "");
-			return browser.Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", argument);
+			return browser.PostBack(path, target, "");
 		}
 
 		[Fact]
@@ -534,7 +528,7 @@ namespace Minonex.Tests
 			// the pool lists the sale, and revokes what is left of it
 			string sold = "ispadmin/rm/pool/pool_sold_capacity_list.aspx?PoolID=" + DefaultPool(Admin()).id;
 			string row = Regex.Match(isp.Get(sold).Page, "id=\"([^\"]*)\" type=\"radio\"[^>]*/></td><td><span>Web Hosting</span></td><td><span>rcap.test<").Groups[1].Value;
-			PostBack(isp, sold, Regex.Match(isp.Page, "'" + row + "', new Array\\(.*?__doPostBack\\('([^']*)','remove'\\)").Groups[1].Value, "remove");
+			isp.PostBack(sold, Regex.Match(isp.Page, "'" + row + "', new Array\\(.*?__doPostBack\\('([^']*)','remove'\\)").Groups[1].Value, "remove");
 			Assert.DoesNotContain("rcap.test", isp.Get(sold).Text);
 			Assert.Contains("Disk space [ MB ] 0 0", isp.Get("ispadmin/reseller/reseller_resources.aspx").Text);
 		}
@@ -568,7 +562,7 @@ namespace Minonex.Tests
 			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-rcx.test&password=pw");
 			string servers = "ispadmin/rm/pool/pool_server_list.aspx?PoolID=" + own.id;
 			string transfer = Regex.Match(browser.Get(servers).Page, "__doPostBack\\('([^']*)','transfer_capacity'\\)").Groups[1].Value;
-			PostBack(browser, servers, transfer, "transfer_capacity");
+			browser.PostBack(servers, transfer, "transfer_capacity");
 			Assert.EndsWith("capacity_transfer.aspx", browser.Location);
 			const string TRANSFER = "ispadmin/rm/capacity/capacity_transfer.aspx";
 			browser.Get(TRANSFER);

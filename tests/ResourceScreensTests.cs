@@ -333,9 +333,9 @@ namespace Minonex.Tests
 				if (isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value).Text.Contains("Web Server 2.0.0"))
 					overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value;
 			}
-			PostBack(isp.Get(overview), overview, RowAction(isp, "PHP", "suspendresume?suspend"), "suspendresume?suspend");
+			isp.Get(overview).PostBack(overview, RowAction(isp, "PHP", "suspendresume?suspend"), "suspendresume?suspend");
 			Assert.Contains("title=\"Disabled\" src=\"/admin/images/status_down.gif\" /></td><td><a title=\"There is no link to display\" style=\"color:#000000;\">PHP<", isp.Page);
-			PostBack(isp.Get(overview), overview, RowAction(isp, "PHP", "suspendresume?resume"), "suspendresume?resume");
+			isp.Get(overview).PostBack(overview, RowAction(isp, "PHP", "suspendresume?resume"), "suspendresume?resume");
 			Assert.Contains("title=\"Enabled\" src=\"/admin/images/status_up.gif\" /></td><td><a title=\"There is no link to display\" style=\"color:#000000;\">PHP<", isp.Page);
 
 			string shortcuts = Regex.Match(isp.Page, "href=\"/admin/(ispadmin/svc-comp-inst/shortcuts.aspx[^\"]*)\">Web Server<").Groups[1].Value;
@@ -343,16 +343,10 @@ namespace Minonex.Tests
 				isp.Get(HttpUtility.HtmlDecode(shortcuts)).Text);
 		}
 
-		/// <summary>Posts the page back as its script does for a toolbar item or link (__doPostBack).</summary>
+		/// <summary>A link's postback, with no argument.</summary>
 		static Browser PostBack(Browser browser, string path, string target)
 		{
-			return PostBack(browser, path, target, "");
-		}
-
-		static Browser PostBack(Browser browser, string path, string target, string argument)
-		{
-			browser.Page = Regex.Replace(browser.Page, "<input[^>]*name=\"__EVENT(TARGET|ARGUMENT)\"[^>]*>", "");
-			return browser.Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", argument);
+			return browser.PostBack(path, target, "");
 		}
 
 		/// <summary>The postback target of a list action on the row whose link reads label.</summary>

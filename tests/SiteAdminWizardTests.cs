@@ -284,8 +284,7 @@ namespace Minonex.Tests
 			// a template is removed from its overview's toolbar
 			string silver = "siteadmin/usertemplates/overview_user_template.aspx?planDefID=" + Template(engine, "silver").ID;
 			string remove = Regex.Match(admin.Get(silver).Page, "__doPostBack\\(&#39;([^&]*remove)&#39;").Groups[1].Value;
-			admin.Page = Regex.Replace(admin.Page, "<input[^>]*name=\"__EVENT(TARGET|ARGUMENT)\"[^>]*>", "");
-			admin.Post(silver, "__EVENTTARGET", remove, "__EVENTARGUMENT", "");
+			admin.PostBack(silver, remove, "");
 			Assert.EndsWith("list_user_templates.aspx", admin.Location);
 			Assert.Equal(1, engine.GetUserTemplateInfoList(new LanmeFen.DataBase.SearchObject()).totalCount);
 			Assert.DoesNotContain("Plan silver", admin.Get("siteadmin/usertemplates/list_user_templates.aspx").Text);

@@ -173,6 +173,13 @@ namespace Minonex.Tests
 			return Post(path, (string[]) fields.ToArray(typeof(string)));
 		}
 
+		/// <summary>Posts the page back as its script does for a link or list action (__doPostBack).</summary>
+		public Browser PostBack(string path, string target, string argument)
+		{
+			Page = Regex.Replace(Page, "<input[^>]*name=\"__EVENT(TARGET|ARGUMENT)\"[^>]*>", "");
+			return Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", argument);
+		}
+
 		static void Add(StringBuilder body, string name, string value)
 		{
 			if (body.Length > 0)
