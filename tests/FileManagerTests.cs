@@ -265,33 +265,16 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheSitesFileManagerPageAsksThePlugInForFMWebsAddress()
 		{
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = "fm1.site.test";
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
 			VirtualServiceComponentData fm = new VirtualServiceComponentData();
 			fm.ComponentName = "filemanager";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[] { fm };
-			site.Services = new VirtualServiceInfo[] { service };
-			UserData admin = new UserData();
-			admin.UserName = "adm-fm1";
-			admin.Password = "pw";
-			admin.Enabled = true;
-			web.Engine("admin", "minonex").AddSite(site, admin);
-			int vscid = 0;
-			foreach (VirtualServiceComponentData data in web.Engine("admin", "minonex").GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
-			{
-				if (data.ComponentName == "filemanager")
-					vscid = data.VirtualServiceComponentID.ID;
-			}
+			int vscid = web.AddSite("fm1.site.test", "fm1", fm).ID;
 			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-fm1&password=pw");
 			string page = browser.Get("siteadmin/services/FileManager/ViewFileFolder.aspx?vscid=" + vscid).Text;
 			// (the wrapper's message is its string id: its _() passes ids through)
 			Assert.Contains("Can't redirect to File Manager. MSGID_WVH_164D7919", page);
 			Assert.Throws<SDPException>(() => web.Engine("adm-fm1", "pw").InvokeSvcMethodOnSite(new VirtualServiceComponentKey(vscid), "GetFileManagerUrl"));
 			// (the site goes again: the usage reports of the shared fixture count sites' services)
-			web.Engine("admin", "minonex").DeleteSite(new OUKey(site.Site.Name), false);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("fm1.site.test"), false);
 		}
 
 		[Fact]

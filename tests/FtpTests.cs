@@ -279,12 +279,6 @@ namespace Minonex.Tests
 		// A site with WebHosting's FTP component, its administrator signed in; query: the component's keys.
 		Browser FtpSite(string name, out string query)
 		{
-			IProvEngineConn isp = web.Engine("admin", "minonex");
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = name + ".ftp.test";
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
 			VirtualServiceComponentData ftp = new VirtualServiceComponentData();
 			ftp.ComponentName = "msftpsvc";
 			ftp.config = new EDictionary();
@@ -296,19 +290,7 @@ namespace Minonex.Tests
 			ftp.config["MessageWelcome"] = "Hello";
 			ftp.config["MessageExit"] = "Bye";
 			ftp.config["MessageMaxClients"] = "Full";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[] { ftp };
-			site.Services = new VirtualServiceInfo[] { service };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-" + name;
-			siteAdmin.Password = "pw";
-			siteAdmin.Enabled = true;
-			isp.AddSite(site, siteAdmin);
-			query = null;
-			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
-			{
-				if (data.ComponentName == "msftpsvc")
-					query = "vscid=" + data.VirtualServiceComponentID.ID;
-			}
+			query = "vscid=" + web.AddSite(name + ".ftp.test", name, ftp).ID;
 			return new Browser(web.Base).Get("login/testlogin.aspx?user=adm-" + name + "&password=pw");
 		}
 

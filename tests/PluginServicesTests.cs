@@ -18,27 +18,11 @@ namespace Minonex.Tests
 			this.web = web;
 		}
 
-		static VirtualServiceComponentKey AddSite(ProvEngineConn admin, string name, string component)
+		VirtualServiceComponentKey AddSite(string name, string component)
 		{
-			SiteInfo info = new SiteInfo();
-			info.Site = new SiteData();
-			info.Site.Name = name;
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
 			VirtualServiceComponentData data = new VirtualServiceComponentData();
 			data.ComponentName = component;
-			service.VirtualServiceComponents = new VirtualServiceComponentData[] { data };
-			info.Services = new VirtualServiceInfo[] { service };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-" + name;
-			siteAdmin.Password = "pw";
-			admin.AddSite(info, siteAdmin);
-			foreach (VirtualServiceComponentData added in admin.GetSiteInfo(new OUKey(name)).Services[0].VirtualServiceComponents)
-			{
-				if (added.ComponentName == component)
-					return added.VirtualServiceComponentID;
-			}
-			return null;
+			return web.AddSite(name, name, data);
 		}
 
 		static EDictionary SqlDataSource(string name)
@@ -57,7 +41,7 @@ namespace Minonex.Tests
 		public void AnOdbcDataSourceRunsUpToTheDriverLookupWhichThisHostLacks()
 		{
 			ProvEngineConn admin = web.Engine("admin", "minonex");
-			VirtualServiceComponentKey odbc = AddSite(admin, "odbc.plugin.test", "odbc");
+			VirtualServiceComponentKey odbc = AddSite("odbc.plugin.test", "odbc");
 			SDPException failed = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnSite(odbc, "AddODBCDataSource", SqlDataSource("sales")));
 			Assert.Equal("Minonex.WVH.CatchAllODBCException", failed.ExcDetails.Type);
 			Assert.Equal(0, ((EDictionary) admin.InvokeSvcMethodOnSite(odbc, "GetAllDataSource")).Count);
@@ -68,7 +52,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheOdbcAddPageRefusesAnEmptyNameAndShowsTheBackEndsFailure()
 		{
-			VirtualServiceComponentKey odbc = AddSite(web.Engine("admin", "minonex"), "odbcpage.plugin.test", "odbc");
+			VirtualServiceComponentKey odbc = AddSite("odbcpage.plugin.test", "odbc");
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-odbcpage.plugin.test&password=pw");
 			Assert.Contains("Add SQL Server Data Source Add Access Data Source", admin.Get("siteadmin/services/ODBC/list.aspx?vscid=" + odbc.ID).Text);
 			const string ADD = "siteadmin/services/ODBC/add.aspx?type=sql";

@@ -142,27 +142,9 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheReportPageOpensForASiteWithUrchin()
 		{
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = "rep.urchin.test";
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
 			VirtualServiceComponentData urchin = new VirtualServiceComponentData();
 			urchin.ComponentName = "urchin";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[] { urchin };
-			site.Services = new VirtualServiceInfo[] { service };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-urchinrep";
-			siteAdmin.Password = "pw";
-			siteAdmin.Enabled = true;
-			ProvEngineConn isp = web.Engine("admin", "minonex");
-			isp.AddSite(site, siteAdmin);
-			int vscid = 0;
-			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
-			{
-				if (data.ComponentName == "urchin")
-					vscid = data.VirtualServiceComponentID.ID;
-			}
+			int vscid = web.AddSite("rep.urchin.test", "urchinrep", urchin).ID;
 
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-urchinrep&password=pw");
 			string page = admin.Get("siteadmin/services/Urchin/Reports.aspx?vscid=" + vscid).Text;

@@ -195,27 +195,9 @@ namespace Minonex.Tests
 		// A site with WebHosting's web server component, its administrator signed in; vscid: the component's key.
 		Browser WebSite(string name, out int vscid)
 		{
-			IProvEngineConn isp = web.Engine("admin", "minonex");
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = name + ".w3svc.test";
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
 			VirtualServiceComponentData w3svc = new VirtualServiceComponentData();
 			w3svc.ComponentName = "w3svc";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[] { w3svc };
-			site.Services = new VirtualServiceInfo[] { service };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-" + name;
-			siteAdmin.Password = "pw";
-			siteAdmin.Enabled = true;
-			isp.AddSite(site, siteAdmin);
-			vscid = 0;
-			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents)
-			{
-				if (data.ComponentName == "w3svc")
-					vscid = data.VirtualServiceComponentID.ID;
-			}
+			vscid = web.AddSite(name + ".w3svc.test", name, w3svc).ID;
 			return new Browser(web.Base).Get("login/testlogin.aspx?user=adm-" + name + "&password=pw");
 		}
 

@@ -73,6 +73,33 @@ namespace Minonex.Tests
 			Engine("admin", "minonex").AddSite(site, siteAdmin);
 		}
 
+		/// <summary>
+		/// Adds a site with Web Hosting and this component of it, its administrator "adm-" + admin (password
+		/// "pw"), through the engine as the ISP administrator; returns the component's key on the site.
+		/// </summary>
+		public VirtualServiceComponentKey AddSite(string siteName, string admin, VirtualServiceComponentData component)
+		{
+			IProvEngineConn isp = Engine("admin", "minonex");
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = siteName;
+			VirtualServiceInfo service = new VirtualServiceInfo();
+			service.Name = "WebHosting";
+			service.VirtualServiceComponents = new VirtualServiceComponentData[] { component };
+			site.Services = new VirtualServiceInfo[] { service };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-" + admin;
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			isp.AddSite(site, siteAdmin);
+			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(siteName)).Services[0].VirtualServiceComponents)
+			{
+				if (data.ComponentName == component.ComponentName)
+					return data.VirtualServiceComponentID;
+			}
+			return null;
+		}
+
 		/// <summary>A connection to the fixture's engine as the given login.</summary>
 		public Minonex.PEConnection.ProvEngineConn Engine(string user, string password)
 		{
