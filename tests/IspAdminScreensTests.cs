@@ -17,13 +17,6 @@ namespace Minonex.Tests
 			this.web = web;
 		}
 
-		Browser Admin()
-		{
-			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
-			Assert.Contains("signed in as ispadmin", admin.Text);
-			return admin;
-		}
-
 		static string Form(Browser browser, string field)
 		{
 			Match m = Regex.Match(browser.Page, "name=\"([^\"]*\\$" + field + ")\"");
@@ -64,7 +57,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheHomePageShowsTheMenuGroupsWithTheirPages()
 		{
-			Browser admin = Admin().Get("ispadmin/default.aspx");
+			Browser admin = web.Isp().Get("ispadmin/default.aspx");
 			Assert.Equal(200, admin.Status);
 			foreach (string group in new string[] { "Sites", "Resellers", "Servers and Resources", "Appliance", "Administration", "Reports" })
 				Assert.Contains(" " + group + " ", admin.Text);
@@ -76,7 +69,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void AboutShowsTheVersionOfTheControlPanel()
 		{
-			Browser admin = Admin().Get("ispadmin/About.aspx");
+			Browser admin = web.Isp().Get("ispadmin/About.aspx");
 			Assert.Equal(200, admin.Status);
 			Assert.Contains("Version: " + typeof(Minonex.CP.ispadmin.About).Assembly.GetName().Version, admin.Text);
 			Assert.Contains("Copyright", admin.Text);
@@ -92,7 +85,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheDashboardCountsTheSitesTheEngineHolds()
 		{
-			Browser admin = Admin().Get("ispadmin/appliance/dashboard.aspx");
+			Browser admin = web.Isp().Get("ispadmin/appliance/dashboard.aspx");
 			int sites = Figure(admin, "Domains");
 			int resellers = Figure(admin, "Customers");
 			AddSite("dash1.isp.test", "isp-dash1");
@@ -114,7 +107,7 @@ namespace Minonex.Tests
 			web.Engine("isp-gs1", "pw").AddUser(user);
 			AddSite("gsq-beta.isp.test", "isp-gs2");
 			AddReseller("gsqreseller", "isp-gs3");
-			Browser admin = Admin().Get("common/widgets/globalsearch/search.aspx?SearchValue=gsq");
+			Browser admin = web.Isp().Get("common/widgets/globalsearch/search.aspx?SearchValue=gsq");
 			Assert.Equal(200, admin.Status);
 			Assert.Contains("gsq-alpha.isp.test", admin.Text);
 			Assert.Contains("gsq-beta.isp.test", admin.Text);
@@ -132,7 +125,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheSettingsAreEditedAndReadBack()
 		{
-			Browser admin = Admin().Get("ispadmin/settings/edit.aspx");
+			Browser admin = web.Isp().Get("ispadmin/settings/edit.aspx");
 			admin.Post("ispadmin/settings/edit.aspx", Form(admin, "billing1"), "https://billing.isp.test/a", Form(admin, "billing2"), "https://billing.isp.test/b",
 				Form(admin, "appxchange"), "", Form(admin, "registration"), "https://reg.isp.test", Button(admin, "Save"), "Save");
 			Assert.EndsWith("overview.aspx", admin.Location);
@@ -143,7 +136,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheContactInformationIsEditedAndReadBack()
 		{
-			Browser admin = Admin().Get("ispadmin/settings/contact_info_edit.aspx");
+			Browser admin = web.Isp().Get("ispadmin/settings/contact_info_edit.aspx");
 			admin.Post("ispadmin/settings/contact_info_edit.aspx", Form(admin, "contactname"), "Ivy Contact", Form(admin, "email"), "ivy@isp.test",
 				Form(admin, "phone"), "555-0199", Button(admin, "Save"), "Save");
 			Assert.Equal(302, admin.Status);
@@ -216,7 +209,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void BarChartPageDrawsTheDataABarChartHandsIt()
 		{
-			Browser admin = Admin().Get("common/barchart.aspx");
+			Browser admin = web.Isp().Get("common/barchart.aspx");
 			string src = System.Web.HttpUtility.HtmlDecode(Regex.Match(admin.Page, "<img src=\"/admin/([^\"]*BarChartPage.aspx[^\"]*)\"").Groups[1].Value);
 			Assert.StartsWith("GIF8", admin.Get(src).Page);
 			Assert.DoesNotContain("GIF8", admin.Get(src).Page);

@@ -27,13 +27,6 @@ namespace Minonex.Tests
 			this.web = web;
 		}
 
-		Browser Isp()
-		{
-			Browser isp = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
-			Assert.Contains("signed in as ispadmin", isp.Text);
-			return isp;
-		}
-
 		/// <summary>The full name of the page's form field (input, select, radio group) with this own id.</summary>
 		static string Named(Browser browser, string id)
 		{
@@ -81,7 +74,7 @@ namespace Minonex.Tests
 		{
 			web.AddSite("al1");
 			web.AddSite("al2");
-			Browser isp = Isp().Get("ispadmin/logs/actionlog_list.aspx");
+			Browser isp = web.Isp().Get("ispadmin/logs/actionlog_list.aspx");
 			MatchCollection ids = Regex.Matches(isp.Page, "actionlog_detail.aspx\\?actionID=(\\d+)\">AddSite<");
 			Assert.True(ids.Count >= 2);
 			isp.Get("ispadmin/logs/actionlog_detail.aspx?actionID=" + ids[0].Groups[1].Value);
@@ -109,7 +102,7 @@ namespace Minonex.Tests
 			web.AddSite("xq1");
 			web.AddSite("xq2");
 			string folder = Path.Combine(Path.GetTempPath(), "minonex-export-" + Guid.NewGuid().ToString("N"));
-			Browser isp = Isp().Get("ispadmin/exportimport/settings.aspx");
+			Browser isp = web.Isp().Get("ispadmin/exportimport/settings.aspx");
 			isp.Post("ispadmin/exportimport/settings.aspx", isp.Field("Location"), folder, isp.Field("Description"), "two sites",
 				Named(isp, "BackupType"), "ConfigOnly", Named(isp, "UserOption"), "AdminOnly", isp.Button("Save"), "Save");
 			Find(isp, "exportorglist.aspx", "name", "xq");
@@ -136,7 +129,7 @@ namespace Minonex.Tests
 		public void AnExportWithoutALocationFailsAndTheTaskStatusPageSaysSo()
 		{
 			web.AddSite("xq3");
-			Browser isp = Isp().Get("ispadmin/exportimport/settings.aspx");
+			Browser isp = web.Isp().Get("ispadmin/exportimport/settings.aspx");
 			isp.Post("ispadmin/exportimport/settings.aspx", isp.Field("Location"), "", isp.Button("Save"), "Save");
 			Find(isp, "exportorglist.aspx", "name", "xq3");
 			isp.Post("ispadmin/exportimport/exportorglist.aspx", Row(isp, "xq3.site.test"), "on", isp.Button("Export"), "Export");
@@ -151,7 +144,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void AnEmailTemplateIsEditedAndReadBackAndAnEmptySubjectIsRefused()
 		{
-			Browser isp = Isp().Get("ispadmin/email_templates/list_templates.aspx");
+			Browser isp = web.Isp().Get("ispadmin/email_templates/list_templates.aspx");
 			string id = Regex.Match(isp.Page, "edit_template.aspx\\?templateid=(\\d+)").Groups[1].Value;
 			isp.Get("ispadmin/email_templates/edit_template.aspx?templateid=" + id);
 			string page = isp.Page;
@@ -205,7 +198,7 @@ namespace Minonex.Tests
 		public void ALogoAndABannerAreUploadedShownToTheSitesAndResetAndAWrongFileIsRefused()
 		{
 			web.AddSite("br1");
-			Browser isp = Isp().Get("ispadmin/branding/Branding.aspx");
+			Browser isp = web.Isp().Get("ispadmin/branding/Branding.aspx");
 			Hashtable files = new Hashtable();
 			files["Organization_Logo"] = new string[] { "logo.gif", "GIF89a logo of the sites" };
 			files["Organization_Banner"] = new string[] { "banner.jpg", "GIF89a banner of the sites" };
@@ -233,7 +226,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void LicenceIsNoneAndAnUpdateIsRefused()
 		{
-			Browser isp = Isp().Get("ispadmin/appliance/view_license.aspx");
+			Browser isp = web.Isp().Get("ispadmin/appliance/view_license.aspx");
 			Assert.Contains("The license information is unavailable", isp.Text);
 			isp.Get("ispadmin/appliance/update_license.aspx");
 			isp.Post("ispadmin/appliance/update_license.aspx", isp.Field("license"), "MINONEX-LICENSE-KEY", isp.Button("Save"), "Save");
@@ -245,7 +238,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void RestartAndNetworkSettingsReachWindowsOnlyHostsAndShowTheirError()
 		{
-			Browser isp = Isp().Get("ispadmin/appliance/restart_server.aspx");
+			Browser isp = web.Isp().Get("ispadmin/appliance/restart_server.aspx");
 			isp.Post("ispadmin/appliance/restart_server.aspx", Named(isp, "yes"), "Yes");
 			Assert.Contains("Failed to restart the server.", isp.Text);
 			Assert.Contains("The method or operation is not implemented.", isp.Text);
@@ -262,7 +255,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheApplianceResourcesShowTheServersQuotas()
 		{
-			Browser isp = Isp().Get("ispadmin/appliance/resources/overview.aspx");
+			Browser isp = web.Isp().Get("ispadmin/appliance/resources/overview.aspx");
 			Assert.Contains("Disk space [ MB ] 100000", isp.Text);
 			Assert.Contains("Web sites Unlimited", isp.Text);
 			isp.Get("ispadmin/appliance/resources/edit.aspx");
@@ -272,7 +265,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheSiteDataPathIsShownAndAnEditIsRefusedOffAnNtfsDrive()
 		{
-			Browser isp = Isp().Get("ispadmin/appliance/sitedatapath.aspx");
+			Browser isp = web.Isp().Get("ispadmin/appliance/sitedatapath.aspx");
 			string path = Regex.Match(isp.Text, "Site Data Path: (\\S+)").Groups[1].Value;
 			Assert.EndsWith("sitedata/", path);
 			isp.Get("ispadmin/appliance/edit_sitedatapath.aspx");
@@ -293,7 +286,7 @@ namespace Minonex.Tests
 			admin.UserName = "us-reseller";
 			admin.Password = "pw";
 			web.Engine("admin", "minonex").AddReseller(reseller, admin);
-			Browser isp = Isp().Get("ispadmin/usage/csv_report.aspx");
+			Browser isp = web.Isp().Get("ispadmin/usage/csv_report.aspx");
 			Assert.Contains("csv_organizations.aspx", isp.Page);
 			string sites = isp.Get("ispadmin/usage/csv_organizations.aspx").Page;
 			Assert.StartsWith("Name,Domain,Service,Service Component,Resource,Units,Limit,Available,Allocated,Usage", sites);
@@ -386,7 +379,7 @@ namespace Minonex.Tests
 		{
 			web.AddSite("me1");
 			web.AddSite("me2");
-			Browser isp = Isp().Get("ispadmin/appliance/massemail_notifn.aspx");
+			Browser isp = web.Isp().Get("ispadmin/appliance/massemail_notifn.aspx");
 			string page = isp.Page;
 			string users = Named(isp, "EmailUsers");
 			isp.Post("ispadmin/appliance/massemail_notifn.aspx", isp.Field("fromAddress"), "admin@isp.test", isp.Field("subject"), "Maintenance",
@@ -485,7 +478,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheServiceComponentsPageListsThisServersComponents()
 		{
-			string page = Isp().Get("ispadmin/appliance/service_components.aspx").Text;
+			string page = web.Isp().Get("ispadmin/appliance/service_components.aspx").Text;
 			Assert.Contains("Web Server 2.0.0", page);
 			Assert.Contains("ODBC Data Sources 2.0.0", page);
 		}
@@ -494,7 +487,7 @@ namespace Minonex.Tests
 		public void TheSystemTimePageShowsTheServersClock()
 		{
 			Assert.Contains("System Time: " + DateTime.UtcNow.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture),
-				Isp().Get("ispadmin/appliance/system_time.aspx").Text);
+				web.Isp().Get("ispadmin/appliance/system_time.aspx").Text);
 		}
 	}
 }

@@ -76,13 +76,6 @@ namespace Minonex.Tests
 			}
 		}
 
-		Browser Isp()
-		{
-			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
-			Assert.Contains("signed in as ispadmin", browser.Text);
-			return browser;
-		}
-
 		static string Button(Browser browser, string text)
 		{
 			Match m = Regex.Match(browser.Page, "name=\"([^\"]*)\" value=\"" + text + "\"");
@@ -198,7 +191,7 @@ namespace Minonex.Tests
 			AddReseller("rl-a1.test");
 			AddReseller("rl-a2.test");
 			AddReseller("rl-b1.test");
-			Browser isp = Isp().Get("ispadmin/reseller/list.aspx");
+			Browser isp = web.Isp().Get("ispadmin/reseller/list.aspx");
 			Assert.Contains("Reseller rl-a1.test", isp.Text);
 			Assert.Contains("Reseller rl-b1.test", isp.Text);
 			Search(isp, "rl-a");
@@ -213,7 +206,7 @@ namespace Minonex.Tests
 			foreach (string name in new string[] { "re1.test", "re2.test" })
 			{
 				AddReseller(name);
-				Browser isp = Isp().Get("ispadmin/reseller/overview.aspx?resellerName=" + name);
+				Browser isp = web.Isp().Get("ispadmin/reseller/overview.aspx?resellerName=" + name);
 				Assert.Contains("Reseller " + name, isp.Page);
 				isp.Get("ispadmin/reseller/edit.aspx");
 				string page = isp.Page;
@@ -241,7 +234,7 @@ namespace Minonex.Tests
 			foreach (string name in new string[] { "rc1.test", "rc2.test" })
 			{
 				AddReseller(name);
-				Browser isp = Isp().Get("ispadmin/reseller/edit_contact.aspx?resellerName=" + name);
+				Browser isp = web.Isp().Get("ispadmin/reseller/edit_contact.aspx?resellerName=" + name);
 				string page = isp.Page;
 				string save = Button(isp, "Save");
 
@@ -265,7 +258,7 @@ namespace Minonex.Tests
 		public void AccessControlSuspendsAndResumesTheServicesAndTurnsTheControlPanelOff()
 		{
 			AddReseller("ra1.test");
-			Browser isp = Isp().Get("ispadmin/reseller/access_control.aspx?resellerName=ra1.test");
+			Browser isp = web.Isp().Get("ispadmin/reseller/access_control.aspx?resellerName=ra1.test");
 			string page = isp.Page;
 			string save = Button(isp, "Save");
 			isp.Post("ispadmin/reseller/access_control.aspx", isp.Field("administrativeaccess"), "on", save, "Save");
@@ -283,7 +276,7 @@ namespace Minonex.Tests
 		public void ServicesAreAddedToAResellerAndListedAndAnEmptyChoiceIsRefused()
 		{
 			AddReseller("rs1.test");
-			Browser isp = Isp().Get("ispadmin/reseller/service_list.aspx?resellerName=rs1.test");
+			Browser isp = web.Isp().Get("ispadmin/reseller/service_list.aspx?resellerName=rs1.test");
 			Assert.Contains("The reseller has no services.", isp.Text);
 			isp.Get("ispadmin/reseller/add_svc.aspx");
 			Assert.Contains("Mail 1.5.0", isp.Text);
@@ -324,7 +317,7 @@ namespace Minonex.Tests
 			siteAdmin.Password = "pw";
 			web.Engine("adm-rd2.test", "pw").AddSite(site, siteAdmin);
 
-			Browser isp = Isp().Get("ispadmin/reseller/remove.aspx?resellerName=rd1.test");
+			Browser isp = web.Isp().Get("ispadmin/reseller/remove.aspx?resellerName=rd1.test");
 			isp.Post("ispadmin/reseller/remove.aspx", Button(isp, "Yes"), "Yes");
 			Assert.Contains("ispadmin/logs/async_status.aspx", isp.Location);
 			Task(isp.Location);
@@ -350,7 +343,7 @@ namespace Minonex.Tests
 		{
 			PlanDefKey gold = AddPlan("rp-gold", 2000);
 			PlanDefKey bronze = AddPlan("rp-bronze", 300);
-			Browser isp = Isp().Get("ispadmin/reseller-plans/list.aspx");
+			Browser isp = web.Isp().Get("ispadmin/reseller-plans/list.aspx");
 			Assert.Contains("rp-gold Plan rp-gold", isp.Text);
 			Assert.Contains("rp-bronze Plan rp-bronze", isp.Text);
 
@@ -403,7 +396,7 @@ namespace Minonex.Tests
 			AddReseller("rsv1.test");
 			// the servers of all the ISP's pools, as the page first shows them
 			string page = "ispadmin/reseller/reseller_add_server.aspx?resellerName=rsv1.test";
-			Browser isp = Isp().Get(page);
+			Browser isp = this.web.Isp().Get(page);
 			MatchCollection boxes = Regex.Matches(isp.Page, "name=\"([^\"]*CheckBox_ResourceIDCollection_\\d+)\"");
 			int free = boxes.Count;
 			Assert.True(free >= 2);
@@ -438,7 +431,7 @@ namespace Minonex.Tests
 			const string ADD = "ispadmin/reseller/add_reseller.aspx";
 			PlanDefKey plan = AddPlan("rw-plan", 450);
 			added.Add("rwiz.test");
-			Browser isp = Isp().Get(ADD);
+			Browser isp = web.Isp().Get(ADD);
 			Assert.Contains("Step 1: Add Organization", isp.Text);
 			SiteWizardTests.Next(isp, ADD, "displayname", "Res Wiz", "name", "rwiz.test", "shortname", "rwiz",
 				"contact_email", "c@rwiz.test", "planname", "rw-plan");
@@ -475,7 +468,7 @@ namespace Minonex.Tests
 		public void ResellerPlansAreAddedAndEditedThroughTheWizard()
 		{
 			const string ADD = "ispadmin/reseller-plans/add_reseller_template.aspx";
-			Browser isp = Isp().Get(ADD);
+			Browser isp = web.Isp().Get(ADD);
 			SiteWizardTests.Next(isp, ADD, "name", "rp-wiz", "description", "Plan by wizard");
 			Assert.Contains("Select Services to Add", isp.Text);
 			SiteWizardTests.Next(isp, ADD, "serviceID_5", "on");
@@ -515,7 +508,7 @@ namespace Minonex.Tests
 			string pool = "&poolID=" + DefaultPool(Admin()).id;
 			string add = "ispadmin/reseller/reseller_add_capacity.aspx?resellerName=rcap.test&serviceID=" + web.ID + pool;
 			string revoke = "ispadmin/reseller/reseller_revoke_capacity.aspx?resellerName=rcap.test&serviceID=" + web.ID + pool;
-			Browser isp = Isp().Get(add);
+			Browser isp = this.web.Isp().Get(add);
 			SaveCapacity(isp, add, 300);
 			Assert.EndsWith("reseller_resources.aspx", isp.Location);
 			Assert.Contains("Disk space [ MB ] 300 300 (100%)", isp.Get("ispadmin/reseller/reseller_resources.aspx").Text);

@@ -26,13 +26,6 @@ namespace Minonex.Tests
 			return web.Engine("admin", "minonex");
 		}
 
-		Browser Isp()
-		{
-			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
-			Assert.Contains("signed in as ispadmin", browser.Text);
-			return browser;
-		}
-
 		/// <summary>Waits for the asynchronous task the task status page (the redirect's target) follows.</summary>
 		void Task(string location)
 		{
@@ -83,7 +76,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void IpScopesAreAddedListedEditedGivenAddressesAndRemoved()
 		{
-			Browser isp = Isp();
+			Browser isp = web.Isp();
 			AddScope(isp, "scope-a", "255.255.255.0", "10.20.1.0", "10.20.1.9", true);
 			AddScope(isp, "scope-b", "255.255.255.0", "10.20.2.0", null, false);
 			ScopeData a = Scope("scope-a");
@@ -126,7 +119,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void AScopesAddressesAreReservedReleasedAndRemoved()
 		{
-			Browser isp = AddScope(Isp(), "scope-r", "255.255.255.0", "10.30.1.1", "10.30.1.5", true);
+			Browser isp = AddScope(web.Isp(), "scope-r", "255.255.255.0", "10.30.1.1", "10.30.1.5", true);
 			ScopeData scope = Scope("scope-r");
 			string ips = "ispadmin/ip_manager/scope_IPs.aspx?scopeid=" + scope.ID;
 			isp.Get(ips);
@@ -152,7 +145,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void PoolsAreAddedWithANameListedAndEdited()
 		{
-			Browser isp = Isp().Get("ispadmin/rm/pool/pool_add.aspx");
+			Browser isp = web.Isp().Get("ispadmin/rm/pool/pool_add.aspx");
 			string page = isp.Page;
 			isp.Post("ispadmin/rm/pool/pool_add.aspx", isp.Field("PoolName"), "", isp.Field("PoolDesc"), "No name", isp.Button("Add"), "Add");
 			Assert.Contains("Full Name is required.", isp.Text);
@@ -189,7 +182,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void ResourcesAreSearchedViewedAndListedWithTheirPoolAndSoldCapacity()
 		{
-			Browser isp = Isp().Get("ispadmin/rm/server/resource_list.aspx");
+			Browser isp = web.Isp().Get("ispadmin/rm/server/resource_list.aspx");
 			string page = isp.Page;
 			MatchCollection ids = Regex.Matches(page, "resource_overview.aspx\\?ResourceID=(\\d+)");
 			Assert.True(ids.Count >= 2);
@@ -214,7 +207,7 @@ namespace Minonex.Tests
 			SystemServerData server = Engine().GetSystemServer(key);
 			string detail = "ispadmin/sdpmgmt/server_detail.aspx?id=" + server.SystemServerID.ID;
 			string edit = "ispadmin/sdpmgmt/server_edit.aspx?id=" + server.SystemServerID.ID;
-			Browser isp = Isp().Get(edit);
+			Browser isp = web.Isp().Get(edit);
 			isp.Post(edit, isp.Field("externalname"), "host.isp.test", isp.Button("Save"), "Save");
 			Assert.Equal("host.isp.test", Engine().GetSystemServer(server.SystemServerID).ExternalName);
 			Assert.Contains("localhost host.isp.test Provisioning Engine", isp.Get("ispadmin/sdpmgmt/server_list.aspx").Text);
@@ -239,7 +232,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheMonitorChecksTheServersComponentsAndLogsEachCheck()
 		{
-			Browser isp = Isp();
+			Browser isp = web.Isp();
 			for (int run = 0; run < 2; run++)
 			{
 				isp.Get("ispadmin/monitor/start_monitoring.aspx");
@@ -264,7 +257,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void NameBasedIpsAreListedAndCheckedButTheInterfaceIsWindowsOnly()
 		{
-			Browser isp = Isp().Get("ispadmin/appliance/list_namebasedip.aspx");
+			Browser isp = web.Isp().Get("ispadmin/appliance/list_namebasedip.aspx");
 			Assert.Contains("IP address Sites using it 127.0.0.1 0", isp.Text);
 			Match remove = Regex.Match(isp.Page, "__doPostBack\\('([^']*)','remove'\\)");
 			isp.Page = isp.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
@@ -287,7 +280,7 @@ namespace Minonex.Tests
 		{
 			const string REGISTER = "ispadmin/rm/server/register.aspx";
 			const string DISK = "A053B184-325C-4F0B-9F45-0A3E095667CE;F0758450-3059-459E-8549-999EFD94A8E9";
-			Browser isp = Isp().Get(REGISTER);
+			Browser isp = web.Isp().Get(REGISTER);
 			SiteWizardTests.Next(isp, REGISTER, "hostname", "", "service_selection", "Wizard_WizardPage_ctl00_service_selection_0");
 			Assert.Contains("Host Name is required.", isp.Text);
 			SiteWizardTests.Next(isp, REGISTER, "hostname", "srvwiz.test", "desc", "Wizard server",
@@ -326,7 +319,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void AServersComponentsAreStoppedAndStartedAndOpenTheirShortcuts()
 		{
-			Browser isp = Isp();
+			Browser isp = web.Isp();
 			string overview = null;
 			foreach (Match m in Regex.Matches(isp.Get("ispadmin/rm/server/resource_list.aspx").Page, "resource_overview.aspx\\?ResourceID=(\\d+)\">localhost<"))
 			{

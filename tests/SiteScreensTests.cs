@@ -35,13 +35,6 @@ namespace Minonex.Tests
 			Admin().AddSite(site, siteAdmin);
 		}
 
-		Browser Isp()
-		{
-			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
-			Assert.Contains("signed in as ispadmin", browser.Text);
-			return browser;
-		}
-
 		static string Field(Browser browser, string field)
 		{
 			Match m = Regex.Match(browser.Page, "name=\"([^\"]*\\$" + Regex.Escape(field) + ")\"");
@@ -98,7 +91,7 @@ namespace Minonex.Tests
 			AddSite("sl-a1.test");
 			AddSite("sl-a2.test");
 			AddSite("sl-b1.test");
-			Browser isp = Search(Isp(), "sl-a");
+			Browser isp = Search(web.Isp(), "sl-a");
 			Assert.Contains("siteName=sl-a1.test", isp.Page);
 			Assert.Contains("siteName=sl-a2.test", isp.Page);
 			Assert.DoesNotContain("sl-b1.test", isp.Page);
@@ -108,7 +101,7 @@ namespace Minonex.Tests
 		public void EditingASiteRefusesABadEmailThenSavesThroughTheTaskStatusPage()
 		{
 			AddSite("se1.test");
-			Browser isp = Isp().Get("ispadmin/sites/edit_org.aspx?siteName=se1.test");
+			Browser isp = web.Isp().Get("ispadmin/sites/edit_org.aspx?siteName=se1.test");
 			string page = isp.Page;
 			string save = Button(isp, "Save");
 
@@ -130,7 +123,7 @@ namespace Minonex.Tests
 		public void DeletingASiteAsksThenRunsAsATaskThatFallsBackToTheForcedDelete()
 		{
 			AddSite("sd1.test");
-			Browser isp = Isp().Get("ispadmin/sites/removemsg.aspx?siteName=sd1.test");
+			Browser isp = web.Isp().Get("ispadmin/sites/removemsg.aspx?siteName=sd1.test");
 			isp.Post("ispadmin/sites/removemsg.aspx", Button(isp, "Yes"), "Yes");
 			Assert.Contains("ispadmin/logs/async_status.aspx", isp.Location);
 			Assert.Contains(HttpUtility.UrlEncode("/admin/ispadmin/sites/force_delete.aspx?siteName=sd1.test"), isp.Location);
@@ -143,7 +136,7 @@ namespace Minonex.Tests
 		public void TheForcedDeleteNamesTheSiteAndRemovesItOnOk()
 		{
 			AddSite("sf1.test");
-			Browser isp = Isp().Get("ispadmin/sites/force_delete.aspx?siteName=sf1.test");
+			Browser isp = web.Isp().Get("ispadmin/sites/force_delete.aspx?siteName=sf1.test");
 			Assert.Contains("\"sf1.test\" could not be reached", isp.Text);
 			isp.Post("ispadmin/sites/force_delete.aspx?siteName=sf1.test", Button(isp, "OK"), "OK");
 			Assert.EndsWith("list.aspx", isp.Location);
@@ -154,7 +147,7 @@ namespace Minonex.Tests
 		public void DivingIntoASiteWorksAsItsAdministratorAndLeavingComesBack()
 		{
 			AddSite("sv1.test");
-			Browser isp = Search(Isp(), "sv1");
+			Browser isp = Search(web.Isp(), "sv1");
 			Match dive = Regex.Match(isp.Page, "siteName=sv1\\.test.*?__doPostBack\\('([^']*)','diveIn'\\)", RegexOptions.Singleline);
 			Assert.True(dive.Success);
 			// the link's postback: its own event fields in place of the form's empty ones

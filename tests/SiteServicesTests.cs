@@ -52,13 +52,6 @@ namespace Minonex.Tests
 			Admin().AddSite(site, siteAdmin);
 		}
 
-		Browser Isp()
-		{
-			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
-			Assert.Contains("signed in as ispadmin", browser.Text);
-			return browser;
-		}
-
 		VirtualServiceInfo Service(string site, string name)
 		{
 			foreach (VirtualServiceInfo info in Admin().GetSiteInfo(new OUKey(site)).Services)
@@ -113,7 +106,7 @@ namespace Minonex.Tests
 		{
 			AddSite("ov1.svc.test", 0, true, "w3svc");
 			AddSite("ov2.svc.test", 0, false);
-			Browser isp = Isp();
+			Browser isp = web.Isp();
 			string one = isp.Get("ispadmin/sites/overview.aspx?siteName=ov1.svc.test").Text;
 			Assert.Contains("Domain Name: ov1.svc.test", one);
 			Assert.Contains("Web Hosting 2.0.0 Description Limit Usage Service Disk space [ MB ] Unlimited 0", one);
@@ -129,7 +122,7 @@ namespace Minonex.Tests
 		public void TheServiceListListsRemovesAndSuspendsTheSitesServices()
 		{
 			AddSite("sl1.svc.test", 0, true);
-			Browser isp = Isp();
+			Browser isp = web.Isp();
 			string list = isp.Get("ispadmin/sites/service_list.aspx?siteName=sl1.svc.test").Text;
 			Assert.Contains("Status Service Version Web Hosting 2.0.0 DNS 2.0.0", list);
 
@@ -153,7 +146,7 @@ namespace Minonex.Tests
 		public void EditingAServiceRefusesAMissingOptionThenAddsComponentsWithTheirOptions()
 		{
 			AddSite("ed1.svc.test", 0, false);
-			Browser isp = Isp();
+			Browser isp = this.web.Isp();
 			isp.Get("ispadmin/sites/service_list.aspx?siteName=ed1.svc.test");
 			int id = Service("ed1.svc.test", "WebHosting").ServiceID.ID;
 			string edit = "ispadmin/sites/org_service_edit.aspx?serviceID=" + id + "&returnTo=service_list.aspx";
@@ -189,7 +182,7 @@ namespace Minonex.Tests
 		public void TheComponentListSuspendsResumesAndRemovesAComponent()
 		{
 			AddSite("cl1.svc.test", 0, false, "frontpage", "ignite");
-			Browser isp = Isp();
+			Browser isp = web.Isp();
 			isp.Get("ispadmin/sites/service_list.aspx?siteName=cl1.svc.test");
 			isp.Get("ispadmin/sites/org_service_overview.aspx?serviceID=" + Service("cl1.svc.test", "WebHosting").ServiceID.ID);
 			Assert.Contains("Web Hosting 2.0.0 FrontPage Extensions 2.0.0 Ignite 1.0.0", isp.Get("ispadmin/sites/svc_component_list.aspx").Text);
@@ -229,7 +222,7 @@ namespace Minonex.Tests
 			int id = Service("mv1.svc.test", "WebHosting").ServiceID.ID;
 
 			// one server only: nowhere to move to
-			Browser isp = Isp();
+			Browser isp = web.Isp();
 			isp.Get("ispadmin/sites/service_list.aspx?siteName=mv1.svc.test");
 			isp.Get("ispadmin/sites/service_move.aspx?serviceID=" + id);
 			Assert.EndsWith("service_list.aspx", isp.Location);

@@ -26,13 +26,6 @@ namespace Minonex.Tests
 			this.web = web;
 		}
 
-		Browser Admin()
-		{
-			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
-			Assert.Contains("signed in as ispadmin", admin.Text);
-			return admin;
-		}
-
 		/// <summary>Posts the wizard's current step with these fields (ids within the step) and its Next button.</summary>
 		internal static Browser Next(Browser browser, string path, params string[] idsAndValues)
 		{
@@ -108,7 +101,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void AnIspAdminAddsASiteWithItsAdminAndAServiceThroughTheWizard()
 		{
-			Browser admin = SiteAndAdmin(Admin(), "wiz1.test", "wiz1adm");
+			Browser admin = SiteAndAdmin(web.Isp(), "wiz1.test", "wiz1adm");
 			Assert.Contains("Step 3: Select Services to Add", admin.Text);
 			Next(admin, ADD_ORG, "serviceID5", "on");
 			Assert.Contains("Step 4: Service Options", admin.Text);
@@ -133,7 +126,7 @@ namespace Minonex.Tests
 		public void AServiceIsAddedToASiteFromItsServicesListThroughTheAddServiceWizard()
 		{
 			web.AddSite("svcwiz");
-			Browser admin = Admin().Get("ispadmin/sites/service_list.aspx?siteName=svcwiz.site.test").Get(ADD_SVC);
+			Browser admin = web.Isp().Get("ispadmin/sites/service_list.aspx?siteName=svcwiz.site.test").Get(ADD_SVC);
 			Assert.Contains("Step 1: Select Services to Add", admin.Text);
 			Next(admin, ADD_SVC, "serviceID5", "on");
 			Assert.Contains("Step 2: Service Options", admin.Text);
@@ -148,7 +141,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheAddSiteWizardKeepsAStepWithAnEmptyNameOrMismatchedPasswords()
 		{
-			Browser admin = Admin().Get(ADD_ORG);
+			Browser admin = web.Isp().Get(ADD_ORG);
 			Next(admin, ADD_ORG, "displayname", "No name", "name", "", "shortname", "noname", "contact_email", "c@noname.test");
 			Assert.Contains("Step 1: Add Organization", admin.Text);
 
@@ -162,7 +155,7 @@ namespace Minonex.Tests
 		public void ASiteNamedAsAnExistingOneIsRefusedByTheEngineAndTheFirstStays()
 		{
 			web.AddSite("wiz3");
-			Browser admin = SiteAndAdmin(Admin(), "wiz3.site.test", "wiz3adm");
+			Browser admin = SiteAndAdmin(web.Isp(), "wiz3.site.test", "wiz3adm");
 			ActionLogEntryData task = Finished(Step(admin, ADD_ORG, "Finish"));
 			Assert.Contains("DuplicateShortnameException", task.Exception);
 			Assert.Equal("adm-wiz3", web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz3.site.test")).Site.AdminUserName);
@@ -189,7 +182,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void AnIspAdminAddsASitePlanSeesItListedAndEditsIt()
 		{
-			Browser admin = PlanSteps(Admin().Get(ADD_PLAN), ADD_PLAN, "WizPlan", "Web with FrontPage");
+			Browser admin = PlanSteps(web.Isp().Get(ADD_PLAN), ADD_PLAN, "WizPlan", "Web with FrontPage");
 			Assert.Equal("/admin/ispadmin/site_plans/list_org_templates.aspx", admin.Location);
 			Assert.Contains("WizPlan Web with FrontPage", admin.Get("ispadmin/site_plans/list_org_templates.aspx").Text);
 			SitePlanInfo plan = Plan("WizPlan");
@@ -210,7 +203,7 @@ namespace Minonex.Tests
 			SitePlanInfo first = new SitePlanInfo();
 			first.Plan.Name = "WizPlan2";
 			web.Engine("admin", "minonex").AddSiteTemplate(first);
-			Browser admin = PlanSteps(Admin().Get(ADD_PLAN), ADD_PLAN, "WizPlan2", "Second");
+			Browser admin = PlanSteps(web.Isp().Get(ADD_PLAN), ADD_PLAN, "WizPlan2", "Second");
 			Assert.Contains("The site plan could not be added. The entry already exists", admin.Text);
 			Assert.Null(Plan("WizPlan2").Plan.Description);
 			web.Engine("admin", "minonex").DeleteSiteTemplate(Plan("WizPlan2").Plan.PlanDefID);
@@ -231,7 +224,7 @@ namespace Minonex.Tests
 			plan.ServicePlanConfigs = new ServicePlanConfigInfo[] { hosting };
 			web.Engine("admin", "minonex").AddSiteTemplate(plan);
 
-			Browser admin = Admin().Get(ADD_ORG);
+			Browser admin = web.Isp().Get(ADD_ORG);
 			Next(admin, ADD_ORG, "displayname", "Site wiz4", "name", "wiz4.test", "shortname", "wiz4",
 				"contact_email", "c@wiz4.test", "planname", "WizPlan3");
 			Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "wiz4adm", "password", "pw1", "confirm", "pw1");

@@ -100,6 +100,14 @@ namespace Minonex.Tests
 			return null;
 		}
 
+		/// <summary>A browser signed in as the ISP administrator, behind the licence check.</summary>
+		public Browser Isp()
+		{
+			Browser browser = new Browser(Base).Get("login/testlogin.aspx?user=admin&password=minonex");
+			Assert.Contains("signed in as ispadmin", browser.Text);
+			return browser;
+		}
+
 		/// <summary>A connection to the fixture's engine as the given login.</summary>
 		public Minonex.PEConnection.ProvEngineConn Engine(string user, string password)
 		{
