@@ -106,8 +106,10 @@ namespace Minonex.Tests
 			Assert.Equal("/admin/images/icons/service-manage.gif", server.ShortcutURLs[0].Image);
 			Assert.Null(server.OverviewPageURL);
 
-			// WebHosting's site front end leaves its two shortcut slots empty: no links.
-			Assert.Empty(ServiceManager.GetVirtualService(new ServiceComponentID("WebHosting", "2.0.0")).ShortcutURLs);
+			// WebHosting's site shortcuts: the services list one folder up, its usage pages in its own folder.
+			ShortcutLink[] hosting = ServiceManager.GetVirtualService(new ServiceComponentID("WebHosting", "2.0.0")).ShortcutURLs;
+			Assert.Equal("/admin/siteadmin/services/list.aspx", hosting[0].Url);
+			Assert.Equal("/admin/siteadmin/services/WebHosting/BWUsage.aspx", hosting[2].Url);
 		}
 
 		[Fact]

@@ -444,7 +444,7 @@ namespace Minonex.Tests
 			SiteWizardTests.Next(isp, ADD);
 			// the plan's service comes chosen, with the plan's limits
 			Assert.Contains("Step 4: Select Services to Add", isp.Text);
-			Assert.Matches("name=\"[^\"]*serviceID5\" checked=\"checked\"", isp.Page);
+			Assert.Matches("name=\"[^\"]*serviceID1\" checked=\"checked\"", isp.Page);
 			SiteWizardTests.Next(isp, ADD);
 			Assert.Contains("Step 5: Web Hosting Limits", isp.Text);
 			SiteWizardTests.Next(isp, ADD);
@@ -457,7 +457,7 @@ namespace Minonex.Tests
 			Assert.Equal("Res Wiz", Reseller("rwiz.test").DisplayName);
 			Assert.Equal("rwizadm", Reseller("rwiz.test").AdminUserName);
 			// its overview links to the service it sells
-			Assert.Contains("href=\"reseller_resources.aspx?serviceID=5\">Web Hosting 2.0.0</a>",
+			Assert.Contains("href=\"reseller_resources.aspx?serviceID=1\">Web Hosting 2.0.0</a>",
 				isp.Get("ispadmin/reseller/overview.aspx?resellerName=rwiz.test").Page);
 			// the limits are capacity sold to it from the ISP's pool
 			string resources = isp.Get("ispadmin/reseller/reseller_resources.aspx?resellerName=rwiz.test").Text;
@@ -471,7 +471,7 @@ namespace Minonex.Tests
 			Browser isp = web.Isp().Get(ADD);
 			SiteWizardTests.Next(isp, ADD, "name", "rp-wiz", "description", "Plan by wizard");
 			Assert.Contains("Select Services to Add", isp.Text);
-			SiteWizardTests.Next(isp, ADD, "serviceID_5", "on");
+			SiteWizardTests.Next(isp, ADD, "serviceID_1", "on");
 			Assert.Contains("Set the limits of the service in the plan.", isp.Text);
 			SiteWizardTests.Next(isp, ADD, WEB_HOSTING + ";" + DISK_SPACE + "\\$TextBox", "700");
 			SiteWizardTests.Step(isp, ADD, "Finish");

@@ -190,7 +190,9 @@ namespace Minonex.Tests
 			siteAdmin.Enabled = true;
 			isp.AddSite(site, siteAdmin);
 			Browser withService = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-sa10&password=pw");
-			Assert.Contains("Web Hosting 2.0.0", withService.Get("siteadmin/services/list.aspx").Text);
+			// on an appliance the list opens the overview of its one service, Web Hosting (service 1)
+			Assert.EndsWith("service_overview.aspx", withService.Get("siteadmin/services/list.aspx").Location);
+			Assert.Contains("Web Hosting 2.0.0", withService.Get("siteadmin/services/service_overview.aspx").Text);
 			Assert.DoesNotContain("Web Hosting", Admin("sa11").Get("siteadmin/services/list.aspx").Text);
 		}
 

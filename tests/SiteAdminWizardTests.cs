@@ -53,6 +53,12 @@ namespace Minonex.Tests
 			return web.Engine("adm-" + name, "pw").GetSiteInfo(new OUKey(name + ".site.test")).Services[0].ServiceID.ID;
 		}
 
+		/// <summary>The box that selects the FTP Server's options (below the Web Hosting service's own row).</summary>
+		static string FtpServer(Browser admin)
+		{
+			return Regex.Match(admin.Page, "name=\"([^\"]*service_component_selected)\"[^>]*/><span class=\"subhead\">FTP Server<").Groups[1].Value;
+		}
+
 		/// <summary>Posts the wizard's page with its checked boxes (a browser sends them, hidden ones too) and these values.</summary>
 		static void Post(Browser admin, string url, params string[] fieldsAndValues)
 		{
@@ -110,7 +116,7 @@ namespace Minonex.Tests
 				Assert.Contains("Mail 1.5.0", admin.Text);
 				admin.Post(url, admin.Field("serviceID" + ServiceId("sw1")), "on", admin.Button("Next"), "Next");
 				Assert.Contains("FTP Server", admin.Text);
-				admin.Post(url, admin.Field("service_component_selected"), "on", admin.Field("IISPermRead"), "on", admin.Button("Next"), "Next");
+				admin.Post(url, FtpServer(admin), "on", admin.Field("IISPermRead"), "on", admin.Button("Next"), "Next");
 				Assert.Contains("Summary", admin.Text);
 				Assert.Contains("Username: " + name + " First Name: First", admin.Text);
 				Post(admin, url, admin.Button("Finish"), "Finish");
@@ -164,7 +170,7 @@ namespace Minonex.Tests
 				string url = "siteadmin/users/add_svcs.aspx?userid=" + UserId("adm-sw3", name);
 				admin.Get(url);
 				admin.Post(url, admin.Field("serviceID" + ServiceId("sw3")), "on", admin.Button("Next"), "Next");
-				admin.Post(url, admin.Field("service_component_selected"), "on", admin.Field("IISPermWrite"), "on", admin.Button("Next"), "Next");
+				admin.Post(url, FtpServer(admin), "on", admin.Field("IISPermWrite"), "on", admin.Button("Next"), "Next");
 				Post(admin, url, admin.Button("Finish"), "Finish");
 				Assert.Contains("logs/async_status.aspx", admin.Location);
 				UserInfo user = WaitForUser("adm-sw3", name, 1);
@@ -196,14 +202,14 @@ namespace Minonex.Tests
 			string url = "siteadmin/users/add_svcs.aspx?userid=" + UserId("adm-sw4", "sw4-ann");
 			admin.Get(url);
 			admin.Post(url, admin.Field("serviceID" + ServiceId("sw4")), "on", admin.Button("Next"), "Next");
-			admin.Post(url, admin.Field("service_component_selected"), "on", admin.Field("IISPermRead"), "on", admin.Button("Next"), "Next");
+			admin.Post(url, FtpServer(admin), "on", admin.Field("IISPermRead"), "on", admin.Button("Next"), "Next");
 			Post(admin, url, admin.Button("Finish"), "Finish");
 			WaitForUser("adm-sw4", "sw4-ann", 1);
 
 			string edit = "siteadmin/users/service_edit.aspx?userid=" + UserId("adm-sw4", "sw4-ann") + "&serviceID=" + ServiceId("sw4");
 			admin.Get(edit);
 			Assert.Matches("name=\"[^\"]*IISPermRead\" checked=\"checked\"", admin.Page);
-			admin.Post(edit, admin.Field("service_component_selected"), "on", admin.Field("UserLog"), "on", admin.Button("Save"), "Save");
+			admin.Post(edit, FtpServer(admin), "on", admin.Field("UserLog"), "on", admin.Button("Save"), "Save");
 			Assert.EndsWith("service_list.aspx", admin.Location);
 			UserInfo user = web.Engine("adm-sw4", "pw").GetUserInfo(new UserKey("sw4-ann"));
 			Assert.Equal("True", Option(user, "msftpsvc", "UserLog"));
@@ -231,7 +237,7 @@ namespace Minonex.Tests
 			admin.Post(url, admin.Field("name"), name, admin.Field("description"), "Plan " + name, admin.Button("Next"), "Next");
 			admin.Post(url, admin.Field("serviceID_" + ServiceId("sw7")), "on", admin.Button("Next"), "Next");
 			Assert.Contains("User Template - Web Hosting", admin.Text);
-			admin.Post(url, admin.Field("service_component_selected"), "on", admin.Field(option), "on", admin.Button("Next"), "Next");
+			admin.Post(url, FtpServer(admin), "on", admin.Field(option), "on", admin.Button("Next"), "Next");
 			Post(admin, url, admin.Button("Finish"), "Finish");
 		}
 

@@ -154,6 +154,8 @@ namespace Minonex.Tests
 			string timeout = isp.Field("Timeout");
 			string web = timeout.Substring(0, timeout.Length - "Timeout".Length);
 			string sender = isp.Field("MailSender");
+			string day = isp.Field("BillingCycleStartDay");
+			string hosting = "FiniteInfiniteRadioGroup" + day.Substring(0, day.Length - "BillingCycleStartDay".Length);
 			string save = isp.Button("Save");
 
 			// the web server's connection timeout is required
@@ -166,8 +168,10 @@ namespace Minonex.Tests
 			isp.Get(edit);
 			isp.Post(edit, Selection(timeout), "on", "FiniteInfiniteRadioGroup" + web + "MaxSubDomains", "rbFinite", web + "MaxSubDomains$TextBox", "5",
 				web + "Timeout", "120", "FiniteInfiniteRadioGroup" + web + "MaxConnections", "rbFinite", web + "MaxConnections$TextBox", "100",
-				web + "BandwidthQuota", "10", Selection(sender), "on", sender, "web@ed1.svc.test", save, "Save");
+				web + "BandwidthQuota", "10", Selection(sender), "on", sender, "web@ed1.svc.test", day, "12",
+				hosting + "BandwidthQuota", "rbInfinite", hosting + "DiskQuota", "rbInfinite", hosting + "MaxUsers", "rbInfinite", save, "Save");
 			Assert.Equal(1, Task(isp.Location).LogLevel);
+			Assert.Equal("12", Service("ed1.svc.test", "WebHosting").VirtualService.config["BillingCycleStartDay"].ToString());
 			VirtualServiceComponentData[] components = Service("ed1.svc.test", "WebHosting").VirtualServiceComponents;
 			Assert.Equal(3, components.Length);
 			Assert.Equal("w3svc", components[1].ComponentName);

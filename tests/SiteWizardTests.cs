@@ -103,10 +103,10 @@ namespace Minonex.Tests
 		{
 			Browser admin = SiteAndAdmin(web.Isp(), "wiz1.test", "wiz1adm");
 			Assert.Contains("Step 3: Select Services to Add", admin.Text);
-			Next(admin, ADD_ORG, "serviceID5", "on");
+			Next(admin, ADD_ORG, "serviceID1", "on");
 			Assert.Contains("Step 4: Service Options", admin.Text);
 			Assert.Contains("Web Hosting 2.0.0", admin.Text);
-			Next(admin, ADD_ORG, Component(admin, "FrontPage Extensions", false), "on");
+			Next(admin, ADD_ORG, Component(admin, "FrontPage Extensions", false), "on", "DiskQuota\\$TextBox", "500");
 			Assert.Contains("Step 5: Summary", admin.Text);
 			Assert.Contains("wiz1.test", admin.Page);
 			ActionLogEntryData task = Finished(Step(admin, ADD_ORG, "Finish"));
@@ -118,6 +118,7 @@ namespace Minonex.Tests
 			Assert.Equal("wiz1adm", site.Site.AdminUserName);
 			Assert.Equal("WebHosting", site.Services[0].Name);
 			Assert.Equal("frontpage", site.Services[0].VirtualServiceComponents[1].Name);
+			Assert.Equal("500", site.Services[0].VirtualService.config["DiskQuota"].ToString());
 			Assert.Contains("Site wiz1.test", admin.Get("ispadmin/sites/edit_org.aspx?siteName=wiz1.test").Page);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("wiz1.test"), true);
 		}
@@ -128,7 +129,7 @@ namespace Minonex.Tests
 			web.AddSite("svcwiz");
 			Browser admin = web.Isp().Get("ispadmin/sites/service_list.aspx?siteName=svcwiz.site.test").Get(ADD_SVC);
 			Assert.Contains("Step 1: Select Services to Add", admin.Text);
-			Next(admin, ADD_SVC, "serviceID5", "on");
+			Next(admin, ADD_SVC, "serviceID1", "on");
 			Assert.Contains("Step 2: Service Options", admin.Text);
 			Step(admin, ADD_SVC, "Finish", Component(admin, "FrontPage Extensions", false), "on");
 			ActionLogEntryData task = Finished(admin);
@@ -166,7 +167,7 @@ namespace Minonex.Tests
 		static Browser PlanSteps(Browser admin, string path, string name, string description)
 		{
 			Next(admin, path, "name", name, "description", description);
-			Next(admin, path, "serviceID_5", "on");
+			Next(admin, path, "serviceID_1", "on");
 			Next(admin, path, "poolname", "Base Pool", Component(admin, "FrontPage Extensions", false), "on");
 			Assert.Contains("Review the plan below", admin.Text);
 			return Step(admin, path, "Finish");
@@ -216,7 +217,7 @@ namespace Minonex.Tests
 			plan.Plan.Name = "WizPlan3";
 			plan.Plan.Enabled = true;
 			ServicePlanConfigInfo hosting = new ServicePlanConfigInfo();
-			hosting.ServicePlanConfig.ServiceID = new ServiceKey(5);
+			hosting.ServicePlanConfig.ServiceID = new ServiceKey(1);
 			ServiceComponentPlanConfigData frontpage = new ServiceComponentPlanConfigData();
 			frontpage.ComponentName = "frontpage";
 			frontpage.config = new LanmeFen.WVH.EDictionary();
@@ -228,8 +229,8 @@ namespace Minonex.Tests
 			Next(admin, ADD_ORG, "displayname", "Site wiz4", "name", "wiz4.test", "shortname", "wiz4",
 				"contact_email", "c@wiz4.test", "planname", "WizPlan3");
 			Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "wiz4adm", "password", "pw1", "confirm", "pw1");
-			Assert.Matches("serviceID5\" checked=\"checked\"", admin.Page);
-			Next(admin, ADD_ORG, "serviceID5", "on");
+			Assert.Matches("serviceID1\" checked=\"checked\"", admin.Page);
+			Next(admin, ADD_ORG, "serviceID1", "on");
 			Next(admin, ADD_ORG, Component(admin, "FrontPage Extensions", true), "on");
 			Assert.Null(Finished(Step(admin, ADD_ORG, "Finish")).Exception);
 			VirtualServiceInfo service = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz4.test")).Services[0];

@@ -57,7 +57,8 @@ namespace Minonex.CP.services
 
 		/// <summary>
 		/// The plug-in of a service (a site's, a reseller's or the catalogue's); a
-		/// site's service becomes the plug-in's VirtualServiceData.
+		/// site's service becomes the plug-in's VirtualServiceData, and a catalogue
+		/// service's config (the one a new site's service starts from) its Config.
 		/// </summary>
 		public static IVirtualService GetVirtualService(ComponentBundle service)
 		{
@@ -65,6 +66,8 @@ namespace Minonex.CP.services
 			VirtualServiceInfo info = service as VirtualServiceInfo;
 			if (plugin != null && info != null)
 				plugin.VirtualServiceData = info.VirtualService;
+			else if (plugin != null && service is ServiceInfo)
+				((FrontendPlugin) plugin).FillConfig("Config", ((ServiceInfo) service).Service);
 			return plugin;
 		}
 

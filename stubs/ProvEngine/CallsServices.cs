@@ -303,7 +303,7 @@ namespace Minonex.ProvEngine.WWP
 		public object InvokeSvcMethodOnService(ServiceKey sKey, string method, params object[] args)
 		{
 			ServiceInfo service = ResolveService(sKey);
-			if (ClassesOf(service.ServiceID.ID).Service == null)
+			if (ClassesOf(service.ServiceID).Service == null)
 				throw new PluginMissingException(service.Name);
 			return SvcMethod(ServicePlugin(NewWiring(), service), service.Name, method, args);
 		}

@@ -358,6 +358,12 @@ namespace Minonex.ProvEngine.WWP
 			return classes != null ? classes : new PluginClasses();
 		}
 
+		private PluginClasses ClassesOf(ServiceKey service)
+		{
+			PluginClasses classes = (PluginClasses) store.ServiceClasses[service.ID];
+			return classes != null ? classes : new PluginClasses();
+		}
+
 		/// <summary>A plug-in class of the Minonex assembly by its full name.</summary>
 		private static Type PluginClass(string name)
 		{
@@ -419,7 +425,7 @@ namespace Minonex.ProvEngine.WWP
 			SiteData siteData = (SiteData) site.Data;
 			foreach (VirtualServiceInfo info in site.Services)
 			{
-				PluginClasses serviceClasses = ClassesOf(info.ServiceID.ID);
+				PluginClasses serviceClasses = ClassesOf(info.ServiceID);
 				IVirtualService vs;
 				if (serviceClasses.VirtualService != null)
 				{
@@ -454,7 +460,7 @@ namespace Minonex.ProvEngine.WWP
 		internal IDictionary UserPlugins(SitePlugins plugins, IVirtualService vs)
 		{
 			Hashtable users = new Hashtable();
-			PluginClasses classes = ClassesOf(vs.Data.ServiceID.ID);
+			PluginClasses classes = ClassesOf(vs.Data.ServiceID);
 			if (classes.VirtualServiceUser == null)
 				return users;
 			foreach (UserRecord user in store.Users)
@@ -483,7 +489,7 @@ namespace Minonex.ProvEngine.WWP
 			LoadedUser loaded = new LoadedUser();
 			UserInstantiator instantiator = new UserInstantiator();
 			ArrayList created = new ArrayList();
-			PluginClasses classes = ClassesOf(vs.Data.ServiceID.ID);
+			PluginClasses classes = ClassesOf(vs.Data.ServiceID);
 			if (classes.VirtualServiceUser != null)
 			{
 				loaded.User = (IVirtualServiceUser) CreatePlugin(plugins.Wiring, info.Name, PluginClass(classes.VirtualServiceUser),
@@ -677,7 +683,7 @@ namespace Minonex.ProvEngine.WWP
 		/// <summary>The service's plug-in object: its Service class's, or the host's stand-in.</summary>
 		private IService ServicePlugin(PluginWiring wiring, ServiceInfo service)
 		{
-			PluginClasses classes = ClassesOf(service.ServiceID.ID);
+			PluginClasses classes = ClassesOf(service.ServiceID);
 			if (classes.Service == null)
 				return new HostService();
 			IService plugin = (IService) CreatePlugin(wiring, service.Name, PluginClass(classes.Service),
@@ -694,7 +700,7 @@ namespace Minonex.ProvEngine.WWP
 			Triggers triggers = new Triggers();
 			foreach (ServiceInfo service in store.Catalogue)
 			{
-				Minonex.WVH.ServiceBackendPlugin.Service plugin = ClassesOf(service.ServiceID.ID).Service == null ? null
+				Minonex.WVH.ServiceBackendPlugin.Service plugin = ClassesOf(service.ServiceID).Service == null ? null
 					: ServicePlugin(NewWiring(), service) as Minonex.WVH.ServiceBackendPlugin.Service;
 				if (plugin != null)
 					plugin.RegisterListeners(triggers);

@@ -158,6 +158,7 @@ namespace Minonex.ProvEngine.WWP
 		public Hashtable GlobalConfig = new Hashtable();
 		public ArrayList QuotaGroups = new ArrayList();
 		public Hashtable Classes = new Hashtable();
+		public Hashtable ServiceClasses = new Hashtable();
 		public ArrayList Resources = new ArrayList();
 		public ArrayList Capacities = new ArrayList();
 		public ArrayList Scopes = new ArrayList();
@@ -167,10 +168,20 @@ namespace Minonex.ProvEngine.WWP
 		public ArrayList Exports = new ArrayList();
 		public OURecord Isp;
 		private int m_NextId = 1;
+		private int m_NextServiceId = 1;
 
 		public int NextId()
 		{
 			return m_NextId++;
+		}
+
+		/// <summary>
+		/// The catalogue's services are numbered on their own, from 1 in the catalogue's order, as the
+		/// engine's table of services is (an appliance's site pages name Web Hosting, the first, as service 1).
+		/// </summary>
+		public int NextServiceId()
+		{
+			return m_NextServiceId++;
 		}
 
 		public static string Encrypt(string password)
@@ -556,7 +567,7 @@ namespace Minonex.ProvEngine.WWP
 			{
 				ServiceInfo info = new ServiceInfo();
 				ServiceData data = new ServiceData();
-				data.ServiceID = new ServiceKey(store.NextId());
+				data.ServiceID = new ServiceKey(store.NextServiceId());
 				data.ServiceID.Name = service.GetAttribute("name");
 				data.Name = service.GetAttribute("name");
 				data.Version = service.GetAttribute("version");
@@ -570,7 +581,7 @@ namespace Minonex.ProvEngine.WWP
 				serviceClasses.Service = Attribute(service, "service");
 				serviceClasses.VirtualService = Attribute(service, "vs");
 				serviceClasses.VirtualServiceUser = Attribute(service, "vsu");
-				store.Classes[data.ServiceID.ID] = serviceClasses;
+				store.ServiceClasses[data.ServiceID.ID] = serviceClasses;
 				string quotaGroup = Attribute(service, "quotagroup");
 				ArrayList quotaTypes = new ArrayList(Split(Attribute(service, "quotatypes")));
 				ArrayList components = new ArrayList();

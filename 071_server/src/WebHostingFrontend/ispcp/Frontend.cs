@@ -67,7 +67,7 @@ namespace Minonex.Services.WebHosting.Frontend
 
 		public override ServiceComponentForm CreateForm()
 		{
-			return new WebHostingForm(ServiceComponentForm.Modes.Create, ContextObject.Operation.Create);
+			return new WebHostingForm(ServiceComponentForm.Modes.Create, ContextObject.Operation.Create, Config);
 		}
         
 		public override ServiceComponentForm EditForm()
