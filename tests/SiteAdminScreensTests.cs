@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Minonex.WVH;
 using Xunit;
 
@@ -197,13 +198,23 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
-		public void TheEmailTemplatesListShowsTheSiteLevelTemplatesWithTheirEditLinks()
+		public void TheEmailTemplatesListShowsTheSiteLevelTemplatesAndOneIsSavedAsTheSitesCopy()
 		{
 			Browser admin = Admin("sa12");
 			admin.Get("siteadmin/email_templates/list_templates.aspx");
 			Assert.Contains("Sent to a new user of the site with the login details", admin.Text);
 			Assert.Contains("Sent to a user of the site when the account is removed", admin.Text);
-			Assert.Matches("href=\"edit_template.aspx\\?templateid=\\d+\"", admin.Page);
+			string edit = "siteadmin/email_templates/" + Regex.Match(admin.Page, "href=\"(edit_template.aspx\\?templateid=\\d+)\"").Groups[1].Value;
+
+			// the postback builds the form with the template's own variables table, as the page showed it
+			admin.Get(edit);
+			Assert.Contains("$NewUserName", admin.Text);
+			admin.Post(edit, admin.Field("fromAddress"), "admin@sa12.site.test", admin.Field("subject"), "Welcome $Login",
+				admin.Field("data"), "Hello $NewUserName", admin.Button("Save"), "Save");
+			Assert.EndsWith("list_templates.aspx", admin.Location);
+			admin.Get("siteadmin/email_templates/" + Regex.Match(admin.Get("siteadmin/email_templates/list_templates.aspx").Page,
+				"href=\"(edit_template.aspx\\?templateid=\\d+)\"").Groups[1].Value);
+			Assert.Contains("value=\"Welcome $Login\"", admin.Page);
 		}
 
 		[Fact]

@@ -31,8 +31,17 @@ namespace Minonex.CP.siteadmin.email_templates {
 		private string template_display_name = "";
 		private EditTemplateForm2 m_template;
 
+		private EmailTemplateList etl;
+
 		protected override void OnInit(EventArgs e) {
 			ReadQueryString();
+			// a postback builds the form (whose variables table the template's name picks) before OnLoad
+			SearchObject si = new SearchObject();
+			si.AddComparison("EmailTemplateID", templateID.ToString());
+
+			etl = ProvEngine.GetEmailTemplates(si);
+			template_name = etl.entries[0].Name;
+			template_display_name = etl.entries[0].DisplayName;
 			base.OnInit(e);
 		}
 
@@ -50,14 +59,6 @@ namespace Minonex.CP.siteadmin.email_templates {
 		protected override void OnLoad(EventArgs e) {
 			if (!Page.IsPostBack) {
 				LanmeFen.LocalLog.Log( "Editing Email Template" );
-				SearchObject si = new SearchObject();
-				si.AddComparison("EmailTemplateID", templateID.ToString());
-
-				EmailTemplateList etl;
-				etl = ProvEngine.GetEmailTemplates(si);
-				template_name = etl.entries[0].Name;
-				template_display_name = etl.entries[0].DisplayName;
-
 				EnsureChildControls();
 				m_template.LoadData(etl.entries[0].FromAddress, etl.entries[0].Subject, etl.entries[0].Data);
 				Globals.LoginLevelData["EmailTemplateName"] = String.Format( _("MSGID_696"), _(etl.entries[0].DisplayName), _("MSGID_2112") );
