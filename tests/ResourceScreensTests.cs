@@ -316,6 +316,41 @@ namespace Minonex.Tests
 			}
 		}
 
+		// Unregistering is the systems administrator's (a login whose primary role is Systems): a server is
+		// registered and unregistered from its overview; the server that holds a site is refused.
+		[Fact]
+		public void TheSystemsAdministratorUnregistersAServerButNotOneThatHoldsASite()
+		{
+			const string REGISTER = "ispadmin/rm/server/register.aspx";
+			Browser systems = new Browser(web.Base).Get("login/testlogin.aspx?user=sysadmin&password=minonex").Get(REGISTER);
+			SiteWizardTests.Next(systems, REGISTER, "hostname", "srvgone.test", "service_selection", "Wizard_WizardPage_ctl00_service_selection_0");
+			SiteWizardTests.Next(systems, REGISTER);
+			SiteWizardTests.Step(systems, REGISTER, "Finish");
+			string id = Regex.Match(systems.Get("ispadmin/rm/server/resource_list.aspx").Page,
+				"resource_overview.aspx\\?ResourceID=(\\d+)\">srvgone.test<").Groups[1].Value;
+			Unregister(systems, id);
+			Assert.EndsWith("resource_list.aspx", systems.Location);
+			Assert.DoesNotContain("srvgone.test", systems.Get("ispadmin/rm/server/resource_list.aspx").Page);
+
+			VirtualServiceComponentData server = new VirtualServiceComponentData();
+			server.ComponentName = "w3svc";
+			web.AddSite("ur1.site.test", "ur1", server);
+			foreach (Match m in Regex.Matches(systems.Get("ispadmin/rm/server/resource_list.aspx").Page, "resource_overview.aspx\\?ResourceID=(\\d+)\">localhost<"))
+			{
+				if (!systems.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value).Text.Contains("Web Server 2.0.0"))
+					continue;
+				Unregister(systems, m.Groups[1].Value);
+				Assert.Contains("One or more services on this resource need to be cleaned up", systems.Get("ispadmin/rm/server/resource_list.aspx").Text);
+				Assert.Contains("ResourceID=" + m.Groups[1].Value + "\"", systems.Page);
+			}
+		}
+
+		static void Unregister(Browser browser, string id)
+		{
+			string overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + id;
+			browser.Get(overview).PostBack(overview, Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*unregister_server)&#39;").Groups[1].Value, "");
+		}
+
 		[Fact]
 		public void AServersComponentsAreStoppedAndStartedAndOpenTheirShortcuts()
 		{

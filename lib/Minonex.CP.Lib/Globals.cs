@@ -216,9 +216,10 @@ namespace Minonex.CP.Lib
 			}
 		}
 
+		/// <summary>An administrator of the ISP: its organization's or its systems administrator.</summary>
 		public static bool IsISP
 		{
-			get { return Login.role == LoginRole.ISPAdmin; }
+			get { return Login.role == LoginRole.ISPAdmin || Login.role == LoginRole.Systems; }
 		}
 
 		public static bool IsOperations

@@ -111,7 +111,11 @@ namespace Minonex.ProvEngine.WWP
 			}
 			else
 			{
-				if (caller.OU.Type == OURecord.ISP)
+				// the ISP's systems administrators (Systems without Administrator among their roles) log in as Systems
+				if (caller.OU.Type == OURecord.ISP && caller.OU == login.OU
+					&& (login.Roles & (SecondaryLoginRole.Systems | SecondaryLoginRole.Administrator)) == SecondaryLoginRole.Systems)
+					role = LoginRole.Systems;
+				else if (caller.OU.Type == OURecord.ISP)
 					role = LoginRole.ISPAdmin;
 				else if (caller.OU.Type == OURecord.RESELLER)
 					role = LoginRole.ResellerAdmin;
