@@ -443,6 +443,8 @@ namespace Minonex.Tests
 			admin.Get(create + "?vscid=" + vscid);
 			admin.Post(create, admin.Field("name"), "shop", admin.Button("Add"), "Add");
 			Assert.Contains("Host Header Name: - Invalid domain name.", admin.Text);
+			admin.Post(create, admin.Field("name"), "shop.hh.site.test", admin.Field("port"), "8080", admin.Button("Add"), "Add");
+			Assert.Contains("Failed to add Host Header The plug-in for w3svc is not installed", admin.Text);
 
 			create = "siteadmin/services/w3svc/create_subdomain.aspx";
 			admin.Get(create);

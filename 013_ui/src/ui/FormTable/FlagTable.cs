@@ -21,7 +21,7 @@ namespace LanmeFen.UI.FormTable
 		/// The field is invisible in Edit mode.
 		/// </summary>
 		Invisible,
-		AddMode = 100,
+		AddMode = Editable,
 		Alert = 101,
 		AlwaysEditable = Editable,
 		AppendPreserveLabel = 102,
