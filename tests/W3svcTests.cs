@@ -254,6 +254,12 @@ namespace Minonex.Tests
 			ServiceComponentKey w3svc;
 			Browser isp = IspOnServer(out query, out server, out w3svc);
 			Assert.Contains("Sampling Interval: 3", isp.Get("ispadmin/services/w3svc/overviewW3SVC.aspx?" + query).Text);
+			string configure = "ispadmin/services/w3svc/configureW3SVC.aspx?" + query;
+			isp.Get(configure).Post(configure, isp.Field("ServerSamplingInterval"), "0", isp.Button("Save"), "Save");
+			Assert.Contains("Please enter a number", isp.Text);
+			isp.Get(configure).Post(configure, isp.Field("ServerSamplingInterval"), "5", isp.Button("Save"), "Save");
+			Assert.EndsWith("overviewW3SVC.aspx", isp.Location);
+			Assert.Contains("Sampling Interval: 5", isp.Get("ispadmin/services/w3svc/overviewW3SVC.aspx?" + query).Text);
 			ServiceKey key = new ServiceKey();
 			key.Name = "WebHosting";
 			ProvEngineConn engine = web.Engine("admin", "minonex");

@@ -526,7 +526,7 @@ namespace Minonex.ProvEngine.WWP
 
 		private static string On(OURecord site)
 		{
-			return " for " + site.Name;
+			return site == null ? "" : " for " + site.Name;
 		}
 
 		/// <summary>
