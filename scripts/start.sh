@@ -67,6 +67,7 @@ http {
     }
     location / {
       fastcgi_pass 127.0.0.1:$fastcgi;
+      fastcgi_index default.aspx;
       include /etc/nginx/fastcgi_params;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
       fastcgi_param PATH_INFO "";
