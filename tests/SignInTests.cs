@@ -66,7 +66,7 @@ namespace Minonex.Tests
 			admin.Get("default.aspx");
 			Assert.Equal(302, admin.Status);
 			Assert.EndsWith("ispadmin/", admin.Location);
-			admin.Get("ispadmin/default.aspx");
+			admin.Get("ispadmin/");
 			Assert.Equal(200, admin.Status);
 			Assert.Contains("Sites", admin.Text);
 			Assert.Contains("Resellers", admin.Text);
