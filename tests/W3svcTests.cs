@@ -492,6 +492,8 @@ namespace Minonex.Tests
 				}
 			}
 			Browser ann = new Browser(web.Base).Get("login/testlogin.aspx?user=uo-ann&password=pw");
+			// the user's home links the service's component pages (an enabled service's shortcuts)
+			Assert.Contains("/admin/useradmin/services/w3svc/overview.aspx?vcsid=", ann.Get("useradmin/").Page);
 			Assert.Contains("Web Settings Service Details Message:", ann.Get("useradmin/services/w3svc/overview.aspx?vscuid=" + vscuid).Text);
 			// the link to the user's pages: their URL, which their plug-in sets (not in the default catalogue)
 			Assert.Contains("_URL\"><a href= target=new>", ann.Page);

@@ -1079,6 +1079,7 @@ namespace Minonex.ProvEngine.WWP
 			data.ServiceVersion = site.VirtualService.ServiceVersion;
 			data.ServiceDisplayName = site.VirtualService.ServiceDisplayName;
 			data.Enabled = true;
+			data.Status = true;
 			if (data.config == null)
 				data.config = new EDictionary();
 			info.ServiceID = site.ServiceID;
