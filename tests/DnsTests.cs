@@ -266,11 +266,8 @@ namespace Minonex.Tests
 			Assert.Equal("Minonex.WVH.DNSWMIException", failed.ExcDetails.Type);
 			Assert.Equal("MSGID_DNS_17242494", failed.ExcDetails.Args[0]);
 
-			SearchObject search = new SearchObject();
-			search.AddComparison("Description", "Provision msdns for zone.dns.test");
-			ActionLogList log = admin.GetActionLogList(search);
-			Assert.Equal(1, log.totalCount);
-			Assert.Equal(0, log.entries[0].LogLevel);
+			ActionLogEntryData step = EngineFixture.Step(admin, "Provision msdns for zone.dns.test");
+			Assert.Equal(0, step.LogLevel);
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("zone.dns.test")));
 		}
 
@@ -282,9 +279,7 @@ namespace Minonex.Tests
 			ServiceKey key = new ServiceKey();
 			key.Name = "msdns";
 			ServiceComponentKey component = admin.GetServiceInfo(key).ServiceComponents[0].ServiceComponentID;
-			SearchObject servers = new SearchObject();
-			servers.AddComparison("ServiceName", "msdns");
-			ResourceData server = admin.ListResources(servers, false, false, false).items[0].Resource;
+			ResourceData server = EngineFixture.Server(admin, "msdns");
 			SDPException refused = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "AddDNSRevZone", "1.-168.192"));
 			Assert.Equal("MSGID_DNS_27D6E9DC", ((ExceptionDetails) refused.ExcDetails.suberrors[0]).Format);
 			SDPException failed = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "ListDNSRevZones", "168.192"));
@@ -313,9 +308,7 @@ namespace Minonex.Tests
 		// server's component list.
 		Browser Isp()
 		{
-			SearchObject servers = new SearchObject();
-			servers.AddComparison("ServiceName", "msdns");
-			ResourceData server = web.Engine("admin", "minonex").ListResources(servers, false, false, false).items[0].Resource;
+			ResourceData server = EngineFixture.Server(web.Engine("admin", "minonex"), "msdns");
 			string overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + server.id;
 			Browser isp = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex").Get(overview);
 			Assert.Contains("DNS 2.0.0", isp.Text);

@@ -4,7 +4,9 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Xml;
+using LanmeFen.DataBase;
 using Minonex.PEConnection;
+using Minonex.WVH;
 using Xunit;
 
 namespace Minonex.Tests
@@ -32,6 +34,24 @@ namespace Minonex.Tests
 			if (line == null || line.IndexOf("stand-in at") < 0)
 				throw new Exception("the engine stand-in did not start: " + line);
 			Url = "tcp://localhost:" + port + "/MinonexProvEngineService";
+		}
+
+		/// <summary>The one step of the engine's action log with this description.</summary>
+		public static ActionLogEntryData Step(IProvEngineConn conn, string description)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", description);
+			ActionLogList log = conn.GetActionLogList(search);
+			Assert.Equal(1, log.totalCount);
+			return log.entries[0];
+		}
+
+		/// <summary>The first server registered for the service (by its name).</summary>
+		public static Minonex.ResourceManager.ResourceData Server(IProvEngineConn conn, string service)
+		{
+			SearchObject servers = new SearchObject();
+			servers.AddComparison("ServiceName", service);
+			return conn.ListResources(servers, false, false, false).items[0].Resource;
 		}
 
 		/// <summary>A connection to the stand-in as the given login (child: a dive-in, or null).</summary>

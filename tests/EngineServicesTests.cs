@@ -47,15 +47,6 @@ namespace Minonex.Tests
 			conn.AddSite(info, admin);
 		}
 
-		static ActionLogEntryData Step(IProvEngineConn conn, string description)
-		{
-			SearchObject search = new SearchObject();
-			search.AddComparison("Description", description);
-			ActionLogList log = conn.GetActionLogList(search);
-			Assert.Equal(1, log.totalCount);
-			return log.entries[0];
-		}
-
 		static VirtualServiceComponentData Component(SiteInfo site, string name)
 		{
 			foreach (VirtualServiceComponentData data in site.Services[0].VirtualServiceComponents)
@@ -122,22 +113,22 @@ namespace Minonex.Tests
 			SDPException failed = Assert.Throws<SDPException>(() => AddSite(admin, "bad.svc.test", "ignite", "php"));
 			Assert.Equal("MSGID_WVH_312D9E5A", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
 
-			ActionLogEntryData php = Step(admin, "Provision php for bad.svc.test");
+			ActionLogEntryData php = EngineFixture.Step(admin, "Provision php for bad.svc.test");
 			Assert.Equal(0, php.LogLevel);
 			Assert.Contains("MSGID_WVH_312D9E5A", php.Exception);
-			ActionLogEntryData ignite = Step(admin, "Provision ignite for bad.svc.test");
+			ActionLogEntryData ignite = EngineFixture.Step(admin, "Provision ignite for bad.svc.test");
 			Assert.Equal(1, ignite.LogLevel);
 			SearchObject lines = new SearchObject();
 			lines.AddComparison("ParentID", ignite.ID.ID);
 			Assert.Equal("Ignite: Provision", admin.GetActionLogList(lines).entries[0].Description);
-			Assert.True(Step(admin, "Destroy ignite for bad.svc.test").ID.ID > php.ID.ID);
+			Assert.True(EngineFixture.Step(admin, "Destroy ignite for bad.svc.test").ID.ID > php.ID.ID);
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("bad.svc.test")));
 
 			AddSite(admin, "good.svc.test", "ignite");
 			SiteInfo site = admin.GetSiteInfo(new OUKey("good.svc.test"));
 			Assert.NotNull(Component(site, "WebHosting"));
 			Assert.Equal("localhost", Component(site, "ignite").ServerName);
-			Assert.Equal(1, Step(admin, "Provision ignite for good.svc.test").LogLevel);
+			Assert.Equal(1, EngineFixture.Step(admin, "Provision ignite for good.svc.test").LogLevel);
 		}
 
 		[Fact]
@@ -158,10 +149,10 @@ namespace Minonex.Tests
 			ResourceData server = admin.ListResources(dnsServer, false, false, false).items[0].Resource;
 			SDPException failed = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "GetZones"));
 			Assert.Equal("Minonex.WVH.DNSWMIException", failed.ExcDetails.Type);
-			Assert.Equal(0, Step(admin, "GetZones on msdns on localhost").LogLevel);
+			Assert.Equal(0, EngineFixture.Step(admin, "GetZones on msdns on localhost").LogLevel);
 
 			admin.DeleteSite(new OUKey("call.svc.test"), false);
-			Assert.Equal(1, Step(admin, "Destroy ignite for call.svc.test").LogLevel);
+			Assert.Equal(1, EngineFixture.Step(admin, "Destroy ignite for call.svc.test").LogLevel);
 		}
 
 		[Fact]
@@ -170,10 +161,10 @@ namespace Minonex.Tests
 			ProvEngineConn admin = engine.Admin();
 			AddSite(admin, "pause.svc.test", "ignite");
 			admin.SuspendSiteServices(new OUKey("pause.svc.test"));
-			Assert.Equal(1, Step(admin, "Stop ignite for pause.svc.test").LogLevel);
+			Assert.Equal(1, EngineFixture.Step(admin, "Stop ignite for pause.svc.test").LogLevel);
 			Assert.True(admin.GetSiteInfo(new OUKey("pause.svc.test")).Site.IsSuspended);
 			admin.ResumeSiteServices(new OUKey("pause.svc.test"));
-			Assert.Equal(1, Step(admin, "Start ignite for pause.svc.test").LogLevel);
+			Assert.Equal(1, EngineFixture.Step(admin, "Start ignite for pause.svc.test").LogLevel);
 		}
 
 		[Fact]

@@ -251,11 +251,8 @@ namespace Minonex.Tests
 			// the step ran the FTP plug-in's Provision; it stops at the hosting facts the WebHosting virtual
 			// service exports (homedir, IsIpbased, ip), left out of the catalogue as its own Provision fails at
 			// the disk quota; the engine then undoes the site
-			SearchObject search = new SearchObject();
-			search.AddComparison("Description", "Provision msftpsvc for ftp1.site.test");
-			ActionLogList log = admin.GetActionLogList(search);
-			Assert.Equal(1, log.totalCount);
-			Assert.Contains("System.NullReferenceException", log.entries[0].Exception);
+			ActionLogEntryData step = EngineFixture.Step(admin, "Provision msftpsvc for ftp1.site.test");
+			Assert.Contains("System.NullReferenceException", step.Exception);
 			Assert.ThrowsAny<Exception>(() => admin.GetSiteInfo(new OUKey("ftp1.site.test")));
 		}
 	}

@@ -105,11 +105,8 @@ namespace Minonex.Tests
 			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
 			Assert.Equal("Mail addon is not installed OR is found to be corrupt", Cause(failed).Format);
 
-			SearchObject search = new SearchObject();
-			search.AddComparison("Description", "Load Minonex.Services.mail.Backend.MailVirtualServiceComponent");
-			ActionLogList log = admin.GetActionLogList(search);
-			Assert.Equal(1, log.totalCount);
-			Assert.Contains("Mail addon is not installed OR is found to be corrupt", log.entries[0].Exception);
+			ActionLogEntryData step = EngineFixture.Step(admin, "Load Minonex.Services.mail.Backend.MailVirtualServiceComponent");
+			Assert.Contains("Mail addon is not installed OR is found to be corrupt", step.Exception);
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("m1.mail.test")));
 		}
 
@@ -122,9 +119,7 @@ namespace Minonex.Tests
 			ServiceKey key = new ServiceKey();
 			key.Name = "mail";
 			ServiceComponentKey mail = admin.GetServiceInfo(key).ServiceComponents[0].ServiceComponentID;
-			SearchObject servers = new SearchObject();
-			servers.AddComparison("ServiceName", "mail");
-			ResourceData server = admin.ListResources(servers, false, false, false).items[0].Resource;
+			ResourceData server = EngineFixture.Server(admin, "mail");
 			SDPException failed = Assert.Throws<SDPException>(() => admin.StartServiceComponentInstance(server, mail));
 			Assert.Equal("Mail addon is not installed OR is found to be corrupt", Cause(failed).Format);
 		}

@@ -164,46 +164,14 @@ namespace Minonex.Tests
 			Assert.Equal("Hello $Login", stored.Data.Trim());
 		}
 
-		/// <summary>Posts the page's form with files in it, as a browser's multipart upload does; returns the page shown.</summary>
-		static string Upload(Browser browser, string path, Hashtable files, string button)
-		{
-			string boundary = "----minonex" + Guid.NewGuid().ToString("N");
-			StringBuilder body = new StringBuilder();
-			foreach (Match m in Regex.Matches(browser.Page, "<input[^>]*type=\"hidden\"[^>]*>"))
-			{
-				Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
-				body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value
-					+ "\"\r\n\r\n" + (value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : "") + "\r\n");
-			}
-			string pressed = Regex.Match(browser.Page, "name=\"([^\"]*)\" value=\"" + button + "\"").Groups[1].Value;
-			body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + pressed + "\"\r\n\r\n" + button + "\r\n");
-			foreach (DictionaryEntry file in files)
-				body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + Named(browser, (string) file.Key) + "\"; filename=\""
-					+ ((string[]) file.Value)[0] + "\"\r\nContent-Type: application/octet-stream\r\n\r\n" + ((string[]) file.Value)[1] + "\r\n");
-			body.Append("--" + boundary + "--\r\n");
-			FieldInfo cookies = typeof(Browser).GetField("m_Cookies", BindingFlags.NonPublic | BindingFlags.Instance);
-			HttpWebRequest request = (HttpWebRequest) WebRequest.Create(path);
-			request.CookieContainer = (CookieContainer) cookies.GetValue(browser);
-			request.Method = "POST";
-			request.ContentType = "multipart/form-data; boundary=" + boundary;
-			byte[] data = Encoding.UTF8.GetBytes(body.ToString());
-			using (Stream stream = request.GetRequestStream())
-				stream.Write(data, 0, data.Length);
-			using (WebResponse response = request.GetResponse())
-			using (StreamReader reader = new StreamReader(response.GetResponseStream()))
-				return HttpUtility.HtmlDecode(Regex.Replace(reader.ReadToEnd(), "<[^>]*>", " "));
-		}
-
 		[Fact]
 		public void ALogoAndABannerAreUploadedShownToTheSitesAndResetAndAWrongFileIsRefused()
 		{
 			web.AddSite("br1");
 			Browser isp = web.Isp().Get("ispadmin/branding/Branding.aspx");
-			Hashtable files = new Hashtable();
-			files["Organization_Logo"] = new string[] { "logo.gif", "GIF89a logo of the sites" };
-			files["Organization_Banner"] = new string[] { "banner.jpg", "GIF89a banner of the sites" };
-			files["Organization_Css"] = new string[] { "site.txt", "body { }" };
-			string result = Upload(isp, web.Base + "ispadmin/branding/Branding.aspx", files, "Update");
+			string result = isp.Upload("ispadmin/branding/Branding.aspx", "Update", new string[] {
+				"Organization_Logo", "logo.gif", "GIF89a logo of the sites", "Organization_Banner", "banner.jpg", "GIF89a banner of the sites",
+				"Organization_Css", "site.txt", "body { }" }).Text;
 			Assert.Contains("The file logo.gif was uploaded successfully.", result);
 			Assert.Contains("The file banner.jpg was uploaded successfully.", result);
 			Assert.Matches("site\\.txt[^.]*\\. Supported file types: \\.css", result);

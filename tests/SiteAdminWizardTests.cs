@@ -298,65 +298,12 @@ namespace Minonex.Tests
 
 		/// <summary>
 		/// Opens the import page as the site's admin and sends its form with a file, as a browser uploads it
-		/// (in its own session: the fixture's browser posts no files); returns where the page sends the browser.
+		/// (in its own session); returns where the page sends the browser.
 		/// </summary>
 		string Upload(string siteAdmin, string url, string fileName, string content)
 		{
-			CookieContainer cookies = new CookieContainer();
-			Send(cookies, "login/testlogin.aspx?user=" + siteAdmin + "&password=pw", null, null);
-			string page = Send(cookies, url, null, null);
-			string boundary = "----minonex" + Guid.NewGuid().ToString("N");
-			StringBuilder body = new StringBuilder();
-			foreach (Match m in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*>"))
-			{
-				Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
-				Part(body, boundary, Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value, null,
-					value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : "");
-			}
-			Part(body, boundary, Regex.Match(page, "name=\"([^\"]*)\" value=\"Add\"").Groups[1].Value, null, "Add");
-			Part(body, boundary, Regex.Match(page, "name=\"([^\"]*\\$user_csvfile)\"").Groups[1].Value, fileName, content);
-			body.Append("--").Append(boundary).Append("--\r\n");
-			string[] location = new string[1];
-			Send(cookies, url, "multipart/form-data; boundary=" + boundary, Encoding.UTF8.GetBytes(body.ToString()), location);
-			return location[0];
-		}
-
-		string Send(CookieContainer cookies, string url, string contentType, byte[] data, params string[][] location)
-		{
-			HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(new Uri(web.Base), url));
-			request.AllowAutoRedirect = false;
-			request.CookieContainer = cookies;
-			if (data != null)
-			{
-				request.Method = "POST";
-				request.ContentType = contentType;
-				using (Stream stream = request.GetRequestStream())
-					stream.Write(data, 0, data.Length);
-			}
-			HttpWebResponse response;
-			try
-			{
-				response = (HttpWebResponse) request.GetResponse();
-			}
-			catch (WebException e)
-			{
-				response = (HttpWebResponse) e.Response;
-			}
-			using (response)
-			{
-				if (location.Length > 0)
-					location[0][0] = response.Headers["Location"];
-				using (StreamReader reader = new StreamReader(response.GetResponseStream()))
-					return reader.ReadToEnd();
-			}
-		}
-
-		static void Part(StringBuilder body, string boundary, string name, string fileName, string value)
-		{
-			body.Append("--").Append(boundary).Append("\r\nContent-Disposition: form-data; name=\"").Append(name).Append("\"");
-			if (fileName != null)
-				body.Append("; filename=\"").Append(fileName).Append("\"\r\nContent-Type: text/plain");
-			body.Append("\r\n\r\n").Append(value).Append("\r\n");
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=" + siteAdmin + "&password=pw").Get(url);
+			return admin.Upload(url, "Add", new string[] { "user_csvfile", fileName, content }).Location;
 		}
 
 		[Fact]

@@ -201,11 +201,8 @@ namespace Minonex.Tests
 			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
 			Assert.Equal("IIS LogDirectory for on.urchin.test not exported", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
 
-			SearchObject search = new SearchObject();
-			search.AddComparison("Description", "Provision urchin for on.urchin.test");
-			ActionLogList log = admin.GetActionLogList(search);
-			Assert.Equal(1, log.totalCount);
-			Assert.Equal(0, log.entries[0].LogLevel);
+			ActionLogEntryData step = EngineFixture.Step(admin, "Provision urchin for on.urchin.test");
+			Assert.Equal(0, step.LogLevel);
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.urchin.test")));
 		}
 	}

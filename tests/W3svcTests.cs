@@ -164,9 +164,7 @@ namespace Minonex.Tests
 		{
 			ProvEngineConn admin = engine.Admin();
 			ServiceComponentKey w3svc = W3svcComponent(admin);
-			SearchObject servers = new SearchObject();
-			servers.AddComparison("ServiceName", "WebHosting");
-			ResourceData server = admin.ListResources(servers, false, false, false).items[0].Resource;
+			ResourceData server = EngineFixture.Server(admin, "WebHosting");
 			Assert.Equal(0, ((IDictionary) admin.InvokeSvcMethodOnServer(server, w3svc, "ListStandardComponents")).Count);
 			Assert.Equal(false, admin.InvokeSvcMethodOnServer(server, w3svc, "removeStandardComponent", "nothere.dll"));
 
@@ -230,9 +228,7 @@ namespace Minonex.Tests
 		{
 			ProvEngineConn isp = web.Engine("admin", "minonex");
 			w3svc = W3svcTests.W3svcComponent(isp);
-			SearchObject servers = new SearchObject();
-			servers.AddComparison("ServiceName", "WebHosting");
-			server = isp.ListResources(servers, false, false, false).items[0].Resource;
+			server = EngineFixture.Server(isp, "WebHosting");
 			query = "SelectedResourceID=" + server.id + "&SelectedServiceComponentID=" + w3svc.ID;
 			return new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
 		}
@@ -338,61 +334,6 @@ namespace Minonex.Tests
 			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGetSiteCertInfo", "Default Web Site", 1); }).Type);
 		}
 
-		// Posts the upload form of the page fetched from url, as a browser does (multipart): a file under
-		// the file field's id, the submit button's label and text fields by id; returns the answer's text.
-		static string Upload(System.Net.CookieContainer cookies, string url, string page, string fileField, string fileName, byte[] data, string button, params string[] fields)
-		{
-			string boundary = "----w3svc" + Guid.NewGuid().ToString("N");
-			System.IO.MemoryStream body = new System.IO.MemoryStream();
-			System.Text.StringBuilder head = new System.Text.StringBuilder();
-			foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-				head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + m.Groups[1].Value + "\"\r\n\r\n" + System.Web.HttpUtility.HtmlDecode(m.Groups[2].Value) + "\r\n");
-			string submit = System.Text.RegularExpressions.Regex.Match(page, "<input type=\"submit\" name=\"([^\"]*)\" value=\"" + button + "\"").Groups[1].Value;
-			head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + submit + "\"\r\n\r\n" + button + "\r\n");
-			for (int i = 0; i < fields.Length; i += 2)
-			{
-				string name = System.Text.RegularExpressions.Regex.Match(page, "name=\"([^\"]*\\$" + fields[i] + ")\"").Groups[1].Value;
-				head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + name + "\"\r\n\r\n" + fields[i + 1] + "\r\n");
-			}
-			string file = System.Text.RegularExpressions.Regex.Match(page, "name=\"([^\"]*\\$" + fileField + ")\"").Groups[1].Value;
-			head.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + file + "\"; filename=\"" + fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
-			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(head.ToString());
-			body.Write(bytes, 0, bytes.Length);
-			body.Write(data, 0, data.Length);
-			bytes = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
-			body.Write(bytes, 0, bytes.Length);
-			System.Net.HttpWebRequest request = (System.Net.HttpWebRequest) System.Net.WebRequest.Create(url);
-			request.CookieContainer = cookies;
-			request.AllowAutoRedirect = false;
-			request.Method = "POST";
-			request.ContentType = "multipart/form-data; boundary=" + boundary;
-			byte[] all = body.ToArray();
-			using (System.IO.Stream stream = request.GetRequestStream())
-				stream.Write(all, 0, all.Length);
-			System.Net.HttpWebResponse response;
-			try
-			{
-				response = (System.Net.HttpWebResponse) request.GetResponse();
-			}
-			catch (System.Net.WebException e)
-			{
-				response = (System.Net.HttpWebResponse) e.Response;
-			}
-			using (response)
-			using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream()))
-				return System.Text.RegularExpressions.Regex.Replace(System.Web.HttpUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(reader.ReadToEnd(), "<[^>]*>", " ")), "\\s+", " ");
-		}
-
-		// A GET with these cookies; the page's markup.
-		static string Fetch(System.Net.CookieContainer cookies, string url)
-		{
-			System.Net.HttpWebRequest request = (System.Net.HttpWebRequest) System.Net.WebRequest.Create(url);
-			request.CookieContainer = cookies;
-			using (System.Net.WebResponse response = request.GetResponse())
-			using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream()))
-				return reader.ReadToEnd();
-		}
-
 		// An ASP component uploaded from its page: a file that is no DLL is refused on the page; a DLL is
 		// stored on the server, whose registration (regsvr32) is not here: the page says it failed and
 		// the list stays empty; the same name again is refused by the server, the file being there. (The
@@ -410,14 +351,13 @@ namespace Minonex.Tests
 				System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components/w3t.dll") };
 			try
 			{
-				System.Net.CookieContainer cookies = new System.Net.CookieContainer();
-				Fetch(cookies, web.Base + "login/testlogin.aspx?user=admin&password=minonex");
-				string upload = web.Base + "ispadmin/services/w3svc/uploadComponents.aspx?" + query;
+				Browser isp = web.Isp();
+				string upload = "ispadmin/services/w3svc/uploadComponents.aspx?" + query;
 				Assert.Contains("Selected file is not a dll/ocx file",
-					Upload(cookies, upload, Fetch(cookies, upload), "uploadgeneral", @"\notes.txt", new byte[] { 1, 2 }, "Upload"));
+					isp.Get(upload).Upload(upload, "Upload", new string[] { "uploadgeneral", @"\notes.txt", "\u0001\u0002" }).Text);
 				Assert.Contains("Failed to Register Component.",
-					Upload(cookies, upload, Fetch(cookies, upload), "uploadgeneral", @"\w3t.dll", new byte[] { 77, 90 }, "Upload"));
-				Assert.DoesNotContain("w3t.dll", Fetch(cookies, web.Base + "ispadmin/services/w3svc/listComponents.aspx"));
+					isp.Get(upload).Upload(upload, "Upload", new string[] { "uploadgeneral", @"\w3t.dll", "MZ" }).Text);
+				Assert.DoesNotContain("w3t.dll", isp.Get("ispadmin/services/w3svc/listComponents.aspx").Page);
 				ExceptionDetails again = Cause(delegate { web.Engine("admin", "minonex").InvokeSvcMethodOnServer(server, w3svc, "uploadStandardComponent", new byte[] { 77, 90 }, "w3t.dll"); });
 				Assert.Equal("File Already Exist with this name.", again.Format);
 			}
@@ -506,11 +446,10 @@ namespace Minonex.Tests
 		{
 			int vscid;
 			WebSite("ef", out vscid);
-			System.Net.CookieContainer cookies = new System.Net.CookieContainer();
-			Fetch(cookies, web.Base + "login/testlogin.aspx?user=adm-ef&password=pw");
-			string upload = web.Base + "siteadmin/services/w3svc/upload_errorfile.aspx?vscid=" + vscid;
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-ef&password=pw");
+			string upload = "siteadmin/services/w3svc/upload_errorfile.aspx?vscid=" + vscid;
 			Assert.Contains("Retrieving Error file failed The plug-in for w3svc is not installed",
-				Upload(cookies, upload, Fetch(cookies, upload), "custerrfile", @"\404.htm", new byte[] { 60, 104, 49, 62 }, "Upload", "saveas", "404.htm"));
+				admin.Get(upload).Upload(upload, "Upload", new string[] { "custerrfile", @"\404.htm", "<h1>" }, "saveas", "404.htm").Text);
 		}
 
 		[Fact]

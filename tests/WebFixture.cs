@@ -167,7 +167,7 @@ namespace Minonex.Tests
 
 		public Browser Get(string path)
 		{
-			return Send(path, null);
+			return Send(path, null, null);
 		}
 
 		/// <summary>Posts the form of the last page with its hidden fields and these values.</summary>
@@ -183,7 +183,39 @@ namespace Minonex.Tests
 			}
 			for (int i = 0; i < fieldsAndValues.Length; i += 2)
 				Add(body, fieldsAndValues[i], fieldsAndValues[i + 1]);
-			return Send(path, body.ToString());
+			return Send(path, "application/x-www-form-urlencoded", Encoding.UTF8.GetBytes(body.ToString()));
+		}
+
+		/// <summary>
+		/// Posts the form of the last page as a browser uploads files (multipart): its hidden fields, these files
+		/// (in threes: the file field's id, the file's name, its content), the fields given by id and value, and
+		/// the submit button with this label.
+		/// </summary>
+		public Browser Upload(string path, string button, string[] files, params string[] idsAndValues)
+		{
+			string boundary = "----minonex" + Guid.NewGuid().ToString("N");
+			StringBuilder body = new StringBuilder();
+			foreach (Match m in Regex.Matches(Page, "<input[^>]*type=\"hidden\"[^>]*>"))
+			{
+				Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
+				Part(body, boundary, Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value, null,
+					value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : "");
+			}
+			Part(body, boundary, Button(button), null, button);
+			for (int i = 0; i < idsAndValues.Length; i += 2)
+				Part(body, boundary, Field(idsAndValues[i]), null, idsAndValues[i + 1]);
+			for (int i = 0; i < files.Length; i += 3)
+				Part(body, boundary, Field(files[i]), files[i + 1], files[i + 2]);
+			body.Append("--").Append(boundary).Append("--\r\n");
+			return Send(path, "multipart/form-data; boundary=" + boundary, Encoding.UTF8.GetBytes(body.ToString()));
+		}
+
+		static void Part(StringBuilder body, string boundary, string name, string fileName, string value)
+		{
+			body.Append("--").Append(boundary).Append("\r\nContent-Disposition: form-data; name=\"").Append(name).Append("\"");
+			if (fileName != null)
+				body.Append("; filename=\"").Append(fileName).Append("\"\r\nContent-Type: application/octet-stream");
+			body.Append("\r\n\r\n").Append(value).Append("\r\n");
 		}
 
 		/// <summary>
@@ -222,16 +254,15 @@ namespace Minonex.Tests
 			body.Append(HttpUtility.UrlEncode(name)).Append('=').Append(HttpUtility.UrlEncode(value));
 		}
 
-		Browser Send(string path, string form)
+		Browser Send(string path, string contentType, byte[] data)
 		{
 			HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(new Uri(m_Base), path));
 			request.CookieContainer = m_Cookies;
 			request.AllowAutoRedirect = false;
-			if (form != null)
+			if (data != null)
 			{
 				request.Method = "POST";
-				request.ContentType = "application/x-www-form-urlencoded";
-				byte[] data = Encoding.UTF8.GetBytes(form);
+				request.ContentType = contentType;
 				using (Stream stream = request.GetRequestStream())
 					stream.Write(data, 0, data.Length);
 			}

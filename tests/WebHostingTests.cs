@@ -62,15 +62,6 @@ namespace Minonex.Tests
 			return info;
 		}
 
-		static ActionLogEntryData Step(IProvEngineConn conn, string description)
-		{
-			SearchObject search = new SearchObject();
-			search.AddComparison("Description", description);
-			ActionLogList log = conn.GetActionLogList(search);
-			Assert.Equal(1, log.totalCount);
-			return log.entries[0];
-		}
-
 		// Adding a site provisions its hosting through WebHostingRemoteService: the site's folder is made
 		// under the data path the registry names; the disk quota (WMI) fails with Mono's error, the server
 		// takes the home directory back and the engine undoes the site, the error in its action log.
@@ -85,7 +76,7 @@ namespace Minonex.Tests
 			Assert.Equal("Unable to provision webhosting service: The method or operation is not implemented.",
 				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
 
-			ActionLogEntryData step = Step(admin, "Provision WebHosting for wh1.site.test");
+			ActionLogEntryData step = EngineFixture.Step(admin, "Provision WebHosting for wh1.site.test");
 			Assert.Equal(0, step.LogLevel);
 			Assert.Contains("The method or operation is not implemented.", step.Exception);
 			string domain = Path.Combine(Path.Combine(host.Server().GetWvhDataPath(), "Domains"), "wh1.site.test");
@@ -109,12 +100,12 @@ namespace Minonex.Tests
 			admin.AddSite(site, siteAdmin);
 			admin.DeleteSite(new OUKey("wh9.site.test"), false);
 
-			ActionLogEntryData pre = Step(admin, "PreDeleteOrgEvent dummyservicePreDeleteOrgEvent");
-			ActionLogEntryData deleted = Step(admin, "DeleteSite wh9.site.test");
-			ActionLogEntryData post = Step(admin, "PostDeleteOrgEvent dummyservicePostDeleteOrgEvent");
+			ActionLogEntryData pre = EngineFixture.Step(admin, "PreDeleteOrgEvent dummyservicePreDeleteOrgEvent");
+			ActionLogEntryData deleted = EngineFixture.Step(admin, "DeleteSite wh9.site.test");
+			ActionLogEntryData post = EngineFixture.Step(admin, "PostDeleteOrgEvent dummyservicePostDeleteOrgEvent");
 			Assert.True(pre.ID.ID < deleted.ID.ID && deleted.ID.ID < post.ID.ID);
-			Assert.Equal(pre.ID.ID, Step(admin, "Into PreDeleteOrgEventHandler").ParentID.ID);
-			Assert.Equal(post.ID.ID, Step(admin, "Into PostDeleteOrgEventHandler").ParentID.ID);
+			Assert.Equal(pre.ID.ID, EngineFixture.Step(admin, "Into PreDeleteOrgEventHandler").ParentID.ID);
+			Assert.Equal(post.ID.ID, EngineFixture.Step(admin, "Into PostDeleteOrgEventHandler").ParentID.ID);
 		}
 
 		// The ISP's usage by reseller: the service plug-in (WebHostingService) sums this month's web and
