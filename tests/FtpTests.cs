@@ -412,26 +412,3 @@ namespace Minonex.Tests
 		}
 	}
 }
-
-namespace Minonex.Tests
-{
-	// msftpBackendServer served by the remoting host at the URI the FTP back end asks for.
-	public class FtpRemotingTests : IClassFixture<RemotingHostFixture>
-	{
-		private RemotingHostFixture m_Host;
-
-		public FtpRemotingTests(RemotingHostFixture host)
-		{
-			m_Host = host;
-		}
-
-		[Fact]
-		public void TheHostServesTheFtpServerAtItsUri()
-		{
-			msftpRemotingInterface server = (msftpRemotingInterface) Activator.GetObject(typeof(msftpRemotingInterface), m_Host.Url + "msftpBackendServer");
-			// an FTP site's log schedule is read from the IIS metabase, which is not here
-			Exception failed = Assert.ThrowsAny<Exception>(() => server.GetLogScheduleProperty(1, "LogFilePeriod"));
-			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
-		}
-	}
-}

@@ -189,28 +189,6 @@ namespace Minonex.Tests
 			Directory.Delete(m_Dir, true);
 		}
 	}
-
-	// mailBackendServer served by the remoting host at the URI the mail back end asks for ("mail").
-	public class MailRemotingTests : IClassFixture<RemotingHostFixture>
-	{
-		private RemotingHostFixture m_Host;
-
-		public MailRemotingTests(RemotingHostFixture host)
-		{
-			m_Host = host;
-		}
-
-		[Fact]
-		public void TheHostServesTheMailServerWhichNeedsTheMailAddon()
-		{
-			mailRemotingInterface mail = (mailRemotingInterface) Activator.GetObject(typeof(mailRemotingInterface), m_Host.Url + "mail");
-			Exception failed = Assert.ThrowsAny<Exception>(() => mail.NeedBackwardCompatibility());
-			Exception cause = failed;
-			while (cause.InnerException != null)
-				cause = cause.InnerException;
-			Assert.Equal("Mail addon is not installed OR is found to be corrupt", cause.Message);
-		}
-	}
 }
 
 namespace Minonex.Tests

@@ -7,6 +7,9 @@ using System.Net.Sockets;
 using Minonex.Remoting.Perl;
 using Minonex.Remoting.PHP;
 using Minonex.Services.MSDE.backend;
+using Minonex.Services.mail.Backend;
+using Minonex.Services.msftpsvc;
+using Minonex.Services.w3svc.Backend;
 using Minonex.Services.frontpage;
 using SyteFen;
 using Xunit;
@@ -85,6 +88,35 @@ namespace Minonex.Tests
 			object frontpage = Activator.GetObject(typeof(frontpageRemotingInterface), m_Host.Url + "frontpage");
 			Exception failed = Assert.Throws<System.Reflection.TargetInvocationException>(() => frontpage.ToString());
 			Assert.IsType<NullReferenceException>(failed.InnerException);
+		}
+
+		[Fact]
+		public void TheHostServesTheWebServerAtItsUri()
+		{
+			w3svcRemotingInterface server = (w3svcRemotingInterface) Activator.GetObject(typeof(w3svcRemotingInterface), m_Host.Url + "w3svc");
+			Assert.Equal("127.0.0.1", server.GetIPAddress());
+			// a site is found by its comment in the metabase, which is not here: none is found
+			Assert.Equal(-1, server.GetSiteIndex("web.w3svc.test"));
+		}
+
+		[Fact]
+		public void TheHostServesTheFtpServerAtItsUri()
+		{
+			msftpRemotingInterface server = (msftpRemotingInterface) Activator.GetObject(typeof(msftpRemotingInterface), m_Host.Url + "msftpBackendServer");
+			// an FTP site's log schedule is read from the IIS metabase, which is not here
+			Exception failed = Assert.ThrowsAny<Exception>(() => server.GetLogScheduleProperty(1, "LogFilePeriod"));
+			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
+		}
+
+		[Fact]
+		public void TheHostServesTheMailServerWhichNeedsTheMailAddon()
+		{
+			mailRemotingInterface mail = (mailRemotingInterface) Activator.GetObject(typeof(mailRemotingInterface), m_Host.Url + "mail");
+			Exception failed = Assert.ThrowsAny<Exception>(() => mail.NeedBackwardCompatibility());
+			Exception cause = failed;
+			while (cause.InnerException != null)
+				cause = cause.InnerException;
+			Assert.Equal("Mail addon is not installed OR is found to be corrupt", cause.Message);
 		}
 	}
 

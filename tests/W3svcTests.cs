@@ -585,26 +585,3 @@ namespace Minonex.Tests
 		}
 	}
 }
-
-namespace Minonex.Tests
-{
-	// w3svcBackendServer served by the remoting host at the URI the w3svc back end asks for.
-	public class W3svcRemotingTests : IClassFixture<RemotingHostFixture>
-	{
-		private RemotingHostFixture m_Host;
-
-		public W3svcRemotingTests(RemotingHostFixture host)
-		{
-			m_Host = host;
-		}
-
-		[Fact]
-		public void TheHostServesTheWebServerAtItsUri()
-		{
-			w3svcRemotingInterface server = (w3svcRemotingInterface) Activator.GetObject(typeof(w3svcRemotingInterface), m_Host.Url + "w3svc");
-			Assert.Equal("127.0.0.1", server.GetIPAddress());
-			// a site is found by its comment in the metabase, which is not here: none is found
-			Assert.Equal(-1, server.GetSiteIndex("web.w3svc.test"));
-		}
-	}
-}
