@@ -306,6 +306,51 @@ namespace Minonex.Tests
 			Assert.Equal(true, config["EnableDistributionLists"]);
 		}
 
+		// The site administrator gives a user mail through the add-user wizard: mail's options step offers only
+		// the features the site's mail has (here no forwards), what is ticked is the user's mail config, and the
+		// user's home lists the mail pages that config allows.
+		[Fact]
+		public void ASiteAdminEnablesMailOnAUserWithTheSitesFeaturesOnly()
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = "mu1.mail.test";
+			VirtualServiceInfo mail = new VirtualServiceInfo();
+			mail.Name = "mail";
+			VirtualServiceComponentData component = new VirtualServiceComponentData();
+			component.ComponentName = "mail";
+			component.config = new EDictionary();
+			component.config["EnableWebAccess"] = true;
+			component.config["EnableForwards"] = false;
+			component.config["EnableAutoresponders"] = true;
+			mail.VirtualServiceComponents = new VirtualServiceComponentData[] { component };
+			site.Services = new VirtualServiceInfo[] { mail };
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-mu1";
+			siteAdmin.Password = "pw";
+			siteAdmin.Enabled = true;
+			web.Engine("admin", "minonex").AddSite(site, siteAdmin);
+			const string ADD_USER = "siteadmin/users/add_user.aspx";
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mu1&password=pw").Get(ADD_USER);
+			admin.Post(ADD_USER, admin.Field("username"), "mu1-dan", admin.Field("password"), "pw1", admin.Field("pwconfirm"), "pw1", admin.Button("Next"), "Next");
+			admin.Post(ADD_USER, admin.Field("serviceID" + web.Engine("adm-mu1", "pw").GetSiteInfo(new OUKey("mu1.mail.test")).Services[0].ServiceID.ID), "on", admin.Button("Next"), "Next");
+			Assert.Contains("Enable web access", admin.Text);
+			Assert.DoesNotContain("Enable forwards", admin.Text);
+			admin.Post(ADD_USER, admin.Field("UserEnableWebAccess"), "on", admin.Button("Next"), "Next");
+			admin.Post(ADD_USER, admin.Field("service_component_selected"), "on", admin.Button("Finish"), "Finish");
+			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), admin.Location).Query)["QueueID"];
+			for (int i = 0; i < 100 && !web.Engine("adm-mu1", "pw").CheckCompletion(queue); i++)
+				System.Threading.Thread.Sleep(100);
+
+			EDictionary config = web.Engine("adm-mu1", "pw").GetUserInfo(new UserKey("mu1-dan")).Services[0].Components[0].config;
+			Assert.Equal(true, config["UserEnableWebAccess"]);
+			Assert.Equal(false, config["UserEnableAutoresponders"]);
+			Assert.False(config.Contains("UserEnableForwards"));
+			string home = new Browser(web.Base).Get("login/testlogin.aspx?user=mu1-dan&password=pw1").Get("useradmin/").Text;
+			Assert.Contains("Mail Mail Overview", home);
+			Assert.DoesNotContain("Auto Responder", home);
+		}
+
 		// The user's own mail pages: the overview (which shows its webmail notes without the mailbox's
 		// name and address when the calls fail), the forwards and the auto-responder. The site
 		// administrator's page on a user's aliases works on the user chosen by the user's mail actions in
