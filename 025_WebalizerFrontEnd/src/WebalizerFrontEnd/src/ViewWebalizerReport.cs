@@ -61,7 +61,7 @@ namespace Minonex.Services.Webalizer
 			if (!Page.IsPostBack)
 			{
 				this.EnsureChildControls();
-				this.WebalizerReportForm.LoadData(getDisplayContent(url, user));
+				if (this.WebalizerReportForm != null) this.WebalizerReportForm.LoadData(getDisplayContent(url, user));
 			}
 		}
 
