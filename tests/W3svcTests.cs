@@ -403,6 +403,22 @@ namespace Minonex.Tests
 			Assert.Contains("Failed to add the MIME type The plug-in for w3svc is not installed", admin.Text);
 		}
 
+		// A virtual directory added from its page: one without its name and folder is refused on the page
+		// (the form's rows are mandatory), a good one goes to the site's w3svc plug-in, which the default
+		// catalogue leaves out: the engine's answer.
+		[Fact]
+		public void AVirtualDirectoryIsAddedFromItsPageUpToThePlugin()
+		{
+			int vscid;
+			Browser admin = WebSite("vd", out vscid);
+			string create = "siteadmin/services/w3svc/create_virtualdir.aspx?dir=/&vscid=" + vscid;
+			admin.Get(create);
+			admin.Post(create, admin.Button("Add"), "Add");
+			Assert.Contains("Virtual Directory: is required. Home Directory: is required.", admin.Text);
+			admin.Post(create, admin.Field("name"), "docs", admin.Field("homedir"), "docs", admin.Button("Add"), "Add");
+			Assert.Contains("Failed to add the virtual directory The plug-in for w3svc is not installed", admin.Text);
+		}
+
 		// A user of a site with the web server opens the web overview of their component: its settings
 		// as the engine keeps them.
 		[Fact]

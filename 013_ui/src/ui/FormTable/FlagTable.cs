@@ -69,7 +69,7 @@ namespace LanmeFen.UI.FormTable
 		AutoPostBack = 4,
 		CompareRequired = 8,
 		DisplayInViews = 16,
-		EditModeMandatory = 32,
+		EditModeMandatory = Required,
 		Mandatory = Required,
 		NONE = 0,
 		None = NONE,
