@@ -64,6 +64,7 @@ namespace Minonex.Services.w3svc
 				ShowAlwaysAllItems = true;
 				ActionsColumn actioncol = new ActionsColumn("hhinfo");
 				actioncol.Actions += new Action(ActionType.Remove,false);
+				actioncol.Actions += new ActionLink(ActionType.Edit, "edit_hostheader.aspx?hhinfo={0}");
 				actioncol.Command += new CommandEventHandler(this.ParentCommandHandler);
 				AddColumn(actioncol);	
 

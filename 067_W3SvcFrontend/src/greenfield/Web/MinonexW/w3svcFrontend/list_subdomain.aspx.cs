@@ -38,6 +38,11 @@ namespace Minonex.Services.w3svc
 		
 	    private void List_Action_Handler(object sender, CommandEventArgs e)
 		  {
+			if (e.CommandName == "edit")
+			{
+				Session["selectedSubDomain"] = e.CommandArgument;
+				Response.Redirect("edit_subdomain.aspx");
+			}
 			if (e.CommandName != "remove") 
 			{
 				return ;
@@ -73,6 +78,7 @@ namespace Minonex.Services.w3svc
         		AddColumn("name",_("MSGID_WVH_1B8C70B0"),true,false,false);
 				ActionsColumn actioncol = new ActionsColumn("metaid");
 				actioncol.Actions += new Action(ActionType.Remove,false);
+				actioncol.Actions += new Action(ActionType.Edit,false);
 				actioncol.Command += new CommandEventHandler(this.ParentCommandHandler);
 				AddColumn(actioncol);
 		      }
