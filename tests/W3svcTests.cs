@@ -404,8 +404,8 @@ namespace Minonex.Tests
 		}
 
 		// A virtual directory added from its page: one without its name and folder is refused on the page
-		// (the form's rows are mandatory), a good one goes to the site's w3svc plug-in, which the default
-		// catalogue leaves out: the engine's answer.
+		// (the form's rows are mandatory), so is the File Manager's FMWeb; a good one goes to the site's
+		// w3svc plug-in, which the default catalogue leaves out: the engine's answer.
 		[Fact]
 		public void AVirtualDirectoryIsAddedFromItsPageUpToThePlugin()
 		{
@@ -415,6 +415,8 @@ namespace Minonex.Tests
 			admin.Get(create);
 			admin.Post(create, admin.Button("Add"), "Add");
 			Assert.Contains("Virtual Directory: is required. Home Directory: is required.", admin.Text);
+			admin.Post(create, admin.Field("name"), "FMWeb", admin.Field("homedir"), "docs", admin.Button("Add"), "Add");
+			Assert.Contains("fmweb is reserved by Minonex File Manager.", admin.Text);
 			admin.Post(create, admin.Field("name"), "docs", admin.Field("homedir"), "docs", admin.Button("Add"), "Add");
 			Assert.Contains("Failed to add the virtual directory The plug-in for w3svc is not installed", admin.Text);
 		}

@@ -74,9 +74,9 @@ namespace Minonex.Services.w3svc
 				new CommandEventHandler(Form_Action_Handler);
 
 			m_createvirtualdir.ReserveDirectory
-			("FMWeb", "FrontPage Server Extensions");
+			("FMWeb", "Minonex File Manager");
 			
-			m_createvirtualdir.ReserveDirectory("_vti_bin","Minonex File Manager");
+			m_createvirtualdir.ReserveDirectory("_vti_bin","FrontPage Server Extensions");
 			
 			html += m_createvirtualdir;
 			SetHtml( html );
