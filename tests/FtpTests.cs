@@ -387,22 +387,41 @@ namespace Minonex.Tests
 			Remove("fusr");
 		}
 
-		// The ISP's FTP pages: with no server chosen (the component instance's shortcuts page, which chooses
-		// one, is not built), the overview shows that; the bandwidth sampling interval must be a number above
-		// zero, and a good one is sent to the servers through the engine, where no FTP server plug-in takes it.
+		// The ISP's FTP pages on this server's FTP component: the bandwidth sampling interval its plug-in keeps,
+		// shown on the overview and set on the configure page (zero refused) and on the bandwidth page, which
+		// sets it on each server that runs FTP.
 		[Fact]
-		public void TheIspsFtpOverviewAndBandwidthSampling()
+		public void TheIspsFtpOverviewConfigureAndBandwidthSampling()
 		{
-			Browser isp = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex");
-			Assert.Contains("Status: The web server is not configured on this server", isp.Get("ispadmin/services/msftpsvc/overviewMSFTPSVC.aspx").Text);
-			string sampling = "ispadmin/services/msftpsvc/bwidthConfigure.aspx";
+			Minonex.PEConnection.ProvEngineConn engine = web.Engine("admin", "minonex");
+			ServiceKey hosting = new ServiceKey();
+			hosting.Name = "WebHosting";
+			ServiceInfo service = engine.GetServiceInfo(hosting);
+			ServiceComponentKey ftp = null;
+			foreach (ServiceComponentData component in service.ServiceComponents)
+			{
+				if (component.ComponentName == "msftpsvc")
+					ftp = component.ServiceComponentID;
+			}
+			Minonex.ResourceManager.ResourceData server = EngineFixture.Server(engine, "WebHosting");
+			string query = "?SelectedResourceID=" + server.id + "&SelectedServiceComponentID=" + ftp.ID;
+			Browser isp = web.Isp();
+			Assert.Contains("Sampling Interval: 3", isp.Get("ispadmin/services/msftpsvc/overviewMSFTPSVC.aspx" + query).Text);
+			string configure = "ispadmin/services/msftpsvc/configureMSFTPSVC.aspx" + query;
+			isp.Get(configure).Post(configure, isp.Field("ServerSamplingInterval"), "0", isp.Button("Save"), "Save");
+			Assert.Contains("Please enter a number", isp.Text);
+			isp.Get(configure).Post(configure, isp.Field("ServerSamplingInterval"), "5", isp.Button("Save"), "Save");
+			Assert.EndsWith("overviewMSFTPSVC.aspx", isp.Location);
+			Assert.Contains("Sampling Interval: 5", isp.Get("ispadmin/services/msftpsvc/overviewMSFTPSVC.aspx" + query).Text);
+
+			string sampling = "ispadmin/services/msftpsvc/bwidthConfigure.aspx?sid=" + service.Service.ServiceID.ID;
 			isp.Get(sampling);
 			Assert.Contains("Bandwidth Sampling Sampling Interval:", isp.Text);
 			isp.Post(sampling, isp.Field("timeInterval"), "0", isp.Button("Save"), "Save");
 			Assert.Contains("Please enter a number", isp.Text);
-			isp.Post(sampling, isp.Field("timeInterval"), "5", isp.Button("Save"), "Save");
-			Assert.Null(isp.Location);
-			Assert.Contains("Unable to set the Time Interval", isp.Text);
+			isp.Post(sampling, isp.Field("timeInterval"), "4", isp.Button("Save"), "Save");
+			Assert.EndsWith("bwidthConfigure.aspx?mode=overview&value=4", isp.Location);
+			Assert.Equal(4, engine.InvokeSvcMethodOnServer(server, ftp, "GetBWTimeInterval"));
 		}
 
 		// Removes the test's site, so that the other tests' paged lists keep their rows.

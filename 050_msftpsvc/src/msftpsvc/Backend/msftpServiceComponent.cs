@@ -37,6 +37,8 @@ namespace Minonex.Services.msftpsvc.Backend
         private Minonex.Services.msftpsvc.msftpRemotingInterface m_RemoteObject;
         private SyteFen.MinonexServiceBackend m_eblib_RemoteObject;
 
+        public MsftpSvcSCIConfig config = null;
+
 
         public msftpServiceComponentInstance(ServiceComponentInstanceData sciData)
             : base(sciData)
@@ -114,6 +116,24 @@ namespace Minonex.Services.msftpsvc.Backend
         public override void Refresh()
         {
             ActionLog.Info("msftpServiceComponentInstance::Refresh called");
+        }
+
+        /// <summary>
+        /// How often, in hours, the FTP bandwidth of the server's sites is sampled.
+        /// </summary>
+        [SvcMethod(UpdateMode.ReadOnly)]
+        public int GetBWTimeInterval()
+        {
+            return config.ServerSamplingInterval;
+        }
+
+        /// <summary>
+        /// Sets the FTP bandwidth sampling interval (hours).
+        /// </summary>
+        [SvcMethod(UpdateMode.Immed)]
+        public void UpdateBWTimeInterval(int interval)
+        {
+            config.ServerSamplingInterval = interval;
         }
 
 
