@@ -340,7 +340,10 @@ namespace Minonex.Tests
 			Assert.Contains("To view the FTP log files", logs);
 			admin.Get("siteadmin/services/msftpsvc/managelogs.aspx?" + query);
 			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
-			admin.Get("siteadmin/services/msftpsvc/listUserDiskUsage.aspx?" + query);
+			// the users' disk usage, from the site's FTP menu
+			string usage = System.Text.RegularExpressions.Regex.Match(admin.Get("siteadmin/shortcuts.aspx").Page,
+				"href=\"([^\"]*/msftpsvc/listUserDiskUsage.aspx[^\"]*)\"").Groups[1].Value;
+			admin.Get(System.Web.HttpUtility.HtmlDecode(usage));
 			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
 			Remove("flog");
 		}

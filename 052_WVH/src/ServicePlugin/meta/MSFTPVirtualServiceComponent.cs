@@ -112,6 +112,7 @@ namespace Minonex.Services.msftpsvc
 				ArrayList links = new ArrayList();
 				links.Add(new ShortcutLink(_("MSGID_WVH_13E478CA"),"overview.gif","overview.aspx","_top"));
 				links.Add(new ShortcutLink(_("MSGID_WVH_20DF6E47"),"virtual_dir.gif","ListVirtualDir.aspx","_top"));
+				links.Add(new ShortcutLink(_("MSGID_WVH_21288A23"),"listUserDiskUsage.aspx","_top"));
 				if (Config.SiteLogs)
 				{
 					links.Add(new ShortcutLink(_("MSGID_WVH_345B983"),"view_logs.gif","viewlogs.aspx","_top"));
