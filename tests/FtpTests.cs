@@ -84,8 +84,9 @@ namespace Minonex.Tests
 			Assert.Equal("uploaders#21", config["UploaderGrpName"]);
 		}
 
-		// A virtual directory's content folder must lie inside the site's folder and its name have at most 255
-		// characters; the list, a directory's path and the log schedule are read and written in the IIS metabase.
+		// A virtual directory's content folder, made or changed, must lie inside the site's folder and its name have
+		// at most 255 characters; the list, a directory's path and the log schedule are read and written in the IIS
+		// metabase.
 		[Fact]
 		public void AVirtualDirectoryOutsideTheSiteIsRefusedAndTheMetabaseJobsFail()
 		{
@@ -101,6 +102,7 @@ namespace Minonex.Tests
 			Assert.Equal("System.UriFormatException", Metabase(() => ftp.ListVirtualDirectory("")).GetType().FullName);
 			Assert.Equal("System.UriFormatException", Metabase(() => ftp.GetVirtualDirectoryPath("", "pub")).GetType().FullName);
 			Assert.Equal("System.UriFormatException", Metabase(() => ftp.GetLogSchedule(3)).GetType().FullName);
+			Assert.Throws<ArgumentException>(() => ftp.SetVirtualDirectoryPath(VirtualDir("/pub", "../../etc")));
 			Assert.Equal("System.NotImplementedException", Metabase(() => ftp.SetLogSchedule(3, 1, 20)).GetType().FullName);
 		}
 
