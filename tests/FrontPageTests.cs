@@ -128,6 +128,7 @@ namespace Minonex.Tests
 			site.Services[0].VirtualServiceComponents[0].ComponentName = "frontpage";
 			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, PowerToolsEngineTests.Admin("onfp")));
 			Assert.Equal("System.NullReferenceException", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Type);
+			Assert.Equal(0, EngineFixture.Step(admin, "Load Minonex.Services.frontpage.Backend.frontpageVirtualServiceComponent").LogLevel);
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.fp.test")));
 		}
 	}
