@@ -64,7 +64,7 @@ namespace Minonex.Tests
 		/// The service options step's selection box of the component with this label, as an id within
 		/// the step; with mustBeChecked, only if the step shows it selected.
 		/// </summary>
-		static string Component(Browser browser, string label, bool mustBeChecked)
+		internal static string Component(Browser browser, string label, bool mustBeChecked)
 		{
 			Match m = Regex.Match(browser.Page, "name=\"Wizard\\$WizardPage\\$([^\"]*service_component_selected)\"([^>]*)/>"
 				+ "<span class=\"subhead\">" + label + "</span>");
@@ -85,7 +85,7 @@ namespace Minonex.Tests
 		}
 
 		/// <summary>Follows a wizard's finish to the task status page and waits for the engine's task to end.</summary>
-		ActionLogEntryData Finished(Browser browser)
+		internal ActionLogEntryData Finished(Browser browser)
 		{
 			Assert.Equal(302, browser.Status);
 			Assert.Contains("logs/async_status.aspx?QueueID=", browser.Location);

@@ -211,6 +211,29 @@ namespace Minonex.Tests
 			Assert.Contains("Unable to get the bandwidth usage.", isp.Text);
 		}
 
+		// The add-site wizard's Web Hosting options: the IP choice a browser posts (the radio button's value)
+		// is the one the site's hosting keeps, with the IP address given.
+		[Fact]
+		public void TheAddSiteWizardKeepsTheHostingsIpChoice()
+		{
+			const string ADD_ORG = "ispadmin/sites/add_org.aspx";
+			Browser isp = Isp().Get(ADD_ORG);
+			SiteWizardTests.Next(isp, ADD_ORG, "displayname", "Site whip1", "name", "whip1.test", "shortname", "whip1",
+				"contact_email", "c@whip1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "adminname", "Ann", "username", "whip1adm", "password", "pw1", "confirm", "pw1",
+				"adminemail", "a@whip1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "serviceID1", "on");
+			string below = System.Text.RegularExpressions.Regex.Match(isp.Page, "IPSelection_1\" type=\"radio\" name=\"[^\"]*\" value=\"([^\"]*)\"").Groups[1].Value;
+			SiteWizardTests.Next(isp, ADD_ORG, "IPSelection", below, "ip", "10.0.0.5",
+				SiteWizardTests.Component(isp, "FrontPage Extensions", false), "on");
+			Assert.Null(new SiteWizardTests(web).Finished(SiteWizardTests.Step(isp, ADD_ORG, "Finish")).Exception);
+
+			EDictionary config = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("whip1.test")).Services[0].VirtualService.config;
+			Assert.Equal(1, Convert.ToInt32(config["IPSelection"]));
+			Assert.Equal("10.0.0.5", config["ip"]);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("whip1.test"), true);
+		}
+
 		// The reseller's bandwidth: this month's traffic by kind from WebHostingService, for the period chosen.
 		[Fact]
 		public void TheIspSeesItsBandwidthForThePeriodItChooses()

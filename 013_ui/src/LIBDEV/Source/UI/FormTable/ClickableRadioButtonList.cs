@@ -51,7 +51,7 @@ namespace LanmeFen.UI.FormTable
         public void RenderItem(ListItemType itemType, int repeatIndex, RepeatInfo repeatInfo, HtmlTextWriter writer)
         {
             // Write the RadioButton and attach the client-script
-            RadioButton r = new RadioButton();
+            RadioButton r = new ItemRadioButton(this.Items[repeatIndex].Value);
             r.Page = this.Page;
             r.GroupName = this.UniqueID;
             r.ID = this.ClientID + "_" + repeatIndex.ToString(System.Globalization.NumberFormatInfo.InvariantInfo);
@@ -72,6 +72,18 @@ namespace LanmeFen.UI.FormTable
             r.AutoPostBack = this.AutoPostBack;
             r.TabIndex = this.TabIndex;
             r.RenderControl(writer);
+        }
+
+        /// <summary>
+        /// The RadioButton of an item: Mono renders a radio button's value, and reads it back, from its view
+        /// state ("Value"), where .NET reads Attributes["value"]; both hold the item's value.
+        /// </summary>
+        private class ItemRadioButton : RadioButton
+        {
+            public ItemRadioButton(string value)
+            {
+                ViewState["Value"] = value;
+            }
         }
 
         protected override void OnPreRender(EventArgs e)
