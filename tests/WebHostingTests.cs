@@ -11,6 +11,7 @@ using LanmeFen.WVH;
 using Minonex.PEConnection;
 using Minonex.Remoting.WebHosting;
 using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
 using Xunit;
 
 namespace Minonex.Tests
@@ -143,6 +144,47 @@ namespace Minonex.Tests
 			server.DestroyWebHostingUser(ref user);
 			Assert.False(Directory.Exists(Path.Combine(home, "ROOT/Users/ann")));
 			Assert.Equal(0.01, server.GetDiskUsage(home + "\\ROOT"));
+		}
+	}
+
+	// The site's WebHosting back end (WebHostingVirtualService) run in this process, as an appliance's engine runs it.
+	public class WebHostingBackendTests
+	{
+		class Users : VSCInstantiator
+		{
+			public Hashtable List = new Hashtable();
+			public override IComponent[] GetComponents(IVirtualService vs, bool all) { return new IComponent[0]; }
+			public override IDictionary GetUsers(IVirtualService vs) { return List; }
+		}
+
+		class User : VirtualServiceUser
+		{
+			public User(IVirtualService vs, UserData user) : base(new VirtualServiceUserInfo(), vs, user, null) { }
+		}
+
+		// The site's users' disk usage: each user's home, which the user's plug-in makes under the site's
+		// Users folder, in megabytes. (Without Mono's path mapping in this process, the Windows path the
+		// back end joins is one folder's name.)
+		[Fact]
+		public void TheUsersDiskUsageIsWhatTheirHomesUnderUsersHold()
+		{
+			string root = Path.Combine(Path.GetTempPath(), "wh-users-" + Guid.NewGuid().ToString("N")) + "\\ROOT";
+			Directory.CreateDirectory(root + "\\Users\\ann");
+			File.WriteAllBytes(Path.Combine(root + "\\Users\\ann", "a.bin"), new byte[1572864]);
+			VirtualServiceInfo info = new VirtualServiceInfo();
+			info.Name = "WebHosting";
+			info.VirtualService = new VirtualServiceData();
+			info.VirtualService.config = new EDictionary();
+			info.VirtualService.config["homedir"] = root;
+			Users users = new Users();
+			IVirtualService vs = (IVirtualService) new PluginWiring().Create("WebHosting",
+				typeof(Minonex.Services.WebHosting.Backend.WebHostingVirtualService), info, new SiteData(), users);
+			UserData ann = new UserData();
+			ann.UserName = "ann";
+			users.List["ann"] = new User(vs, ann);
+			EDictionary usage = ((Minonex.Services.WebHosting.Backend.WebHostingVirtualService) vs).GetUserDiskUsage();
+			Directory.Delete(root + "\\Users\\ann", true);
+			Assert.Equal(1.5, usage["ann"]);
 		}
 	}
 

@@ -815,7 +815,7 @@ namespace Minonex.Services.WebHosting.Backend {
                         try {
                             userName = iDictEnum.Entry.Key.ToString();
 							
-                            string filename = (string) Data.config["homedir"] + @"\" + iDictEnum.Entry.Key;
+                            string filename = (string) Data.config["homedir"] + @"\Users\" + iDictEnum.Entry.Key;
 							
                             diskUsage = m_RemoteObject.GetDiskUsage(filename);
                         } catch {
