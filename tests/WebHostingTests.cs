@@ -253,6 +253,27 @@ namespace Minonex.Tests
 			Assert.Contains("Unable to get the bandwidth usage.", isp.Text);
 		}
 
+		// A site's own usage: its home links the hosting's details, disk and bandwidth usage pages, which (with the
+		// dashboard) reach the engine, whose catalogue has no site-level WebHosting class; the site's bandwidth over
+		// a range comes from the engine's statistics.
+		[Fact]
+		public void ASitesUsagePagesReachTheEngineWithoutTheSitesHostingClass()
+		{
+			VirtualServiceComponentData frontpage = new VirtualServiceComponentData();
+			frontpage.ComponentName = "frontpage";
+			web.AddSite("whsu1.site.test", "whsu1", frontpage);
+			Browser site = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-whsu1&password=pw").Get("siteadmin/shortcuts.aspx");
+			string query = System.Text.RegularExpressions.Regex.Match(site.Page, "WebHosting/ServiceDetails.aspx\\?([^\"]*)\"").Groups[1].Value;
+			Assert.Contains("WebHosting/BWUsage.aspx?" + query, site.Page);
+			foreach (string page in new string[] { "ServiceDetails", "DiskUsage", "BWUsage", "Dashboard" })
+				Assert.Contains("The plug-in for WebHosting is not installed", site.Get("siteadmin/services/WebHosting/" + page + ".aspx?" + query).Text);
+
+			string bandwidth = "siteadmin/services/WebHosting/bandwidth.aspx?" + query;
+			site.Get(bandwidth).Post(bandwidth, site.Field("fromDate"), "01/01/2026", site.Field("toDate"), "12/31/2026", site.Button("Submit"), "Submit");
+			Assert.Contains("Bandwidth Usage HTTP In: 0 Gb HTTP Out: 0 Gb FTP In: 0 Gb FTP Out: 0 Gb Total Usage: 0 Gb", site.Text);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("whsu1.site.test"), false);
+		}
+
 		// The add-site wizard's Web Hosting options: the IP choice a browser posts (the radio button's value)
 		// is the one the site's hosting keeps, with the IP address given.
 		[Fact]
