@@ -10,8 +10,10 @@ using LanmeFen.DataBase;
 using LanmeFen.WVH;
 using Minonex.PEConnection;
 using Minonex.Remoting.WebHosting;
+using Minonex.Services.WebHosting.Backend;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
+using Minonex.WVH.ServicePlugin;
 using Xunit;
 
 namespace Minonex.Tests
@@ -162,6 +164,24 @@ namespace Minonex.Tests
 			public User(IVirtualService vs, UserData user) : base(new VirtualServiceUserInfo(), vs, user, null) { }
 		}
 
+		// Another plug-in of the site (the mail one imports it so) that hears of a change of the user count.
+		class MaxUsersListener
+		{
+			public int Heard;
+
+			[Import("ChangeMaxUserCount", PluginType.VSC, "WebHosting")]
+			void ChangeMaxUserCount() { Heard++; }
+		}
+
+		static WebHostingVirtualService Site(PluginWiring wiring, EDictionary config, Users users)
+		{
+			VirtualServiceInfo info = new VirtualServiceInfo();
+			info.Name = "WebHosting";
+			info.VirtualService = new VirtualServiceData();
+			info.VirtualService.config = config;
+			return (WebHostingVirtualService) wiring.Create("WebHosting", typeof(WebHostingVirtualService), info, new SiteData(), users);
+		}
+
 		// The site's users' disk usage: each user's home, which the user's plug-in makes under the site's
 		// Users folder, in megabytes. (Without Mono's path mapping in this process, the Windows path the
 		// back end joins is one folder's name.)
@@ -171,20 +191,43 @@ namespace Minonex.Tests
 			string root = Path.Combine(Path.GetTempPath(), "wh-users-" + Guid.NewGuid().ToString("N")) + "\\ROOT";
 			Directory.CreateDirectory(root + "\\Users\\ann");
 			File.WriteAllBytes(Path.Combine(root + "\\Users\\ann", "a.bin"), new byte[1572864]);
-			VirtualServiceInfo info = new VirtualServiceInfo();
-			info.Name = "WebHosting";
-			info.VirtualService = new VirtualServiceData();
-			info.VirtualService.config = new EDictionary();
-			info.VirtualService.config["homedir"] = root;
+			EDictionary config = new EDictionary();
+			config["homedir"] = root;
 			Users users = new Users();
-			IVirtualService vs = (IVirtualService) new PluginWiring().Create("WebHosting",
-				typeof(Minonex.Services.WebHosting.Backend.WebHostingVirtualService), info, new SiteData(), users);
+			WebHostingVirtualService vs = Site(new PluginWiring(), config, users);
 			UserData ann = new UserData();
 			ann.UserName = "ann";
 			users.List["ann"] = new User(vs, ann);
-			EDictionary usage = ((Minonex.Services.WebHosting.Backend.WebHostingVirtualService) vs).GetUserDiskUsage();
+			EDictionary usage = vs.GetUserDiskUsage();
 			Directory.Delete(root + "\\Users\\ann", true);
 			Assert.Equal(1.5, usage["ann"]);
+		}
+
+		// Changing the site's user count tells the site's other plug-ins through the exported event; a disk quota
+		// below what the site's home holds is refused, another is set on the disk (WMI), which fails here.
+		[Fact]
+		public void ChangingTheUserCountTellsTheOtherPluginsAndTheDiskQuotaGoesToTheDisk()
+		{
+			string home = Path.Combine(Path.GetTempPath(), "wh-quota-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(home);
+			File.WriteAllBytes(Path.Combine(home, "a.bin"), new byte[2097152]);
+			EDictionary config = new EDictionary();
+			config["homedir"] = home;
+			PluginWiring wiring = new PluginWiring();
+			WebHostingVirtualService vs = Site(wiring, config, new Users());
+			MaxUsersListener mail = new MaxUsersListener();
+			wiring.Wire(mail);
+			EDictionary old = (EDictionary) config.Clone();
+
+			config["MaxUsers"] = 8L;
+			PluginLoader.UpdateItems(vs, new string[] { "MaxUsers" }, old);
+			Assert.Equal(1, mail.Heard);
+			config["DiskQuota"] = 1;
+			Exception low = Assert.ThrowsAny<Exception>(() => PluginLoader.UpdateItems(vs, new string[] { "DiskQuota" }, old));
+			Assert.Equal("Disk Quota must be greater than the current disk usage of the organization.", low.Message);
+			config["DiskQuota"] = 2;
+			Assert.Throws<NotImplementedException>(() => PluginLoader.UpdateItems(vs, new string[] { "DiskQuota" }, old));
+			Directory.Delete(home, true);
 		}
 	}
 
