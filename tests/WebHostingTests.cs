@@ -88,6 +88,36 @@ namespace Minonex.Tests
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("wh1.site.test")));
 		}
 
+		// An IP-based site with no address chosen takes a free one of the server's subnet from the engine's IP
+		// scopes; adding it to the network adapter (WMI) fails here, and the address is free again.
+		[Fact]
+		public void AnIpBasedSiteTakesAFreeAddressOfTheServersSubnetUntilTheAdapterFails()
+		{
+			ProvEngineConn admin = host.Admin();
+			ScopeData scope = new ScopeData();
+			scope.Name = "wh-scope";
+			scope.StartIPAddress = "127.0.0.10";
+			scope.EndIPAddress = "127.0.0.11";
+			scope.SubnetMaskIPAddress = "255.0.0.0";
+			admin.AddScope(new ScopeInfo(scope), true, false);
+			SiteInfo site = Site("wh3.site.test");
+			site.Services[0].VirtualService = new VirtualServiceData();
+			site.Services[0].VirtualService.config = new EDictionary();
+			site.Services[0].VirtualService.config["IsIpbased"] = true;
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-wh3";
+			siteAdmin.Password = "pw";
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			Assert.Equal("Unable to provision webhosting service: The method or operation is not implemented.",
+				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
+
+			EngineFixture.Step(admin, "IP address 127.0.0.10 for organization wh3.site.test is choosen from subnet 127.0.0.0");
+			SearchObject byName = new SearchObject();
+			byName.AddComparison("Name", "wh-scope");
+			ScopeKey key = new ScopeKey(admin.GetScopeInfoList(byName, false).list[0].scope.ID);
+			Assert.Null(admin.GetIPAddressDataCollection(new SearchObject(), key).items[0].OUID);
+		}
+
 		// Deleting a site fires the engine's events before and after it; the hosting service's handlers,
 		// subscribed when the engine loads it, log that they ran.
 		[Fact]
