@@ -10,7 +10,10 @@ using LanmeFen.DataBase;
 using LanmeFen.WVH;
 using Minonex.PEConnection;
 using Minonex.Remoting.WebHosting;
+using Minonex.Services.WebHosting.Backend;
 using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
+using Minonex.WVH.ServicePlugin;
 using Xunit;
 
 namespace Minonex.Tests
@@ -85,6 +88,36 @@ namespace Minonex.Tests
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("wh1.site.test")));
 		}
 
+		// An IP-based site with no address chosen takes a free one of the server's subnet from the engine's IP
+		// scopes; adding it to the network adapter (WMI) fails here, and the address is free again.
+		[Fact]
+		public void AnIpBasedSiteTakesAFreeAddressOfTheServersSubnetUntilTheAdapterFails()
+		{
+			ProvEngineConn admin = host.Admin();
+			ScopeData scope = new ScopeData();
+			scope.Name = "wh-scope";
+			scope.StartIPAddress = "127.0.0.10";
+			scope.EndIPAddress = "127.0.0.11";
+			scope.SubnetMaskIPAddress = "255.0.0.0";
+			admin.AddScope(new ScopeInfo(scope), true, false);
+			SiteInfo site = Site("wh3.site.test");
+			site.Services[0].VirtualService = new VirtualServiceData();
+			site.Services[0].VirtualService.config = new EDictionary();
+			site.Services[0].VirtualService.config["IsIpbased"] = true;
+			UserData siteAdmin = new UserData();
+			siteAdmin.UserName = "adm-wh3";
+			siteAdmin.Password = "pw";
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			Assert.Equal("Unable to provision webhosting service: The method or operation is not implemented.",
+				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
+
+			EngineFixture.Step(admin, "IP address 127.0.0.10 for organization wh3.site.test is choosen from subnet 127.0.0.0");
+			SearchObject byName = new SearchObject();
+			byName.AddComparison("Name", "wh-scope");
+			ScopeKey key = new ScopeKey(admin.GetScopeInfoList(byName, false).list[0].scope.ID);
+			Assert.Null(admin.GetIPAddressDataCollection(new SearchObject(), key).items[0].OUID);
+		}
+
 		// Deleting a site fires the engine's events before and after it; the hosting service's handlers,
 		// subscribed when the engine loads it, log that they ran.
 		[Fact]
@@ -143,6 +176,88 @@ namespace Minonex.Tests
 			server.DestroyWebHostingUser(ref user);
 			Assert.False(Directory.Exists(Path.Combine(home, "ROOT/Users/ann")));
 			Assert.Equal(0.01, server.GetDiskUsage(home + "\\ROOT"));
+		}
+	}
+
+	// The site's WebHosting back end (WebHostingVirtualService) run in this process, as an appliance's engine runs it.
+	public class WebHostingBackendTests
+	{
+		class Users : VSCInstantiator
+		{
+			public Hashtable List = new Hashtable();
+			public override IComponent[] GetComponents(IVirtualService vs, bool all) { return new IComponent[0]; }
+			public override IDictionary GetUsers(IVirtualService vs) { return List; }
+		}
+
+		class User : VirtualServiceUser
+		{
+			public User(IVirtualService vs, UserData user) : base(new VirtualServiceUserInfo(), vs, user, null) { }
+		}
+
+		// Another plug-in of the site (the mail one imports it so) that hears of a change of the user count.
+		class MaxUsersListener
+		{
+			public int Heard;
+
+			[Import("ChangeMaxUserCount", PluginType.VSC, "WebHosting")]
+			void ChangeMaxUserCount() { Heard++; }
+		}
+
+		static WebHostingVirtualService Site(PluginWiring wiring, EDictionary config, Users users)
+		{
+			VirtualServiceInfo info = new VirtualServiceInfo();
+			info.Name = "WebHosting";
+			info.VirtualService = new VirtualServiceData();
+			info.VirtualService.config = config;
+			return (WebHostingVirtualService) wiring.Create("WebHosting", typeof(WebHostingVirtualService), info, new SiteData(), users);
+		}
+
+		// The site's users' disk usage: each user's home, which the user's plug-in makes under the site's
+		// Users folder, in megabytes. (Without Mono's path mapping in this process, the Windows path the
+		// back end joins is one folder's name.)
+		[Fact]
+		public void TheUsersDiskUsageIsWhatTheirHomesUnderUsersHold()
+		{
+			string root = Path.Combine(Path.GetTempPath(), "wh-users-" + Guid.NewGuid().ToString("N")) + "\\ROOT";
+			Directory.CreateDirectory(root + "\\Users\\ann");
+			File.WriteAllBytes(Path.Combine(root + "\\Users\\ann", "a.bin"), new byte[1572864]);
+			EDictionary config = new EDictionary();
+			config["homedir"] = root;
+			Users users = new Users();
+			WebHostingVirtualService vs = Site(new PluginWiring(), config, users);
+			UserData ann = new UserData();
+			ann.UserName = "ann";
+			users.List["ann"] = new User(vs, ann);
+			EDictionary usage = vs.GetUserDiskUsage();
+			Directory.Delete(root + "\\Users\\ann", true);
+			Assert.Equal(1.5, usage["ann"]);
+		}
+
+		// Changing the site's user count tells the site's other plug-ins through the exported event; a disk quota
+		// below what the site's home holds is refused, another is set on the disk (WMI), which fails here.
+		[Fact]
+		public void ChangingTheUserCountTellsTheOtherPluginsAndTheDiskQuotaGoesToTheDisk()
+		{
+			string home = Path.Combine(Path.GetTempPath(), "wh-quota-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(home);
+			File.WriteAllBytes(Path.Combine(home, "a.bin"), new byte[2097152]);
+			EDictionary config = new EDictionary();
+			config["homedir"] = home;
+			PluginWiring wiring = new PluginWiring();
+			WebHostingVirtualService vs = Site(wiring, config, new Users());
+			MaxUsersListener mail = new MaxUsersListener();
+			wiring.Wire(mail);
+			EDictionary old = (EDictionary) config.Clone();
+
+			config["MaxUsers"] = 8L;
+			PluginLoader.UpdateItems(vs, new string[] { "MaxUsers" }, old);
+			Assert.Equal(1, mail.Heard);
+			config["DiskQuota"] = 1;
+			Exception low = Assert.ThrowsAny<Exception>(() => PluginLoader.UpdateItems(vs, new string[] { "DiskQuota" }, old));
+			Assert.Equal("Disk Quota must be greater than the current disk usage of the organization.", low.Message);
+			config["DiskQuota"] = 2;
+			Assert.Throws<NotImplementedException>(() => PluginLoader.UpdateItems(vs, new string[] { "DiskQuota" }, old));
+			Directory.Delete(home, true);
 		}
 	}
 
@@ -209,6 +324,50 @@ namespace Minonex.Tests
 			isp.Get("ispadmin/services/WebHosting/sitebandwidth.aspx?name=nosuch.site.test");
 			isp.Post("ispadmin/services/WebHosting/sitebandwidth.aspx?name=nosuch.site.test", isp.Button("Submit"), "Submit");
 			Assert.Contains("Unable to get the bandwidth usage.", isp.Text);
+		}
+
+		// A site's own usage: its home links the hosting's details, disk and bandwidth usage pages, which (with the
+		// dashboard) reach the engine, whose catalogue has no site-level WebHosting class; the site's bandwidth over
+		// a range comes from the engine's statistics.
+		[Fact]
+		public void ASitesUsagePagesReachTheEngineWithoutTheSitesHostingClass()
+		{
+			VirtualServiceComponentData frontpage = new VirtualServiceComponentData();
+			frontpage.ComponentName = "frontpage";
+			web.AddSite("whsu1.site.test", "whsu1", frontpage);
+			Browser site = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-whsu1&password=pw").Get("siteadmin/shortcuts.aspx");
+			string query = System.Text.RegularExpressions.Regex.Match(site.Page, "WebHosting/ServiceDetails.aspx\\?([^\"]*)\"").Groups[1].Value;
+			Assert.Contains("WebHosting/BWUsage.aspx?" + query, site.Page);
+			foreach (string page in new string[] { "ServiceDetails", "DiskUsage", "BWUsage", "Dashboard" })
+				Assert.Contains("The plug-in for WebHosting is not installed", site.Get("siteadmin/services/WebHosting/" + page + ".aspx?" + query).Text);
+
+			string bandwidth = "siteadmin/services/WebHosting/bandwidth.aspx?" + query;
+			site.Get(bandwidth).Post(bandwidth, site.Field("fromDate"), "01/01/2026", site.Field("toDate"), "12/31/2026", site.Button("Submit"), "Submit");
+			Assert.Contains("Bandwidth Usage HTTP In: 0 Gb HTTP Out: 0 Gb FTP In: 0 Gb FTP Out: 0 Gb Total Usage: 0 Gb", site.Text);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("whsu1.site.test"), false);
+		}
+
+		// The add-site wizard's Web Hosting options: the IP choice a browser posts (the radio button's value)
+		// is the one the site's hosting keeps, with the IP address given.
+		[Fact]
+		public void TheAddSiteWizardKeepsTheHostingsIpChoice()
+		{
+			const string ADD_ORG = "ispadmin/sites/add_org.aspx";
+			Browser isp = Isp().Get(ADD_ORG);
+			SiteWizardTests.Next(isp, ADD_ORG, "displayname", "Site whip1", "name", "whip1.test", "shortname", "whip1",
+				"contact_email", "c@whip1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "adminname", "Ann", "username", "whip1adm", "password", "pw1", "confirm", "pw1",
+				"adminemail", "a@whip1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "serviceID1", "on");
+			string below = System.Text.RegularExpressions.Regex.Match(isp.Page, "IPSelection_1\" type=\"radio\" name=\"[^\"]*\" value=\"([^\"]*)\"").Groups[1].Value;
+			SiteWizardTests.Next(isp, ADD_ORG, "IPSelection", below, "ip", "10.0.0.5",
+				SiteWizardTests.Component(isp, "FrontPage Extensions", false), "on");
+			Assert.Null(new SiteWizardTests(web).Finished(SiteWizardTests.Step(isp, ADD_ORG, "Finish")).Exception);
+
+			EDictionary config = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("whip1.test")).Services[0].VirtualService.config;
+			Assert.Equal(1, Convert.ToInt32(config["IPSelection"]));
+			Assert.Equal("10.0.0.5", config["ip"]);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("whip1.test"), true);
 		}
 
 		// The reseller's bandwidth: this month's traffic by kind from WebHostingService, for the period chosen.
