@@ -252,17 +252,7 @@ namespace Minonex.Tests
 		public void ASiteWithDnsIsProvisionedUpToTheDnsServer()
 		{
 			ProvEngineConn admin = engine.Admin();
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = "zone.dns.test";
-			VirtualServiceInfo msdns = new VirtualServiceInfo();
-			msdns.Name = "msdns";
-			msdns.VirtualServiceComponents = new VirtualServiceComponentData[0];
-			site.Services = new VirtualServiceInfo[] { msdns };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-zone";
-			siteAdmin.Password = "pw";
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("zone.dns.test", "msdns"), EngineFixture.Admin("zone")));
 			Assert.Equal("Minonex.WVH.DNSWMIException", failed.ExcDetails.Type);
 			Assert.Equal("MSGID_DNS_17242494", failed.ExcDetails.Args[0]);
 
@@ -372,18 +362,7 @@ namespace Minonex.Tests
 		public void ASitesZonePagesReachTheEngine()
 		{
 			IProvEngineConn isp = web.Engine("admin", "minonex");
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = "pages.dns.test";
-			VirtualServiceInfo msdns = new VirtualServiceInfo();
-			msdns.Name = "msdns";
-			msdns.VirtualServiceComponents = new VirtualServiceComponentData[0];
-			site.Services = new VirtualServiceInfo[] { msdns };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-pages";
-			siteAdmin.Password = "pw";
-			siteAdmin.Enabled = true;
-			isp.AddSite(site, siteAdmin);
+			isp.AddSite(EngineFixture.Site("pages.dns.test", "msdns"), EngineFixture.Admin("pages"));
 
 			// the site's home offers the DNS plug-in's shortcuts
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-pages&password=pw").Get("siteadmin/shortcuts.aspx");

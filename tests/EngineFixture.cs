@@ -20,10 +20,7 @@ namespace Minonex.Tests
 
 		public EngineFixture()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = FreePort();
 			string exe = Path.Combine(ProgramTests.Root, "stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe");
 			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\"");
 			info.UseShellExecute = false;
@@ -34,6 +31,44 @@ namespace Minonex.Tests
 			if (line == null || line.IndexOf("stand-in at") < 0)
 				throw new Exception("the engine stand-in did not start: " + line);
 			Url = "tcp://localhost:" + port + "/MinonexProvEngineService";
+		}
+
+		/// <summary>A port of this machine that nothing listens on.</summary>
+		internal static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		/// <summary>A site to add: this service with these components (by name).</summary>
+		public static SiteInfo Site(string name, string service, params string[] components)
+		{
+			SiteInfo site = new SiteInfo();
+			site.Site = new SiteData();
+			site.Site.Name = name;
+			VirtualServiceInfo info = new VirtualServiceInfo();
+			info.Name = service;
+			info.VirtualServiceComponents = new VirtualServiceComponentData[components.Length];
+			for (int i = 0; i < components.Length; i++)
+			{
+				info.VirtualServiceComponents[i] = new VirtualServiceComponentData();
+				info.VirtualServiceComponents[i].ComponentName = components[i];
+			}
+			site.Services = new VirtualServiceInfo[] { info };
+			return site;
+		}
+
+		/// <summary>A site's administrator to add: "adm-" + name, password "pw".</summary>
+		public static UserData Admin(string name)
+		{
+			UserData admin = new UserData();
+			admin.UserName = "adm-" + name;
+			admin.Password = "pw";
+			admin.Enabled = true;
+			return admin;
 		}
 
 		/// <summary>The one step of the engine's action log with this description.</summary>
@@ -104,20 +139,11 @@ namespace Minonex.Tests
 			get { return false; }
 		}
 
-		static int FreePort()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
 		protected CatalogueHostFixture()
 		{
 			Directory.CreateDirectory(m_Dir);
-			string remoting = FreePort().ToString();
-			string engine = FreePort().ToString();
+			string remoting = EngineFixture.FreePort().ToString();
+			string engine = EngineFixture.FreePort().ToString();
 			XmlDocument seed = new XmlDocument();
 			seed.Load(Path.Combine(ProgramTests.Root, "stubs/ProvEngine/seed.xml"));
 			Name(seed);

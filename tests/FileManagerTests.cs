@@ -139,18 +139,14 @@ namespace Minonex.Tests
 			Directory.Delete(m_Root, true);
 		}
 
-		// A browser that came from the control panel: cookies kept, the control panel as referrer, redirects reported.
-		class FMBrowser
+		// A browser that came from the control panel: the control panel as referrer.
+		class FMBrowser : Browser
 		{
-			private CookieContainer m_Cookies = new CookieContainer();
-			private string m_Base;
-			public string Location;
-			public string Page;
 			public string Sid = Guid.NewGuid().ToString("N");
 
-			public FMBrowser(string adminBase)
+			public FMBrowser(string adminBase) : base(adminBase.Replace("/admin/", "/FMWeb/"))
 			{
-				m_Base = adminBase.Replace("/admin/", "/FMWeb/");
+				Referer = adminBase.Replace("/admin/", "/admin/siteadmin/services/FileManager/ViewFileFolder.aspx");
 			}
 
 			public string Url(string operation, string target)
@@ -161,21 +157,19 @@ namespace Minonex.Tests
 
 			public FMBrowser Open(string root, string operation)
 			{
-				return Get(Url(operation, @"\") + "&ADPath=&FSTRoot=" + HttpUtility.UrlEncode(root) + "&w3svc=-1&ftp=-1&orgadmin=adm-fm");
-			}
-
-			public FMBrowser Get(string path)
-			{
-				return Send(path, null, null);
+				Get(Url(operation, @"\") + "&ADPath=&FSTRoot=" + HttpUtility.UrlEncode(root) + "&w3svc=-1&ftp=-1&orgadmin=adm-fm");
+				return this;
 			}
 
 			/// <summary>Follows the last redirect.</summary>
 			public FMBrowser Follow()
 			{
-				return Get(Location.StartsWith("/FMWeb/") ? Location.Substring("/FMWeb/".Length) : Location);
+				Get(Location.StartsWith("/FMWeb/") ? Location.Substring("/FMWeb/".Length) : Location);
+				return this;
 			}
 
-			public FMBrowser Post(string path, params string[] fieldsAndValues)
+			/// <summary>Posts the form with its hidden fields, the given ones in their place.</summary>
+			public new FMBrowser Post(string path, params string[] fieldsAndValues)
 			{
 				StringBuilder body = new StringBuilder();
 				foreach (DictionaryEntry field in Fields(fieldsAndValues))
@@ -184,7 +178,8 @@ namespace Minonex.Tests
 						body.Append('&');
 					body.Append(HttpUtility.UrlEncode((string) field.Key)).Append('=').Append(HttpUtility.UrlEncode((string) field.Value));
 				}
-				return Send(path, "application/x-www-form-urlencoded", Encoding.UTF8.GetBytes(body.ToString()));
+				Send(path, "application/x-www-form-urlencoded", Encoding.UTF8.GetBytes(body.ToString()));
+				return this;
 			}
 
 			/// <summary>Posts the form as multipart/form-data with one file.</summary>
@@ -198,7 +193,8 @@ namespace Minonex.Tests
 					+ "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
 				body.Write(content, 0, content.Length);
 				Write(body, "\r\n--" + boundary + "--\r\n");
-				return Send(path, "multipart/form-data; boundary=" + boundary, body.ToArray());
+				Send(path, "multipart/form-data; boundary=" + boundary, body.ToArray());
+				return this;
 			}
 
 			static void Write(MemoryStream stream, string text)
@@ -215,42 +211,6 @@ namespace Minonex.Tests
 				for (int i = 0; i < fieldsAndValues.Length; i += 2)
 					fields[fieldsAndValues[i]] = fieldsAndValues[i + 1];
 				return fields;
-			}
-
-			FMBrowser Send(string path, string contentType, byte[] data)
-			{
-				HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(new Uri(m_Base), path));
-				request.CookieContainer = m_Cookies;
-				request.AllowAutoRedirect = false;
-				request.Referer = m_Base.Replace("/FMWeb/", "/admin/siteadmin/services/FileManager/ViewFileFolder.aspx");
-				if (data != null)
-				{
-					request.Method = "POST";
-					request.ContentType = contentType;
-					using (Stream stream = request.GetRequestStream())
-						stream.Write(data, 0, data.Length);
-				}
-				HttpWebResponse response;
-				try
-				{
-					response = (HttpWebResponse) request.GetResponse();
-				}
-				catch (WebException e)
-				{
-					response = (HttpWebResponse) e.Response;
-				}
-				using (response)
-				{
-					Location = response.Headers["Location"];
-					using (StreamReader reader = new StreamReader(response.GetResponseStream()))
-						Page = reader.ReadToEnd();
-				}
-				return this;
-			}
-
-			public string Text
-			{
-				get { return Regex.Replace(HttpUtility.HtmlDecode(Regex.Replace(Page, "<[^>]*>", " ")), "\\s+", " "); }
 			}
 		}
 

@@ -124,9 +124,8 @@ namespace Minonex.Tests
 		public void EnablingItOnASiteFailsAtTheFrontPageServerExtensionsInstall()
 		{
 			ProvEngineConn admin = engine.Admin();
-			SiteInfo site = PowerToolsEngineTests.Site("on.fp.test");
-			site.Services[0].VirtualServiceComponents[0].ComponentName = "frontpage";
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, PowerToolsEngineTests.Admin("onfp")));
+			SiteInfo site = EngineFixture.Site("on.fp.test", "WebHosting", "frontpage");
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, EngineFixture.Admin("onfp")));
 			Assert.Equal("System.NullReferenceException", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Type);
 			Assert.Equal(0, EngineFixture.Step(admin, "Load Minonex.Services.frontpage.Backend.frontpageVirtualServiceComponent").LogLevel);
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.fp.test")));

@@ -236,19 +236,7 @@ namespace Minonex.Tests
 		public void EnablingFtpOnASiteRunsItsProvision()
 		{
 			Minonex.PEConnection.ProvEngineConn admin = host.Admin();
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = "ftp1.site.test";
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
-			VirtualServiceComponentData ftp = new VirtualServiceComponentData();
-			ftp.ComponentName = "msftpsvc";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[] { ftp };
-			site.Services = new VirtualServiceInfo[] { service };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-ftp1";
-			siteAdmin.Password = "pw";
-			Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("ftp1.site.test", "WebHosting", "msftpsvc"), EngineFixture.Admin("ftp1")));
 
 			// the step ran the FTP plug-in's Provision; it stops at the hosting facts the WebHosting virtual
 			// service exports (homedir, IsIpbased, ip), left out of the catalogue as its own Provision fails at

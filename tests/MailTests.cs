@@ -90,19 +90,7 @@ namespace Minonex.Tests
 		public void EnablingMailOnASiteFailsAtTheMailServerAndTheSiteIsUndone()
 		{
 			ProvEngineConn admin = host.Admin();
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = "m1.mail.test";
-			VirtualServiceInfo mail = new VirtualServiceInfo();
-			mail.Name = "mail";
-			VirtualServiceComponentData component = new VirtualServiceComponentData();
-			component.ComponentName = "mail";
-			mail.VirtualServiceComponents = new VirtualServiceComponentData[] { component };
-			site.Services = new VirtualServiceInfo[] { mail };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-m1";
-			siteAdmin.Password = "pw";
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("m1.mail.test", "mail", "mail"), EngineFixture.Admin("m1")));
 			Assert.Equal("Mail addon is not installed OR is found to be corrupt", Cause(failed).Format);
 
 			ActionLogEntryData step = EngineFixture.Step(admin, "Load Minonex.Services.mail.Backend.MailVirtualServiceComponent");
@@ -211,20 +199,8 @@ namespace Minonex.Tests
 		// (password pw); vscid and vscuid: the keys of the site's and the user's mail.
 		void MailSite(string name, out int vscid, out int vscuid)
 		{
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = name + ".mail.test";
-			VirtualServiceInfo mail = new VirtualServiceInfo();
-			mail.Name = "mail";
-			VirtualServiceComponentData component = new VirtualServiceComponentData();
-			component.ComponentName = "mail";
-			mail.VirtualServiceComponents = new VirtualServiceComponentData[] { component };
-			site.Services = new VirtualServiceInfo[] { mail };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-" + name;
-			siteAdmin.Password = "pw";
-			siteAdmin.Enabled = true;
-			web.Engine("admin", "minonex").AddSite(site, siteAdmin);
+			SiteInfo site = EngineFixture.Site(name + ".mail.test", "mail", "mail");
+			web.Engine("admin", "minonex").AddSite(site, EngineFixture.Admin(name));
 			vscid = web.Engine("admin", "minonex").GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents[0].VirtualServiceComponentID.ID;
 
 			UserInfo user = new UserInfo();
@@ -312,24 +288,12 @@ namespace Minonex.Tests
 		[Fact]
 		public void ASiteAdminEnablesMailOnAUserWithTheSitesFeaturesOnly()
 		{
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = "mu1.mail.test";
-			VirtualServiceInfo mail = new VirtualServiceInfo();
-			mail.Name = "mail";
-			VirtualServiceComponentData component = new VirtualServiceComponentData();
-			component.ComponentName = "mail";
-			component.config = new EDictionary();
-			component.config["EnableWebAccess"] = true;
-			component.config["EnableForwards"] = false;
-			component.config["EnableAutoresponders"] = true;
-			mail.VirtualServiceComponents = new VirtualServiceComponentData[] { component };
-			site.Services = new VirtualServiceInfo[] { mail };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-mu1";
-			siteAdmin.Password = "pw";
-			siteAdmin.Enabled = true;
-			web.Engine("admin", "minonex").AddSite(site, siteAdmin);
+			SiteInfo site = EngineFixture.Site("mu1.mail.test", "mail", "mail");
+			EDictionary features = site.Services[0].VirtualServiceComponents[0].config = new EDictionary();
+			features["EnableWebAccess"] = true;
+			features["EnableForwards"] = false;
+			features["EnableAutoresponders"] = true;
+			web.Engine("admin", "minonex").AddSite(site, EngineFixture.Admin("mu1"));
 			const string ADD_USER = "siteadmin/users/add_user.aspx";
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mu1&password=pw").Get(ADD_USER);
 			admin.Post(ADD_USER, admin.Field("username"), "mu1-dan", admin.Field("password"), "pw1", admin.Field("pwconfirm"), "pw1", admin.Button("Next"), "Next");

@@ -32,7 +32,7 @@ namespace Minonex.Tests
 		Browser Open(string name, string page)
 		{
 			IProvEngineConn isp = web.Engine("admin", "minonex");
-			isp.AddSite(PowerToolsEngineTests.Site("pt" + name + ".site.test"), PowerToolsEngineTests.Admin("pt" + name));
+			isp.AddSite(EngineFixture.Site("pt" + name + ".site.test", "WebHosting", "powertools"), EngineFixture.Admin("pt" + name));
 			int vscid = 0;
 			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey("pt" + name + ".site.test")).Services[0].VirtualServiceComponents)
 			{
@@ -112,29 +112,6 @@ namespace Minonex.Tests
 			this.engine = engine;
 		}
 
-		internal static SiteInfo Site(string name)
-		{
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = name;
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
-			VirtualServiceComponentData powertools = new VirtualServiceComponentData();
-			powertools.ComponentName = "powertools";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[] { powertools };
-			site.Services = new VirtualServiceInfo[] { service };
-			return site;
-		}
-
-		internal static UserData Admin(string name)
-		{
-			UserData admin = new UserData();
-			admin.UserName = "adm-" + name;
-			admin.Password = "pw";
-			admin.Enabled = true;
-			return admin;
-		}
-
 		static string Cause(SDPException failed)
 		{
 			return ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Type;
@@ -144,7 +121,7 @@ namespace Minonex.Tests
 		public void EnablingItOnASiteRunsProvisionWhichFailsAtTheConfigurationDatabase()
 		{
 			ProvEngineConn admin = engine.Admin();
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(Site("on.pt.test"), Admin("on")));
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("on.pt.test", "WebHosting", "powertools"), EngineFixture.Admin("on")));
 			Assert.Equal("System.Data.SqlClient.SqlException", Cause(failed));
 			SearchObject step = new SearchObject();
 			step.AddComparison("Description", "Provision powertools for on.pt.test");

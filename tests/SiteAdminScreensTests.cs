@@ -178,18 +178,7 @@ namespace Minonex.Tests
 		public void TheServicesListShowsTheSitesServicesOnly()
 		{
 			IProvEngineConn isp = web.Engine("admin", "minonex");
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = "sa10.site.test";
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[0];
-			site.Services = new VirtualServiceInfo[] { service };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-sa10";
-			siteAdmin.Password = "pw";
-			siteAdmin.Enabled = true;
-			isp.AddSite(site, siteAdmin);
+			isp.AddSite(EngineFixture.Site("sa10.site.test", "WebHosting"), EngineFixture.Admin("sa10"));
 			Browser withService = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-sa10&password=pw");
 			// on an appliance the list opens the overview of its one service, Web Hosting (service 1)
 			Assert.EndsWith("service_overview.aspx", withService.Get("siteadmin/services/list.aspx").Location);

@@ -186,19 +186,7 @@ namespace Minonex.Tests
 		public void EnablingUrchinOnASiteRunsItsProvisionWhichNeedsTheWebServersLogExports()
 		{
 			ProvEngineConn admin = engine.Admin();
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = "on.urchin.test";
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
-			VirtualServiceComponentData urchin = new VirtualServiceComponentData();
-			urchin.ComponentName = "urchin";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[] { urchin };
-			site.Services = new VirtualServiceInfo[] { service };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-urchinon";
-			siteAdmin.Password = "pw";
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("on.urchin.test", "WebHosting", "urchin"), EngineFixture.Admin("urchinon")));
 			Assert.Equal("IIS LogDirectory for on.urchin.test not exported", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
 
 			ActionLogEntryData step = EngineFixture.Step(admin, "Provision urchin for on.urchin.test");

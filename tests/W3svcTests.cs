@@ -531,21 +531,7 @@ namespace Minonex.Tests
 		public void EnablingTheWebServerProvisionsItWithPhpBoundUntilTheMetabaseFails()
 		{
 			ProvEngineConn admin = host.Admin();
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = "on.w3svc.test";
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
-			VirtualServiceComponentData w3svc = new VirtualServiceComponentData();
-			w3svc.ComponentName = "w3svc";
-			VirtualServiceComponentData php = new VirtualServiceComponentData();
-			php.ComponentName = "php";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[] { w3svc, php };
-			site.Services = new VirtualServiceInfo[] { service };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-on";
-			siteAdmin.Password = "pw";
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("on.w3svc.test", "WebHosting", "w3svc", "php"), EngineFixture.Admin("on")));
 			ExceptionDetails cause = (ExceptionDetails) failed.ExcDetails.suberrors[0];
 			Assert.Equal("System.UriFormatException", cause.Type);
 			Assert.Equal("LdapUrl: URL scheme is not ldap", cause.Format);

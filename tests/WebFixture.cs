@@ -20,15 +20,6 @@ namespace Minonex.Tests
 		private string m_Dir;
 		private Hashtable m_Env = new Hashtable();
 
-		static int FreePort()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
 		static void Copy(string from, string to)
 		{
 			Directory.CreateDirectory(to);
@@ -43,11 +34,11 @@ namespace Minonex.Tests
 			m_Dir = Path.Combine(Path.GetTempPath(), "minonex-web-" + Guid.NewGuid().ToString("N"));
 			Copy(Path.Combine(ProgramTests.Root, "web"), Path.Combine(m_Dir, "web"));
 			Copy(Path.Combine(ProgramTests.Root, "tests/web"), Path.Combine(m_Dir, "web"));
-			int http = FreePort();
+			int http = EngineFixture.FreePort();
 			m_Env["MINONEX_HTTP_PORT"] = http.ToString();
-			m_Env["MINONEX_FASTCGI_PORT"] = FreePort().ToString();
-			m_Env["MINONEX_PROVENGINE_PORT"] = FreePort().ToString();
-			m_Env["MINONEX_REMOTING_PORT"] = FreePort().ToString();
+			m_Env["MINONEX_FASTCGI_PORT"] = EngineFixture.FreePort().ToString();
+			m_Env["MINONEX_PROVENGINE_PORT"] = EngineFixture.FreePort().ToString();
+			m_Env["MINONEX_REMOTING_PORT"] = EngineFixture.FreePort().ToString();
 			m_Env["MINONEX_RUN"] = Path.Combine(m_Dir, "run");
 			m_Env["MINONEX_WEB"] = Path.Combine(m_Dir, "web");
 			m_Env["MINONEX_NO_BUILD"] = "1";
@@ -66,11 +57,7 @@ namespace Minonex.Tests
 			site.Site.Name = name + ".site.test";
 			site.Site.ContactName = "Contact " + name;
 			site.Site.ContactEmail = "contact@" + name + ".site.test";
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-" + name;
-			siteAdmin.Password = "pw";
-			siteAdmin.Enabled = true;
-			Engine("admin", "minonex").AddSite(site, siteAdmin);
+			Engine("admin", "minonex").AddSite(site, EngineFixture.Admin(name));
 		}
 
 		/// <summary>
@@ -80,18 +67,9 @@ namespace Minonex.Tests
 		public VirtualServiceComponentKey AddSite(string siteName, string admin, VirtualServiceComponentData component)
 		{
 			IProvEngineConn isp = Engine("admin", "minonex");
-			SiteInfo site = new SiteInfo();
-			site.Site = new SiteData();
-			site.Site.Name = siteName;
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[] { component };
-			site.Services = new VirtualServiceInfo[] { service };
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-" + admin;
-			siteAdmin.Password = "pw";
-			siteAdmin.Enabled = true;
-			isp.AddSite(site, siteAdmin);
+			SiteInfo site = EngineFixture.Site(siteName, "WebHosting");
+			site.Services[0].VirtualServiceComponents = new VirtualServiceComponentData[] { component };
+			isp.AddSite(site, EngineFixture.Admin(admin));
 			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(siteName)).Services[0].VirtualServiceComponents)
 			{
 				if (data.ComponentName == component.ComponentName)
@@ -159,6 +137,8 @@ namespace Minonex.Tests
 		public int Status;
 		public string Location;
 		public string Page;
+		/// <summary>The page the requests say they come from (none when null).</summary>
+		public string Referer;
 
 		public Browser(string baseUrl)
 		{
@@ -254,11 +234,12 @@ namespace Minonex.Tests
 			body.Append(HttpUtility.UrlEncode(name)).Append('=').Append(HttpUtility.UrlEncode(value));
 		}
 
-		Browser Send(string path, string contentType, byte[] data)
+		protected Browser Send(string path, string contentType, byte[] data)
 		{
 			HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(new Uri(m_Base), path));
 			request.CookieContainer = m_Cookies;
 			request.AllowAutoRedirect = false;
+			request.Referer = Referer;
 			if (data != null)
 			{
 				request.Method = "POST";

@@ -53,18 +53,6 @@ namespace Minonex.Tests
 			this.host = host;
 		}
 
-		static SiteInfo Site(string name)
-		{
-			SiteInfo info = new SiteInfo();
-			info.Site = new SiteData();
-			info.Site.Name = name;
-			VirtualServiceInfo service = new VirtualServiceInfo();
-			service.Name = "WebHosting";
-			service.VirtualServiceComponents = new VirtualServiceComponentData[0];
-			info.Services = new VirtualServiceInfo[] { service };
-			return info;
-		}
-
 		// Adding a site provisions its hosting through WebHostingRemoteService: the site's folder is made
 		// under the data path the registry names; the disk quota (WMI) fails with Mono's error, the server
 		// takes the home directory back and the engine undoes the site, the error in its action log.
@@ -72,10 +60,7 @@ namespace Minonex.Tests
 		public void AddingASiteProvisionsItsHomeUntilTheDiskQuotaFailsOnThisPlatform()
 		{
 			ProvEngineConn admin = host.Admin();
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-wh1";
-			siteAdmin.Password = "pw";
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(Site("wh1.site.test"), siteAdmin));
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("wh1.site.test", "WebHosting"), EngineFixture.Admin("wh1")));
 			Assert.Equal("Unable to provision webhosting service: The method or operation is not implemented.",
 				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
 
@@ -100,14 +85,11 @@ namespace Minonex.Tests
 			scope.EndIPAddress = "127.0.0.11";
 			scope.SubnetMaskIPAddress = "255.0.0.0";
 			admin.AddScope(new ScopeInfo(scope), true, false);
-			SiteInfo site = Site("wh3.site.test");
+			SiteInfo site = EngineFixture.Site("wh3.site.test", "WebHosting");
 			site.Services[0].VirtualService = new VirtualServiceData();
 			site.Services[0].VirtualService.config = new EDictionary();
 			site.Services[0].VirtualService.config["IsIpbased"] = true;
-			UserData siteAdmin = new UserData();
-			siteAdmin.UserName = "adm-wh3";
-			siteAdmin.Password = "pw";
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, siteAdmin));
+			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, EngineFixture.Admin("wh3")));
 			Assert.Equal("Unable to provision webhosting service: The method or operation is not implemented.",
 				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
 
