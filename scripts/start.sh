@@ -3,7 +3,7 @@
 # host (programs/RemotingHost), then the web host: mono-fastcgi-server4 behind nginx on 127.0.0.1, serving the
 # control panel (web/) at /admin. Settings (environment): MINONEX_HTTP_PORT (8080), MINONEX_FASTCGI_PORT (9001),
 # MINONEX_PROVENGINE_PORT (19639), MINONEX_REMOTING_PORT (19638), MINONEX_RUN (run/: logs and pid files),
-# MINONEX_WEB (web/: the site), MINONEX_NO_BUILD=1 to skip the build. scripts/stop.sh stops it all.
+# MINONEX_WEB (web/: the site), MINONEX_HOST_STORE (run/hosts: the stand-ins' store), MINONEX_NO_BUILD=1 to skip the build. scripts/stop.sh stops it all.
 # The File Manager web application (fmweb/) is served at /FMWeb by a second mono-fastcgi-server4 on a socket in
 # the run folder, with Mono's Windows path mapping (its code names the site's folders C:\-style).
 set -e
@@ -24,6 +24,8 @@ export MINONEX_REMOTING_PORT=${MINONEX_REMOTING_PORT:-19638}
 export MINONEX_PROVENGINE_URL=tcp://localhost:$MINONEX_PROVENGINE_PORT/MinonexProvEngineService
 # Mono keeps the Windows registry in files: the seeded installation keys live beside the run files
 export MONO_REGISTRY_PATH=${MONO_REGISTRY_PATH:-$run/registry}
+# the stand-ins of Windows-only hosts (stubs/) keep their state in one store folder that every process shares
+export MINONEX_HOST_STORE=${MINONEX_HOST_STORE:-$run/hosts}
 
 wait_for() {
 	for i in $(seq 1 60); do
