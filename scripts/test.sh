@@ -1,8 +1,16 @@
 #!/bin/bash
-# Builds every project of the solution and runs all tests under mono; ends with "N passed, N failed".
+# Builds every project of the solution and runs all tests under mono, over a registry and a stand-ins' store of
+# their own (run/test); ends with "N passed, N failed".
 set -e
 cd "$(dirname "$0")/.."
 dotnet build Minonex.sln -nologo -v q
+# the tests' own registry and stand-ins' store (run/test, made new each run), seeded as README's start seeds them,
+# so that no test reads what an earlier run or the start command left on this machine
+export MONO_REGISTRY_PATH=$(pwd)/run/test/registry
+export MINONEX_HOST_STORE=$(pwd)/run/test/hosts
+rm -rf run/test
+mkdir -p "$MONO_REGISTRY_PATH" "$MINONEX_HOST_STORE"
+mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >/dev/null
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
 log=$(mktemp)
