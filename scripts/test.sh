@@ -12,6 +12,9 @@ rm -rf run/test
 mkdir -p "$MONO_REGISTRY_PATH" "$MINONEX_HOST_STORE"
 mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >/dev/null
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+# Mono keeps the current user's registry (ASP.NET's generated keys) under the home folder: one of the run's own
+export HOME=$(pwd)/run/test/home
+mkdir -p "$HOME"
 set +e
 log=$(mktemp)
 mono "$runner" tests/bin/Debug/net48/Minonex.Tests.dll -noshadow -parallel none | tee "$log"
