@@ -26,6 +26,8 @@ export MINONEX_PROVENGINE_URL=tcp://localhost:$MINONEX_PROVENGINE_PORT/MinonexPr
 export MONO_REGISTRY_PATH=${MONO_REGISTRY_PATH:-$run/registry}
 # the stand-ins of Windows-only hosts (stubs/) keep their state in one store folder that every process shares
 export MINONEX_HOST_STORE=${MINONEX_HOST_STORE:-$run/hosts}
+# the Windows tools the servers run by bare name are found on the PATH, as in System32: regsvr32's stand-in
+export PATH="$root/stubs/regsvr32/bin:$PATH"
 
 wait_for() {
 	for i in $(seq 1 60); do

@@ -2,7 +2,8 @@
 // the service plug-ins call on each managed machine, as well-known singletons at tcp://<server>:<port>/<URI>,
 // on the loopback address and the port the setting MINONEX_REMOTING_PORT names (19638 by default).
 // With --seed it instead writes the installation's registry values that the servers and the plug-ins read
-// (HKLM\SOFTWARE\Minonex\WEBppliance) and exits.
+// (HKLM\SOFTWARE\Minonex\WEBppliance; the FrontPage Server Extensions' and Urchin's installs, which are their
+// stand-ins in stubs/) and exits.
 using System;
 using System.Collections;
 using System.IO;
@@ -100,6 +101,15 @@ namespace Minonex.RemotingHost
 				key.SetValue("BinDir", "/usr/bin/perl");
 				key.Close();
 			}
+
+			// the FrontPage Server Extensions' install, whose bin\owsadm.exe the FrontPage server runs: its stand-in
+			key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Shared Tools\Web Server Extensions\5.0");
+			key.SetValue("Location", Path.Combine(Path.Combine(root, "stubs"), "owsadm"));
+			key.Close();
+			// Urchin's install, whose util\uconf-driver.exe the Urchin server runs: its stand-in
+			key = Registry.LocalMachine.CreateSubKey(@"Software\Urchin\Urchin4");
+			key.SetValue("UrchinPath", Path.Combine(Path.Combine(root, "stubs"), "uconf-driver"));
+			key.Close();
 			Console.WriteLine(@"Seeded HKLM\SOFTWARE\Minonex\WEBppliance (InstallPath {0})", install);
 		}
 

@@ -2052,7 +2052,7 @@ namespace Minonex.Services.w3svc.Backend
         public bool RegisterComponent(string path)
         {
             bool bret = true;
-            string objects = " -s " + path;
+            string objects = " -s \"" + path + "\"";
             int iret;
             iret = m_eblib.Execute("regsvr32.exe", objects);
 
@@ -2077,7 +2077,7 @@ namespace Minonex.Services.w3svc.Backend
         public bool UnRegisterComponent(string path)
         {
             bool bret = true;
-            string objects = " -s -u " + path;
+            string objects = " -s -u \"" + path + "\"";
             int iret;
             iret = m_eblib.Execute("regsvr32.exe", objects);
 
