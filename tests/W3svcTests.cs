@@ -334,37 +334,38 @@ namespace Minonex.Tests
 			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGetSiteCertInfo", "Default Web Site", 1); }).Type);
 		}
 
-		// An ASP component uploaded from its page: a file that is no DLL is refused on the page; a DLL is
-		// stored on the server, whose registration (regsvr32) is not here: the page says it failed and
-		// the list stays empty; the same name again is refused by the server, the file being there. (The
-		// page takes the name after the last backslash of the client's path, as IE sent it; Mono hands
-		// over "C:\dir\x.dll" as "x.dll", so the files are named "\x" here.)
+		// An ASP component uploaded from its page and removed: a file that is no DLL is refused on the page; a DLL is
+		// stored on the server and registered (regsvr32), listed, and the same name again is refused by the server,
+		// the file being there; removing it unregisters it. (The page takes the name after the last backslash of the
+		// client's path, as IE sent it; Mono hands over "C:\dir\x.dll" as "x.dll", so the files are named "\x" here.)
 		[Fact]
-		public void AnAspComponentIsUploadedAndItsRegistrationFails()
+		public void AnAspComponentIsUploadedRegisteredAndRemoved()
 		{
 			string query;
 			ResourceData server;
 			ServiceComponentKey w3svc;
 			IspOnServer(out query, out server, out w3svc);
 			// the server keeps it under the installation's Components folder (run/wvh here), its name with the backslash
-			string[] stored = new string[] { System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components\\w3t.dll"),
-				System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components/w3t.dll") };
+			string stored = System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components\\w3t.dll");
 			try
 			{
 				Browser isp = web.Isp();
 				string upload = "ispadmin/services/w3svc/uploadComponents.aspx?" + query;
 				Assert.Contains("Selected file is not a dll/ocx file",
 					isp.Get(upload).Upload(upload, "Upload", new string[] { "uploadgeneral", @"\notes.txt", "\u0001\u0002" }).Text);
-				Assert.Contains("Failed to Register Component.",
-					isp.Get(upload).Upload(upload, "Upload", new string[] { "uploadgeneral", @"\w3t.dll", "MZ" }).Text);
-				Assert.DoesNotContain("w3t.dll", isp.Get("ispadmin/services/w3svc/listComponents.aspx").Page);
+				isp.Get(upload).Upload(upload, "Upload", new string[] { "uploadgeneral", @"\w3t.dll", "MZ" });
+				Assert.Contains("w3t.dll", isp.Get("ispadmin/services/w3svc/listComponents.aspx").Page);
+				Assert.NotNull(web.Store("components").SelectSingleNode("/components/component[@path='" + stored + "']"));
 				ExceptionDetails again = Cause(delegate { web.Engine("admin", "minonex").InvokeSvcMethodOnServer(server, w3svc, "uploadStandardComponent", new byte[] { 77, 90 }, "w3t.dll"); });
-				Assert.Equal("File Already Exist with this name.", again.Format);
+				Assert.Equal("The component w3t.dll is uploaded already", again.Format);
+
+				isp.Get("ispadmin/services/w3svc/removeComponents.aspx?componentName=w3t.dll");
+				Assert.DoesNotContain("w3t.dll", isp.Get("ispadmin/services/w3svc/listComponents.aspx").Page);
+				Assert.Null(web.Store("components").SelectSingleNode("/components/component[@path='" + stored + "']"));
 			}
 			finally
 			{
-				foreach (string file in stored)
-					System.IO.File.Delete(file);
+				System.IO.File.Delete(stored);
 			}
 		}
 

@@ -96,6 +96,31 @@ namespace Minonex.Tests
 			return conn;
 		}
 
+		/// <summary>
+		/// The stand-ins' store file of that name (stubs/HostStore) as the fixture's processes keep it: in the
+		/// folder the tests run with (MINONEX_HOST_STORE), else the start command's run/hosts.
+		/// </summary>
+		public System.Xml.XmlDocument Store(string name)
+		{
+			return ReadStore(Path.Combine((string) m_Env["MINONEX_RUN"], "hosts"), name);
+		}
+
+		/// <summary>
+		/// The stand-ins' store file of that name in the folder the tests run with (MINONEX_HOST_STORE), else in
+		/// dir (null: the one the stand-ins take by default, run/hosts of the checkout); empty when absent.
+		/// </summary>
+		public static System.Xml.XmlDocument ReadStore(string dir, string name)
+		{
+			string store = Environment.GetEnvironmentVariable("MINONEX_HOST_STORE");
+			if (store == null || store == "")
+				store = dir != null ? dir : Path.Combine(Path.Combine(ProgramTests.Root, "run"), "hosts");
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			string file = Path.Combine(store, name + ".xml");
+			if (File.Exists(file))
+				doc.Load(file);
+			return doc;
+		}
+
 		void Script(string name)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("bash", Path.Combine(ProgramTests.Root, "scripts", name));

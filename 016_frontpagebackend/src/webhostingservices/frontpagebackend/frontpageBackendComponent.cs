@@ -166,7 +166,7 @@ namespace Minonex.Services.frontpage.Backend
 			if (!m_isIpbased)
 				config.RequireSSL = false;
 
-			ht.Add("index", IISIndex.Invoke());
+			ht.Add("index", IISIndex.Invoke().ToString());
 			ht.Add("author",m_site.AdminUserName);
 			ht.Add("anonymoususer",AnonymousUserName.Invoke());
 
@@ -373,7 +373,7 @@ namespace Minonex.Services.frontpage.Backend
 
 			Hashtable ht = new Hashtable();
 			homedir = HomeDirectory.Invoke() + "\\inetpub\\wwwroot\\" + m_subweb;
-			ht.Add("index", IISIndex.Invoke());
+			ht.Add("index", IISIndex.Invoke().ToString());
 			ht.Add("username", m_username);
 			ht.Add("subweb", m_subweb);
 			ht.Add("contentuploader", config.ContentUploader);
@@ -402,7 +402,7 @@ namespace Minonex.Services.frontpage.Backend
 
 			if(com_props_hash.Count > 0)
 			{
-				com_props_hash.Add("index", IISIndex.Invoke());
+				com_props_hash.Add("index", IISIndex.Invoke().ToString());
 				com_props_hash.Add("username", m_username);
 				com_props_hash.Add("subweb", m_subweb);
 				com_props_hash.Add("sitename", m_sitename);
