@@ -16,10 +16,10 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// The FrontPage pages (issue 18), reached as a user reaches them. The default catalogue names no FrontPage
-	// plug-in class: each makes the FrontPage server, which reads the FrontPage Server Extensions' install from
-	// the registry (absent here); so the settings are kept by the engine, and the site's status check stops at
-	// the missing plug-in.
+	// The FrontPage pages (issue 18), reached as a user reaches them. The default catalogue names FrontPage's
+	// server classes (the ISP's settings go to the FrontPage server, owsadm's stand-in) but not its site and user
+	// classes (README): a site's settings are kept by the engine, and the site's status check stops at the
+	// missing plug-in.
 	[Collection("Web")]
 	public class FrontPagePagesTests
 	{
@@ -53,6 +53,9 @@ namespace Minonex.Tests
 			Assert.Contains("NoIndexServer\" src=\"/admin/images/check.gif\"", isp.Page);
 			Assert.Contains("RestrictWindowsAccountVisibility\" src=\"/admin/images/notchecked.gif\"", isp.Page);
 			Assert.Contains("ListSystemDSNs\" src=\"/admin/images/check.gif\"", isp.Page);
+			// the server's FrontPage Server Extensions hold them
+			Assert.Equal("1", ((XmlElement) web.Store("frontpage").SelectSingleNode("/frontpage/property[@name='NoIndexServer']")).GetAttribute("value"));
+			Assert.Equal("1", ((XmlElement) web.Store("frontpage").SelectSingleNode("/frontpage/property[@name='ListSystemDSNs']")).GetAttribute("value"));
 		}
 
 		[Fact]
@@ -72,6 +75,8 @@ namespace Minonex.Tests
 			Assert.Contains("Status: The plug-in for frontpage is not installed Settings Enable Authoring: Require SSL for Authoring:", admin.Text);
 			Assert.Contains("Mail Reply-To Address: reply@fp.site.test Mail Sender Address: SMTP Mail Server: mail.fp.site.test", admin.Text);
 			Assert.Contains("EnableAuthoring\" src=\"/admin/images/notchecked.gif\"", admin.Page);
+			// the usage collection asks the server's FrontPage plug-in too
+			web.Engine("admin", "minonex").CollectUsage();
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("fp.site.test"), true);
 		}
 
@@ -113,9 +118,9 @@ namespace Minonex.Tests
 	}
 
 	// FrontPage's back end as the engine runs it: enabling it on a site makes the site's plug-in for its
-	// Provision, and the plug-in makes the FrontPage server (in-process on an appliance), which reads the
-	// FrontPage Server Extensions' install (owsadm.exe's folder) from the registry and fails without it; the
-	// engine undoes the site.
+	// Provision (the plug-in makes the FrontPage server in-process on an appliance, over the seeded install);
+	// Provision reads the site's IIS index that w3svc's site class exports, which the catalogue leaves out, and
+	// fails without it; the engine undoes the site.
 	public class FrontPageEngineTests : IClassFixture<FrontPageEngineFixture>
 	{
 		private FrontPageEngineFixture engine;
@@ -126,13 +131,13 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
-		public void EnablingItOnASiteFailsAtTheFrontPageServerExtensionsInstall()
+		public void EnablingItOnASiteFailsWithoutTheWebServersSiteIndex()
 		{
 			ProvEngineConn admin = engine.Admin();
 			SiteInfo site = EngineFixture.Site("on.fp.test", "WebHosting", "frontpage");
 			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, EngineFixture.Admin("onfp")));
 			Assert.Equal("System.NullReferenceException", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Type);
-			Assert.Equal(0, EngineFixture.Step(admin, "Load Minonex.Services.frontpage.Backend.frontpageVirtualServiceComponent").LogLevel);
+			Assert.Equal(0, EngineFixture.Step(admin, "Provision frontpage for on.fp.test").LogLevel);
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.fp.test")));
 		}
 	}

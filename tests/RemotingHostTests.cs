@@ -83,11 +83,11 @@ namespace Minonex.Tests
 			object msde = Activator.GetObject(typeof(MSDERemoteInterface), m_Host.Url + "MSDE");
 			Assert.Equal("Minonex.Services.MSDE.backend.MSDEServer", msde.ToString());
 
-			// FrontPage's server is made on its first call, from the registry key of the FrontPage Server
-			// Extensions' install, which this host has not got
-			object frontpage = Activator.GetObject(typeof(frontpageRemotingInterface), m_Host.Url + "frontpage");
-			Exception failed = Assert.Throws<System.Reflection.TargetInvocationException>(() => frontpage.ToString());
-			Assert.IsType<NullReferenceException>(failed.InnerException);
+			// FrontPage's server runs owsadm from the FrontPage Server Extensions' install the seed names: a server
+			// not extended is reported as owsadm reports it
+			frontpageRemotingInterface frontpage = (frontpageRemotingInterface) Activator.GetObject(typeof(frontpageRemotingInterface), m_Host.Url + "frontpage");
+			Exception failed = Assert.ThrowsAny<Exception>(() => frontpage.CheckFrontPageExtensions("3990", "/tmp"));
+			Assert.StartsWith("Error: the virtual server /LM/W3SVC/3990 is not extended", failed.Message);
 		}
 
 		[Fact]

@@ -20,8 +20,8 @@ namespace Minonex.Tests
 {
 	// The Urchin plug-in (issue 17): its back end wired as the engine wires it (w3svc's log exports, the site's
 	// home and main administrator), and UrchinBackendServer, which keeps a site's Urchin profile, log sources and
-	// user through Urchin's uconf-driver. Urchin is not installed here: each job runs up to that tool and fails
-	// with the platform's error.
+	// user through Urchin's uconf-driver, from the Urchin install the start command seeds (its stand-in, keeping
+	// Urchin's tables in the stand-ins' store).
 	public class UrchinTests
 	{
 		// What the WebHosting plug-in and the engine's configuration manager export to the Urchin back end.
@@ -43,29 +43,9 @@ namespace Minonex.Tests
 			}
 		}
 
-		static UrchinBackEnd Site(PluginWiring wiring)
-		{
-			SiteOwner owner = new SiteOwner();
-			wiring.AddExporter("WebHosting", owner);
-			wiring.AddExporter("ConfigManager", owner);
-			SiteData site = new SiteData();
-			site.Name = "web.urchin.test";
-			site.AdminUserName = "adm-urchin";
-			site.ContactName = "Ann Urchin";
-			site.OUID = new OUKey(42);
-			VirtualServiceComponentData data = new VirtualServiceComponentData();
-			data.ComponentName = "urchin";
-			data.ServerName = "localhost";
-			data.SiteName = site.Name;
-			data.OUID = site.OUID;
-			data.config = new EDictionary();
-			return (UrchinBackEnd) wiring.Create("urchin", typeof(UrchinBackEnd), data, null, site);
-		}
-
-		// Provision adds the site to Urchin from w3svc's exports (its log folder W3SVC<index>, log type): the
-		// server runs uconf-driver from Urchin's install path, which this machine lacks.
-		[Fact]
-		public void ProvisionReachesTheServerAndStopsWhereUrchinsToolIsMissing()
+		// The Urchin back end of the site "<name>.urchin.test", its administrator "adm-<name>", its web site IIS's
+		// W3SVC7 logging in NCSA's format.
+		static UrchinBackEnd Site(string name)
 		{
 			PluginWiring wiring = new PluginWiring();
 			VirtualServiceComponentData web = new VirtualServiceComponentData();
@@ -77,28 +57,85 @@ namespace Minonex.Tests
 			web.config["LogType"] = "NCSA Common Log File Format";
 			web.config["SubDomainList"] = "";
 			wiring.Create("w3svc", typeof(W3svcVirtualServiceComponent), web, null, new SiteData());
-			UrchinBackEnd urchin = Site(wiring);
+			SiteOwner owner = new SiteOwner();
+			wiring.AddExporter("WebHosting", owner);
+			wiring.AddExporter("ConfigManager", owner);
+			SiteData site = new SiteData();
+			site.Name = name + ".urchin.test";
+			site.AdminUserName = "adm-" + name;
+			site.ContactName = "Ann Urchin";
+			site.OUID = new OUKey(42);
+			VirtualServiceComponentData data = new VirtualServiceComponentData();
+			data.ComponentName = "urchin";
+			data.ServerName = "localhost";
+			data.SiteName = site.Name;
+			data.OUID = site.OUID;
+			data.config = new EDictionary();
+			UrchinBackEnd urchin = (UrchinBackEnd) wiring.Create("urchin", typeof(UrchinBackEnd), data, null, site);
 			Assert.Empty(wiring.Wire(urchin));
-
-			UrchinProvisionException failed = Assert.Throws<UrchinProvisionException>(() => urchin.Provision());
-			// the back end wraps its own UrchinProvisionException once more in its catch-all
-			string said = failed.InnerException.InnerException.Message;
-			Assert.StartsWith(@"uconf-driver action=add table=logfile name=""web.urchin.test"" cs_logpath=""D:\Sites\web.urchin.test\LogFiles\W3SVC7\nc*.log"" cs_logformat=""ncsa"": ", said);
-			Assert.Contains(@"\util\uconf-driver.exe", said);
-			Assert.Contains("Cannot find the specified file", said);
+			return urchin;
 		}
 
-		// The site's Urchin account as the report page reads it: the site's administrator (on an appliance),
-		// the main administrator's password, and the site on Urchin's default port while its own cannot be read.
-		[Fact]
-		public void TheReportAccountIsTheSitesAdministratorOnUrchinsDefaultPort()
+		// Urchin's record of a table by its name, or null.
+		static XmlElement Record(string table, string name)
 		{
-			UrchinBackEnd urchin = Site(new PluginWiring());
-			Assert.Equal("adm-urchin", urchin.GetUrchinUser()["user"]);
+			return (XmlElement) WebFixture.ReadStore(null, "urchin").SelectSingleNode("/urchin/" + table + "[@name='" + name + "']");
+		}
+
+		// Provision adds the site to Urchin from w3svc's exports: its log source (its log folder W3SVC<index>, files
+		// of the log type), its profile reading it and its user; removing Urchin from the site deletes them.
+		[Fact]
+		public void ASiteIsAddedToUrchinAndRemoved()
+		{
+			UrchinBackEnd urchin = Site("on");
+			urchin.Provision();
+			Assert.Equal(@"D:\Sites\web.urchin.test\LogFiles\W3SVC7\nc*.log", Record("logfile", "on.urchin.test").GetAttribute("cs_logpath"));
+			Assert.Equal("ncsa", Record("logfile", "on.urchin.test").GetAttribute("cs_logformat"));
+			Assert.Equal("on.urchin.test", Record("profile", "on.urchin.test").GetAttribute("cr_logfile_list"));
+			Assert.Equal("adm-on", Record("profile", "on.urchin.test").GetAttribute("cr_user_list"));
+			Assert.Equal("secret", Record("user", "adm-on").GetAttribute("cu_password"));
+			// a second Provision of the site is refused by Urchin: its log source is there
+			Assert.Contains("exists already", Assert.Throws<UrchinProvisionException>(() => urchin.Provision()).InnerException.InnerException.Message);
+
+			urchin.Destroy();
+			Assert.Null(Record("logfile", "on.urchin.test"));
+			Assert.Null(Record("profile", "on.urchin.test"));
+			Assert.Null(Record("user", "adm-on"));
+		}
+
+		// The site's Urchin user is removed while the site is suspended and added again (the profile opened to it)
+		// when it is resumed.
+		[Fact]
+		public void TheSitesUserIsRemovedAndAddedToUrchin()
+		{
+			UrchinBackEnd urchin = Site("user");
+			urchin.Provision();
+			try
+			{
+				urchin.Stop();
+				Assert.Null(Record("user", "adm-user"));
+				urchin.Start();
+				Assert.Equal("Ann Urchin", Record("user", "adm-user").GetAttribute("cu_realname"));
+				Assert.Equal("adm-user", Record("profile", "user.urchin.test").GetAttribute("cr_user_list"));
+			}
+			finally
+			{
+				urchin.Destroy();
+			}
+		}
+
+		// The site's Urchin account as the report page reads it: the site's administrator (on an appliance), the
+		// main administrator's password, and the site on the port of Urchin's report server from its settings.
+		[Fact]
+		public void TheReportAccountIsTheSitesAdministratorOnUrchinsPort()
+		{
+			UrchinBackEnd urchin = Site("rep");
+			Assert.Equal("adm-rep", urchin.GetUrchinUser()["user"]);
 			Assert.Equal("secret", urchin.GetUrchinPassword()["user"]);
-			Assert.Equal("web.urchin.test:9999", urchin.GetUrchinUrl()["url"]);
-			// suspending the site removes its Urchin user, which fails at the tool as well
-			Assert.Contains("action=delete table=user name=\"adm-urchin\"", Assert.Throws<Exception>(() => urchin.Stop()).Message);
+			object url = urchin.GetUrchinUrl()["url"];
+			Assert.Equal("rep.urchin.test:" + Record("settings", "urchin").GetAttribute("cs_webport"), url);
+			// suspending a site that Urchin does not know fails at Urchin: no such user
+			Assert.Contains("action=delete table=user name=\"adm-rep\": uconf-driver: no user record adm-rep", Assert.Throws<Exception>(() => urchin.Stop()).Message);
 		}
 
 		// The server's names and paths: a subdomain's logs lie under LogFiles in the site's home, read by the
@@ -107,19 +144,20 @@ namespace Minonex.Tests
 		public void TheServerReadsSubdomainLogsFromTheSitesHomeByLogType()
 		{
 			Assert.Equal(@"D:\Sites\a.test\LogFiles\W3SVC12", UrchinBackendServer.SubDomainLogDir(@"D:\Sites\a.test", 12));
-			Assert.Equal(@"D:\L\W3SVC12\ex*.log", UrchinBackendServer.LogFiles(@"D:\L\W3SVC12", "W3C Extended Log File Format"));
 			Assert.Equal(@"D:\L\W3SVC12\in*.log", UrchinBackendServer.LogFiles(@"D:\L\W3SVC12", "Microsoft IIS Log File Format"));
-			Assert.Equal("a.test-W3SVC12", UrchinBackendServer.SubDomainProfile("a.test", 12));
 			UrchinBackendServer server = new UrchinBackendServer();
 			Assert.Throws<ArgumentException>(() => server.AddSubDomainLogs(12, "a.test", "adm", "pw", "Ann", @"D:\Sites\a.test", "ODBC Logging"));
-			Exception missing = Assert.Throws<Exception>(() => server.AddSubDomainLogs(12, "a.test", "adm", "pw", "Ann", @"D:\Sites\a.test", "W3C Extended Log File Format"));
-			Assert.StartsWith(@"uconf-driver action=add table=logfile name=""W3SVC12"" cs_logpath=""D:\Sites\a.test\LogFiles\W3SVC12\ex*.log""", missing.Message);
+			server.AddSubDomainLogs(12, "a.test", "adm", "pw", "Ann", @"D:\Sites\a.test", "W3C Extended Log File Format");
+			Assert.Equal(@"D:\Sites\a.test\LogFiles\W3SVC12\ex*.log", Record("logfile", "W3SVC12").GetAttribute("cs_logpath"));
+			Assert.Equal("W3SVC12", Record("profile", "a.test-W3SVC12").GetAttribute("cr_logfile_list"));
 			// a subdomain's log source is renamed by its index, the site's by its name
-			Assert.StartsWith(@"uconf-driver action=set_parameter table=logfile name=""W3SVC12"" cs_logpath=""D:\L\W3SVC12\in*.log"" cs_logformat=""iis""",
-				Assert.Throws<Exception>(() => server.UpdateLogFileName(12, null, @"D:\L\W3SVC12", "Microsoft IIS Log File Format", true)).Message);
+			server.UpdateLogFileName(12, null, @"D:\L\W3SVC12", "Microsoft IIS Log File Format", true);
+			Assert.Equal("iis", Record("logfile", "W3SVC12").GetAttribute("cs_logformat"));
+			server.DeleteSubDomainLogs(12, "a.test", @"D:\Sites\a.test");
+			Assert.Null(Record("logfile", "W3SVC12"));
 			UrchinError removed = server.DeleteOrganization("a.test", "adm", @"D:\Sites\a.test");
-			Assert.Equal(-99, removed.ErrorCode);
-			Assert.StartsWith("uconf-driver action=delete table=profile name=\"a.test\": ", removed.ErrorMessage);
+			Assert.Equal(1, removed.ErrorCode);
+			Assert.StartsWith("uconf-driver action=delete table=profile name=\"a.test\": uconf-driver: no profile record a.test", removed.ErrorMessage);
 		}
 	}
 }
