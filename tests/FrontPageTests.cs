@@ -16,10 +16,9 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// The FrontPage pages (issue 18), reached as a user reaches them. The default catalogue names FrontPage's
-	// server classes (the ISP's settings go to the FrontPage server, owsadm's stand-in) but not its site and user
-	// classes (README): a site's settings are kept by the engine, and the site's status check stops at the
-	// missing plug-in.
+	// The FrontPage pages (issue 18), reached as a user reaches them. The default catalogue names no FrontPage
+	// plug-in class (README: its site classes need w3svc's and WebHosting's site classes, left out): so the settings
+	// are kept by the engine, and the site's status check stops at the missing plug-in.
 	[Collection("Web")]
 	public class FrontPagePagesTests
 	{
@@ -53,9 +52,6 @@ namespace Minonex.Tests
 			Assert.Contains("NoIndexServer\" src=\"/admin/images/check.gif\"", isp.Page);
 			Assert.Contains("RestrictWindowsAccountVisibility\" src=\"/admin/images/notchecked.gif\"", isp.Page);
 			Assert.Contains("ListSystemDSNs\" src=\"/admin/images/check.gif\"", isp.Page);
-			// the server's FrontPage Server Extensions hold them
-			Assert.Equal("1", ((XmlElement) web.Store("frontpage").SelectSingleNode("/frontpage/property[@name='NoIndexServer']")).GetAttribute("value"));
-			Assert.Equal("1", ((XmlElement) web.Store("frontpage").SelectSingleNode("/frontpage/property[@name='ListSystemDSNs']")).GetAttribute("value"));
 		}
 
 		[Fact]
@@ -75,8 +71,6 @@ namespace Minonex.Tests
 			Assert.Contains("Status: The plug-in for frontpage is not installed Settings Enable Authoring: Require SSL for Authoring:", admin.Text);
 			Assert.Contains("Mail Reply-To Address: reply@fp.site.test Mail Sender Address: SMTP Mail Server: mail.fp.site.test", admin.Text);
 			Assert.Contains("EnableAuthoring\" src=\"/admin/images/notchecked.gif\"", admin.Page);
-			// the usage collection asks the server's FrontPage plug-in too
-			web.Engine("admin", "minonex").CollectUsage();
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("fp.site.test"), true);
 		}
 
