@@ -22,8 +22,8 @@ using DNSVirtualServiceComponent = Minonex.Services.DNS.Backend.DNSVirtualServic
 namespace Minonex.Tests
 {
 	// The DNS back end (issue 19): its rules for zone and record names, zones and records, the SOA fields
-	// and reverse zones, and each site job's call as the engine makes it, up to the DNS server. The DNS
-	// server is reached through WMI (root\MicrosoftDNS), which Mono lacks: each call that reaches it fails.
+	// and reverse zones, and each site job's call as the engine makes it, on the DNS server of this machine
+	// (WMI's root\MicrosoftDNS, the System.Management stand-in).
 	public class DnsTests
 	{
 		// A site's service as its DNS component receives it.
@@ -35,6 +35,8 @@ namespace Minonex.Tests
 			{
 				m_Info.VirtualService = new VirtualServiceData();
 				m_Info.VirtualService.config = new EDictionary();
+				m_Info.VirtualService.config["IsIpbased"] = false;
+				m_Info.VirtualService.config["ip"] = "10.0.0.1";
 			}
 
 			public VirtualServiceData Data
@@ -153,33 +155,39 @@ namespace Minonex.Tests
 			Assert.Equal("shop.dns.test", Assert.Throws<DNSZoneExistsException>(() => dns.AddZone(Zone("Shop"), false)).ExcDetails.Args[0]);
 			Assert.Equal("dns.test", Assert.Throws<DNSZoneExistsException>(() => dns.AddZone(Zone("dns.test"), false)).ExcDetails.Args[0]);
 
-			// WMI is not there: the plug-in reports the platform's failure as its DNSWMIException
-			Assert.Throws<DNSWMIException>(() => dns.AddZone(Zone("blog"), false));
-			Assert.Equal(2, ((ArrayList) config["ZoneList"]).Count);
-			Assert.Equal(2, config["UsedNumDNSZones"]);
+			Assert.Equal(0, dns.AddZone(Zone("blog"), false));
+			Assert.Equal(3, ((ArrayList) config["ZoneList"]).Count);
+			Assert.Equal(3, config["UsedNumDNSZones"]);
+			// a zone the DNS server holds already is another site's
+			Assert.Equal("blog.dns.test", Assert.Throws<DNSZoneExistsException>(() => Dns(Config(0, 5)).AddZone(Zone("blog"), false)).ExcDetails.Args[0]);
 
-			config["UsedNumDNSZones"] = 3;
 			Assert.Equal("3", Assert.Throws<DNSZoneQuotaReachedException>(() => dns.AddZone(Zone("blog"), false)).ExcDetails.Args[0]);
 			config["NumDNSZones"] = 2;
 			DNSGenericException lower = Assert.Throws<DNSGenericException>(() =>
 				PluginLoader.UpdateItems(dns, new string[] { "NumDNSZones" }, Config(3, 3)));
 			Assert.Equal("MSGID_DNS_12DDD6C0", lower.ExcDetails.Args[0]);
+			dns.DeleteZone("blog.dns.test");
 		}
 
-		// Provisioning starts the site's zone list afresh with the site's own zone, which the DNS server
-		// would make; the site's own zone is never deleted on its own, nor a foreign zone's records listed.
+		// Provisioning starts the site's zone list afresh with the site's own zone, which the DNS server makes
+		// with its SOA and NS records, and the site's address; the site's own zone is never deleted on its own,
+		// nor a foreign zone's records listed; Destroy takes the zone away.
 		[Fact]
 		public void ProvisionMakesTheSitesOwnZoneAtTheDnsServer()
 		{
 			EDictionary config = Config(4, 5, "old.dns.test");
 			DNSVirtualServiceComponent dns = Dns(config);
-			Assert.Throws<DNSWMIException>(() => dns.Provision());
-			Assert.Null(config["ZoneList"]);
-			Assert.Equal(0, config["UsedNumDNSZones"]);
+			dns.Provision();
+			Assert.Equal(new ArrayList(new string[] { "dns.test" }), config["ZoneList"]);
+			Assert.Equal(1, config["UsedNumDNSZones"]);
+			string[] records = dns.GetAllDNSRecords("dns.test");
+			Assert.Contains("dns.test|A|10.0.0.1", records);
+			Assert.Contains("dns.test|NS|", records[1]);
 
-			config["ZoneList"] = new ArrayList(new string[] { "dns.test" });
 			Assert.Equal("MSGID_DNS_300CE897", Assert.Throws<DNSGenericException>(() => dns.DeleteZone("dns.test")).ExcDetails.Args[0]);
 			Assert.Throws<DNSRecordListException>(() => dns.GetAllDNSRecords("other.test"));
+			dns.Destroy();
+			Assert.False(dns.ZoneExist("dns.test"));
 		}
 
 		// A record keeps its type and zone when edited; an edit that changes nothing does not reach the server.
@@ -195,34 +203,99 @@ namespace Minonex.Tests
 			dns.ModifyDNSRecord("dns.test", old, Record("A", "dns.test", "WWW.dns.test", "10.0.0.1"));
 		}
 
-		// Each site job's call, with the arguments its page's wrapper (DNSVSCBackend) gives, run as the
-		// engine runs a [SvcMethod]: the zones list, add and delete, the records list, add, edit and
-		// delete, the SOA record's view and edit; each one reaches the DNS server and fails there.
+		// Each site job's call, with the arguments its page's wrapper (DNSVSCBackend) gives, run as the engine
+		// runs a [SvcMethod], to its result on the DNS server: the zones list, add and delete, the records list,
+		// add, edit and delete; a record that exists is refused, as is deleting a zone the server lacks.
 		[Fact]
-		public void EachSiteJobRunsToTheDnsServer()
+		public void EachSiteJobRunsToItsResultOnTheDnsServer()
 		{
-			DNSVirtualServiceComponent dns = Dns(Config(1, 5, "dns.test", "shop.dns.test"));
-			EDictionary mx = Record("MX", "dns.test", "dns.test", "mail.dns.test");
+			DNSVirtualServiceComponent dns = Dns(Config(0, 5));
+			Assert.Equal(0, Invoke(dns, "AddZone", Zone("jobs"), false));
+			Assert.Equal(new string[] { "jobs.dns.test" }, Invoke(dns, "GetZones"));
+			EDictionary www = Record("A", "jobs.dns.test", "www.jobs.dns.test", "10.0.0.1");
+			Invoke(dns, "AddDNSRecord", "jobs.dns.test", www);
+			Assert.IsType<DNSWMIException>(Assert.ThrowsAny<SDPException>(() => Invoke(dns, "AddDNSRecord", "jobs.dns.test", www)));
+			Invoke(dns, "ModifyDNSRecord", "jobs.dns.test", www, Record("A", "jobs.dns.test", "www.jobs.dns.test", "10.0.0.2"));
+			Assert.Equal("10.0.0.2", ((EDictionary) Invoke(dns, "GetDNSRecord", "www.jobs.dns.test", "A", "10.0.0.2", "jobs.dns.test"))["IPAddr"]);
+			Assert.Contains("www.jobs.dns.test|A|10.0.0.2", (string[]) Invoke(dns, "GetAllDNSRecords", "jobs.dns.test"));
+			Invoke(dns, "DeleteDNSRecord", "www.jobs.dns.test", "A", "10.0.0.2", "jobs.dns.test");
+			Assert.Null(Invoke(dns, "GetDNSRecord", "www.jobs.dns.test", "A", "10.0.0.2", "jobs.dns.test"));
+			Assert.Equal(0, Invoke(dns, "DeleteZone", "jobs.dns.test"));
+			Assert.Equal(new string[0], Invoke(dns, "GetZones"));
+			Assert.Equal(0, dns.PauseZone("jobs.dns.test"));
+		}
+
+		static object Invoke(DNSVirtualServiceComponent dns, string method, params object[] args)
+		{
+			return PluginLoader.InvokeSvcMethod(dns, method, args);
+		}
+
+		// The SOA record as the back end reads the DNS server's text: the responsible party from the zone's
+		// admin e-mail, the intervals in minutes and days; an edit is read back with the serial moved on.
+		[Fact]
+		public void TheSoaRecordIsReadFromTheDnsServersTextInItsUnits()
+		{
+			DNSVirtualServiceComponent dns = Dns(Config(0, 5));
+			EDictionary zone = Zone("soa");
+			zone["AdminEmail"] = "admin@dns.test";
+			dns.AddZone(zone, false);
+			SOARecord soa = new SOARecord();
+			EDictionary.EDictionary2Class(dns.GetSOARecord("soa.dns.test"), soa);
+			Assert.Equal("admin.dns.test", soa.AdminEmail);
+			Assert.Equal(15L, soa.RefreshInterval);
+			Assert.Equal(10L, soa.RetryInterval);
+			Assert.Equal(1L, soa.ExpireInterval);
+			Assert.Equal(3600L, soa.MinimumTTL);
+			int serial = soa.SerialNumber;
+
+			soa.AdminEmail = "hostmaster.soa.dns.test";
+			soa.RefreshInterval = 60;
+			soa.ExpireInterval = 7;
+			dns.SetSOARecord("soa.dns.test", EDictionary.Class2EDictionary(soa));
+			SOARecord changed = new SOARecord();
+			EDictionary.EDictionary2Class(dns.GetSOARecord("soa.dns.test"), changed);
+			Assert.Equal("hostmaster.soa.dns.test", changed.AdminEmail);
+			Assert.Equal(60L, changed.RefreshInterval);
+			Assert.Equal(7L, changed.ExpireInterval);
+			Assert.Equal(serial + 1, changed.SerialNumber);
+			dns.DeleteZone("soa.dns.test");
+		}
+
+		// An MX record as the back end reads the DNS server's text (preference, then the exchange); the same
+		// one again is refused.
+		[Fact]
+		public void AnMxRecordIsReadAsItsPreferenceAndMailDomain()
+		{
+			DNSVirtualServiceComponent dns = Dns(Config(0, 5));
+			dns.AddZone(Zone("mx"), false);
+			EDictionary mx = Record("MX", "mx.dns.test", "mx.dns.test", "mail.mx.dns.test");
 			mx["Preference"] = 10;
-			EDictionary soa = EDictionary.Class2EDictionary(new SOARecord());
-			object[][] calls = new object[][] {
-				new object[] { "GetZones" },
-				new object[] { "AddZone", Zone("blog"), false },
-				new object[] { "DeleteZone", "shop.dns.test" },
-				new object[] { "GetAllDNSRecords", "dns.test" },
-				new object[] { "AddDNSRecord", "dns.test", mx },
-				new object[] { "GetDNSRecord", "www.dns.test", "A", "10.0.0.1", "dns.test" },
-				new object[] { "ModifyDNSRecord", "dns.test", Record("A", "dns.test", "www.dns.test", "10.0.0.1"), Record("A", "dns.test", "www.dns.test", "10.0.0.2") },
-				new object[] { "DeleteDNSRecord", "www.dns.test", "A", "10.0.0.1", "dns.test" },
-				new object[] { "GetSOARecord", "dns.test" },
-				new object[] { "SetSOARecord", "dns.test", soa } };
-			foreach (object[] call in calls)
-			{
-				object[] args = new object[call.Length - 1];
-				Array.Copy(call, 1, args, 0, args.Length);
-				SDPException failed = Assert.ThrowsAny<SDPException>(() => PluginLoader.InvokeSvcMethod(dns, (string) call[0], args));
-				Assert.StartsWith("Minonex.WVH.DNS", failed.GetType().FullName);
-			}
+			dns.AddDNSRecord("mx.dns.test", mx);
+			Assert.Contains("mx.dns.test|MX| 10 mail.mx.dns.test.", dns.GetAllDNSRecords("mx.dns.test"));
+			EDictionary read = dns.GetDNSRecord("mx.dns.test", "MX", " 10 mail.mx.dns.test.", "mx.dns.test");
+			Assert.Equal("mail.mx.dns.test", read["MailDomain"]);
+			Assert.Equal(10, read["DeliveryPrecedence"]);
+			Assert.Equal("MX Record can't be added A record with the same name may exists.",
+				Assert.Throws<DNSWMIException>(() => dns.AddDNSRecord("mx.dns.test", mx)).ExcDetails.Args[0]);
+			dns.DeleteZone("mx.dns.test");
+		}
+
+		// An address record asked to update the reverse zone gets its PTR record in the reverse zone of its
+		// network (made from the address's first three numbers), which the reverse check then finds.
+		[Fact]
+		public void AnAddressRecordsPtrGoesToTheReverseZoneOfItsNetwork()
+		{
+			EDictionary config = Config(0, 5);
+			config["AllowReverseZone"] = true;
+			DNSVirtualServiceComponent dns = Dns(config);
+			dns.AddZone(Zone("rev"), false);
+			dns.AddZone(Zone("3.2.10"), true);
+			EDictionary www = Record("A", "rev.dns.test", "www.rev.dns.test", "10.2.3.4");
+			www["UpdateReverse"] = true;
+			dns.AddDNSRecord("rev.dns.test", www);
+			Assert.True(dns.CheckDNSPtr("4.3.2.10.in-addr.arpa", "www.rev.dns.test.", "3.2.10.in-addr.arpa"));
+			dns.DeleteZone("3.2.10.in-addr.arpa");
+			dns.DeleteZone("rev.dns.test");
 		}
 	}
 
@@ -246,24 +319,26 @@ namespace Minonex.Tests
 			this.engine = engine;
 		}
 
-		// Adding a site with DNS provisions its DNS component: its zone would be made on the DNS
-		// server, which fails here (WMI); the engine undoes the site, the error in its action log.
+		// Adding a site with DNS provisions its DNS component: the DNS server makes the site's zone, then the
+		// component reads the site's hosting address (IsIpbased, ip) from the service's config, which a site of
+		// DNS alone lacks; the engine undoes the site, the error in its action log.
 		[Fact]
-		public void ASiteWithDnsIsProvisionedUpToTheDnsServer()
+		public void ASiteWithDnsIsProvisionedUpToTheSitesHostingAddress()
 		{
 			ProvEngineConn admin = engine.Admin();
 			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("zone.dns.test", "msdns"), EngineFixture.Admin("zone")));
-			Assert.Equal("Minonex.WVH.DNSWMIException", failed.ExcDetails.Type);
-			Assert.Equal("MSGID_DNS_17242494", failed.ExcDetails.Args[0]);
+			Assert.Equal("Minonex.WVH.InternalErrorException", failed.ExcDetails.Type);
 
 			ActionLogEntryData step = EngineFixture.Step(admin, "Provision msdns for zone.dns.test");
 			Assert.Equal(0, step.LogLevel);
+			Assert.Contains("NullReferenceException", step.Exception);
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("zone.dns.test")));
 		}
 
-		// The reverse zone's network is checked by the server's DNS plug-in before it asks the DNS server.
+		// The ISP's reverse zones: the network is checked by the server's DNS plug-in, then the DNS server makes
+		// the zone, refuses it a second time and lists it under its network.
 		[Fact]
-		public void AReverseZonesNetworkIsCheckedBeforeTheDnsServerIsAsked()
+		public void AReverseZoneIsCheckedThenMadeOnceOnTheDnsServer()
 		{
 			ProvEngineConn admin = engine.Admin();
 			ServiceKey key = new ServiceKey();
@@ -272,8 +347,11 @@ namespace Minonex.Tests
 			ResourceData server = EngineFixture.Server(admin, "msdns");
 			SDPException refused = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "AddDNSRevZone", "1.-168.192"));
 			Assert.Equal("MSGID_DNS_27D6E9DC", ((ExceptionDetails) refused.ExcDetails.suberrors[0]).Format);
-			SDPException failed = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "ListDNSRevZones", "168.192"));
-			Assert.Equal("Minonex.WVH.DNSWMIException", failed.ExcDetails.Type);
+			Assert.Equal(true, admin.InvokeSvcMethodOnServer(server, component, "AddDNSRevZone", "9.168.192"));
+			SDPException exists = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "AddDNSRevZone", "9.168.192"));
+			Assert.Equal("Minonex.WVH.DNSAddZoneException", exists.ExcDetails.Type);
+			Assert.Equal(new string[] { "9.168.192.in-addr.arpa" }, admin.InvokeSvcMethodOnServer(server, component, "ListDNSRevZones", "168.192"));
+			admin.InvokeSvcMethodOnServer(server, component, "DeleteZone", "9.168.192.in-addr.arpa");
 		}
 	}
 }

@@ -62,13 +62,22 @@ namespace Minonex.Tests
 			Assert.Contains("BindToMoniker", result[1] + result[0]);
 		}
 
+		// The installer's registrar makes the reverse zone of the server's network (its address's first three
+		// numbers) on the DNS server with the server's PTR record in it, which the DNS plug-in lists.
 		[Fact]
-		public void ReverseDnsRegistrarSwallowsTheMissingWmiDnsHost()
+		public void ReverseDnsRegistrarMakesTheServersReverseZoneAndPointer()
 		{
 			string[] result = Run("ReverseDnsRegistrar", "");
 
 			Assert.Equal(0, ExitCode);
 			Assert.Equal("", result[1]);
+			Minonex.WVH.ServiceComponentInstanceData data = new Minonex.WVH.ServiceComponentInstanceData();
+			data.ServerName = "localhost";
+			Minonex.Services.DNS.Backend.DNSServiceComponentInstance dns = new Minonex.Services.DNS.Backend.DNSServiceComponentInstance(data);
+			string[] records = dns.GetAllDNSRecords("0.0.127.in-addr.arpa");
+			Assert.Single(records);
+			Assert.StartsWith("1.0.0.127.in-addr.arpa|PTR|", records[0]);
+			dns.DeleteZone("0.0.127.in-addr.arpa");
 		}
 	}
 }
