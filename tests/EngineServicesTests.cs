@@ -139,17 +139,21 @@ namespace Minonex.Tests
 			VirtualServiceComponentKey ignite = Component(admin.GetSiteInfo(new OUKey("call.svc.test")), "ignite").VirtualServiceComponentID;
 			Assert.Equal(51300, admin.InvokeSvcMethodOnSite(ignite, "GetPartnerID"));
 
-			// DNS's instance plug-in reaches the DNS server through WMI, which Mono lacks: the plug-in
-			// reports that as its DNSWMIException
+			// DNS's instance plug-in reaches the DNS server through WMI: a pointer into a reverse zone the
+			// server lacks is refused, which the plug-in reports as its DNSWMIException
 			ServiceKey dns = new ServiceKey();
 			dns.Name = "msdns";
 			ServiceComponentKey component = admin.GetServiceInfo(dns).ServiceComponents[0].ServiceComponentID;
 			SearchObject dnsServer = new SearchObject();
 			dnsServer.AddComparison("ServiceName", "msdns");
 			ResourceData server = admin.ListResources(dnsServer, false, false, false).items[0].Resource;
-			SDPException failed = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "GetZones"));
+			LanmeFen.WVH.EDictionary ptr = new LanmeFen.WVH.EDictionary();
+			ptr["ContainerName"] = "5.168.192.in-addr.arpa";
+			ptr["Data"] = "1.5.168.192";
+			ptr["OwnerName"] = "www.call.svc.test";
+			SDPException failed = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "AddDNSPtr", "5.168.192.in-addr.arpa", ptr));
 			Assert.Equal("Minonex.WVH.DNSWMIException", failed.ExcDetails.Type);
-			Assert.Equal(0, EngineFixture.Step(admin, "GetZones on msdns on localhost").LogLevel);
+			Assert.Equal(0, EngineFixture.Step(admin, "AddDNSPtr on msdns on localhost").LogLevel);
 
 			admin.DeleteSite(new OUKey("call.svc.test"), false);
 			Assert.Equal(1, EngineFixture.Step(admin, "Destroy ignite for call.svc.test").LogLevel);

@@ -210,9 +210,9 @@ namespace Minonex.Tests
 		[Fact]
 		public void WindowsOnlyMembersFailWithThePlatformsError()
 		{
-			// the IIS metabase through ADSI, and disk quotas through WMI
+			// the IIS metabase through ADSI; a disk quota (WMI) for an account the machine lacks is refused
 			Assert.Throws<UriFormatException>(() => m_Backend.GetProperty("IIS://localhost/w3svc/1", "ServerComment"));
-			Assert.Throws<NotImplementedException>(() => m_Backend.SetDiskQuotaEntry("/", "nobody", 10));
+			Assert.Equal("Not found ", Assert.ThrowsAny<Exception>(() => m_Backend.SetDiskQuotaEntry("/", "nobody", 10)).Message);
 		}
 	}
 }

@@ -54,19 +54,20 @@ namespace Minonex.Tests
 		}
 
 		// Adding a site provisions its hosting through WebHostingRemoteService: the site's folder is made
-		// under the data path the registry names; the disk quota (WMI) fails with Mono's error, the server
-		// takes the home directory back and the engine undoes the site, the error in its action log.
+		// under the data path the registry names; the disk quota (WMI) is refused for the site administrator,
+		// whose Windows account the machine lacks (WinNT://), the server takes the home directory back and the
+		// engine undoes the site, the error in its action log.
 		[Fact]
-		public void AddingASiteProvisionsItsHomeUntilTheDiskQuotaFailsOnThisPlatform()
+		public void AddingASiteProvisionsItsHomeUntilTheDiskQuotaRefusesAnUnknownAccount()
 		{
 			ProvEngineConn admin = host.Admin();
 			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("wh1.site.test", "WebHosting"), EngineFixture.Admin("wh1")));
-			Assert.Equal("Unable to provision webhosting service: The method or operation is not implemented.",
+			Assert.Equal("Unable to provision webhosting service: Not found ",
 				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
 
 			ActionLogEntryData step = EngineFixture.Step(admin, "Provision WebHosting for wh1.site.test");
 			Assert.Equal(0, step.LogLevel);
-			Assert.Contains("The method or operation is not implemented.", step.Exception);
+			Assert.Contains("Not found", step.Exception);
 			string domain = Path.Combine(Path.Combine(host.Server().GetWvhDataPath(), "Domains"), "wh1.site.test");
 			Assert.True(Directory.Exists(domain));
 			Assert.False(Directory.Exists(Path.Combine(domain, "ROOT")));
@@ -74,9 +75,10 @@ namespace Minonex.Tests
 		}
 
 		// An IP-based site with no address chosen takes a free one of the server's subnet from the engine's IP
-		// scopes; adding it to the network adapter (WMI) fails here, and the address is free again.
+		// scopes and puts it on the network adapter (WMI); the disk quota then refuses the administrator whose
+		// Windows account the machine lacks, the server takes the address off, and it is free again.
 		[Fact]
-		public void AnIpBasedSiteTakesAFreeAddressOfTheServersSubnetUntilTheAdapterFails()
+		public void AnIpBasedSiteTakesAFreeAddressOfTheServersSubnetUntilTheDiskQuota()
 		{
 			ProvEngineConn admin = host.Admin();
 			ScopeData scope = new ScopeData();
@@ -90,7 +92,7 @@ namespace Minonex.Tests
 			site.Services[0].VirtualService.config = new EDictionary();
 			site.Services[0].VirtualService.config["IsIpbased"] = true;
 			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, EngineFixture.Admin("wh3")));
-			Assert.Equal("Unable to provision webhosting service: The method or operation is not implemented.",
+			Assert.Equal("Unable to provision webhosting service: Not found ",
 				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
 
 			EngineFixture.Step(admin, "IP address 127.0.0.10 for organization wh3.site.test is choosen from subnet 127.0.0.0");
@@ -191,7 +193,33 @@ namespace Minonex.Tests
 			info.Name = "WebHosting";
 			info.VirtualService = new VirtualServiceData();
 			info.VirtualService.config = config;
-			return (WebHostingVirtualService) wiring.Create("WebHosting", typeof(WebHostingVirtualService), info, new SiteData(), users);
+			SiteData site = new SiteData();
+			site.AdminUserName = "adm-whq";
+			return (WebHostingVirtualService) wiring.Create("WebHosting", typeof(WebHostingVirtualService), info, site, users);
+		}
+
+		// The site administrator's Windows account, as the WinNT:// stand-in keeps the machine's accounts
+		// (accounts.xml in the stand-ins' store), which a site's provisioning makes.
+		static void WindowsAccount(string name)
+		{
+			Directory.CreateDirectory(Store());
+			string file = Path.Combine(Store(), "accounts.xml");
+			XmlDocument accounts = new XmlDocument();
+			if (File.Exists(file))
+				accounts.Load(file);
+			else
+				accounts.AppendChild(accounts.CreateElement("accounts"));
+			XmlElement user = accounts.CreateElement("user");
+			user.SetAttribute("name", name);
+			accounts.DocumentElement.AppendChild(user);
+			accounts.Save(file);
+		}
+
+		// The stand-ins' store folder of this test run.
+		static string Store()
+		{
+			string store = Environment.GetEnvironmentVariable("MINONEX_HOST_STORE");
+			return store == null || store == "" ? Path.Combine(ProgramTests.Root, "run/hosts") : store;
 		}
 
 		// The site's users' disk usage: each user's home, which the user's plug-in makes under the site's
@@ -216,7 +244,8 @@ namespace Minonex.Tests
 		}
 
 		// Changing the site's user count tells the site's other plug-ins through the exported event; a disk quota
-		// below what the site's home holds is refused, another is set on the disk (WMI), which fails here.
+		// below what the site's home holds is refused, another is set on the disk for the site's administrator
+		// (WMI's Win32_DiskQuota), whose Windows account it must be.
 		[Fact]
 		public void ChangingTheUserCountTellsTheOtherPluginsAndTheDiskQuotaGoesToTheDisk()
 		{
@@ -238,8 +267,35 @@ namespace Minonex.Tests
 			Exception low = Assert.ThrowsAny<Exception>(() => PluginLoader.UpdateItems(vs, new string[] { "DiskQuota" }, old));
 			Assert.Equal("Disk Quota must be greater than the current disk usage of the organization.", low.Message);
 			config["DiskQuota"] = 2;
-			Assert.Throws<NotImplementedException>(() => PluginLoader.UpdateItems(vs, new string[] { "DiskQuota" }, old));
+			Assert.Equal("Not found ", Assert.ThrowsAny<Exception>(() => PluginLoader.UpdateItems(vs, new string[] { "DiskQuota" }, old)).Message);
+			WindowsAccount("adm-whq");
+			PluginLoader.UpdateItems(vs, new string[] { "DiskQuota" }, old);
+			XmlDocument quotas = new XmlDocument();
+			quotas.Load(Path.Combine(Store(), "quotas.xml"));
+			Assert.Equal("2097152", ((XmlElement) quotas.SelectSingleNode("/quotas/quota[@user='adm-whq']")).GetAttribute("limit"));
 			Directory.Delete(home, true);
+		}
+
+		// A name-based site made IP-based with its own address: the back end puts the address on the server's
+		// network adapter (WMI's EnableStatic), from where the server's DeleteIPAddress takes it once.
+		[Fact]
+		public void AnAddressChosenForTheSiteGoesOntoTheNetworkAdapter()
+		{
+			EDictionary config = new EDictionary();
+			config["IsIpbased"] = false;
+			config["IPSelection"] = false;
+			config["ip"] = "10.7.7.6";
+			WebHostingVirtualService vs = Site(new PluginWiring(), config, new Users());
+			EDictionary old = (EDictionary) config.Clone();
+			config["ChangeIPNotification"] = true;
+			config["IPSelection"] = true;
+			config["ip"] = "10.7.7.7";
+			PluginLoader.UpdateItems(vs, new string[] { "ChangeIPNotification", "ip", "IPSelection" }, old);
+			Assert.Equal(true, config["IsIpbased"]);
+
+			Minonex.Services.WebHosting.WebHostingRemoteService server = new Minonex.Services.WebHosting.WebHostingRemoteService();
+			server.DeleteIPAddress("10.7.7.7");
+			Assert.ThrowsAny<Exception>(() => server.DeleteIPAddress("10.7.7.7"));
 		}
 	}
 
