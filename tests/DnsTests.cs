@@ -396,44 +396,28 @@ namespace Minonex.Tests
 			return log.entries[0];
 		}
 
+		// The ISP's reverse zones: a network's zone is added (an address or one the server holds is refused)
+		// and listed; its PTR records are added for an address of the zone (a bad address refused) and listed.
 		[Fact]
-		public void TheReverseZonesAndAZonesPtrRecordsAreListedFromTheDnsServer()
-		{
-			Browser isp = Isp().Get("ispadmin/services/DNS/ListZones.aspx");
-			Assert.Equal(500, isp.Status);
-			Assert.Contains("MSGID_457", isp.Page);
-			Assert.Equal(0, Step("GetZones on msdns on localhost").LogLevel);
-
-			isp.Get("ispadmin/services/DNS/revlist.aspx?RevZoneName=1.168.192.in-addr.arpa");
-			Assert.Equal(500, isp.Status);
-			Assert.Contains("MSGID_689", isp.Page);
-			Assert.Equal(0, Step("GetAllDNSRecords on msdns on localhost").LogLevel);
-		}
-
-		[Fact]
-		public void AReverseZoneIsAddedForANetworkOnly()
+		public void AReverseZoneAndItsPtrRecordsAreAddedAndListed()
 		{
 			string add = "ispadmin/services/DNS/AddZone.aspx";
 			Browser isp = Isp().Get(add);
 			isp.Post(add, isp.Field("Zone"), "10.1.168.192", isp.Button("Add"), "Add");
 			Assert.Contains("Could not add the zone: Enter only the network part of the address", isp.Text);
 			isp.Get(add).Post(add, isp.Field("Zone"), "1.168.192", isp.Button("Add"), "Add");
-			Assert.Contains("Could not add the zone: DNS (WMI) error", isp.Text);
-			Assert.Equal(0, Step("AddDNSRevZone on msdns on localhost").LogLevel);
-		}
+			Assert.Contains("1.168.192.in-addr.arpa", isp.Get("ispadmin/services/DNS/ListZones.aspx").Text);
+			isp.Get(add).Post(add, isp.Field("Zone"), "1.168.192", isp.Button("Add"), "Add");
+			Assert.Contains("Could not add the zone: Could not add the DNS zone given (it may exist already).", isp.Text);
 
-		[Fact]
-		public void APtrRecordIsAddedForAnAddressOfTheZone()
-		{
-			Browser isp = Isp().Get("ispadmin/services/DNS/revlist.aspx?RevZoneName=2.168.192.in-addr.arpa");
-			string add = "ispadmin/services/DNS/AddRecord.aspx?type=PTR";
-			isp.Get(add);
-			Assert.Contains("Add a PTR Record to 2.168.192.in-addr.arpa IP Address(the last number in 2.168.192.in-addr.arpa)", isp.Text);
-			isp.Post(add, isp.Field("IPAddr"), "300", isp.Field("Host"), "www.dns.test", isp.Button("Add"), "Add");
+			isp.Get("ispadmin/services/DNS/revlist.aspx?RevZoneName=1.168.192.in-addr.arpa");
+			string ptr = "ispadmin/services/DNS/AddRecord.aspx?type=PTR";
+			isp.Get(ptr);
+			Assert.Contains("Add a PTR Record to 1.168.192.in-addr.arpa IP Address(the last number in 1.168.192.in-addr.arpa)", isp.Text);
+			isp.Post(ptr, isp.Field("IPAddr"), "300", isp.Field("Host"), "www.dns.test", isp.Button("Add"), "Add");
 			Assert.Contains("Could not add the PTR record: Error: Invalid IP Address", isp.Text);
-			isp.Get(add).Post(add, isp.Field("IPAddr"), "7", isp.Field("Host"), "www.dns.test", isp.Button("Add"), "Add");
-			Assert.Contains("Could not add the PTR record: Internal DNS error", isp.Text);
-			Assert.Equal(0, Step("AddDNSPtr on msdns on localhost").LogLevel);
+			isp.Get(ptr).Post(ptr, isp.Field("IPAddr"), "7", isp.Field("Host"), "www.dns.test", isp.Button("Add"), "Add");
+			Assert.Contains("7.1.168.192.in-addr.arpa www.dns.test.", isp.Get("ispadmin/services/DNS/revlist.aspx?RevZoneName=1.168.192.in-addr.arpa").Text);
 		}
 
 		[Fact]

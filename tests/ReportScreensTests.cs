@@ -203,21 +203,27 @@ namespace Minonex.Tests
 			Assert.Throws<SDPException>(delegate { web.Engine("admin", "minonex").GetLicenseInformation(); });
 		}
 
+		// The restart asks the server's system to reboot (WMI's Win32_OperatingSystem), a step of the action log.
 		[Fact]
-		public void RestartAndNetworkSettingsReachWindowsOnlyHostsAndShowTheirError()
+		public void TheServerIsRestarted()
 		{
 			Browser isp = web.Isp().Get("ispadmin/appliance/restart_server.aspx");
 			isp.Post("ispadmin/appliance/restart_server.aspx", Named(isp, "yes"), "Yes");
-			Assert.Contains("Failed to restart the server.", isp.Text);
-			Assert.Contains("The method or operation is not implemented.", isp.Text);
+			Assert.Contains("The server is being restarted.", isp.Text);
 			SearchObject search = new SearchObject();
 			search.AddComparison(new Comparison("Description", "RebootSystemServer"));
 			ActionLogList log = web.Engine("admin", "minonex").GetActionLogList(search);
-			Assert.Equal(0, log.entries[log.entries.Length - 1].LogLevel);
-			isp.Get("ispadmin/appliance/network_settings.aspx");
-			Assert.Equal(500, isp.Status);
-			Assert.Contains("System.NotImplementedException", isp.Text);
-			Assert.Contains("System.Management", isp.Text);
+			Assert.Equal(1, log.entries[log.entries.Length - 1].LogLevel);
+		}
+
+		// The network settings: the server's address and mask, and the gateway and DNS servers of the network
+		// adapter that holds the address (WMI's Win32_NetworkAdapterConfiguration).
+		[Fact]
+		public void TheNetworkSettingsShowTheAdapterOfTheServersAddress()
+		{
+			Browser isp = web.Isp().Get("ispadmin/appliance/network_settings.aspx");
+			Assert.Equal(200, isp.Status);
+			Assert.Matches("Default Gateway: [0-9.]+ Primary DNS: [0-9.]+ Secondary DNS: ([0-9.]+ )?IP address: 127.0.0.1 Subnet Mask: 255.0.0.0", isp.Text);
 		}
 
 		[Fact]
@@ -230,6 +236,8 @@ namespace Minonex.Tests
 			Assert.Contains("Disk space [ MB ] Unlimited 100000", isp.Text);
 		}
 
+		// The site data path is changed to a folder of an NTFS drive of the server (WMI's Win32_LogicalDisk);
+		// a drive the server lacks is refused.
 		[Fact]
 		public void TheSiteDataPathIsShownAndAnEditIsRefusedOffAnNtfsDrive()
 		{
@@ -240,6 +248,12 @@ namespace Minonex.Tests
 			isp.Post("ispadmin/appliance/edit_sitedatapath.aspx", isp.Field("sitedatapath"), "D:\\sitedata", isp.Button("Save"), "Save");
 			Assert.Contains("The drive of the site data path is not an NTFS drive.", isp.Text);
 			Assert.Contains("Site Data Path: " + path, isp.Get("ispadmin/appliance/sitedatapath.aspx").Text);
+
+			isp.Get("ispadmin/appliance/edit_sitedatapath.aspx");
+			isp.Post("ispadmin/appliance/edit_sitedatapath.aspx", isp.Field("sitedatapath"), "C:\\sitedata-wmi", isp.Button("Save"), "Save");
+			Assert.Contains("Site Data Path: C:\\sitedata-wmi", isp.Get("ispadmin/appliance/sitedatapath.aspx").Text);
+			// (the web host, without Mono's path mapping, made the folder under that name in its own folder)
+			Directory.Delete(Path.Combine(ProgramTests.Root, "C:\\sitedata-wmi"));
 		}
 
 		[Fact]

@@ -255,7 +255,7 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
-		public void NameBasedIpsAreListedAndCheckedButTheInterfaceIsWindowsOnly()
+		public void NameBasedIpsAreCheckedAddedToTheAdapterListedAndRemoved()
 		{
 			Browser isp = web.Isp().Get("ispadmin/appliance/list_namebasedip.aspx");
 			Assert.Contains("IP address Sites using it 127.0.0.1 0", isp.Text);
@@ -268,10 +268,13 @@ namespace Minonex.Tests
 			string page = isp.Page;
 			isp.Post("ispadmin/appliance/add_namebasedip.aspx", isp.Field("ipaddress"), "10.9.9", isp.Button("Add"), "Add");
 			Assert.Contains("Invalid IP address.", isp.Text);
-			// the address goes onto the network interface through WMI, which this host lacks
+			// the address goes onto the server's network adapter (WMI), then into the list, and comes off again
 			isp.Page = page;
 			isp.Post("ispadmin/appliance/add_namebasedip.aspx", isp.Field("ipaddress"), "10.9.9.9", isp.Button("Add"), "Add");
-			Assert.Contains("Could not add the IP address.", isp.Text);
+			Assert.Contains("IP address Sites using it 127.0.0.1 0 10.9.9.9 0", isp.Get("ispadmin/appliance/list_namebasedip.aspx").Text);
+			remove = Regex.Matches(isp.Page, "__doPostBack\\('([^']*)','remove'\\)")[1];
+			isp.Page = isp.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
+			isp.Post("ispadmin/appliance/list_namebasedip.aspx", "__EVENTTARGET", remove.Groups[1].Value, "__EVENTARGUMENT", "remove");
 			Assert.DoesNotContain("10.9.9.9", isp.Get("ispadmin/appliance/list_namebasedip.aspx").Text);
 		}
 
