@@ -100,7 +100,31 @@ namespace Minonex.RemotingHost
 				key.SetValue("BinDir", "/usr/bin/perl");
 				key.Close();
 			}
+			SeedMailAddon(install);
 			Console.WriteLine(@"Seeded HKLM\SOFTWARE\Minonex\WEBppliance (InstallPath {0})", install);
+		}
+
+		/// <summary>
+		/// Installs the mail add-on's stand-in (stubs/MailAddon, beside this program) as the third-party mail
+		/// server's install records it: its key (the API scripts run by mono with the stand-in as its parameter;
+		/// no 3xcompliantapi: the current API's arguments) and one file per API in the mailapi folder below the
+		/// install path, which the back end looks for before it runs the API.
+		/// </summary>
+		private static void SeedMailAddon(string install)
+		{
+			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MailAddon.exe");
+			RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Minonex\WEBppliance\mailaddon");
+			key.SetValue("VendorName", "Minonex");
+			key.SetValue("MailServerName", "Mail add-on stand-in (stubs/MailAddon)");
+			key.SetValue("MailServerVersion", "1.0");
+			key.SetValue("MailAPIExtension", "api");
+			key.SetValue("MailAPIInterpreter", "mono");
+			key.SetValue("MailAPIInterpreterParams", "\"" + exe + "\"");
+			key.Close();
+			string mailapi = Path.Combine(install, "mailapi");
+			Directory.CreateDirectory(mailapi);
+			foreach (string api in Minonex.Stubs.MailAddon.Apis)
+				File.WriteAllText(Path.Combine(mailapi, api + ".api"), "The mail add-on's " + api + ": run by " + exe + "\n");
 		}
 
 		/// <summary>
