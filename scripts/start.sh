@@ -36,7 +36,9 @@ wait_for() {
 	return 1
 }
 
-nohup mono stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe >"$run/engine.log" 2>&1 &
+# (with Mono's Windows path mapping: on an appliance the engine runs the servers in its own process, e.g. mail's,
+# whose API scripts are named <InstallPath>\mailapi\<API>.api)
+MONO_IOMAP=all nohup mono stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe >"$run/engine.log" 2>&1 &
 echo $! >"$run/engine.pid"
 wait_for "$run/engine.log" "stand-in at"
 mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >"$run/remoting.log" 2>&1

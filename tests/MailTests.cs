@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -15,7 +16,10 @@ using Minonex.ResourceManager;
 using Minonex.Services.mail;
 using Minonex.Services.mail.Backend;
 using MailVirtualServiceComponent = Minonex.Services.mail.Backend.MailVirtualServiceComponent;
+using MailVirtualServiceComponentUser = Minonex.Services.mail.Backend.MailVirtualServiceComponentUser;
 using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
+using Minonex.WVH.ServicePlugin;
 using Xunit;
 
 namespace Minonex.Tests
@@ -52,21 +56,25 @@ namespace Minonex.Tests
 namespace Minonex.Tests
 {
 	// The engine stand-in and the remoting host as a managed server runs them for the mail back end, over a
-	// registry of their own seeded by the host's --seed (the mail add-on's key is not in it): the engine with
-	// a copy of the catalogue that names mail's server, site and user classes (the default one leaves them out).
+	// registry of their own seeded by the host's --seed (the mail add-on's stand-in installed), with Mono's
+	// Windows path mapping as README's start runs them: the engine with a copy of the catalogue that also names
+	// mail's site and user classes (the default one leaves them out).
 	public class MailHostFixture : CatalogueHostFixture
 	{
 		protected override void Name(XmlDocument catalogue)
 		{
 			XmlElement component = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='mail']/component[@name='mail']");
-			component.SetAttribute("instance", "Minonex.Services.mail.Backend.MailServiceComponentInstance");
 			component.SetAttribute("vsc", "Minonex.Services.mail.Backend.MailVirtualServiceComponent");
 			component.SetAttribute("vscu", "Minonex.Services.mail.Backend.MailVirtualServiceComponentUser");
 		}
+
+		protected override bool MapsWindowsPaths
+		{
+			get { return true; }
+		}
 	}
 
-	// The mail back end run by the engine stand-in: its plug-ins reach the mail server (in-process, as on an
-	// appliance), which fails without the mail add-on's registry key.
+	// The mail back end run by the engine stand-in (in its own process, as on an appliance).
 	public class MailEngineTests : IClassFixture<MailHostFixture>
 	{
 		private MailHostFixture host;
@@ -76,82 +84,425 @@ namespace Minonex.Tests
 			this.host = host;
 		}
 
-		static ExceptionDetails Cause(SDPException e)
-		{
-			ExceptionDetails details = e.ExcDetails;
-			while (details.suberrors.Count > 0)
-				details = (ExceptionDetails) details.suberrors[0];
-			return details;
-		}
-
-		// Enabling mail on a site provisions its mail plug-in, which reaches the mail server when it is
-		// made: that fails, the step is in the action log and the engine undoes the site.
+		// Enabling mail on a site provisions its mail plug-in, which reads the site's home folder, address, user
+		// limit and IP-based flag from WebHosting's site class: with none in the catalogue nothing exports them, the
+		// Provision fails before it reaches the mail server and the engine undoes the site.
 		[Fact]
-		public void EnablingMailOnASiteFailsAtTheMailServerAndTheSiteIsUndone()
+		public void EnablingMailOnASiteStopsWhereNothingExportsTheSitesHosting()
 		{
 			ProvEngineConn admin = host.Admin();
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("m1.mail.test", "mail", "mail"), EngineFixture.Admin("m1")));
-			Assert.Equal("Mail addon is not installed OR is found to be corrupt", Cause(failed).Format);
-
-			ActionLogEntryData step = EngineFixture.Step(admin, "Load Minonex.Services.mail.Backend.MailVirtualServiceComponent");
-			Assert.Contains("Mail addon is not installed OR is found to be corrupt", step.Exception);
+			Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("m1.mail.test", "mail", "mail"), EngineFixture.Admin("m1")));
+			EngineFixture.Step(admin, "Minonex.Services.mail.Backend.MailVirtualServiceComponent: nothing exports ip, homedir, MaxUsers, IsIpbased, GlobalChangeIPNotification, WVSCInstantiator, changeip, ChangeMaxUserCount");
+			Assert.Contains("System.NullReferenceException", EngineFixture.Step(admin, "Provision mail for m1.mail.test").Exception);
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("m1.mail.test")));
-		}
-
-		// The server's mail component is started through its instance plug-in, which runs the mail server's
-		// EStartMailServer script: the mail server fails first.
-		[Fact]
-		public void StartingTheServersMailFailsAtTheMailServer()
-		{
-			ProvEngineConn admin = host.Admin();
-			ServiceKey key = new ServiceKey();
-			key.Name = "mail";
-			ServiceComponentKey mail = admin.GetServiceInfo(key).ServiceComponents[0].ServiceComponentID;
-			ResourceData server = EngineFixture.Server(admin, "mail");
-			SDPException failed = Assert.Throws<SDPException>(() => admin.StartServiceComponentInstance(server, mail));
-			Assert.Equal("Mail addon is not installed OR is found to be corrupt", Cause(failed).Format);
+			Assert.Null(MailSiteTests.Domain("m1.mail.test"));
 		}
 	}
 
-	// The mail server on a machine where a mail vendor's add-on is recorded in the registry (its key written
-	// here as Mono keeps the registry, in files) but none of its API scripts is installed.
-	public class MailServerTests : IDisposable
+	// The remoting host serving the mail server (mailBackendServer) with Mono's Windows path mapping, over a registry
+	// of its own seeded by its --seed: the mail add-on's stand-in installed. The plug-ins made in the tests' process
+	// read the add-on's key there too (their constructor makes the mail server when the machine is an appliance), so
+	// the seed is also run in the tests' own registry, as README's start runs it.
+	public class MailServerHost : RemotingHostFixture
 	{
-		private string m_Dir = Path.Combine(Path.GetTempPath(), "minonex-mailserver-" + Guid.NewGuid().ToString("N"));
-		private Process m_Host;
-		private string m_Url;
-
-		public MailServerTests()
+		public MailServerHost() : base(true)
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
-			probe.Stop();
-			Start("--seed", port).WaitForExit();
-			// the product installed in a folder of the test's own, holding a script outside mailapi
-			string product = Path.Combine(m_Dir, "LocalMachine/software/minonex/webppliance/values.xml");
-			File.WriteAllText(product, Regex.Replace(File.ReadAllText(product), "(name=\"InstallPath\"\ntype=\"string\">)[^<]*", "${1}" + m_Dir + "/wvh/"));
-			Directory.CreateDirectory(Path.Combine(m_Dir, "wvh"));
-			File.WriteAllText(Path.Combine(m_Dir, "wvh/x.pl"), "");
-			string key = Path.Combine(m_Dir, "LocalMachine/software/minonex/webppliance/mailaddon");
-			Directory.CreateDirectory(key);
-			string values = "<values>\n";
-			foreach (string name in new string[] { "VendorName", "MailServerName", "MailServerVersion", "MailAPIExtension", "MailAPIInterpreter", "MailAPIInterpreterParams" })
-				values += "<value name=\"" + name + "\"\ntype=\"string\">" + (name == "MailAPIExtension" ? "pl" : name == "MailAPIInterpreter" ? "perl" : "") + "</value>\n";
-			File.WriteAllText(Path.Combine(key, "values.xml"), values + "</values>\n");
-			m_Host = Start("", port);
-			m_Host.StandardOutput.ReadLine();
-			m_Url = "tcp://localhost:" + port + "/mail";
+			ProgramTests.Run("RemotingHost", "--seed");
+		}
+	}
+
+	// The same with the add-on's scripts marked as the older (3.x) API.
+	public class Mail3xServerHost : MailServerHost
+	{
+		protected override void Seeded()
+		{
+			string values = Path.Combine(m_Registry, "LocalMachine/software/minonex/webppliance/mailaddon/values.xml");
+			File.WriteAllText(values, File.ReadAllText(values).Replace("</values>", "<value name=\"3xcompliantapi\"\ntype=\"string\">1</value>\n</values>"));
+		}
+	}
+
+	// The mail plug-ins of a site and its user, made and wired in-process as the engine makes them, what WebHosting
+	// and the configuration manager export to them given here; their mail server the remoting host's, which they
+	// reach as on a Unify server (the ports are the fixture's). Each job's result is read in the mail store.
+	public class MailSiteTests : IClassFixture<MailServerHost>
+	{
+		private MailServerHost host;
+
+		public MailSiteTests(MailServerHost host)
+		{
+			this.host = host;
 		}
 
-		private Process Start(string args, int port)
+		// what WebHosting and the configuration manager export to mail: the site's hosting and its administrator
+		public class Hosting
 		{
-			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, "programs/RemotingHost/bin/Debug/net48/RemotingHost.exe") + "\" " + args);
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = m_Dir;
-			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = port.ToString();
-			return Process.Start(info);
+			public string Site;
+
+			[Export]
+			public string homedir { get { return @"C:\Domains\" + Site; } }
+
+			[Export]
+			public string ip { get { return "127.0.0.1"; } }
+
+			[Export]
+			public long MaxUsers { get { return 2; } }
+
+			[Export]
+			public bool IsIpbased { get { return false; } }
+
+			[Export]
+			public bool GlobalChangeIPNotification { get { return false; } }
+
+			[Export]
+			public UserData GetMainAdminData(OUKey ouid)
+			{
+				UserData admin = new UserData();
+				admin.UserName = "adm";
+				admin.Password = "secret";
+				return admin;
+			}
+		}
+
+		/// <summary>The site's domain in the mail store, or null.</summary>
+		internal static XmlElement Domain(string site)
+		{
+			string store = Environment.GetEnvironmentVariable("MINONEX_HOST_STORE");
+			if (store == null || store == "")
+				store = Path.Combine(ProgramTests.Root, "run/hosts");
+			XmlDocument mail = new XmlDocument();
+			if (!File.Exists(Path.Combine(store, "mail.xml")))
+				return null;
+			mail.Load(Path.Combine(store, "mail.xml"));
+			return (XmlElement) mail.SelectSingleNode("/mail/domain[@name='" + site + "']");
+		}
+
+		/// <summary>
+		/// The plug-in's mail server (and agent) as a Unify server's constructor takes them, from the host at url.
+		/// </summary>
+		internal static void OnServer(object plugin, string url)
+		{
+			mailRemotingInterface mail = (mailRemotingInterface) Activator.GetObject(typeof(mailRemotingInterface), url + "mail");
+			SyteFen.MinonexServiceBackend backend = (SyteFen.MinonexServiceBackend) Activator.GetObject(typeof(SyteFen.ServiceBackendInterface), url + "MinonexServiceBackend");
+			Set(plugin, "m_RemoteObject", mail);
+			Set(plugin, plugin is MailVirtualServiceComponent ? "MinonexRemoteObject" : "m_eblib_RemoteObject", backend);
+			Set(plugin, "m_bbackwardcompatible", mail.NeedBackwardCompatibility());
+		}
+
+		static void Set(object plugin, string field, object value)
+		{
+			plugin.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(plugin, value);
+		}
+
+		/// <summary>The mail plug-in of the site "name" (administrator adm), with this mail config.</summary>
+		internal static MailVirtualServiceComponent Site(string url, string name, EDictionary config)
+		{
+			PluginWiring wiring = new PluginWiring();
+			Hosting hosting = new Hosting();
+			hosting.Site = name;
+			wiring.AddExporter("WebHosting", hosting);
+			wiring.AddExporter("ConfigManager", hosting);
+			VirtualServiceComponentData data = new VirtualServiceComponentData();
+			data.ComponentName = "mail";
+			data.ServerName = "localhost";
+			data.SiteName = name;
+			data.config = config;
+			SiteData site = new SiteData();
+			site.Name = name;
+			site.AdminUserName = "adm";
+			site.OUID = new OUKey(61);
+			MailVirtualServiceComponent mail = (MailVirtualServiceComponent) wiring.Create("mail", typeof(MailVirtualServiceComponent), data, null, site);
+			OnServer(mail, url);
+			return mail;
+		}
+
+		/// <summary>The mail plug-in of the site's user ann (Ann Lee, password pw) with all the user's features.</summary>
+		internal static MailVirtualServiceComponentUser User(string url, MailVirtualServiceComponent site)
+		{
+			PluginWiring wiring = new PluginWiring();
+			Hosting hosting = new Hosting();
+			wiring.AddExporter("WebHosting", hosting);
+			UserData user = new UserData();
+			user.UserName = "ann";
+			user.OUName = site.Data.SiteName;
+			user.Password = "pw";
+			user.FirstName = "Ann";
+			user.MiddleName = "";
+			user.LastName = "Lee";
+			VirtualServiceComponentUserData data = new VirtualServiceComponentUserData();
+			data.ComponentName = "mail";
+			data.config = new EDictionary();
+			data.config["UserEnableForwards"] = true;
+			data.config["UserEnableAutoresponders"] = true;
+			data.config["UserEnableWebAccess"] = true;
+			MailVirtualServiceComponentUser mail = (MailVirtualServiceComponentUser) wiring.Create("mail", typeof(MailVirtualServiceComponentUser), data, site, null, null, user);
+			OnServer(mail, url);
+			return mail;
+		}
+
+		static EDictionary Features(bool on)
+		{
+			EDictionary config = new EDictionary();
+			foreach (string feature in new string[] { "EnableMailingLists", "EnableDomainAliases", "EnableDistributionLists", "EnableSpamFilters", "EnableWebAccess" })
+				config[feature] = on;
+			return config;
+		}
+
+		MailVirtualServiceComponent Provisioned(string name)
+		{
+			MailVirtualServiceComponent mail = Site(host.Url, name, Features(true));
+			mail.Provision();
+			return mail;
+		}
+
+		// The site's domain is made with the site's address, mail folder, user limit (one more: the administrator's
+		// mailbox) and mail features; the administrator's mailbox has the administrator's password, and changes it.
+		[Fact]
+		public void ASiteWithMailIsADomainWithTheSitesLimitsAndOptionsAndItsAdministratorsMailbox()
+		{
+			EDictionary config = Features(false);
+			config["EnableMailingLists"] = true;
+			MailVirtualServiceComponent mail = Site(host.Url, "s1.mail.test", config);
+			mail.Provision();
+			XmlElement domain = Domain("s1.mail.test");
+			Assert.Equal("127.0.0.1", domain.GetAttribute("ip"));
+			Assert.Equal(@"C:\Domains\s1.mail.test\mail", domain.GetAttribute("maildir"));
+			Assert.Equal("3", domain.GetAttribute("maxusers"));
+			Assert.Equal("1", domain.GetAttribute("mailinglists"));
+			Assert.Equal("0", domain.GetAttribute("domainaliases"));
+			Assert.Equal("secret", domain.SelectSingleNode("mailbox[@name='adm']/@password").Value);
+			Assert.True((bool) config["IsMailProvisioned"]);
+
+			mail.ChangeMainAdminPassword("adm@s1.mail.test", "new");
+			Assert.Equal("new", Domain("s1.mail.test").SelectSingleNode("mailbox[@name='adm']/@password").Value);
+			CatchAllMailException off = Assert.Throws<CatchAllMailException>(() => mail.AddDomainAlias("other.test"));
+			Assert.Contains("Domain aliases are not enabled for s1.mail.test", (string) off.ExcDetails.Args[1]);
+		}
+
+		// The site administrator's domain aliases and lists: mailing lists (members with name and address) and
+		// distribution lists (members by address); an alias or a member that is there already is refused.
+		[Fact]
+		public void TheSiteAdminKeepsDomainAliasesAndListsWithTheirMembers()
+		{
+			MailVirtualServiceComponent mail = Provisioned("s2.mail.test");
+			mail.AddDomainAlias("s2.alias.test");
+			Assert.Equal("s2.alias.test", mail.GetDomainAliasList()[0].DomainAliasName);
+			CatchAllMailException again = Assert.Throws<CatchAllMailException>(() => mail.AddDomainAlias("s2.alias.test"));
+			Assert.Equal("EAddDomainAlias", again.ExcDetails.Args[0]);
+			Assert.Contains("Domain alias s2.alias.test already exists", (string) again.ExcDetails.Args[1]);
+			mail.DeleteDomainAlias("s2.alias.test");
+			Assert.Empty(mail.GetDomainAliasList());
+
+			mail.AddMailingList("staff");
+			mail.AddMailingListMember("staff", new MailingListMember("Ann Lee", "ann@example.test"));
+			MailingListMember member = mail.GetMailingListMemberList("staff")[0];
+			Assert.Equal("Ann Lee", member.MailingListMemberName);
+			Assert.Equal("ann@example.test", member.MailingListMemberEmail);
+			Assert.Equal("staff", mail.GetMailingListList()[0].MailingListName);
+			mail.DeleteMailingListMember("staff", "ann@example.test");
+			Assert.Empty(mail.GetMailingListMemberList("staff"));
+
+			mail.AddDistributionList("all");
+			mail.AddDistributionListMember("all", "bob@example.test");
+			Assert.Equal("bob@example.test", mail.GetDistributionListMemberList("all")[0].DistributionListMemberAddress);
+			CatchAllMailException member2 = Assert.Throws<CatchAllMailException>(() => mail.AddDistributionListMember("all", "bob@example.test"));
+			Assert.Contains("bob@example.test is already a member of all", (string) member2.ExcDetails.Args[1]);
+			mail.DeleteDistributionList("all");
+			Assert.Empty(mail.GetDistributionListList());
+			Assert.Equal(1, Domain("s2.mail.test").SelectNodes("mailinglist").Count);
+		}
+
+		// A spam filter is told by its address: an IP address, an e-mail address or a domain; the catch-all user
+		// (at first the administrator) is one of the domain's mailboxes; the webmail URL is the domain's mail host.
+		[Fact]
+		public void TheSiteAdminsSpamFiltersCatchAllUserAndWebmail()
+		{
+			MailVirtualServiceComponent mail = Provisioned("s3.mail.test");
+			mail.AddSpamFilter("10.0.0.9");
+			mail.AddSpamFilter("spam@junk.test");
+			mail.AddSpamFilter("junk.test");
+			XmlElement domain = Domain("s3.mail.test");
+			Assert.Equal("IP", domain.SelectSingleNode("spamfilter[@address='10.0.0.9']/@type").Value);
+			Assert.Equal("EMAIL", domain.SelectSingleNode("spamfilter[@address='spam@junk.test']/@type").Value);
+			Assert.Equal("DOMAIN", domain.SelectSingleNode("spamfilter[@address='junk.test']/@type").Value);
+			mail.DeleteSpamFilter("spam@junk.test");
+			Assert.Equal(2, mail.GetSpamFilterList().Length);
+
+			Assert.Equal("adm", mail.GetCatchallUser());
+			CatchAllMailException unknown = Assert.Throws<CatchAllMailException>(() => mail.SetCatchallUser("nobody"));
+			Assert.Contains("Mailbox nobody@s3.mail.test does not exist", (string) unknown.ExcDetails.Args[1]);
+			Assert.Equal("http://mail.s3.mail.test/", mail.GetMailUrl());
+		}
+
+		// A user given mail has a mailbox with the user's names and password and the user's features; the user
+		// changes the password and keeps forwards, aliases and an autoresponder.
+		[Fact]
+		public void AUserGivenMailHasAMailboxWithForwardsAliasesAndAnAutoresponder()
+		{
+			MailVirtualServiceComponent site = Provisioned("u1.mail.test");
+			MailVirtualServiceComponentUser user = User(host.Url, site);
+			user.Provision();
+			XmlElement mailbox = (XmlElement) Domain("u1.mail.test").SelectSingleNode("mailbox[@name='ann']");
+			Assert.Equal("Ann", mailbox.GetAttribute("first"));
+			Assert.Equal("Lee", mailbox.GetAttribute("last"));
+			Assert.Equal("1", mailbox.GetAttribute("autoresponders"));
+			Assert.Equal("ann@u1.mail.test", user.GetMailUser());
+			user.ChangePassword("pw2");
+			Assert.Equal("pw2", Domain("u1.mail.test").SelectSingleNode("mailbox[@name='ann']/@password").Value);
+
+			user.AddForward("ann@elsewhere.test");
+			Assert.Equal("ann@elsewhere.test", user.GetForwardList()[0].EmailAddress);
+			user.DeleteForward("ann@elsewhere.test");
+			Assert.Empty(user.GetForwardList());
+			user.AddUserAlias("annie");
+			Assert.Equal("annie", user.GetUserAliasList()[0].UserAliasName);
+
+			AutoResponder away = new AutoResponder();
+			away.bAutoResponder = true;
+			away.AutoResponderSubject = "Away";
+			away.AutoResponderMessage = "Out of office.\nBack on Monday.";
+			user.SetAutoResponder(away);
+			AutoResponder read = user.GetAutoResponder();
+			Assert.True(read.bAutoResponder);
+			Assert.Equal("Away", read.AutoResponderSubject);
+			Assert.Equal("Out of office.\nBack on Monday.\n", read.AutoResponderMessage);
+			away.bAutoResponder = false;
+			user.SetAutoResponder(away);
+			Assert.False(user.GetAutoResponder().bAutoResponder);
+		}
+
+		// Suspending a site suspends its domain, suspending a user the user's mailbox; resuming undoes each.
+		[Fact]
+		public void SuspendingAndResumingASiteAndAUser()
+		{
+			MailVirtualServiceComponent site = Provisioned("u2.mail.test");
+			MailVirtualServiceComponentUser user = User(host.Url, site);
+			user.Provision();
+			site.Stop();
+			user.Stop();
+			Assert.Equal("1", Domain("u2.mail.test").GetAttribute("suspended"));
+			Assert.Equal("1", Domain("u2.mail.test").SelectSingleNode("mailbox[@name='ann']/@suspended").Value);
+			site.Start();
+			user.Start();
+			Assert.Equal("0", Domain("u2.mail.test").GetAttribute("suspended"));
+			Assert.Equal("0", Domain("u2.mail.test").SelectSingleNode("mailbox[@name='ann']/@suspended").Value);
+		}
+
+		// Deleting a user removes its aliases and then its mailbox; deleting the site its domain.
+		[Fact]
+		public void DeletingAUserAndTheSiteRemoveTheMailboxAndTheDomain()
+		{
+			MailVirtualServiceComponent site = Provisioned("u3.mail.test");
+			MailVirtualServiceComponentUser user = User(host.Url, site);
+			user.Provision();
+			user.AddUserAlias("annie");
+			user.Destroy();
+			Assert.Null(Domain("u3.mail.test").SelectSingleNode("mailbox[@name='ann']"));
+			site.Destroy();
+			Assert.Null(Domain("u3.mail.test"));
+		}
+
+		// The site's export runs the add-on's pre and post steps (its record of the domain in the data folder)
+		// around the back end's own files of the lists; the import into the site made again brings them back.
+		[Fact]
+		public void ASitesMailIsExportedAndImportedWithTheAddOnsSteps()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "minonex-mailexport-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try
+			{
+				MailVirtualServiceComponent site = Provisioned("x1.mail.test");
+				site.AddMailingList("staff");
+				site.AddMailingListMember("staff", new MailingListMember("Ann Lee", "ann@example.test"));
+				site.Export(folder);
+				Assert.True(File.Exists(Path.Combine(folder, "maildomain.xml")));
+				Assert.True(File.Exists(Path.Combine(folder, "mailinglist.xml")));
+				site.Destroy();
+
+				site = Provisioned("x1.mail.test");
+				site.Import(folder);
+				Assert.Equal("Ann Lee", site.GetMailingListMemberList("staff")[0].MailingListMemberName);
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+	}
+
+	// The mail back end's older (3.x) argument lists and answers, with the add-on's scripts marked so.
+	public class Mail3xTests : IClassFixture<Mail3xServerHost>
+	{
+		private Mail3xServerHost host;
+
+		public Mail3xTests(Mail3xServerHost host)
+		{
+			this.host = host;
+		}
+
+		// The domain is made without its features, a spam filter is sent with its 3.x type (2: an IP address) and
+		// read back from "0 type address", the aliases from each mailbox's line, the forwards from the user's, an
+		// autoresponder's lines joined with '#' and found through the user's info; a domain alias goes by its name.
+		[Fact]
+		public void The3xApiTakesTheOlderArgumentListsAndAnswers()
+		{
+			MailVirtualServiceComponent site = MailSiteTests.Site(host.Url, "o1.mail.test", new EDictionary());
+			site.Provision();
+			Assert.Equal("", MailSiteTests.Domain("o1.mail.test").GetAttribute("mailinglists"));
+			site.AddSpamFilter("10.0.0.9");
+			Assert.Equal("2", MailSiteTests.Domain("o1.mail.test").SelectSingleNode("spamfilter/@type").Value);
+			Assert.Equal("10.0.0.9", site.GetSpamFilterList()[0].SpamFilterAddress);
+			site.AddDomainAlias("o1.alias.test");
+			site.DeleteDomainAlias("o1.alias.test");
+			Assert.Empty(site.GetDomainAliasList());
+
+			MailVirtualServiceComponentUser user = MailSiteTests.User(host.Url, site);
+			user.Provision();
+			user.AddUserAlias("annie");
+			user.AddUserAlias("lee");
+			Assert.Equal(2, user.GetUserAliasList().Length);
+			user.AddForward("ann@elsewhere.test");
+			Assert.Equal("ann@elsewhere.test", user.GetForwardList()[0].EmailAddress);
+			Assert.False(user.GetAutoResponder().bAutoResponder);
+			AutoResponder away = new AutoResponder();
+			away.bAutoResponder = true;
+			away.AutoResponderSubject = "Away";
+			away.AutoResponderMessage = "Out of office.\nBack on Monday.";
+			user.SetAutoResponder(away);
+			Assert.Equal("Out of office.\nBack on Monday.", MailSiteTests.Domain("o1.mail.test").SelectSingleNode("mailbox[@name='ann']/autoresponder").InnerText);
+			Assert.Equal("Out of office.\nBack on Monday.\n", user.GetAutoResponder().AutoResponderMessage);
+		}
+	}
+
+	// The mail server on a machine where a mail vendor's add-on is recorded in the registry but none of its API
+	// scripts is installed: the seeded key is changed to another vendor's (perl scripts) in an install folder of
+	// the test's own, holding a script outside mailapi.
+	public class VendorMailHost : RemotingHostFixture
+	{
+		/// <summary>The install folder (in the registry's folder, removed with it).</summary>
+		public string Install
+		{
+			get { return Path.Combine(m_Registry, "install"); }
+		}
+
+		protected override void Seeded()
+		{
+			string product = Path.Combine(m_Registry, "LocalMachine/software/minonex/webppliance/values.xml");
+			File.WriteAllText(product, Regex.Replace(File.ReadAllText(product), "(name=\"InstallPath\"\ntype=\"string\">)[^<]*", "${1}" + Install + "/wvh/"));
+			Directory.CreateDirectory(Path.Combine(Install, "wvh"));
+			File.WriteAllText(Path.Combine(Install, "wvh/x.pl"), "");
+			string key = Path.Combine(m_Registry, "LocalMachine/software/minonex/webppliance/mailaddon/values.xml");
+			File.WriteAllText(key, Regex.Replace(Regex.Replace(File.ReadAllText(key), "(name=\"MailAPIExtension\"\ntype=\"string\">)[^<]*", "${1}pl"),
+				"(name=\"MailAPIInterpreter\"\ntype=\"string\">)[^<]*", "${1}perl"));
+		}
+	}
+
+	public class MailServerTests : IClassFixture<VendorMailHost>
+	{
+		private VendorMailHost host;
+
+		public MailServerTests(VendorMailHost host)
+		{
+			this.host = host;
 		}
 
 		// The scripts' arguments follow the current API unless the add-on marks it 3.x-compliant; an API
@@ -160,21 +511,13 @@ namespace Minonex.Tests
 		[Fact]
 		public void AnApiWhoseScriptIsMissingIsNotImplementedByTheVendor()
 		{
-			mailRemotingInterface mail = (mailRemotingInterface) Activator.GetObject(typeof(mailRemotingInterface), m_Url);
+			mailRemotingInterface mail = (mailRemotingInterface) Activator.GetObject(typeof(mailRemotingInterface), host.Url + "mail");
 			Assert.False(mail.NeedBackwardCompatibility());
 			string stdout;
 			Exception missing = Assert.ThrowsAny<Exception>(() => mail.InvokeMailAPI("EGetDomainAliasList", new string[] { "m.test" }, out stdout));
 			Assert.EndsWith("mailapi\\EGetDomainAliasList.pl is not implemented by the mail vendor", missing.Message);
 			Exception outside = Assert.ThrowsAny<Exception>(() => mail.InvokeMailAPI("../../x", new string[0], out stdout));
-			Assert.Equal(m_Dir + "/wvh/\\mailapi\\../../x.pl is not implemented by the mail vendor", outside.Message);
-		}
-
-		public void Dispose()
-		{
-			if (!m_Host.HasExited)
-				m_Host.Kill();
-			m_Host.WaitForExit();
-			Directory.Delete(m_Dir, true);
+			Assert.Equal(host.Install + "/wvh/\\mailapi\\../../x.pl is not implemented by the mail vendor", outside.Message);
 		}
 	}
 }

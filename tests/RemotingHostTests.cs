@@ -20,21 +20,31 @@ namespace Minonex.Tests
 	public class RemotingHostFixture : IDisposable
 	{
 		private Process m_Process;
-		private string m_Registry = Path.Combine(Path.GetTempPath(), "minonex-registry-" + Guid.NewGuid().ToString("N"));
+		protected string m_Registry = Path.Combine(Path.GetTempPath(), "minonex-registry-" + Guid.NewGuid().ToString("N"));
+		private bool m_MapsWindowsPaths;
 		public string Url;
 
-		public RemotingHostFixture()
+		public RemotingHostFixture() : this(false)
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
-			probe.Stop();
+		}
+
+		/// <summary>mapsWindowsPaths: the host runs with Mono's Windows path mapping (MONO_IOMAP=all), as README's start runs it.</summary>
+		protected RemotingHostFixture(bool mapsWindowsPaths)
+		{
+			m_MapsWindowsPaths = mapsWindowsPaths;
+			int port = EngineFixture.FreePort();
 			Start("--seed", port).WaitForExit();
+			Seeded();
 			m_Process = Start("", port);
 			string line = m_Process.StandardOutput.ReadLine();
 			if (line != "Minonex remoting host listening on " + port)
 				throw new Exception("the remoting host did not start: " + line);
 			Url = "tcp://localhost:" + port + "/";
+		}
+
+		/// <summary>Changes the seeded registry before the host starts.</summary>
+		protected virtual void Seeded()
+		{
 		}
 
 		private Process Start(string args, int port)
@@ -45,6 +55,8 @@ namespace Minonex.Tests
 			info.RedirectStandardOutput = true;
 			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = m_Registry;
 			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = port.ToString();
+			if (m_MapsWindowsPaths)
+				info.EnvironmentVariables["MONO_IOMAP"] = "all";
 			return Process.Start(info);
 		}
 
@@ -108,15 +120,12 @@ namespace Minonex.Tests
 			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
 		}
 
+		// the mail server reads the mail add-on's key that the seed writes: its scripts take the current API's arguments
 		[Fact]
-		public void TheHostServesTheMailServerWhichNeedsTheMailAddon()
+		public void TheHostServesTheMailServerOfTheSeededMailAddon()
 		{
 			mailRemotingInterface mail = (mailRemotingInterface) Activator.GetObject(typeof(mailRemotingInterface), m_Host.Url + "mail");
-			Exception failed = Assert.ThrowsAny<Exception>(() => mail.NeedBackwardCompatibility());
-			Exception cause = failed;
-			while (cause.InnerException != null)
-				cause = cause.InnerException;
-			Assert.Equal("Mail addon is not installed OR is found to be corrupt", cause.Message);
+			Assert.False(mail.NeedBackwardCompatibility());
 		}
 	}
 
