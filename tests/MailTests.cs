@@ -163,17 +163,24 @@ namespace Minonex.Tests
 			}
 		}
 
-		/// <summary>The site's domain in the mail store, or null.</summary>
-		internal static XmlElement Domain(string site)
+		/// <summary>The mail store (the tests' store folder, which the programs they start share).</summary>
+		internal static XmlElement Store()
 		{
 			string store = Environment.GetEnvironmentVariable("MINONEX_HOST_STORE");
 			if (store == null || store == "")
 				store = Path.Combine(ProgramTests.Root, "run/hosts");
 			XmlDocument mail = new XmlDocument();
-			if (!File.Exists(Path.Combine(store, "mail.xml")))
-				return null;
-			mail.Load(Path.Combine(store, "mail.xml"));
-			return (XmlElement) mail.SelectSingleNode("/mail/domain[@name='" + site + "']");
+			if (File.Exists(Path.Combine(store, "mail.xml")))
+				mail.Load(Path.Combine(store, "mail.xml"));
+			else
+				mail.LoadXml("<mail />");
+			return mail.DocumentElement;
+		}
+
+		/// <summary>The site's domain in the mail store, or null.</summary>
+		internal static XmlElement Domain(string site)
+		{
+			return (XmlElement) Store().SelectSingleNode("domain[@name='" + site + "']");
 		}
 
 		/// <summary>
@@ -567,6 +574,38 @@ namespace Minonex.Tests
 		{
 			Assert.Equal(500, browser.Status);
 			Assert.Contains(message, browser.Text);
+		}
+
+		// The ISP stops and starts this server's mail in the server's component list: the mail server through the
+		// mail add-on, its state in the mail store.
+		[Fact]
+		public void TheIspStopsAndStartsTheMailServer()
+		{
+			string overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + EngineFixture.Server(web.Engine("admin", "minonex"), "mail").id;
+			Browser isp = web.Isp().Get(overview);
+			Assert.Contains("Mail 1.5.0", isp.Text);
+			foreach (string action in new string[] { "suspendresume?suspend", "suspendresume?resume" })
+			{
+				string target = Regex.Match(isp.Page, "__doPostBack\\('([^']*)','" + Regex.Escape(action) + "'\\)").Groups[1].Value;
+				isp.Page = isp.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
+				isp.Post(overview, "__EVENTTARGET", target, "__EVENTARGUMENT", action);
+				Assert.Equal(action.EndsWith("suspend") ? "0" : "1", MailSiteTests.Store().GetAttribute("running"));
+				isp.Get(overview);
+			}
+		}
+
+		// The ISP's usage collection on a server with a site with mail asks the server's mail for the sites' figures.
+		[Fact]
+		public void TheUsageCollectionAsksTheServersMail()
+		{
+			web.Engine("admin", "minonex").AddSite(EngineFixture.Site("mc1.mail.test", "mail", "mail"), EngineFixture.Admin("mc1"));
+			Browser isp = web.Isp().Get("ispadmin/usage/start_metering.aspx");
+			Assert.Contains("CollectUsage Status: Completed", ReportScreensTests.Status(isp, isp.Location).Text);
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", "GetOrgStatistics mail on localhost");
+			ActionLogList steps = web.Engine("admin", "minonex").GetActionLogList(search);
+			Assert.True(steps.totalCount > 0);
+			Assert.Null(steps.entries[0].Exception);
 		}
 
 		// The site administrator's mail pages: the mail overview, the domain aliases, distribution lists,

@@ -36,7 +36,7 @@ namespace Minonex.Tests
 		}
 
 		/// <summary>Reloads a task status page until its task has ended.</summary>
-		static Browser Status(Browser browser, string location)
+		internal static Browser Status(Browser browser, string location)
 		{
 			for (int i = 0; i < 50; i++)
 			{
