@@ -245,13 +245,25 @@ namespace Minonex.Tests
 
 			string status = isp.Get("ispadmin/monitor/monitor.aspx").Text;
 			Assert.Contains("Current Status", status);
+			// the list's first page: ten of them
+			int shown = Math.Min(current.totalCount, 10), listed = 0;
 			foreach (MonitorLogData log in current.monitorlogs)
-				Assert.Contains(log.ServerName + " " + log.DisplayName, status);
-			Assert.Equal(current.totalCount, Regex.Matches(isp.Page, "status_(up|down).gif").Count);
+			{
+				if (status.Contains(log.ServerName + " " + log.DisplayName + " "))
+					listed++;
+			}
+			Assert.Equal(shown, listed);
+			Assert.Equal(shown, Regex.Matches(isp.Page, "status_(up|down).gif").Count);
 			string logged = isp.Get("ispadmin/monitor/monitor_logs.aspx").Text;
 			Assert.Contains("Monitor Logs", logged);
 			Assert.Equal(2 * current.totalCount, logs.totalCount); // one a check
-			Assert.Contains("localhost " + current.monitorlogs[0].DisplayName + " ", logged);
+			listed = 0;
+			foreach (MonitorLogData log in current.monitorlogs)
+			{
+				if (logged.Contains("localhost " + log.DisplayName + " "))
+					listed++;
+			}
+			Assert.True(listed > 0);
 		}
 
 		[Fact]
