@@ -345,8 +345,8 @@ namespace Minonex.Tests
 			ResourceData server;
 			ServiceComponentKey w3svc;
 			IspOnServer(out query, out server, out w3svc);
-			// the server keeps it under the installation's Components folder (run/wvh here), its name with the backslash
-			string stored = System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components\\w3t.dll");
+			// the server keeps it under the installation's Components folder (run/wvh here; the engine maps its Windows path)
+			string stored = System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components/w3t.dll");
 			try
 			{
 				Browser isp = web.Isp();
