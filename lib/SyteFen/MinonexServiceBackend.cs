@@ -542,7 +542,7 @@ namespace SyteFen
 		/// </summary>
 		public long SetRight(string username, string right, bool grant)
 		{
-			SecurityIdentifier sid = (SecurityIdentifier)new NTAccount(username).Translate(typeof(SecurityIdentifier));
+			SecurityIdentifier sid = new Microsoft.Win32.Security.Sid(username).Identifier;
 			byte[] sidbytes = new byte[sid.BinaryLength];
 			sid.GetBinaryForm(sidbytes, 0);
 
@@ -871,7 +871,8 @@ namespace SyteFen
 		#endregion
 
 		/// <summary>
-		/// The local security authority calls that grant and revoke account rights (advapi32).
+		/// The local security authority calls that grant and revoke account rights (advapi32's, here
+		/// those of the Microsoft.Win32.Security stand-in, which keeps the rights in the hosts' store).
 		/// </summary>
 		private class Lsa
 		{
@@ -898,20 +899,40 @@ namespace SyteFen
 				public string Buffer;
 			}
 
-			[DllImport("advapi32.dll")]
-			public static extern uint LsaOpenPolicy(IntPtr systemName, ref ObjectAttributes objectAttributes, int desiredAccess, out IntPtr policyHandle);
+			public static uint LsaOpenPolicy(IntPtr systemName, ref ObjectAttributes objectAttributes, int desiredAccess, out IntPtr policyHandle)
+			{
+				return Microsoft.Win32.Security.Win32.LsaOpenPolicy(systemName, desiredAccess, out policyHandle);
+			}
 
-			[DllImport("advapi32.dll")]
-			public static extern uint LsaAddAccountRights(IntPtr policyHandle, byte[] accountSid, UnicodeString[] userRights, int countOfRights);
+			public static uint LsaAddAccountRights(IntPtr policyHandle, byte[] accountSid, UnicodeString[] userRights, int countOfRights)
+			{
+				return Microsoft.Win32.Security.Win32.LsaAddAccountRights(policyHandle, accountSid, Names(userRights), countOfRights);
+			}
 
-			[DllImport("advapi32.dll")]
-			public static extern uint LsaRemoveAccountRights(IntPtr policyHandle, byte[] accountSid, bool allRights, UnicodeString[] userRights, int countOfRights);
+			public static uint LsaRemoveAccountRights(IntPtr policyHandle, byte[] accountSid, bool allRights, UnicodeString[] userRights, int countOfRights)
+			{
+				return Microsoft.Win32.Security.Win32.LsaRemoveAccountRights(policyHandle, accountSid, allRights, Names(userRights), countOfRights);
+			}
 
-			[DllImport("advapi32.dll")]
-			public static extern uint LsaClose(IntPtr policyHandle);
+			public static uint LsaClose(IntPtr policyHandle)
+			{
+				return Microsoft.Win32.Security.Win32.LsaClose(policyHandle);
+			}
 
-			[DllImport("advapi32.dll")]
-			public static extern int LsaNtStatusToWinError(uint status);
+			public static int LsaNtStatusToWinError(uint status)
+			{
+				return Microsoft.Win32.Security.Win32.LsaNtStatusToWinError(status);
+			}
+
+			private static string[] Names(UnicodeString[] rights)
+			{
+				string[] names = new string[rights.Length];
+				for (int i = 0; i < rights.Length; i++)
+				{
+					names[i] = rights[i].Buffer;
+				}
+				return names;
+			}
 		}
 	}
 }

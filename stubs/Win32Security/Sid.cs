@@ -1,3 +1,6 @@
+// Part of the stand-in for Microsoft.Win32.Security (moved here from lib/): a security identifier, looked up
+// from an account name against this machine's accounts (Accounts: the store's accounts.xml and the
+// well-known trustees).
 using System;
 using System.Security.Principal;
 
@@ -5,8 +8,7 @@ namespace Microsoft.Win32.Security
 {
 	/// <summary>
 	/// A security identifier, looked up from an account name the way Windows does
-	/// (LookupAccountName); where the platform has no account database the lookup fails
-	/// with its own error.
+	/// (LookupAccountName); a name that is no account is refused with Windows' error.
 	/// </summary>
 	public class Sid
 	{
@@ -14,7 +16,7 @@ namespace Microsoft.Win32.Security
 
 		public Sid(string accountName)
 		{
-			m_sid = (SecurityIdentifier) new NTAccount(accountName).Translate(typeof(SecurityIdentifier));
+			m_sid = new SecurityIdentifier(Accounts.SidOf(accountName));
 		}
 
 		public Sid(SecurityIdentifier sid)
@@ -27,10 +29,10 @@ namespace Microsoft.Win32.Security
 			get { return m_sid; }
 		}
 
-		/// <summary>The account the identifier names (LookupAccountSid).</summary>
+		/// <summary>The name of the account the identifier names (LookupAccountSid), without its domain.</summary>
 		public string AccountName
 		{
-			get { return ((NTAccount) m_sid.Translate(typeof(NTAccount))).Value; }
+			get { return Accounts.NameOf(m_sid.Value); }
 		}
 
 		public override bool Equals(object obj)

@@ -1,3 +1,5 @@
+// Part of the stand-in for Microsoft.Win32.Security (moved here from lib/): an entry of an access list, as the callers build
+// and read it (SecurityDescriptor keeps it in the store).
 using System;
 
 namespace Microsoft.Win32.Security
