@@ -4,6 +4,7 @@ using System.Threading;
 using System.Web;
 using LanmeFen.DataBase;
 using Minonex.ResourceManager;
+using SyteFen;
 using Minonex.WVH;
 using Xunit;
 
@@ -244,6 +245,7 @@ namespace Minonex.Tests
 			Assert.Equal(logs.totalCount / 2, current.totalCount);
 
 			string status = isp.Get("ispadmin/monitor/monitor.aspx").Text;
+			string page = isp.Page;
 			Assert.Contains("Current Status", status);
 			foreach (MonitorLogData log in current.monitorlogs)
 				Assert.Contains(log.ServerName + " " + log.DisplayName, status);
@@ -252,6 +254,30 @@ namespace Minonex.Tests
 			Assert.Contains("Monitor Logs", logged);
 			Assert.Equal(2 * current.totalCount, logs.totalCount); // one a check
 			Assert.Contains("localhost " + current.monitorlogs[0].DisplayName + " ", logged);
+
+			// a server's status is its Windows service's: the FTP server's (msftpsvc) runs; SQL Server (MSSQLSERVER,
+			// MSDE's) is not installed here, and the check is refused; the DNS server's plug-in asks the DNS server's
+			// WMI namespace before its service (the DNS service runs; WMI is System.Management's stand-in)
+			Assert.Contains(Status("Running", "FTP Server"), page);
+			Assert.Contains(Status("Not running", "MSDE Database"), page);
+			Assert.Contains("Service MSSQLSERVER was not found", Check("msde").Exception);
+			Assert.Contains(Status("Not running", "DNS"), page);
+			Assert.Contains("DNSWMIException", Check("msdns").Exception);
+		}
+
+		static string Status(string title, string component)
+		{
+			return "title=\"" + title + "\" src=\"/admin/images/status_" + (title == "Running" ? "up" : "down") + ".gif\" /></td><td><span>localhost</span></td><td><span>"
+				+ component + "<";
+		}
+
+		/// <summary>The action log's last check of the component by the monitor.</summary>
+		ActionLogEntryData Check(string component)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", "Monitor " + component + " on localhost");
+			ActionLogList log = Engine().GetActionLogList(search);
+			return log.entries[log.entries.Length - 1];
 		}
 
 		[Fact]
@@ -345,6 +371,35 @@ namespace Minonex.Tests
 			}
 		}
 
+		/// <summary>The overview of this server's web resource (the one whose components include the web server).</summary>
+		static string WebOverview(Browser isp)
+		{
+			string overview = null;
+			foreach (Match m in Regex.Matches(isp.Get("ispadmin/rm/server/resource_list.aspx").Page, "resource_overview.aspx\\?ResourceID=(\\d+)\">localhost<"))
+			{
+				if (isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value).Text.Contains("Web Server 2.0.0"))
+					overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value;
+			}
+			return overview;
+		}
+
+		// The web and FTP servers are Windows services (W3SVC, msftpsvc): suspending a server's component stops
+		// its service through the instance plug-in and the server's agent, resuming starts it again.
+		[Fact]
+		public void TheWebAndFtpServersAreStoppedAndStartedFromTheServersPage()
+		{
+			Browser isp = web.Isp();
+			string overview = WebOverview(isp);
+			MinonexServiceBackend agent = new MinonexServiceBackend();
+			foreach (string[] server in new string[][] { new string[] { "Web Server", "W3SVC" }, new string[] { "FTP Server", "msftpsvc" } })
+			{
+				isp.Get(overview).PostBack(overview, RowAction(isp, server[0], "suspendresume?suspend"), "suspendresume?suspend");
+				Assert.False(agent.GetSCMServiceStatus(server[1], 0), server[0]);
+				isp.Get(overview).PostBack(overview, RowAction(isp, server[0], "suspendresume?resume"), "suspendresume?resume");
+				Assert.True(agent.GetSCMServiceStatus(server[1], 0), server[0]);
+			}
+		}
+
 		static void Unregister(Browser browser, string id)
 		{
 			string overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + id;
@@ -355,12 +410,7 @@ namespace Minonex.Tests
 		public void AServersComponentsAreStoppedAndStartedAndOpenTheirShortcuts()
 		{
 			Browser isp = web.Isp();
-			string overview = null;
-			foreach (Match m in Regex.Matches(isp.Get("ispadmin/rm/server/resource_list.aspx").Page, "resource_overview.aspx\\?ResourceID=(\\d+)\">localhost<"))
-			{
-				if (isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value).Text.Contains("Web Server 2.0.0"))
-					overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value;
-			}
+			string overview = WebOverview(isp);
 			isp.Get(overview).PostBack(overview, RowAction(isp, "PHP", "suspendresume?suspend"), "suspendresume?suspend");
 			Assert.Contains("title=\"Disabled\" src=\"/admin/images/status_down.gif\" /></td><td><a title=\"There is no link to display\" style=\"color:#000000;\">PHP<", isp.Page);
 			isp.Get(overview).PostBack(overview, RowAction(isp, "PHP", "suspendresume?resume"), "suspendresume?resume");
