@@ -11,8 +11,8 @@ using Xunit;
 namespace Minonex.Tests
 {
 	// The installers run through their host as installutil runs them, with the scripts in sql/. Each
-	// checks that the SQL Server service (MSSQLSERVER) runs before it connects; there is no service
-	// control manager here, so that check is where each stops, with the platform's error, and is rolled back.
+	// checks that the SQL Server service (MSSQLSERVER) runs before it connects; SQL Server is not installed
+	// here, so the service control manager refuses that service and each stops there, and is rolled back.
 	public class InstallerTests
 	{
 		private static string Scripts
@@ -33,7 +33,7 @@ namespace Minonex.Tests
 
 			Assert.Equal(1, ProgramTests.ExitCode);
 			Assert.Contains("DBInstaller::Install starts", result[0]);
-			Assert.Contains("System.NotImplementedException", result[1]);
+			Assert.Contains("System.InvalidOperationException: Service MSSQLSERVER was not found", result[1]);
 			Assert.Contains("DBInstaller.EnsureDBServiceIsRunning", result[1]);
 			Assert.Contains("The Rollback phase completed successfully.", result[0]);
 		}
@@ -45,8 +45,22 @@ namespace Minonex.Tests
 
 			Assert.Equal(1, ProgramTests.ExitCode);
 			Assert.Contains("DBInstaller::Install starts", result[0]);
-			Assert.Contains("System.NotImplementedException", result[1]);
+			Assert.Contains("System.InvalidOperationException: Service MSSQLSERVER was not found", result[1]);
 			Assert.Contains("Ignite.PEInstaller.DBInstaller.EnsureDBServiceIsRunning", result[1]);
+		}
+
+		// The PE installer's COM+ step registers the engine's assembly as a COM+ application through the
+		// framework's RegistrationHelper, then has the COM+ catalog run it as a service; Mono's RegistrationHelper
+		// does not register (NotImplementedException), so the step stops there and is rolled back.
+		[Fact]
+		public void ThePeInstallersComPlusStepStopsAtTheFrameworksRegistration()
+		{
+			string[] result = ProgramTests.Run("InstallerHost", "Minonex.Setup.CommonPEInstallClasses.RegisterPEComponentServiceInstaller /PERootDir=/tmp");
+
+			Assert.Equal(1, ProgramTests.ExitCode);
+			Assert.Contains("RegisterPEComponentServiceInstaller::Install starts", result[0]);
+			Assert.Contains("System.NotImplementedException: The method or operation is not implemented.\n  at Minonex.Setup.CommonPEInstallClasses.RegisterPEComponentServiceInstaller.Install", result[1]);
+			Assert.Contains("The Rollback phase completed successfully.", result[0]);
 		}
 
 		// Past that check, each database installer reads its scripts from /scriptpath and sends them,
