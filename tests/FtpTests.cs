@@ -8,6 +8,7 @@ using Minonex.Services.msftpsvc.Backend;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
 using Minonex.WVH.ServicePlugin;
+using SyteFen;
 using Xunit;
 
 namespace Minonex.Tests
@@ -164,6 +165,46 @@ namespace Minonex.Tests
 			{
 				s_Users = new VirtualServiceComponentUserData[0];
 				Directory.Delete(home, true);
+			}
+		}
+
+		// The FTP site's folders: its anonymous account may read ftproot (that folder only) and pass through
+		// Users\Public and the folders that come below it; its uploaders' group has full control of wwwroot and
+		// what it holds. (The accounts are Windows accounts, made through the server's agent; without Mono's path
+		// mapping in this process, each Windows path the server joins is one folder's name.)
+		[Fact]
+		public void TheSitesFoldersAreOpenedToItsAnonymousAccountAndItsUploaders()
+		{
+			string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+			MinonexServiceBackend agent = new MinonexServiceBackend();
+			agent.CreateUser("anon-" + id, "Pw-" + id, "", 0x10200);
+			agent.CreateGroup("uploaders#" + id, "");
+			string root = Path.Combine(Path.GetTempPath(), "ftp-acl-" + id);
+			string site = Path.Combine(root, "site");
+			foreach (string folder in new string[] { @"\inetpub\ftproot", @"\Users\Public", @"\inetpub\wwwroot" })
+				Directory.CreateDirectory(site + folder);
+			File.WriteAllText(Path.Combine(site + @"\inetpub\wwwroot", "index.html"), "");
+			try
+			{
+				new msftpBackendServer().SetSitePermissions(site, "anon-" + id, "uploaders#" + id);
+				Directory.CreateDirectory(Path.Combine(site + @"\Users\Public", "docs"));
+
+				FSPermissions acl = new FSPermissions();
+				PermissionsInfo ftproot = Assert.Single(acl.GetFSPermissions(site + @"\inetpub\ftproot"));
+				Assert.Equal("anon-" + id, ftproot.trusteename);
+				Assert.Equal(SyteFen.AccessMask.Read | SyteFen.AccessMask.Execute, ftproot.accessmask);
+				Assert.Equal(InheritanceFlags.Thisfolderonly, ftproot.inheritanceflags);
+				PermissionsInfo docs = Assert.Single(acl.GetFSPermissions(Path.Combine(site + @"\Users\Public", "docs")));
+				Assert.Equal("anon-" + id, docs.trusteename);
+				Assert.True(docs.isinherited);
+				Assert.Equal((uint) Microsoft.Win32.Security.FileAccessType.FILE_TRAVERSE, (uint) docs.accesstype);
+				PermissionsInfo upload = Assert.Single(acl.GetFSPermissions(Path.Combine(site + @"\inetpub\wwwroot", "index.html")));
+				Assert.Equal("uploaders#" + id, upload.trusteename);
+				Assert.Equal(SyteFen.AccessMask.FullControl, upload.accessmask);
+			}
+			finally
+			{
+				Directory.Delete(root, true);
 			}
 		}
 

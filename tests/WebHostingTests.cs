@@ -14,6 +14,7 @@ using Minonex.Services.WebHosting.Backend;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
 using Minonex.WVH.ServicePlugin;
+using SyteFen;
 using Xunit;
 
 namespace Minonex.Tests
@@ -192,6 +193,50 @@ namespace Minonex.Tests
 			info.VirtualService = new VirtualServiceData();
 			info.VirtualService.config = config;
 			return (WebHostingVirtualService) wiring.Create("WebHosting", typeof(WebHostingVirtualService), info, new SiteData(), users);
+		}
+
+		// The site's folders are given to the machine's administrators, SYSTEM, the site's admins group and its
+		// administrator, with full control that passes down to what they hold and what comes later; a user's home
+		// is given to the user too. (The accounts are Windows accounts, made through the server's agent.)
+		[Fact]
+		public void TheSitesFoldersAreItsAdministratorsAndAUsersHomeTheUsersToo()
+		{
+			string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+			MinonexServiceBackend agent = new MinonexServiceBackend();
+			agent.CreateGroup("Admins@wp" + id, "");
+			agent.CreateUser("adm-" + id, "Pw-" + id, "", 0x10200);
+			agent.CreateUser("ann-" + id, "Pw-" + id, "", 0x10200);
+			string root = Path.Combine(Path.GetTempPath(), "wh-acl-" + id);
+			Directory.CreateDirectory(Path.Combine(root, "Users/ann"));
+			File.WriteAllText(Path.Combine(root, "index.html"), "");
+			try
+			{
+				Minonex.Services.WebHosting.WebHostingRemoteService server = new Minonex.Services.WebHosting.WebHostingRemoteService();
+				server.SetSitePermissions(root, "wp" + id, "adm-" + id, null);
+				server.SetUserPermissions(Path.Combine(root, "Users/ann"), "ann-" + id);
+				File.WriteAllText(Path.Combine(root, "Users/ann/later.txt"), "");
+
+				string[] site = new string[] { "Administrators", "SYSTEM", "Admins@wp" + id, "adm-" + id };
+				Assert.Equal(site, Trustees(Path.Combine(root, "index.html"), false));
+				Assert.Equal(new string[] { site[0], site[1], site[2], site[3], "ann-" + id }, Trustees(Path.Combine(root, "Users/ann/later.txt"), true));
+			}
+			finally
+			{
+				Directory.Delete(root, true);
+			}
+		}
+
+		/// <summary>The trustees of the path's access list, each with full control, inherited or not.</summary>
+		static string[] Trustees(string path, bool inherited)
+		{
+			ArrayList names = new ArrayList();
+			foreach (PermissionsInfo entry in new FSPermissions().GetFSPermissions(path))
+			{
+				Assert.Equal(SyteFen.AccessMask.FullControl, entry.accessmask);
+				Assert.Equal(inherited, entry.isinherited);
+				names.Add(entry.trusteename);
+			}
+			return (string[]) names.ToArray(typeof(string));
 		}
 
 		// The site's users' disk usage: each user's home, which the user's plug-in makes under the site's

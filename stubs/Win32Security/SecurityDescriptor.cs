@@ -1,12 +1,13 @@
 // Part of the stand-in for Microsoft.Win32.Security (moved here from lib/): a file's or folder's security
 // descriptor, read and written as advapi32's GetFileSecurity and SetFileSecurity do on NTFS. Each access
 // list that was set is kept in the store's acls.xml under the full path (<acls><path name="..."><ace
-// type="0" sid="S-..." access="..." flags="..." /></path></acls>; names compared without case, '\' taken
-// for the separator). A path whose list was never set has the entries its folders pass down to it
-// (OBJECT_INHERIT to files, CONTAINER_INHERIT to folders, marked INHERITED_ACE, the inheritance flags kept
-// for folders unless NO_PROPAGATE_INHERIT), as Windows gives a new file or folder; a path that no folder
-// above passes anything to has an empty list. As SetFileSecurity does, setting a folder's list writes that
-// folder's only (its callers walk the tree themselves). A path that does not exist is refused (error 2).
+// type="0" sid="S-..." access="..." flags="..." /></path></acls>; names compared without case; in a process
+// with Mono's Windows path mapping (MONO_IOMAP), C:\-style names are taken as it maps them). A path whose
+// list was never set has the entries its folders pass down to it (OBJECT_INHERIT to files, CONTAINER_INHERIT
+// to folders, marked INHERITED_ACE, the inheritance flags kept for folders unless NO_PROPAGATE_INHERIT), as
+// Windows gives a new file or folder; a path that no folder above passes anything to has an empty list. As
+// SetFileSecurity does, setting a folder's list changes that folder's only (its callers walk the tree
+// themselves): what it holds keeps the list it had. A path that does not exist is refused (error 2).
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -115,6 +116,8 @@ namespace Microsoft.Win32.Security
 			string key = Key(path);
 			HostStore.Update("acls", "acls", delegate(XmlDocument doc)
 			{
+				if (Directory.Exists(key))
+					Keep(doc, key);
 				XmlElement entry = Entry(doc, key);
 				if (entry == null)
 				{
@@ -131,6 +134,24 @@ namespace Microsoft.Win32.Security
 				if ((info & SECURITY_INFORMATION.GROUP_SECURITY_INFORMATION) != 0 && m_group != null)
 					entry.SetAttribute("group", m_group.Identifier.Value);
 			});
+		}
+
+		/// <summary>
+		/// Gives each file and folder in the folder that has no list of its own the one it has now (what the
+		/// folder passes down), as a change of the folder's list is not passed on to what it holds.
+		/// </summary>
+		private static void Keep(XmlDocument doc, string folder)
+		{
+			foreach (string child in Directory.GetFileSystemEntries(folder))
+			{
+				string key = Key(child);
+				if (Entry(doc, key) != null)
+					continue;
+				XmlElement entry = doc.CreateElement("path");
+				entry.SetAttribute("name", key);
+				Write(entry, Inherited(doc, key, Directory.Exists(key)));
+				doc.DocumentElement.AppendChild(entry);
+			}
 		}
 
 		private static Dacl Read(XmlElement entry)
@@ -166,7 +187,15 @@ namespace Microsoft.Win32.Security
 		{
 			if (!File.Exists(path) && !Directory.Exists(path))
 				throw new Win32Exception(2, "The system cannot find the file specified: " + path);
-			string key = Path.GetFullPath(path.Replace('\\', Path.DirectorySeparatorChar));
+			string key = path;
+			if (Environment.GetEnvironmentVariable("MONO_IOMAP") != null && Path.DirectorySeparatorChar == '/')
+			{
+				// (with Mono's Windows path mapping the process names its files C:\-style)
+				key = key.Replace('\\', '/');
+				if (key.Length > 1 && key[1] == ':')
+					key = key.Substring(2);
+			}
+			key = Path.GetFullPath(key);
 			if (key.Length > 1)
 				key = key.TrimEnd(Path.DirectorySeparatorChar);
 			return key;
