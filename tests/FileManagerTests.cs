@@ -19,7 +19,7 @@ using FileManagerVSC = Minonex.Services.FileManager.backend.PE.FileManagerVirtua
 namespace Minonex.Tests
 {
 	// The File Manager's service (FileManagerRemoteService, in-process as FMWeb and the plug-in use it): its
-	// sessions and the rule that every path stays under the site's root. NTFS permissions, WinNT:// users and
+	// sessions, the rule that every path stays under the site's root, and NTFS permissions. WinNT:// users and
 	// the IIS metabase are not on this platform: those calls fail with its error.
 	public class FileManagerServiceTests : IDisposable
 	{
@@ -74,14 +74,25 @@ namespace Minonex.Tests
 			Assert.Equal(-1, service.IsWithinFileSystem(Path.Combine(m_Root, "a.txt"), sid));
 		}
 
+		// A trustee's permissions on a file or folder are read and set through NTFS (a folder's go to what it
+		// holds); with none of its own a trustee shows read-only. The organization's users are read through
+		// WinNT://, which is not here.
 		[Fact]
-		public void PermissionsAndTheOrganizationsUsersFailOnThisPlatform()
+		public void PermissionsAreSetAndReadButTheOrganizationsUsersFailOnThisPlatform()
 		{
 			string sid = Session();
-			// NTFS permissions go through advapi32, WinNT:// through ADSI: neither is here
-			Exception acl = Assert.ThrowsAny<Exception>(() => service.getACE("adm-fm", "adm-fm", false, m_Root, sid));
-			Assert.True(acl is DllNotFoundException || acl is EntryPointNotFoundException || acl is NotImplementedException
-				|| acl is TypeInitializationException, acl.GetType().FullName);
+			string docs = Path.Combine(m_Root, "docs");
+			Directory.CreateDirectory(docs);
+			File.WriteAllText(Path.Combine(docs, "a.txt"), "");
+			FMACEStruct none = service.getACE("Users", "Users", false, docs, sid);
+			Assert.True(none.Read && !none.Write && !none.Execute && !none.FullControl);
+
+			service.setACE(new FMACEStruct("Users", true, false, true, false), true, docs, sid);
+			foreach (string path in new string[] { docs, Path.Combine(docs, "a.txt") })
+			{
+				FMACEStruct set = service.getACE("Users", "Users", false, path, sid);
+				Assert.True(set.Read && !set.Write && set.Execute && !set.FullControl, path);
+			}
 			Assert.Null(service.getOrgUsers(sid));
 		}
 
