@@ -13,6 +13,7 @@ using Minonex.Services.FileManager;
 using Minonex.Services.w3svc.Backend;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
+using SyteFen;
 using Xunit;
 using FileManagerVSC = Minonex.Services.FileManager.backend.PE.FileManagerVirtualServiceComponent;
 
@@ -94,6 +95,39 @@ namespace Minonex.Tests
 				Assert.True(set.Read && !set.Write && set.Execute && !set.FullControl, path);
 			}
 			Assert.Null(service.getOrgUsers(sid));
+		}
+
+		// An upload may not take the site's folder past its administrator's disk quota on the folder's volume
+		// (set through WMI, read through the volume's quota control). The File Manager reads it only for a folder
+		// on a Windows volume ("C:\..."): here such a path names a file of the current folder, and so does the
+		// administrator's name it joins beside the site's folder (..\Config\orgadminname).
+		[Fact]
+		public void AnUploadPastTheAdministratorsDiskQuotaIsRefused()
+		{
+			string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+			MinonexServiceBackend agent = new MinonexServiceBackend();
+			agent.CreateUser("adm-" + id, "Pw-" + id, "", 0x10200);
+			agent.SetDiskQuotaEntry("C:", "adm-" + id, 0.0001);
+			string current = Path.Combine(m_Root, "site/ROOT");
+			Directory.CreateDirectory(current);
+			File.WriteAllText(Path.Combine(m_Root, @"site\Config\orgadminname"), "adm-" + id);
+			string cwd = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(current);
+			try
+			{
+				string root = @"C:\site\ROOT";
+				Directory.CreateDirectory(root);
+				string sid = Guid.NewGuid().ToString("N");
+				Assert.True(service.CreateSID(sid, "", root, -1, -1));
+				Assert.Throws<QuotaExceededException>(() => service.WriteByteArrayToFile(Path.Combine(root, "big.bin"), new byte[105], sid));
+				service.WriteByteArrayToFile(Path.Combine(root, "small.bin"), new byte[104], sid);
+				Assert.False(File.Exists(Path.Combine(root, "big.bin")));
+				Assert.True(File.Exists(Path.Combine(root, "small.bin")));
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(cwd);
+			}
 		}
 
 		// The back-end plug-in as the engine's framework creates it: its File Manager address and its
