@@ -4,7 +4,6 @@ using System.Threading;
 using System.Web;
 using LanmeFen.DataBase;
 using Minonex.ResourceManager;
-using SyteFen;
 using Minonex.WVH;
 using Xunit;
 
@@ -384,19 +383,22 @@ namespace Minonex.Tests
 		}
 
 		// The web and FTP servers are Windows services (W3SVC, msftpsvc): suspending a server's component stops
-		// its service through the instance plug-in and the server's agent, resuming starts it again.
+		// its service through the instance plug-in and the server's agent, resuming starts it again; a stopped
+		// service is not stopped again.
 		[Fact]
 		public void TheWebAndFtpServersAreStoppedAndStartedFromTheServersPage()
 		{
 			Browser isp = web.Isp();
 			string overview = WebOverview(isp);
-			MinonexServiceBackend agent = new MinonexServiceBackend();
-			foreach (string[] server in new string[][] { new string[] { "Web Server", "W3SVC" }, new string[] { "FTP Server", "msftpsvc" } })
+			foreach (string server in new string[] { "Web Server", "FTP Server" })
 			{
-				isp.Get(overview).PostBack(overview, RowAction(isp, server[0], "suspendresume?suspend"), "suspendresume?suspend");
-				Assert.False(agent.GetSCMServiceStatus(server[1], 0), server[0]);
-				isp.Get(overview).PostBack(overview, RowAction(isp, server[0], "suspendresume?resume"), "suspendresume?resume");
-				Assert.True(agent.GetSCMServiceStatus(server[1], 0), server[0]);
+				string stop = RowAction(isp.Get(overview), server, "suspendresume?suspend");
+				isp.PostBack(overview, stop, "suspendresume?suspend");
+				Assert.Matches("status_down.gif\" /></td><td><a [^>]*>" + server + "<", isp.Page);
+				isp.Get(overview).PostBack(overview, stop, "suspendresume?suspend");
+				Assert.Contains("Could not stop the service component.", isp.Text);
+				isp.Get(overview).PostBack(overview, RowAction(isp, server, "suspendresume?resume"), "suspendresume?resume");
+				Assert.Matches("status_up.gif\" /></td><td><a [^>]*>" + server + "<", isp.Page);
 			}
 		}
 

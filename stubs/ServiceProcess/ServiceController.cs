@@ -53,11 +53,6 @@ namespace System.ServiceProcess
 			get { return m_name; }
 		}
 
-		public string MachineName
-		{
-			get { return m_machine; }
-		}
-
 		/// <summary>The service's state now.</summary>
 		public ServiceControllerStatus Status
 		{
