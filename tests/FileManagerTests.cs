@@ -13,13 +13,14 @@ using Minonex.Services.FileManager;
 using Minonex.Services.w3svc.Backend;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
+using SyteFen;
 using Xunit;
 using FileManagerVSC = Minonex.Services.FileManager.backend.PE.FileManagerVirtualServiceComponent;
 
 namespace Minonex.Tests
 {
 	// The File Manager's service (FileManagerRemoteService, in-process as FMWeb and the plug-in use it): its
-	// sessions and the rule that every path stays under the site's root. NTFS permissions, WinNT:// users and
+	// sessions, the rule that every path stays under the site's root, and NTFS permissions. WinNT:// users and
 	// the IIS metabase are not on this platform: those calls fail with its error.
 	public class FileManagerServiceTests : IDisposable
 	{
@@ -74,15 +75,59 @@ namespace Minonex.Tests
 			Assert.Equal(-1, service.IsWithinFileSystem(Path.Combine(m_Root, "a.txt"), sid));
 		}
 
+		// A trustee's permissions on a file or folder are read and set through NTFS (a folder's go to what it
+		// holds); with none of its own a trustee shows read-only. The organization's users are read through
+		// WinNT://, which is not here.
 		[Fact]
-		public void PermissionsAndTheOrganizationsUsersFailOnThisPlatform()
+		public void PermissionsAreSetAndReadButTheOrganizationsUsersFailOnThisPlatform()
 		{
 			string sid = Session();
-			// NTFS permissions go through advapi32, WinNT:// through ADSI: neither is here
-			Exception acl = Assert.ThrowsAny<Exception>(() => service.getACE("adm-fm", "adm-fm", false, m_Root, sid));
-			Assert.True(acl is DllNotFoundException || acl is EntryPointNotFoundException || acl is NotImplementedException
-				|| acl is TypeInitializationException, acl.GetType().FullName);
+			string docs = Path.Combine(m_Root, "docs");
+			Directory.CreateDirectory(docs);
+			File.WriteAllText(Path.Combine(docs, "a.txt"), "");
+			FMACEStruct none = service.getACE("Users", "Users", false, docs, sid);
+			Assert.True(none.Read && !none.Write && !none.Execute && !none.FullControl);
+
+			service.setACE(new FMACEStruct("Users", true, false, true, false), true, docs, sid);
+			foreach (string path in new string[] { docs, Path.Combine(docs, "a.txt") })
+			{
+				FMACEStruct set = service.getACE("Users", "Users", false, path, sid);
+				Assert.True(set.Read && !set.Write && set.Execute && !set.FullControl, path);
+			}
 			Assert.Null(service.getOrgUsers(sid));
+		}
+
+		// An upload may not take the site's folder past its administrator's disk quota on the folder's volume
+		// (set through WMI, read through the volume's quota control). The File Manager reads it only for a folder
+		// on a Windows volume ("C:\..."): here such a path names a file of the current folder, and so does the
+		// administrator's name it joins beside the site's folder (..\Config\orgadminname).
+		[Fact]
+		public void AnUploadPastTheAdministratorsDiskQuotaIsRefused()
+		{
+			string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+			MinonexServiceBackend agent = new MinonexServiceBackend();
+			agent.CreateUser("adm-" + id, "Pw-" + id, "", 0x10200);
+			agent.SetDiskQuotaEntry("C:", "adm-" + id, 0.0001);
+			string current = Path.Combine(m_Root, "site/ROOT");
+			Directory.CreateDirectory(current);
+			File.WriteAllText(Path.Combine(m_Root, @"site\Config\orgadminname"), "adm-" + id);
+			string cwd = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(current);
+			try
+			{
+				string root = @"C:\site\ROOT";
+				Directory.CreateDirectory(root);
+				string sid = Guid.NewGuid().ToString("N");
+				Assert.True(service.CreateSID(sid, "", root, -1, -1));
+				Assert.Throws<QuotaExceededException>(() => service.WriteByteArrayToFile(Path.Combine(root, "big.bin"), new byte[105], sid));
+				service.WriteByteArrayToFile(Path.Combine(root, "small.bin"), new byte[104], sid);
+				Assert.False(File.Exists(Path.Combine(root, "big.bin")));
+				Assert.True(File.Exists(Path.Combine(root, "small.bin")));
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(cwd);
+			}
 		}
 
 		// The back-end plug-in as the engine's framework creates it: its File Manager address and its

@@ -244,6 +244,7 @@ namespace Minonex.Tests
 			Assert.Equal(logs.totalCount / 2, current.totalCount);
 
 			string status = isp.Get("ispadmin/monitor/monitor.aspx").Text;
+			string page = isp.Page;
 			Assert.Contains("Current Status", status);
 			// the list's first page: ten of them
 			int shown = Math.Min(current.totalCount, 10), listed = 0;
@@ -264,6 +265,30 @@ namespace Minonex.Tests
 					listed++;
 			}
 			Assert.True(listed > 0);
+
+			// a server's status is its Windows service's: the FTP server's (msftpsvc) runs; SQL Server (MSSQLSERVER,
+			// MSDE's) is not installed here, and the check is refused; the DNS server's plug-in asks the DNS server's
+			// WMI namespace before its service (the DNS service runs; WMI is System.Management's stand-in)
+			Assert.Contains(Status("Running", "FTP Server"), page);
+			Assert.Contains(Status("Not running", "MSDE Database"), page);
+			Assert.Contains("Service MSSQLSERVER was not found", Check("msde").Exception);
+			Assert.Contains(Status("Not running", "DNS"), page);
+			Assert.Contains("DNSWMIException", Check("msdns").Exception);
+		}
+
+		static string Status(string title, string component)
+		{
+			return "title=\"" + title + "\" src=\"/admin/images/status_" + (title == "Running" ? "up" : "down") + ".gif\" /></td><td><span>localhost</span></td><td><span>"
+				+ component + "<";
+		}
+
+		/// <summary>The action log's last check of the component by the monitor.</summary>
+		ActionLogEntryData Check(string component)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", "Monitor " + component + " on localhost");
+			ActionLogList log = Engine().GetActionLogList(search);
+			return log.entries[log.entries.Length - 1];
 		}
 
 		[Fact]
@@ -360,6 +385,38 @@ namespace Minonex.Tests
 			}
 		}
 
+		/// <summary>The overview of this server's web resource (the one whose components include the web server).</summary>
+		static string WebOverview(Browser isp)
+		{
+			string overview = null;
+			foreach (Match m in Regex.Matches(isp.Get("ispadmin/rm/server/resource_list.aspx").Page, "resource_overview.aspx\\?ResourceID=(\\d+)\">localhost<"))
+			{
+				if (isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value).Text.Contains("Web Server 2.0.0"))
+					overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value;
+			}
+			return overview;
+		}
+
+		// The web and FTP servers are Windows services (W3SVC, msftpsvc): suspending a server's component stops
+		// its service through the instance plug-in and the server's agent, resuming starts it again; a stopped
+		// service is not stopped again.
+		[Fact]
+		public void TheWebAndFtpServersAreStoppedAndStartedFromTheServersPage()
+		{
+			Browser isp = web.Isp();
+			string overview = WebOverview(isp);
+			foreach (string server in new string[] { "Web Server", "FTP Server" })
+			{
+				string stop = RowAction(isp.Get(overview), server, "suspendresume?suspend");
+				isp.PostBack(overview, stop, "suspendresume?suspend");
+				Assert.Matches("status_down.gif\" /></td><td><a [^>]*>" + server + "<", isp.Page);
+				isp.Get(overview).PostBack(overview, stop, "suspendresume?suspend");
+				Assert.Contains("Could not stop the service component.", isp.Text);
+				isp.Get(overview).PostBack(overview, RowAction(isp, server, "suspendresume?resume"), "suspendresume?resume");
+				Assert.Matches("status_up.gif\" /></td><td><a [^>]*>" + server + "<", isp.Page);
+			}
+		}
+
 		static void Unregister(Browser browser, string id)
 		{
 			string overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + id;
@@ -370,12 +427,7 @@ namespace Minonex.Tests
 		public void AServersComponentsAreStoppedAndStartedAndOpenTheirShortcuts()
 		{
 			Browser isp = web.Isp();
-			string overview = null;
-			foreach (Match m in Regex.Matches(isp.Get("ispadmin/rm/server/resource_list.aspx").Page, "resource_overview.aspx\\?ResourceID=(\\d+)\">localhost<"))
-			{
-				if (isp.Get("ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value).Text.Contains("Web Server 2.0.0"))
-					overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + m.Groups[1].Value;
-			}
+			string overview = WebOverview(isp);
 			isp.Get(overview).PostBack(overview, RowAction(isp, "PHP", "suspendresume?suspend"), "suspendresume?suspend");
 			Assert.Contains("title=\"Disabled\" src=\"/admin/images/status_down.gif\" /></td><td><a title=\"There is no link to display\" style=\"color:#000000;\">PHP<", isp.Page);
 			isp.Get(overview).PostBack(overview, RowAction(isp, "PHP", "suspendresume?resume"), "suspendresume?resume");
