@@ -347,11 +347,11 @@ namespace Minonex.Tests
 			ResourceData server = EngineFixture.Server(admin, "msdns");
 			SDPException refused = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "AddDNSRevZone", "1.-168.192"));
 			Assert.Equal("MSGID_DNS_27D6E9DC", ((ExceptionDetails) refused.ExcDetails.suberrors[0]).Format);
-			Assert.Equal(true, admin.InvokeSvcMethodOnServer(server, component, "AddDNSRevZone", "9.168.192"));
-			SDPException exists = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "AddDNSRevZone", "9.168.192"));
+			Assert.Equal(true, admin.InvokeSvcMethodOnServer(server, component, "AddDNSRevZone", "9.16.172"));
+			SDPException exists = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, component, "AddDNSRevZone", "9.16.172"));
 			Assert.Equal("Minonex.WVH.DNSAddZoneException", exists.ExcDetails.Type);
-			Assert.Equal(new string[] { "9.168.192.in-addr.arpa" }, admin.InvokeSvcMethodOnServer(server, component, "ListDNSRevZones", "168.192"));
-			admin.InvokeSvcMethodOnServer(server, component, "DeleteZone", "9.168.192.in-addr.arpa");
+			Assert.Equal(new string[] { "9.16.172.in-addr.arpa" }, admin.InvokeSvcMethodOnServer(server, component, "ListDNSRevZones", "16.172"));
+			admin.InvokeSvcMethodOnServer(server, component, "DeleteZone", "9.16.172.in-addr.arpa");
 		}
 	}
 }

@@ -268,12 +268,11 @@ namespace Minonex.Tests
 
 			// a server's status is its Windows service's: the FTP server's (msftpsvc) runs; SQL Server (MSSQLSERVER,
 			// MSDE's) is not installed here, and the check is refused; the DNS server's plug-in asks the DNS server's
-			// WMI namespace before its service (the DNS service runs; WMI is System.Management's stand-in)
+			// WMI namespace, then its service: both there
 			Assert.Contains(Status("Running", "FTP Server"), page);
 			Assert.Contains(Status("Not running", "MSDE Database"), page);
 			Assert.Contains("Service MSSQLSERVER was not found", Check("msde").Exception);
-			Assert.Contains(Status("Not running", "DNS"), page);
-			Assert.Contains("DNSWMIException", Check("msdns").Exception);
+			Assert.Contains(Status("Running", "DNS"), page);
 		}
 
 		static string Status(string title, string component)
