@@ -19,8 +19,8 @@ using FileManagerVSC = Minonex.Services.FileManager.backend.PE.FileManagerVirtua
 namespace Minonex.Tests
 {
 	// The File Manager's service (FileManagerRemoteService, in-process as FMWeb and the plug-in use it): its
-	// sessions and the rule that every path stays under the site's root. NTFS permissions, WinNT:// users and
-	// the IIS metabase are not on this platform: those calls fail with its error.
+	// sessions and the rule that every path stays under the site's root. NTFS permissions are not on this
+	// platform: those calls fail with its error; WinNT:// users and the IIS metabase are the stand-in's.
 	public class FileManagerServiceTests : IDisposable
 	{
 		private string m_Root = Path.Combine(Path.GetTempPath(), "minonex-fm-" + Guid.NewGuid().ToString("N"));
@@ -86,16 +86,17 @@ namespace Minonex.Tests
 		}
 
 		// The back-end plug-in as the engine's framework creates it: its File Manager address and its
-		// Provision (the FMWeb virtual directory) read the IIS metabase, which fails here.
+		// Provision (the FMWeb virtual directory) need the site's web site (9999) in the IIS metabase, which
+		// is not made here: both fail as IIS fails a missing key.
 		[Fact]
-		public void ThePlugInsAddressAndProvisionStopAtTheIISMetabase()
+		public void ThePlugInsAddressAndProvisionNeedTheSitesWebSite()
 		{
 			PluginWiring wiring = new PluginWiring();
 			VirtualServiceComponentData webData = new VirtualServiceComponentData();
 			webData.ComponentName = "w3svc";
 			webData.ServerName = "localhost";
 			webData.config = new EDictionary();
-			webData.config["Index"] = 7;
+			webData.config["Index"] = 9999;
 			SiteData site = new SiteData();
 			site.Name = "fm.site.test";
 			site.AdminUserName = "adm-fm";
@@ -111,9 +112,9 @@ namespace Minonex.Tests
 			// (both wrap the metabase's error in a string id of their own)
 			Assert.Equal("MSGID_651", Assert.ThrowsAny<Exception>(() => fm.Provision()).Message);
 			Assert.Equal("MSGID_WVH_2395BB54", Assert.ThrowsAny<Exception>(() => fm.GetFileManagerUrl()).Message);
-			// the address's first step: the web site's protocol from the metabase
-			Exception url = Assert.ThrowsAny<Exception>(() => new FileManagerRemoteService().CreateURL("x", "", m_Root, 1, -1));
-			Assert.Contains("System.DirectoryServices", url.StackTrace);
+			// the address: the Default Web Site's protocol and bindings (":80:", no host name) from the metabase
+			Assert.Equal("/FMWeb/FileManager.aspx?SID=x&ADPath=&FSTRoot=" + m_Root + "&w3svc=1&ftp=-1",
+				new FileManagerRemoteService().CreateURL("x", "", m_Root, 1, -1));
 		}
 	}
 

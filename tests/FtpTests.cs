@@ -86,9 +86,9 @@ namespace Minonex.Tests
 
 		// A virtual directory's content folder, made or changed, must lie inside the site's folder and its name have
 		// at most 255 characters; the list, a directory's path and the log schedule are read and written in the IIS
-		// metabase.
+		// metabase, where the site's FTP site (3) is not made: each fails as IIS fails a missing key.
 		[Fact]
-		public void AVirtualDirectoryOutsideTheSiteIsRefusedAndTheMetabaseJobsFail()
+		public void AVirtualDirectoryOutsideTheSiteIsRefusedAndTheJobsOfAMissingFtpSiteFail()
 		{
 			EDictionary config = new EDictionary();
 			config["Index"] = 3;
@@ -99,17 +99,17 @@ namespace Minonex.Tests
 			longName["Name"] = new string('d', 256);
 			Assert.Contains("255 characters", Assert.Throws<Exception>(() => new msftpBackendServer().CreateVirtualDirectory(longName)).Message);
 
-			Assert.Equal("System.UriFormatException", Metabase(() => ftp.ListVirtualDirectory("")).GetType().FullName);
-			Assert.Equal("System.UriFormatException", Metabase(() => ftp.GetVirtualDirectoryPath("", "pub")).GetType().FullName);
-			Assert.Equal("System.UriFormatException", Metabase(() => ftp.GetLogSchedule(3)).GetType().FullName);
+			Missing(() => ftp.ListVirtualDirectory(""));
+			Missing(() => ftp.GetVirtualDirectoryPath("", "pub"));
+			Missing(() => ftp.GetLogSchedule(3));
 			Assert.Throws<ArgumentException>(() => ftp.SetVirtualDirectoryPath(VirtualDir("/pub", "../../etc")));
-			Assert.Equal("System.NotImplementedException", Metabase(() => ftp.SetLogSchedule(3, 1, 20)).GetType().FullName);
+			Missing(() => ftp.SetLogSchedule(3, 1, 20));
 		}
 
 		// A change of the site's FTP settings: port 21 is refused for a name-based site, an empty port keeps the
 		// old one, and the changes go on to the FTP site in the metabase.
 		[Fact]
-		public void ASettingsChangeKeepsAnEmptyPortAndFailsAtTheMetabase()
+		public void ASettingsChangeKeepsAnEmptyPortAndFailsAtTheMissingFtpSite()
 		{
 			EDictionary config = new EDictionary();
 			config["Index"] = 3;
@@ -129,16 +129,15 @@ namespace Minonex.Tests
 			config["Timeout"] = 60;
 			Exception failed = Assert.Throws<System.Reflection.TargetInvocationException>(() =>
 				update.Invoke(ftp, new object[] { new string[] { "FtpPort", "Timeout" }, oldConfig })).InnerException;
-			Assert.Equal("The method or operation is not implemented.", ((FTPOrgUpdateException) failed).ExcDetails.Args[0]);
+			Assert.StartsWith("The system cannot find the path specified. (IIS://localhost/msftpsvc/3)", (string) ((FTPOrgUpdateException) failed).ExcDetails.Args[0]);
 			Assert.Equal(10003, config["FtpPort"]);
 		}
 
-		// What the call threw, from the metabase's DirectoryEntry.
-		static Exception Metabase(Action call)
+		// The metabase's refusal of a key that is not there.
+		static void Missing(Action call)
 		{
-			Exception failed = Assert.ThrowsAny<Exception>(call);
-			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
-			return failed;
+			System.Runtime.InteropServices.COMException failed = Assert.ThrowsAny<System.Runtime.InteropServices.COMException>(call);
+			Assert.Equal(unchecked((int) 0x80070003), failed.ErrorCode);
 		}
 
 		// The site's users' disk usage: each FTP user's home directory, in bytes.

@@ -95,7 +95,8 @@ namespace Minonex.Tests
 		{
 			w3svcRemotingInterface server = (w3svcRemotingInterface) Activator.GetObject(typeof(w3svcRemotingInterface), m_Host.Url + "w3svc");
 			Assert.Equal("127.0.0.1", server.GetIPAddress());
-			// a site is found by its comment in the metabase, which is not here: none is found
+			// a site is found by its comment in the metabase: the Default Web Site is there, no site of that name
+			Assert.Equal(1, server.GetSiteIndex("Default Web Site"));
 			Assert.Equal(-1, server.GetSiteIndex("web.w3svc.test"));
 		}
 
@@ -103,9 +104,8 @@ namespace Minonex.Tests
 		public void TheHostServesTheFtpServerAtItsUri()
 		{
 			msftpRemotingInterface server = (msftpRemotingInterface) Activator.GetObject(typeof(msftpRemotingInterface), m_Host.Url + "msftpBackendServer");
-			// an FTP site's log schedule is read from the IIS metabase, which is not here
-			Exception failed = Assert.ThrowsAny<Exception>(() => server.GetLogScheduleProperty(1, "LogFilePeriod"));
-			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
+			// an FTP site's log schedule is read from the IIS metabase: the default FTP site's, daily
+			Assert.Equal(1, server.GetLogScheduleProperty(1, "LogFilePeriod"));
 		}
 
 		[Fact]
@@ -208,10 +208,10 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
-		public void WindowsOnlyMembersFailWithThePlatformsError()
+		public void TheMetabaseIsReadAndDiskQuotasFailWithThePlatformsError()
 		{
-			// the IIS metabase through ADSI, and disk quotas through WMI
-			Assert.Throws<UriFormatException>(() => m_Backend.GetProperty("IIS://localhost/w3svc/1", "ServerComment"));
+			// the IIS metabase through ADSI (the stand-in's), and disk quotas through WMI
+			Assert.Equal("Default Web Site", m_Backend.GetProperty("IIS://localhost/w3svc/1", "ServerComment"));
 			Assert.Throws<NotImplementedException>(() => m_Backend.SetDiskQuotaEntry("/", "nobody", 10));
 		}
 	}

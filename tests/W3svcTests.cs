@@ -17,9 +17,9 @@ using Xunit;
 namespace Minonex.Tests
 {
 	// The w3svc back end (issue 22): the site's plug-in as the engine's framework creates and wires it
-	// (PHP importing its index, subdomains and events), its rules before the IIS metabase is reached,
-	// and the service-component and server-level plug-ins run by the engine stand-in. The IIS metabase
-	// does not exist here: each call that reaches it fails with the platform's error.
+	// (PHP importing its index, subdomains and events), its rules and its jobs on the site's IIS web site
+	// (the IIS metabase stand-in), and the service-component and server-level plug-ins run by the engine
+	// stand-in.
 	[Collection("Engine")]
 	public class W3svcTests
 	{
@@ -55,8 +55,10 @@ namespace Minonex.Tests
 			return null;
 		}
 
+		// Provision makes the site's anonymous account, then grants it account rights through the LSA
+		// (advapi32), which is not here: Provision stops with its own message.
 		[Fact]
-		public void ProvisionIsWiredToTheOtherPluginsAndFailsAtTheIISMetabase()
+		public void ProvisionIsWiredToTheOtherPluginsAndStopsAtTheAccountRights()
 		{
 			PluginWiring wiring = new PluginWiring();
 			EDictionary config = new EDictionary();
@@ -69,7 +71,8 @@ namespace Minonex.Tests
 			Assert.Empty(wiring.Wire(web));
 
 			Exception failed = Assert.ThrowsAny<Exception>(() => web.Provision());
-			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
+			Assert.Equal("MSGID_WVH_31A88D9A", failed.Message);
+			Assert.Equal("W#42", new System.DirectoryServices.DirectoryEntry("WinNT://" + Environment.MachineName + "/W#42").Name);
 			Assert.Equal("W#42", config["AnonymousUserName"]);
 			Assert.EndsWith(@"web.w3svc.test\Inetpub\wwwroot", (string) config["HomeDir"]);
 			Assert.Equal("", config["SubDomainList"]);
@@ -100,42 +103,47 @@ namespace Minonex.Tests
 			return failed.GetType().FullName + ": " + failed.Message;
 		}
 
-		// A site's web jobs as W3SvcVSCBackend calls them, each on the site's own IIS site: host headers,
-		// MIME types, virtual directories, custom errors, log rotation and SSL reach the IIS metabase
-		// (Mono's DirectoryEntry takes only LDAP paths), IIS's MIME map (COM) and the certificate
-		// services (COM, crypt32), none of which is here; the server's own rules come first: a virtual
-		// directory needs its folder, an error page's URL must be one of the site's, an uploaded error
-		// file is kept under the site's CustomErrorFiles and not overwritten.
+		// The site's IIS web site as w3svc's Provision makes it (the site's key at the free index, its ROOT
+		// on the home folder), made through the agent: Provision itself stops at the account rights (LSA).
+		static W3svcVirtualServiceComponent IisSite(EDictionary config, string homedir)
+		{
+			SyteFen.MinonexServiceBackend agent = new SyteFen.MinonexServiceBackend();
+			int index = agent.FindAvailableSiteID("w3svc", "IIsWebServer");
+			agent.CreateMetaObject("IIS://localhost/w3svc", index.ToString(), "IIsWebServer");
+			agent.CreateMetaObject("IIS://localhost/w3svc/" + index, "ROOT", "IIsWebVirtualDir");
+			agent.SetProperty("IIS://localhost/w3svc/" + index + "/ROOT", "Path", homedir);
+			config["Index"] = index;
+			config["HomeDir"] = homedir;
+			return WebSite(new PluginWiring(), config);
+		}
+
+		// The site's folder as the server checks content paths (SiteDataPath\site), with a folder in it.
+		static string SiteFolder(string sub)
+		{
+			string dir = Minonex.Services.WebHosting.WVHConfig.SiteDataPath + "\\web.w3svc.test\\" + sub;
+			System.IO.Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		// A site's web jobs as W3SvcVSCBackend calls them, on the site's own IIS site: the server's own rules
+		// come first (a virtual directory needs its folder, an error page's URL must be one of the site's, an
+		// uploaded error file is kept under the site's CustomErrorFiles and not overwritten); SSL's
+		// certificate services (CEnroll over COM, crypt32) are not here.
 		[Fact]
-		public void TheSitesWebJobsFollowTheServersRulesAndReachIIS()
+		public void TheSitesWebJobsFollowTheServersRules()
 		{
 			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "w3svc-" + Guid.NewGuid().ToString("N"));
 			System.IO.Directory.CreateDirectory(dir);
 			try
 			{
 				EDictionary config = new EDictionary();
-				config["Index"] = 7;
-				config["HomeDir"] = System.IO.Path.Combine(dir, "wwwroot");
-				W3svcVirtualServiceComponent web = WebSite(new PluginWiring(), config);
-				HostHeaderInfo header = new HostHeaderInfo();
-				header.Name = "shop.web.w3svc.test";
-				header.Port = "80";
-				MimeTypeInfo mime = new MimeTypeInfo();
-				mime.Extension = ".w3t";
-				mime.Mimetype = "text/plain";
-				string metabase = "System.UriFormatException: LdapUrl: URL scheme is not ldap";
-				Assert.Equal(metabase, Fails(delegate { web.AddHostHeader(EDictionary.Class2EDictionary(header)); }));
-				Assert.Equal(metabase, Fails(delegate { web.ListHostHeader(); }));
-				Assert.StartsWith("System.DllNotFoundException: ole32.dll", Fails(delegate { web.AddMimeType(EDictionary.Class2EDictionary(mime)); }));
-				Assert.Equal("System.Exception: Unable to get the MIME types of the website.LdapUrl: URL scheme is not ldap", Fails(delegate { web.ListMimeType(); }));
+				W3svcVirtualServiceComponent web = IisSite(config, System.IO.Path.Combine(dir, "wwwroot"));
 				Assert.Equal("System.Exception: The specified content directory does not exist.", Fails(delegate { web.CreateVirtualDirectory("", "docs", "docs"); }));
-				Assert.Equal(metabase, Fails(delegate { web.ListVirtualDirectory("/"); }));
 				Assert.Equal("System.Exception: Invalid custom error URL specified", Fails(delegate { web.SetCustomError("404", "URL", "/missing.htm"); }));
-				Assert.Equal(metabase, Fails(delegate { web.ListCustomErrors(); }));
-				Assert.Equal("System.NotImplementedException: The method or operation is not implemented.", Fails(delegate { web.SetLogSchedule(7, 1, 0); }));
 				Assert.StartsWith("System.DllNotFoundException: ole32.dll", Fails(delegate { web.SSLGenerateRequest(new EDictionary()); }));
 				Assert.StartsWith("System.DllNotFoundException: crypt32.dll", Fails(delegate { web.SSLEnumerateCertificateForSite(); }));
-				Assert.Equal(metabase, Fails(delegate { web.SSLGetSiteCertInfo(); }));
+				// the site has no certificate in the metabase
+				Assert.Null(web.SSLGetSiteCertInfo()["Hash"]);
 
 				// Windows paths: the folder and file names hold the backslashes here
 				web.UploadCustomErrorFile(new byte[] { 60, 104, 49, 62 }, "404.htm");
@@ -146,6 +154,138 @@ namespace Minonex.Tests
 			{
 				System.IO.Directory.Delete(dir, true);
 			}
+		}
+
+		// Host headers are the site's bindings: added, listed, refused twice, removed.
+		[Fact]
+		public void AHostHeaderIsAddedListedAndRemoved()
+		{
+			W3svcVirtualServiceComponent web = IisSite(new EDictionary(), @"C:\Inetpub\hh");
+			HostHeaderInfo header = new HostHeaderInfo();
+			header.Name = "shop.web.w3svc.test";
+			header.Port = "80";
+			web.AddHostHeader(EDictionary.Class2EDictionary(header));
+			string binding = Minonex.Services.WebHosting.WVHConfig.ServerIP + ":80:shop.web.w3svc.test";
+			Assert.Equal(new string[] { binding }, ToStrings(web.ListHostHeader().Keys));
+			Assert.Equal("System.Exception: Specified Domain Alias name is already being used as any of subdomain/hostheader/parked domain.",
+				Fails(delegate { web.AddHostHeader(EDictionary.Class2EDictionary(header)); }));
+			web.RemoveHostHeader(EDictionary.Class2EDictionary(header));
+			Assert.Empty(web.ListHostHeader().Keys);
+		}
+
+		static string[] ToStrings(ICollection keys)
+		{
+			string[] all = new string[keys.Count];
+			keys.CopyTo(all, 0);
+			Array.Sort(all);
+			return all;
+		}
+
+		static MimeTypeInfo Mime(string extension, string type)
+		{
+			MimeTypeInfo mime = new MimeTypeInfo();
+			mime.Extension = extension;
+			mime.Mimetype = type;
+			return mime;
+		}
+
+		// MIME types: IIS's MIME map of the site's root; an extension is mapped once.
+		[Fact]
+		public void MimeTypesAreAddedListedAndRemoved()
+		{
+			W3svcVirtualServiceComponent web = IisSite(new EDictionary(), @"C:\Inetpub\mime");
+			web.AddMimeType(EDictionary.Class2EDictionary(Mime(".w3t", "text/plain")));
+			web.AddMimeType(EDictionary.Class2EDictionary(Mime(".w3u", "text/x-w3u")));
+			Assert.Equal("System.Exception: This MIMEType is already exist", Fails(delegate { web.AddMimeType(EDictionary.Class2EDictionary(Mime(".w3t", "text/html"))); }));
+			EDictionary list = web.ListMimeType();
+			Assert.Equal(new string[] { ".w3t", ".w3u" }, ToStrings(list.Keys));
+			Assert.Equal("text/x-w3u", ((MimeTypeInfo) list[".w3u"]).Mimetype);
+			web.RemoveMimeType(EDictionary.Class2EDictionary(Mime(".w3t", "text/plain")));
+			Assert.Equal(new string[] { ".w3u" }, ToStrings(web.ListMimeType().Keys));
+		}
+
+		// A virtual directory of the site: made (an application) on a folder of the site, listed with its
+		// path, refused twice as IIS refuses an existing key, removed; a missing one's path is not found.
+		[Fact]
+		public void AVirtualDirectoryIsMadeListedAndRemoved()
+		{
+			W3svcVirtualServiceComponent web = IisSite(new EDictionary(), @"C:\Inetpub\vd");
+			string docs = SiteFolder("docs");
+			try
+			{
+				web.CreateVirtualDirectory("", "docs", docs);
+				Assert.Equal(new string[] { "docs" }, (string[]) web.ListVirtualDirectory("/")["vdirs"]);
+				Assert.Equal(docs, web.GetVirtualDirectoryPath("", "docs"));
+				System.Runtime.InteropServices.COMException taken = Assert.Throws<System.Runtime.InteropServices.COMException>(() => web.CreateVirtualDirectory("", "DOCS", docs));
+				Assert.Equal(unchecked((int) 0x800700B7), taken.ErrorCode);
+				web.RemoveVirtualDirectory("", "docs");
+				Assert.Empty((string[]) web.ListVirtualDirectory("/")["vdirs"]);
+				System.Runtime.InteropServices.COMException missing = Assert.Throws<System.Runtime.InteropServices.COMException>(() => web.GetVirtualDirectoryPath("", "docs"));
+				Assert.Equal(unchecked((int) 0x80070003), missing.ErrorCode);
+			}
+			finally
+			{
+				System.IO.Directory.Delete(docs);
+			}
+		}
+
+		// A custom error: an error code sent to a page of the site (URL), listed with the default message,
+		// then back to the default.
+		[Fact]
+		public void ACustomErrorIsSetListedAndReset()
+		{
+			string root = SiteFolder("errors");
+			System.IO.File.WriteAllText(root + "/gone.htm", "<h1>");
+			try
+			{
+				W3svcVirtualServiceComponent web = IisSite(new EDictionary(), root);
+				web.SetCustomError("404,*", "URL", "/gone.htm");
+				CustomErrorInfo error = (CustomErrorInfo) web.ListCustomErrors()["404"];
+				Assert.Equal(ErrorMessageType.URL, error.m_MessageType);
+				Assert.Equal("/gone.htm", error.m_Path);
+				Assert.Equal("Not found", error.m_Description);
+				web.SetCustomError("404,*", "DEFAULT", "");
+				Assert.Equal(ErrorMessageType.Default, ((CustomErrorInfo) web.ListCustomErrors()["404"]).m_MessageType);
+			}
+			finally
+			{
+				System.IO.Directory.Delete(root, true);
+			}
+		}
+
+		// The log schedule: how the site's log files roll over, set and read back.
+		[Fact]
+		public void TheLogScheduleIsSetAndRead()
+		{
+			EDictionary config = new EDictionary();
+			W3svcVirtualServiceComponent web = IisSite(config, @"C:\Inetpub\log");
+			int index = (int) config["Index"];
+			web.SetLogSchedule(index, 0, 1048576);
+			Assert.Equal(0, web.GetLogSchedule(index));
+			Assert.Equal(1048576, web.GetLogFileSize(index));
+		}
+
+		// A subdomain is an IIS site of its own (at the next free index) bound to name.site, listed by the
+		// site and removed with its key.
+		[Fact]
+		public void ASubdomainIsMadeListedAndRemoved()
+		{
+			EDictionary config = new EDictionary();
+			config["MaxSubDomains"] = 1;
+			config["SubDomainList"] = "";
+			W3svcVirtualServiceComponent web = IisSite(config, @"C:\Inetpub\sub");
+			SubDomainInfo sub = new SubDomainInfo();
+			sub.Name = "blog";
+			sub.HomeDir = @"C:\Inetpub\sub-blog";
+			web.CreateSubDomain(EDictionary.Class2EDictionary(sub));
+			string index = (string) config["SubDomainList"];
+			Assert.Equal("blog.web.w3svc.test", ((SubDomainInfo) web.ListSubDomains()[index]).Name);
+			Assert.Equal(sub.HomeDir, web.GetSubDomainInfo(index)["HomeDir"]);
+			Assert.Equal(new string[] { Minonex.Services.WebHosting.WVHConfig.ServerIP + ":80:blog.web.w3svc.test" },
+				(string[]) new SyteFen.MinonexServiceBackend().Bindings2ArrayList("w3svc", Convert.ToInt32(index), "ServerBindings").ToArray(typeof(string)));
+			web.DeleteSubDomain(index);
+			Assert.Empty(web.ListSubDomains().Keys);
+			Assert.Throws<System.Runtime.InteropServices.COMException>(() => new SyteFen.MinonexServiceBackend().GetProperty("IIS://localhost/w3svc/" + index, "ServerComment"));
 		}
 
 		[Fact]

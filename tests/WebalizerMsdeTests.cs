@@ -11,7 +11,8 @@ namespace Minonex.Tests
 {
 	// The Webalizer and MSDE back ends (issue 17), wired in-process as the engine wires them: what WebHosting,
 	// w3svc and the configuration manager export to them. Their work past that is the IIS metabase (Webalizer's
-	// reports folder) and SQL Server (MSDE's database), which fail here with the platform's error.
+	// reports folder, under the site's web site, which is not made here) and SQL Server (MSDE's database,
+	// which fails here with the platform's error).
 	public class WebalizerMsdeTests
 	{
 		public class SiteOwner
@@ -22,10 +23,13 @@ namespace Minonex.Tests
 				get { return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "web.stats.test"); }
 			}
 
+			// the site's IIS web site
+			public static int Site = 9;
+
 			[Export]
 			public int Index
 			{
-				get { return 9; }
+				get { return Site; }
 			}
 
 			[Export]
@@ -90,16 +94,21 @@ namespace Minonex.Tests
 		}
 
 		// The report page's address and account: the site's URL with /webalizer, its administrator; a site
-		// without reports yet has no monthly totals; Provision stops at the reports' IIS virtual directory.
+		// without reports yet has no monthly totals; Provision makes the reports' IIS virtual directory under the
+		// site's web site (made here through the agent), on the reports folder of the site's home.
 		[Fact]
-		public void WebalizerReportsLieUnderTheSitesUrlAndProvisionStopsAtTheMetabase()
+		public void WebalizerReportsLieUnderTheSitesUrlAndProvisionMakesTheirVirtualDirectory()
 		{
+			SyteFen.MinonexServiceBackend agent = new SyteFen.MinonexServiceBackend();
+			SiteOwner.Site = agent.FindAvailableSiteID("w3svc", "IIsWebServer");
+			agent.CreateMetaObject("IIS://localhost/w3svc", SiteOwner.Site.ToString(), "IIsWebServer");
+			agent.CreateMetaObject("IIS://localhost/w3svc/" + SiteOwner.Site, "ROOT", "IIsWebVirtualDir");
 			WebalizerBackEnd webalizer = (WebalizerBackEnd) Create(typeof(WebalizerBackEnd), "webalizer");
 			Assert.Equal("http://web.stats.test/webalizer", webalizer.GetWebalizerUrl()["url"]);
 			Assert.Equal("adm-stats", webalizer.GetWebalizerUser()["user"]);
 			Assert.Empty(webalizer.GetMonthlyTotals());
-			Exception failed = Assert.Throws<Exception>(() => webalizer.Provision());
-			Assert.Equal("Error : LdapUrl: URL scheme is not ldap", failed.Message);
+			webalizer.Provision();
+			Assert.Equal(new SiteOwner().homedir + @"\reports", agent.GetProperty("IIS://localhost/w3svc/" + SiteOwner.Site + "/ROOT/webalizer", "Path"));
 		}
 
 		// The site's one database is named after the site with '.' as '_', its owner the site's administrator;

@@ -355,7 +355,7 @@ namespace System.DirectoryServices
 			if (root.SelectSingleNode("key") != null)
 				return;
 			XmlElement w3svc = Seed(root, "W3SVC", "IIsWebService", "AppPoolId", "DefaultAppPool", "AccessSSLFlags", 0,
-				"LogFileDirectory", @"C:\WINDOWS\system32\LogFiles", "AuthFlags", 1);
+				"LogFileDirectory", @"C:\WINDOWS\system32\LogFiles", "LogFilePeriod", 1, "LogFileTruncateSize", 20971520, "AuthFlags", 1);
 			XmlElement site = Seed(w3svc, "1", "IIsWebServer", "ServerComment", "Default Web Site", "ServerBindings", ":80:",
 				"ServerState", 2, "ServerAutoStart", true);
 			XmlElement siteRoot = Seed(site, "ROOT", "IIsWebVirtualDir", "Path", @"C:\Inetpub\wwwroot", "AccessRead", true,
@@ -367,7 +367,8 @@ namespace System.DirectoryServices
 				"PeriodicRestartRequests", 0, "PeriodicRestartMemory", 0, "PeriodicRestartPrivateMemory", 0, "MaxProcesses", 1,
 				"AppPoolAutoStart", true);
 			Seed(pools, "DefaultAppPool", "IIsApplicationPool");
-			XmlElement ftp = Seed(root, "MSFTPSVC", "IIsFtpService", "LogFileDirectory", @"C:\WINDOWS\system32\LogFiles");
+			XmlElement ftp = Seed(root, "MSFTPSVC", "IIsFtpService", "LogFileDirectory", @"C:\WINDOWS\system32\LogFiles",
+				"LogFilePeriod", 1, "LogFileTruncateSize", 20971520);
 			XmlElement ftpSite = Seed(ftp, "1", "IIsFtpServer", "ServerComment", "Default FTP Site", "ServerBindings", ":21:",
 				"ServerState", 2, "AllowAnonymous", true);
 			Seed(ftpSite, "ROOT", "IIsFtpVirtualDir", "Path", @"C:\Inetpub\ftproot", "AccessRead", true);
