@@ -141,6 +141,68 @@ namespace Minonex.Tests
 			return Path.Combine(m_Dir, relative);
 		}
 
+		// A new IIS site takes the first number from 3 that no site has (MetabaseManager); a number that is
+		// taken is refused as IIS refuses an existing key.
+		[Fact]
+		public void ANewSiteTakesTheFirstFreeNumberAndATakenOneIsRefused()
+		{
+			int free = LanmeFen.Backend.MetabaseManager.FindAvailableSiteID("localhost", "W3SVC", "IIsWebServer");
+			Assert.True(free >= 3);
+			m_Backend.CreateMetaObject("IIS://localhost/W3SVC", free.ToString(), "IIsWebServer");
+			m_Backend.CreateMetaObject("IIS://localhost/W3SVC/" + free, "ROOT", "IIsWebVirtualDir");
+			Assert.True(m_Backend.FindAvailableSiteID("W3SVC", "IIsWebServer") > free);
+			System.Runtime.InteropServices.COMException taken = Assert.Throws<System.Runtime.InteropServices.COMException>(() =>
+				m_Backend.CreateMetaObject("IIS://localhost/w3svc", free.ToString(), "IIsWebServer"));
+			Assert.Equal(unchecked((int) 0x800700B7), taken.ErrorCode);
+		}
+
+		// A site's bindings are a list of strings: written whole (replacing the old list) and read back in order.
+		[Fact]
+		public void BindingsAreWrittenAndReadAsAListOfStrings()
+		{
+			int site = m_Backend.FindAvailableSiteID("W3SVC", "IIsWebServer");
+			m_Backend.CreateMetaObject("IIS://localhost/W3SVC", site.ToString(), "IIsWebServer");
+			m_Backend.CreateMetaObject("IIS://localhost/W3SVC/" + site, "ROOT", "IIsWebVirtualDir");
+			m_Backend.ArrayList2Bindings("W3SVC", site, new ArrayList(new string[] { "127.0.0.1:80:a.test", "127.0.0.1:80:www.a.test" }), "ServerBindings");
+			Assert.Equal(new object[] { "127.0.0.1:80:a.test", "127.0.0.1:80:www.a.test" }, m_Backend.Bindings2ArrayList("W3SVC", site, "ServerBindings").ToArray());
+			m_Backend.ArrayList2Bindings("W3SVC", site, new ArrayList(new string[] { "127.0.0.1:8080:b.test" }), "ServerBindings");
+			Assert.Equal(new object[] { "127.0.0.1:8080:b.test" }, m_Backend.Bindings2ArrayList("W3SVC", site, "ServerBindings").ToArray());
+		}
+
+		// A value set on a site is read at its ROOT (the log folder, the anonymous account), unless the ROOT has its own.
+		[Fact]
+		public void AValueSetOnASiteIsReadAtItsRoot()
+		{
+			int site = m_Backend.FindAvailableSiteID("W3SVC", "IIsWebServer");
+			string path = "IIS://localhost/W3SVC/" + site;
+			m_Backend.CreateMetaObject("IIS://localhost/W3SVC", site.ToString(), "IIsWebServer");
+			m_Backend.CreateMetaObject(path, "ROOT", "IIsWebVirtualDir");
+			Hashtable values = new Hashtable();
+			values["LogFileDirectory"] = @"D:\logs\a.test";
+			values["AnonymousUserName"] = "W#1";
+			m_Backend.SetMetaProperties(path, values);
+			m_Backend.SetProperty(path + "/ROOT", "AnonymousUserName", "W#2");
+			Assert.Equal(@"D:\logs\a.test", m_Backend.GetProperty(path + "/root", "LogFileDirectory"));
+			Assert.Equal("W#2", m_Backend.GetProperty(path + "/ROOT", "AnonymousUserName"));
+			Assert.Equal("W#1", m_Backend.GetProperty(path, "AnonymousUserName"));
+		}
+
+		// The machine's accounts: a user is made once and joins a group once; both are refused again.
+		[Fact]
+		public void AUserIsMadeOnceAndJoinsAGroupOnce()
+		{
+			string user = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			m_Backend.CreateUser(user, "pw", "a user", 0x10200);
+			m_Backend.AddUserToGroup(user, "IIS_WPG");
+			System.Runtime.InteropServices.COMException again = Assert.Throws<System.Runtime.InteropServices.COMException>(() => m_Backend.CreateUser(user, "pw", "a user", 0x10200));
+			Assert.Equal(unchecked((int) 0x800708B0), again.ErrorCode);
+			Exception member = Assert.ThrowsAny<Exception>(() => m_Backend.AddUserToGroup(user.ToUpper(), "iis_wpg"));
+			Assert.Equal(unchecked((int) 0x80070562), ((System.Runtime.InteropServices.COMException) member.InnerException).ErrorCode);
+			m_Backend.DeleteUserFromGroup(user, "IIS_WPG");
+			m_Backend.DeleteUser(user);
+			Assert.ThrowsAny<Exception>(() => m_Backend.DeleteUser(user));
+		}
+
 		[Fact]
 		public void LinksReachTheirTargetAndGoWithoutIt()
 		{

@@ -407,24 +407,42 @@ namespace Minonex.Tests
 			Assert.Contains("Sampling Interval: 4", isp.Get("ispadmin/services/w3svc/overviewW3SVC.aspx?" + query).Text);
 		}
 
-		// The server's application pools and a pool's settings are read from the IIS metabase, which is
-		// not here: both pages fail with its error.
+		// The server's application pools, read from the IIS metabase: the default pool is listed, its settings are
+		// shown and changed on its page (a count of worker processes out of range refused), and read back.
 		[Fact]
-		public void TheApplicationPoolsStopAtTheIISMetabase()
+		public void TheApplicationPoolsAreListedAndAPoolsSettingsChanged()
 		{
 			string query;
 			ResourceData server;
 			ServiceComponentKey w3svc;
 			Browser isp = IspOnServer(out query, out server, out w3svc);
-			isp.Get("ispadmin/services/w3svc/listAppPools.aspx?" + query);
-			Assert.Equal(500, isp.Status);
-			Assert.Contains("Minonex.WVH.SDPException", isp.Text);
+			Assert.Contains("DefaultAppPool", isp.Get("ispadmin/services/w3svc/listAppPools.aspx?" + query).Text);
+			string configure = "ispadmin/services/w3svc/configureAppPools.aspx?poolName=DefaultAppPool";
+			isp.Get(configure);
+			Assert.Contains("Network Service", isp.Text);
+			isp.Submit(configure, "Save", isp.Field("MaxProcesses"), "0");
+			Assert.Contains("Maximum number of worker processes should be between 1 and 4000000", isp.Text);
+			isp.Get(configure).Submit(configure, "Save", isp.Field("MaxProcesses"), "2");
+			Assert.EndsWith("listAppPools.aspx", isp.Location);
+			IDictionary pool = (IDictionary) web.Engine("admin", "minonex").InvokeSvcMethodOnServer(server, w3svc, "GetApplicationPoolProperties", "DefaultAppPool");
+			Assert.Equal(2, pool["MaxProcesses"]);
+		}
+
+		// The server's "require SSL" flag: the Default Web Site's (its ROOT's AccessSSLFlags), set and read back
+		// through the server's component.
+		[Fact]
+		public void TheServersRequireSslFlagIsSetAndRead()
+		{
+			string query;
+			ResourceData server;
+			ServiceComponentKey w3svc;
+			IspOnServer(out query, out server, out w3svc);
 			ProvEngineConn engine = web.Engine("admin", "minonex");
-			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "GetApplicationPoolList"); }).Type);
-			isp.Get("ispadmin/services/w3svc/configureAppPools.aspx?poolName=DefaultAppPool");
-			Assert.Equal(500, isp.Status);
-			Assert.Contains("Minonex.WVH.SDPException", isp.Text);
-			Assert.Equal("System.NotImplementedException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "GetApplicationPoolProperties", "DefaultAppPool"); }).Type);
+			Assert.Equal(false, engine.InvokeSvcMethodOnServer(server, w3svc, "GetRequiresSSLFlag"));
+			engine.InvokeSvcMethodOnServer(server, w3svc, "SetRequiresSSLFlag", true);
+			Assert.Equal(true, engine.InvokeSvcMethodOnServer(server, w3svc, "GetRequiresSSLFlag"));
+			engine.InvokeSvcMethodOnServer(server, w3svc, "SetRequiresSSLFlag", false);
+			Assert.Equal(false, engine.InvokeSvcMethodOnServer(server, w3svc, "GetRequiresSSLFlag"));
 		}
 
 		// The ISP's SSL: a request whose country code is not of two letters is refused, a good one goes
@@ -465,13 +483,13 @@ namespace Minonex.Tests
 			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_assign.aspx").Text);
 			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_uninstall.aspx").Text);
 			Assert.Equal("System.DllNotFoundException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLEnumerateCertificateForSite"); }).Type);
-			// so no certificate can be chosen to assign or uninstall on these pages; assigning one and
-			// removing the site's reach the store and the metabase
+			// so no certificate can be chosen to assign or uninstall on these pages; assigning one reaches the
+			// store; the Default Web Site's is taken off in the metabase
 			Assert.Equal("System.DllNotFoundException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLAssignCertificateToSite", new byte[] { 1, 2 }, 1, "Default Web Site"); }).Type);
-			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLRemoveCertificateFromSite", "Default Web Site", 1); }).Type);
-			// the site's current certificate is read from the IIS metabase
+			engine.InvokeSvcMethodOnServer(server, w3svc, "SSLRemoveCertificateFromSite", "Default Web Site", 1);
+			// the site's current certificate is read from the IIS metabase: it has none
 			Assert.Contains("Certificate Not Available", isp.Get("ispadmin/services/w3svc/ssl_view.aspx").Text);
-			Assert.Equal("System.UriFormatException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGetSiteCertInfo", "Default Web Site", 1); }).Type);
+			Assert.Null(((IDictionary) engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGetSiteCertInfo", "Default Web Site", 1))["Hash"]);
 		}
 
 		// An ASP component uploaded from its page: a file that is no DLL is refused on the page; a DLL is
@@ -665,23 +683,24 @@ namespace Minonex.Tests
 		}
 
 		// The site's plug-ins are created together, PHP's imports of w3svc's exports bound (no
-		// warning), and w3svc's Provision reaches the IIS metabase on the server, which fails here:
-		// the engine then undoes the site, the error in its action log.
+		// warning), and w3svc's Provision makes the site's anonymous account on the server, then stops at
+		// its account rights (the LSA, advapi32, not here): the engine then undoes the site, the error in
+		// its action log.
 		[Fact]
-		public void EnablingTheWebServerProvisionsItWithPhpBoundUntilTheMetabaseFails()
+		public void EnablingTheWebServerProvisionsItWithPhpBoundUntilTheAccountRightsFail()
 		{
 			ProvEngineConn admin = host.Admin();
 			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("on.w3svc.test", "WebHosting", "w3svc", "php"), EngineFixture.Admin("on")));
 			ExceptionDetails cause = (ExceptionDetails) failed.ExcDetails.suberrors[0];
-			Assert.Equal("System.UriFormatException", cause.Type);
-			Assert.Equal("LdapUrl: URL scheme is not ldap", cause.Format);
+			Assert.Equal("System.Exception", cause.Type);
+			Assert.Equal("MSGID_WVH_31A88D9A", cause.Format);
 
 			bool provisioned = false;
 			foreach (ActionLogEntryData entry in admin.GetActionLogList(new SearchObject()).entries)
 			{
 				Assert.DoesNotContain("nothing exports", entry.Description);
 				if (entry.Description == "Provision w3svc for on.w3svc.test")
-					provisioned = entry.Exception.Contains("LdapUrl");
+					provisioned = entry.Exception.Contains("MSGID_WVH_31A88D9A");
 			}
 			Assert.True(provisioned);
 			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.w3svc.test")));

@@ -355,7 +355,8 @@ namespace System.DirectoryServices
 			if (root.SelectSingleNode("key") != null)
 				return;
 			XmlElement w3svc = Seed(root, "W3SVC", "IIsWebService", "AppPoolId", "DefaultAppPool", "AccessSSLFlags", 0,
-				"LogFileDirectory", @"C:\WINDOWS\system32\LogFiles", "LogFilePeriod", 1, "LogFileTruncateSize", 20971520, "AuthFlags", 1);
+				"LogFileDirectory", @"C:\WINDOWS\system32\LogFiles", "LogFilePeriod", 1, "LogFileTruncateSize", 20971520, "AuthFlags", 1,
+				"AnonymousUserName", "IUSR_" + Environment.MachineName, "WAMUserName", "IWAM_" + Environment.MachineName);
 			XmlElement site = Seed(w3svc, "1", "IIsWebServer", "ServerComment", "Default Web Site", "ServerBindings", ":80:",
 				"ServerState", 2, "ServerAutoStart", true);
 			XmlElement siteRoot = Seed(site, "ROOT", "IIsWebVirtualDir", "Path", @"C:\Inetpub\wwwroot", "AccessRead", true,
