@@ -107,7 +107,8 @@ namespace Minonex.Tests
 		{
 			w3svcRemotingInterface server = (w3svcRemotingInterface) Activator.GetObject(typeof(w3svcRemotingInterface), m_Host.Url + "w3svc");
 			Assert.Equal("127.0.0.1", server.GetIPAddress());
-			// a site is found by its comment in the metabase, which is not here: none is found
+			// a site is found by its comment in the metabase: the Default Web Site is there, no site of that name
+			Assert.Equal(1, server.GetSiteIndex("Default Web Site"));
 			Assert.Equal(-1, server.GetSiteIndex("web.w3svc.test"));
 		}
 
@@ -115,9 +116,8 @@ namespace Minonex.Tests
 		public void TheHostServesTheFtpServerAtItsUri()
 		{
 			msftpRemotingInterface server = (msftpRemotingInterface) Activator.GetObject(typeof(msftpRemotingInterface), m_Host.Url + "msftpBackendServer");
-			// an FTP site's log schedule is read from the IIS metabase, which is not here
-			Exception failed = Assert.ThrowsAny<Exception>(() => server.GetLogScheduleProperty(1, "LogFilePeriod"));
-			Assert.Contains("System.DirectoryServices.DirectoryEntry", failed.StackTrace);
+			// an FTP site's log schedule is read from the IIS metabase: the default FTP site's, daily
+			Assert.Equal(1, server.GetLogScheduleProperty(1, "LogFilePeriod"));
 		}
 
 		// the mail server reads the mail add-on's key that the seed writes: its scripts take the current API's arguments
@@ -148,6 +148,68 @@ namespace Minonex.Tests
 		private string P(string relative)
 		{
 			return Path.Combine(m_Dir, relative);
+		}
+
+		// A new IIS site takes the first number from 3 that no site has (MetabaseManager); a number that is
+		// taken is refused as IIS refuses an existing key.
+		[Fact]
+		public void ANewSiteTakesTheFirstFreeNumberAndATakenOneIsRefused()
+		{
+			int free = LanmeFen.Backend.MetabaseManager.FindAvailableSiteID("localhost", "W3SVC", "IIsWebServer");
+			Assert.True(free >= 3);
+			m_Backend.CreateMetaObject("IIS://localhost/W3SVC", free.ToString(), "IIsWebServer");
+			m_Backend.CreateMetaObject("IIS://localhost/W3SVC/" + free, "ROOT", "IIsWebVirtualDir");
+			Assert.True(m_Backend.FindAvailableSiteID("W3SVC", "IIsWebServer") > free);
+			System.Runtime.InteropServices.COMException taken = Assert.Throws<System.Runtime.InteropServices.COMException>(() =>
+				m_Backend.CreateMetaObject("IIS://localhost/w3svc", free.ToString(), "IIsWebServer"));
+			Assert.Equal(unchecked((int) 0x800700B7), taken.ErrorCode);
+		}
+
+		// A site's bindings are a list of strings: written whole (replacing the old list) and read back in order.
+		[Fact]
+		public void BindingsAreWrittenAndReadAsAListOfStrings()
+		{
+			int site = m_Backend.FindAvailableSiteID("W3SVC", "IIsWebServer");
+			m_Backend.CreateMetaObject("IIS://localhost/W3SVC", site.ToString(), "IIsWebServer");
+			m_Backend.CreateMetaObject("IIS://localhost/W3SVC/" + site, "ROOT", "IIsWebVirtualDir");
+			m_Backend.ArrayList2Bindings("W3SVC", site, new ArrayList(new string[] { "127.0.0.1:80:a.test", "127.0.0.1:80:www.a.test" }), "ServerBindings");
+			Assert.Equal(new object[] { "127.0.0.1:80:a.test", "127.0.0.1:80:www.a.test" }, m_Backend.Bindings2ArrayList("W3SVC", site, "ServerBindings").ToArray());
+			m_Backend.ArrayList2Bindings("W3SVC", site, new ArrayList(new string[] { "127.0.0.1:8080:b.test" }), "ServerBindings");
+			Assert.Equal(new object[] { "127.0.0.1:8080:b.test" }, m_Backend.Bindings2ArrayList("W3SVC", site, "ServerBindings").ToArray());
+		}
+
+		// A value set on a site is read at its ROOT (the log folder, the anonymous account), unless the ROOT has its own.
+		[Fact]
+		public void AValueSetOnASiteIsReadAtItsRoot()
+		{
+			int site = m_Backend.FindAvailableSiteID("W3SVC", "IIsWebServer");
+			string path = "IIS://localhost/W3SVC/" + site;
+			m_Backend.CreateMetaObject("IIS://localhost/W3SVC", site.ToString(), "IIsWebServer");
+			m_Backend.CreateMetaObject(path, "ROOT", "IIsWebVirtualDir");
+			Hashtable values = new Hashtable();
+			values["LogFileDirectory"] = @"D:\logs\a.test";
+			values["AnonymousUserName"] = "W#1";
+			m_Backend.SetMetaProperties(path, values);
+			m_Backend.SetProperty(path + "/ROOT", "AnonymousUserName", "W#2");
+			Assert.Equal(@"D:\logs\a.test", m_Backend.GetProperty(path + "/root", "LogFileDirectory"));
+			Assert.Equal("W#2", m_Backend.GetProperty(path + "/ROOT", "AnonymousUserName"));
+			Assert.Equal("W#1", m_Backend.GetProperty(path, "AnonymousUserName"));
+		}
+
+		// The machine's accounts: a user is made once and joins a group once; both are refused again.
+		[Fact]
+		public void AUserIsMadeOnceAndJoinsAGroupOnce()
+		{
+			string user = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			m_Backend.CreateUser(user, "pw", "a user", 0x10200);
+			m_Backend.AddUserToGroup(user, "IIS_WPG");
+			System.Runtime.InteropServices.COMException again = Assert.Throws<System.Runtime.InteropServices.COMException>(() => m_Backend.CreateUser(user, "pw", "a user", 0x10200));
+			Assert.Equal(unchecked((int) 0x800708B0), again.ErrorCode);
+			Exception member = Assert.ThrowsAny<Exception>(() => m_Backend.AddUserToGroup(user.ToUpper(), "iis_wpg"));
+			Assert.Equal(unchecked((int) 0x80070562), ((System.Runtime.InteropServices.COMException) member.InnerException).ErrorCode);
+			m_Backend.DeleteUserFromGroup(user, "IIS_WPG");
+			m_Backend.DeleteUser(user);
+			Assert.ThrowsAny<Exception>(() => m_Backend.DeleteUser(user));
 		}
 
 		[Fact]
@@ -217,10 +279,10 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
-		public void WindowsOnlyMembersFailWithThePlatformsError()
+		public void TheMetabaseIsReadAndAQuotaForAMissingAccountRefused()
 		{
-			// the IIS metabase through ADSI; a disk quota (WMI) for an account the machine lacks is refused
-			Assert.Throws<UriFormatException>(() => m_Backend.GetProperty("IIS://localhost/w3svc/1", "ServerComment"));
+			// the IIS metabase through ADSI (the stand-in's); a disk quota (WMI) for an account the machine lacks is refused
+			Assert.Equal("Default Web Site", m_Backend.GetProperty("IIS://localhost/w3svc/1", "ServerComment"));
 			Assert.Equal("Not found ", Assert.ThrowsAny<Exception>(() => m_Backend.SetDiskQuotaEntry("/", "nobody", 10)).Message);
 		}
 	}
