@@ -40,12 +40,15 @@ wait_for() {
 
 # (with Mono's Windows path mapping: on an appliance the engine runs the servers in its own process, e.g. mail's,
 # whose API scripts are named <InstallPath>\mailapi\<API>.api)
-MONO_IOMAP=all nohup mono stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe >"$run/engine.log" 2>&1 &
+# the engine and the remoting host work in the run folder, whose c: folder is the system drive that the code's
+# fixed Windows paths name (the permissions code's c:\perm.log, IIS's Inetpub folders of the default sites)
+mkdir -p "$run/c:/Inetpub/wwwroot" "$run/c:/Inetpub/ftproot"
+(cd "$run" && MONO_IOMAP=all exec nohup mono "$root/stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe" >"$run/engine.log" 2>&1) &
 echo $! >"$run/engine.pid"
 wait_for "$run/engine.log" "stand-in at"
 mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >"$run/remoting.log" 2>&1
 # the servers write Windows-style paths (Domains\site\ROOT) under the data path: Mono maps them to folders
-MONO_IOMAP=all nohup mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe >>"$run/remoting.log" 2>&1 &
+(cd "$run" && MONO_IOMAP=all exec nohup mono "$root/programs/RemotingHost/bin/Debug/net48/RemotingHost.exe" >>"$run/remoting.log" 2>&1) &
 echo $! >"$run/remoting.pid"
 wait_for "$run/remoting.log" "remoting host listening"
 

@@ -23,7 +23,7 @@ namespace Minonex.Tests
 			int port = FreePort();
 			string exe = Path.Combine(ProgramTests.Root, "stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe");
 			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\"");
-			info.UseShellExecute = false;
+			AsStarted(info);
 			info.RedirectStandardOutput = true;
 			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = port.ToString();
 			m_Process = Process.Start(info);
@@ -31,6 +31,19 @@ namespace Minonex.Tests
 			if (line == null || line.IndexOf("stand-in at") < 0)
 				throw new Exception("the engine stand-in did not start: " + line);
 			Url = "tcp://localhost:" + port + "/MinonexProvEngineService";
+		}
+
+		/// <summary>
+		/// Runs a program as README's start runs the engine and the remoting host: with Mono's Windows path mapping,
+		/// in a working folder of its own whose c: folder is the system drive the code's fixed paths name.
+		/// </summary>
+		internal static void AsStarted(ProcessStartInfo info)
+		{
+			info.UseShellExecute = false;
+			info.EnvironmentVariables["MONO_IOMAP"] = "all";
+			info.WorkingDirectory = Path.Combine(Path.GetTempPath(), "minonex-run-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(info.WorkingDirectory, "c:/Inetpub/wwwroot"));
+			Directory.CreateDirectory(Path.Combine(info.WorkingDirectory, "c:/Inetpub/ftproot"));
 		}
 
 		/// <summary>A port of this machine that nothing listens on.</summary>
@@ -133,12 +146,6 @@ namespace Minonex.Tests
 		/// <summary>Names the plug-in classes in the copy of the catalogue.</summary>
 		protected abstract void Name(XmlDocument catalogue);
 
-		/// <summary>Whether the programs run with Mono's Windows path mapping (MONO_IOMAP=all).</summary>
-		protected virtual bool MapsWindowsPaths
-		{
-			get { return false; }
-		}
-
 		protected CatalogueHostFixture()
 		{
 			Directory.CreateDirectory(m_Dir);
@@ -162,11 +169,9 @@ namespace Minonex.Tests
 		private Process Start(string exe, string args, string remoting, string engine)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramTests.Root, exe) + "\" " + args);
-			info.UseShellExecute = false;
+			EngineFixture.AsStarted(info);
 			info.RedirectStandardOutput = true;
 			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Dir, "registry");
-			if (MapsWindowsPaths)
-				info.EnvironmentVariables["MONO_IOMAP"] = "all";
 			info.EnvironmentVariables["MINONEX_REMOTING_PORT"] = remoting;
 			info.EnvironmentVariables["MINONEX_PROVENGINE_PORT"] = engine;
 			return Process.Start(info);

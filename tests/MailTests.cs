@@ -67,11 +67,6 @@ namespace Minonex.Tests
 			component.SetAttribute("vsc", "Minonex.Services.mail.Backend.MailVirtualServiceComponent");
 			component.SetAttribute("vscu", "Minonex.Services.mail.Backend.MailVirtualServiceComponentUser");
 		}
-
-		protected override bool MapsWindowsPaths
-		{
-			get { return true; }
-		}
 	}
 
 	// The mail back end run by the engine stand-in (in its own process, as on an appliance).

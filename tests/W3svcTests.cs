@@ -666,11 +666,6 @@ namespace Minonex.Tests
 			w3svc.SetAttribute("vsc", "Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponent");
 			w3svc.SetAttribute("vscu", "Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponentUser");
 		}
-
-		protected override bool MapsWindowsPaths
-		{
-			get { return true; }
-		}
 	}
 
 	// Enabling the web server on a site, with the site-level classes in the catalogue.

@@ -32,11 +32,6 @@ namespace Minonex.Tests
 			service.SetAttribute("vsu", "Minonex.Services.WebHosting.Backend.WebHostingVirtualServiceUser");
 		}
 
-		protected override bool MapsWindowsPaths
-		{
-			get { return true; }
-		}
-
 		public WebHostingInterface Server()
 		{
 			return (WebHostingInterface) Activator.GetObject(typeof(WebHostingInterface), HostUrl + "WebHosting");

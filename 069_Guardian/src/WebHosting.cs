@@ -148,7 +148,7 @@ namespace Minonex.Services.WebHosting.Backend {
             dict.Add("homedir", config.homedir);
             dict.Add("domainfstpath", oudatamountpath);
             dict.Add("siteshortname", m_site.ShortName);
-            dict.Add("configdir", oudatamountpath + @"\ROOT\Config");
+            dict.Add("configdir", oudatamountpath + @"\Config");
             dict.Add("userdir", oudatamountpath + @"\ROOT\Users");
             dict.Add("adminname", m_site.AdminUserName);
             dict.Add("diskquota", config.DiskQuota);

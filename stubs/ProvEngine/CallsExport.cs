@@ -248,7 +248,7 @@ namespace Minonex.ProvEngine.WWP
 			string password = data.EPassword;
 			data.IsAdmin = false;
 			data.Role = UserRole.User;
-			UserRecord user = store.AddUser(site, data);
+			UserRecord user = AddPerson(site, data);
 			data.EPassword = password;
 			if (exported.Services != null && exported.Services.Length > 0)
 			{

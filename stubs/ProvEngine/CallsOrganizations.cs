@@ -61,7 +61,7 @@ namespace Minonex.ProvEngine.WWP
 			admin.Role = ou.Type == OURecord.RESELLER ? UserRole.ResAdmin : UserRole.Admin;
 			ou.Data.AdminUserName = admin.UserName;
 			// an organization's main administrator is its full Administrator, which holds every role
-			UserRecord record = store.AddUser(ou, admin);
+			UserRecord record = AddPerson(ou, admin);
 			record.Roles = SecondaryLoginRole.Administrator;
 			return record;
 		}
@@ -78,9 +78,12 @@ namespace Minonex.ProvEngine.WWP
 				if (user.OU == ou)
 				{
 					store.Users.Remove(user);
+					RemoveAccount(user);
 					Step("DeleteUser " + user.Data.UserName);
 				}
 			}
+			if (ou.Type == OURecord.SITE)
+				RemoveSiteGroups(ou);
 			foreach (PlanRecord plan in new ArrayList(store.Plans))
 			{
 				if (plan.Owner == ou)

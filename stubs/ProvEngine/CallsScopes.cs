@@ -26,7 +26,7 @@ namespace Minonex.ProvEngine.WWP
 		// ---- addresses ----
 
 		/// <summary>A dotted address as a number in host order (a.b.c.d = a*2^24 + ... + d).</summary>
-		private static long HostOrder(string ip)
+		internal static long HostOrder(string ip)
 		{
 			string[] parts = ip == null ? new string[0] : ip.Trim().Split('.');
 			if (parts.Length != 4)
@@ -137,7 +137,7 @@ namespace Minonex.ProvEngine.WWP
 		/// Adds the addresses of the range (within the scope) that it lacks; without
 		/// complete, the subnet's own address and its broadcast address are left out.
 		/// </summary>
-		private void AddRange(ScopeRecord scope, long start, long end, bool complete)
+		internal static void AddRange(ScopeRecord scope, long start, long end, bool complete)
 		{
 			long mask = HostOrder(scope.Data.SubnetMaskIPAddress);
 			if (start > end || start < HostOrder(scope.Data.StartIPAddress) || end > HostOrder(scope.Data.EndIPAddress))

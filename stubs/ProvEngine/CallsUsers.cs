@@ -85,6 +85,7 @@ namespace Minonex.ProvEngine.WWP
 			if ((caller.Login == user || caller.AsUser == user) && user.Data.EPassword != Store.Encrypt(oldPassword))
 				throw new InvalidOldPasswordException();
 			user.Data.EPassword = Store.Encrypt(newPassword);
+			SetAccountPassword(user, newPassword);
 		}
 
 		// ---- a site's users ----
@@ -100,7 +101,7 @@ namespace Minonex.ProvEngine.WWP
 			if (store.FindUser(data.UserName) != null)
 				throw new DuplicateUserNameException();
 			data.Role = data.IsAdmin ? UserRole.Admin : UserRole.User;
-			UserRecord user = store.AddUser(site, data);
+			UserRecord user = AddPerson(site, data);
 			Step("AddUser " + data.UserName);
 			if (userInfo.Services != null && userInfo.Services.Length > 0)
 			{
@@ -111,6 +112,7 @@ namespace Minonex.ProvEngine.WWP
 				catch (Exception)
 				{
 					store.Users.Remove(user);
+					RemoveAccount(user);
 					throw;
 				}
 			}
@@ -153,7 +155,7 @@ namespace Minonex.ProvEngine.WWP
 				data.Email = fields.Length > 3 ? fields[3] : null;
 				data.Enabled = true;
 				data.Role = UserRole.User;
-				store.AddUser(site, data);
+				AddPerson(site, data);
 				Step("ImportUsers " + data.UserName);
 			}
 		}
@@ -196,6 +198,7 @@ namespace Minonex.ProvEngine.WWP
 			if (String.Compare(user.Data.UserName, user.OU.Data.AdminUserName, true) == 0 || user == caller.Login)
 				throw new FailedByRequestException("DeleteUser");
 			store.Users.Remove(user);
+			RemoveAccount(user);
 			Step("DeleteUser " + user.Data.UserName);
 		}
 
@@ -249,7 +252,7 @@ namespace Minonex.ProvEngine.WWP
 				throw new DuplicateUserNameException();
 			data.IsAdmin = true;
 			data.Role = UserRole.Admin;
-			UserRecord user = store.AddUser(caller.OU, data);
+			UserRecord user = AddPerson(caller.OU, data);
 			if (caller.OU == caller.Login.OU)
 				user.Roles = caller.Login.Roles;
 		}

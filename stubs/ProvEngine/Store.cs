@@ -543,6 +543,21 @@ namespace Minonex.ProvEngine.WWP
 				store.Pools.Add(data);
 			}
 
+			// the ISP's IP scopes, with their addresses (the subnet's own and broadcast addresses left out)
+			foreach (XmlElement scope in doc.DocumentElement.SelectNodes("scope"))
+			{
+				ScopeRecord record = new ScopeRecord();
+				record.Data = new ScopeData();
+				record.Data.ID = store.NextId();
+				record.Data.Name = scope.GetAttribute("name");
+				record.Data.Description = scope.GetAttribute("description");
+				record.Data.StartIPAddress = scope.GetAttribute("start");
+				record.Data.EndIPAddress = scope.GetAttribute("end");
+				record.Data.SubnetMaskIPAddress = scope.GetAttribute("mask");
+				store.Scopes.Add(record);
+				EngineCalls.AddRange(record, EngineCalls.HostOrder(record.Data.StartIPAddress), EngineCalls.HostOrder(record.Data.EndIPAddress), false);
+			}
+
 			foreach (XmlElement group in doc.DocumentElement.SelectNodes("quotagroup"))
 			{
 				QuotaGroupData data = new QuotaGroupData();
