@@ -299,40 +299,15 @@ namespace Minonex.Tests
 		}
 	}
 
-	// The engine stand-in with the catalogue's DNS component served by its site-level class too
-	// (DNSVirtualServiceComponent, left out of the default catalogue: its Provision needs the DNS server).
-	public class DnsEngineFixture : CatalogueHostFixture
+	// The DNS server's plug-in of the default catalogue, run by the engine stand-in.
+	[Collection("Engine")]
+	public class DnsEngineTests
 	{
-		protected override void Name(XmlDocument catalogue)
-		{
-			XmlElement component = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='msdns']/component[@name='msdns']");
-			component.SetAttribute("vsc", "Minonex.Services.DNS.Backend.DNSVirtualServiceComponent");
-		}
-	}
+		private EngineFixture engine;
 
-	public class DnsEngineTests : IClassFixture<DnsEngineFixture>
-	{
-		private DnsEngineFixture engine;
-
-		public DnsEngineTests(DnsEngineFixture engine)
+		public DnsEngineTests(EngineFixture engine)
 		{
 			this.engine = engine;
-		}
-
-		// Adding a site with DNS provisions its DNS component: the DNS server makes the site's zone, then the
-		// component reads the site's hosting address (IsIpbased, ip) from the service's config, which a site of
-		// DNS alone lacks; the engine undoes the site, the error in its action log.
-		[Fact]
-		public void ASiteWithDnsIsProvisionedUpToTheSitesHostingAddress()
-		{
-			ProvEngineConn admin = engine.Admin();
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("zone.dns.test", "msdns"), EngineFixture.Admin("zone")));
-			Assert.Equal("Minonex.WVH.InternalErrorException", failed.ExcDetails.Type);
-
-			ActionLogEntryData step = EngineFixture.Step(admin, "Provision msdns for zone.dns.test");
-			Assert.Equal(0, step.LogLevel);
-			Assert.Contains("NullReferenceException", step.Exception);
-			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("zone.dns.test")));
 		}
 
 		// The ISP's reverse zones: the network is checked by the server's DNS plug-in, then the DNS server makes
@@ -340,7 +315,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void AReverseZoneIsCheckedThenMadeOnceOnTheDnsServer()
 		{
-			ProvEngineConn admin = engine.Admin();
+			IProvEngineConn admin = engine.Admin();
 			ServiceKey key = new ServiceKey();
 			key.Name = "msdns";
 			ServiceComponentKey component = admin.GetServiceInfo(key).ServiceComponents[0].ServiceComponentID;
@@ -358,10 +333,8 @@ namespace Minonex.Tests
 
 namespace Minonex.Tests
 {
-	// The DNS pages from sign-in. The ISP's reverse zones and PTR records are the DNS server's own
-	// (its service component's plug-in, in the default catalogue): each job runs to the DNS server
-	// and fails there. A site's zone pages reach the engine, whose default catalogue has no site-level
-	// DNS class (with it no site with DNS could be added here: its Provision needs the DNS server).
+	// The DNS pages from sign-in, on the DNS server of the WMI stand-in: the ISP's reverse zones and PTR records
+	// (the server's DNS plug-in) and a site's zone and records (the site's).
 	[Collection("Web")]
 	public class DnsPagesTests
 	{
@@ -420,39 +393,64 @@ namespace Minonex.Tests
 			Assert.Contains("7.1.168.192.in-addr.arpa www.dns.test.", isp.Get("ispadmin/services/DNS/revlist.aspx?RevZoneName=1.168.192.in-addr.arpa").Text);
 		}
 
+		// The postback target of the record list's row with this host and type.
+		static string Row(Browser admin, string host, string type)
+		{
+			Match row = Regex.Match(admin.Page, "id=\"(dnsrecords_ctl03_ctl\\d+_ctl00)_\\d+\"[^>]*/></td><td><span>"
+				+ Regex.Escape(host) + "</span></td><td><span>" + type + "</span>");
+			Assert.True(row.Success, host);
+			return row.Groups[1].Value.Replace('_', '$');
+		}
+
+		// A site with Web Hosting, its web server and DNS gets its zone on the DNS server with its SOA and NS records
+		// and its address; its administrator adds A, CNAME, MX and NS records from the zone's pages (a bad name and a
+		// record the zone holds refused), edits and removes them and edits the SOA; deleting the site removes the zone.
 		[Fact]
-		public void ASitesZonePagesReachTheEngine()
+		public void ASitesZoneAndRecordsAreKeptFromItsPages()
 		{
 			IProvEngineConn isp = web.Engine("admin", "minonex");
-			isp.AddSite(EngineFixture.Site("pages.dns.test", "msdns"), EngineFixture.Admin("pages"));
+			SiteInfo site = EngineFixture.Site("pages.dns.test", "WebHosting", "w3svc");
+			site.Services = new VirtualServiceInfo[] { site.Services[0], EngineFixture.Site("pages.dns.test", "msdns", "msdns").Services[0] };
+			isp.AddSite(site, EngineFixture.Admin("pages"));
 
-			// the site's home offers the DNS plug-in's shortcuts
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-pages&password=pw").Get("siteadmin/shortcuts.aspx");
-			Assert.Contains("DNS Add Zone List Zones", admin.Text);
-			string add = HttpUtility.HtmlDecode(Regex.Match(admin.Page, "href=\"/admin/(siteadmin/services/DNS/AddZone.aspx[^\"]*)\"").Groups[1].Value);
-			admin.Get(add);
-			Assert.Contains("Add a Zone (1 of 5 zones used)", admin.Text);
-			admin.Post(add, admin.Field("Zone"), "bad_zone", admin.Button("Add"), "Add");
-			Assert.Contains("Could not add the zone: Error: Error: Input contains invalid characters", admin.Text);
-			admin.Get(add).Post(add, admin.Field("Zone"), "shop", admin.Button("Add"), "Add");
-			Assert.Contains("Could not add the zone: The plug-in for msdns is not installed", admin.Text);
+			admin.Get(HttpUtility.HtmlDecode(Regex.Match(admin.Page, "href=\"/admin/(siteadmin/services/DNS/list_zones.aspx[^\"]*)\"").Groups[1].Value));
+			Assert.Contains("Zone pages.dns.test", admin.Text);
+			string list = "siteadmin/services/DNS/list.aspx?ZoneName=pages.dns.test";
+			Assert.Contains("pages.dns.test A 127.0.0.1 pages.dns.test NS ", admin.Get(list).Text);
 
-			// the zone's records and SOA record, which the plug-in would read from the DNS server; a record's
-			// name and the SOA fields are checked by the pages first
-			Assert.EndsWith("list_zones.aspx", admin.Get("siteadmin/services/DNS/list.aspx?ZoneName=pages.dns.test").Location);
-			string record = "siteadmin/services/DNS/add_record.aspx?type=A";
-			admin.Get(record).Post(record, admin.Field("Host"), "www.shop", admin.Field("IPAddr"), "10.0.0.1", admin.Button("Add"), "Add");
+			string add = "siteadmin/services/DNS/add_record.aspx?type=";
+			admin.Get(add + "A").Post(add + "A", admin.Field("Host"), "www.shop", admin.Field("IPAddr"), "10.0.0.5", admin.Button("Add"), "Add");
 			Assert.Contains("Could not add the record: Error: Input contains invalid characters", admin.Text);
-			admin.Get(record).Post(record, admin.Field("Host"), "www", admin.Field("IPAddr"), "10.0.0.1", admin.Button("Add"), "Add");
-			Assert.Contains("Could not add the record: The plug-in for msdns is not installed", admin.Text);
+			admin.Get(add + "A").Post(add + "A", admin.Field("Host"), "www", admin.Field("IPAddr"), "10.0.0.5", admin.Button("Add"), "Add");
+			Assert.EndsWith(list, admin.Location);
+			admin.Get(add + "A").Post(add + "A", admin.Field("Host"), "www", admin.Field("IPAddr"), "10.0.0.5", admin.Button("Add"), "Add");
+			Assert.Contains("Could not add the record: DNS (WMI) error: Could not add the host (A) record; a record of that name may exist already.", admin.Text);
+			admin.Get(add + "CNAME").Post(add + "CNAME", admin.Field("Host"), "ftp", admin.Field("Alias"), "www.pages.dns.test", admin.Button("Add"), "Add");
+			admin.Get(add + "MX").Post(add + "MX", admin.Field("Host"), "", admin.Field("MailDomain"), "mail.pages.dns.test",
+				admin.Field("DeliveryPrecedence"), "10", admin.Button("Add"), "Add");
+			admin.Get(add + "NS").Post(add + "NS", admin.Field("Host"), "sub", admin.Field("NameServerZone"), "ns1.other.test", admin.Button("Add"), "Add");
+			string text = admin.Get(list).Text;
+			Assert.Contains("www.pages.dns.test A 10.0.0.5", text);
+			Assert.Contains("ftp.pages.dns.test CNAME www.pages.dns.test.", text);
+			Assert.Contains("pages.dns.test MX [10] mail.pages.dns.test.", text);
+			Assert.Contains("sub.pages.dns.test NS ns1.other.test.", text);
+
+			admin.PostBack(list, Row(admin, "www.pages.dns.test", "A"), "edit");
+			string edit = "siteadmin/services/DNS/edit_record.aspx";
+			admin.Get(edit).Post(edit, admin.Field("Host"), "www", admin.Field("IPAddr"), "10.0.0.6", admin.Button("Save"), "Save");
+			Assert.Contains("www.pages.dns.test A 10.0.0.6", admin.Get(list).Text);
+			admin.PostBack(list, Row(admin, "ftp.pages.dns.test", "CNAME"), "remove");
+			Assert.DoesNotContain("ftp.pages.dns.test", admin.Get(list).Text);
+
 			string soa = "siteadmin/services/DNS/edit_soa.aspx";
-			admin.Get(soa).Post(soa, admin.Field("AdminEmail"), "hostmaster.", admin.Field("RefreshInterval"), "60", admin.Field("RetryInterval"), "10",
-				admin.Field("ExpireInterval"), "7", admin.Field("MinimumTTL"), "3600", admin.Button("Save"), "Save");
-			Assert.Contains("Could not save the SOA record: Error: Responsible person cannot start or end with period(.)", admin.Text);
-			admin.Get(soa).Post(soa, admin.Field("AdminEmail"), "hostmaster.pages.dns.test", admin.Field("RefreshInterval"), "60", admin.Field("RetryInterval"), "10",
-				admin.Field("ExpireInterval"), "7", admin.Field("MinimumTTL"), "3600", admin.Button("Save"), "Save");
-			Assert.Contains("Could not save the SOA record: The plug-in for msdns is not installed", admin.Text);
+			admin.Get(soa).Post(soa, admin.Field("AdminEmail"), "hostmaster.pages.dns.test", admin.Field("RefreshInterval"), "60",
+				admin.Field("RetryInterval"), "10", admin.Field("ExpireInterval"), "7", admin.Field("MinimumTTL"), "3600", admin.Button("Save"), "Save");
+			Assert.Contains("Responsible Person: hostmaster.pages.dns.test Refresh Interval: 60 min Retry Interval: 10 min Expire After: 7 days",
+				admin.Get("siteadmin/services/DNS/overview_soa.aspx").Text);
+
 			isp.DeleteSite(new OUKey("pages.dns.test"), false);
+			Assert.Null(web.Store("dns").SelectSingleNode("/dns/zone[@name='pages.dns.test']"));
 		}
 	}
 }

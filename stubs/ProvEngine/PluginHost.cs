@@ -549,6 +549,8 @@ namespace Minonex.ProvEngine.WWP
 						PluginStep("Provision " + info.Name + On(site), delegate { vs.Provision(); return null; });
 						done.Add(vs);
 					}
+					if (vs == null)
+						ShareHostingAddress(plugins, info);
 					foreach (VirtualServiceComponentData data in info.VirtualServiceComponents)
 					{
 						VirtualServiceComponent vsc = (VirtualServiceComponent) plugins.Components[data];
@@ -567,6 +569,25 @@ namespace Minonex.ProvEngine.WWP
 				foreach (object plugin in done)
 					DestroyQuietly(plugin, site);
 				throw;
+			}
+		}
+
+		/// <summary>
+		/// A site's service without a VirtualService class of its own (DNS) gets the site's hosting address as its
+		/// components read it from their service's config (IsIpbased, ip): the values of the site's service that holds
+		/// them (Web Hosting's, set by its Provision), where its own config has none.
+		/// </summary>
+		private void ShareHostingAddress(SitePlugins plugins, VirtualServiceInfo info)
+		{
+			if (info.VirtualService == null || info.VirtualService.config == null || info.VirtualService.config.Contains("ip"))
+				return;
+			foreach (VirtualServiceInfo other in plugins.Site.Services)
+			{
+				if (other.VirtualService == null || other.VirtualService.config == null || !other.VirtualService.config.Contains("ip"))
+					continue;
+				info.VirtualService.config["ip"] = other.VirtualService.config["ip"];
+				info.VirtualService.config["IsIpbased"] = Convert.ToBoolean(other.VirtualService.config["IsIpbased"]);
+				return;
 			}
 		}
 
