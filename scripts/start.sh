@@ -28,6 +28,9 @@ export MONO_REGISTRY_PATH=${MONO_REGISTRY_PATH:-$run/registry}
 export MINONEX_HOST_STORE=${MINONEX_HOST_STORE:-$run/hosts}
 # the Windows tools the servers run by bare name are found on the PATH, as in System32: regsvr32's stand-in
 export PATH="$root/stubs/regsvr32/bin:$PATH"
+# the Windows folder whose System32 holds the tools the servers run by their full path (%windir%\System32\...):
+# the stand-ins of xcacls and setacl (stubs/xcacls, stubs/setacl)
+export windir="$root/stubs/Windows"
 
 wait_for() {
 	for i in $(seq 1 60); do
@@ -55,8 +58,9 @@ wait_for "$run/remoting.log" "remoting host listening"
 nohup fastcgi-mono-server4 /applications=/admin:"$web" /socket=tcp:127.0.0.1:$fastcgi \
 	>"$run/fastcgi.log" 2>&1 &
 echo $! >"$run/fastcgi.pid"
-# (its socket open to nginx's worker user)
-(umask 000; MONO_IOMAP=all exec nohup fastcgi-mono-server4 /applications=/FMWeb:"$fmweb" /socket=unix:"$run/fmweb.sock" \
+# (its socket open to nginx's worker user; in the run folder, whose c: folder is the system drive of the permissions
+# code's c:\perm.log)
+(cd "$run" && umask 000 && MONO_IOMAP=all exec nohup fastcgi-mono-server4 /applications=/FMWeb:"$fmweb" /socket=unix:"$run/fmweb.sock" \
 	>"$run/fmweb.log" 2>&1) &
 echo $! >"$run/fmweb.pid"
 cat >"$run/nginx.conf" <<CONF

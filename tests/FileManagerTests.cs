@@ -265,21 +265,61 @@ namespace Minonex.Tests
 			return new FMBrowser(web.Base).Open(m_Root, operation);
 		}
 
-		// The site's File Manager page asks the site's plug-in for FMWeb's address; the catalogue names no
-		// site-level class for the File Manager (its Provision makes an IIS virtual directory, which fails
-		// here and would undo the site), so the page reports the engine's error.
+		// A site with Web Hosting, its web server and the File Manager gets the FMWeb virtual directory on its IIS web
+		// site. Its administrator opens the File Manager from the site's page (FMWeb's address from the site's plug-in,
+		// with the site's session and folder), lists, uploads, edits, renames and deletes files in the site's folder,
+		// gives the site's web visitor write permission on its Users folder (the site's accounts listed), and the
+		// site's default permissions, set from its page (xcacls and setacl), take it away again.
 		[Fact]
-		public void TheSitesFileManagerPageAsksThePlugInForFMWebsAddress()
+		public void TheSitesAdministratorKeepsTheSitesFilesFromTheFileManager()
 		{
-			VirtualServiceComponentData fm = new VirtualServiceComponentData();
-			fm.ComponentName = "filemanager";
-			int vscid = web.AddSite("fm1.site.test", "fm1", fm).ID;
-			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-fm1&password=pw");
-			string page = browser.Get("siteadmin/services/FileManager/ViewFileFolder.aspx?vscid=" + vscid).Text;
-			// (the wrapper's message is its string id: its _() passes ids through)
-			Assert.Contains("Can't redirect to File Manager. MSGID_WVH_164D7919", page);
-			Assert.Throws<SDPException>(() => web.Engine("adm-fm1", "pw").InvokeSvcMethodOnSite(new VirtualServiceComponentKey(vscid), "GetFileManagerUrl"));
-			// (the site goes again: the usage reports of the shared fixture count sites' services)
+			web.Engine("admin", "minonex").AddSite(EngineFixture.Site("fm1.site.test", "WebHosting", "w3svc", "filemanager"), EngineFixture.Admin("fm1"));
+			Assert.NotNull(web.Store("metabase").SelectSingleNode("/metabase/key[@name='W3SVC']/key[property[@name='ServerComment']/string='fm1.site.test']"
+				+ "/key[@name='ROOT']/key[@name='FMWeb']"));
+
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-fm1&password=pw").Get("siteadmin/shortcuts.aspx");
+			string shortcuts = admin.Page;
+			admin.Get(HttpUtility.HtmlDecode(Regex.Match(shortcuts, "href=\"/admin/(siteadmin/services/FileManager/ViewFileFolder.aspx[^\"]*)\"").Groups[1].Value));
+			string address = HttpUtility.UrlDecode(Regex.Match(admin.Location, "DestUrl=(.*)$").Groups[1].Value);
+			Assert.StartsWith("/FMWeb/FileManager.aspx?SID=", address);
+			FMBrowser fm = new FMBrowser(web.Base);
+			fm.Sid = Regex.Match(address, "SID=([^&]*)").Groups[1].Value;
+			string root = Regex.Match(address, "FSTRoot=([^&]*)").Groups[1].Value.Replace('\\', '/');
+			Assert.Contains("fm1.site.test", root);
+			fm.Get(address.Substring("/FMWeb/".Length));
+			Assert.Contains("Inetpub", fm.Text);
+			Assert.Contains("Users", fm.Text);
+
+			string url = fm.Url("UPLOAD", @"\");
+			fm.Upload(url, "FolderOperationsCtl$UploadControl$filename1", "local.txt", Encoding.UTF8.GetBytes("uploaded"),
+				"FolderOperationsCtl$UploadControl$savename1", "notes.txt", "FolderOperationsCtl$UploadControl$Save", "Upload");
+			Assert.Equal("uploaded", File.ReadAllText(Path.Combine(root, "notes.txt")));
+			fm.Get(fm.Url("EDIT", @"\") + "&file=notes.txt");
+			string edit = fm.Location.Substring("/FMWeb/".Length);
+			fm.Get(edit).Post(edit, "FolderOperationsCtl$FileContents$FileContent", "edited", "FolderOperationsCtl$FileContents$SaveButton", "Save");
+			Assert.Equal("edited", File.ReadAllText(Path.Combine(root, "notes.txt")));
+			url = fm.Url("RENAME", @"\");
+			fm.Get(url).Post(url, "filelist", HttpUtility.UrlEncode(@"\") + @"\notes.txt", "FolderOperationsCtl$RenameFileFolderControl$RenameTo", "readme.txt",
+				"FolderOperationsCtl$RenameFileFolderControl$Rename", "Rename");
+			Assert.True(File.Exists(Path.Combine(root, "readme.txt")));
+			url = fm.Url("DELETE", @"\");
+			fm.Get(url).Post(url, "filelist", HttpUtility.UrlEncode(@"\") + @"\readme.txt", "FolderOperationsCtl$DeleteFileFolderControl$Delete", "Delete");
+			Assert.False(File.Exists(Path.Combine(root, "readme.txt")));
+
+			// the Users folder's permissions: the site administrator (full control) and the site's web visitor (read)
+			string permissions = fm.Url("UPLOAD", @"\Users\").Replace("FileManagerAction=FOLDEROP", "FileManagerAction=PERMISSION");
+			fm.Get(permissions);
+			Assert.Contains("adm-fm1 Web Visitor", fm.Text);
+			Assert.DoesNotContain("name=\"PermissionTable$aclw1\" checked", fm.Page);
+			fm.Post(permissions, "PermissionTable$aclr0", "on", "PermissionTable$aclw0", "on", "PermissionTable$aclx0", "on", "PermissionTable$aclf0", "on",
+				"PermissionTable$aclr1", "on", "PermissionTable$aclw1", "on", "PermissionTable$Apply", "Apply");
+			Assert.Contains("name=\"PermissionTable$aclw1\" checked", fm.Get(permissions).Page);
+
+			string defaults = HttpUtility.HtmlDecode(Regex.Match(shortcuts, "href=\"/admin/(siteadmin/services/FileManager/SetDefaultPermission.aspx[^\"]*)\"").Groups[1].Value);
+			admin.Get(defaults).Post(defaults, admin.Button("Edit"), "Edit");
+			Assert.Contains("The default permissions were set on the site's files and folders.", admin.Get(admin.Location).Text);
+			Assert.Contains("name=\"PermissionTable$aclr1\" checked", fm.Get(permissions).Page);
+			Assert.DoesNotContain("name=\"PermissionTable$aclw1\" checked", fm.Page);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("fm1.site.test"), false);
 		}
 
@@ -369,18 +409,6 @@ namespace Minonex.Tests
 			fm.Post(url, "filelist", HttpUtility.UrlEncode(@"\") + @"\home.html," + HttpUtility.UrlEncode(@"\sub\"),
 				"FolderOperationsCtl$DeleteFileFolderControl$ForceDelete", "on", "FolderOperationsCtl$DeleteFileFolderControl$Delete", "Delete");
 			Assert.Empty(Directory.GetFileSystemEntries(m_Root));
-		}
-
-		// The permissions of a folder list the organization's users, read through WinNT://, which this
-		// platform lacks: the table stays empty.
-		[Fact]
-		public void AFoldersPermissionsListNoUsersHere()
-		{
-			FMBrowser fm = Open("UPLOAD");
-			fm.Get(fm.Url("UPLOAD", @"\sub\").Replace("FileManagerAction=FOLDEROP", "FileManagerAction=PERMISSION"));
-			Assert.Contains("Organization Users Read Write Execute Full Control", fm.Text);
-			Assert.DoesNotContain("aclr0", fm.Page);
-			Assert.DoesNotContain("Folder Operations :", fm.Text);
 		}
 
 		[Fact]

@@ -584,6 +584,8 @@ namespace Minonex.ProvEngine.WWP
 			data.ComponentID = component.ComponentID;
 			data.ServiceComponentID = component.ServiceComponentID;
 			data.SiteName = site.Data.Name;
+			// the site's place among the machine's accounts: its short name, which its groups end in (Allusers@<short>)
+			data.ADPath = site.Data.ShortName;
 			data.IsMandatory = component.IsMandatory;
 			data.IsStartable = ClassesOf(component.ServiceComponentID.ID).VirtualComponent != null;
 			data.IsConfigurable = true;

@@ -521,6 +521,17 @@ namespace Minonex.ProvEngine.WWP
 					ispData.AdminUserName = data.UserName;
 			}
 
+			// the ISP's branding files as the installer gives them (name and text)
+			foreach (XmlElement branding in isp.SelectNodes("branding"))
+			{
+				BrandingFile blob = new BrandingFile();
+				blob.Config = new EDictionary();
+				blob.Config["value"] = branding.GetAttribute("name");
+				blob.Config["enable"] = 1;
+				blob.Contents = System.Text.Encoding.UTF8.GetBytes(branding.InnerText);
+				store.Isp.Blobs[branding.GetAttribute("type")] = blob;
+			}
+
 			foreach (XmlElement server in doc.DocumentElement.SelectNodes("server"))
 			{
 				SystemServerData data = new SystemServerData();

@@ -150,7 +150,7 @@ namespace Minonex.Services.FileManager
 						basePath = "\\";
 						break;
 				}
-				path =Path.GetFullPath(mRemoteObject.getSession(strSid).FileSystemRoot+basePath);
+				path =Path.GetFullPath(mRemoteObject.getSession(strSid).FileSystemRoot+basePath.TrimStart());
 			}
 			catch(Exception )
 			{
