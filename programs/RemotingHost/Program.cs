@@ -110,8 +110,31 @@ namespace Minonex.RemotingHost
 			key = Registry.LocalMachine.CreateSubKey(@"Software\Urchin\Urchin4");
 			key.SetValue("UrchinPath", Path.Combine(Path.Combine(root, "stubs"), "uconf-driver"));
 			key.Close();
+			SeedOdbc();
 			SeedMailAddon(install);
 			Console.WriteLine(@"Seeded HKLM\SOFTWARE\Minonex\WEBppliance (InstallPath {0})", install);
+		}
+
+		/// <summary>
+		/// ODBC as Windows installs it with its data access components: the drivers that the ODBC server's data sources
+		/// name (Microsoft Access's and SQL Server's, each its key under ODBCINST.INI with its DLL, listed as installed)
+		/// and the machine's data sources' key (ODBC.INI with its list, empty).
+		/// </summary>
+		private static void SeedOdbc()
+		{
+			string[] drivers = new string[] { "Microsoft Access Driver (*.mdb)", "SQL Server" };
+			string[] dlls = new string[] { @"C:\WINDOWS\system32\odbcjt32.dll", @"C:\WINDOWS\system32\SQLSRV32.dll" };
+			RegistryKey list = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\ODBC\ODBCINST.INI\ODBC Drivers");
+			for (int i = 0; i < drivers.Length; i++)
+			{
+				list.SetValue(drivers[i], "Installed");
+				RegistryKey driver = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\ODBC\ODBCINST.INI\" + drivers[i]);
+				driver.SetValue("Driver", dlls[i]);
+				driver.SetValue("Setup", dlls[i]);
+				driver.Close();
+			}
+			list.Close();
+			Registry.LocalMachine.CreateSubKey(@"SOFTWARE\ODBC\ODBC.INI\ODBC Data Sources").Close();
 		}
 
 		/// <summary>
