@@ -1,124 +1,56 @@
 using System;
+using System.Text.RegularExpressions;
+using System.Web;
+using LanmeFen;
 using LanmeFen.WVH;
 using Minonex.WVH;
-using Minonex.WVH.ServiceBackendPlugin;
-using Minonex.WVH.ServicePlugin;
-using MSDEBackEnd = Minonex.Services.MSDE.backend.MSDEVirtualServiceComponent;
-using WebalizerBackEnd = Minonex.Services.Webalizer.Backend.WebalizerVirtualServiceComponent;
 using Xunit;
 
 namespace Minonex.Tests
 {
-	// The Webalizer and MSDE back ends (issue 17), wired in-process as the engine wires them: what WebHosting,
-	// w3svc and the configuration manager export to them. Their work past that is the IIS metabase (Webalizer's
-	// reports folder, under the site's web site, which is not made here) and SQL Server (MSDE's database,
-	// which fails here with the platform's error).
+	// Webalizer and MSDE on a site from README's start: Webalizer's reports (the site's webalizer virtual directory
+	// in the IIS metabase, the report page) and MSDE's database, which stops at SQL Server (not stood in).
+	[Collection("Web")]
 	public class WebalizerMsdeTests
 	{
-		public class SiteOwner
+		private WebFixture web;
+
+		public WebalizerMsdeTests(WebFixture web)
 		{
-			[Export]
-			public string homedir
-			{
-				get { return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "web.stats.test"); }
-			}
-
-			// the site's IIS web site
-			public static int Site = 9;
-
-			[Export]
-			public int Index
-			{
-				get { return Site; }
-			}
-
-			[Export]
-			public string URL
-			{
-				get { return "http://web.stats.test"; }
-			}
-
-			[Export]
-			public string AnonymousUserName
-			{
-				get { return "IUSR_stats"; }
-			}
-
-			[Export]
-			public UserData GetMainAdminData(OUKey ouid)
-			{
-				UserData admin = new UserData();
-				admin.UserName = "adm-stats";
-				admin.Password = "secret";
-				return admin;
-			}
+			this.web = web;
 		}
 
-		// the site's Web Hosting service, whose config Webalizer keeps
-		class Hosting : IVirtualService
-		{
-			private VirtualServiceInfo m_Info = new VirtualServiceInfo();
-
-			public VirtualServiceData Data
-			{
-				get { return m_Info.VirtualService; }
-			}
-
-			public VirtualServiceInfo Info
-			{
-				get { return m_Info; }
-			}
-		}
-
-		static object Create(Type type, string component)
-		{
-			PluginWiring wiring = new PluginWiring();
-			SiteOwner owner = new SiteOwner();
-			wiring.AddExporter("WebHosting", owner);
-			wiring.AddExporter("w3svc", owner);
-			wiring.AddExporter("ConfigManager", owner);
-			SiteData site = new SiteData();
-			site.Name = "web.stats.test";
-			site.AdminUserName = "adm-stats";
-			site.OUID = new OUKey(43);
-			VirtualServiceComponentData data = new VirtualServiceComponentData();
-			data.ComponentName = component;
-			data.ServerName = "localhost";
-			data.SiteName = site.Name;
-			data.OUID = site.OUID;
-			data.config = new EDictionary();
-			Hosting hosting = new Hosting();
-			hosting.Info.VirtualService = new VirtualServiceData();
-			hosting.Data.config = new EDictionary();
-			return wiring.Create(component, type, data, hosting, site);
-		}
-
-		// The report page's address and account: the site's URL with /webalizer, its administrator; a site
-		// without reports yet has no monthly totals; Provision makes the reports' IIS virtual directory under the
-		// site's web site (made here through the agent), on the reports folder of the site's home.
+		// A site with Webalizer gets the reports' virtual directory under its web site's ROOT, on the reports folder
+		// of its home; its administrator's report page gives the reports' address and account.
 		[Fact]
-		public void WebalizerReportsLieUnderTheSitesUrlAndProvisionMakesTheirVirtualDirectory()
+		public void ASitesWebalizerReportsHaveTheirDirectoryAndPage()
 		{
-			SyteFen.MinonexServiceBackend agent = new SyteFen.MinonexServiceBackend();
-			SiteOwner.Site = agent.FindAvailableSiteID("w3svc", "IIsWebServer");
-			agent.CreateMetaObject("IIS://localhost/w3svc", SiteOwner.Site.ToString(), "IIsWebServer");
-			agent.CreateMetaObject("IIS://localhost/w3svc/" + SiteOwner.Site, "ROOT", "IIsWebVirtualDir");
-			WebalizerBackEnd webalizer = (WebalizerBackEnd) Create(typeof(WebalizerBackEnd), "webalizer");
-			Assert.Equal("http://web.stats.test/webalizer", webalizer.GetWebalizerUrl()["url"]);
-			Assert.Equal("adm-stats", webalizer.GetWebalizerUser()["user"]);
-			Assert.Empty(webalizer.GetMonthlyTotals());
-			webalizer.Provision();
-			Assert.Equal(new SiteOwner().homedir + @"\reports", agent.GetProperty("IIS://localhost/w3svc/" + SiteOwner.Site + "/ROOT/webalizer", "Path"));
+			web.Engine("admin", "minonex").AddSite(EngineFixture.Site("stats.web.test", "WebHosting", "w3svc", "webalizer"), EngineFixture.Admin("stats"));
+			System.Xml.XmlNode path = web.Store("metabase").SelectSingleNode("/metabase/key[@name='W3SVC']/key[property[@name='ServerComment']/string='stats.web.test']"
+				+ "/key[@name='ROOT']/key[@name='webalizer']/property[@name='path']/string");
+			Assert.EndsWith(@"\Domains\stats.web.test\ROOT\reports", path.InnerText);
+
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-stats&password=pw").Get("siteadmin/shortcuts.aspx");
+			admin.Get(HttpUtility.HtmlDecode(Regex.Match(admin.Page, "href=\"/admin/(siteadmin/services/Webalizer/Reports.aspx[^\"]*)\"").Groups[1].Value));
+			Assert.Contains("Log in to the reports as \"adm-stats\" with the password of your control panel account. "
+				+ "The Webalizer reports of your site: http://www.stats.web.test/webalizer", admin.Text);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("stats.web.test"), false);
 		}
 
-		// The site's one database is named after the site with '.' as '_', its owner the site's administrator;
-		// Provision reaches MSDEServer, which connects to SQL Server on this machine.
+		// A site added with MSDE: its database's Provision gets the site's home folder and anonymous user from Web
+		// Hosting and its web server, then connects to SQL Server on this machine, which is not here: the add fails
+		// with SQL Server's error and the engine undoes the site.
 		[Fact]
-		public void TheMsdeDatabaseIsNamedAfterTheSiteAndProvisionStopsAtSqlServer()
+		public void ASiteWithMsdeStopsAtSqlServerAndIsUndone()
 		{
-			MSDEBackEnd msde = (MSDEBackEnd) Create(typeof(MSDEBackEnd), "msde");
-			Assert.Equal("adm-stats", msde.ListDatabases()["web_stats_test"]);
-			Assert.Throws<System.Data.SqlClient.SqlException>(() => msde.Provision());
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			SiteInfo site = EngineFixture.Site("db.web.test", "WebHosting", "w3svc");
+			site.Services = new VirtualServiceInfo[] { site.Services[0], EngineFixture.Site("db.web.test", "msde", "msde").Services[0] };
+			SDPException failed = Assert.Throws<SDPException>(() => isp.AddSite(site, EngineFixture.Admin("db")));
+			Assert.Equal("System.Data.SqlClient.SqlException", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Type);
+			Assert.Contains("SqlException", EngineFixture.Step(isp, "Provision msde for db.web.test").Exception);
+			Assert.Equal(1, EngineFixture.Step(isp, "Destroy WebHosting for db.web.test").LogLevel);
+			Assert.Throws<SDPException>(() => isp.GetSiteInfo(new OUKey("db.web.test")));
 		}
 	}
 }
