@@ -255,6 +255,13 @@ namespace Minonex.Tests
 			}
 			Assert.Equal(shown, listed);
 			Assert.Equal(shown, Regex.Matches(isp.Page, "status_(up|down).gif").Count);
+			// all of them, chosen in the list's items-per-page box
+			string perPage = Regex.Match(page, "<select name=\"([^\"]*itemsPerPage)\"").Groups[1].Value;
+			status = isp.Post("ispadmin/monitor/monitor.aspx", perPage, "all").Text;
+			page = isp.Page;
+			Assert.Equal(current.totalCount, Regex.Matches(page, "status_(up|down).gif").Count);
+			foreach (MonitorLogData log in current.monitorlogs)
+				Assert.Contains(log.ServerName + " " + log.DisplayName + " ", status);
 			string logged = isp.Get("ispadmin/monitor/monitor_logs.aspx").Text;
 			Assert.Contains("Monitor Logs", logged);
 			Assert.Equal(2 * current.totalCount, logs.totalCount); // one a check
