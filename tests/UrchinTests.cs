@@ -103,27 +103,6 @@ namespace Minonex.Tests
 			Assert.Null(Record("user", "adm-on"));
 		}
 
-		// The site's Urchin user is removed while the site is suspended and added again (the profile opened to it)
-		// when it is resumed.
-		[Fact]
-		public void TheSitesUserIsRemovedAndAddedToUrchin()
-		{
-			UrchinBackEnd urchin = Site("user");
-			urchin.Provision();
-			try
-			{
-				urchin.Stop();
-				Assert.Null(Record("user", "adm-user"));
-				urchin.Start();
-				Assert.Equal("Ann Urchin", Record("user", "adm-user").GetAttribute("cu_realname"));
-				Assert.Equal("adm-user", Record("profile", "user.urchin.test").GetAttribute("cr_user_list"));
-			}
-			finally
-			{
-				urchin.Destroy();
-			}
-		}
-
 		// The site's Urchin account as the report page reads it: the site's administrator (on an appliance), the
 		// main administrator's password, and the site on the port of Urchin's report server from its settings.
 		[Fact]
@@ -164,9 +143,9 @@ namespace Minonex.Tests
 
 namespace Minonex.Tests
 {
-	// The Urchin report page of a site's administrator, from sign-in, as README's start runs it: the default
-	// catalogue names no Urchin back end (its Provision fails on this machine, which would undo the site), so
-	// the page opens with the engine's answer in place of the Urchin account.
+	// Urchin's jobs from README's start (issue 39): the default catalogue names its three classes, so a site with Web
+	// Hosting, the web server and Urchin is added to Urchin (uconf-driver's stand-in keeps its tables in the
+	// stand-ins' store), and the site admin's report page reaches the back end.
 	[Collection("Web")]
 	public class UrchinPagesTests
 	{
@@ -177,59 +156,95 @@ namespace Minonex.Tests
 			this.web = web;
 		}
 
-		[Fact]
-		public void TheReportPageOpensForASiteWithUrchin()
+		/// <summary>Adds the site "name.urchin.test" with Web Hosting, the web server and Urchin, its administrator adm-name; returns Urchin's key on it.</summary>
+		internal static VirtualServiceComponentKey AddSite(WebFixture web, string name)
 		{
-			VirtualServiceComponentData urchin = new VirtualServiceComponentData();
-			urchin.ComponentName = "urchin";
-			int vscid = web.AddSite("rep.urchin.test", "urchinrep", urchin).ID;
+			ProvEngineConn isp = web.Engine("admin", "minonex");
+			isp.AddSite(EngineFixture.Site(name + ".urchin.test", "WebHosting", "w3svc", "urchin"), EngineFixture.Admin(name));
+			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(name + ".urchin.test")).Services[0].VirtualServiceComponents)
+			{
+				if (data.ComponentName == "urchin")
+					return data.VirtualServiceComponentID;
+			}
+			return null;
+		}
+
+		// Urchin's record of a table by its name, or null.
+		XmlElement Record(string table, string name)
+		{
+			return (XmlElement) web.Store("urchin").SelectSingleNode("/urchin/" + table + "[@name='" + name + "']");
+		}
+
+		// A site added with Urchin has its log source (the IIS site's W3C logs), its profile and its user; the site
+		// admin's report page opens Urchin's report server on its port.
+		[Fact]
+		public void ASiteWithUrchinHasItsProfileLogsAndUserAndItsReportPage()
+		{
+			int vscid = AddSite(web, "urchinrep").ID;
+			Assert.Matches(@"\\Domains\\urchinrep\.urchin\.test\\ROOT\\LogFiles\\W3SVC\d+\\ex\*\.log$", Record("logfile", "urchinrep.urchin.test").GetAttribute("cs_logpath"));
+			Assert.Equal("w3c", Record("logfile", "urchinrep.urchin.test").GetAttribute("cs_logformat"));
+			Assert.Equal("urchinrep.urchin.test", Record("profile", "urchinrep.urchin.test").GetAttribute("cr_logfile_list"));
+			Assert.Equal("adm-urchinrep", Record("profile", "urchinrep.urchin.test").GetAttribute("cr_user_list"));
+			Assert.NotNull(Record("user", "adm-urchinrep"));
 
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-urchinrep&password=pw");
 			string page = admin.Get("siteadmin/services/Urchin/Reports.aspx?vscid=" + vscid).Text;
 			Assert.Equal(200, admin.Status);
-			Assert.Contains("The Urchin reports are not available", page);
-			Assert.Contains("The Urchin account of your site could not be read: The plug-in for urchin is not installed", page);
-		}
-	}
-}
-
-namespace Minonex.Tests
-{
-	// The engine stand-in with a copy of the catalogue that names the Urchin back end (UrchinServiceComponent,
-	// ...Instance, UrchinVirtualServiceComponent), over a registry of its own seeded as README's start seeds it.
-	public class UrchinEngineFixture : CatalogueHostFixture
-	{
-		protected override void Name(XmlDocument catalogue)
-		{
-			XmlElement urchin = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='urchin']");
-			urchin.SetAttribute("component", "Minonex.Services.Urchin.backend.PE.UrchinServiceComponent");
-			urchin.SetAttribute("instance", "Minonex.Services.Urchin.backend.PE.UrchinServiceComponentInstance");
-			urchin.SetAttribute("vsc", "Minonex.Services.Urchin.backend.PE.UrchinVirtualServiceComponent");
-		}
-	}
-
-	public class UrchinEngineTests : IClassFixture<UrchinEngineFixture>
-	{
-		private UrchinEngineFixture engine;
-
-		public UrchinEngineTests(UrchinEngineFixture engine)
-		{
-			this.engine = engine;
+			Assert.Contains("Log in to Urchin as<b>\"adm-urchinrep\" </b>with the password of your control panel account.", admin.Page);
+			Assert.Contains("The Urchin reports of your site: http://urchinrep.urchin.test:" + Record("settings", "urchin").GetAttribute("cs_webport"), page);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("urchinrep.urchin.test"), true);
+			Assert.Null(Record("profile", "urchinrep.urchin.test"));
 		}
 
-		// Enabling Urchin on a new site runs its back end's Provision as a step of the action log. The catalogue
-		// names no w3svc back end (its Provision needs the IIS metabase), so the site's IIS log folder is not
-		// exported and Provision stops before the server; the engine undoes the site.
+		// The site's Urchin user is removed while the site is suspended and added again when it is resumed.
 		[Fact]
-		public void EnablingUrchinOnASiteRunsItsProvisionWhichNeedsTheWebServersLogExports()
+		public void TheSitesUserLeavesUrchinWhileTheSiteIsSuspended()
 		{
-			ProvEngineConn admin = engine.Admin();
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("on.urchin.test", "WebHosting", "urchin"), EngineFixture.Admin("urchinon")));
-			Assert.Equal("IIS LogDirectory for on.urchin.test not exported", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
+			AddSite(web, "urchinsus");
+			ProvEngineConn isp = web.Engine("admin", "minonex");
+			isp.SuspendSiteServices(new OUKey("urchinsus.urchin.test"));
+			Assert.Null(Record("user", "adm-urchinsus"));
+			isp.ResumeSiteServices(new OUKey("urchinsus.urchin.test"));
+			Assert.NotNull(Record("user", "adm-urchinsus"));
+			isp.DeleteSite(new OUKey("urchinsus.urchin.test"), true);
+		}
 
-			ActionLogEntryData step = EngineFixture.Step(admin, "Provision urchin for on.urchin.test");
-			Assert.Equal(0, step.LogLevel);
-			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.urchin.test")));
+		// Removing Urchin from a site deletes its profile, log source and user; the site stays.
+		[Fact]
+		public void RemovingUrchinFromASite()
+		{
+			AddSite(web, "urchinoff");
+			ProvEngineConn isp = web.Engine("admin", "minonex");
+			VirtualServiceInfo hosting = isp.GetSiteInfo(new OUKey("urchinoff.urchin.test")).Services[0];
+			System.Collections.ArrayList kept = new System.Collections.ArrayList();
+			foreach (VirtualServiceComponentData data in hosting.VirtualServiceComponents)
+			{
+				if (data.ComponentName != "urchin")
+					kept.Add(data);
+			}
+			hosting.VirtualServiceComponents = (VirtualServiceComponentData[]) kept.ToArray(typeof(VirtualServiceComponentData));
+			isp.SiteUpdateServices(new OUKey("urchinoff.urchin.test"), new VirtualServiceInfo[] { hosting });
+			Assert.Null(Record("logfile", "urchinoff.urchin.test"));
+			Assert.Null(Record("profile", "urchinoff.urchin.test"));
+			Assert.Null(Record("user", "adm-urchinoff"));
+			Assert.Equal(2, isp.GetSiteInfo(new OUKey("urchinoff.urchin.test")).Services[0].VirtualServiceComponents.Length);
+			isp.DeleteSite(new OUKey("urchinoff.urchin.test"), true);
+		}
+
+		// The ISP's usage collection on a server with a FrontPage site and an Urchin site asks each of their
+		// plug-ins for the sites' figures.
+		[Fact]
+		public void TheUsageCollectionAsksFrontPageAndUrchin()
+		{
+			AddSite(web, "urchinuse");
+			FrontPagePagesTests.AddSite(web, "fpuse");
+			Browser isp = web.Isp().Get("ispadmin/usage/start_metering.aspx");
+			Assert.Contains("CollectUsage Status: Completed", ReportScreensTests.Status(isp, isp.Location).Text);
+			ProvEngineConn admin = web.Engine("admin", "minonex");
+			foreach (string step in new string[] { "GetUsageAndAllocations urchin for urchinuse.urchin.test", "GetUsageAndAllocations frontpage for fpuse.fp.test" })
+				Assert.Null(EngineFixture.Step(admin, step).Exception);
+			admin.DeleteSite(new OUKey("urchinuse.urchin.test"), true);
+			admin.DeleteSite(new OUKey("fpuse.fp.test"), true);
 		}
 	}
 }
