@@ -235,9 +235,12 @@ namespace Minonex.Tests
 			site.Site.Name = "usage.site.test";
 			VirtualServiceInfo hosting = new VirtualServiceInfo();
 			hosting.Name = "WebHosting";
+			VirtualServiceComponentData w3svc = new VirtualServiceComponentData();
+			w3svc.ComponentName = "w3svc";
 			VirtualServiceComponentData frontpage = new VirtualServiceComponentData();
 			frontpage.ComponentName = "frontpage";
-			hosting.VirtualServiceComponents = new VirtualServiceComponentData[] { frontpage };
+			// (FrontPage extends the site's IIS site: the web server's)
+			hosting.VirtualServiceComponents = new VirtualServiceComponentData[] { w3svc, frontpage };
 			site.Services = new VirtualServiceInfo[] { hosting };
 			UserData siteAdmin = new UserData();
 			siteAdmin.UserName = "adm-usage";

@@ -185,11 +185,11 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheComponentListSuspendsResumesAndRemovesAComponent()
 		{
-			AddSite("cl1.svc.test", 0, false, "frontpage", "ignite");
+			AddSite("cl1.svc.test", 0, false, "odbc", "ignite");
 			Browser isp = web.Isp();
 			isp.Get("ispadmin/sites/service_list.aspx?siteName=cl1.svc.test");
 			isp.Get("ispadmin/sites/org_service_overview.aspx?serviceID=" + Service("cl1.svc.test", "WebHosting").ServiceID.ID);
-			Assert.Contains("Web Hosting 2.0.0 FrontPage Extensions 2.0.0 Ignite 1.0.0", isp.Get("ispadmin/sites/svc_component_list.aspx").Text);
+			Assert.Contains("Web Hosting 2.0.0 ODBC Data Sources 2.0.0 Ignite 1.0.0", isp.Get("ispadmin/sites/svc_component_list.aspx").Text);
 
 			Action(isp, "ispadmin/sites/svc_component_list.aspx", 2, "suspendresume?suspend");
 			Until(() => !Service("cl1.svc.test", "WebHosting").VirtualServiceComponents[2].Status);
