@@ -33,10 +33,40 @@ namespace Minonex.Tests
 			return HttpUtility.HtmlDecode(m.Groups[1].Value);
 		}
 
-		/// <summary>Adds the site "name.fp.test" with Web Hosting, the web server and FrontPage, its administrator adm-name.</summary>
-		internal static void AddSite(WebFixture web, string name)
+		/// <summary>
+		/// Adds the site with Web Hosting, the web server and this component, its administrator "adm-" + admin, through
+		/// the engine as the ISP administrator; returns the component's key on the site.
+		/// </summary>
+		internal static VirtualServiceComponentKey AddSite(WebFixture web, string site, string admin, string component)
 		{
-			web.Engine("admin", "minonex").AddSite(EngineFixture.Site(name + ".fp.test", "WebHosting", "w3svc", "frontpage"), EngineFixture.Admin(name));
+			web.Engine("admin", "minonex").AddSite(EngineFixture.Site(site, "WebHosting", "w3svc", component), EngineFixture.Admin(admin));
+			return Component(web.Engine("admin", "minonex"), site, component);
+		}
+
+		/// <summary>The key of the site's Web Hosting component of that name, or null.</summary>
+		internal static VirtualServiceComponentKey Component(IProvEngine engine, string site, string name)
+		{
+			foreach (VirtualServiceComponentData data in engine.GetSiteInfo(new OUKey(site)).Services[0].VirtualServiceComponents)
+			{
+				if (data.ComponentName == name)
+					return data.VirtualServiceComponentID;
+			}
+			return null;
+		}
+
+		/// <summary>Removes the component from the site's Web Hosting (the site keeps the others).</summary>
+		internal static void Remove(WebFixture web, string site, string component)
+		{
+			ProvEngineConn isp = web.Engine("admin", "minonex");
+			VirtualServiceInfo hosting = isp.GetSiteInfo(new OUKey(site)).Services[0];
+			System.Collections.ArrayList kept = new System.Collections.ArrayList();
+			foreach (VirtualServiceComponentData data in hosting.VirtualServiceComponents)
+			{
+				if (data.ComponentName != component)
+					kept.Add(data);
+			}
+			hosting.VirtualServiceComponents = (VirtualServiceComponentData[]) kept.ToArray(typeof(VirtualServiceComponentData));
+			isp.SiteUpdateServices(new OUKey(site), new VirtualServiceInfo[] { hosting });
 		}
 
 		// The IIS server that FrontPage extended for the site of this administrator (its admin role), or null.
@@ -69,7 +99,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void ASiteAddedWithFrontPageHasItsIisSiteExtendedUntilItIsDeleted()
 		{
-			AddSite(web, "fpon");
+			AddSite(web, "fpon.fp.test", "fpon", "frontpage");
 			XmlElement server = Server("adm-fpon");
 			Assert.Equal("PUBLISH", server.GetAttribute("permissions"));
 			string index = server.GetAttribute("name").Substring("/LM/W3SVC/".Length);
@@ -84,7 +114,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void ASitesFrontPageIsConfiguredAndViewed()
 		{
-			AddSite(web, "fpcf");
+			AddSite(web, "fpcf.fp.test", "fpcf", "frontpage");
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-fpcf&password=pw").Get("siteadmin/shortcuts.aspx");
 			string overview = Link(admin, "siteadmin/services/FrontPage/overviewFPSE", "");
 			string configure = Link(admin, "siteadmin/services/FrontPage/configureFPSE", "");
@@ -105,7 +135,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void AUserGivenFrontPageAuthoringStopsAtTheSubwebsFolder()
 		{
-			AddSite(web, "fpu");
+			AddSite(web, "fpu.fp.test", "fpu", "frontpage");
 			UserInfo info = new UserInfo();
 			info.User.UserName = "fpu-ann";
 			info.User.Password = "pw";
@@ -131,14 +161,9 @@ namespace Minonex.Tests
 		[Fact]
 		public void ASubdomainIsASubwebOfTheSitesWeb()
 		{
-			AddSite(web, "fpsd");
+			AddSite(web, "fpsd.fp.test", "fpsd", "frontpage");
 			ProvEngineConn admin = web.Engine("adm-fpsd", "pw");
-			VirtualServiceComponentKey w3svc = null;
-			foreach (VirtualServiceComponentData data in admin.GetSiteInfo(new OUKey("fpsd.fp.test")).Services[0].VirtualServiceComponents)
-			{
-				if (data.ComponentName == "w3svc")
-					w3svc = data.VirtualServiceComponentID;
-			}
+			VirtualServiceComponentKey w3svc = Component(admin, "fpsd.fp.test", "w3svc");
 			// the subdomain's folder (the subdomain's home: the site's web folder's blog), made as the site's content
 			string index = Server("adm-fpsd").GetAttribute("name").Substring("/LM/W3SVC/".Length);
 			string root = web.Store("metabase").SelectSingleNode("//key[@name='W3SVC']/key[@name='" + index + "']/key[@name='ROOT']/property[@name='path']/string").InnerText;
@@ -154,18 +179,10 @@ namespace Minonex.Tests
 		[Fact]
 		public void RemovingFrontPageFromASite()
 		{
-			AddSite(web, "fpoff");
-			ProvEngineConn isp = web.Engine("admin", "minonex");
-			VirtualServiceInfo hosting = isp.GetSiteInfo(new OUKey("fpoff.fp.test")).Services[0];
-			System.Collections.ArrayList kept = new System.Collections.ArrayList();
-			foreach (VirtualServiceComponentData data in hosting.VirtualServiceComponents)
-			{
-				if (data.ComponentName != "frontpage")
-					kept.Add(data);
-			}
-			hosting.VirtualServiceComponents = (VirtualServiceComponentData[]) kept.ToArray(typeof(VirtualServiceComponentData));
-			isp.SiteUpdateServices(new OUKey("fpoff.fp.test"), new VirtualServiceInfo[] { hosting });
+			AddSite(web, "fpoff.fp.test", "fpoff", "frontpage");
+			Remove(web, "fpoff.fp.test", "frontpage");
 			Assert.Null(Server("adm-fpoff"));
+			ProvEngineConn isp = web.Engine("admin", "minonex");
 			Assert.Equal(2, isp.GetSiteInfo(new OUKey("fpoff.fp.test")).Services[0].VirtualServiceComponents.Length);
 			isp.DeleteSite(new OUKey("fpoff.fp.test"), true);
 		}

@@ -156,19 +156,6 @@ namespace Minonex.Tests
 			this.web = web;
 		}
 
-		/// <summary>Adds the site "name.urchin.test" with Web Hosting, the web server and Urchin, its administrator adm-name; returns Urchin's key on it.</summary>
-		internal static VirtualServiceComponentKey AddSite(WebFixture web, string name)
-		{
-			ProvEngineConn isp = web.Engine("admin", "minonex");
-			isp.AddSite(EngineFixture.Site(name + ".urchin.test", "WebHosting", "w3svc", "urchin"), EngineFixture.Admin(name));
-			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey(name + ".urchin.test")).Services[0].VirtualServiceComponents)
-			{
-				if (data.ComponentName == "urchin")
-					return data.VirtualServiceComponentID;
-			}
-			return null;
-		}
-
 		// Urchin's record of a table by its name, or null.
 		XmlElement Record(string table, string name)
 		{
@@ -180,7 +167,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void ASiteWithUrchinHasItsProfileLogsAndUserAndItsReportPage()
 		{
-			int vscid = AddSite(web, "urchinrep").ID;
+			int vscid = FrontPagePagesTests.AddSite(web, "urchinrep.urchin.test", "urchinrep", "urchin").ID;
 			Assert.Matches(@"\\Domains\\urchinrep\.urchin\.test\\ROOT\\LogFiles\\W3SVC\d+\\ex\*\.log$", Record("logfile", "urchinrep.urchin.test").GetAttribute("cs_logpath"));
 			Assert.Equal("w3c", Record("logfile", "urchinrep.urchin.test").GetAttribute("cs_logformat"));
 			Assert.Equal("urchinrep.urchin.test", Record("profile", "urchinrep.urchin.test").GetAttribute("cr_logfile_list"));
@@ -200,7 +187,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheSitesUserLeavesUrchinWhileTheSiteIsSuspended()
 		{
-			AddSite(web, "urchinsus");
+			FrontPagePagesTests.AddSite(web, "urchinsus.urchin.test", "urchinsus", "urchin");
 			ProvEngineConn isp = web.Engine("admin", "minonex");
 			isp.SuspendSiteServices(new OUKey("urchinsus.urchin.test"));
 			Assert.Null(Record("user", "adm-urchinsus"));
@@ -213,17 +200,9 @@ namespace Minonex.Tests
 		[Fact]
 		public void RemovingUrchinFromASite()
 		{
-			AddSite(web, "urchinoff");
+			FrontPagePagesTests.AddSite(web, "urchinoff.urchin.test", "urchinoff", "urchin");
+			FrontPagePagesTests.Remove(web, "urchinoff.urchin.test", "urchin");
 			ProvEngineConn isp = web.Engine("admin", "minonex");
-			VirtualServiceInfo hosting = isp.GetSiteInfo(new OUKey("urchinoff.urchin.test")).Services[0];
-			System.Collections.ArrayList kept = new System.Collections.ArrayList();
-			foreach (VirtualServiceComponentData data in hosting.VirtualServiceComponents)
-			{
-				if (data.ComponentName != "urchin")
-					kept.Add(data);
-			}
-			hosting.VirtualServiceComponents = (VirtualServiceComponentData[]) kept.ToArray(typeof(VirtualServiceComponentData));
-			isp.SiteUpdateServices(new OUKey("urchinoff.urchin.test"), new VirtualServiceInfo[] { hosting });
 			Assert.Null(Record("logfile", "urchinoff.urchin.test"));
 			Assert.Null(Record("profile", "urchinoff.urchin.test"));
 			Assert.Null(Record("user", "adm-urchinoff"));
@@ -236,8 +215,8 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheUsageCollectionAsksFrontPageAndUrchin()
 		{
-			AddSite(web, "urchinuse");
-			FrontPagePagesTests.AddSite(web, "fpuse");
+			FrontPagePagesTests.AddSite(web, "urchinuse.urchin.test", "urchinuse", "urchin");
+			FrontPagePagesTests.AddSite(web, "fpuse.fp.test", "fpuse", "frontpage");
 			Browser isp = web.Isp().Get("ispadmin/usage/start_metering.aspx");
 			Assert.Contains("CollectUsage Status: Completed", ReportScreensTests.Status(isp, isp.Location).Text);
 			ProvEngineConn admin = web.Engine("admin", "minonex");
