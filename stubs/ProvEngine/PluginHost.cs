@@ -483,6 +483,22 @@ namespace Minonex.ProvEngine.WWP
 			public Hashtable Components = new Hashtable();
 		}
 
+		/// <summary>
+		/// A person's data as the plug-ins are given it: a copy with the password in plain text (the store keeps
+		/// it encrypted only), which the plug-ins set on the person's mailbox, database login and such.
+		/// </summary>
+		internal static UserData Plain(UserData data)
+		{
+			System.IO.MemoryStream bytes = new System.IO.MemoryStream();
+			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			formatter.Serialize(bytes, data);
+			bytes.Position = 0;
+			UserData copy = (UserData) formatter.Deserialize(bytes);
+			if (copy.EPassword != null)
+				copy.Password = Util.SimpleDecrypt(copy.EPassword, Util.USERPWD_KEY);
+			return copy;
+		}
+
 		/// <summary>Creates a user's plug-ins of one of its services, in the site's wiring.</summary>
 		private LoadedUser LoadUser(SitePlugins plugins, IVirtualService vs, UserRecord user, VirtualServiceUserInfo info)
 		{
@@ -493,7 +509,7 @@ namespace Minonex.ProvEngine.WWP
 			if (classes.VirtualServiceUser != null)
 			{
 				loaded.User = (IVirtualServiceUser) CreatePlugin(plugins.Wiring, info.Name, PluginClass(classes.VirtualServiceUser),
-					new object[] { info, vs, user.Data, instantiator });
+					new object[] { info, vs, Plain(user.Data), instantiator });
 				created.Add(loaded.User);
 			}
 			else
@@ -514,7 +530,7 @@ namespace Minonex.ProvEngine.WWP
 							vsc = (IVirtualServiceComponent) plugins.Components[site];
 					}
 					object vscu = CreatePlugin(plugins.Wiring, data.ComponentName, PluginClass(componentClasses.VirtualComponentUser),
-						new object[] { data, vsc, vs, loaded.User, user.Data });
+						new object[] { data, vsc, vs, loaded.User, Plain(user.Data) });
 					instantiator.Components.Add(vscu);
 					loaded.Components[data] = vscu;
 					created.Add(vscu);
@@ -781,7 +797,7 @@ namespace Minonex.ProvEngine.WWP
 				UserRecord admin = ou == null ? null : calls.store.AdminOf(ou);
 				if (admin == null)
 					throw new DBNoMatchException();
-				return admin.Data;
+				return Plain(admin.Data);
 			}
 
 			[Export]
