@@ -55,45 +55,6 @@ namespace Minonex.Tests
 
 namespace Minonex.Tests
 {
-	// The engine stand-in and the remoting host as a managed server runs them for the mail back end, over a
-	// registry of their own seeded by the host's --seed (the mail add-on's stand-in installed), with Mono's
-	// Windows path mapping as README's start runs them: the engine with a copy of the catalogue that also names
-	// mail's site and user classes (the default one leaves them out).
-	public class MailHostFixture : CatalogueHostFixture
-	{
-		protected override void Name(XmlDocument catalogue)
-		{
-			XmlElement component = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='mail']/component[@name='mail']");
-			component.SetAttribute("vsc", "Minonex.Services.mail.Backend.MailVirtualServiceComponent");
-			component.SetAttribute("vscu", "Minonex.Services.mail.Backend.MailVirtualServiceComponentUser");
-		}
-	}
-
-	// The mail back end run by the engine stand-in (in its own process, as on an appliance).
-	public class MailEngineTests : IClassFixture<MailHostFixture>
-	{
-		private MailHostFixture host;
-
-		public MailEngineTests(MailHostFixture host)
-		{
-			this.host = host;
-		}
-
-		// Enabling mail on a site provisions its mail plug-in, which reads the site's home folder, address, user
-		// limit and IP-based flag from WebHosting's site class: with none in the catalogue nothing exports them, the
-		// Provision fails before it reaches the mail server and the engine undoes the site.
-		[Fact]
-		public void EnablingMailOnASiteStopsWhereNothingExportsTheSitesHosting()
-		{
-			ProvEngineConn admin = host.Admin();
-			Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("m1.mail.test", "mail", "mail"), EngineFixture.Admin("m1")));
-			EngineFixture.Step(admin, "Minonex.Services.mail.Backend.MailVirtualServiceComponent: nothing exports ip, homedir, MaxUsers, IsIpbased, GlobalChangeIPNotification, WVSCInstantiator, changeip, ChangeMaxUserCount");
-			Assert.Contains("System.NullReferenceException", EngineFixture.Step(admin, "Provision mail for m1.mail.test").Exception);
-			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("m1.mail.test")));
-			Assert.Null(MailSiteTests.Domain("m1.mail.test"));
-		}
-	}
-
 	// The remoting host serving the mail server (mailBackendServer) with Mono's Windows path mapping, over a registry
 	// of its own seeded by its --seed: the mail add-on's stand-in installed. The plug-ins made in the tests' process
 	// read the add-on's key there too (their constructor makes the mail server when the machine is an appliance), so
@@ -118,15 +79,10 @@ namespace Minonex.Tests
 
 	// The mail plug-ins of a site and its user, made and wired in-process as the engine makes them, what WebHosting
 	// and the configuration manager export to them given here; their mail server the remoting host's, which they
-	// reach as on a Unify server (the ports are the fixture's). Each job's result is read in the mail store.
-	public class MailSiteTests : IClassFixture<MailServerHost>
+	// reach as on a Unify server (the ports are the fixture's): for the 3.x argument forms, which README's start
+	// does not take. Each result is read in the mail store.
+	public static class MailPlugins
 	{
-		private MailServerHost host;
-
-		public MailSiteTests(MailServerHost host)
-		{
-			this.host = host;
-		}
 
 		// what WebHosting and the configuration manager export to mail: the site's hosting and its administrator
 		public class Hosting
@@ -240,195 +196,6 @@ namespace Minonex.Tests
 			OnServer(mail, url);
 			return mail;
 		}
-
-		static EDictionary Features(bool on)
-		{
-			EDictionary config = new EDictionary();
-			foreach (string feature in new string[] { "EnableMailingLists", "EnableDomainAliases", "EnableDistributionLists", "EnableSpamFilters", "EnableWebAccess" })
-				config[feature] = on;
-			return config;
-		}
-
-		MailVirtualServiceComponent Provisioned(string name)
-		{
-			MailVirtualServiceComponent mail = Site(host.Url, name, Features(true));
-			mail.Provision();
-			return mail;
-		}
-
-		// The site's domain is made with the site's address, mail folder, user limit (one more: the administrator's
-		// mailbox) and mail features; the administrator's mailbox has the administrator's password, and changes it.
-		[Fact]
-		public void ASiteWithMailIsADomainWithTheSitesLimitsAndOptionsAndItsAdministratorsMailbox()
-		{
-			EDictionary config = Features(false);
-			config["EnableMailingLists"] = true;
-			MailVirtualServiceComponent mail = Site(host.Url, "s1.mail.test", config);
-			mail.Provision();
-			XmlElement domain = Domain("s1.mail.test");
-			Assert.Equal("127.0.0.1", domain.GetAttribute("ip"));
-			Assert.Equal(@"C:\Domains\s1.mail.test\mail", domain.GetAttribute("maildir"));
-			Assert.Equal("3", domain.GetAttribute("maxusers"));
-			Assert.Equal("1", domain.GetAttribute("mailinglists"));
-			Assert.Equal("0", domain.GetAttribute("domainaliases"));
-			Assert.Equal("secret", domain.SelectSingleNode("mailbox[@name='adm']/@password").Value);
-			Assert.True((bool) config["IsMailProvisioned"]);
-
-			mail.ChangeMainAdminPassword("adm@s1.mail.test", "new");
-			Assert.Equal("new", Domain("s1.mail.test").SelectSingleNode("mailbox[@name='adm']/@password").Value);
-			CatchAllMailException off = Assert.Throws<CatchAllMailException>(() => mail.AddDomainAlias("other.test"));
-			Assert.Contains("Domain aliases are not enabled for s1.mail.test", (string) off.ExcDetails.Args[1]);
-		}
-
-		// The site administrator's domain aliases and lists: mailing lists (members with name and address) and
-		// distribution lists (members by address); an alias or a member that is there already is refused.
-		[Fact]
-		public void TheSiteAdminKeepsDomainAliasesAndListsWithTheirMembers()
-		{
-			MailVirtualServiceComponent mail = Provisioned("s2.mail.test");
-			mail.AddDomainAlias("s2.alias.test");
-			Assert.Equal("s2.alias.test", mail.GetDomainAliasList()[0].DomainAliasName);
-			CatchAllMailException again = Assert.Throws<CatchAllMailException>(() => mail.AddDomainAlias("s2.alias.test"));
-			Assert.Equal("EAddDomainAlias", again.ExcDetails.Args[0]);
-			Assert.Contains("Domain alias s2.alias.test already exists", (string) again.ExcDetails.Args[1]);
-			mail.DeleteDomainAlias("s2.alias.test");
-			Assert.Empty(mail.GetDomainAliasList());
-
-			mail.AddMailingList("staff");
-			mail.AddMailingListMember("staff", new MailingListMember("Ann Lee", "ann@example.test"));
-			MailingListMember member = mail.GetMailingListMemberList("staff")[0];
-			Assert.Equal("Ann Lee", member.MailingListMemberName);
-			Assert.Equal("ann@example.test", member.MailingListMemberEmail);
-			Assert.Equal("staff", mail.GetMailingListList()[0].MailingListName);
-			mail.DeleteMailingListMember("staff", "ann@example.test");
-			Assert.Empty(mail.GetMailingListMemberList("staff"));
-
-			mail.AddDistributionList("all");
-			mail.AddDistributionListMember("all", "bob@example.test");
-			Assert.Equal("bob@example.test", mail.GetDistributionListMemberList("all")[0].DistributionListMemberAddress);
-			CatchAllMailException member2 = Assert.Throws<CatchAllMailException>(() => mail.AddDistributionListMember("all", "bob@example.test"));
-			Assert.Contains("bob@example.test is already a member of all", (string) member2.ExcDetails.Args[1]);
-			mail.DeleteDistributionList("all");
-			Assert.Empty(mail.GetDistributionListList());
-			Assert.Equal(1, Domain("s2.mail.test").SelectNodes("mailinglist").Count);
-		}
-
-		// A spam filter is told by its address: an IP address, an e-mail address or a domain; the catch-all user
-		// (at first the administrator) is one of the domain's mailboxes; the webmail URL is the domain's mail host.
-		[Fact]
-		public void TheSiteAdminsSpamFiltersCatchAllUserAndWebmail()
-		{
-			MailVirtualServiceComponent mail = Provisioned("s3.mail.test");
-			mail.AddSpamFilter("10.0.0.9");
-			mail.AddSpamFilter("spam@junk.test");
-			mail.AddSpamFilter("junk.test");
-			XmlElement domain = Domain("s3.mail.test");
-			Assert.Equal("IP", domain.SelectSingleNode("spamfilter[@address='10.0.0.9']/@type").Value);
-			Assert.Equal("EMAIL", domain.SelectSingleNode("spamfilter[@address='spam@junk.test']/@type").Value);
-			Assert.Equal("DOMAIN", domain.SelectSingleNode("spamfilter[@address='junk.test']/@type").Value);
-			mail.DeleteSpamFilter("spam@junk.test");
-			Assert.Equal(2, mail.GetSpamFilterList().Length);
-
-			Assert.Equal("adm", mail.GetCatchallUser());
-			CatchAllMailException unknown = Assert.Throws<CatchAllMailException>(() => mail.SetCatchallUser("nobody"));
-			Assert.Contains("Mailbox nobody@s3.mail.test does not exist", (string) unknown.ExcDetails.Args[1]);
-			Assert.Equal("http://mail.s3.mail.test/", mail.GetMailUrl());
-		}
-
-		// A user given mail has a mailbox with the user's names and password and the user's features; the user
-		// changes the password and keeps forwards, aliases and an autoresponder.
-		[Fact]
-		public void AUserGivenMailHasAMailboxWithForwardsAliasesAndAnAutoresponder()
-		{
-			MailVirtualServiceComponent site = Provisioned("u1.mail.test");
-			MailVirtualServiceComponentUser user = User(host.Url, site);
-			user.Provision();
-			XmlElement mailbox = (XmlElement) Domain("u1.mail.test").SelectSingleNode("mailbox[@name='ann']");
-			Assert.Equal("Ann", mailbox.GetAttribute("first"));
-			Assert.Equal("Lee", mailbox.GetAttribute("last"));
-			Assert.Equal("1", mailbox.GetAttribute("autoresponders"));
-			Assert.Equal("ann@u1.mail.test", user.GetMailUser());
-			user.ChangePassword("pw2");
-			Assert.Equal("pw2", Domain("u1.mail.test").SelectSingleNode("mailbox[@name='ann']/@password").Value);
-
-			user.AddForward("ann@elsewhere.test");
-			Assert.Equal("ann@elsewhere.test", user.GetForwardList()[0].EmailAddress);
-			user.DeleteForward("ann@elsewhere.test");
-			Assert.Empty(user.GetForwardList());
-			user.AddUserAlias("annie");
-			Assert.Equal("annie", user.GetUserAliasList()[0].UserAliasName);
-
-			AutoResponder away = new AutoResponder();
-			away.bAutoResponder = true;
-			away.AutoResponderSubject = "Away";
-			away.AutoResponderMessage = "Out of office.\nBack on Monday.";
-			user.SetAutoResponder(away);
-			AutoResponder read = user.GetAutoResponder();
-			Assert.True(read.bAutoResponder);
-			Assert.Equal("Away", read.AutoResponderSubject);
-			Assert.Equal("Out of office.\nBack on Monday.\n", read.AutoResponderMessage);
-			away.bAutoResponder = false;
-			user.SetAutoResponder(away);
-			Assert.False(user.GetAutoResponder().bAutoResponder);
-		}
-
-		// Suspending a site suspends its domain, suspending a user the user's mailbox; resuming undoes each.
-		[Fact]
-		public void SuspendingAndResumingASiteAndAUser()
-		{
-			MailVirtualServiceComponent site = Provisioned("u2.mail.test");
-			MailVirtualServiceComponentUser user = User(host.Url, site);
-			user.Provision();
-			site.Stop();
-			user.Stop();
-			Assert.Equal("1", Domain("u2.mail.test").GetAttribute("suspended"));
-			Assert.Equal("1", Domain("u2.mail.test").SelectSingleNode("mailbox[@name='ann']/@suspended").Value);
-			site.Start();
-			user.Start();
-			Assert.Equal("0", Domain("u2.mail.test").GetAttribute("suspended"));
-			Assert.Equal("0", Domain("u2.mail.test").SelectSingleNode("mailbox[@name='ann']/@suspended").Value);
-		}
-
-		// Deleting a user removes its aliases and then its mailbox; deleting the site its domain.
-		[Fact]
-		public void DeletingAUserAndTheSiteRemoveTheMailboxAndTheDomain()
-		{
-			MailVirtualServiceComponent site = Provisioned("u3.mail.test");
-			MailVirtualServiceComponentUser user = User(host.Url, site);
-			user.Provision();
-			user.AddUserAlias("annie");
-			user.Destroy();
-			Assert.Null(Domain("u3.mail.test").SelectSingleNode("mailbox[@name='ann']"));
-			site.Destroy();
-			Assert.Null(Domain("u3.mail.test"));
-		}
-
-		// The site's export runs the add-on's pre and post steps (its record of the domain in the data folder)
-		// around the back end's own files of the lists; the import into the site made again brings them back.
-		[Fact]
-		public void ASitesMailIsExportedAndImportedWithTheAddOnsSteps()
-		{
-			string folder = Path.Combine(Path.GetTempPath(), "minonex-mailexport-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			try
-			{
-				MailVirtualServiceComponent site = Provisioned("x1.mail.test");
-				site.AddMailingList("staff");
-				site.AddMailingListMember("staff", new MailingListMember("Ann Lee", "ann@example.test"));
-				site.Export(folder);
-				Assert.True(File.Exists(Path.Combine(folder, "maildomain.xml")));
-				Assert.True(File.Exists(Path.Combine(folder, "mailinglist.xml")));
-				site.Destroy();
-
-				site = Provisioned("x1.mail.test");
-				site.Import(folder);
-				Assert.Equal("Ann Lee", site.GetMailingListMemberList("staff")[0].MailingListMemberName);
-			}
-			finally
-			{
-				Directory.Delete(folder, true);
-			}
-		}
 	}
 
 	// The mail back end's older (3.x) argument lists and answers, with the add-on's scripts marked so.
@@ -447,17 +214,17 @@ namespace Minonex.Tests
 		[Fact]
 		public void The3xApiTakesTheOlderArgumentListsAndAnswers()
 		{
-			MailVirtualServiceComponent site = MailSiteTests.Site(host.Url, "o1.mail.test", new EDictionary());
+			MailVirtualServiceComponent site = MailPlugins.Site(host.Url, "o1.mail.test", new EDictionary());
 			site.Provision();
-			Assert.Equal("", MailSiteTests.Domain("o1.mail.test").GetAttribute("mailinglists"));
+			Assert.Equal("", MailPlugins.Domain("o1.mail.test").GetAttribute("mailinglists"));
 			site.AddSpamFilter("10.0.0.9");
-			Assert.Equal("2", MailSiteTests.Domain("o1.mail.test").SelectSingleNode("spamfilter/@type").Value);
+			Assert.Equal("2", MailPlugins.Domain("o1.mail.test").SelectSingleNode("spamfilter/@type").Value);
 			Assert.Equal("10.0.0.9", site.GetSpamFilterList()[0].SpamFilterAddress);
 			site.AddDomainAlias("o1.alias.test");
 			site.DeleteDomainAlias("o1.alias.test");
 			Assert.Empty(site.GetDomainAliasList());
 
-			MailVirtualServiceComponentUser user = MailSiteTests.User(host.Url, site);
+			MailVirtualServiceComponentUser user = MailPlugins.User(host.Url, site);
 			user.Provision();
 			user.AddUserAlias("annie");
 			user.AddUserAlias("lee");
@@ -470,7 +237,7 @@ namespace Minonex.Tests
 			away.AutoResponderSubject = "Away";
 			away.AutoResponderMessage = "Out of office.\nBack on Monday.";
 			user.SetAutoResponder(away);
-			Assert.Equal("Out of office.\nBack on Monday.", MailSiteTests.Domain("o1.mail.test").SelectSingleNode("mailbox[@name='ann']/autoresponder").InnerText);
+			Assert.Equal("Out of office.\nBack on Monday.", MailPlugins.Domain("o1.mail.test").SelectSingleNode("mailbox[@name='ann']/autoresponder").InnerText);
 			Assert.Equal("Out of office.\nBack on Monday.\n", user.GetAutoResponder().AutoResponderMessage);
 		}
 	}
@@ -526,13 +293,12 @@ namespace Minonex.Tests
 
 namespace Minonex.Tests
 {
-	// The mail pages, from sign-in, on a site with mail and a user with mail. The default catalogue names no
-	// site or user class for mail (they reach the mail server, which fails here, when they are made), so each
-	// page's call to the back end stops at the engine: it has no mail plug-in for the site or the user.
+	// The mail jobs from README's start (the engine stand-in, the remoting host and the web host as its start
+	// command runs them, the mail add-on's stand-in installed by its seed), done by the ISP, a site's administrator
+	// and its user on their pages; each job's result is read in the mail store of the fixture's processes.
 	[Collection("Web")]
 	public class MailPagesTests
 	{
-		private const string Missing = "The plug-in for mail is not installed";
 		private WebFixture web;
 
 		public MailPagesTests(WebFixture web)
@@ -540,35 +306,96 @@ namespace Minonex.Tests
 			this.web = web;
 		}
 
-		// A site "name.mail.test" with mail, its administrator adm-name and its user name-ann with mail
-		// (password pw); vscid and vscuid: the keys of the site's and the user's mail.
-		void MailSite(string name, out int vscid, out int vscuid)
+		/// <summary>
+		/// Adds, as the ISP, a site "name.mail.test" with Web Hosting (its web server) and mail with every feature,
+		/// its administrator adm-name (password pw); returns the key of the site's mail.
+		/// </summary>
+		int MailSite(string name)
 		{
-			SiteInfo site = EngineFixture.Site(name + ".mail.test", "mail", "mail");
-			web.Engine("admin", "minonex").AddSite(site, EngineFixture.Admin(name));
-			vscid = web.Engine("admin", "minonex").GetSiteInfo(new OUKey(site.Site.Name)).Services[0].VirtualServiceComponents[0].VirtualServiceComponentID.ID;
+			SiteInfo site = EngineFixture.Site(name + ".mail.test", "WebHosting", "w3svc");
+			VirtualServiceInfo mail = EngineFixture.Site(name, "mail", "mail").Services[0];
+			EDictionary features = mail.VirtualServiceComponents[0].config = new EDictionary();
+			foreach (string feature in new string[] { "EnableMailingLists", "EnableDomainAliases", "EnableDistributionLists", "EnableSpamFilters", "EnableUserAliases", "EnableForwards", "EnableAutoresponders", "EnableWebAccess" })
+				features[feature] = true;
+			site.Services = new VirtualServiceInfo[] { site.Services[0], mail };
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			isp.AddSite(site, EngineFixture.Admin(name));
+			foreach (VirtualServiceInfo service in isp.GetSiteInfo(new OUKey(name + ".mail.test")).Services)
+			{
+				if (service.Name == "mail")
+					return service.VirtualServiceComponents[0].VirtualServiceComponentID.ID;
+			}
+			return 0;
+		}
 
+		/// <summary>
+		/// Adds, as the site's administrator, the user name-ann (Ann Lee, password pw) with mail and its forwards,
+		/// autoresponder and web access; returns the key of the user's mail.
+		/// </summary>
+		int MailUser(string name)
+		{
 			UserInfo user = new UserInfo();
 			user.User = new UserData();
 			user.User.UserName = name + "-ann";
-			user.User.FullName = "Ann";
+			user.User.FirstName = "Ann";
+			user.User.LastName = "Lee";
+			user.User.FullName = "Ann Lee";
 			user.User.Password = "pw";
 			user.User.Enabled = true;
 			VirtualServiceUserInfo userMail = new VirtualServiceUserInfo();
 			userMail.Name = "mail";
-			VirtualServiceComponentUserData userComponent = new VirtualServiceComponentUserData();
-			userComponent.ComponentName = "mail";
-			userMail.Components = new VirtualServiceComponentUserData[] { userComponent };
+			VirtualServiceComponentUserData component = new VirtualServiceComponentUserData();
+			component.ComponentName = "mail";
+			component.config = new EDictionary();
+			foreach (string feature in new string[] { "UserEnableForwards", "UserEnableAutoresponders", "UserEnableWebAccess" })
+				component.config[feature] = true;
+			userMail.Components = new VirtualServiceComponentUserData[] { component };
 			user.Services = new VirtualServiceUserInfo[] { userMail };
 			IProvEngineConn admin = web.Engine("adm-" + name, "pw");
 			admin.AddUser(user);
-			vscuid = admin.GetUserInfo(new UserKey(name + "-ann")).Services[0].Components[0].VirtualServiceComponentUserID.ID;
+			return admin.GetUserInfo(new UserKey(name + "-ann")).Services[0].Components[0].VirtualServiceComponentUserID.ID;
 		}
 
-		static void Refused(Browser browser, string message)
+		/// <summary>The site's domain in the mail store, or null.</summary>
+		XmlElement Domain(string name)
 		{
-			Assert.Equal(500, browser.Status);
-			Assert.Contains(message, browser.Text);
+			return (XmlElement) web.Store("mail").SelectSingleNode("/mail/domain[@name='" + name + ".mail.test']");
+		}
+
+		/// <summary>The mailbox in the site's domain, or null.</summary>
+		XmlElement Mailbox(string name, string mailbox)
+		{
+			return (XmlElement) web.Store("mail").SelectSingleNode("/mail/domain[@name='" + name + ".mail.test']/mailbox[@name='" + mailbox + "']");
+		}
+
+		Browser SignIn(string user, string password)
+		{
+			return new Browser(web.Base).Get("login/testlogin.aspx?user=" + user + "&password=" + password);
+		}
+
+		/// <summary>Runs the list's action on the row of this key, as its link does.</summary>
+		static Browser OnRow(Browser browser, string path, string key, string action)
+		{
+			string row = Regex.Match(browser.Page, "id=\"([^\"]*)\" type=\"radio\"[^>]*/></td><td><span>" + Regex.Escape(key) + "</span>").Groups[1].Value;
+			Match m = Regex.Match(browser.Page, "new Array\\('" + row + "', new Array\\(.*?__doPostBack\\('([^']*)','" + Regex.Escape(action) + "'\\)", RegexOptions.Singleline);
+			Assert.True(m.Success, key + " " + action);
+			return browser.PostBack(path, m.Groups[1].Value, action);
+		}
+
+		/// <summary>Whether the condition holds within ten seconds (a task the page started runs on in the engine).</summary>
+		static bool Until(Func<bool> condition)
+		{
+			for (int i = 0; i < 100 && !condition(); i++)
+				System.Threading.Thread.Sleep(100);
+			return condition();
+		}
+
+		/// <summary>Waits for the engine's task that the page sent to the task status page.</summary>
+		void Done(Browser browser, string user, string password)
+		{
+			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), browser.Location).Query)["QueueID"];
+			for (int i = 0; i < 100 && !web.Engine(user, password).CheckCompletion(queue); i++)
+				System.Threading.Thread.Sleep(100);
 		}
 
 		// The ISP stops and starts this server's mail in the server's component list: the mail server through the
@@ -582,20 +409,235 @@ namespace Minonex.Tests
 			foreach (string action in new string[] { "suspendresume?suspend", "suspendresume?resume" })
 			{
 				string target = Regex.Match(isp.Page, "__doPostBack\\('([^']*)','" + Regex.Escape(action) + "'\\)").Groups[1].Value;
-				isp.Page = isp.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
-				isp.Post(overview, "__EVENTTARGET", target, "__EVENTARGUMENT", action);
-				Assert.Equal(action.EndsWith("suspend") ? "0" : "1", MailSiteTests.Store().GetAttribute("running"));
+				isp.PostBack(overview, target, action);
+				Assert.Equal(action.EndsWith("suspend") ? "0" : "1", web.Store("mail").DocumentElement.GetAttribute("running"));
 				isp.Get(overview);
 			}
 		}
 
-		// The ISP's usage collection on a server with a site with mail asks the server's mail for the sites' figures.
+		// The ISP's add-site wizard with Web Hosting and mail: mail's options step (the plug-in's options form) sets
+		// the site's mail features; the site's domain is made with the site's address, user limit (one more: the
+		// administrator's mailbox) and those features, and the administrator's mailbox with its password.
 		[Fact]
-		public void TheUsageCollectionAsksTheServersMail()
+		public void TheIspAddsASiteWithMailThroughTheWizard()
 		{
-			web.Engine("admin", "minonex").AddSite(EngineFixture.Site("mc1.mail.test", "mail", "mail"), EngineFixture.Admin("mc1"));
+			const string ADD_ORG = "ispadmin/sites/add_org.aspx";
+			ServiceKey key = new ServiceKey();
+			key.Name = "mail";
+			int mail = web.Engine("admin", "minonex").GetServiceInfo(key).ServiceID.ID;
+			Browser admin = web.Isp().Get(ADD_ORG);
+			SiteWizardTests.Next(admin, ADD_ORG, "displayname", "Site mw1", "name", "mw1.mail.test", "shortname", "mw1", "contact_email", "c@mw1.mail.test");
+			SiteWizardTests.Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "adm-mw1", "password", "pw1", "confirm", "pw1", "adminemail", "ann@mw1.mail.test");
+			SiteWizardTests.Next(admin, ADD_ORG, "serviceID1", "on", "serviceID" + mail, "on");
+			SiteWizardTests.Next(admin, ADD_ORG, SiteWizardTests.Component(admin, "Web Server", false), "on");
+			Assert.Contains("Mail Features", admin.Text);
+			SiteWizardTests.Next(admin, ADD_ORG, Regex.Escape(Regex.Match(admin.Page, "name=\"Wizard\\$WizardPage\\$([^\"]*EnableMailingLists)\"").Groups[1].Value), "on");
+			Assert.Contains("Summary", admin.Text);
+			SiteWizardTests.Step(admin, ADD_ORG, "Finish");
+			Done(admin, "admin", "minonex");
+
+			XmlElement domain = Domain("mw1");
+			Assert.Equal("127.0.0.1", domain.GetAttribute("ip"));
+			Assert.Equal("1", domain.GetAttribute("mailinglists"));
+			Assert.Equal("0", domain.GetAttribute("domainaliases"));
+			Assert.Equal("1", domain.GetAttribute("distributionlists"));
+			Assert.Equal("pw1", Mailbox("mw1", "adm-mw1").GetAttribute("password"));
+		}
+
+		// The site administrator's mail pages: the overview with the webmail URL; the domain aliases, mailing lists
+		// (with a member added on the list's page, one already there refused) and distribution lists listed and
+		// removed; the back end's calls that have no page of their own (adding an alias or a list) go through the
+		// engine as the pages' calls do, an alias that is there already refused.
+		[Fact]
+		public void TheSiteAdminKeepsDomainAliasesAndListsWithTheirMembers()
+		{
+			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("sa1"));
+			IProvEngineConn engine = web.Engine("adm-sa1", "pw");
+			Browser admin = SignIn("adm-sa1", "pw");
+			Assert.Contains("&lt;u>http://mail.sa1.mail.test/&lt;/u>", admin.Get("siteadmin/services/mail/Overview.aspx?vscid=" + vsc.ID).Page);
+
+			engine.InvokeSvcMethodOnSite(vsc, "AddDomainAlias", "sa1.alias.test");
+			SDPException again = Assert.ThrowsAny<SDPException>(() => engine.InvokeSvcMethodOnSite(vsc, "AddDomainAlias", "sa1.alias.test"));
+			Assert.Contains("Domain alias sa1.alias.test already exists", (string) again.ExcDetails.Args[1]);
+			admin.Get("siteadmin/services/mail/ListDomainAliases.aspx");
+			Assert.Contains("sa1.alias.test", admin.Text);
+			OnRow(admin, "siteadmin/services/mail/ListDomainAliases.aspx", "sa1.alias.test", "remove");
+			Assert.Null(Domain("sa1").SelectSingleNode("alias"));
+
+			engine.InvokeSvcMethodOnSite(vsc, "AddMailingList", "staff");
+			string members = "siteadmin/services/mail/ListMailingListMembers.aspx?selectedMailingList=staff";
+			admin.Get(members);
+			admin.Post(members, admin.Field("MailingListMemberEmail"), "ann@example.test", admin.Field("MailingListMemberName"), "Ann Lee", admin.Button("Add"), "Add");
+			Assert.Equal("Ann Lee", ((XmlElement) Domain("sa1").SelectSingleNode("mailinglist[@name='staff']/member")).GetAttribute("name"));
+			admin.Get(members);
+			admin.Post(members, admin.Field("MailingListMemberEmail"), "ann@example.test", admin.Field("MailingListMemberName"), "Ann Lee", admin.Button("Add"), "Add");
+			Assert.Contains("Cannot add mailing list member.", admin.Text);
+			OnRow(admin.Get(members), members, "ann@example.test", "remove");
+			Assert.Null(Domain("sa1").SelectSingleNode("mailinglist/member"));
+
+			engine.InvokeSvcMethodOnSite(vsc, "AddDistributionList", "all");
+			engine.InvokeSvcMethodOnSite(vsc, "AddDistributionListMember", "all", "bob@example.test");
+			Assert.Contains("all", admin.Get("siteadmin/services/mail/ListDistributionLists.aspx").Text);
+			OnRow(admin, "siteadmin/services/mail/ListDistributionLists.aspx", "all", "remove");
+			Assert.Null(Domain("sa1").SelectSingleNode("distributionlist"));
+			OnRow(admin.Get("siteadmin/services/mail/ListMailingLists.aspx"), "siteadmin/services/mail/ListMailingLists.aspx", "staff", "remove");
+			Assert.Null(Domain("sa1").SelectSingleNode("mailinglist"));
+		}
+
+		// The site administrator's spam filters (an IP address, an e-mail address or a domain: each by its type)
+		// listed and removed on their page; the catch-all user is one of the domain's mailboxes.
+		[Fact]
+		public void TheSiteAdminsSpamFiltersAndCatchAllUser()
+		{
+			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("sa2"));
+			IProvEngineConn engine = web.Engine("adm-sa2", "pw");
+			engine.InvokeSvcMethodOnSite(vsc, "AddSpamFilter", "10.0.0.9");
+			engine.InvokeSvcMethodOnSite(vsc, "AddSpamFilter", "junk.test");
+			Assert.Equal("IP", Domain("sa2").SelectSingleNode("spamfilter[@address='10.0.0.9']/@type").Value);
+			Assert.Equal("DOMAIN", Domain("sa2").SelectSingleNode("spamfilter[@address='junk.test']/@type").Value);
+			Browser admin = SignIn("adm-sa2", "pw").Get("siteadmin/services/mail/ListSpamFilters.aspx?vscid=" + vsc.ID);
+			Assert.Contains("junk.test", admin.Text);
+			OnRow(admin, "siteadmin/services/mail/ListSpamFilters.aspx", "junk.test", "remove");
+			Assert.Equal(1, Domain("sa2").SelectNodes("spamfilter").Count);
+
+			Assert.Equal("adm-sa2", engine.InvokeSvcMethodOnSite(vsc, "GetCatchallUser"));
+			MailUser("sa2");
+			engine.InvokeSvcMethodOnSite(vsc, "SetCatchallUser", "sa2-ann");
+			Assert.Equal("sa2-ann", Domain("sa2").GetAttribute("catchall"));
+			SDPException unknown = Assert.ThrowsAny<SDPException>(() => engine.InvokeSvcMethodOnSite(vsc, "SetCatchallUser", "nobody"));
+			Assert.Contains("Mailbox nobody@sa2.mail.test does not exist", (string) unknown.ExcDetails.Args[1]);
+		}
+
+		// The site administrator gives a user mail through the add-user wizard: mail's options step offers only
+		// the features the site's mail has (here no forwards); the user's mailbox is made with its password and
+		// the features ticked, and the user's home lists the mail pages that config allows.
+		[Fact]
+		public void ASiteAdminGivesAUserMailThroughTheAddUserWizard()
+		{
+			SiteInfo site = EngineFixture.Site("mu1.mail.test", "WebHosting", "w3svc");
+			VirtualServiceInfo mail = EngineFixture.Site("mu1", "mail", "mail").Services[0];
+			EDictionary features = mail.VirtualServiceComponents[0].config = new EDictionary();
+			features["EnableWebAccess"] = true;
+			features["EnableForwards"] = false;
+			features["EnableAutoresponders"] = true;
+			site.Services = new VirtualServiceInfo[] { site.Services[0], mail };
+			web.Engine("admin", "minonex").AddSite(site, EngineFixture.Admin("mu1"));
+			int service = 0;
+			foreach (VirtualServiceInfo info in web.Engine("adm-mu1", "pw").GetSiteInfo(new OUKey("mu1.mail.test")).Services)
+			{
+				if (info.Name == "mail")
+					service = info.ServiceID.ID;
+			}
+			const string ADD_USER = "siteadmin/users/add_user.aspx";
+			Browser admin = SignIn("adm-mu1", "pw").Get(ADD_USER);
+			admin.Post(ADD_USER, admin.Field("username"), "mu1-dan", admin.Field("password"), "pw1", admin.Field("pwconfirm"), "pw1", admin.Button("Next"), "Next");
+			admin.Post(ADD_USER, admin.Field("serviceID" + service), "on", admin.Button("Next"), "Next");
+			Assert.Contains("Enable web access", admin.Text);
+			Assert.DoesNotContain("Enable forwards", admin.Text);
+			admin.Post(ADD_USER, admin.Field("UserEnableWebAccess"), "on", admin.Button("Next"), "Next");
+			admin.Post(ADD_USER, admin.Field("service_component_selected"), "on", admin.Button("Finish"), "Finish");
+			Done(admin, "adm-mu1", "pw");
+
+			XmlElement mailbox = Mailbox("mu1", "mu1-dan");
+			Assert.Equal("pw1", mailbox.GetAttribute("password"));
+			Assert.Equal("1", mailbox.GetAttribute("webaccess"));
+			Assert.Equal("0", mailbox.GetAttribute("autoresponders"));
+			string home = SignIn("mu1-dan", "pw1").Get("useradmin/").Text;
+			Assert.Contains("Mail Mail Overview", home);
+			Assert.DoesNotContain("Auto Responder", home);
+		}
+
+		// A user with mail on the user's own pages: the overview names the mailbox, forwards are added and removed,
+		// the autoresponder set; the site administrator changes the user's password (the mailbox's with it) and
+		// removes an alias of the user's on the user's aliases page, reached from the user's actions.
+		[Fact]
+		public void AUserKeepsForwardsAliasesAndAnAutoresponderOnTheMailPages()
+		{
+			int vscid = MailSite("mp1");
+			int vscuid = MailUser("mp1");
+			string query = ".aspx?vcsid=" + vscid + "&vscuid=" + vscuid;
+			Browser user = SignIn("mp1-ann", "pw");
+			Assert.Contains("mp1-ann@mp1.mail.test", user.Get("useradmin/services/mail/Overview" + query).Text);
+			string forwards = "useradmin/services/mail/ListUserForwards.aspx";
+			user.Get("useradmin/services/mail/ListUserForwards" + query);
+			user.Post(forwards, user.Field("forward"), "ann@elsewhere.test", user.Button("Add"), "Add");
+			Assert.Equal("ann@elsewhere.test", Mailbox("mp1", "mp1-ann").SelectSingleNode("forward/@address").Value);
+			OnRow(user.Get(forwards), forwards, "ann@elsewhere.test", "remove");
+			Assert.Null(Mailbox("mp1", "mp1-ann").SelectSingleNode("forward"));
+			string responder = "useradmin/services/mail/SetupAutoResponder.aspx";
+			user.Get("useradmin/services/mail/SetupAutoResponder" + query);
+			user.Post(responder, user.Field("autoresponderonoff"), "on", user.Field("subject"), "Away", user.Field("message"), "Out of office.", user.Button("Save"), "Save");
+			Assert.Equal("Out of office.", Mailbox("mp1", "mp1-ann").SelectSingleNode("autoresponder").InnerText);
+
+			Browser admin = SignIn("adm-mp1", "pw");
+			int ann = web.Engine("adm-mp1", "pw").GetUserInfo(new UserKey("mp1-ann")).User.UserID.ID;
+			string password = "siteadmin/users/change_password.aspx?userid=" + ann;
+			admin.Get(password);
+			admin.Post(password, admin.Field("password"), "new-pw", admin.Field("confirm"), "new-pw", admin.Button("Save"), "Save");
+			Assert.Equal("new-pw", Mailbox("mp1", "mp1-ann").GetAttribute("password"));
+
+			web.Engine("adm-mp1", "pw").InvokeSvcMethodOnVirtualServiceComponentUser(new VirtualServiceComponentUserKey(vscuid), "AddUserAlias", "annie");
+			string actions = "siteadmin/users/user_actions.aspx?userid=" + ann;
+			Match aliases = Regex.Match(admin.Get(actions).Page, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">User Aliases<");
+			admin.PostBack(actions, aliases.Groups[1].Value, "");
+			string list = admin.Location.Substring(admin.Location.IndexOf("siteadmin/"));
+			Assert.Contains("annie", admin.Get(list).Text);
+			OnRow(admin, "siteadmin/services/mail/ListUserAliases.aspx", "annie", "remove");
+			Assert.Null(Mailbox("mp1", "mp1-ann").SelectSingleNode("alias"));
+		}
+
+		// The ISP suspends the site's services on its access page (the domain suspended) and resumes them; the
+		// site administrator suspends a user (the mailbox suspended) and resumes it through the engine, as the user
+		// page's toolbar does (the pages draw no top toolbar yet).
+		[Fact]
+		public void SuspendingAndResumingASiteAndAUser()
+		{
+			MailSite("su1");
+			MailUser("su1");
+			Browser isp = web.Isp().Get("ispadmin/sites/access_control.aspx?siteName=su1.mail.test");
+			string page = isp.Page;
+			isp.Post("ispadmin/sites/access_control.aspx", isp.Button("Save"), "Save");
+			Assert.True(Until(delegate { return Domain("su1").GetAttribute("suspended") == "1"; }));
+			isp.Page = page;
+			isp.Post("ispadmin/sites/access_control.aspx", isp.Field("servicesenabled"), "on", isp.Button("Save"), "Save");
+			Assert.True(Until(delegate { return Domain("su1").GetAttribute("suspended") == "0"; }));
+
+			IProvEngineConn admin = web.Engine("adm-su1", "pw");
+			admin.SuspendUser(new UserKey("su1-ann"));
+			Assert.Equal("1", Mailbox("su1", "su1-ann").GetAttribute("suspended"));
+			admin.ResumeUser(new UserKey("su1-ann"));
+			Assert.Equal("0", Mailbox("su1", "su1-ann").GetAttribute("suspended"));
+		}
+
+		// The site administrator deletes a user (its mailbox gone) and the ISP the site (its domain gone), each
+		// after the page's question.
+		[Fact]
+		public void DeletingAUserAndASiteRemovesTheMailboxAndTheDomain()
+		{
+			MailSite("de1");
+			MailUser("de1");
+			Browser admin = SignIn("adm-de1", "pw");
+			string url = "siteadmin/users/removemsg.aspx?userid=" + web.Engine("adm-de1", "pw").GetUserInfo(new UserKey("de1-ann")).User.UserID.ID;
+			admin.Get(url);
+			admin.Post(url, admin.Field("yes"), "Yes");
+			Assert.Null(Mailbox("de1", "de1-ann"));
+			Assert.NotNull(Mailbox("de1", "adm-de1"));
+
+			Browser isp = web.Isp().Get("ispadmin/sites/removemsg.aspx?siteName=de1.mail.test");
+			isp.Post("ispadmin/sites/removemsg.aspx", isp.Button("Yes"), "Yes");
+			ReportScreensTests.Status(isp, isp.Location);
+			Assert.Null(Domain("de1"));
+		}
+
+		// The ISP's usage collection on a server with a site with mail asks the site's mail for its usage and the
+		// server's mail for the sites' figures, both without a failure.
+		[Fact]
+		public void TheUsageCollectionAsksTheSitesAndTheServersMail()
+		{
+			MailSite("mc1");
 			Browser isp = web.Isp().Get("ispadmin/usage/start_metering.aspx");
 			Assert.Contains("CollectUsage Status: Completed", ReportScreensTests.Status(isp, isp.Location).Text);
+			Assert.Null(EngineFixture.Step(web.Engine("admin", "minonex"), "GetUsageAndAllocations mail for mc1.mail.test").Exception);
 			SearchObject search = new SearchObject();
 			search.AddComparison("Description", "GetOrgStatistics mail on localhost");
 			ActionLogList steps = web.Engine("admin", "minonex").GetActionLogList(search);
@@ -603,124 +645,32 @@ namespace Minonex.Tests
 			Assert.Null(steps.entries[0].Exception);
 		}
 
-		// The site administrator's mail pages: the mail overview, the domain aliases, distribution lists,
-		// mailing lists (and a list's members) and spam filters; a site without mail is told so.
+		// The site's export runs the add-on's pre and post steps (its record of the domain in the export's folder)
+		// around the back end's own file of the lists; the import into the site brings back a list deleted since.
 		[Fact]
-		public void TheSitesMailPagesAskTheEngineForTheSitesMailPlugin()
+		public void ASitesMailIsExportedAndImportedWithTheAddOnsSteps()
 		{
-			int vscid, vscuid;
-			MailSite("mp1", out vscid, out vscuid);
-			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp1&password=pw");
-			// the site's services list: mail's overview action, then the mail plug-in's overview page
-			admin.Get("siteadmin/services/list.aspx");
-			string target = Regex.Match(admin.Page, "__doPostBack\\('([^']*)','overview'\\)").Groups[1].Value;
-			admin.Page = admin.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
-			admin.Post("siteadmin/services/list.aspx", "__EVENTTARGET", target, "__EVENTARGUMENT", "overview");
-			Assert.EndsWith("service_overview.aspx", admin.Location);
-			Match link = Regex.Match(admin.Get("siteadmin/services/service_overview.aspx").Page, "href=\"/admin/(siteadmin/services/mail/Overview.aspx\\?[^\"]*)\"");
-			Assert.True(link.Success);
-			Refused(admin.Get(HttpUtility.HtmlDecode(link.Groups[1].Value)), Missing);
-			foreach (string page in new string[] { "ListDomainAliases", "ListDistributionLists", "ListMailingLists", "ListSpamFilters" })
-				Refused(admin.Get("siteadmin/services/mail/" + page + ".aspx?vscid=" + vscid), Missing);
-			Refused(admin.Get("siteadmin/services/mail/ListMailingListMembers.aspx?vscid=" + vscid + "&selectedMailingList=staff"), Missing);
-
-			web.AddSite("mp1none");
-			Browser none = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp1none&password=pw");
-			Refused(none.Get("siteadmin/services/mail/Overview.aspx"), "The service is currently disabled");
-		}
-
-		// The ISP's add-site wizard with mail: mail's options step (the plug-in's options form, with its
-		// defaults) sets the site's mail features, which the engine keeps as the site's mail config.
-		[Fact]
-		public void TheIspEnablesMailOnASiteThroughTheWizardWithItsFeatures()
-		{
-			const string ADD_ORG = "ispadmin/sites/add_org.aspx";
-			ServiceKey key = new ServiceKey();
-			key.Name = "mail";
-			int mail = web.Engine("admin", "minonex").GetServiceInfo(key).ServiceID.ID;
-			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=admin&password=minonex").Get(ADD_ORG);
-			SiteWizardTests.Next(admin, ADD_ORG, "displayname", "Site mw1", "name", "mw1.mail.test", "shortname", "mw1", "contact_email", "c@mw1.mail.test");
-			SiteWizardTests.Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "adm-mw1", "password", "pw1", "confirm", "pw1", "adminemail", "ann@mw1.mail.test");
-			SiteWizardTests.Next(admin, ADD_ORG, "serviceID" + mail, "on");
-			Assert.Contains("Mail Features", admin.Text);
-			Assert.Contains("Enable distribution lists", admin.Text);
-			SiteWizardTests.Next(admin, ADD_ORG, Regex.Escape(Regex.Match(admin.Page, "name=\"Wizard\\$WizardPage\\$([^\"]*EnableMailingLists)\"").Groups[1].Value), "on");
-			Assert.Contains("Summary", admin.Text);
-			SiteWizardTests.Step(admin, ADD_ORG, "Finish");
-			Assert.Contains("logs/async_status.aspx?QueueID=", admin.Location);
-
+			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("x1"));
 			IProvEngineConn isp = web.Engine("admin", "minonex");
-			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), admin.Location).Query)["QueueID"];
-			for (int i = 0; i < 100 && !isp.CheckCompletion(queue); i++)
-				System.Threading.Thread.Sleep(100);
-			EDictionary config = isp.GetSiteInfo(new OUKey("mw1.mail.test")).Services[0].VirtualServiceComponents[0].config;
-			Assert.Equal(true, config["EnableMailingLists"]);
-			Assert.Equal(false, config["EnableDomainAliases"]);
-			Assert.Equal(true, config["EnableDistributionLists"]);
-		}
-
-		// The site administrator gives a user mail through the add-user wizard: mail's options step offers only
-		// the features the site's mail has (here no forwards), what is ticked is the user's mail config, and the
-		// user's home lists the mail pages that config allows.
-		[Fact]
-		public void ASiteAdminEnablesMailOnAUserWithTheSitesFeaturesOnly()
-		{
-			SiteInfo site = EngineFixture.Site("mu1.mail.test", "mail", "mail");
-			EDictionary features = site.Services[0].VirtualServiceComponents[0].config = new EDictionary();
-			features["EnableWebAccess"] = true;
-			features["EnableForwards"] = false;
-			features["EnableAutoresponders"] = true;
-			web.Engine("admin", "minonex").AddSite(site, EngineFixture.Admin("mu1"));
-			const string ADD_USER = "siteadmin/users/add_user.aspx";
-			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mu1&password=pw").Get(ADD_USER);
-			admin.Post(ADD_USER, admin.Field("username"), "mu1-dan", admin.Field("password"), "pw1", admin.Field("pwconfirm"), "pw1", admin.Button("Next"), "Next");
-			admin.Post(ADD_USER, admin.Field("serviceID" + web.Engine("adm-mu1", "pw").GetSiteInfo(new OUKey("mu1.mail.test")).Services[0].ServiceID.ID), "on", admin.Button("Next"), "Next");
-			Assert.Contains("Enable web access", admin.Text);
-			Assert.DoesNotContain("Enable forwards", admin.Text);
-			admin.Post(ADD_USER, admin.Field("UserEnableWebAccess"), "on", admin.Button("Next"), "Next");
-			admin.Post(ADD_USER, admin.Field("service_component_selected"), "on", admin.Button("Finish"), "Finish");
-			string queue = HttpUtility.ParseQueryString(new Uri(new Uri(web.Base), admin.Location).Query)["QueueID"];
-			for (int i = 0; i < 100 && !web.Engine("adm-mu1", "pw").CheckCompletion(queue); i++)
-				System.Threading.Thread.Sleep(100);
-
-			EDictionary config = web.Engine("adm-mu1", "pw").GetUserInfo(new UserKey("mu1-dan")).Services[0].Components[0].config;
-			Assert.Equal(true, config["UserEnableWebAccess"]);
-			Assert.Equal(false, config["UserEnableAutoresponders"]);
-			Assert.False(config.Contains("UserEnableForwards"));
-			string home = new Browser(web.Base).Get("login/testlogin.aspx?user=mu1-dan&password=pw1").Get("useradmin/").Text;
-			Assert.Contains("Mail Mail Overview", home);
-			Assert.DoesNotContain("Auto Responder", home);
-		}
-
-		// The user's own mail pages: the overview (which shows its webmail notes without the mailbox's
-		// name and address when the calls fail), the forwards and the auto-responder. The site
-		// administrator's page on a user's aliases works on the user chosen by the user's mail actions in
-		// the site's user list; with none chosen, on the administrator's own mail, which it has not.
-		[Fact]
-		public void TheUsersMailPagesAskTheEngineForTheUsersMailPlugin()
-		{
-			int vscid, vscuid;
-			MailSite("mp2", out vscid, out vscuid);
-			string query = ".aspx?vcsid=" + vscid + "&vscuid=" + vscuid;
-			Browser user = new Browser(web.Base).Get("login/testlogin.aspx?user=mp2-ann&password=pw");
-			string overview = user.Get("useradmin/services/mail/Overview" + query).Text;
-			Assert.Equal(200, user.Status);
-			Assert.Contains("Imail You are now connected with webmail server", overview);
-			Assert.Contains("with your username. \"\" The login name", overview);
-			foreach (string page in new string[] { "ListUserForwards", "SetupAutoResponder" })
-				Refused(user.Get("useradmin/services/mail/" + page + query), Missing);
-
-			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-mp2&password=pw");
-			Refused(admin.Get("siteadmin/services/mail/ListUserAliases.aspx?vscid=" + vscid + "&vscuid=" + vscuid), "The service is currently disabled");
-			// the user's actions in the site's user list: its mail's aliases, now for that user
-			int ann = web.Engine("adm-mp2", "pw").GetUserInfo(new UserKey("mp2-ann")).User.UserID.ID;
-			string actions = "siteadmin/users/user_actions.aspx?userid=" + ann;
-			Match aliases = Regex.Match(admin.Get(actions).Page, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">User Aliases<");
-			Assert.Contains("Actions for Ann Mail mail User Aliases", admin.Text);
-			admin.Page = admin.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
-			admin.Post(actions, "__EVENTTARGET", aliases.Groups[1].Value, "__EVENTARGUMENT", "");
-			Assert.Contains("siteadmin/services/mail/ListUserAliases.aspx", admin.Location);
-			Refused(admin.Get(admin.Location.Substring(admin.Location.IndexOf("siteadmin/"))), Missing);
+			isp.InvokeSvcMethodOnSite(vsc, "AddMailingList", "staff");
+			isp.InvokeSvcMethodOnSite(vsc, "AddMailingListMember", "staff", new MailingListMember("Ann Lee", "ann@example.test"));
+			string folder = Path.Combine(Path.GetTempPath(), "minonex-mailexport-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				ExportImportOptionsSite options = new ExportImportOptionsSite("x1.mail.test", folder, null, false);
+				options.WithAllServices = true;
+				isp.ExportSites(new ExportImportOptionsSite[] { options });
+				Assert.True(File.Exists(Path.Combine(folder, "x1.mail.test/maildomain.xml")));
+				Assert.True(File.Exists(Path.Combine(folder, "x1.mail.test/mailinglist.xml")));
+				isp.InvokeSvcMethodOnSite(vsc, "DeleteMailingList", "staff");
+				Assert.Null(Domain("x1").SelectSingleNode("mailinglist"));
+				isp.ImportSites(new ExportImportOptionsSite[] { options });
+				Assert.Equal("Ann Lee", ((XmlElement) Domain("x1").SelectSingleNode("mailinglist[@name='staff']/member")).GetAttribute("name"));
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
 		}
 	}
 }

@@ -193,6 +193,8 @@ namespace Minonex.ProvEngine.WWP
 			foreach (VirtualServiceInfo info in ou.Services)
 				SetVirtualServiceStatus(ou, info, false);
 			ou.Data.IsSuspended = true;
+			// the site's services are off until resumed (the ISP's access page shows and sets this flag)
+			ou.Data.EnableServices = false;
 		}
 
 		public void ResumeSiteServices(OUKey site)
@@ -202,6 +204,7 @@ namespace Minonex.ProvEngine.WWP
 			foreach (VirtualServiceInfo info in ou.Services)
 				SetVirtualServiceStatus(ou, info, true);
 			ou.Data.IsSuspended = false;
+			ou.Data.EnableServices = true;
 		}
 
 		public SiteInfoList GetSiteInfoList(SearchObject search, bool fullDetail)

@@ -1121,10 +1121,39 @@ namespace Minonex.ProvEngine.WWP
 		/// <summary>Runs a lifecycle verb on a user's plug-ins of one service: the service's, then its components' (reversed for Destroy).</summary>
 		private void UserVerb(SitePlugins plugins, UserRecord user, VirtualServiceUserInfo info, string verb)
 		{
+			UserVerb(plugins, user, info, verb, null);
+		}
+
+		/// <summary>
+		/// Runs a verb on the plug-ins of each of a user's services: Destroy (the user deleted), Stop and Start (the user
+		/// suspended and resumed: its components' only) or ChangePassword (the components', with the new password).
+		/// A failure stops the call, unless forced: then it stays in the action log and the next plug-in runs.
+		/// </summary>
+		internal void UserServicesVerb(UserRecord user, string verb, string password, bool forced)
+		{
+			if (user.Services.Count == 0)
+				return;
+			SitePlugins plugins = LoadSite(user.OU);
+			foreach (VirtualServiceUserInfo info in user.Services)
+			{
+				try
+				{
+					UserVerb(plugins, user, info, verb, password);
+				}
+				catch (Exception)
+				{
+					if (!forced)
+						throw;
+				}
+			}
+		}
+
+		private void UserVerb(SitePlugins plugins, UserRecord user, VirtualServiceUserInfo info, string verb, string password)
+		{
 			IVirtualService vs = SiteServiceObject(plugins, info.User.VirtualServiceID);
 			LoadedUser loaded = LoadUser(plugins, vs, user, info);
 			ArrayList targets = new ArrayList();
-			if (loaded.User is VirtualServiceUser)
+			if (loaded.User is VirtualServiceUser && (verb == "Provision" || verb == "Destroy"))
 				targets.Add(loaded.User);
 			foreach (VirtualServiceComponentUserData data in info.Components)
 			{
@@ -1150,6 +1179,12 @@ namespace Minonex.ProvEngine.WWP
 					}
 					else if (vsu != null)
 						vsu.Destroy();
+					else if (verb == "Stop")
+						vscu.Stop();
+					else if (verb == "Start")
+						vscu.Start();
+					else if (verb == "ChangePassword")
+						vscu.ChangePassword(password);
 					else
 						vscu.Destroy();
 					return null;

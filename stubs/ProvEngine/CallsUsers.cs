@@ -86,6 +86,7 @@ namespace Minonex.ProvEngine.WWP
 				throw new InvalidOldPasswordException();
 			user.Data.EPassword = Store.Encrypt(newPassword);
 			SetAccountPassword(user, newPassword);
+			UserServicesVerb(user, "ChangePassword", newPassword, false);
 		}
 
 		// ---- a site's users ----
@@ -197,6 +198,7 @@ namespace Minonex.ProvEngine.WWP
 			UserRecord user = ResolveUser(userKey);
 			if (String.Compare(user.Data.UserName, user.OU.Data.AdminUserName, true) == 0 || user == caller.Login)
 				throw new FailedByRequestException("DeleteUser");
+			UserServicesVerb(user, "Destroy", null, forced);
 			store.Users.Remove(user);
 			RemoveAccount(user);
 			Step("DeleteUser " + user.Data.UserName);
@@ -205,13 +207,17 @@ namespace Minonex.ProvEngine.WWP
 		public void SuspendUser(UserKey userKey)
 		{
 			RequireAdmin();
-			ResolveUser(userKey).Data.Enabled = false;
+			UserRecord user = ResolveUser(userKey);
+			UserServicesVerb(user, "Stop", null, false);
+			user.Data.Enabled = false;
 		}
 
 		public void ResumeUser(UserKey userKey)
 		{
 			RequireAdmin();
-			ResolveUser(userKey).Data.Enabled = true;
+			UserRecord user = ResolveUser(userKey);
+			UserServicesVerb(user, "Start", null, false);
+			user.Data.Enabled = true;
 		}
 
 		// ---- the administrators of the caller's organization ----
