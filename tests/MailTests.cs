@@ -295,15 +295,32 @@ namespace Minonex.Tests
 {
 	// The mail jobs from README's start (the engine stand-in, the remoting host and the web host as its start
 	// command runs them, the mail add-on's stand-in installed by its seed), done by the ISP, a site's administrator
-	// and its user on their pages; each job's result is read in the mail store of the fixture's processes.
+	// and its user on their pages; each job's result is read in the mail store of the fixture's processes. Each test
+	// removes the sites it made, so that the paged lists of the other tests keep their rows.
 	[Collection("Web")]
-	public class MailPagesTests
+	public class MailPagesTests : IDisposable
 	{
 		private WebFixture web;
+		private System.Collections.ArrayList m_Sites = new System.Collections.ArrayList();
 
 		public MailPagesTests(WebFixture web)
 		{
 			this.web = web;
+		}
+
+		public void Dispose()
+		{
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			foreach (string site in m_Sites)
+			{
+				try
+				{
+					isp.DeleteSite(new OUKey(site), true);
+				}
+				catch (SDPException)
+				{
+				}
+			}
 		}
 
 		/// <summary>
@@ -320,6 +337,7 @@ namespace Minonex.Tests
 			site.Services = new VirtualServiceInfo[] { site.Services[0], mail };
 			IProvEngineConn isp = web.Engine("admin", "minonex");
 			isp.AddSite(site, EngineFixture.Admin(name));
+			m_Sites.Add(name + ".mail.test");
 			foreach (VirtualServiceInfo service in isp.GetSiteInfo(new OUKey(name + ".mail.test")).Services)
 			{
 				if (service.Name == "mail")
@@ -426,6 +444,7 @@ namespace Minonex.Tests
 			key.Name = "mail";
 			int mail = web.Engine("admin", "minonex").GetServiceInfo(key).ServiceID.ID;
 			Browser admin = web.Isp().Get(ADD_ORG);
+			m_Sites.Add("mw1.mail.test");
 			SiteWizardTests.Next(admin, ADD_ORG, "displayname", "Site mw1", "name", "mw1.mail.test", "shortname", "mw1", "contact_email", "c@mw1.mail.test");
 			SiteWizardTests.Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "adm-mw1", "password", "pw1", "confirm", "pw1", "adminemail", "ann@mw1.mail.test");
 			SiteWizardTests.Next(admin, ADD_ORG, "serviceID1", "on", "serviceID" + mail, "on");
@@ -451,37 +470,37 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheSiteAdminKeepsDomainAliasesAndListsWithTheirMembers()
 		{
-			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("sa1"));
-			IProvEngineConn engine = web.Engine("adm-sa1", "pw");
-			Browser admin = SignIn("adm-sa1", "pw");
-			Assert.Contains("&lt;u>http://mail.sa1.mail.test/&lt;/u>", admin.Get("siteadmin/services/mail/Overview.aspx?vscid=" + vsc.ID).Page);
+			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("mla1"));
+			IProvEngineConn engine = web.Engine("adm-mla1", "pw");
+			Browser admin = SignIn("adm-mla1", "pw");
+			Assert.Contains("&lt;u>http://mail.mla1.mail.test/&lt;/u>", admin.Get("siteadmin/services/mail/Overview.aspx?vscid=" + vsc.ID).Page);
 
-			engine.InvokeSvcMethodOnSite(vsc, "AddDomainAlias", "sa1.alias.test");
-			SDPException again = Assert.ThrowsAny<SDPException>(() => engine.InvokeSvcMethodOnSite(vsc, "AddDomainAlias", "sa1.alias.test"));
-			Assert.Contains("Domain alias sa1.alias.test already exists", (string) again.ExcDetails.Args[1]);
+			engine.InvokeSvcMethodOnSite(vsc, "AddDomainAlias", "mla1.alias.test");
+			SDPException again = Assert.ThrowsAny<SDPException>(() => engine.InvokeSvcMethodOnSite(vsc, "AddDomainAlias", "mla1.alias.test"));
+			Assert.Contains("Domain alias mla1.alias.test already exists", (string) again.ExcDetails.Args[1]);
 			admin.Get("siteadmin/services/mail/ListDomainAliases.aspx");
-			Assert.Contains("sa1.alias.test", admin.Text);
-			OnRow(admin, "siteadmin/services/mail/ListDomainAliases.aspx", "sa1.alias.test", "remove");
-			Assert.Null(Domain("sa1").SelectSingleNode("alias"));
+			Assert.Contains("mla1.alias.test", admin.Text);
+			OnRow(admin, "siteadmin/services/mail/ListDomainAliases.aspx", "mla1.alias.test", "remove");
+			Assert.Null(Domain("mla1").SelectSingleNode("alias"));
 
 			engine.InvokeSvcMethodOnSite(vsc, "AddMailingList", "staff");
 			string members = "siteadmin/services/mail/ListMailingListMembers.aspx?selectedMailingList=staff";
 			admin.Get(members);
 			admin.Post(members, admin.Field("MailingListMemberEmail"), "ann@example.test", admin.Field("MailingListMemberName"), "Ann Lee", admin.Button("Add"), "Add");
-			Assert.Equal("Ann Lee", ((XmlElement) Domain("sa1").SelectSingleNode("mailinglist[@name='staff']/member")).GetAttribute("name"));
+			Assert.Equal("Ann Lee", ((XmlElement) Domain("mla1").SelectSingleNode("mailinglist[@name='staff']/member")).GetAttribute("name"));
 			admin.Get(members);
 			admin.Post(members, admin.Field("MailingListMemberEmail"), "ann@example.test", admin.Field("MailingListMemberName"), "Ann Lee", admin.Button("Add"), "Add");
 			Assert.Contains("Cannot add mailing list member.", admin.Text);
 			OnRow(admin.Get(members), members, "ann@example.test", "remove");
-			Assert.Null(Domain("sa1").SelectSingleNode("mailinglist/member"));
+			Assert.Null(Domain("mla1").SelectSingleNode("mailinglist/member"));
 
 			engine.InvokeSvcMethodOnSite(vsc, "AddDistributionList", "all");
 			engine.InvokeSvcMethodOnSite(vsc, "AddDistributionListMember", "all", "bob@example.test");
 			Assert.Contains("all", admin.Get("siteadmin/services/mail/ListDistributionLists.aspx").Text);
 			OnRow(admin, "siteadmin/services/mail/ListDistributionLists.aspx", "all", "remove");
-			Assert.Null(Domain("sa1").SelectSingleNode("distributionlist"));
+			Assert.Null(Domain("mla1").SelectSingleNode("distributionlist"));
 			OnRow(admin.Get("siteadmin/services/mail/ListMailingLists.aspx"), "siteadmin/services/mail/ListMailingLists.aspx", "staff", "remove");
-			Assert.Null(Domain("sa1").SelectSingleNode("mailinglist"));
+			Assert.Null(Domain("mla1").SelectSingleNode("mailinglist"));
 		}
 
 		// The site administrator's spam filters (an IP address, an e-mail address or a domain: each by its type)
@@ -489,23 +508,23 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheSiteAdminsSpamFiltersAndCatchAllUser()
 		{
-			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("sa2"));
-			IProvEngineConn engine = web.Engine("adm-sa2", "pw");
+			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("mla2"));
+			IProvEngineConn engine = web.Engine("adm-mla2", "pw");
 			engine.InvokeSvcMethodOnSite(vsc, "AddSpamFilter", "10.0.0.9");
 			engine.InvokeSvcMethodOnSite(vsc, "AddSpamFilter", "junk.test");
-			Assert.Equal("IP", Domain("sa2").SelectSingleNode("spamfilter[@address='10.0.0.9']/@type").Value);
-			Assert.Equal("DOMAIN", Domain("sa2").SelectSingleNode("spamfilter[@address='junk.test']/@type").Value);
-			Browser admin = SignIn("adm-sa2", "pw").Get("siteadmin/services/mail/ListSpamFilters.aspx?vscid=" + vsc.ID);
+			Assert.Equal("IP", Domain("mla2").SelectSingleNode("spamfilter[@address='10.0.0.9']/@type").Value);
+			Assert.Equal("DOMAIN", Domain("mla2").SelectSingleNode("spamfilter[@address='junk.test']/@type").Value);
+			Browser admin = SignIn("adm-mla2", "pw").Get("siteadmin/services/mail/ListSpamFilters.aspx?vscid=" + vsc.ID);
 			Assert.Contains("junk.test", admin.Text);
 			OnRow(admin, "siteadmin/services/mail/ListSpamFilters.aspx", "junk.test", "remove");
-			Assert.Equal(1, Domain("sa2").SelectNodes("spamfilter").Count);
+			Assert.Equal(1, Domain("mla2").SelectNodes("spamfilter").Count);
 
-			Assert.Equal("adm-sa2", engine.InvokeSvcMethodOnSite(vsc, "GetCatchallUser"));
-			MailUser("sa2");
-			engine.InvokeSvcMethodOnSite(vsc, "SetCatchallUser", "sa2-ann");
-			Assert.Equal("sa2-ann", Domain("sa2").GetAttribute("catchall"));
+			Assert.Equal("adm-mla2", engine.InvokeSvcMethodOnSite(vsc, "GetCatchallUser"));
+			MailUser("mla2");
+			engine.InvokeSvcMethodOnSite(vsc, "SetCatchallUser", "mla2-ann");
+			Assert.Equal("mla2-ann", Domain("mla2").GetAttribute("catchall"));
 			SDPException unknown = Assert.ThrowsAny<SDPException>(() => engine.InvokeSvcMethodOnSite(vsc, "SetCatchallUser", "nobody"));
-			Assert.Contains("Mailbox nobody@sa2.mail.test does not exist", (string) unknown.ExcDetails.Args[1]);
+			Assert.Contains("Mailbox nobody@mla2.mail.test does not exist", (string) unknown.ExcDetails.Args[1]);
 		}
 
 		// The site administrator gives a user mail through the add-user wizard: mail's options step offers only
@@ -522,6 +541,7 @@ namespace Minonex.Tests
 			features["EnableAutoresponders"] = true;
 			site.Services = new VirtualServiceInfo[] { site.Services[0], mail };
 			web.Engine("admin", "minonex").AddSite(site, EngineFixture.Admin("mu1"));
+			m_Sites.Add("mu1.mail.test");
 			int service = 0;
 			foreach (VirtualServiceInfo info in web.Engine("adm-mu1", "pw").GetSiteInfo(new OUKey("mu1.mail.test")).Services)
 			{
@@ -592,21 +612,21 @@ namespace Minonex.Tests
 		[Fact]
 		public void SuspendingAndResumingASiteAndAUser()
 		{
-			MailSite("su1");
-			MailUser("su1");
-			Browser isp = web.Isp().Get("ispadmin/sites/access_control.aspx?siteName=su1.mail.test");
+			MailSite("msu1");
+			MailUser("msu1");
+			Browser isp = web.Isp().Get("ispadmin/sites/access_control.aspx?siteName=msu1.mail.test");
 			string page = isp.Page;
 			isp.Post("ispadmin/sites/access_control.aspx", isp.Button("Save"), "Save");
-			Assert.True(Until(delegate { return Domain("su1").GetAttribute("suspended") == "1"; }));
+			Assert.True(Until(delegate { return Domain("msu1").GetAttribute("suspended") == "1"; }));
 			isp.Page = page;
 			isp.Post("ispadmin/sites/access_control.aspx", isp.Field("servicesenabled"), "on", isp.Button("Save"), "Save");
-			Assert.True(Until(delegate { return Domain("su1").GetAttribute("suspended") == "0"; }));
+			Assert.True(Until(delegate { return Domain("msu1").GetAttribute("suspended") == "0"; }));
 
-			IProvEngineConn admin = web.Engine("adm-su1", "pw");
-			admin.SuspendUser(new UserKey("su1-ann"));
-			Assert.Equal("1", Mailbox("su1", "su1-ann").GetAttribute("suspended"));
-			admin.ResumeUser(new UserKey("su1-ann"));
-			Assert.Equal("0", Mailbox("su1", "su1-ann").GetAttribute("suspended"));
+			IProvEngineConn admin = web.Engine("adm-msu1", "pw");
+			admin.SuspendUser(new UserKey("msu1-ann"));
+			Assert.Equal("1", Mailbox("msu1", "msu1-ann").GetAttribute("suspended"));
+			admin.ResumeUser(new UserKey("msu1-ann"));
+			Assert.Equal("0", Mailbox("msu1", "msu1-ann").GetAttribute("suspended"));
 		}
 
 		// The site administrator deletes a user (its mailbox gone) and the ISP the site (its domain gone), each
@@ -614,19 +634,19 @@ namespace Minonex.Tests
 		[Fact]
 		public void DeletingAUserAndASiteRemovesTheMailboxAndTheDomain()
 		{
-			MailSite("de1");
-			MailUser("de1");
-			Browser admin = SignIn("adm-de1", "pw");
-			string url = "siteadmin/users/removemsg.aspx?userid=" + web.Engine("adm-de1", "pw").GetUserInfo(new UserKey("de1-ann")).User.UserID.ID;
+			MailSite("mde1");
+			MailUser("mde1");
+			Browser admin = SignIn("adm-mde1", "pw");
+			string url = "siteadmin/users/removemsg.aspx?userid=" + web.Engine("adm-mde1", "pw").GetUserInfo(new UserKey("mde1-ann")).User.UserID.ID;
 			admin.Get(url);
 			admin.Post(url, admin.Field("yes"), "Yes");
-			Assert.Null(Mailbox("de1", "de1-ann"));
-			Assert.NotNull(Mailbox("de1", "adm-de1"));
+			Assert.Null(Mailbox("mde1", "mde1-ann"));
+			Assert.NotNull(Mailbox("mde1", "adm-mde1"));
 
-			Browser isp = web.Isp().Get("ispadmin/sites/removemsg.aspx?siteName=de1.mail.test");
+			Browser isp = web.Isp().Get("ispadmin/sites/removemsg.aspx?siteName=mde1.mail.test");
 			isp.Post("ispadmin/sites/removemsg.aspx", isp.Button("Yes"), "Yes");
 			ReportScreensTests.Status(isp, isp.Location);
-			Assert.Null(Domain("de1"));
+			Assert.Null(Domain("mde1"));
 		}
 
 		// The ISP's usage collection on a server with a site with mail asks the site's mail for its usage and the
@@ -650,22 +670,22 @@ namespace Minonex.Tests
 		[Fact]
 		public void ASitesMailIsExportedAndImportedWithTheAddOnsSteps()
 		{
-			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("x1"));
+			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("mx1"));
 			IProvEngineConn isp = web.Engine("admin", "minonex");
 			isp.InvokeSvcMethodOnSite(vsc, "AddMailingList", "staff");
 			isp.InvokeSvcMethodOnSite(vsc, "AddMailingListMember", "staff", new MailingListMember("Ann Lee", "ann@example.test"));
 			string folder = Path.Combine(Path.GetTempPath(), "minonex-mailexport-" + Guid.NewGuid().ToString("N"));
 			try
 			{
-				ExportImportOptionsSite options = new ExportImportOptionsSite("x1.mail.test", folder, null, false);
+				ExportImportOptionsSite options = new ExportImportOptionsSite("mx1.mail.test", folder, null, false);
 				options.WithAllServices = true;
 				isp.ExportSites(new ExportImportOptionsSite[] { options });
-				Assert.True(File.Exists(Path.Combine(folder, "x1.mail.test/maildomain.xml")));
-				Assert.True(File.Exists(Path.Combine(folder, "x1.mail.test/mailinglist.xml")));
+				Assert.True(File.Exists(Path.Combine(folder, "mx1.mail.test/maildomain.xml")));
+				Assert.True(File.Exists(Path.Combine(folder, "mx1.mail.test/mailinglist.xml")));
 				isp.InvokeSvcMethodOnSite(vsc, "DeleteMailingList", "staff");
-				Assert.Null(Domain("x1").SelectSingleNode("mailinglist"));
+				Assert.Null(Domain("mx1").SelectSingleNode("mailinglist"));
 				isp.ImportSites(new ExportImportOptionsSite[] { options });
-				Assert.Equal("Ann Lee", ((XmlElement) Domain("x1").SelectSingleNode("mailinglist[@name='staff']/member")).GetAttribute("name"));
+				Assert.Equal("Ann Lee", ((XmlElement) Domain("mx1").SelectSingleNode("mailinglist[@name='staff']/member")).GetAttribute("name"));
 			}
 			finally
 			{
