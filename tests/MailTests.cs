@@ -529,7 +529,8 @@ namespace Minonex.Tests
 
 		// The site administrator gives a user mail through the add-user wizard: mail's options step offers only
 		// the features the site's mail has (here no forwards); the user's mailbox is made with its password and
-		// the features ticked, and the user's home lists the mail pages that config allows.
+		// the features ticked, and the user's home lists the mail pages that config allows. Another user is given
+		// mail later, through the add-services wizard.
 		[Fact]
 		public void ASiteAdminGivesAUserMailThroughTheAddUserWizard()
 		{
@@ -565,6 +566,22 @@ namespace Minonex.Tests
 			string home = SignIn("mu1-dan", "pw1").Get("useradmin/").Text;
 			Assert.Contains("Mail Mail Overview", home);
 			Assert.DoesNotContain("Auto Responder", home);
+
+			// a user added without services is given mail later, on the user's add-services page
+			UserInfo eve = new UserInfo();
+			eve.User.UserName = "mu1-eve";
+			eve.User.FirstName = "Eve";
+			eve.User.Password = "pw2";
+			eve.User.Enabled = true;
+			web.Engine("adm-mu1", "pw").AddUser(eve);
+			string later = "siteadmin/users/add_svcs.aspx?userid=" + web.Engine("adm-mu1", "pw").GetUserInfo(new UserKey("mu1-eve")).User.UserID.ID;
+			admin.Get(later);
+			admin.Post(later, admin.Field("serviceID" + service), "on", admin.Button("Next"), "Next");
+			admin.Post(later, admin.Field("UserEnableAutoresponders"), "on", admin.Button("Next"), "Next");
+			admin.Post(later, admin.Field("service_component_selected"), "on", admin.Button("Finish"), "Finish");
+			Done(admin, "adm-mu1", "pw");
+			Assert.Equal("pw2", Mailbox("mu1", "mu1-eve").GetAttribute("password"));
+			Assert.Equal("1", Mailbox("mu1", "mu1-eve").GetAttribute("autoresponders"));
 		}
 
 		// A user with mail on the user's own pages: the overview names the mailbox, forwards are added and removed,
