@@ -435,7 +435,8 @@ namespace Minonex.Tests
 
 		// The ISP's add-site wizard with Web Hosting and mail: mail's options step (the plug-in's options form) sets
 		// the site's mail features; the site's domain is made with the site's address, user limit (one more: the
-		// administrator's mailbox) and those features, and the administrator's mailbox with its password.
+		// administrator's mailbox) and those features, and the administrator's mailbox with its password, which
+		// follows the administrator's own password change.
 		[Fact]
 		public void TheIspAddsASiteWithMailThroughTheWizard()
 		{
@@ -448,7 +449,7 @@ namespace Minonex.Tests
 			SiteWizardTests.Next(admin, ADD_ORG, "displayname", "Site mw1", "name", "mw1.mail.test", "shortname", "mw1", "contact_email", "c@mw1.mail.test");
 			SiteWizardTests.Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "adm-mw1", "password", "pw1", "confirm", "pw1", "adminemail", "ann@mw1.mail.test");
 			SiteWizardTests.Next(admin, ADD_ORG, "serviceID1", "on", "serviceID" + mail, "on");
-			SiteWizardTests.Next(admin, ADD_ORG, SiteWizardTests.Component(admin, "Web Server", false), "on");
+			SiteWizardTests.Next(admin, ADD_ORG, SiteWizardTests.Component(admin, "Web Server", false), "on", "MaxUsers\\$TextBox", "4");
 			Assert.Contains("Mail Features", admin.Text);
 			SiteWizardTests.Next(admin, ADD_ORG, Regex.Escape(Regex.Match(admin.Page, "name=\"Wizard\\$WizardPage\\$([^\"]*EnableMailingLists)\"").Groups[1].Value), "on");
 			Assert.Contains("Summary", admin.Text);
@@ -457,10 +458,16 @@ namespace Minonex.Tests
 
 			XmlElement domain = Domain("mw1");
 			Assert.Equal("127.0.0.1", domain.GetAttribute("ip"));
+			Assert.Equal("5", domain.GetAttribute("maxusers"));
 			Assert.Equal("1", domain.GetAttribute("mailinglists"));
 			Assert.Equal("0", domain.GetAttribute("domainaliases"));
 			Assert.Equal("1", domain.GetAttribute("distributionlists"));
 			Assert.Equal("pw1", Mailbox("mw1", "adm-mw1").GetAttribute("password"));
+
+			// the administrator's own new password is its mailbox's
+			Browser own = SignIn("adm-mw1", "pw1").Get("siteadmin/admins/change_own_password.aspx");
+			own.Post("siteadmin/admins/change_own_password.aspx", own.Field("oldpassword"), "pw1", own.Field("password"), "pw2", own.Field("confirm"), "pw2", own.Button("Save"), "Save");
+			Assert.Equal("pw2", Mailbox("mw1", "adm-mw1").GetAttribute("password"));
 		}
 
 		// The site administrator's mail pages: the overview with the webmail URL; the domain aliases, mailing lists

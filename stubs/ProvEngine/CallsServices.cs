@@ -1148,6 +1148,27 @@ namespace Minonex.ProvEngine.WWP
 			}
 		}
 
+		/// <summary>
+		/// Tells the site's component plug-ins the new password of the site's administrator (mail sets it on the
+		/// administrator's mailbox); nothing for anyone else.
+		/// </summary>
+		internal void AdminPasswordChanged(UserRecord user, string password)
+		{
+			OURecord site = user.OU;
+			if (site.Type != OURecord.SITE || site.Services.Count == 0 || String.Compare(user.Data.UserName, site.Data.AdminUserName, true) != 0)
+				return;
+			SitePlugins plugins = LoadSite(site);
+			foreach (VirtualServiceInfo info in site.Services)
+			{
+				foreach (VirtualServiceComponentData data in info.VirtualServiceComponents)
+				{
+					VirtualServiceComponent vsc = plugins.Components[data] as VirtualServiceComponent;
+					if (vsc != null)
+						PluginStep("ChangeMainAdminPassword " + data.ComponentName + On(site), delegate { vsc.ChangeMainAdminPassword(user.Data.UserName, password); return null; });
+				}
+			}
+		}
+
 		private void UserVerb(SitePlugins plugins, UserRecord user, VirtualServiceUserInfo info, string verb, string password)
 		{
 			IVirtualService vs = SiteServiceObject(plugins, info.User.VirtualServiceID);

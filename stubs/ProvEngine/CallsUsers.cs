@@ -87,6 +87,7 @@ namespace Minonex.ProvEngine.WWP
 			user.Data.EPassword = Store.Encrypt(newPassword);
 			SetAccountPassword(user, newPassword);
 			UserServicesVerb(user, "ChangePassword", newPassword, false);
+			AdminPasswordChanged(user, newPassword);
 		}
 
 		// ---- a site's users ----
