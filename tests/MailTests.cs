@@ -56,20 +56,17 @@ namespace Minonex.Tests
 namespace Minonex.Tests
 {
 	// The remoting host serving the mail server (mailBackendServer) with Mono's Windows path mapping, over a registry
-	// of its own seeded by its --seed: the mail add-on's stand-in installed. The plug-ins made in the tests' process
-	// read the add-on's key there too (their constructor makes the mail server when the machine is an appliance), so
-	// the seed is also run in the tests' own registry, as README's start runs it.
-	public class MailServerHost : RemotingHostFixture
+	// of its own seeded by its --seed (the mail add-on's stand-in installed), the add-on's scripts marked as the
+	// older (3.x) API. The plug-ins made in the tests' process read the add-on's key there too (their constructor
+	// makes the mail server when the machine is an appliance), so the seed is also run in the tests' own registry,
+	// as README's start runs it.
+	public class Mail3xServerHost : RemotingHostFixture
 	{
-		public MailServerHost() : base(true)
+		public Mail3xServerHost() : base(true)
 		{
 			ProgramTests.Run("RemotingHost", "--seed");
 		}
-	}
 
-	// The same with the add-on's scripts marked as the older (3.x) API.
-	public class Mail3xServerHost : MailServerHost
-	{
 		protected override void Seeded()
 		{
 			string values = Path.Combine(m_Registry, "LocalMachine/software/minonex/webppliance/mailaddon/values.xml");
@@ -83,7 +80,6 @@ namespace Minonex.Tests
 	// does not take. Each result is read in the mail store.
 	public static class MailPlugins
 	{
-
 		// what WebHosting and the configuration manager export to mail: the site's hosting and its administrator
 		public class Hosting
 		{
