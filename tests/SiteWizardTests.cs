@@ -106,7 +106,7 @@ namespace Minonex.Tests
 			Next(admin, ADD_ORG, "serviceID1", "on");
 			Assert.Contains("Step 4: Service Options", admin.Text);
 			Assert.Contains("Web Hosting 2.0.0", admin.Text);
-			Next(admin, ADD_ORG, Component(admin, "File Manager", false), "on", "DiskQuota\\$TextBox", "500");
+			Next(admin, ADD_ORG, Component(admin, "Web Server", false), "on", "DiskQuota\\$TextBox", "500");
 			Assert.Contains("Step 5: Summary", admin.Text);
 			Assert.Contains("wiz1.test", admin.Page);
 			ActionLogEntryData task = Finished(Step(admin, ADD_ORG, "Finish"));
@@ -117,7 +117,7 @@ namespace Minonex.Tests
 			Assert.Equal("wiz1", site.Site.ShortName);
 			Assert.Equal("wiz1adm", site.Site.AdminUserName);
 			Assert.Equal("WebHosting", site.Services[0].Name);
-			Assert.Equal("filemanager", site.Services[0].VirtualServiceComponents[1].Name);
+			Assert.Equal("w3svc", site.Services[0].VirtualServiceComponents[1].Name);
 			Assert.Equal("500", site.Services[0].VirtualService.config["DiskQuota"].ToString());
 			Assert.Contains("Site wiz1.test", admin.Get("ispadmin/sites/edit_org.aspx?siteName=wiz1.test").Page);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("wiz1.test"), true);
@@ -131,7 +131,7 @@ namespace Minonex.Tests
 			Assert.Contains("Step 1: Select Services to Add", admin.Text);
 			Next(admin, ADD_SVC, "serviceID1", "on");
 			Assert.Contains("Step 2: Service Options", admin.Text);
-			Step(admin, ADD_SVC, "Finish", Component(admin, "File Manager", false), "on");
+			Step(admin, ADD_SVC, "Finish", Component(admin, "Web Server", false), "on");
 			ActionLogEntryData task = Finished(admin);
 			Assert.Null(task.Exception);
 			SiteInfo site = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("svcwiz.site.test"));
@@ -219,7 +219,7 @@ namespace Minonex.Tests
 			ServicePlanConfigInfo hosting = new ServicePlanConfigInfo();
 			hosting.ServicePlanConfig.ServiceID = new ServiceKey(1);
 			ServiceComponentPlanConfigData files = new ServiceComponentPlanConfigData();
-			files.ComponentName = "filemanager";
+			files.ComponentName = "w3svc";
 			files.config = new LanmeFen.WVH.EDictionary();
 			hosting.ServiceComponentPlanConfigs = new ServiceComponentPlanConfigData[] { files };
 			plan.ServicePlanConfigs = new ServicePlanConfigInfo[] { hosting };
@@ -231,10 +231,10 @@ namespace Minonex.Tests
 			Next(admin, ADD_ORG, "adminname", "Ann Admin", "username", "wiz4adm", "password", "pw1", "confirm", "pw1");
 			Assert.Matches("serviceID1\" checked=\"checked\"", admin.Page);
 			Next(admin, ADD_ORG, "serviceID1", "on");
-			Next(admin, ADD_ORG, Component(admin, "File Manager", true), "on");
+			Next(admin, ADD_ORG, Component(admin, "Web Server", true), "on");
 			Assert.Null(Finished(Step(admin, ADD_ORG, "Finish")).Exception);
 			VirtualServiceInfo service = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("wiz4.test")).Services[0];
-			Assert.Equal("filemanager", service.VirtualServiceComponents[1].Name);
+			Assert.Equal("w3svc", service.VirtualServiceComponents[1].Name);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("wiz4.test"), true);
 			web.Engine("admin", "minonex").DeleteSiteTemplate(Plan("WizPlan3").Plan.PlanDefID);
 		}
