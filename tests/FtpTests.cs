@@ -180,16 +180,16 @@ namespace Minonex.Tests
 			agent.CreateGroup("uploaders#" + id, "");
 			string root = Path.Combine(Path.GetTempPath(), "ftp-acl-" + id);
 			string site = Path.Combine(root, "site");
-			foreach (string folder in new string[] { @"\inetpub\ftproot", @"\Users\Public", @"\inetpub\wwwroot" })
+			foreach (string folder in new string[] { @"\Inetpub\ftproot", @"\Users\Public", @"\Inetpub\wwwroot" })
 				Directory.CreateDirectory(site + folder);
-			File.WriteAllText(Path.Combine(site + @"\inetpub\wwwroot", "index.html"), "");
+			File.WriteAllText(Path.Combine(site + @"\Inetpub\wwwroot", "index.html"), "");
 			try
 			{
 				new msftpBackendServer().SetSitePermissions(site, "anon-" + id, "uploaders#" + id);
 				Directory.CreateDirectory(Path.Combine(site + @"\Users\Public", "docs"));
 
 				FSPermissions acl = new FSPermissions();
-				PermissionsInfo ftproot = Assert.Single(acl.GetFSPermissions(site + @"\inetpub\ftproot"));
+				PermissionsInfo ftproot = Assert.Single(acl.GetFSPermissions(site + @"\Inetpub\ftproot"));
 				Assert.Equal("anon-" + id, ftproot.trusteename);
 				Assert.Equal(SyteFen.AccessMask.Read | SyteFen.AccessMask.Execute, ftproot.accessmask);
 				Assert.Equal(InheritanceFlags.Thisfolderonly, ftproot.inheritanceflags);
@@ -197,7 +197,7 @@ namespace Minonex.Tests
 				Assert.Equal("anon-" + id, docs.trusteename);
 				Assert.True(docs.isinherited);
 				Assert.Equal((uint) Microsoft.Win32.Security.FileAccessType.FILE_TRAVERSE, (uint) docs.accesstype);
-				PermissionsInfo upload = Assert.Single(acl.GetFSPermissions(Path.Combine(site + @"\inetpub\wwwroot", "index.html")));
+				PermissionsInfo upload = Assert.Single(acl.GetFSPermissions(Path.Combine(site + @"\Inetpub\wwwroot", "index.html")));
 				Assert.Equal("uploaders#" + id, upload.trusteename);
 				Assert.Equal(SyteFen.AccessMask.FullControl, upload.accessmask);
 			}

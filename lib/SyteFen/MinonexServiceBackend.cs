@@ -13,6 +13,7 @@ using System.Text;
 using System.Threading;
 using LanmeFen.Backend;
 using Microsoft.Win32;
+using Minonex.Stubs;
 using Minonex.WVH;
 
 namespace SyteFen
@@ -268,7 +269,7 @@ namespace SyteFen
 		{
 			foreach (string dir in directories.Values)
 			{
-				m_files.CreateDir(dir);
+				m_files.CreateDir(WindowsPath.Local(dir));
 			}
 		}
 
@@ -279,13 +280,13 @@ namespace SyteFen
 		{
 			foreach (string dir in directories.Values)
 			{
-				m_files.DeleteDir(dir);
+				m_files.DeleteDir(WindowsPath.Local(dir));
 			}
 		}
 
 		public void CreateDirectory(string dir)
 		{
-			m_files.CreateDir(dir);
+			m_files.CreateDir(WindowsPath.Local(dir));
 		}
 
 		public void DeleteDir(string dir)
@@ -295,7 +296,7 @@ namespace SyteFen
 
 		public bool ExistsDir(string dir)
 		{
-			return m_files.ExistsDir(dir);
+			return m_files.ExistsDir(WindowsPath.Local(dir));
 		}
 
 		public bool ExistsFile(string file)
@@ -347,8 +348,8 @@ namespace SyteFen
 		/// </summary>
 		public void CreateLink(string link, string target)
 		{
-			link = m_files.ConvertRemotePath(link);
-			target = m_files.ConvertRemotePath(target);
+			link = WindowsPath.Local(m_files.ConvertRemotePath(link));
+			target = WindowsPath.Local(m_files.ConvertRemotePath(target));
 			string parent = Path.GetDirectoryName(link);
 			if (parent != null && parent != "" && !Directory.Exists(parent))
 			{
@@ -363,7 +364,7 @@ namespace SyteFen
 		/// </summary>
 		public void DeleteLink(string link)
 		{
-			link = m_files.ConvertRemotePath(link);
+			link = WindowsPath.Local(m_files.ConvertRemotePath(link));
 			if (IsLink(link))
 			{
 				File.Delete(link);

@@ -2,7 +2,8 @@
 // descriptor, read and written as advapi32's GetFileSecurity and SetFileSecurity do on NTFS. Each access
 // list that was set is kept in the store's acls.xml under the full path (<acls><path name="..."><ace
 // type="0" sid="S-..." access="..." flags="..." /></path></acls>; names compared without case; in a process
-// with Mono's Windows path mapping (MONO_IOMAP), C:\-style names are taken as it maps them). A path whose
+// with Mono's Windows path mapping (MONO_IOMAP), C:\-style names are taken as it maps them, a drive's
+// path as the drive's folder in the working folder: C:\x is <cwd>/c:/x). A path whose
 // list was never set has the entries its folders pass down to it (OBJECT_INHERIT to files, CONTAINER_INHERIT
 // to folders, marked INHERITED_ACE, the inheritance flags kept for folders unless NO_PROPAGATE_INHERIT), as
 // Windows gives a new file or folder; a path that no folder above passes anything to has an empty list. As
@@ -185,16 +186,9 @@ namespace Microsoft.Win32.Security
 		/// <summary>The path's full name as the store keys it; refused when there is no such file or folder.</summary>
 		private static string Key(string path)
 		{
-			if (!File.Exists(path) && !Directory.Exists(path))
+			string key = WindowsPath.Local(path);
+			if (!File.Exists(key) && !Directory.Exists(key))
 				throw new Win32Exception(2, "The system cannot find the file specified: " + path);
-			string key = path;
-			if (Environment.GetEnvironmentVariable("MONO_IOMAP") != null && Path.DirectorySeparatorChar == '/')
-			{
-				// (with Mono's Windows path mapping the process names its files C:\-style)
-				key = key.Replace('\\', '/');
-				if (key.Length > 1 && key[1] == ':')
-					key = key.Substring(2);
-			}
 			key = Path.GetFullPath(key);
 			if (key.Length > 1)
 				key = key.TrimEnd(Path.DirectorySeparatorChar);

@@ -712,7 +712,7 @@ namespace Minonex.Services.msftpsvc.Backend
 			//anonymous access permissions on inetpub/ftproot
 			fsPerm[0]					= new PermissionsInfo(anonuser, SyteFen.AccessMask.Read |
 				SyteFen.AccessMask.Execute, SyteFen.InheritanceFlags.None, false);
-			fsPermAccess.AddFSPermissions (domainfstpath + @"\inetpub\ftproot",false,fsPerm);
+			fsPermAccess.AddFSPermissions (domainfstpath + @"\Inetpub\ftproot",false,fsPerm);
 
 			//anonymous traverse access to Users/Public folder (inherit);
 			fsPerm[0]					= new PermissionsInfo(anonuser, SyteFen.AccessMask.Traverse,
@@ -721,7 +721,7 @@ namespace Minonex.Services.msftpsvc.Backend
 			
 			//Uploaders for wwwroot (read+write)
 			fsPerm[0]					= new PermissionsInfo(uploadergrpname);
-			fsPermAccess.AddFSPermissions (domainfstpath + @"\inetpub\wwwroot",true, fsPerm);
+			fsPermAccess.AddFSPermissions (domainfstpath + @"\Inetpub\wwwroot",true, fsPerm);
 
 			return;
 		}
@@ -734,7 +734,7 @@ namespace Minonex.Services.msftpsvc.Backend
 			string userspub=users + @"\Public";
 			string LocalUser=homedir + @"\LocalUser";
 			string adminhome=users + @"\" + adminname;
-			string wwwroot=domainfstpath + @"\inetpub\wwwroot";
+			string wwwroot=domainfstpath + @"\Inetpub\wwwroot";
 			string logfiles=domainfstpath + @"\LogFiles";
 
 			Hashtable dstructure=new Hashtable();
@@ -831,7 +831,7 @@ namespace Minonex.Services.msftpsvc.Backend
 			
 			//as admin, create link to domain wwwroot
 
-			m_eblib.CreateLink(userdir + @"\sitewwwroot", domainfstpath + @"\inetpub\wwwroot");
+			m_eblib.CreateLink(userdir + @"\sitewwwroot", domainfstpath + @"\Inetpub\wwwroot");
 		}
 		//function to remove user frome the uploader's group for the site
 		public void DisableUploader(string username, string groupname, string userdir)
