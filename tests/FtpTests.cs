@@ -249,41 +249,31 @@ namespace Minonex.Tests
 
 namespace Minonex.Tests
 {
-	// The engine stand-in with the catalogue's FTP component served by its site and user plug-ins
-	// (msftpVirtualServiceComponent, msftpVirtualServiceComponentUser) and the remoting host that serves
-	// msftpBackendServer: enabling FTP on a site runs its Provision.
-	public class FtpHostFixture : CatalogueHostFixture
+	// FTP on a site, from README's start (the default catalogue): the site's FTP plug-in provisions it.
+	[Collection("Web")]
+	public class FtpProvisionTests
 	{
-		protected override void Name(System.Xml.XmlDocument catalogue)
-		{
-			System.Xml.XmlElement ftp = (System.Xml.XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='msftpsvc']");
-			ftp.SetAttribute("vsc", "Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponent");
-			ftp.SetAttribute("vscu", "Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponentUser");
-		}
-	}
+		private WebFixture web;
 
-	public class FtpProvisionTests : IClassFixture<FtpHostFixture>
-	{
-		private FtpHostFixture host;
-
-		public FtpProvisionTests(FtpHostFixture host)
+		public FtpProvisionTests(WebFixture web)
 		{
-			this.host = host;
+			this.web = web;
 		}
 
-		// Adding a site with FTP runs the FTP plug-in's Provision as a step of the engine's task.
+		// Adding a site with Web Hosting, the web server and FTP makes its FTP site in the metabase, run as the
+		// site's anonymous Windows account, and its uploaders' group.
 		[Fact]
-		public void EnablingFtpOnASiteRunsItsProvision()
+		public void EnablingFtpOnASiteMakesItsFtpSiteAndItsAccounts()
 		{
-			Minonex.PEConnection.ProvEngineConn admin = host.Admin();
-			Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("ftp1.site.test", "WebHosting", "msftpsvc"), EngineFixture.Admin("ftp1")));
+			web.Engine("admin", "minonex").AddSite(EngineFixture.Site("ftp1.site.test", "WebHosting", "w3svc", "msftpsvc"), EngineFixture.Admin("ftp1"));
 
-			// the step ran the FTP plug-in's Provision; it stops at the hosting facts the WebHosting virtual
-			// service exports (homedir, IsIpbased, ip), left out of the catalogue as its own Provision fails at
-			// the disk quota; the engine then undoes the site
-			ActionLogEntryData step = EngineFixture.Step(admin, "Provision msftpsvc for ftp1.site.test");
-			Assert.Contains("System.NullReferenceException", step.Exception);
-			Assert.ThrowsAny<Exception>(() => admin.GetSiteInfo(new OUKey("ftp1.site.test")));
+			System.Xml.XmlElement site = (System.Xml.XmlElement) web.Store("metabase").SelectSingleNode(
+				"//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='ftp1.site.test']");
+			Assert.NotNull(site);
+			string anonymous = site.SelectSingleNode("property[@name='AnonymousUserName']/string").InnerText;
+			System.Xml.XmlDocument accounts = web.Store("accounts");
+			Assert.NotNull(accounts.SelectSingleNode("/accounts/user[@name='" + anonymous + "']"));
+			Assert.NotNull(accounts.SelectSingleNode("/accounts/group[@name='uploaders#" + anonymous.Substring(2) + "']"));
 		}
 	}
 }

@@ -656,50 +656,35 @@ namespace Minonex.Tests
 
 namespace Minonex.Tests
 {
-	// The engine stand-in with a copy of the catalogue that names w3svc's site-level classes
-	// (W3svcVirtualServiceComponent, W3svcVirtualServiceComponentUser), and the remoting host.
-	public class W3svcSiteFixture : CatalogueHostFixture
+	// Enabling the web server on a site, from README's start (the default catalogue).
+	[Collection("Web")]
+	public class W3svcSiteTests
 	{
-		protected override void Name(System.Xml.XmlDocument catalogue)
-		{
-			System.Xml.XmlElement w3svc = (System.Xml.XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='w3svc']");
-			w3svc.SetAttribute("vsc", "Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponent");
-			w3svc.SetAttribute("vscu", "Minonex.Services.w3svc.Backend.W3svcVirtualServiceComponentUser");
-		}
-	}
+		private WebFixture web;
 
-	// Enabling the web server on a site, with the site-level classes in the catalogue.
-	public class W3svcSiteTests : IClassFixture<W3svcSiteFixture>
-	{
-		private W3svcSiteFixture host;
-
-		public W3svcSiteTests(W3svcSiteFixture host)
+		public W3svcSiteTests(WebFixture web)
 		{
-			this.host = host;
+			this.web = web;
 		}
 
-		// The site's plug-ins are created together, PHP's imports of w3svc's exports bound (no
-		// warning), and w3svc's Provision makes the site's anonymous account on the server, then stops at
-		// its account rights (the LSA, advapi32, not here): the engine then undoes the site, the error in
-		// its action log.
+		// The site's plug-ins are created together, PHP's imports of w3svc's exports bound (no warning), and
+		// w3svc's Provision makes the site's IIS web site, bound to the site's name and its www. name, with
+		// its anonymous Windows account.
 		[Fact]
-		public void EnablingTheWebServerProvisionsItWithPhpBoundUntilTheAccountRightsFail()
+		public void EnablingTheWebServerMakesTheSitesIisSiteWithPhpBound()
 		{
-			ProvEngineConn admin = host.Admin();
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("on.w3svc.test", "WebHosting", "w3svc", "php"), EngineFixture.Admin("on")));
-			ExceptionDetails cause = (ExceptionDetails) failed.ExcDetails.suberrors[0];
-			Assert.Equal("System.Exception", cause.Type);
-			Assert.Equal("MSGID_WVH_31A88D9A", cause.Format);
-
-			bool provisioned = false;
+			ProvEngineConn admin = web.Engine("admin", "minonex");
+			admin.AddSite(EngineFixture.Site("on.w3svc.test", "WebHosting", "w3svc", "php"), EngineFixture.Admin("on"));
 			foreach (ActionLogEntryData entry in admin.GetActionLogList(new SearchObject()).entries)
-			{
 				Assert.DoesNotContain("nothing exports", entry.Description);
-				if (entry.Description == "Provision w3svc for on.w3svc.test")
-					provisioned = entry.Exception.Contains("MSGID_WVH_31A88D9A");
-			}
-			Assert.True(provisioned);
-			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.w3svc.test")));
+
+			System.Xml.XmlElement site = (System.Xml.XmlElement) web.Store("metabase").SelectSingleNode(
+				"//key[@class='IIsWebServer'][property[@name='ServerComment']/string='on.w3svc.test']");
+			Assert.NotNull(site);
+			string bindings = site.SelectSingleNode("property[@name='ServerBindings']").InnerText;
+			Assert.Contains(":80:on.w3svc.test", bindings);
+			Assert.Contains(":80:www.on.w3svc.test", bindings);
+			Assert.NotNull(web.Store("accounts").SelectSingleNode("/accounts/user[@name='W#" + admin.GetSiteInfo(new OUKey("on.w3svc.test")).Site.OUID.ID + "']"));
 		}
 	}
 }

@@ -78,6 +78,12 @@ namespace Minonex.Tests
 			return null;
 		}
 
+		/// <summary>The remoting host's address (tcp://localhost:port/), where its servers are reached by URI.</summary>
+		public string HostUrl
+		{
+			get { return "tcp://localhost:" + m_Env["MINONEX_REMOTING_PORT"] + "/"; }
+		}
+
 		/// <summary>A browser signed in as the ISP administrator, behind the licence check.</summary>
 		public Browser Isp()
 		{

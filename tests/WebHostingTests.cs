@@ -19,64 +19,47 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// The engine stand-in and the remoting host as a managed server runs them for the WebHosting back end:
-	// the host with Mono's Windows path mapping (MONO_IOMAP=all: the server code names its folders
-	// C:\-style) over a registry of its own, the engine with the catalogue's WebHosting service served by
-	// its back-end classes (WebHostingVirtualService, WebHostingVirtualServiceUser).
-	public class WebHostingHostFixture : CatalogueHostFixture
-	{
-		protected override void Name(XmlDocument catalogue)
-		{
-			XmlElement service = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']");
-			service.SetAttribute("vs", "Minonex.Services.WebHosting.Backend.WebHostingVirtualService");
-			service.SetAttribute("vsu", "Minonex.Services.WebHosting.Backend.WebHostingVirtualServiceUser");
-		}
-
-		public WebHostingInterface Server()
-		{
-			return (WebHostingInterface) Activator.GetObject(typeof(WebHostingInterface), HostUrl + "WebHosting");
-		}
-	}
-
 	// The WebHosting plug-in: its back end run by the engine stand-in through the remoting host's
-	// WebHostingRemoteService.
-	public class WebHostingTests : IClassFixture<WebHostingHostFixture>
+	// WebHostingRemoteService, from README's start (the default catalogue).
+	[Collection("Web")]
+	public class WebHostingTests
 	{
-		private WebHostingHostFixture host;
+		private WebFixture web;
 
-		public WebHostingTests(WebHostingHostFixture host)
+		public WebHostingTests(WebFixture web)
 		{
-			this.host = host;
+			this.web = web;
 		}
 
-		// Adding a site provisions its hosting through WebHostingRemoteService: the site's folder is made
-		// under the data path the registry names; the disk quota (WMI) is refused for the site administrator,
-		// whose Windows account the machine lacks (WinNT://), the server takes the home directory back and the
-		// engine undoes the site, the error in its action log.
-		[Fact]
-		public void AddingASiteProvisionsItsHomeUntilTheDiskQuotaRefusesAnUnknownAccount()
+		WebHostingInterface Server()
 		{
-			ProvEngineConn admin = host.Admin();
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("wh1.site.test", "WebHosting"), EngineFixture.Admin("wh1")));
-			Assert.Equal("Unable to provision webhosting service: Not found ",
-				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
+			return (WebHostingInterface) Activator.GetObject(typeof(WebHostingInterface), web.HostUrl + "WebHosting");
+		}
 
-			ActionLogEntryData step = EngineFixture.Step(admin, "Provision WebHosting for wh1.site.test");
-			Assert.Equal(0, step.LogLevel);
-			Assert.Contains("Not found", step.Exception);
-			string domain = Path.Combine(Path.Combine(host.Server().GetWvhDataPath(), "Domains"), "wh1.site.test");
-			Assert.True(Directory.Exists(domain));
+		// Adding a site provisions its hosting through WebHostingRemoteService: the site's folder under the data
+		// path the registry names, its administrator's disk quota on the system drive (WMI); deleting the site
+		// takes them away.
+		[Fact]
+		public void AddingASiteMakesItsHomeAndQuotaAndDeletingItRemovesThem()
+		{
+			ProvEngineConn admin = web.Engine("admin", "minonex");
+			admin.AddSite(EngineFixture.Site("wh1.site.test", "WebHosting"), EngineFixture.Admin("wh1"));
+			string domain = Path.Combine(Path.Combine(Server().GetWvhDataPath(), "Domains"), "wh1.site.test");
+			Assert.True(Directory.Exists(Path.Combine(domain, "ROOT")));
+			Assert.NotNull(web.Store("quotas").SelectSingleNode("/quotas/quota[@user='adm-wh1']"));
+
+			admin.DeleteSite(new OUKey("wh1.site.test"), false);
 			Assert.False(Directory.Exists(Path.Combine(domain, "ROOT")));
-			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("wh1.site.test")));
+			Assert.Null(web.Store("quotas").SelectSingleNode("/quotas/quota[@user='adm-wh1']"));
 		}
 
 		// An IP-based site with no address chosen takes a free one of the server's subnet from the engine's IP
-		// scopes and puts it on the network adapter (WMI); the disk quota then refuses the administrator whose
-		// Windows account the machine lacks, the server takes the address off, and it is free again.
+		// scopes and puts it on the network adapter (WMI); deleting the site takes the address off, and it is
+		// free again.
 		[Fact]
-		public void AnIpBasedSiteTakesAFreeAddressOfTheServersSubnetUntilTheDiskQuota()
+		public void AnIpBasedSiteTakesAFreeAddressOfTheServersSubnetUntilItIsDeleted()
 		{
-			ProvEngineConn admin = host.Admin();
+			ProvEngineConn admin = web.Engine("admin", "minonex");
 			ScopeData scope = new ScopeData();
 			scope.Name = "wh-scope";
 			scope.StartIPAddress = "127.0.0.10";
@@ -87,14 +70,17 @@ namespace Minonex.Tests
 			site.Services[0].VirtualService = new VirtualServiceData();
 			site.Services[0].VirtualService.config = new EDictionary();
 			site.Services[0].VirtualService.config["IsIpbased"] = true;
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, EngineFixture.Admin("wh3")));
-			Assert.Equal("Unable to provision webhosting service: Not found ",
-				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
+			admin.AddSite(site, EngineFixture.Admin("wh3"));
 
 			EngineFixture.Step(admin, "IP address 127.0.0.10 for organization wh3.site.test is choosen from subnet 127.0.0.0");
+			Assert.Contains("127.0.0.10", web.Store("network").OuterXml);
 			SearchObject byName = new SearchObject();
 			byName.AddComparison("Name", "wh-scope");
 			ScopeKey key = new ScopeKey(admin.GetScopeInfoList(byName, false).list[0].scope.ID);
+			Assert.NotNull(admin.GetIPAddressDataCollection(new SearchObject(), key).items[0].OUID);
+
+			admin.DeleteSite(new OUKey("wh3.site.test"), false);
+			Assert.DoesNotContain("127.0.0.10", web.Store("network").OuterXml);
 			Assert.Null(admin.GetIPAddressDataCollection(new SearchObject(), key).items[0].OUID);
 		}
 
@@ -103,7 +89,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void DeletingASiteFiresTheEventsTheHostingServiceListensTo()
 		{
-			ProvEngineConn admin = host.Admin();
+			ProvEngineConn admin = web.Engine("admin", "minonex");
 			SiteInfo site = new SiteInfo();
 			site.Site = new SiteData();
 			site.Site.Name = "wh9.site.test";
@@ -126,7 +112,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheServicePluginGivesAResellersTrafficByKind()
 		{
-			ProvEngineConn admin = host.Admin();
+			ProvEngineConn admin = web.Engine("admin", "minonex");
 			ServiceKey service = new ServiceKey();
 			service.Name = "WebHosting";
 			EDictionary traffic = (EDictionary) admin.InvokeSvcMethodOnService(service, "GetResellerBandwidthUsage", "");
@@ -142,7 +128,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheRemoteServiceMakesUserHomesAndMeasuresDiskUsage()
 		{
-			WebHostingInterface server = host.Server();
+			WebHostingInterface server = Server();
 			string home = Path.Combine(Path.Combine(server.GetWvhDataPath(), "Domains"), "wh2.site.test");
 			Hashtable user = new Hashtable();
 			user["userhomedir"] = home + "\\ROOT\\Users\\ann";
