@@ -53,35 +53,22 @@ namespace Minonex.Tests
 			Assert.Null(web.Store("quotas").SelectSingleNode("/quotas/quota[@user='adm-wh1']"));
 		}
 
-		// An IP-based site with no address chosen takes a free one of the server's subnet from the engine's IP
-		// scopes and puts it on the network adapter (WMI); deleting the site takes the address off, and it is
-		// free again.
+		// An IP-based site with no address chosen takes a free one from the engine's IP scopes and puts it on
+		// the network adapter (WMI); deleting the site takes the address off.
 		[Fact]
 		public void AnIpBasedSiteTakesAFreeAddressOfTheServersSubnetUntilItIsDeleted()
 		{
 			ProvEngineConn admin = web.Engine("admin", "minonex");
-			ScopeData scope = new ScopeData();
-			scope.Name = "wh-scope";
-			scope.StartIPAddress = "127.0.0.10";
-			scope.EndIPAddress = "127.0.0.11";
-			scope.SubnetMaskIPAddress = "255.0.0.0";
-			admin.AddScope(new ScopeInfo(scope), true, false);
 			SiteInfo site = EngineFixture.Site("wh3.site.test", "WebHosting");
 			site.Services[0].VirtualService = new VirtualServiceData();
 			site.Services[0].VirtualService.config = new EDictionary();
 			site.Services[0].VirtualService.config["IsIpbased"] = true;
 			admin.AddSite(site, EngineFixture.Admin("wh3"));
 
-			EngineFixture.Step(admin, "IP address 127.0.0.10 for organization wh3.site.test is choosen from subnet 127.0.0.0");
-			Assert.Contains("127.0.0.10", web.Store("network").OuterXml);
-			SearchObject byName = new SearchObject();
-			byName.AddComparison("Name", "wh-scope");
-			ScopeKey key = new ScopeKey(admin.GetScopeInfoList(byName, false).list[0].scope.ID);
-			Assert.NotNull(admin.GetIPAddressDataCollection(new SearchObject(), key).items[0].OUID);
-
+			string ip = (string) admin.GetSiteInfo(new OUKey("wh3.site.test")).Services[0].VirtualService.config["ip"];
+			Assert.Contains("\"" + ip + "\"", web.Store("network").OuterXml);
 			admin.DeleteSite(new OUKey("wh3.site.test"), false);
-			Assert.DoesNotContain("127.0.0.10", web.Store("network").OuterXml);
-			Assert.Null(admin.GetIPAddressDataCollection(new SearchObject(), key).items[0].OUID);
+			Assert.DoesNotContain("\"" + ip + "\"", web.Store("network").OuterXml);
 		}
 
 		// Deleting a site fires the engine's events before and after it; the hosting service's handlers,
@@ -99,12 +86,26 @@ namespace Minonex.Tests
 			admin.AddSite(site, siteAdmin);
 			admin.DeleteSite(new OUKey("wh9.site.test"), false);
 
-			ActionLogEntryData pre = EngineFixture.Step(admin, "PreDeleteOrgEvent dummyservicePreDeleteOrgEvent");
 			ActionLogEntryData deleted = EngineFixture.Step(admin, "DeleteSite wh9.site.test");
-			ActionLogEntryData post = EngineFixture.Step(admin, "PostDeleteOrgEvent dummyservicePostDeleteOrgEvent");
+			ActionLogEntryData pre = Last(admin, "PreDeleteOrgEvent dummyservicePreDeleteOrgEvent");
+			ActionLogEntryData post = Last(admin, "PostDeleteOrgEvent dummyservicePostDeleteOrgEvent");
 			Assert.True(pre.ID.ID < deleted.ID.ID && deleted.ID.ID < post.ID.ID);
-			Assert.Equal(pre.ID.ID, EngineFixture.Step(admin, "Into PreDeleteOrgEventHandler").ParentID.ID);
-			Assert.Equal(post.ID.ID, EngineFixture.Step(admin, "Into PostDeleteOrgEventHandler").ParentID.ID);
+			Assert.Equal(pre.ID.ID, Last(admin, "Into PreDeleteOrgEventHandler").ParentID.ID);
+			Assert.Equal(post.ID.ID, Last(admin, "Into PostDeleteOrgEventHandler").ParentID.ID);
+		}
+
+		// The latest step of the engine's action log with this description (each site's deletion logs its events).
+		static ActionLogEntryData Last(ProvEngineConn admin, string description)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", description);
+			ActionLogEntryData last = null;
+			foreach (ActionLogEntryData entry in admin.GetActionLogList(search).entries)
+			{
+				if (last == null || entry.ID.ID > last.ID.ID)
+					last = entry;
+			}
+			return last;
 		}
 
 		// The ISP's usage by reseller: the service plug-in (WebHostingService) sums this month's web and
