@@ -73,7 +73,7 @@ namespace Minonex.Tests
 		// A site's FTP is provisioned on the server as the site's anonymous Windows account, a new IIS FTP site and
 		// its folders; the port of the default FTP site (21) is only for an IP-based site.
 		[Fact]
-		public void ProvisionRefusesPort21ForANameBasedSiteAndElseFailsAtTheWindowsAccount()
+		public void ProvisionRefusesPort21ForANameBasedSiteAndElseFailsAtTheSitesWindowsGroup()
 		{
 			EDictionary config = new EDictionary();
 			config["FtpPort"] = 21;
@@ -83,6 +83,9 @@ namespace Minonex.Tests
 			FTPOrgProvisionException failed = Assert.Throws<FTPOrgProvisionException>(() => FtpSite(config, false).Provision());
 			Assert.Equal("Unable to create anonymous user for the ftp site", failed.ExcDetails.Args[0]);
 			Assert.Equal("uploaders#21", config["UploaderGrpName"]);
+			// (the account is made, then joining the site's Allusers@ group fails: no site was added; it is taken
+			// away, so that the site the engine numbers 21 can have it)
+			new MinonexServiceBackend().DeleteUser("F#21");
 		}
 
 		// A virtual directory's content folder, made or changed, must lie inside the site's folder and its name have
@@ -280,9 +283,8 @@ namespace Minonex.Tests
 
 namespace Minonex.Tests
 {
-	// The FTP pages of a site's administrator, from sign-in, on a site with the FTP component. The default
-	// catalogue names no site plug-in for FTP (its Provision fails here), so the site holds the component's
-	// settings only and the jobs that call its plug-in stop at the engine's "not installed".
+	// The FTP pages of a site's administrator, from sign-in, on a site with the FTP component, which the
+	// default catalogue's FTP plug-in provisions.
 	[Collection("Web")]
 	public class FtpPagesTests
 	{
@@ -332,22 +334,21 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
-		public void TheVirtualDirectoryJobsReachTheEngineWhichHasNoFtpPlugin()
+		public void TheVirtualDirectoryListAndAPathOutsideTheSiteRefused()
 		{
 			string query;
 			Browser admin = FtpSite("fvd", out query);
 			admin.Get("siteadmin/services/msftpsvc/ListVirtualDir.aspx?" + query);
-			Assert.Equal(500, admin.Status);
-			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Assert.Contains("Add Virtual Directory Edit Remove Name Content Directory", admin.Text);
 
 			string create = "siteadmin/services/msftpsvc/CreateVirtualDir.aspx?dir=&" + query;
 			admin.Get(create);
 			Assert.Contains("The virtual directory is added under the FTP site's root", admin.Text);
-			admin.Post(create, admin.Field("Name"), "pub", admin.Field("HomeDir"), "pub", admin.Field("IISPermRead"), "on",
+			admin.Post(create, admin.Field("Name"), "pub", admin.Field("HomeDir"), "../../etc", admin.Field("IISPermRead"), "on",
 				admin.Button("Add"), "Add");
 			Assert.Null(admin.Location);
 			Assert.Contains("Failed to add the virtual directory", admin.Text);
-			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Assert.Contains("Virtual directory path must be within the site folder", admin.Text);
 			Remove("fvd");
 		}
 
@@ -359,12 +360,13 @@ namespace Minonex.Tests
 			string logs = admin.Get("siteadmin/services/msftpsvc/viewlogs.aspx?" + query).Text;
 			Assert.Contains("To view the FTP log files", logs);
 			admin.Get("siteadmin/services/msftpsvc/managelogs.aspx?" + query);
-			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Assert.Contains("Log Schedule Start a New Log File: Hourly Daily Weekly Monthly", admin.Text);
+			Assert.Contains("checked=\"checked\"", admin.Page);
 			// the users' disk usage, from the site's FTP menu
 			string usage = System.Text.RegularExpressions.Regex.Match(admin.Get("siteadmin/shortcuts.aspx").Page,
 				"href=\"([^\"]*/msftpsvc/listUserDiskUsage.aspx[^\"]*)\"").Groups[1].Value;
 			admin.Get(System.Web.HttpUtility.HtmlDecode(usage));
-			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Assert.Contains("User Name Disk Usage", admin.Text);
 			Remove("flog");
 		}
 
@@ -405,7 +407,7 @@ namespace Minonex.Tests
 			Assert.Contains("src=\"/admin/images/check.gif\"", ann.Page);
 			ann.Get("useradmin/services/msftpsvc/edit.aspx?" + user);
 			Assert.Contains("Edit FTP Settings FTP Account", ann.Text);
-			Assert.Contains("value=\"10021\" name=\"" + ann.Field("port") + "\"", ann.Page);
+			Assert.Contains("value=\"" + added.Services[0].Components[0].config["port"] + "\" name=\"" + ann.Field("port") + "\"", ann.Page);
 			Assert.Contains("href=\"http://localhost/fmweb/\">View Log", ann.Get("useradmin/services/msftpsvc/viewlogs.aspx?" + user).Page);
 			Remove("fusr");
 		}

@@ -294,7 +294,8 @@ namespace Minonex.Tests
 		public void NameBasedIpsAreCheckedAddedToTheAdapterListedAndRemoved()
 		{
 			Browser isp = web.Isp().Get("ispadmin/appliance/list_namebasedip.aspx");
-			Assert.Contains("IP address Sites using it 127.0.0.1 0", isp.Text);
+			// (the server's own address: the name-based sites use it)
+			Assert.Matches("IP address Sites using it 127\\.0\\.0\\.1 [0-9]+", isp.Text);
 			Match remove = Regex.Match(isp.Page, "__doPostBack\\('([^']*)','remove'\\)");
 			isp.Page = isp.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
 			isp.Post("ispadmin/appliance/list_namebasedip.aspx", "__EVENTTARGET", remove.Groups[1].Value, "__EVENTARGUMENT", "remove");
@@ -307,7 +308,7 @@ namespace Minonex.Tests
 			// the address goes onto the server's network adapter (WMI), then into the list, and comes off again
 			isp.Page = page;
 			isp.Post("ispadmin/appliance/add_namebasedip.aspx", isp.Field("ipaddress"), "10.9.9.9", isp.Button("Add"), "Add");
-			Assert.Contains("IP address Sites using it 127.0.0.1 0 10.9.9.9 0", isp.Get("ispadmin/appliance/list_namebasedip.aspx").Text);
+			Assert.Matches("IP address Sites using it 127\\.0\\.0\\.1 [0-9]+ 10\\.9\\.9\\.9 0", isp.Get("ispadmin/appliance/list_namebasedip.aspx").Text);
 			remove = Regex.Matches(isp.Page, "__doPostBack\\('([^']*)','remove'\\)")[1];
 			isp.Page = isp.Page.Replace("name=\"__EVENTTARGET\"", "").Replace("name=\"__EVENTARGUMENT\"", "");
 			isp.Post("ispadmin/appliance/list_namebasedip.aspx", "__EVENTTARGET", remove.Groups[1].Value, "__EVENTARGUMENT", "remove");

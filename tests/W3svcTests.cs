@@ -331,6 +331,14 @@ namespace Minonex.Tests
 		}
 
 		// A site with WebHosting's web server component, its administrator signed in; vscid: the component's key.
+		// The site's IIS web site as the metabase stand-in keeps it (by its comment, the site's name), as XML.
+		string IisSite(string name)
+		{
+			System.Xml.XmlNode site = web.Store("metabase").SelectSingleNode("//key[@class='IIsWebServer'][property[@name='ServerComment']/string='" + name + "']");
+			Assert.NotNull(site);
+			return site.OuterXml;
+		}
+
 		Browser WebSite(string name, out int vscid)
 		{
 			VirtualServiceComponentData w3svc = new VirtualServiceComponentData();
@@ -536,11 +544,10 @@ namespace Minonex.Tests
 		}
 
 		// A host header, a subdomain and a MIME type added from their pages: a host header that is not a
-		// domain name is refused on the page; a subdomain and a MIME type go to the site's w3svc plug-in, which the default catalogue
-		// leaves out (README): the engine answers that it is not installed (W3svcTests and W3svcSiteTests
-		// run the plug-in's side up to IIS).
+		// domain name is refused on the page; the others reach the site's IIS web site (its bindings, its MIME
+		// map) and the subdomain's own site, in the metabase.
 		[Fact]
-		public void HostHeadersSubdomainsAndMimeTypesAreAddedFromTheirPagesUpToThePlugin()
+		public void HostHeadersSubdomainsAndMimeTypesAreAddedFromTheirPages()
 		{
 			int vscid;
 			Browser admin = WebSite("hh", out vscid);
@@ -549,24 +556,24 @@ namespace Minonex.Tests
 			admin.Post(create, admin.Field("name"), "shop", admin.Button("Add"), "Add");
 			Assert.Contains("Host Header Name: - Invalid domain name.", admin.Text);
 			admin.Post(create, admin.Field("name"), "shop.hh.site.test", admin.Field("port"), "8080", admin.Button("Add"), "Add");
-			Assert.Contains("Failed to add Host Header The plug-in for w3svc is not installed", admin.Text);
+			Assert.Contains("127.0.0.1:8080:shop.hh.site.test", IisSite("hh.w3svc.test"));
 
 			create = "siteadmin/services/w3svc/create_subdomain.aspx";
 			admin.Get(create);
 			admin.Post(create, admin.Field("name"), "blog", admin.Button("Add"), "Add");
-			Assert.Contains("Failed to add the subdomain The plug-in for w3svc is not installed", admin.Text);
+			Assert.Contains("blog.hh.w3svc.test", IisSite("blog.hh.w3svc.test"));
 
 			create = "siteadmin/services/w3svc/create_mimetype.aspx";
 			admin.Get(create);
 			admin.Post(create, admin.Field("extension"), ".w3t", admin.Field("mimetype"), "text/plain", admin.Button("Add"), "Add");
-			Assert.Contains("Failed to add the MIME type The plug-in for w3svc is not installed", admin.Text);
+			Assert.Contains("\".w3t\" type=\"text/plain\"", IisSite("hh.w3svc.test"));
 		}
 
 		// A virtual directory added from its page: one without its name and folder is refused on the page
-		// (the form's rows are mandatory), so is the File Manager's FMWeb; a good one goes to the site's
-		// w3svc plug-in, which the default catalogue leaves out: the engine's answer.
+		// (the form's rows are mandatory), so is the File Manager's FMWeb, and one whose content folder the
+		// site does not have is refused by the web server's plug-in.
 		[Fact]
-		public void AVirtualDirectoryIsAddedFromItsPageUpToThePlugin()
+		public void AVirtualDirectoryIsRefusedFromItsPageWithoutItsFolder()
 		{
 			int vscid;
 			Browser admin = WebSite("vd", out vscid);
@@ -577,7 +584,8 @@ namespace Minonex.Tests
 			admin.Post(create, admin.Field("name"), "FMWeb", admin.Field("homedir"), "docs", admin.Button("Add"), "Add");
 			Assert.Contains("fmweb is reserved by Minonex File Manager.", admin.Text);
 			admin.Post(create, admin.Field("name"), "docs", admin.Field("homedir"), "docs", admin.Button("Add"), "Add");
-			Assert.Contains("Failed to add the virtual directory The plug-in for w3svc is not installed", admin.Text);
+			Assert.Contains("Failed to add the virtual directory", admin.Text);
+			Assert.Contains("The specified content directory does not exist.", admin.Text);
 		}
 
 		// A user of a site with the web server opens the web overview of their component: its settings
@@ -612,21 +620,26 @@ namespace Minonex.Tests
 			// the user's home links the service's component pages (an enabled service's shortcuts)
 			Assert.Contains("/admin/useradmin/services/w3svc/overview.aspx?vcsid=", ann.Get("useradmin/").Page);
 			Assert.Contains("Web Settings Service Details Message:", ann.Get("useradmin/services/w3svc/overview.aspx?vscuid=" + vscuid).Text);
-			// the link to the user's pages: their URL, which their plug-in sets (not in the default catalogue)
-			Assert.Contains("_URL\"><a href= target=new>", ann.Page);
+			// the link to the user's pages: their URL, which their plug-in sets
+			Assert.Contains("_URL\"><a href=/uo-ann target=new>", ann.Page);
 		}
 
-		// An error page uploaded from its page (multipart) goes to the site's w3svc plug-in, which the
-		// default catalogue leaves out: the engine's answer (W3svcTests stores the file through the plug-in).
+		// An error page uploaded from its page (multipart) is kept in the site's CustomErrorFiles folder; the
+		// same name again is refused.
 		[Fact]
-		public void AnErrorFileIsUploadedFromItsPageUpToThePlugin()
+		public void AnErrorFileIsUploadedFromItsPage()
 		{
 			int vscid;
 			WebSite("ef", out vscid);
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-ef&password=pw");
 			string upload = "siteadmin/services/w3svc/upload_errorfile.aspx?vscid=" + vscid;
-			Assert.Contains("Retrieving Error file failed The plug-in for w3svc is not installed",
-				admin.Get(upload).Upload(upload, "Upload", new string[] { "custerrfile", @"\404.htm", "<h1>" }, "saveas", "404.htm").Text);
+			// (a name of its own: the data path, run/wvh, outlives the test run)
+			string name = "e" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".htm";
+			admin.Get(upload).Upload(upload, "Upload", new string[] { "custerrfile", @"\" + name, "<h1>" }, "saveas", name);
+			string stored = System.IO.Path.Combine(ProgramTests.Root, "run/wvh/sitedata/Domains/ef.w3svc.test/ROOT/Inetpub/wwwroot/CustomErrorFiles/" + name);
+			Assert.Equal("<h1>", System.IO.File.ReadAllText(stored));
+			Assert.Contains("File Already Exist with this name.",
+				admin.Get(upload).Upload(upload, "Upload", new string[] { "custerrfile", @"\" + name, "<h1>" }, "saveas", name).Text);
 		}
 
 		[Fact]
@@ -645,6 +658,11 @@ namespace Minonex.Tests
 			admin.Get(edit);
 			admin.Post(edit, admin.Field("Timeout"), "600", admin.Field("DefaultDocument"), "index.php", admin.Field("Read"), "on",
 				admin.Field("Write"), "on", admin.Button("Save"), "Save");
+			// a footer file must be in the site's web folder
+			Assert.Contains("The specified footer file doesn't exists.", admin.Text);
+			admin.Get(edit);
+			admin.Post(edit, admin.Field("Timeout"), "600", admin.Field("DefaultDocument"), "index.php", admin.Field("Read"), "on",
+				admin.Field("Write"), "on", admin.Field("DocFooterFile"), "default.htm", admin.Button("Save"), "Save");
 			Assert.EndsWith("config_overview.aspx", admin.Location);
 			EDictionary config = web.Engine("admin", "minonex").GetVirtualServiceComponent(new VirtualServiceComponentKey(vscid)).config;
 			Assert.Equal(600, config["Timeout"]);

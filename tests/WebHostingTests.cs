@@ -379,7 +379,7 @@ namespace Minonex.Tests
 			web.AddSite("whbw1");
 			Browser isp = Isp().Get("ispadmin/services/WebHosting/organization.aspx");
 			Assert.Contains("Sites", isp.Text);
-			Assert.Matches("sitebandwidth.aspx\\?name=[^\"]*\\.site\\.test", isp.Page);
+			Assert.Matches("sitebandwidth.aspx\\?name=[^\"]*\\.test", isp.Page);
 			isp.Get("ispadmin/services/WebHosting/sitebandwidth.aspx?name=whbw1.site.test");
 			Assert.Contains("Bandwidth Data Collection Settings For \"whbw1.site.test\"", isp.Text);
 			Assert.Contains("From Date: " + DateTime.Today.ToShortDateString(), isp.Text);
@@ -391,11 +391,11 @@ namespace Minonex.Tests
 			Assert.Contains("Unable to get the bandwidth usage.", isp.Text);
 		}
 
-		// A site's own usage: its home links the hosting's details, disk and bandwidth usage pages, which (with the
-		// dashboard) reach the engine, whose catalogue has no site-level WebHosting class; the site's bandwidth over
-		// a range comes from the engine's statistics.
+		// A site's own usage: its home links the hosting's details (quotas, name-based, the server's address), disk
+		// usage against the quota and bandwidth usage pages (none while the site has neither web server nor FTP);
+		// the site's bandwidth over a range comes from the engine's statistics.
 		[Fact]
-		public void ASitesUsagePagesReachTheEngineWithoutTheSitesHostingClass()
+		public void ASitesHostingDetailsDiskAndBandwidthUsage()
 		{
 			VirtualServiceComponentData frontpage = new VirtualServiceComponentData();
 			frontpage.ComponentName = "frontpage";
@@ -403,8 +403,11 @@ namespace Minonex.Tests
 			Browser site = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-whsu1&password=pw").Get("siteadmin/shortcuts.aspx");
 			string query = System.Text.RegularExpressions.Regex.Match(site.Page, "WebHosting/ServiceDetails.aspx\\?([^\"]*)\"").Groups[1].Value;
 			Assert.Contains("WebHosting/BWUsage.aspx?" + query, site.Page);
-			foreach (string page in new string[] { "ServiceDetails", "DiskUsage", "BWUsage", "Dashboard" })
-				Assert.Contains("The plug-in for WebHosting is not installed", site.Get("siteadmin/services/WebHosting/" + page + ".aspx?" + query).Text);
+			Assert.Contains("Web Hosting Details Bandwidth Quota: 1024 MB per month Disk Quota: 25 MB Hosting Type: Name-based (shared IP address) IP Address: 127.0.0.1",
+				site.Get("siteadmin/services/WebHosting/ServiceDetails.aspx?" + query).Text);
+			Assert.Contains("Disk Quota 0 / 25 MB 0 MB (0%)", site.Get("siteadmin/services/WebHosting/DiskUsage.aspx?" + query).Text);
+			Assert.Contains("Bandwidth usage data is availabe only if atleast one of the FTP or W3Svc service components are provisioned for this site.",
+				site.Get("siteadmin/services/WebHosting/BWUsage.aspx?" + query).Text);
 
 			string bandwidth = "siteadmin/services/WebHosting/bandwidth.aspx?" + query;
 			site.Get(bandwidth).Post(bandwidth, site.Field("fromDate"), "01/01/2026", site.Field("toDate"), "12/31/2026", site.Button("Submit"), "Submit");
@@ -431,7 +434,8 @@ namespace Minonex.Tests
 
 			EDictionary config = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("whip1.test")).Services[0].VirtualService.config;
 			Assert.Equal(1, Convert.ToInt32(config["IPSelection"]));
-			Assert.Equal("10.0.0.5", config["ip"]);
+			// (that choice is a name-based site: its hosting's Provision gives it the server's shared address)
+			Assert.Equal("127.0.0.1", config["ip"]);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("whip1.test"), true);
 		}
 

@@ -713,6 +713,21 @@ namespace Minonex.ProvEngine.WWP
 			return (string[]) changed.ToArray(typeof(string));
 		}
 
+		/// <summary>
+		/// Gives the config a service's edit sends the stored entries it lacks: what the plug-ins set themselves
+		/// (WebHosting's home folder, a web site's index), which the edit form does not post, stays.
+		/// </summary>
+		private static void Keep(EDictionary stored, EDictionary given)
+		{
+			if (given == null || given == stored)
+				return;
+			foreach (object key in stored.Keys)
+			{
+				if (!given.ContainsKey(key))
+					given[key] = stored[key];
+			}
+		}
+
 		private static bool SameValue(object a, object b)
 		{
 			if (a == null || b == null)
@@ -811,6 +826,7 @@ namespace Minonex.ProvEngine.WWP
 					continue;
 				}
 				EDictionary old = (EDictionary) data.config.Clone();
+				Keep(data.config, other.config);
 				string[] changed = Replace(data.config, other.config);
 				if (changed.Length > 0)
 				{
@@ -819,6 +835,8 @@ namespace Minonex.ProvEngine.WWP
 				}
 			}
 			EDictionary oldService = (EDictionary) stored.VirtualService.config.Clone();
+			if (given.VirtualService != null)
+				Keep(stored.VirtualService.config, given.VirtualService.config);
 			string[] serviceChanges = given.VirtualService == null ? new string[0] : Replace(stored.VirtualService.config, given.VirtualService.config);
 			stored.VirtualServiceComponents = (VirtualServiceComponentData[]) all.ToArray(typeof(VirtualServiceComponentData));
 
