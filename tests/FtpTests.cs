@@ -277,6 +277,8 @@ namespace Minonex.Tests
 			System.Xml.XmlDocument accounts = web.Store("accounts");
 			Assert.NotNull(accounts.SelectSingleNode("/accounts/user[@name='" + anonymous + "']"));
 			Assert.NotNull(accounts.SelectSingleNode("/accounts/group[@name='uploaders#" + anonymous.Substring(2) + "']"));
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("ftp1.site.test"), false);
+			Assert.Null(web.Store("accounts").SelectSingleNode("/accounts/user[@name='" + anonymous + "']"));
 		}
 	}
 }

@@ -136,6 +136,67 @@ namespace Minonex.Tests
 			Until(() => !Service("sl1.svc.test", "WebHosting").VirtualService.CurrentStatus);
 		}
 
+		// Suspending a site's Web Hosting from its services list stops its IIS web site and FTP site (their
+		// ServerState in the metabase: 4 stopped, 2 started); resuming starts them again.
+		[Fact]
+		public void SuspendingTheHostingStopsTheSitesWebAndFtpSitesAndResumingStartsThem()
+		{
+			AddSite("sr1.svc.test", 0, false, "w3svc", "msftpsvc");
+			Browser isp = web.Isp();
+			isp.Get("ispadmin/sites/service_list.aspx?siteName=sr1.svc.test");
+			Action(isp, "ispadmin/sites/service_list.aspx", 0, "suspendresume?suspend");
+			Until(() => !Service("sr1.svc.test", "WebHosting").VirtualService.CurrentStatus);
+			Assert.Equal("4 4", States("sr1.svc.test"));
+
+			isp.Get("ispadmin/sites/service_list.aspx?siteName=sr1.svc.test");
+			Action(isp, "ispadmin/sites/service_list.aspx", 0, "suspendresume?resume");
+			Until(() => Service("sr1.svc.test", "WebHosting").VirtualService.CurrentStatus);
+			Assert.Equal("2 2", States("sr1.svc.test"));
+			Admin().DeleteSite(new OUKey("sr1.svc.test"), false);
+		}
+
+		// The ServerState of the site's IIS web site and FTP site, as the metabase stand-in keeps them.
+		string States(string site)
+		{
+			string states = "";
+			foreach (string kind in new string[] { "IIsWebServer", "IIsFtpServer" })
+			{
+				System.Xml.XmlNode state = web.Store("metabase").SelectSingleNode("//key[@class='" + kind + "'][property[@name='ServerComment']/string='"
+					+ site + "']/property[@name='ServerState']");
+				states += (states == "" ? "" : " ") + (state == null ? "none" : state.InnerText.Trim());
+			}
+			return states;
+		}
+
+		// A site's disk quota changed from its hosting's edit page: below what the site's folder holds it is
+		// refused; above, the site administrator's quota on the system drive (WMI) is the new one.
+		[Fact]
+		public void TheDiskQuotaIsChangedAndRefusedBelowTheSitesUsage()
+		{
+			AddSite("dq1.svc.test", 0, false, "w3svc");
+			string root = System.IO.Path.Combine(ProgramTests.Root, "run/wvh/sitedata/Domains/dq1.svc.test/ROOT");
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(root, "big.bin"), new byte[3 * 1048576]);
+			Browser isp = web.Isp();
+			isp.Get("ispadmin/sites/service_list.aspx?siteName=dq1.svc.test");
+			string edit = "ispadmin/sites/org_service_edit.aspx?serviceID=" + Service("dq1.svc.test", "WebHosting").ServiceID.ID + "&returnTo=service_list.aspx";
+			foreach (string megabytes in new string[] { "2", "40" })
+			{
+				isp.Get(edit);
+				string timeout = isp.Field("Timeout");
+				string w3 = timeout.Substring(0, timeout.Length - "Timeout".Length);
+				string day = isp.Field("BillingCycleStartDay");
+				string hosting = day.Substring(0, day.Length - "BillingCycleStartDay".Length);
+				isp.Post(edit, Selection(timeout), "on", "FiniteInfiniteRadioGroup" + w3 + "MaxSubDomains", "rbFinite", w3 + "MaxSubDomains$TextBox", "5",
+					w3 + "Timeout", "120", "FiniteInfiniteRadioGroup" + w3 + "MaxConnections", "rbFinite", w3 + "MaxConnections$TextBox", "100",
+					w3 + "BandwidthQuota", "10", day, "1", "FiniteInfiniteRadioGroup" + hosting + "DiskQuota", "rbFinite", hosting + "DiskQuota$TextBox", megabytes,
+					"FiniteInfiniteRadioGroup" + hosting + "BandwidthQuota", "rbInfinite", "FiniteInfiniteRadioGroup" + hosting + "MaxUsers", "rbInfinite",
+					isp.Button("Save"), "Save");
+				Assert.Equal(megabytes == "2" ? 0 : 1, Task(isp.Location).LogLevel);
+			}
+			Assert.Equal((40L * 1048576).ToString(), ((System.Xml.XmlElement) web.Store("quotas").SelectSingleNode("/quotas/quota[@user='adm-dq1.svc.test']")).GetAttribute("limit"));
+			Admin().DeleteSite(new OUKey("dq1.svc.test"), false);
+		}
+
 		/// <summary>The selection box of the options row that holds a form field (by the field's full name).</summary>
 		static string Selection(string field)
 		{

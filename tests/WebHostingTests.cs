@@ -439,6 +439,33 @@ namespace Minonex.Tests
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("whip1.test"), true);
 		}
 
+		// The add-site wizard with Web Hosting, the web server and FTP: the site's IIS web site and FTP site in the
+		// metabase, its administrator's account and disk quota; the site's list and overview show it.
+		[Fact]
+		public void TheAddSiteWizardMakesASiteWithItsWebAndFtpSites()
+		{
+			const string ADD_ORG = "ispadmin/sites/add_org.aspx";
+			Browser isp = Isp().Get(ADD_ORG);
+			SiteWizardTests.Next(isp, ADD_ORG, "displayname", "Site whw1", "name", "whw1.test", "shortname", "whw1",
+				"contact_email", "c@whw1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "adminname", "Ann", "username", "whw1adm", "password", "pw1", "confirm", "pw1",
+				"adminemail", "a@whw1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "serviceID1", "on");
+			SiteWizardTests.Next(isp, ADD_ORG, SiteWizardTests.Component(isp, "Web Server", false), "on",
+				SiteWizardTests.Component(isp, "FTP Server", false), "on");
+			Assert.Null(new SiteWizardTests(web).Finished(SiteWizardTests.Step(isp, ADD_ORG, "Finish")).Exception);
+
+			XmlDocument metabase = web.Store("metabase");
+			Assert.NotNull(metabase.SelectSingleNode("//key[@class='IIsWebServer'][property[@name='ServerComment']/string='whw1.test']"));
+			Assert.NotNull(metabase.SelectSingleNode("//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='whw1.test']"));
+			Assert.NotNull(web.Store("accounts").SelectSingleNode("/accounts/user[@name='whw1adm']"));
+			Assert.NotNull(web.Store("quotas").SelectSingleNode("/quotas/quota[@user='whw1adm']"));
+			Assert.Contains("whw1.test", isp.Get("ispadmin/sites/list.aspx").Text);
+			Assert.Contains("Web Server Web sites Unlimited 1", isp.Get("ispadmin/sites/overview.aspx?siteName=whw1.test").Text);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("whw1.test"), true);
+			Assert.Null(web.Store("metabase").SelectSingleNode("//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='whw1.test']"));
+		}
+
 		// The reseller's bandwidth: this month's traffic by kind from WebHostingService, for the period chosen.
 		[Fact]
 		public void TheIspSeesItsBandwidthForThePeriodItChooses()
