@@ -414,6 +414,48 @@ namespace Minonex.Tests
 			Remove("fusr");
 		}
 
+		// A user of the site given FTP: the user's Windows account, home under the site's Users folder and the FTP
+		// site's virtual directory for the user; the user's password changed from the site's user pages is the
+		// account's; deleting the user removes the account and the directory.
+		[Fact]
+		public void AUsersAccountHomeAndFtpDirectoryAreMadeAndRemovedWithTheUser()
+		{
+			string query;
+			Browser admin = FtpSite("fu2", out query);
+			UserInfo info = new UserInfo();
+			info.User = new UserData();
+			info.User.UserName = "fu2-bob";
+			info.User.Password = "pw";
+			info.User.Enabled = true;
+			VirtualServiceUserInfo hosting = new VirtualServiceUserInfo();
+			hosting.Name = "WebHosting";
+			VirtualServiceComponentUserData ftp = new VirtualServiceComponentUserData();
+			ftp.ComponentName = "msftpsvc";
+			ftp.config = new EDictionary();
+			ftp.config["UserLog"] = true;
+			ftp.config["IISPermRead"] = true;
+			ftp.config["IISPermWrite"] = false;
+			hosting.Components = new VirtualServiceComponentUserData[] { ftp };
+			info.Services = new VirtualServiceUserInfo[] { hosting };
+			IProvEngineConn site = web.Engine("adm-fu2", "pw");
+			site.AddUser(info);
+			string directory = "//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='fu2.ftp.test']/key[@name='ROOT']/key[@name='fu2-bob']";
+			Assert.NotNull(web.Store("metabase").SelectSingleNode(directory));
+			Assert.True(Directory.Exists(Path.Combine(ProgramTests.Root, "run/wvh/sitedata/Domains/fu2.ftp.test/ROOT/Users/fu2-bob")));
+			string account = "/accounts/user[@name='fu2-bob']";
+			Assert.NotNull(web.Store("accounts").SelectSingleNode(account));
+
+			string id = site.GetUserInfo(new UserKey("fu2-bob")).User.UserID.ID.ToString();
+			string url = "siteadmin/users/change_password.aspx?userid=" + id;
+			admin.Get(url).Post(url, admin.Field("password"), "new-pw", admin.Field("confirm"), "new-pw", admin.Button("Save"), "Save");
+			Assert.Equal("new-pw", ((System.Xml.XmlElement) web.Store("accounts").SelectSingleNode(account)).GetAttribute("password"));
+
+			site.DeleteUser(new UserKey("fu2-bob"), false);
+			Assert.Null(web.Store("accounts").SelectSingleNode(account));
+			Assert.Null(web.Store("metabase").SelectSingleNode(directory));
+			Remove("fu2");
+		}
+
 		// The ISP's FTP pages on this server's FTP component: the bandwidth sampling interval its plug-in keeps,
 		// shown on the overview and set on the configure page (zero refused) and on the bandwidth page, which
 		// sets it on each server that runs FTP.

@@ -197,6 +197,25 @@ namespace Minonex.ProvEngine.WWP
 			UserRecord user = ResolveUser(userKey);
 			if (String.Compare(user.Data.UserName, user.OU.Data.AdminUserName, true) == 0 || user == caller.Login)
 				throw new FailedByRequestException("DeleteUser");
+			// the user's plug-ins are destroyed first (a forced delete goes on past their failures)
+			if (user.Services.Count > 0)
+			{
+				SitePlugins plugins = LoadSite(user.OU);
+				foreach (VirtualServiceUserInfo info in user.Services)
+				{
+					if (info.User == null)
+						continue;
+					try
+					{
+						UserVerb(plugins, user, info, "Destroy");
+					}
+					catch (Exception)
+					{
+						if (!forced)
+							throw;
+					}
+				}
+			}
 			store.Users.Remove(user);
 			RemoveAccount(user);
 			Step("DeleteUser " + user.Data.UserName);
