@@ -440,7 +440,8 @@ namespace Minonex.Tests
 		}
 
 		// The add-site wizard with Web Hosting, the web server and FTP: the site's IIS web site and FTP site in the
-		// metabase, its administrator's account and disk quota; the site's list and overview show it.
+		// metabase, its administrator's account and disk quota; the site's list and overview show it; the name is
+		// then taken.
 		[Fact]
 		public void TheAddSiteWizardMakesASiteWithItsWebAndFtpSites()
 		{
@@ -462,6 +463,16 @@ namespace Minonex.Tests
 			Assert.NotNull(web.Store("quotas").SelectSingleNode("/quotas/quota[@user='whw1adm']"));
 			Assert.Contains("whw1.test", isp.Get("ispadmin/sites/list.aspx").Text);
 			Assert.Contains("Web Server Web sites Unlimited 1", isp.Get("ispadmin/sites/overview.aspx?siteName=whw1.test").Text);
+			// a second site of that name is refused
+			isp.Get(ADD_ORG);
+			SiteWizardTests.Next(isp, ADD_ORG, "displayname", "Site whw1 again", "name", "whw1.test", "shortname", "whw2",
+				"contact_email", "c@whw1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "adminname", "Ann", "username", "whw2adm", "password", "pw1", "confirm", "pw1",
+				"adminemail", "a@whw1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "serviceID1", "on");
+			SiteWizardTests.Next(isp, ADD_ORG, SiteWizardTests.Component(isp, "Web Server", false), "on");
+			ActionLogEntryData taken = new SiteWizardTests(web).Finished(SiteWizardTests.Step(isp, ADD_ORG, "Finish"));
+			Assert.Contains("Minonex.WVH.DuplicateShortnameException", taken.Exception);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("whw1.test"), true);
 			Assert.Null(web.Store("metabase").SelectSingleNode("//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='whw1.test']"));
 		}
