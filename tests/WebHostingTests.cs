@@ -434,7 +434,8 @@ namespace Minonex.Tests
 
 			EDictionary config = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("whip1.test")).Services[0].VirtualService.config;
 			Assert.Equal(1, Convert.ToInt32(config["IPSelection"]));
-			// (that choice is a name-based site: its hosting's Provision gives it the server's shared address)
+			// (the address given counts for an IP-based site only, a type the wizard does not offer: the site is
+			// name-based, and its hosting's Provision gives it the server's shared address)
 			Assert.Equal("127.0.0.1", config["ip"]);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("whip1.test"), true);
 		}
