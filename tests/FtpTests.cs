@@ -90,12 +90,12 @@ namespace Minonex.Tests
 
 		// A virtual directory's content folder, made or changed, must lie inside the site's folder and its name have
 		// at most 255 characters; the list, a directory's path and the log schedule are read and written in the IIS
-		// metabase, where the site's FTP site (3) is not made: each fails as IIS fails a missing key.
+		// metabase, where the site's FTP site (903: no site of the run has that number) is not made: each fails as IIS fails a missing key.
 		[Fact]
 		public void AVirtualDirectoryOutsideTheSiteIsRefusedAndTheJobsOfAMissingFtpSiteFail()
 		{
 			EDictionary config = new EDictionary();
-			config["Index"] = 3;
+			config["Index"] = 903;
 			msftpVirtualServiceComponent ftp = FtpSite(config, true);
 			Exception outside = Assert.Throws<ArgumentException>(() => ftp.CreateVirtualDirectory(VirtualDir("pub", "../../etc")));
 			Assert.Contains("within the site folder", outside.Message);
@@ -105,9 +105,9 @@ namespace Minonex.Tests
 
 			Missing(() => ftp.ListVirtualDirectory(""));
 			Missing(() => ftp.GetVirtualDirectoryPath("", "pub"));
-			Missing(() => ftp.GetLogSchedule(3));
+			Missing(() => ftp.GetLogSchedule(903));
 			Assert.Throws<ArgumentException>(() => ftp.SetVirtualDirectoryPath(VirtualDir("/pub", "../../etc")));
-			Missing(() => ftp.SetLogSchedule(3, 1, 20));
+			Missing(() => ftp.SetLogSchedule(903, 1, 20));
 		}
 
 		// A change of the site's FTP settings: port 21 is refused for a name-based site, an empty port keeps the
@@ -116,7 +116,7 @@ namespace Minonex.Tests
 		public void ASettingsChangeKeepsAnEmptyPortAndFailsAtTheMissingFtpSite()
 		{
 			EDictionary config = new EDictionary();
-			config["Index"] = 3;
+			config["Index"] = 903;
 			config["FtpPort"] = 21;
 			System.Reflection.MethodInfo update = typeof(msftpVirtualServiceComponent).GetMethod("UpdateItems",
 				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null,
@@ -133,7 +133,7 @@ namespace Minonex.Tests
 			config["Timeout"] = 60;
 			Exception failed = Assert.Throws<System.Reflection.TargetInvocationException>(() =>
 				update.Invoke(ftp, new object[] { new string[] { "FtpPort", "Timeout" }, oldConfig })).InnerException;
-			Assert.StartsWith("The system cannot find the path specified. (IIS://localhost/msftpsvc/3)", (string) ((FTPOrgUpdateException) failed).ExcDetails.Args[0]);
+			Assert.StartsWith("The system cannot find the path specified. (IIS://localhost/msftpsvc/903)", (string) ((FTPOrgUpdateException) failed).ExcDetails.Args[0]);
 			Assert.Equal(10003, config["FtpPort"]);
 		}
 
@@ -216,7 +216,7 @@ namespace Minonex.Tests
 		public void AUsersProvisionFailsAtTheMetabaseAndTheSiteCountsNoUser()
 		{
 			EDictionary siteConfig = new EDictionary();
-			siteConfig["Index"] = 3;
+			siteConfig["Index"] = 903;
 			siteConfig["CurrentUsersCount"] = 0L;
 			msftpVirtualServiceComponent ftp = FtpSite(siteConfig, true);
 			PluginWiring wiring = new PluginWiring();

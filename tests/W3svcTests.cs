@@ -692,7 +692,7 @@ namespace Minonex.Tests
 		public void EnablingTheWebServerMakesTheSitesIisSiteWithPhpBound()
 		{
 			ProvEngineConn admin = web.Engine("admin", "minonex");
-			admin.AddSite(EngineFixture.Site("on.w3svc.test", "WebHosting", "w3svc", "php"), EngineFixture.Admin("on"));
+			admin.AddSite(EngineFixture.Site("on.w3svc.test", "WebHosting", "w3svc", "php"), EngineFixture.Admin("w3on"));
 			foreach (ActionLogEntryData entry in admin.GetActionLogList(new SearchObject()).entries)
 				Assert.DoesNotContain("nothing exports", entry.Description);
 
@@ -703,6 +703,7 @@ namespace Minonex.Tests
 			Assert.Contains(":80:on.w3svc.test", bindings);
 			Assert.Contains(":80:www.on.w3svc.test", bindings);
 			Assert.NotNull(web.Store("accounts").SelectSingleNode("/accounts/user[@name='W#" + admin.GetSiteInfo(new OUKey("on.w3svc.test")).Site.OUID.ID + "']"));
+			admin.DeleteSite(new OUKey("on.w3svc.test"), false);
 		}
 	}
 }

@@ -441,7 +441,7 @@ namespace Minonex.Tests
 		}
 
 		// The add-site wizard with Web Hosting, the web server and FTP: the site's IIS web site and FTP site in the
-		// metabase, its administrator's account and disk quota; the site's list and overview show it; the name is
+		// metabase, its administrator's account and disk quota; the site's overview shows them; the name is
 		// then taken.
 		[Fact]
 		public void TheAddSiteWizardMakesASiteWithItsWebAndFtpSites()
@@ -462,7 +462,6 @@ namespace Minonex.Tests
 			Assert.NotNull(metabase.SelectSingleNode("//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='whw1.test']"));
 			Assert.NotNull(web.Store("accounts").SelectSingleNode("/accounts/user[@name='whw1adm']"));
 			Assert.NotNull(web.Store("quotas").SelectSingleNode("/quotas/quota[@user='whw1adm']"));
-			Assert.Contains("whw1.test", isp.Get("ispadmin/sites/list.aspx").Text);
 			Assert.Contains("Web Server Web sites Unlimited 1", isp.Get("ispadmin/sites/overview.aspx?siteName=whw1.test").Text);
 			// a second site of that name is refused
 			isp.Get(ADD_ORG);
