@@ -73,7 +73,7 @@ namespace Minonex.Tests
 		// A site's FTP is provisioned on the server as the site's anonymous Windows account, a new IIS FTP site and
 		// its folders; the port of the default FTP site (21) is only for an IP-based site.
 		[Fact]
-		public void ProvisionRefusesPort21ForANameBasedSiteAndElseFailsAtTheWindowsAccount()
+		public void ProvisionRefusesPort21ForANameBasedSiteAndElseFailsAtTheSitesWindowsGroup()
 		{
 			EDictionary config = new EDictionary();
 			config["FtpPort"] = 21;
@@ -83,16 +83,19 @@ namespace Minonex.Tests
 			FTPOrgProvisionException failed = Assert.Throws<FTPOrgProvisionException>(() => FtpSite(config, false).Provision());
 			Assert.Equal("Unable to create anonymous user for the ftp site", failed.ExcDetails.Args[0]);
 			Assert.Equal("uploaders#21", config["UploaderGrpName"]);
+			// (the account is made, then joining the site's Allusers@ group fails: no site was added; it is taken
+			// away, so that the site the engine numbers 21 can have it)
+			new MinonexServiceBackend().DeleteUser("F#21");
 		}
 
 		// A virtual directory's content folder, made or changed, must lie inside the site's folder and its name have
 		// at most 255 characters; the list, a directory's path and the log schedule are read and written in the IIS
-		// metabase, where the site's FTP site (3) is not made: each fails as IIS fails a missing key.
+		// metabase, where the site's FTP site (903: no site of the run has that number) is not made: each fails as IIS fails a missing key.
 		[Fact]
 		public void AVirtualDirectoryOutsideTheSiteIsRefusedAndTheJobsOfAMissingFtpSiteFail()
 		{
 			EDictionary config = new EDictionary();
-			config["Index"] = 3;
+			config["Index"] = 903;
 			msftpVirtualServiceComponent ftp = FtpSite(config, true);
 			Exception outside = Assert.Throws<ArgumentException>(() => ftp.CreateVirtualDirectory(VirtualDir("pub", "../../etc")));
 			Assert.Contains("within the site folder", outside.Message);
@@ -102,9 +105,9 @@ namespace Minonex.Tests
 
 			Missing(() => ftp.ListVirtualDirectory(""));
 			Missing(() => ftp.GetVirtualDirectoryPath("", "pub"));
-			Missing(() => ftp.GetLogSchedule(3));
+			Missing(() => ftp.GetLogSchedule(903));
 			Assert.Throws<ArgumentException>(() => ftp.SetVirtualDirectoryPath(VirtualDir("/pub", "../../etc")));
-			Missing(() => ftp.SetLogSchedule(3, 1, 20));
+			Missing(() => ftp.SetLogSchedule(903, 1, 20));
 		}
 
 		// A change of the site's FTP settings: port 21 is refused for a name-based site, an empty port keeps the
@@ -113,7 +116,7 @@ namespace Minonex.Tests
 		public void ASettingsChangeKeepsAnEmptyPortAndFailsAtTheMissingFtpSite()
 		{
 			EDictionary config = new EDictionary();
-			config["Index"] = 3;
+			config["Index"] = 903;
 			config["FtpPort"] = 21;
 			System.Reflection.MethodInfo update = typeof(msftpVirtualServiceComponent).GetMethod("UpdateItems",
 				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null,
@@ -130,7 +133,7 @@ namespace Minonex.Tests
 			config["Timeout"] = 60;
 			Exception failed = Assert.Throws<System.Reflection.TargetInvocationException>(() =>
 				update.Invoke(ftp, new object[] { new string[] { "FtpPort", "Timeout" }, oldConfig })).InnerException;
-			Assert.StartsWith("The system cannot find the path specified. (IIS://localhost/msftpsvc/3)", (string) ((FTPOrgUpdateException) failed).ExcDetails.Args[0]);
+			Assert.StartsWith("The system cannot find the path specified. (IIS://localhost/msftpsvc/903)", (string) ((FTPOrgUpdateException) failed).ExcDetails.Args[0]);
 			Assert.Equal(10003, config["FtpPort"]);
 		}
 
@@ -180,16 +183,16 @@ namespace Minonex.Tests
 			agent.CreateGroup("uploaders#" + id, "");
 			string root = Path.Combine(Path.GetTempPath(), "ftp-acl-" + id);
 			string site = Path.Combine(root, "site");
-			foreach (string folder in new string[] { @"\inetpub\ftproot", @"\Users\Public", @"\inetpub\wwwroot" })
+			foreach (string folder in new string[] { @"\Inetpub\ftproot", @"\Users\Public", @"\Inetpub\wwwroot" })
 				Directory.CreateDirectory(site + folder);
-			File.WriteAllText(Path.Combine(site + @"\inetpub\wwwroot", "index.html"), "");
+			File.WriteAllText(Path.Combine(site + @"\Inetpub\wwwroot", "index.html"), "");
 			try
 			{
 				new msftpBackendServer().SetSitePermissions(site, "anon-" + id, "uploaders#" + id);
 				Directory.CreateDirectory(Path.Combine(site + @"\Users\Public", "docs"));
 
 				FSPermissions acl = new FSPermissions();
-				PermissionsInfo ftproot = Assert.Single(acl.GetFSPermissions(site + @"\inetpub\ftproot"));
+				PermissionsInfo ftproot = Assert.Single(acl.GetFSPermissions(site + @"\Inetpub\ftproot"));
 				Assert.Equal("anon-" + id, ftproot.trusteename);
 				Assert.Equal(SyteFen.AccessMask.Read | SyteFen.AccessMask.Execute, ftproot.accessmask);
 				Assert.Equal(InheritanceFlags.Thisfolderonly, ftproot.inheritanceflags);
@@ -197,7 +200,7 @@ namespace Minonex.Tests
 				Assert.Equal("anon-" + id, docs.trusteename);
 				Assert.True(docs.isinherited);
 				Assert.Equal((uint) Microsoft.Win32.Security.FileAccessType.FILE_TRAVERSE, (uint) docs.accesstype);
-				PermissionsInfo upload = Assert.Single(acl.GetFSPermissions(Path.Combine(site + @"\inetpub\wwwroot", "index.html")));
+				PermissionsInfo upload = Assert.Single(acl.GetFSPermissions(Path.Combine(site + @"\Inetpub\wwwroot", "index.html")));
 				Assert.Equal("uploaders#" + id, upload.trusteename);
 				Assert.Equal(SyteFen.AccessMask.FullControl, upload.accessmask);
 			}
@@ -213,7 +216,7 @@ namespace Minonex.Tests
 		public void AUsersProvisionFailsAtTheMetabaseAndTheSiteCountsNoUser()
 		{
 			EDictionary siteConfig = new EDictionary();
-			siteConfig["Index"] = 3;
+			siteConfig["Index"] = 903;
 			siteConfig["CurrentUsersCount"] = 0L;
 			msftpVirtualServiceComponent ftp = FtpSite(siteConfig, true);
 			PluginWiring wiring = new PluginWiring();
@@ -249,50 +252,41 @@ namespace Minonex.Tests
 
 namespace Minonex.Tests
 {
-	// The engine stand-in with the catalogue's FTP component served by its site and user plug-ins
-	// (msftpVirtualServiceComponent, msftpVirtualServiceComponentUser) and the remoting host that serves
-	// msftpBackendServer: enabling FTP on a site runs its Provision.
-	public class FtpHostFixture : CatalogueHostFixture
+	// FTP on a site, from README's start (the default catalogue): the site's FTP plug-in provisions it.
+	[Collection("Web")]
+	public class FtpProvisionTests
 	{
-		protected override void Name(System.Xml.XmlDocument catalogue)
-		{
-			System.Xml.XmlElement ftp = (System.Xml.XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='msftpsvc']");
-			ftp.SetAttribute("vsc", "Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponent");
-			ftp.SetAttribute("vscu", "Minonex.Services.msftpsvc.Backend.msftpVirtualServiceComponentUser");
-		}
-	}
+		private WebFixture web;
 
-	public class FtpProvisionTests : IClassFixture<FtpHostFixture>
-	{
-		private FtpHostFixture host;
-
-		public FtpProvisionTests(FtpHostFixture host)
+		public FtpProvisionTests(WebFixture web)
 		{
-			this.host = host;
+			this.web = web;
 		}
 
-		// Adding a site with FTP runs the FTP plug-in's Provision as a step of the engine's task.
+		// Adding a site with Web Hosting, the web server and FTP makes its FTP site in the metabase, run as the
+		// site's anonymous Windows account, and its uploaders' group.
 		[Fact]
-		public void EnablingFtpOnASiteRunsItsProvision()
+		public void EnablingFtpOnASiteMakesItsFtpSiteAndItsAccounts()
 		{
-			Minonex.PEConnection.ProvEngineConn admin = host.Admin();
-			Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("ftp1.site.test", "WebHosting", "msftpsvc"), EngineFixture.Admin("ftp1")));
+			web.Engine("admin", "minonex").AddSite(EngineFixture.Site("ftp1.site.test", "WebHosting", "w3svc", "msftpsvc"), EngineFixture.Admin("ftp1"));
 
-			// the step ran the FTP plug-in's Provision; it stops at the hosting facts the WebHosting virtual
-			// service exports (homedir, IsIpbased, ip), left out of the catalogue as its own Provision fails at
-			// the disk quota; the engine then undoes the site
-			ActionLogEntryData step = EngineFixture.Step(admin, "Provision msftpsvc for ftp1.site.test");
-			Assert.Contains("System.NullReferenceException", step.Exception);
-			Assert.ThrowsAny<Exception>(() => admin.GetSiteInfo(new OUKey("ftp1.site.test")));
+			System.Xml.XmlElement site = (System.Xml.XmlElement) web.Store("metabase").SelectSingleNode(
+				"//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='ftp1.site.test']");
+			Assert.NotNull(site);
+			string anonymous = site.SelectSingleNode("property[@name='AnonymousUserName']/string").InnerText;
+			System.Xml.XmlDocument accounts = web.Store("accounts");
+			Assert.NotNull(accounts.SelectSingleNode("/accounts/user[@name='" + anonymous + "']"));
+			Assert.NotNull(accounts.SelectSingleNode("/accounts/group[@name='uploaders#" + anonymous.Substring(2) + "']"));
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("ftp1.site.test"), false);
+			Assert.Null(web.Store("accounts").SelectSingleNode("/accounts/user[@name='" + anonymous + "']"));
 		}
 	}
 }
 
 namespace Minonex.Tests
 {
-	// The FTP pages of a site's administrator, from sign-in, on a site with the FTP component. The default
-	// catalogue names no site plug-in for FTP (its Provision fails here), so the site holds the component's
-	// settings only and the jobs that call its plug-in stop at the engine's "not installed".
+	// The FTP pages of a site's administrator, from sign-in, on a site with the FTP component, which the
+	// default catalogue's FTP plug-in provisions.
 	[Collection("Web")]
 	public class FtpPagesTests
 	{
@@ -342,22 +336,21 @@ namespace Minonex.Tests
 		}
 
 		[Fact]
-		public void TheVirtualDirectoryJobsReachTheEngineWhichHasNoFtpPlugin()
+		public void TheVirtualDirectoryListAndAPathOutsideTheSiteRefused()
 		{
 			string query;
 			Browser admin = FtpSite("fvd", out query);
 			admin.Get("siteadmin/services/msftpsvc/ListVirtualDir.aspx?" + query);
-			Assert.Equal(500, admin.Status);
-			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Assert.Contains("Add Virtual Directory Edit Remove Name Content Directory", admin.Text);
 
 			string create = "siteadmin/services/msftpsvc/CreateVirtualDir.aspx?dir=&" + query;
 			admin.Get(create);
 			Assert.Contains("The virtual directory is added under the FTP site's root", admin.Text);
-			admin.Post(create, admin.Field("Name"), "pub", admin.Field("HomeDir"), "pub", admin.Field("IISPermRead"), "on",
+			admin.Post(create, admin.Field("Name"), "pub", admin.Field("HomeDir"), "../../etc", admin.Field("IISPermRead"), "on",
 				admin.Button("Add"), "Add");
 			Assert.Null(admin.Location);
 			Assert.Contains("Failed to add the virtual directory", admin.Text);
-			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Assert.Contains("Virtual directory path must be within the site folder", admin.Text);
 			Remove("fvd");
 		}
 
@@ -369,12 +362,13 @@ namespace Minonex.Tests
 			string logs = admin.Get("siteadmin/services/msftpsvc/viewlogs.aspx?" + query).Text;
 			Assert.Contains("To view the FTP log files", logs);
 			admin.Get("siteadmin/services/msftpsvc/managelogs.aspx?" + query);
-			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Assert.Contains("Log Schedule Start a New Log File: Hourly Daily Weekly Monthly", admin.Text);
+			Assert.Contains("checked=\"checked\"", admin.Page);
 			// the users' disk usage, from the site's FTP menu
 			string usage = System.Text.RegularExpressions.Regex.Match(admin.Get("siteadmin/shortcuts.aspx").Page,
 				"href=\"([^\"]*/msftpsvc/listUserDiskUsage.aspx[^\"]*)\"").Groups[1].Value;
 			admin.Get(System.Web.HttpUtility.HtmlDecode(usage));
-			Assert.Contains("The plug-in for msftpsvc is not installed", admin.Text);
+			Assert.Contains("User Name Disk Usage", admin.Text);
 			Remove("flog");
 		}
 
@@ -415,9 +409,51 @@ namespace Minonex.Tests
 			Assert.Contains("src=\"/admin/images/check.gif\"", ann.Page);
 			ann.Get("useradmin/services/msftpsvc/edit.aspx?" + user);
 			Assert.Contains("Edit FTP Settings FTP Account", ann.Text);
-			Assert.Contains("value=\"10021\" name=\"" + ann.Field("port") + "\"", ann.Page);
+			Assert.Contains("value=\"" + added.Services[0].Components[0].config["port"] + "\" name=\"" + ann.Field("port") + "\"", ann.Page);
 			Assert.Contains("href=\"http://localhost/fmweb/\">View Log", ann.Get("useradmin/services/msftpsvc/viewlogs.aspx?" + user).Page);
 			Remove("fusr");
+		}
+
+		// A user of the site given FTP: the user's Windows account, home under the site's Users folder and the FTP
+		// site's virtual directory for the user; the user's password changed from the site's user pages is the
+		// account's; deleting the user removes the account and the directory.
+		[Fact]
+		public void AUsersAccountHomeAndFtpDirectoryAreMadeAndRemovedWithTheUser()
+		{
+			string query;
+			Browser admin = FtpSite("fu2", out query);
+			UserInfo info = new UserInfo();
+			info.User = new UserData();
+			info.User.UserName = "fu2-bob";
+			info.User.Password = "pw";
+			info.User.Enabled = true;
+			VirtualServiceUserInfo hosting = new VirtualServiceUserInfo();
+			hosting.Name = "WebHosting";
+			VirtualServiceComponentUserData ftp = new VirtualServiceComponentUserData();
+			ftp.ComponentName = "msftpsvc";
+			ftp.config = new EDictionary();
+			ftp.config["UserLog"] = true;
+			ftp.config["IISPermRead"] = true;
+			ftp.config["IISPermWrite"] = false;
+			hosting.Components = new VirtualServiceComponentUserData[] { ftp };
+			info.Services = new VirtualServiceUserInfo[] { hosting };
+			IProvEngineConn site = web.Engine("adm-fu2", "pw");
+			site.AddUser(info);
+			string directory = "//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='fu2.ftp.test']/key[@name='ROOT']/key[@name='fu2-bob']";
+			Assert.NotNull(web.Store("metabase").SelectSingleNode(directory));
+			Assert.True(Directory.Exists(Path.Combine(ProgramTests.Root, "run/wvh/sitedata/Domains/fu2.ftp.test/ROOT/Users/fu2-bob")));
+			string account = "/accounts/user[@name='fu2-bob']";
+			Assert.NotNull(web.Store("accounts").SelectSingleNode(account));
+
+			string id = site.GetUserInfo(new UserKey("fu2-bob")).User.UserID.ID.ToString();
+			string url = "siteadmin/users/change_password.aspx?userid=" + id;
+			admin.Get(url).Post(url, admin.Field("password"), "new-pw", admin.Field("confirm"), "new-pw", admin.Button("Save"), "Save");
+			Assert.Equal("new-pw", ((System.Xml.XmlElement) web.Store("accounts").SelectSingleNode(account)).GetAttribute("password"));
+
+			site.DeleteUser(new UserKey("fu2-bob"), false);
+			Assert.Null(web.Store("accounts").SelectSingleNode(account));
+			Assert.Null(web.Store("metabase").SelectSingleNode(directory));
+			Remove("fu2");
 		}
 
 		// The ISP's FTP pages on this server's FTP component: the bandwidth sampling interval its plug-in keeps,

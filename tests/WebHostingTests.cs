@@ -19,83 +19,56 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// The engine stand-in and the remoting host as a managed server runs them for the WebHosting back end:
-	// the host with Mono's Windows path mapping (MONO_IOMAP=all: the server code names its folders
-	// C:\-style) over a registry of its own, the engine with the catalogue's WebHosting service served by
-	// its back-end classes (WebHostingVirtualService, WebHostingVirtualServiceUser).
-	public class WebHostingHostFixture : CatalogueHostFixture
-	{
-		protected override void Name(XmlDocument catalogue)
-		{
-			XmlElement service = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']");
-			service.SetAttribute("vs", "Minonex.Services.WebHosting.Backend.WebHostingVirtualService");
-			service.SetAttribute("vsu", "Minonex.Services.WebHosting.Backend.WebHostingVirtualServiceUser");
-		}
-
-		public WebHostingInterface Server()
-		{
-			return (WebHostingInterface) Activator.GetObject(typeof(WebHostingInterface), HostUrl + "WebHosting");
-		}
-	}
-
 	// The WebHosting plug-in: its back end run by the engine stand-in through the remoting host's
-	// WebHostingRemoteService.
-	public class WebHostingTests : IClassFixture<WebHostingHostFixture>
+	// WebHostingRemoteService, from README's start (the default catalogue).
+	[Collection("Web")]
+	public class WebHostingTests
 	{
-		private WebHostingHostFixture host;
+		private WebFixture web;
 
-		public WebHostingTests(WebHostingHostFixture host)
+		public WebHostingTests(WebFixture web)
 		{
-			this.host = host;
+			this.web = web;
 		}
 
-		// Adding a site provisions its hosting through WebHostingRemoteService: the site's folder is made
-		// under the data path the registry names; the disk quota (WMI) is refused for the site administrator,
-		// whose Windows account the machine lacks (WinNT://), the server takes the home directory back and the
-		// engine undoes the site, the error in its action log.
-		[Fact]
-		public void AddingASiteProvisionsItsHomeUntilTheDiskQuotaRefusesAnUnknownAccount()
+		WebHostingInterface Server()
 		{
-			ProvEngineConn admin = host.Admin();
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("wh1.site.test", "WebHosting"), EngineFixture.Admin("wh1")));
-			Assert.Equal("Unable to provision webhosting service: Not found ",
-				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
+			return (WebHostingInterface) Activator.GetObject(typeof(WebHostingInterface), web.HostUrl + "WebHosting");
+		}
 
-			ActionLogEntryData step = EngineFixture.Step(admin, "Provision WebHosting for wh1.site.test");
-			Assert.Equal(0, step.LogLevel);
-			Assert.Contains("Not found", step.Exception);
-			string domain = Path.Combine(Path.Combine(host.Server().GetWvhDataPath(), "Domains"), "wh1.site.test");
-			Assert.True(Directory.Exists(domain));
+		// Adding a site provisions its hosting through WebHostingRemoteService: the site's folder under the data
+		// path the registry names, its administrator's disk quota on the system drive (WMI); deleting the site
+		// takes them away.
+		[Fact]
+		public void AddingASiteMakesItsHomeAndQuotaAndDeletingItRemovesThem()
+		{
+			ProvEngineConn admin = web.Engine("admin", "minonex");
+			admin.AddSite(EngineFixture.Site("wh1.site.test", "WebHosting"), EngineFixture.Admin("wh1"));
+			string domain = Path.Combine(Path.Combine(Server().GetWvhDataPath(), "Domains"), "wh1.site.test");
+			Assert.True(Directory.Exists(Path.Combine(domain, "ROOT")));
+			Assert.NotNull(web.Store("quotas").SelectSingleNode("/quotas/quota[@user='adm-wh1']"));
+
+			admin.DeleteSite(new OUKey("wh1.site.test"), false);
 			Assert.False(Directory.Exists(Path.Combine(domain, "ROOT")));
-			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("wh1.site.test")));
+			Assert.Null(web.Store("quotas").SelectSingleNode("/quotas/quota[@user='adm-wh1']"));
 		}
 
-		// An IP-based site with no address chosen takes a free one of the server's subnet from the engine's IP
-		// scopes and puts it on the network adapter (WMI); the disk quota then refuses the administrator whose
-		// Windows account the machine lacks, the server takes the address off, and it is free again.
+		// An IP-based site with no address chosen takes a free one from the engine's IP scopes and puts it on
+		// the network adapter (WMI); deleting the site takes the address off.
 		[Fact]
-		public void AnIpBasedSiteTakesAFreeAddressOfTheServersSubnetUntilTheDiskQuota()
+		public void AnIpBasedSiteTakesAFreeAddressOfTheServersSubnetUntilItIsDeleted()
 		{
-			ProvEngineConn admin = host.Admin();
-			ScopeData scope = new ScopeData();
-			scope.Name = "wh-scope";
-			scope.StartIPAddress = "127.0.0.10";
-			scope.EndIPAddress = "127.0.0.11";
-			scope.SubnetMaskIPAddress = "255.0.0.0";
-			admin.AddScope(new ScopeInfo(scope), true, false);
+			ProvEngineConn admin = web.Engine("admin", "minonex");
 			SiteInfo site = EngineFixture.Site("wh3.site.test", "WebHosting");
 			site.Services[0].VirtualService = new VirtualServiceData();
 			site.Services[0].VirtualService.config = new EDictionary();
 			site.Services[0].VirtualService.config["IsIpbased"] = true;
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(site, EngineFixture.Admin("wh3")));
-			Assert.Equal("Unable to provision webhosting service: Not found ",
-				((ExceptionDetails) failed.ExcDetails.suberrors[0]).Format);
+			admin.AddSite(site, EngineFixture.Admin("wh3"));
 
-			EngineFixture.Step(admin, "IP address 127.0.0.10 for organization wh3.site.test is choosen from subnet 127.0.0.0");
-			SearchObject byName = new SearchObject();
-			byName.AddComparison("Name", "wh-scope");
-			ScopeKey key = new ScopeKey(admin.GetScopeInfoList(byName, false).list[0].scope.ID);
-			Assert.Null(admin.GetIPAddressDataCollection(new SearchObject(), key).items[0].OUID);
+			string ip = (string) admin.GetSiteInfo(new OUKey("wh3.site.test")).Services[0].VirtualService.config["ip"];
+			Assert.Contains("\"" + ip + "\"", web.Store("network").OuterXml);
+			admin.DeleteSite(new OUKey("wh3.site.test"), false);
+			Assert.DoesNotContain("\"" + ip + "\"", web.Store("network").OuterXml);
 		}
 
 		// Deleting a site fires the engine's events before and after it; the hosting service's handlers,
@@ -103,7 +76,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void DeletingASiteFiresTheEventsTheHostingServiceListensTo()
 		{
-			ProvEngineConn admin = host.Admin();
+			ProvEngineConn admin = web.Engine("admin", "minonex");
 			SiteInfo site = new SiteInfo();
 			site.Site = new SiteData();
 			site.Site.Name = "wh9.site.test";
@@ -113,12 +86,26 @@ namespace Minonex.Tests
 			admin.AddSite(site, siteAdmin);
 			admin.DeleteSite(new OUKey("wh9.site.test"), false);
 
-			ActionLogEntryData pre = EngineFixture.Step(admin, "PreDeleteOrgEvent dummyservicePreDeleteOrgEvent");
 			ActionLogEntryData deleted = EngineFixture.Step(admin, "DeleteSite wh9.site.test");
-			ActionLogEntryData post = EngineFixture.Step(admin, "PostDeleteOrgEvent dummyservicePostDeleteOrgEvent");
+			ActionLogEntryData pre = Last(admin, "PreDeleteOrgEvent dummyservicePreDeleteOrgEvent");
+			ActionLogEntryData post = Last(admin, "PostDeleteOrgEvent dummyservicePostDeleteOrgEvent");
 			Assert.True(pre.ID.ID < deleted.ID.ID && deleted.ID.ID < post.ID.ID);
-			Assert.Equal(pre.ID.ID, EngineFixture.Step(admin, "Into PreDeleteOrgEventHandler").ParentID.ID);
-			Assert.Equal(post.ID.ID, EngineFixture.Step(admin, "Into PostDeleteOrgEventHandler").ParentID.ID);
+			Assert.Equal(pre.ID.ID, Last(admin, "Into PreDeleteOrgEventHandler").ParentID.ID);
+			Assert.Equal(post.ID.ID, Last(admin, "Into PostDeleteOrgEventHandler").ParentID.ID);
+		}
+
+		// The latest step of the engine's action log with this description (each site's deletion logs its events).
+		static ActionLogEntryData Last(ProvEngineConn admin, string description)
+		{
+			SearchObject search = new SearchObject();
+			search.AddComparison("Description", description);
+			ActionLogEntryData last = null;
+			foreach (ActionLogEntryData entry in admin.GetActionLogList(search).entries)
+			{
+				if (last == null || entry.ID.ID > last.ID.ID)
+					last = entry;
+			}
+			return last;
 		}
 
 		// The ISP's usage by reseller: the service plug-in (WebHostingService) sums this month's web and
@@ -126,7 +113,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheServicePluginGivesAResellersTrafficByKind()
 		{
-			ProvEngineConn admin = host.Admin();
+			ProvEngineConn admin = web.Engine("admin", "minonex");
 			ServiceKey service = new ServiceKey();
 			service.Name = "WebHosting";
 			EDictionary traffic = (EDictionary) admin.InvokeSvcMethodOnService(service, "GetResellerBandwidthUsage", "");
@@ -142,7 +129,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheRemoteServiceMakesUserHomesAndMeasuresDiskUsage()
 		{
-			WebHostingInterface server = host.Server();
+			WebHostingInterface server = Server();
 			string home = Path.Combine(Path.Combine(server.GetWvhDataPath(), "Domains"), "wh2.site.test");
 			Hashtable user = new Hashtable();
 			user["userhomedir"] = home + "\\ROOT\\Users\\ann";
@@ -392,7 +379,7 @@ namespace Minonex.Tests
 			web.AddSite("whbw1");
 			Browser isp = Isp().Get("ispadmin/services/WebHosting/organization.aspx");
 			Assert.Contains("Sites", isp.Text);
-			Assert.Matches("sitebandwidth.aspx\\?name=[^\"]*\\.site\\.test", isp.Page);
+			Assert.Matches("sitebandwidth.aspx\\?name=[^\"]*\\.test", isp.Page);
 			isp.Get("ispadmin/services/WebHosting/sitebandwidth.aspx?name=whbw1.site.test");
 			Assert.Contains("Bandwidth Data Collection Settings For \"whbw1.site.test\"", isp.Text);
 			Assert.Contains("From Date: " + DateTime.Today.ToShortDateString(), isp.Text);
@@ -404,11 +391,11 @@ namespace Minonex.Tests
 			Assert.Contains("Unable to get the bandwidth usage.", isp.Text);
 		}
 
-		// A site's own usage: its home links the hosting's details, disk and bandwidth usage pages, which (with the
-		// dashboard) reach the engine, whose catalogue has no site-level WebHosting class; the site's bandwidth over
-		// a range comes from the engine's statistics.
+		// A site's own usage: its home links the hosting's details (quotas, name-based, the server's address), disk
+		// usage against the quota and bandwidth usage pages (none while the site has neither web server nor FTP);
+		// the site's bandwidth over a range comes from the engine's statistics.
 		[Fact]
-		public void ASitesUsagePagesReachTheEngineWithoutTheSitesHostingClass()
+		public void ASitesHostingDetailsDiskAndBandwidthUsage()
 		{
 			VirtualServiceComponentData frontpage = new VirtualServiceComponentData();
 			frontpage.ComponentName = "frontpage";
@@ -416,8 +403,11 @@ namespace Minonex.Tests
 			Browser site = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-whsu1&password=pw").Get("siteadmin/shortcuts.aspx");
 			string query = System.Text.RegularExpressions.Regex.Match(site.Page, "WebHosting/ServiceDetails.aspx\\?([^\"]*)\"").Groups[1].Value;
 			Assert.Contains("WebHosting/BWUsage.aspx?" + query, site.Page);
-			foreach (string page in new string[] { "ServiceDetails", "DiskUsage", "BWUsage", "Dashboard" })
-				Assert.Contains("The plug-in for WebHosting is not installed", site.Get("siteadmin/services/WebHosting/" + page + ".aspx?" + query).Text);
+			Assert.Contains("Web Hosting Details Bandwidth Quota: 1024 MB per month Disk Quota: 25 MB Hosting Type: Name-based (shared IP address) IP Address: 127.0.0.1",
+				site.Get("siteadmin/services/WebHosting/ServiceDetails.aspx?" + query).Text);
+			Assert.Contains("Disk Quota 0 / 25 MB 0 MB (0%)", site.Get("siteadmin/services/WebHosting/DiskUsage.aspx?" + query).Text);
+			Assert.Contains("Bandwidth usage data is availabe only if atleast one of the FTP or W3Svc service components are provisioned for this site.",
+				site.Get("siteadmin/services/WebHosting/BWUsage.aspx?" + query).Text);
 
 			string bandwidth = "siteadmin/services/WebHosting/bandwidth.aspx?" + query;
 			site.Get(bandwidth).Post(bandwidth, site.Field("fromDate"), "01/01/2026", site.Field("toDate"), "12/31/2026", site.Button("Submit"), "Submit");
@@ -444,8 +434,47 @@ namespace Minonex.Tests
 
 			EDictionary config = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("whip1.test")).Services[0].VirtualService.config;
 			Assert.Equal(1, Convert.ToInt32(config["IPSelection"]));
-			Assert.Equal("10.0.0.5", config["ip"]);
+			// (the address given counts for an IP-based site only, a type the wizard does not offer: the site is
+			// name-based, and its hosting's Provision gives it the server's shared address)
+			Assert.Equal("127.0.0.1", config["ip"]);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("whip1.test"), true);
+		}
+
+		// The add-site wizard with Web Hosting, the web server and FTP: the site's IIS web site and FTP site in the
+		// metabase, its administrator's account and disk quota; the site's overview shows them; the name is
+		// then taken.
+		[Fact]
+		public void TheAddSiteWizardMakesASiteWithItsWebAndFtpSites()
+		{
+			const string ADD_ORG = "ispadmin/sites/add_org.aspx";
+			Browser isp = Isp().Get(ADD_ORG);
+			SiteWizardTests.Next(isp, ADD_ORG, "displayname", "Site whw1", "name", "whw1.test", "shortname", "whw1",
+				"contact_email", "c@whw1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "adminname", "Ann", "username", "whw1adm", "password", "pw1", "confirm", "pw1",
+				"adminemail", "a@whw1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "serviceID1", "on");
+			SiteWizardTests.Next(isp, ADD_ORG, SiteWizardTests.Component(isp, "Web Server", false), "on",
+				SiteWizardTests.Component(isp, "FTP Server", false), "on");
+			Assert.Null(new SiteWizardTests(web).Finished(SiteWizardTests.Step(isp, ADD_ORG, "Finish")).Exception);
+
+			XmlDocument metabase = web.Store("metabase");
+			Assert.NotNull(metabase.SelectSingleNode("//key[@class='IIsWebServer'][property[@name='ServerComment']/string='whw1.test']"));
+			Assert.NotNull(metabase.SelectSingleNode("//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='whw1.test']"));
+			Assert.NotNull(web.Store("accounts").SelectSingleNode("/accounts/user[@name='whw1adm']"));
+			Assert.NotNull(web.Store("quotas").SelectSingleNode("/quotas/quota[@user='whw1adm']"));
+			Assert.Contains("Web Server Web sites Unlimited 1", isp.Get("ispadmin/sites/overview.aspx?siteName=whw1.test").Text);
+			// a second site of that name is refused
+			isp.Get(ADD_ORG);
+			SiteWizardTests.Next(isp, ADD_ORG, "displayname", "Site whw1 again", "name", "whw1.test", "shortname", "whw2",
+				"contact_email", "c@whw1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "adminname", "Ann", "username", "whw2adm", "password", "pw1", "confirm", "pw1",
+				"adminemail", "a@whw1.test");
+			SiteWizardTests.Next(isp, ADD_ORG, "serviceID1", "on");
+			SiteWizardTests.Next(isp, ADD_ORG, SiteWizardTests.Component(isp, "Web Server", false), "on");
+			ActionLogEntryData taken = new SiteWizardTests(web).Finished(SiteWizardTests.Step(isp, ADD_ORG, "Finish"));
+			Assert.Contains("Minonex.WVH.DuplicateShortnameException", taken.Exception);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("whw1.test"), true);
+			Assert.Null(web.Store("metabase").SelectSingleNode("//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='whw1.test']"));
 		}
 
 		// The reseller's bandwidth: this month's traffic by kind from WebHostingService, for the period chosen.
