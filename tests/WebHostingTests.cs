@@ -397,9 +397,9 @@ namespace Minonex.Tests
 		[Fact]
 		public void ASitesHostingDetailsDiskAndBandwidthUsage()
 		{
-			VirtualServiceComponentData frontpage = new VirtualServiceComponentData();
-			frontpage.ComponentName = "frontpage";
-			web.AddSite("whsu1.site.test", "whsu1", frontpage);
+			VirtualServiceComponentData odbc = new VirtualServiceComponentData();
+			odbc.ComponentName = "odbc";
+			web.AddSite("whsu1.site.test", "whsu1", odbc);
 			Browser site = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-whsu1&password=pw").Get("siteadmin/shortcuts.aspx");
 			string query = System.Text.RegularExpressions.Regex.Match(site.Page, "WebHosting/ServiceDetails.aspx\\?([^\"]*)\"").Groups[1].Value;
 			Assert.Contains("WebHosting/BWUsage.aspx?" + query, site.Page);
@@ -429,7 +429,7 @@ namespace Minonex.Tests
 			SiteWizardTests.Next(isp, ADD_ORG, "serviceID1", "on");
 			string below = System.Text.RegularExpressions.Regex.Match(isp.Page, "IPSelection_1\" type=\"radio\" name=\"[^\"]*\" value=\"([^\"]*)\"").Groups[1].Value;
 			SiteWizardTests.Next(isp, ADD_ORG, "IPSelection", below, "ip", "10.0.0.5",
-				SiteWizardTests.Component(isp, "FrontPage Extensions", false), "on");
+				SiteWizardTests.Component(isp, "Web Server", false), "on");
 			Assert.Null(new SiteWizardTests(web).Finished(SiteWizardTests.Step(isp, ADD_ORG, "Finish")).Exception);
 
 			EDictionary config = web.Engine("admin", "minonex").GetSiteInfo(new OUKey("whip1.test")).Services[0].VirtualService.config;
