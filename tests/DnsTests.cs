@@ -452,5 +452,21 @@ namespace Minonex.Tests
 			isp.DeleteSite(new OUKey("pages.dns.test"), false);
 			Assert.Null(web.Store("dns").SelectSingleNode("/dns/zone[@name='pages.dns.test']"));
 		}
+
+		// The site's other plug-ins add their records through DNS's exports: the engine provisions the site's zone
+		// before FTP's and mail's site plug-ins, whose ftp. host and mail exchanger land in it.
+		[Fact]
+		public void FtpAndMailAddTheirRecordsToTheSitesZone()
+		{
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			SiteInfo site = EngineFixture.Site("exp.dns.test", "WebHosting", "w3svc", "msftpsvc");
+			site.Services = new VirtualServiceInfo[] { site.Services[0], EngineFixture.Site("exp.dns.test", "mail", "mail").Services[0],
+				EngineFixture.Site("exp.dns.test", "msdns", "msdns").Services[0] };
+			isp.AddSite(site, EngineFixture.Admin("expdns"));
+			System.Xml.XmlNode zone = web.Store("dns").SelectSingleNode("/dns");
+			Assert.NotNull(zone.SelectSingleNode("record[@zone='exp.dns.test' and @type='A' and @owner='ftp.exp.dns.test']"));
+			Assert.Equal(" 10 mail.exp.dns.test.", ((System.Xml.XmlElement) zone.SelectSingleNode("record[@zone='exp.dns.test' and @type='MX']")).GetAttribute("data"));
+			isp.DeleteSite(new OUKey("exp.dns.test"), true);
+		}
 	}
 }

@@ -47,7 +47,7 @@ namespace Minonex.WVH.ServiceBackendPlugin
 		/// The field named config that a plug-in class declares (on itself or a
 		/// parent class), or null.
 		/// </summary>
-		internal static FieldInfo ConfigField(Type type)
+		public static FieldInfo ConfigField(Type type)
 		{
 			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 			{

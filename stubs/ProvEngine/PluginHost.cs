@@ -8,6 +8,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.Globalization;
+using System.Reflection;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Remoting.Messaging;
@@ -557,6 +558,9 @@ namespace Minonex.ProvEngine.WWP
 			ArrayList done = new ArrayList();
 			try
 			{
+				// the services first (their configs hold what the components read), then the components, each after
+				// the components whose exports it imports (DNS's records, which FTP and mail add)
+				ArrayList components = new ArrayList();
 				foreach (VirtualServiceInfo info in services)
 				{
 					VirtualService vs = plugins.Services[info] as VirtualService;
@@ -565,18 +569,24 @@ namespace Minonex.ProvEngine.WWP
 						PluginStep("Provision " + info.Name + On(site), delegate { vs.Provision(); return null; });
 						done.Add(vs);
 					}
-					if (vs == null)
-						ShareHostingAddress(plugins, info);
 					foreach (VirtualServiceComponentData data in info.VirtualServiceComponents)
 					{
-						VirtualServiceComponent vsc = (VirtualServiceComponent) plugins.Components[data];
-						if (vsc == null)
-							continue;
-						PluginStep("Provision " + data.ComponentName + On(site), delegate { vsc.Provision(); return null; });
-						done.Add(vsc);
-						if (!data.Status)
-							PluginStep("Stop " + data.ComponentName + On(site), delegate { vsc.Stop(); return null; });
+						if (plugins.Components[data] != null)
+							components.Add(data);
 					}
+				}
+				foreach (VirtualServiceInfo info in services)
+				{
+					if (!(plugins.Services[info] is VirtualService))
+						ShareHostingAddress(plugins, info);
+				}
+				foreach (VirtualServiceComponentData data in ImportersLast(plugins, components))
+				{
+					VirtualServiceComponent vsc = (VirtualServiceComponent) plugins.Components[data];
+					PluginStep("Provision " + data.ComponentName + On(site), delegate { vsc.Provision(); return null; });
+					done.Add(vsc);
+					if (!data.Status)
+						PluginStep("Stop " + data.ComponentName + On(site), delegate { vsc.Stop(); return null; });
 				}
 			}
 			catch (Exception)
@@ -586,6 +596,68 @@ namespace Minonex.ProvEngine.WWP
 					DestroyQuietly(plugin, site);
 				throw;
 			}
+		}
+
+		/// <summary>
+		/// The components in their order, but each after those of the others that export a name it imports.
+		/// </summary>
+		private static ArrayList ImportersLast(SitePlugins plugins, ArrayList components)
+		{
+			ArrayList ordered = new ArrayList();
+			ArrayList left = new ArrayList(components);
+			while (left.Count > 0)
+			{
+				object next = left[0];
+				foreach (VirtualServiceComponentData data in left)
+				{
+					bool waits = false;
+					foreach (VirtualServiceComponentData other in left)
+					{
+						if (other != data && Serves(plugins.Components[other], plugins.Components[data]))
+							waits = true;
+					}
+					if (!waits)
+					{
+						next = data;
+						break;
+					}
+				}
+				left.Remove(next);
+				ordered.Add(next);
+			}
+			return ordered;
+		}
+
+		/// <summary>Whether the exporter's class [Export]s a member by a name that the importer's class [Import]s.</summary>
+		private static bool Serves(object exporter, object importer)
+		{
+			for (Type type = importer.GetType(); type != null && type != typeof(object); type = type.BaseType)
+			{
+				foreach (MemberInfo member in type.GetMembers(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					foreach (ImportAttribute import in member.GetCustomAttributes(typeof(ImportAttribute), false))
+					{
+						foreach (MemberInfo export in exporter.GetType().GetMember(import.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+						{
+							if (export.IsDefined(typeof(ExportAttribute), true))
+								return true;
+						}
+						// (or its config's)
+						FieldInfo config = PluginLoader.ConfigField(exporter.GetType());
+						if (config == null)
+							continue;
+						ArrayList configTypes = new ArrayList(config.FieldType.GetInterfaces());
+						configTypes.Add(config.FieldType);
+						foreach (Type configType in configTypes)
+						{
+							PropertyInfo property = configType.GetProperty(import.Name);
+							if (property != null && property.IsDefined(typeof(ExportAttribute), false))
+								return true;
+						}
+					}
+				}
+			}
+			return false;
 		}
 
 		/// <summary>
