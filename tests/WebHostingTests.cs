@@ -71,6 +71,73 @@ namespace Minonex.Tests
 			Assert.DoesNotContain("\"" + ip + "\"", web.Store("network").OuterXml);
 		}
 
+		// The ISP's change of an IP-based site's address on its hosting's edit page does not take (job left
+		// open): WebHosting's UpdateItems moves the address only when the caller also sets ChangeIPNotification
+		// (as SimpleConnection does for the server's address), which the edit page (WebHostingForm, Modify) has
+		// no field for, and otherwise puts back the old address and IP choice, unboxing the old IPSelection as
+		// a bool (absent here: NullReferenceException; the pages store it as a number). The site keeps its
+		// address on the adapter (WMI) and in its IIS bindings.
+		[Fact]
+		public void AnIpBasedSitesAddressChangedOnItsEditPageStaysAsItWas()
+		{
+			ProvEngineConn admin = web.Engine("admin", "minonex");
+			SiteInfo site = EngineFixture.Site("wh5.site.test", "WebHosting", "w3svc");
+			site.Services[0].VirtualService = new VirtualServiceData();
+			site.Services[0].VirtualService.config = new EDictionary();
+			site.Services[0].VirtualService.config["IsIpbased"] = true;
+			admin.AddSite(site, EngineFixture.Admin("wh5"));
+			VirtualServiceInfo hosting = admin.GetSiteInfo(new OUKey("wh5.site.test")).Services[0];
+			string old = (string) hosting.VirtualService.config["ip"];
+
+			Browser isp = web.Isp().Get("ispadmin/sites/service_list.aspx?siteName=wh5.site.test");
+			string edit = "ispadmin/sites/org_service_edit.aspx?serviceID=" + hosting.ServiceID.ID + "&returnTo=service_list.aspx";
+			isp.Get(edit);
+			isp.Post(edit, AsShown(isp, isp.Field("ip"), "127.0.1.200", isp.Field("IPSelection"), "1", isp.Button("Save"), "Save"));
+			Assert.Contains("logs/async_status.aspx", isp.Location);
+			ActionLogEntryData update = null;
+			for (int i = 0; i < 50 && update == null; i++)
+			{
+				System.Threading.Thread.Sleep(100);
+				foreach (ActionLogEntryData entry in admin.GetActionLogList(new SearchObject()).entries)
+				{
+					if (entry.Description.StartsWith("UpdateItems WebHosting for wh5.site.test:") && entry.EndTime.Year != 1)
+						update = entry;
+				}
+			}
+			Assert.Contains("System.NullReferenceException", update.Exception);
+			Assert.Equal(old, admin.GetSiteInfo(new OUKey("wh5.site.test")).Services[0].VirtualService.config["ip"]);
+			Assert.Contains("\"" + old + "\"", web.Store("network").OuterXml);
+			Assert.DoesNotContain("127.0.1.200", web.Store("network").OuterXml);
+			Assert.Contains(old + ":80:wh5.site.test", web.Store("metabase").OuterXml);
+			admin.DeleteSite(new OUKey("wh5.site.test"), false);
+		}
+
+		/// <summary>
+		/// The page's form as a browser posts it: these fields with these values, then its other text boxes,
+		/// ticked boxes and chosen radio buttons as the page shows them.
+		/// </summary>
+		static string[] AsShown(Browser page, params string[] given)
+		{
+			ArrayList fields = new ArrayList(given);
+			foreach (System.Text.RegularExpressions.Match input in System.Text.RegularExpressions.Regex.Matches(page.Page, "<input [^>]*>"))
+			{
+				string type = Attribute(input.Value, "type");
+				string name = Attribute(input.Value, "name");
+				if (name == null || fields.Contains(name) || (type != "text" && !((type == "checkbox" || type == "radio") && input.Value.Contains("checked=\"checked\""))))
+					continue;
+				string value = Attribute(input.Value, "value");
+				fields.Add(name);
+				fields.Add(value == null ? (type == "text" ? "" : "on") : System.Web.HttpUtility.HtmlDecode(value));
+			}
+			return (string[]) fields.ToArray(typeof(string));
+		}
+
+		static string Attribute(string tag, string name)
+		{
+			System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(tag, " " + name + "=\"([^\"]*)\"");
+			return m.Success ? m.Groups[1].Value : null;
+		}
+
 		// Deleting a site fires the engine's events before and after it; the hosting service's handlers,
 		// subscribed when the engine loads it, log that they ran.
 		[Fact]
