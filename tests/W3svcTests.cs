@@ -588,16 +588,12 @@ namespace Minonex.Tests
 			Assert.Contains("The specified content directory does not exist.", admin.Text);
 		}
 
-		// A user of a site with the web server opens the web overview of their component: its settings
-		// as the engine keeps them.
-		[Fact]
-		public void AUsersWebOverviewShowsTheirWebSettings()
+		/// <summary>A site's user to add, with Web Hosting's web server (password "pw").</summary>
+		static UserInfo WebUser(string name)
 		{
-			int vscid;
-			WebSite("uo", out vscid);
 			UserInfo user = new UserInfo();
 			user.User = new UserData();
-			user.User.UserName = "uo-ann";
+			user.User.UserName = name;
 			user.User.Password = "pw";
 			user.User.Enabled = true;
 			VirtualServiceUserInfo service = new VirtualServiceUserInfo();
@@ -606,7 +602,17 @@ namespace Minonex.Tests
 			w3svc.ComponentName = "w3svc";
 			service.Components = new VirtualServiceComponentUserData[] { w3svc };
 			user.Services = new VirtualServiceUserInfo[] { service };
-			web.Engine("adm-uo", "pw").AddUser(user);
+			return user;
+		}
+
+		// A user of a site with the web server opens the web overview of their component: its settings
+		// as the engine keeps them.
+		[Fact]
+		public void AUsersWebOverviewShowsTheirWebSettings()
+		{
+			int vscid;
+			WebSite("uo", out vscid);
+			web.Engine("adm-uo", "pw").AddUser(WebUser("uo-ann"));
 			int vscuid = 0;
 			foreach (VirtualServiceUserInfo added in web.Engine("adm-uo", "pw").GetUserInfo(new UserKey("uo-ann")).Services)
 			{
@@ -622,6 +628,25 @@ namespace Minonex.Tests
 			Assert.Contains("Web Settings Service Details Message:", ann.Get("useradmin/services/w3svc/overview.aspx?vscuid=" + vscuid).Text);
 			// the link to the user's pages: their URL, which their plug-in sets
 			Assert.Contains("_URL\"><a href=/uo-ann target=new>", ann.Page);
+		}
+
+		// A site's user with the web server cannot be suspended (job left open): the user's Stop (and Start) set
+		// AccessRead on the virtual directory ROOT/<user> of the site's IIS site, which nothing makes. (Destroy and
+		// CleanupUserDirs remove it and the folder <home>\inetpub\wwwroot\<user>, so Provision would make both; the
+		// server offers only CreateVirtualDirectory, which needs the folder, and nothing in the tree makes that.)
+		// The metabase refuses the missing key and the user stays enabled.
+		[Fact]
+		public void AUserWithTheWebServerIsNotSuspendedWithoutItsWebFolder()
+		{
+			int vscid;
+			WebSite("us", out vscid);
+			IProvEngineConn admin = web.Engine("adm-us", "pw");
+			admin.AddUser(WebUser("us-ann"));
+			SDPException refused = Assert.Throws<SDPException>(() => admin.SuspendUser(new UserKey("us-ann")));
+			Assert.Matches("^The system cannot find the path specified. \\(IIS://localhost/w3svc/[0-9]+/ROOT/us-ann\\)$",
+				((LanmeFen.ExceptionDetails) refused.ExcDetails.suberrors[0]).Format);
+			Assert.True(admin.GetUserInfo(new UserKey("us-ann")).User.Enabled);
+			admin.DeleteUser(new UserKey("us-ann"), false);
 		}
 
 		// An error page uploaded from its page (multipart) is kept in the site's CustomErrorFiles folder; the
