@@ -649,6 +649,32 @@ namespace Minonex.Tests
 			admin.DeleteUser(new UserKey("us-ann"), false);
 		}
 
+		// The site administrator adds subdomains on the subdomain page up to the site's limit (its IIS site for
+		// <name>.<site> in the metabase); one past the limit is refused with the page's error.
+		[Fact]
+		public void ASubdomainPastTheSitesLimitIsRefusedOnItsPage()
+		{
+			VirtualServiceComponentData w3svc = new VirtualServiceComponentData();
+			w3svc.ComponentName = "w3svc";
+			w3svc.config = new EDictionary();
+			w3svc.config["MaxSubDomains"] = 1;
+			VirtualServiceComponentKey key = web.AddSite("sd.w3svc.test", "sd", w3svc);
+			int vscid = key.ID;
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-sd&password=pw");
+			string create = "siteadmin/services/w3svc/create_subdomain.aspx?vscid=" + vscid;
+			admin.Get(create).Post(create, admin.Field("name"), "blog", admin.Button("Add"), "Add");
+			System.Xml.XmlElement blog = (System.Xml.XmlElement) web.Store("metabase").SelectSingleNode("//key[@class='IIsWebServer'][property[@name='ServerComment']/string='blog.sd.w3svc.test']");
+			Assert.NotNull(blog);
+			admin.Get(create).Post(create, admin.Field("name"), "shop", admin.Button("Add"), "Add");
+			Assert.Contains("Failed to add the subdomain", admin.Text);
+			Assert.Contains("The site sd.w3svc.test has 1 subdomains, its limit", admin.Text);
+			Assert.Null(web.Store("metabase").SelectSingleNode("//key[@class='IIsWebServer'][property[@name='ServerComment']/string='shop.sd.w3svc.test']"));
+			// (the subdomain removed first: the site's deletion leaves it and the application pool, DestroyW3SVC stopping at the site's
+			// Windows home path, which Mono does not map)
+			web.Engine("adm-sd", "pw").InvokeSvcMethodOnSite(key, "DeleteSubDomain", blog.GetAttribute("name"));
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("sd.w3svc.test"), false);
+		}
+
 		// An error page uploaded from its page (multipart) is kept in the site's CustomErrorFiles folder; the
 		// same name again is refused.
 		[Fact]
