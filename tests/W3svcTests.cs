@@ -669,8 +669,8 @@ namespace Minonex.Tests
 			Assert.Contains("Failed to add the subdomain", admin.Text);
 			Assert.Contains("The site sd.w3svc.test has 1 subdomains, its limit", admin.Text);
 			Assert.Null(web.Store("metabase").SelectSingleNode("//key[@class='IIsWebServer'][property[@name='ServerComment']/string='shop.sd.w3svc.test']"));
-			// (the subdomain removed first: the site's deletion leaves it and the application pool, DestroyW3SVC stopping at the site's
-			// Windows home path, which Mono does not map)
+			// (the subdomain removed first: the site's deletion leaves it, DestroyW3SVC stopping after the site's own
+			// IIS site and swallowing the error)
 			web.Engine("adm-sd", "pw").InvokeSvcMethodOnSite(key, "DeleteSubDomain", blog.GetAttribute("name"));
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("sd.w3svc.test"), false);
 		}
