@@ -630,23 +630,24 @@ namespace Minonex.Tests
 			Assert.Contains("_URL\"><a href=/uo-ann target=new>", ann.Page);
 		}
 
-		// A site's user with the web server cannot be suspended (job left open): the user's Stop (and Start) set
-		// AccessRead on the virtual directory ROOT/<user> of the site's IIS site, which nothing makes. (Destroy and
-		// CleanupUserDirs remove it and the folder <home>\inetpub\wwwroot\<user>, so Provision would make both; the
-		// server offers only CreateVirtualDirectory, which needs the folder, and nothing in the tree makes that.)
-		// The metabase refuses the missing key and the user stays enabled.
+		// A site's user with the web server suspended and resumed: the user's folder on the site (the virtual
+		// directory ROOT/<user> of the site's IIS site on <home>\inetpub\wwwroot\<user>, which the user's plug-in
+		// makes) is shut and opened (accessread); deleting the user removes it.
 		[Fact]
-		public void AUserWithTheWebServerIsNotSuspendedWithoutItsWebFolder()
+		public void AUsersWebFolderIsShutWhileTheUserIsSuspended()
 		{
 			int vscid;
 			WebSite("us", out vscid);
 			IProvEngineConn admin = web.Engine("adm-us", "pw");
 			admin.AddUser(WebUser("us-ann"));
-			SDPException refused = Assert.Throws<SDPException>(() => admin.SuspendUser(new UserKey("us-ann")));
-			Assert.Matches("^The system cannot find the path specified. \\(IIS://localhost/w3svc/[0-9]+/ROOT/us-ann\\)$",
-				((LanmeFen.ExceptionDetails) refused.ExcDetails.suberrors[0]).Format);
-			Assert.True(admin.GetUserInfo(new UserKey("us-ann")).User.Enabled);
+			string folder = "//key[@class='IIsWebServer'][property[@name='ServerComment']/string='us.w3svc.test']/key[@name='ROOT']/key[@name='us-ann']";
+			Assert.EndsWith(@"\ROOT\inetpub\wwwroot\us-ann", web.Store("metabase").SelectSingleNode(folder + "/property[@name='Path']").InnerText);
+			admin.SuspendUser(new UserKey("us-ann"));
+			Assert.Equal("false", web.Store("metabase").SelectSingleNode(folder + "/property[@name='accessread']").InnerText);
+			admin.ResumeUser(new UserKey("us-ann"));
+			Assert.Equal("true", web.Store("metabase").SelectSingleNode(folder + "/property[@name='accessread']").InnerText);
 			admin.DeleteUser(new UserKey("us-ann"), false);
+			Assert.Null(web.Store("metabase").SelectSingleNode(folder));
 		}
 
 		// The site administrator adds subdomains on the subdomain page up to the site's limit (its IIS site for

@@ -3,13 +3,15 @@ using System.Collections;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
 using Minonex.WVH.ServicePlugin;
+using SyteFen;
 
 namespace Minonex.Services.w3svc.Backend
 {
 	/// <summary>
 	/// The w3svc back end of one user of a site: the user's web folder under the site (its URL,
-	/// the site's anonymous user and the folder in the config), removed, started and stopped
-	/// through the server's w3svcBackendServer.
+	/// the site's anonymous user and the folder in the config): the folder inetpub\wwwroot\&lt;user&gt;
+	/// of the site and its virtual directory ROOT/&lt;user&gt; made through the server's agent, removed,
+	/// started and stopped through the server's w3svcBackendServer.
 	/// </summary>
 	public class W3svcVirtualServiceComponentUser : VirtualServiceComponentUser
 	{
@@ -26,6 +28,7 @@ namespace Minonex.Services.w3svc.Backend
 
 		private UserData m_user;
 		private w3svcRemotingInterface m_RemoteObject;
+		private MinonexServiceBackend m_eblib;
 
 		public W3svcVirtualServiceComponentUser(VirtualServiceComponentUserData data, IVirtualServiceComponent vsc,
 			IVirtualService vs, IVirtualServiceUser user, UserData userData)
@@ -33,10 +36,17 @@ namespace Minonex.Services.w3svc.Backend
 		{
 			m_user = userData;
 			if (Constants.APPLIANCE_MODE)
+			{
 				m_RemoteObject = new w3svcBackendServer();
+				m_eblib = new MinonexServiceBackend();
+			}
 			else
+			{
 				m_RemoteObject = (w3svcRemotingInterface) Activator.GetObject(typeof(w3svcRemotingInterface),
 					"tcp://" + vsc.Data.ServerName + ":19638/w3svc");
+				m_eblib = (MinonexServiceBackend) Activator.GetObject(typeof(ServiceBackendInterface),
+					"tcp://" + vsc.Data.ServerName + ":19638/MinonexServiceBackend");
+			}
 		}
 
 		/// <summary>What the server's user calls read.</summary>
@@ -50,10 +60,21 @@ namespace Minonex.Services.w3svc.Backend
 			return ht;
 		}
 
+		/// <summary>
+		/// Makes what Start, Stop and Destroy (the server's DestroyW3SVCUser and CleanupUserDirs) address:
+		/// the user's folder inetpub\wwwroot\&lt;user&gt; under the site's root and the virtual directory
+		/// ROOT/&lt;user&gt; of the site's IIS site on it.
+		/// </summary>
 		public override void Provision()
 		{
+			string name = m_user.UserName.Split('@')[0];
 			config.AnonymousUserName = SiteAnonymousUserName();
-			config.URL = "/" + m_user.UserName.Split('@')[0];
+			config.URL = "/" + name;
+			string folder = (string) UserHashtable()["RootDir"] + @"\inetpub\wwwroot\" + name;
+			string root = "IIS://localhost/w3svc/" + IISIndex() + "/ROOT";
+			m_eblib.CreateDirectory(folder);
+			m_eblib.CreateMetaObject(root, name, "IIsWebVirtualDir");
+			m_eblib.SetProperty(root + "/" + name, "Path", folder);
 		}
 
 		public override void Destroy()
