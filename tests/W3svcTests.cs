@@ -588,16 +588,12 @@ namespace Minonex.Tests
 			Assert.Contains("The specified content directory does not exist.", admin.Text);
 		}
 
-		// A user of a site with the web server opens the web overview of their component: its settings
-		// as the engine keeps them.
-		[Fact]
-		public void AUsersWebOverviewShowsTheirWebSettings()
+		/// <summary>A site's user to add, with Web Hosting's web server (password "pw").</summary>
+		static UserInfo WebUser(string name)
 		{
-			int vscid;
-			WebSite("uo", out vscid);
 			UserInfo user = new UserInfo();
 			user.User = new UserData();
-			user.User.UserName = "uo-ann";
+			user.User.UserName = name;
 			user.User.Password = "pw";
 			user.User.Enabled = true;
 			VirtualServiceUserInfo service = new VirtualServiceUserInfo();
@@ -606,7 +602,17 @@ namespace Minonex.Tests
 			w3svc.ComponentName = "w3svc";
 			service.Components = new VirtualServiceComponentUserData[] { w3svc };
 			user.Services = new VirtualServiceUserInfo[] { service };
-			web.Engine("adm-uo", "pw").AddUser(user);
+			return user;
+		}
+
+		// A user of a site with the web server opens the web overview of their component: its settings
+		// as the engine keeps them.
+		[Fact]
+		public void AUsersWebOverviewShowsTheirWebSettings()
+		{
+			int vscid;
+			WebSite("uo", out vscid);
+			web.Engine("adm-uo", "pw").AddUser(WebUser("uo-ann"));
 			int vscuid = 0;
 			foreach (VirtualServiceUserInfo added in web.Engine("adm-uo", "pw").GetUserInfo(new UserKey("uo-ann")).Services)
 			{
@@ -622,6 +628,52 @@ namespace Minonex.Tests
 			Assert.Contains("Web Settings Service Details Message:", ann.Get("useradmin/services/w3svc/overview.aspx?vscuid=" + vscuid).Text);
 			// the link to the user's pages: their URL, which their plug-in sets
 			Assert.Contains("_URL\"><a href=/uo-ann target=new>", ann.Page);
+		}
+
+		// A site's user with the web server suspended and resumed: the user's folder on the site (the virtual
+		// directory ROOT/<user> of the site's IIS site on <home>\inetpub\wwwroot\<user>, which the user's plug-in
+		// makes) is shut and opened (accessread); deleting the user removes it.
+		[Fact]
+		public void AUsersWebFolderIsShutWhileTheUserIsSuspended()
+		{
+			int vscid;
+			WebSite("us", out vscid);
+			IProvEngineConn admin = web.Engine("adm-us", "pw");
+			admin.AddUser(WebUser("us-ann"));
+			string folder = "//key[@class='IIsWebServer'][property[@name='ServerComment']/string='us.w3svc.test']/key[@name='ROOT']/key[@name='us-ann']";
+			Assert.EndsWith(@"\ROOT\inetpub\wwwroot\us-ann", web.Store("metabase").SelectSingleNode(folder + "/property[@name='Path']").InnerText);
+			admin.SuspendUser(new UserKey("us-ann"));
+			Assert.Equal("false", web.Store("metabase").SelectSingleNode(folder + "/property[@name='accessread']").InnerText);
+			admin.ResumeUser(new UserKey("us-ann"));
+			Assert.Equal("true", web.Store("metabase").SelectSingleNode(folder + "/property[@name='accessread']").InnerText);
+			admin.DeleteUser(new UserKey("us-ann"), false);
+			Assert.Null(web.Store("metabase").SelectSingleNode(folder));
+		}
+
+		// The site administrator adds subdomains on the subdomain page up to the site's limit (its IIS site for
+		// <name>.<site> in the metabase); one past the limit is refused with the page's error.
+		[Fact]
+		public void ASubdomainPastTheSitesLimitIsRefusedOnItsPage()
+		{
+			VirtualServiceComponentData w3svc = new VirtualServiceComponentData();
+			w3svc.ComponentName = "w3svc";
+			w3svc.config = new EDictionary();
+			w3svc.config["MaxSubDomains"] = 1;
+			VirtualServiceComponentKey key = web.AddSite("sd.w3svc.test", "sd", w3svc);
+			int vscid = key.ID;
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-sd&password=pw");
+			string create = "siteadmin/services/w3svc/create_subdomain.aspx?vscid=" + vscid;
+			admin.Get(create).Post(create, admin.Field("name"), "blog", admin.Button("Add"), "Add");
+			System.Xml.XmlElement blog = (System.Xml.XmlElement) web.Store("metabase").SelectSingleNode("//key[@class='IIsWebServer'][property[@name='ServerComment']/string='blog.sd.w3svc.test']");
+			Assert.NotNull(blog);
+			admin.Get(create).Post(create, admin.Field("name"), "shop", admin.Button("Add"), "Add");
+			Assert.Contains("Failed to add the subdomain", admin.Text);
+			Assert.Contains("The site sd.w3svc.test has 1 subdomains, its limit", admin.Text);
+			Assert.Null(web.Store("metabase").SelectSingleNode("//key[@class='IIsWebServer'][property[@name='ServerComment']/string='shop.sd.w3svc.test']"));
+			// (the subdomain removed first: the site's deletion leaves it, DestroyW3SVC stopping after the site's own
+			// IIS site and swallowing the error)
+			web.Engine("adm-sd", "pw").InvokeSvcMethodOnSite(key, "DeleteSubDomain", blog.GetAttribute("name"));
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("sd.w3svc.test"), false);
 		}
 
 		// An error page uploaded from its page (multipart) is kept in the site's CustomErrorFiles folder; the
