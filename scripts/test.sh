@@ -4,10 +4,11 @@
 set -e
 cd "$(dirname "$0")/.."
 dotnet build Minonex.sln -nologo -v q
-# the tests' own registry and stand-ins' store (run/test, made new each run), seeded as README's start seeds them,
-# so that no test reads what an earlier run or the start command left on this machine
+# the tests' own registry, stand-ins' store and installation folder (run/test, made new each run), seeded as
+# README's start seeds them, so that no test reads what an earlier run or the start command left on this machine
 export MONO_REGISTRY_PATH=$(pwd)/run/test/registry
 export MINONEX_HOST_STORE=$(pwd)/run/test/hosts
+export MINONEX_WVH=$(pwd)/run/test/wvh
 rm -rf run/test
 mkdir -p "$MONO_REGISTRY_PATH" "$MINONEX_HOST_STORE"
 mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >/dev/null

@@ -441,7 +441,7 @@ namespace Minonex.Tests
 			site.AddUser(info);
 			string directory = "//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='fu2.ftp.test']/key[@name='ROOT']/key[@name='fu2-bob']";
 			Assert.NotNull(web.Store("metabase").SelectSingleNode(directory));
-			Assert.True(Directory.Exists(Path.Combine(ProgramTests.Root, "run/wvh/sitedata/Domains/fu2.ftp.test/ROOT/Users/fu2-bob")));
+			Assert.True(Directory.Exists(Path.Combine(ProgramTests.Wvh, "sitedata/Domains/fu2.ftp.test/ROOT/Users/fu2-bob")));
 			string account = "/accounts/user[@name='fu2-bob']";
 			Assert.NotNull(web.Store("accounts").SelectSingleNode(account));
 

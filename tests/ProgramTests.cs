@@ -18,6 +18,16 @@ namespace Minonex.Tests
 			}
 		}
 
+		/// <summary>The installation's folder the seed names (MINONEX_WVH, else run/wvh of the checkout).</summary>
+		internal static string Wvh
+		{
+			get
+			{
+				string wvh = System.Environment.GetEnvironmentVariable("MINONEX_WVH");
+				return wvh != null && wvh != "" ? wvh : Path.Combine(Root, "run/wvh");
+			}
+		}
+
 		internal static int ExitCode;
 
 		internal static string[] Run(string program, string args)

@@ -174,7 +174,7 @@ namespace Minonex.Tests
 		public void TheDiskQuotaIsChangedAndRefusedBelowTheSitesUsage()
 		{
 			AddSite("dq1.svc.test", 0, false, "w3svc");
-			string root = System.IO.Path.Combine(ProgramTests.Root, "run/wvh/sitedata/Domains/dq1.svc.test/ROOT");
+			string root = System.IO.Path.Combine(ProgramTests.Wvh, "sitedata/Domains/dq1.svc.test/ROOT");
 			System.IO.File.WriteAllBytes(System.IO.Path.Combine(root, "big.bin"), new byte[3 * 1048576]);
 			Browser isp = web.Isp();
 			isp.Get("ispadmin/sites/service_list.aspx?siteName=dq1.svc.test");

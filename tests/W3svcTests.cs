@@ -512,7 +512,7 @@ namespace Minonex.Tests
 			ServiceComponentKey w3svc;
 			IspOnServer(out query, out server, out w3svc);
 			// the server keeps it under the installation's Components folder (run/wvh here; the engine maps its Windows path)
-			string stored = System.IO.Path.Combine(ProgramTests.Root, "run/wvh/Components/w3t.dll");
+			string stored = System.IO.Path.Combine(ProgramTests.Wvh, "Components/w3t.dll");
 			try
 			{
 				Browser isp = web.Isp();
@@ -685,10 +685,10 @@ namespace Minonex.Tests
 			WebSite("ef", out vscid);
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-ef&password=pw");
 			string upload = "siteadmin/services/w3svc/upload_errorfile.aspx?vscid=" + vscid;
-			// (a name of its own: the data path, run/wvh, outlives the test run)
+			// (a name of its own)
 			string name = "e" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".htm";
 			admin.Get(upload).Upload(upload, "Upload", new string[] { "custerrfile", @"\" + name, "<h1>" }, "saveas", name);
-			string stored = System.IO.Path.Combine(ProgramTests.Root, "run/wvh/sitedata/Domains/ef.w3svc.test/ROOT/Inetpub/wwwroot/CustomErrorFiles/" + name);
+			string stored = System.IO.Path.Combine(ProgramTests.Wvh, "sitedata/Domains/ef.w3svc.test/ROOT/Inetpub/wwwroot/CustomErrorFiles/" + name);
 			Assert.Equal("<h1>", System.IO.File.ReadAllText(stored));
 			Assert.Contains("File Already Exist with this name.",
 				admin.Get(upload).Upload(upload, "Upload", new string[] { "custerrfile", @"\" + name, "<h1>" }, "saveas", name).Text);

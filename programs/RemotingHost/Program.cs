@@ -80,7 +80,10 @@ namespace Minonex.RemotingHost
 		private static void Seed()
 		{
 			string root = RepositoryRoot();
-			string install = Path.Combine(Path.Combine(root, "run"), "wvh") + Path.DirectorySeparatorChar;
+			string install = Environment.GetEnvironmentVariable("MINONEX_WVH");
+			if (install == null || install == "")
+				install = Path.Combine(Path.Combine(root, "run"), "wvh");
+			install = install.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			string sitedata = Path.Combine(install, "sitedata") + Path.DirectorySeparatorChar;
 			Directory.CreateDirectory(sitedata);
 
