@@ -129,11 +129,11 @@ namespace Minonex.Tests
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("fpcf.fp.test"), true);
 		}
 
-		// A site user given FrontPage authoring: the user's Provision reads the permissions of the user's subweb folder
-		// (<home>\inetpub\wwwroot\<user>) before it makes the subweb; nothing has made that folder (WebHosting
-		// makes <home>\Users\<user>, under ROOT\Inetpub), so the step fails and the engine does not add the user.
+		// A site user given the web server and FrontPage authoring: the web server's user makes the user's folder in the
+		// site's web (<home>\inetpub\wwwroot\<user>), FrontPage's makes it a subweb of the site's web, the user its
+		// administrator and an author of the site's web; deleting the user merges the subweb back into the site's web.
 		[Fact]
-		public void AUserGivenFrontPageAuthoringStopsAtTheSubwebsFolder()
+		public void AUserGivenFrontPageAuthoringHasASubwebUntilDeleted()
 		{
 			AddSite(web, "fpu.fp.test", "fpu", "frontpage");
 			UserInfo info = new UserInfo();
@@ -142,18 +142,23 @@ namespace Minonex.Tests
 			info.User.Enabled = true;
 			VirtualServiceUserInfo hosting = new VirtualServiceUserInfo();
 			hosting.Name = "WebHosting";
+			VirtualServiceComponentUserData w3svc = new VirtualServiceComponentUserData();
+			w3svc.ComponentName = "w3svc";
+			w3svc.config = new EDictionary();
 			VirtualServiceComponentUserData user = new VirtualServiceComponentUserData();
 			user.ComponentName = "frontpage";
 			user.config = new EDictionary();
 			user.config["ContentUploader"] = true;
-			hosting.Components = new VirtualServiceComponentUserData[] { user };
+			hosting.Components = new VirtualServiceComponentUserData[] { w3svc, user };
 			info.Services = new VirtualServiceUserInfo[] { hosting };
 			ProvEngineConn admin = web.Engine("adm-fpu", "pw");
-			Assert.Throws<SDPException>(() => admin.AddUser(info));
-			Assert.Contains("The system cannot find the file specified: ", EngineFixture.Step(admin, "Provision frontpage of fpu-ann").Exception);
-			Assert.Contains("\\ROOT\\inetpub\\wwwroot\\fpu-ann", EngineFixture.Step(admin, "Provision frontpage of fpu-ann").Exception);
+			admin.AddUser(info);
+			XmlElement subweb = (XmlElement) Server("adm-fpu").SelectSingleNode("web[@name='fpu-ann']");
+			Assert.Equal("PUBLISH", subweb.GetAttribute("permissions"));
+			Assert.Equal("fpu-ann", subweb.SelectSingleNode("role[@name='admin']/user").InnerText);
+			Assert.Equal("fpu-ann", Server("adm-fpu").SelectSingleNode("role[@name='author']/user").InnerText);
+			admin.DeleteUser(new UserKey("fpu-ann"), false);
 			Assert.Null(Server("adm-fpu").SelectSingleNode("web"));
-			Assert.Null(Server("adm-fpu").SelectSingleNode("role[@name='author']"));
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("fpu.fp.test"), true);
 		}
 

@@ -54,6 +54,8 @@ namespace Minonex.Services.w3svc.Backend
 		{
 			config.AnonymousUserName = SiteAnonymousUserName();
 			config.URL = "/" + m_user.UserName.Split('@')[0];
+			Hashtable ht = UserHashtable();
+			m_RemoteObject.ProvisionW3SVCUser(ref ht);
 		}
 
 		public override void Destroy()

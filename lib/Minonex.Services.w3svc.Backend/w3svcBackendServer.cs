@@ -5,11 +5,30 @@ namespace Minonex.Services.w3svc.Backend
 {
 	/// <summary>
 	/// The half of w3svcBackendServer that 066's file lacks: whether an application pool is in the
-	/// metabase, and moving a reseller's sites from a site's dedicated pool back to the reseller's
-	/// shared pool (the reverse of ConvertFromSharedPoolToDedicatedPool).
+	/// metabase, moving a reseller's sites from a site's dedicated pool back to the reseller's
+	/// shared pool (the reverse of ConvertFromSharedPoolToDedicatedPool), and a user's web folder
+	/// (the reverse of CleanupUserDirs).
 	/// </summary>
 	public partial class w3svcBackendServer
 	{
+		/// <summary>
+		/// Makes a user's web folder in the site's web (RootDir\inetpub\wwwroot\ShortUserName, where
+		/// FrontPage makes the user's subweb: the site's Inetpub answers to the lower-case name that FrontPage's and this
+		/// user's classes write) and its link in the user's home (RootDir\Users\userName\wwwroot):
+		/// what CleanupUserDirs removes.
+		/// </summary>
+		/// <param name="ht">userName and RootDir, as DestroyW3SVCUser takes them</param>
+		public void ProvisionW3SVCUser(ref Hashtable ht)
+		{
+			string rootdir = (string)ht["RootDir"];
+			string username = (string)ht["userName"];
+			string userwebdir = rootdir + @"\inetpub\wwwroot\" + GetUserName(username);
+
+			m_eblib.CreateDirectory(userwebdir);
+			m_eblib.NameDirectoryAsWritten(rootdir + @"\inetpub");
+			m_eblib.CreateLink(rootdir + @"\Users\" + username + @"\wwwroot", userwebdir);
+		}
+
 		/// <summary>Whether the metabase has an application pool of that name.</summary>
 		private bool DoesPoolExists(string poolname)
 		{

@@ -51,6 +51,7 @@ namespace Minonex.Services.w3svc.Backend
 		Hashtable GetApplicationPoolProperties(string poolname);
 		void SetApplicationPoolProperties(string poolname, ref Hashtable props);
 		void SetUserPermissions(string path, string owneruser, string anonymoususer, string[] filterlist);
+		void ProvisionW3SVCUser(ref Hashtable ht);
 		void DestroyW3SVCUser(ref Hashtable ht);
 		void CleanupUserDirs(string userName, string AnonymousUserName, string RootDir, string ShortUserName);
 		void StartW3SVCUser(ref Hashtable ht);

@@ -359,6 +359,22 @@ namespace SyteFen
 		}
 
 		/// <summary>
+		/// When the directory is there under a name of another case only, gives it the name the caller writes too
+		/// (a link beside it), as NTFS finds a name in any case: for code that opens the path through the
+		/// framework, which matches names by case here.
+		/// </summary>
+		public void NameDirectoryAsWritten(string dir)
+		{
+			string local = WindowsPath.Local(m_files.ConvertRemotePath(dir));
+			string[] parts = dir.Split('\\', '/');
+			string written = parts[parts.Length - 1];
+			if (Directory.Exists(local) && Path.GetFileName(local) != written)
+			{
+				Util.Run("ln", "-sT \"" + Path.GetFileName(local) + "\" \"" + Path.Combine(Path.GetDirectoryName(local), written) + "\"", 0);
+			}
+		}
+
+		/// <summary>
 		/// Removes the link (never its target); a missing link is no error, a real file or
 		/// directory in its place is.
 		/// </summary>
@@ -527,10 +543,28 @@ namespace SyteFen
 			}
 		}
 
+		/// <summary>
+		/// Adds the user to the local group; a user already in it stays (the FrontPage user's Provision adds the
+		/// site's anonymous user to the site's FrontPage group, where the site's Provision put it).
+		/// </summary>
 		public void AddUserToGroup(string username, string groupname)
 		{
-			ChangeGroup(username, groupname, "Add");
+			try
+			{
+				ChangeGroup(username, groupname, "Add");
+			}
+			catch (System.Reflection.TargetInvocationException e)
+			{
+				COMException error = e.InnerException as COMException;
+				if (error == null || error.ErrorCode != c_MemberInAlias)
+				{
+					throw;
+				}
+			}
 		}
+
+		/// <summary>HRESULT of ERROR_MEMBER_IN_ALIAS: the account is already a member of the group.</summary>
+		private const int c_MemberInAlias = unchecked((int) 0x80070562);
 
 		public void DeleteUserFromGroup(string username, string groupname)
 		{
