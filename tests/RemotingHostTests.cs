@@ -196,7 +196,8 @@ namespace Minonex.Tests
 			Assert.Equal("W#1", m_Backend.GetProperty(path, "AnonymousUserName"));
 		}
 
-		// The machine's accounts: a user is made once and joins a group once; both are refused again.
+		// The machine's accounts: a user is made once (refused again); joining a group it is in leaves it there once
+		// (FrontPage's user adds the site's anonymous user to the site's FrontPage group again).
 		[Fact]
 		public void AUserIsMadeOnceAndJoinsAGroupOnce()
 		{
@@ -205,9 +206,9 @@ namespace Minonex.Tests
 			m_Backend.AddUserToGroup(user, "IIS_WPG");
 			System.Runtime.InteropServices.COMException again = Assert.Throws<System.Runtime.InteropServices.COMException>(() => m_Backend.CreateUser(user, "pw", "a user", 0x10200));
 			Assert.Equal(unchecked((int) 0x800708B0), again.ErrorCode);
-			Exception member = Assert.ThrowsAny<Exception>(() => m_Backend.AddUserToGroup(user.ToUpper(), "iis_wpg"));
-			Assert.Equal(unchecked((int) 0x80070562), ((System.Runtime.InteropServices.COMException) member.InnerException).ErrorCode);
+			m_Backend.AddUserToGroup(user.ToUpper(), "iis_wpg");
 			m_Backend.DeleteUserFromGroup(user, "IIS_WPG");
+			Assert.ThrowsAny<Exception>(() => m_Backend.DeleteUserFromGroup(user, "IIS_WPG"));
 			m_Backend.DeleteUser(user);
 			Assert.ThrowsAny<Exception>(() => m_Backend.DeleteUser(user));
 		}
