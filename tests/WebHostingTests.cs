@@ -124,7 +124,7 @@ namespace Minonex.Tests
 			Assert.Equal("Minonex.WVH.DBNoMatchException", unknown.ExcDetails.Type);
 		}
 
-		// The server's own file-system rules: a user's home is made before its ACL (Windows-only) fails;
+		// The server's own file-system rules: a user's home is made before its ACL fails (an account the machine lacks);
 		// disk usage is given in megabytes to two decimals.
 		[Fact]
 		public void TheRemoteServiceMakesUserHomesAndMeasuresDiskUsage()
@@ -133,7 +133,7 @@ namespace Minonex.Tests
 			string home = Path.Combine(Path.Combine(server.GetWvhDataPath(), "Domains"), "wh2.site.test");
 			Hashtable user = new Hashtable();
 			user["userhomedir"] = home + "\\ROOT\\Users\\ann";
-			user["username"] = "ann";
+			user["username"] = "wh2-ann";
 			Assert.ThrowsAny<Exception>(() => server.ProvisionWebHostingUser(ref user));
 			Assert.True(Directory.Exists(Path.Combine(home, "ROOT/Users/ann")));
 

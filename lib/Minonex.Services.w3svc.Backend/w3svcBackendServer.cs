@@ -15,7 +15,7 @@ namespace Minonex.Services.w3svc.Backend
 		/// Makes a user's web folder in the site's web (RootDir\inetpub\wwwroot\ShortUserName, where
 		/// FrontPage makes the user's subweb: the site's Inetpub answers to the lower-case name that FrontPage's and this
 		/// user's classes write) and its link in the user's home (RootDir\Users\userName\wwwroot):
-		/// what CleanupUserDirs removes.
+		/// what CleanupUserDirs removes (a link of the user's already there, from a user of that name, made anew).
 		/// </summary>
 		/// <param name="ht">userName and RootDir, as DestroyW3SVCUser takes them</param>
 		public void ProvisionW3SVCUser(ref Hashtable ht)
@@ -26,6 +26,7 @@ namespace Minonex.Services.w3svc.Backend
 
 			m_eblib.CreateDirectory(userwebdir);
 			m_eblib.NameDirectoryAsWritten(rootdir + @"\inetpub");
+			m_eblib.DeleteLink(rootdir + @"\Users\" + username + @"\wwwroot");
 			m_eblib.CreateLink(rootdir + @"\Users\" + username + @"\wwwroot", userwebdir);
 		}
 
