@@ -3,7 +3,6 @@ using System.Collections;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
 using Minonex.WVH.ServicePlugin;
-using SyteFen;
 
 namespace Minonex.Services.w3svc.Backend
 {
@@ -28,7 +27,6 @@ namespace Minonex.Services.w3svc.Backend
 
 		private UserData m_user;
 		private w3svcRemotingInterface m_RemoteObject;
-		private MinonexServiceBackend m_eblib;
 
 		public W3svcVirtualServiceComponentUser(VirtualServiceComponentUserData data, IVirtualServiceComponent vsc,
 			IVirtualService vs, IVirtualServiceUser user, UserData userData)
@@ -36,17 +34,10 @@ namespace Minonex.Services.w3svc.Backend
 		{
 			m_user = userData;
 			if (Constants.APPLIANCE_MODE)
-			{
 				m_RemoteObject = new w3svcBackendServer();
-				m_eblib = new MinonexServiceBackend();
-			}
 			else
-			{
 				m_RemoteObject = (w3svcRemotingInterface) Activator.GetObject(typeof(w3svcRemotingInterface),
 					"tcp://" + vsc.Data.ServerName + ":19638/w3svc");
-				m_eblib = (MinonexServiceBackend) Activator.GetObject(typeof(ServiceBackendInterface),
-					"tcp://" + vsc.Data.ServerName + ":19638/MinonexServiceBackend");
-			}
 		}
 
 		/// <summary>What the server's user calls read.</summary>
@@ -70,11 +61,8 @@ namespace Minonex.Services.w3svc.Backend
 			string name = m_user.UserName.Split('@')[0];
 			config.AnonymousUserName = SiteAnonymousUserName();
 			config.URL = "/" + name;
-			string folder = (string) UserHashtable()["RootDir"] + @"\inetpub\wwwroot\" + name;
-			string root = "IIS://localhost/w3svc/" + IISIndex() + "/ROOT";
-			m_eblib.CreateDirectory(folder);
-			m_eblib.CreateMetaObject(root, name, "IIsWebVirtualDir");
-			m_eblib.SetProperty(root + "/" + name, "Path", folder);
+			Hashtable ht = UserHashtable();
+			m_RemoteObject.ProvisionW3SVCUser(ref ht);
 		}
 
 		public override void Destroy()
