@@ -372,16 +372,12 @@ namespace Minonex.Tests
 			Remove("flog");
 		}
 
-		// A user of the site with FTP: the user's overview and edit form (without buttons in its edit mode, as
-		// the site's) show the user's settings, the log page its link to the file manager.
-		[Fact]
-		public void AUsersFtpOverviewEditAndLogs()
+		/// <summary>A user of the site to add, password "pw", with FTP (its log kept, reading but not writing).</summary>
+		static UserInfo FtpUser(string name)
 		{
-			string query;
-			FtpSite("fusr", out query);
 			UserInfo info = new UserInfo();
 			info.User = new UserData();
-			info.User.UserName = "fusr-ann";
+			info.User.UserName = name;
 			info.User.Password = "pw";
 			info.User.Enabled = true;
 			VirtualServiceUserInfo hosting = new VirtualServiceUserInfo();
@@ -392,10 +388,21 @@ namespace Minonex.Tests
 			ftp.config["UserLog"] = true;
 			ftp.config["IISPermRead"] = true;
 			ftp.config["IISPermWrite"] = false;
-			ftp.config["URL"] = "ftp://fusr.ftp.test";
-			ftp.config["port"] = 10021;
 			hosting.Components = new VirtualServiceComponentUserData[] { ftp };
 			info.Services = new VirtualServiceUserInfo[] { hosting };
+			return info;
+		}
+
+		// A user of the site with FTP: the user's overview and edit form (without buttons in its edit mode, as
+		// the site's) show the user's settings, the log page its link to the file manager.
+		[Fact]
+		public void AUsersFtpOverviewEditAndLogs()
+		{
+			string query;
+			FtpSite("fusr", out query);
+			UserInfo info = FtpUser("fusr-ann");
+			info.Services[0].Components[0].config["URL"] = "ftp://fusr.ftp.test";
+			info.Services[0].Components[0].config["port"] = 10021;
 			IProvEngineConn site = web.Engine("adm-fusr", "pw");
 			site.AddUser(info);
 			SearchObject search = new SearchObject();
@@ -422,21 +429,7 @@ namespace Minonex.Tests
 		{
 			string query;
 			Browser admin = FtpSite("fu2", out query);
-			UserInfo info = new UserInfo();
-			info.User = new UserData();
-			info.User.UserName = "fu2-bob";
-			info.User.Password = "pw";
-			info.User.Enabled = true;
-			VirtualServiceUserInfo hosting = new VirtualServiceUserInfo();
-			hosting.Name = "WebHosting";
-			VirtualServiceComponentUserData ftp = new VirtualServiceComponentUserData();
-			ftp.ComponentName = "msftpsvc";
-			ftp.config = new EDictionary();
-			ftp.config["UserLog"] = true;
-			ftp.config["IISPermRead"] = true;
-			ftp.config["IISPermWrite"] = false;
-			hosting.Components = new VirtualServiceComponentUserData[] { ftp };
-			info.Services = new VirtualServiceUserInfo[] { hosting };
+			UserInfo info = FtpUser("fu2-bob");
 			IProvEngineConn site = web.Engine("adm-fu2", "pw");
 			site.AddUser(info);
 			string directory = "//key[@class='IIsFtpServer'][property[@name='ServerComment']/string='fu2.ftp.test']/key[@name='ROOT']/key[@name='fu2-bob']";
