@@ -74,6 +74,27 @@ namespace Minonex.Tests
 			return site;
 		}
 
+		/// <summary>A site's user to add: password "pw", this service with these components (by name, each with an empty config).</summary>
+		public static UserInfo User(string name, string service, params string[] components)
+		{
+			UserInfo user = new UserInfo();
+			user.User = new UserData();
+			user.User.UserName = name;
+			user.User.Password = "pw";
+			user.User.Enabled = true;
+			VirtualServiceUserInfo info = new VirtualServiceUserInfo();
+			info.Name = service;
+			info.Components = new VirtualServiceComponentUserData[components.Length];
+			for (int i = 0; i < components.Length; i++)
+			{
+				info.Components[i] = new VirtualServiceComponentUserData();
+				info.Components[i].ComponentName = components[i];
+				info.Components[i].config = new LanmeFen.WVH.EDictionary();
+			}
+			user.Services = new VirtualServiceUserInfo[] { info };
+			return user;
+		}
+
 		/// <summary>A site's administrator to add: "adm-" + name, password "pw".</summary>
 		public static UserData Admin(string name)
 		{

@@ -136,21 +136,8 @@ namespace Minonex.Tests
 		public void AUserGivenFrontPageAuthoringHasASubwebUntilDeleted()
 		{
 			AddSite(web, "fpu.fp.test", "fpu", "frontpage");
-			UserInfo info = new UserInfo();
-			info.User.UserName = "fpu-ann";
-			info.User.Password = "pw";
-			info.User.Enabled = true;
-			VirtualServiceUserInfo hosting = new VirtualServiceUserInfo();
-			hosting.Name = "WebHosting";
-			VirtualServiceComponentUserData w3svc = new VirtualServiceComponentUserData();
-			w3svc.ComponentName = "w3svc";
-			w3svc.config = new EDictionary();
-			VirtualServiceComponentUserData user = new VirtualServiceComponentUserData();
-			user.ComponentName = "frontpage";
-			user.config = new EDictionary();
-			user.config["ContentUploader"] = true;
-			hosting.Components = new VirtualServiceComponentUserData[] { w3svc, user };
-			info.Services = new VirtualServiceUserInfo[] { hosting };
+			UserInfo info = EngineFixture.User("fpu-ann", "WebHosting", "w3svc", "frontpage");
+			info.Services[0].Components[1].config["ContentUploader"] = true;
 			ProvEngineConn admin = web.Engine("adm-fpu", "pw");
 			admin.AddUser(info);
 			XmlElement subweb = (XmlElement) Server("adm-fpu").SelectSingleNode("web[@name='fpu-ann']");

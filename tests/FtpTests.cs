@@ -375,21 +375,11 @@ namespace Minonex.Tests
 		/// <summary>A user of the site to add, password "pw", with FTP (its log kept, reading but not writing).</summary>
 		static UserInfo FtpUser(string name)
 		{
-			UserInfo info = new UserInfo();
-			info.User = new UserData();
-			info.User.UserName = name;
-			info.User.Password = "pw";
-			info.User.Enabled = true;
-			VirtualServiceUserInfo hosting = new VirtualServiceUserInfo();
-			hosting.Name = "WebHosting";
-			VirtualServiceComponentUserData ftp = new VirtualServiceComponentUserData();
-			ftp.ComponentName = "msftpsvc";
-			ftp.config = new EDictionary();
-			ftp.config["UserLog"] = true;
-			ftp.config["IISPermRead"] = true;
-			ftp.config["IISPermWrite"] = false;
-			hosting.Components = new VirtualServiceComponentUserData[] { ftp };
-			info.Services = new VirtualServiceUserInfo[] { hosting };
+			UserInfo info = EngineFixture.User(name, "WebHosting", "msftpsvc");
+			EDictionary ftp = info.Services[0].Components[0].config;
+			ftp["UserLog"] = true;
+			ftp["IISPermRead"] = true;
+			ftp["IISPermWrite"] = false;
 			return info;
 		}
 

@@ -348,23 +348,12 @@ namespace Minonex.Tests
 		/// </summary>
 		int MailUser(string name)
 		{
-			UserInfo user = new UserInfo();
-			user.User = new UserData();
-			user.User.UserName = name + "-ann";
+			UserInfo user = EngineFixture.User(name + "-ann", "mail", "mail");
 			user.User.FirstName = "Ann";
 			user.User.LastName = "Lee";
 			user.User.FullName = "Ann Lee";
-			user.User.Password = "pw";
-			user.User.Enabled = true;
-			VirtualServiceUserInfo userMail = new VirtualServiceUserInfo();
-			userMail.Name = "mail";
-			VirtualServiceComponentUserData component = new VirtualServiceComponentUserData();
-			component.ComponentName = "mail";
-			component.config = new EDictionary();
 			foreach (string feature in new string[] { "UserEnableForwards", "UserEnableAutoresponders", "UserEnableWebAccess" })
-				component.config[feature] = true;
-			userMail.Components = new VirtualServiceComponentUserData[] { component };
-			user.Services = new VirtualServiceUserInfo[] { userMail };
+				user.Services[0].Components[0].config[feature] = true;
 			IProvEngineConn admin = web.Engine("adm-" + name, "pw");
 			admin.AddUser(user);
 			return admin.GetUserInfo(new UserKey(name + "-ann")).Services[0].Components[0].VirtualServiceComponentUserID.ID;

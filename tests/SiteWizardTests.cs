@@ -73,7 +73,7 @@ namespace Minonex.Tests
 		}
 
 		/// <summary>The add-site wizard's first two steps: the site's information and its administrator.</summary>
-		static Browser SiteAndAdmin(Browser admin, string name, string adminName)
+		internal static Browser SiteAndAdmin(Browser admin, string name, string adminName)
 		{
 			admin.Get(ADD_ORG);
 			Assert.Contains("Step 1: Add Organization", admin.Text);

@@ -591,18 +591,7 @@ namespace Minonex.Tests
 		/// <summary>A site's user to add, with Web Hosting's web server (password "pw").</summary>
 		static UserInfo WebUser(string name)
 		{
-			UserInfo user = new UserInfo();
-			user.User = new UserData();
-			user.User.UserName = name;
-			user.User.Password = "pw";
-			user.User.Enabled = true;
-			VirtualServiceUserInfo service = new VirtualServiceUserInfo();
-			service.Name = "WebHosting";
-			VirtualServiceComponentUserData w3svc = new VirtualServiceComponentUserData();
-			w3svc.ComponentName = "w3svc";
-			service.Components = new VirtualServiceComponentUserData[] { w3svc };
-			user.Services = new VirtualServiceUserInfo[] { service };
-			return user;
+			return EngineFixture.User(name, "WebHosting", "w3svc");
 		}
 
 		// A user of a site with the web server opens the web overview of their component: its settings

@@ -488,11 +488,7 @@ namespace Minonex.Tests
 		public void TheAddSiteWizardKeepsTheHostingsIpChoice()
 		{
 			const string ADD_ORG = "ispadmin/sites/add_org.aspx";
-			Browser isp = Isp().Get(ADD_ORG);
-			SiteWizardTests.Next(isp, ADD_ORG, "displayname", "Site whip1", "name", "whip1.test", "shortname", "whip1",
-				"contact_email", "c@whip1.test");
-			SiteWizardTests.Next(isp, ADD_ORG, "adminname", "Ann", "username", "whip1adm", "password", "pw1", "confirm", "pw1",
-				"adminemail", "a@whip1.test");
+			Browser isp = SiteWizardTests.SiteAndAdmin(Isp(), "whip1.test", "whip1adm");
 			SiteWizardTests.Next(isp, ADD_ORG, "serviceID1", "on");
 			string below = System.Text.RegularExpressions.Regex.Match(isp.Page, "IPSelection_1\" type=\"radio\" name=\"[^\"]*\" value=\"([^\"]*)\"").Groups[1].Value;
 			SiteWizardTests.Next(isp, ADD_ORG, "IPSelection", below, "ip", "10.0.0.5",
@@ -514,11 +510,7 @@ namespace Minonex.Tests
 		public void TheAddSiteWizardMakesASiteWithItsWebAndFtpSites()
 		{
 			const string ADD_ORG = "ispadmin/sites/add_org.aspx";
-			Browser isp = Isp().Get(ADD_ORG);
-			SiteWizardTests.Next(isp, ADD_ORG, "displayname", "Site whw1", "name", "whw1.test", "shortname", "whw1",
-				"contact_email", "c@whw1.test");
-			SiteWizardTests.Next(isp, ADD_ORG, "adminname", "Ann", "username", "whw1adm", "password", "pw1", "confirm", "pw1",
-				"adminemail", "a@whw1.test");
+			Browser isp = SiteWizardTests.SiteAndAdmin(Isp(), "whw1.test", "whw1adm");
 			SiteWizardTests.Next(isp, ADD_ORG, "serviceID1", "on");
 			SiteWizardTests.Next(isp, ADD_ORG, SiteWizardTests.Component(isp, "Web Server", false), "on",
 				SiteWizardTests.Component(isp, "FTP Server", false), "on");
