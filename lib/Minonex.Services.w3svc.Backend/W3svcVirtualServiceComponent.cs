@@ -138,6 +138,9 @@ namespace Minonex.Services.w3svc.Backend
 		public override void Destroy()
 		{
 			Hashtable ht = Config2Hashtable();
+			// the server removes a shared SSL host's virtual directory for the site when it is given one
+			if (!config.SharedSSL)
+				ht.Remove("SharedSSLHost");
 			m_RemoteObject.DestroyW3SVC(ref ht);
 		}
 
