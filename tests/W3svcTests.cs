@@ -621,7 +621,8 @@ namespace Minonex.Tests
 
 		// A site's user with the web server suspended and resumed: the user's folder on the site (the virtual
 		// directory ROOT/<user> of the site's IIS site on <home>\inetpub\wwwroot\<user>, which the user's plug-in
-		// makes) is shut and opened (accessread); deleting the user removes it.
+		// makes, visited as the user's own anonymous account) is shut and opened (accessread); deleting the user
+		// removes it and that account, not the site's.
 		[Fact]
 		public void AUsersWebFolderIsShutWhileTheUserIsSuspended()
 		{
@@ -631,16 +632,23 @@ namespace Minonex.Tests
 			admin.AddUser(WebUser("us-ann"));
 			string folder = "//key[@class='IIsWebServer'][property[@name='ServerComment']/string='us.w3svc.test']/key[@name='ROOT']/key[@name='us-ann']";
 			Assert.EndsWith(@"\ROOT\inetpub\wwwroot\us-ann", web.Store("metabase").SelectSingleNode(folder + "/property[@name='Path']").InnerText);
+			string visitor = "/accounts/user[@name='" + web.Store("metabase").SelectSingleNode(folder + "/property[@name='AnonymousUserName']").InnerText + "']";
+			string siteVisitor = "/accounts/user[@name='W#" + web.Engine("admin", "minonex").GetSiteInfo(new OUKey("us.w3svc.test")).Site.OUID.ID + "']";
+			Assert.NotEqual(siteVisitor, visitor);
+			Assert.NotNull(web.Store("accounts").SelectSingleNode(visitor));
 			admin.SuspendUser(new UserKey("us-ann"));
 			Assert.Equal("false", web.Store("metabase").SelectSingleNode(folder + "/property[@name='accessread']").InnerText);
 			admin.ResumeUser(new UserKey("us-ann"));
 			Assert.Equal("true", web.Store("metabase").SelectSingleNode(folder + "/property[@name='accessread']").InnerText);
 			admin.DeleteUser(new UserKey("us-ann"), false);
 			Assert.Null(web.Store("metabase").SelectSingleNode(folder));
+			Assert.Null(web.Store("accounts").SelectSingleNode(visitor));
+			Assert.NotNull(web.Store("accounts").SelectSingleNode(siteVisitor));
 		}
 
 		// The site administrator adds subdomains on the subdomain page up to the site's limit (its IIS site for
-		// <name>.<site> in the metabase); one past the limit is refused with the page's error.
+		// <name>.<site> in the metabase); one past the limit is refused with the page's error. The site's
+		// deletion removes them.
 		[Fact]
 		public void ASubdomainPastTheSitesLimitIsRefusedOnItsPage()
 		{
@@ -659,10 +667,12 @@ namespace Minonex.Tests
 			Assert.Contains("Failed to add the subdomain", admin.Text);
 			Assert.Contains("The site sd.w3svc.test has 1 subdomains, its limit", admin.Text);
 			Assert.Null(web.Store("metabase").SelectSingleNode("//key[@class='IIsWebServer'][property[@name='ServerComment']/string='shop.sd.w3svc.test']"));
-			// (the subdomain removed first: the site's deletion leaves it, DestroyW3SVC stopping after the site's own
-			// IIS site and swallowing the error)
-			web.Engine("adm-sd", "pw").InvokeSvcMethodOnSite(key, "DeleteSubDomain", blog.GetAttribute("name"));
+			// the site's deletion takes its subdomains' IIS sites and its anonymous account with it
+			string anonymous = "W#" + web.Engine("admin", "minonex").GetSiteInfo(new OUKey("sd.w3svc.test")).Site.OUID.ID;
+			Assert.NotNull(web.Store("accounts").SelectSingleNode("/accounts/user[@name='" + anonymous + "']"));
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("sd.w3svc.test"), false);
+			Assert.Null(web.Store("metabase").SelectSingleNode("//key[@name='" + blog.GetAttribute("name") + "']"));
+			Assert.Null(web.Store("accounts").SelectSingleNode("/accounts/user[@name='" + anonymous + "']"));
 		}
 
 		// An error page uploaded from its page (multipart) is kept in the site's CustomErrorFiles folder; the

@@ -8,8 +8,8 @@ namespace Minonex.Services.w3svc.Backend
 {
 	/// <summary>
 	/// The w3svc back end of one user of a site: the user's web folder under the site (its URL,
-	/// the site's anonymous user and the folder in the config): the folder inetpub\wwwroot\&lt;user&gt;
-	/// of the site and its virtual directory ROOT/&lt;user&gt; made through the server's agent, removed,
+	/// the user's own anonymous account W#&lt;user id&gt; and the folder in the config): the folder
+	/// inetpub\wwwroot\&lt;user&gt; of the site and its virtual directory ROOT/&lt;user&gt; made, removed,
 	/// started and stopped through the server's w3svcBackendServer.
 	/// </summary>
 	public class W3svcVirtualServiceComponentUser : VirtualServiceComponentUser
@@ -18,9 +18,6 @@ namespace Minonex.Services.w3svc.Backend
 
 		[Import("Index", PluginType.Service, "w3svc")]
 		IntProperty IISIndex = null;
-
-		[Import("AnonymousUserName", PluginType.Service, "w3svc")]
-		StringProperty SiteAnonymousUserName = null;
 
 		[Import("homedir", PluginType.Service, optional = true)]
 		StringProperty HomeDirectory = null;
@@ -46,7 +43,7 @@ namespace Minonex.Services.w3svc.Backend
 			Hashtable ht = new Hashtable();
 			ht["SiteIndex"] = IISIndex();
 			ht["userName"] = m_user.UserName;
-			ht["AnonymousUserName"] = SiteAnonymousUserName();
+			ht["AnonymousUserName"] = config.AnonymousUserName;
 			ht["RootDir"] = HomeDirectory != null ? HomeDirectory() : config.HomeDir;
 			return ht;
 		}
@@ -59,9 +56,10 @@ namespace Minonex.Services.w3svc.Backend
 		public override void Provision()
 		{
 			string name = m_user.UserName.Split('@')[0];
-			config.AnonymousUserName = SiteAnonymousUserName();
+			config.AnonymousUserName = "W#" + m_user.UserID.ID;
 			config.URL = "/" + name;
 			Hashtable ht = UserHashtable();
+			ht["AnonymousUserPassword"] = Guid.NewGuid().ToString("N").Substring(0, 14);
 			m_RemoteObject.ProvisionW3SVCUser(ref ht);
 		}
 

@@ -14,24 +14,34 @@ namespace Minonex.Services.w3svc.Backend
 		/// <summary>
 		/// Makes a user's web folder in the site's web (RootDir\inetpub\wwwroot\ShortUserName, where
 		/// FrontPage makes the user's subweb: the site's Inetpub answers to the lower-case name that FrontPage's and this
-		/// user's classes write) and its link in the user's home (RootDir\Users\userName\wwwroot):
+		/// user's classes write), with its default page, the user's anonymous account (read on the folder, the user
+		/// full control) and its link in the user's home (RootDir\Users\userName\wwwroot):
 		/// what CleanupUserDirs removes (a link of the user's already there, from a user of that name, made anew).
 		/// </summary>
-		/// <param name="ht">userName and RootDir, as DestroyW3SVCUser takes them</param>
+		/// <param name="ht">userName, RootDir and AnonymousUserName, as DestroyW3SVCUser takes them, and
+		/// AnonymousUserPassword (the page links the panel at the server's address)</param>
 		public void ProvisionW3SVCUser(ref Hashtable ht)
 		{
 			string rootdir = (string)ht["RootDir"];
 			string username = (string)ht["userName"];
+			string anonymoususer = (string)ht["AnonymousUserName"];
 			string userwebdir = rootdir + @"\inetpub\wwwroot\" + GetUserName(username);
 
+			CreateIUserWebSite(anonymoususer, (string)ht["AnonymousUserPassword"], string.Format("Web Visitor : user {0}", username));
 			m_eblib.CreateDirectory(userwebdir);
 			m_eblib.NameDirectoryAsWritten(rootdir + @"\inetpub");
 			m_eblib.DeleteLink(rootdir + @"\Users\" + username + @"\wwwroot");
 			m_eblib.CreateLink(rootdir + @"\Users\" + username + @"\wwwroot", userwebdir);
+			CreateDefaultPageForUserSite(userwebdir + @"\default.htm", username, null);
+			SetUserPermissions(userwebdir, username, anonymoususer, null);
 			// the virtual directory ROOT/<user> on it, which Start and Stop shut and open and DestroyW3SVCUser removes
 			string root = "IIS://localhost/w3svc/" + ht["SiteIndex"].ToString() + "/ROOT";
 			m_eblib.CreateMetaObject(root, GetUserName(username), "IIsWebVirtualDir");
-			m_eblib.SetProperty(root + "/" + GetUserName(username), "Path", userwebdir);
+			Hashtable props = new Hashtable();
+			props["Path"] = userwebdir;
+			props["AnonymousUserName"] = anonymoususer;
+			props["AnonymousUserPass"] = ht["AnonymousUserPassword"];
+			m_eblib.SetMetaProperties(root + "/" + GetUserName(username), props);
 		}
 
 		/// <summary>Whether the metabase has an application pool of that name.</summary>
