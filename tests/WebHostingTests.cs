@@ -71,11 +71,10 @@ namespace Minonex.Tests
 			Assert.DoesNotContain("\"" + ip + "\"", web.Store("network").OuterXml);
 		}
 
-		// The ISP's change of an IP-based site's address on its hosting's edit page does not take (job left
-		// open): WebHosting's UpdateItems moves the address only when the caller also sets ChangeIPNotification
-		// (as SimpleConnection does for the server's address), which the edit page (WebHostingForm, Modify) has
-		// no field for, and otherwise puts back the old address and IP choice, unboxing the old IPSelection as
-		// a bool (absent here: NullReferenceException; the pages store it as a number). The site keeps its
+		// The ISP's change of an IP-based site's address on its hosting's edit page is saved without effect:
+		// WebHosting's UpdateItems moves the address only when the caller also sets ChangeIPNotification (as
+		// SimpleConnection does for the server's address), which the edit page (WebHostingForm, Modify) has no
+		// field for, and otherwise puts back the old address and IP choice (absent here). The site keeps its
 		// address on the adapter (WMI) and in its IIS bindings.
 		[Fact]
 		public void AnIpBasedSitesAddressChangedOnItsEditPageStaysAsItWas()
@@ -104,7 +103,7 @@ namespace Minonex.Tests
 						update = entry;
 				}
 			}
-			Assert.Contains("System.NullReferenceException", update.Exception);
+			Assert.True(String.IsNullOrEmpty(update.Exception), update.Exception);
 			Assert.Equal(old, admin.GetSiteInfo(new OUKey("wh5.site.test")).Services[0].VirtualService.config["ip"]);
 			Assert.Contains("\"" + old + "\"", web.Store("network").OuterXml);
 			Assert.DoesNotContain("127.0.1.200", web.Store("network").OuterXml);

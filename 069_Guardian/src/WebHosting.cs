@@ -324,7 +324,7 @@ namespace Minonex.Services.WebHosting.Backend {
                 }
 
                 string oldip = (string)oldConfigLocal.map["ip"];
-                bool oldIPSelection = (bool)oldConfigLocal.map["IPSelection"];
+                bool oldIPSelection = Convert.ToBoolean(oldConfigLocal.map["IPSelection"]);
                 // we need to change to the new IP
                 if (this.changeip != null) {
                     this.changeip(oldip, config.ip);
@@ -358,7 +358,7 @@ namespace Minonex.Services.WebHosting.Backend {
             }
 
             if (changeIPSelection && !changeIPNotification) {
-                config.IPSelection = (bool)oldConfigLocal.map["IPSelection"];
+                config.IPSelection = Convert.ToBoolean(oldConfigLocal.map["IPSelection"]);
             }
             if (updateMaxUser && this.ChangeMaxUserCount != null)
             {
