@@ -214,12 +214,12 @@ namespace Minonex.Tests
 			try
 			{
 				web.CreateVirtualDirectory("", "docs", docs);
-				Assert.Equal(new string[] { "docs" }, (string[]) web.ListVirtualDirectory("/")["vdirs"]);
+				Assert.Equal(new object[] { "docs" }, new ArrayList(web.ListVirtualDirectory("/").Values).ToArray());
 				Assert.Equal(docs, web.GetVirtualDirectoryPath("", "docs"));
 				System.Runtime.InteropServices.COMException taken = Assert.Throws<System.Runtime.InteropServices.COMException>(() => web.CreateVirtualDirectory("", "DOCS", docs));
 				Assert.Equal(unchecked((int) 0x800700B7), taken.ErrorCode);
 				web.RemoveVirtualDirectory("", "docs");
-				Assert.Empty((string[]) web.ListVirtualDirectory("/")["vdirs"]);
+				Assert.Empty(web.ListVirtualDirectory("/"));
 				System.Runtime.InteropServices.COMException missing = Assert.Throws<System.Runtime.InteropServices.COMException>(() => web.GetVirtualDirectoryPath("", "docs"));
 				Assert.Equal(unchecked((int) 0x80070003), missing.ErrorCode);
 			}
@@ -571,7 +571,7 @@ namespace Minonex.Tests
 
 		// A virtual directory added from its page: one without its name and folder is refused on the page
 		// (the form's rows are mandatory), so is the File Manager's FMWeb, and one whose content folder the
-		// site does not have is refused by the web server's plug-in.
+		// site does not have is refused by the web server's plug-in; the list page lists the site's.
 		[Fact]
 		public void AVirtualDirectoryIsRefusedFromItsPageWithoutItsFolder()
 		{
@@ -586,6 +586,12 @@ namespace Minonex.Tests
 			admin.Post(create, admin.Field("name"), "docs", admin.Field("homedir"), "docs", admin.Button("Add"), "Add");
 			Assert.Contains("Failed to add the virtual directory", admin.Text);
 			Assert.Contains("The specified content directory does not exist.", admin.Text);
+			// one on a folder of the site (its full path) is added and the list page lists it
+			string home = (string) web.Engine("adm-vd", "pw").GetSiteInfo(new OUKey("vd.w3svc.test")).Services[0].VirtualService.config["homedir"];
+			System.IO.Directory.CreateDirectory(home.Replace('\\', '/') + "/Inetpub/wwwroot/docs");
+			admin.Get(create).Post(create, admin.Field("name"), "docs", admin.Field("homedir"), home + @"\Inetpub\wwwroot\docs", admin.Button("Add"), "Add");
+			Assert.DoesNotContain("Failed", admin.Text);
+			Assert.Contains("docs", admin.Get("siteadmin/services/w3svc/list_virtualdir.aspx?vscid=" + vscid).Text);
 		}
 
 		/// <summary>A site's user to add, with Web Hosting's web server (password "pw").</summary>

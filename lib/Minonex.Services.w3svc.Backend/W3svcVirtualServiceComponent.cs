@@ -87,6 +87,12 @@ namespace Minonex.Services.w3svc.Backend
 			}
 		}
 
+		/// <summary>The site's root in full, as the server's path checks compare the full paths they check with it.</summary>
+		private string DomainFSTRoot
+		{
+			get { return System.IO.Path.GetFullPath(DomainFSTPath); }
+		}
+
 		/// <summary>The site's IP (WebHosting's, else the server's).</summary>
 		private string SiteIP
 		{
@@ -415,13 +421,13 @@ namespace Minonex.Services.w3svc.Backend
 		[SvcMethod(UpdateMode.Immed)]
 		public void CreateVirtualDirectory(string parentpath, string name, string homedir)
 		{
-			m_RemoteObject.CreateVirtualDirectory(config.Index, parentpath, name, DomainFSTPath, homedir);
+			m_RemoteObject.CreateVirtualDirectory(config.Index, parentpath, name, DomainFSTRoot, homedir);
 		}
 
 		[SvcMethod(UpdateMode.Immed)]
 		public void SetVirtualDirectoryPath(string name, string homedir)
 		{
-			m_RemoteObject.SetVirtualDirectoryPath(config.Index, name, DomainFSTPath, homedir);
+			m_RemoteObject.SetVirtualDirectoryPath(config.Index, name, DomainFSTRoot, homedir);
 		}
 
 		[SvcMethod(UpdateMode.ReadOnly)]
@@ -436,23 +442,14 @@ namespace Minonex.Services.w3svc.Backend
 			m_RemoteObject.RemoveVirtualDirectory(config.Index, parentpath, name);
 		}
 
-		/// <summary>The virtual directories under currdir ("vdirs"), the current one ("currentVdir") and its path ("currentVdirPath").</summary>
+		/// <summary>The virtual directories under currdir, each under its name (the list page reads the values).</summary>
 		[SvcMethod(UpdateMode.ReadOnly)]
 		public EDictionary ListVirtualDirectory(string currdir)
 		{
 			string dir = currdir == null || currdir == "/" ? "" : currdir;
 			EDictionary result = new EDictionary();
-			result["vdirs"] = m_RemoteObject.ListVirtualDirectory(config.Index, dir, DomainFSTPath).ToArray(typeof(string));
-			result["currentVdir"] = dir == "" ? "/" : dir;
-			if (dir == "")
-			{
-				result["currentVdirPath"] = config.HomeDir;
-			}
-			else
-			{
-				int slash = dir.LastIndexOf('/');
-				result["currentVdirPath"] = m_RemoteObject.GetVirtualDirectoryPath(config.Index, dir.Substring(0, slash), dir.Substring(slash + 1));
-			}
+			foreach (string name in m_RemoteObject.ListVirtualDirectory(config.Index, dir, DomainFSTRoot))
+				result[name] = name;
 			return result;
 		}
 
@@ -465,11 +462,11 @@ namespace Minonex.Services.w3svc.Backend
 			switch (MessageType.ToUpper())
 			{
 				case "URL":
-					m_RemoteObject.SetCustomErrorURL(config.Index, ErrorCode, Path, DomainFSTPath);
+					m_RemoteObject.SetCustomErrorURL(config.Index, ErrorCode, Path, DomainFSTRoot);
 					break;
 				case "FILE":
 					Hashtable ht = Config2Hashtable();
-					m_RemoteObject.SetCustomErrorFile(config.Index, ErrorCode, Path, DomainFSTPath, ref ht);
+					m_RemoteObject.SetCustomErrorFile(config.Index, ErrorCode, Path, DomainFSTRoot, ref ht);
 					break;
 				default:
 					m_RemoteObject.RemoveCustomError(config.Index, ErrorCode);
