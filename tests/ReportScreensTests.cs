@@ -249,11 +249,19 @@ namespace Minonex.Tests
 			Assert.Contains("The drive of the site data path is not an NTFS drive.", isp.Text);
 			Assert.Contains("Site Data Path: " + path, isp.Get("ispadmin/appliance/sitedatapath.aspx").Text);
 
-			isp.Get("ispadmin/appliance/edit_sitedatapath.aspx");
-			isp.Post("ispadmin/appliance/edit_sitedatapath.aspx", isp.Field("sitedatapath"), "C:\\sitedata-wmi", isp.Button("Save"), "Save");
-			Assert.Contains("Site Data Path: C:\\sitedata-wmi", isp.Get("ispadmin/appliance/sitedatapath.aspx").Text);
-			// (the web host, without Mono's path mapping, made the folder under that name in its own folder)
-			Directory.Delete(Path.Combine(ProgramTests.Root, "C:\\sitedata-wmi"));
+			try
+			{
+				isp.Get("ispadmin/appliance/edit_sitedatapath.aspx");
+				isp.Post("ispadmin/appliance/edit_sitedatapath.aspx", isp.Field("sitedatapath"), "C:\\sitedata-wmi", isp.Button("Save"), "Save");
+				Assert.Contains("Site Data Path: C:\\sitedata-wmi", isp.Get("ispadmin/appliance/sitedatapath.aspx").Text);
+				// (the web host, without Mono's path mapping, made the folder under that name in its own folder)
+				Directory.Delete(Path.Combine(ProgramTests.Root, "C:\\sitedata-wmi"));
+			}
+			finally
+			{
+				// the seeded path back (the seed run again), where the sites of the tests after this one are made
+				ProgramTests.Run("RemotingHost", "--seed");
+			}
 		}
 
 		[Fact]

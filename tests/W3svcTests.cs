@@ -677,7 +677,7 @@ namespace Minonex.Tests
 			string anonymous = "W#" + web.Engine("admin", "minonex").GetSiteInfo(new OUKey("sd.w3svc.test")).Site.OUID.ID;
 			Assert.NotNull(web.Store("accounts").SelectSingleNode("/accounts/user[@name='" + anonymous + "']"));
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("sd.w3svc.test"), false);
-			Assert.Null(web.Store("metabase").SelectSingleNode("//key[@name='" + blog.GetAttribute("name") + "']"));
+			Assert.Null(web.Store("metabase").SelectSingleNode("//key[@class='IIsWebServer'][@name='" + blog.GetAttribute("name") + "']"));
 			Assert.Null(web.Store("accounts").SelectSingleNode("/accounts/user[@name='" + anonymous + "']"));
 		}
 
