@@ -143,6 +143,8 @@ namespace Minonex.Tests
 			AddUser("adm-sa7", "sa7-bob");
 			string url = "siteadmin/users/removemsg.aspx?userid=" + UserId("adm-sa7", "sa7-ann");
 			admin.Get(url);
+			Assert.Contains("Remove User", admin.Text);
+			Assert.Contains("Are you sure you want to remove this user?", admin.Text);
 			admin.Post(url, admin.Field("yes"), "Yes");
 			Assert.EndsWith("list.aspx", admin.Location);
 			string list = admin.Get("siteadmin/users/list.aspx").Text;
