@@ -282,12 +282,18 @@ namespace Minonex.Tests
 			admin.Get(HttpUtility.HtmlDecode(Regex.Match(shortcuts, "href=\"/admin/(siteadmin/services/FileManager/ViewFileFolder.aspx[^\"]*)\"").Groups[1].Value));
 			string address = HttpUtility.UrlDecode(Regex.Match(admin.Location, "DestUrl=(.*)$").Groups[1].Value);
 			Assert.StartsWith("/FMWeb/FileManager.aspx?SID=", address);
+			// the site admin's frame shows it, and its stylesheet is the organization's
+			admin.Get(admin.Location.Substring("/admin/".Length));
+			Assert.StartsWith(web.Base.Replace("/admin/", "/FMWeb/FileManager.aspx?SID="), Regex.Match(admin.Page, "<iframe src=\"([^\"]*)\"").Groups[1].Value);
 			FMBrowser fm = new FMBrowser(web.Base);
 			fm.Sid = Regex.Match(address, "SID=([^&]*)").Groups[1].Value;
 			string root = Regex.Match(address, "FSTRoot=([^&]*)").Groups[1].Value.Replace('\\', '/');
 			Assert.Contains("fm1.site.test", root);
 			fm.Get(address.Substring("/FMWeb/".Length));
 			Assert.Contains("Inetpub", fm.Text);
+			string css = Regex.Match(fm.Page, "stylesheet\" type=\"text/css\" href=\"[^\"]*/admin/([^\"]*)\"").Groups[1].Value;
+			Assert.Contains("OrganizationCss", css);
+			Assert.Equal(200, new Browser(web.Base).Get("login/testlogin.aspx?user=adm-fm1&password=pw").Get(css).Status);
 			Assert.Contains("Users", fm.Text);
 
 			string url = fm.Url("UPLOAD", @"\");

@@ -441,7 +441,7 @@ namespace Minonex.Tests
 			Assert.Contains("title=\"Enabled\" src=\"/admin/images/status_up.gif\" /></td><td><a title=\"There is no link to display\" style=\"color:#000000;\">PHP<", isp.Page);
 
 			string shortcuts = Regex.Match(isp.Page, "href=\"/admin/(ispadmin/svc-comp-inst/shortcuts.aspx[^\"]*)\">Web Server<").Groups[1].Value;
-			Assert.Contains("Shortcuts The tasks of this service component on the server. Web Server Application Pools SSL Components",
+			Assert.Contains("Shortcuts Click a shortcut to open its page. The tasks of this service component on the server. Web Server Application Pools SSL Components",
 				isp.Get(HttpUtility.HtmlDecode(shortcuts)).Text);
 		}
 

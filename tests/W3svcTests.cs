@@ -488,8 +488,8 @@ namespace Minonex.Tests
 			Assert.StartsWith("ole32.dll", install.Format);
 
 			// the lists are empty: the store's certificates are not readable here (crypt32)
-			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_assign.aspx").Text);
-			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_uninstall.aspx").Text);
+			Assert.Contains("Domain Name Issuer Valid From Valid Till No items found. 5 10", isp.Get("ispadmin/services/w3svc/ssl_assign.aspx").Text);
+			Assert.Contains("Domain Name Issuer Valid From Valid Till No items found. 5 10", isp.Get("ispadmin/services/w3svc/ssl_uninstall.aspx").Text);
 			Assert.Equal("System.DllNotFoundException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLEnumerateCertificateForSite"); }).Type);
 			// so no certificate can be chosen to assign or uninstall on these pages; assigning one reaches the
 			// store; the Default Web Site's is taken off in the metabase

@@ -26,7 +26,13 @@ namespace Minonex.Tests
 			foreach (string file in Directory.GetFiles(from))
 				File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
 			foreach (string dir in Directory.GetDirectories(from))
-				Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+			{
+				// a link stays a link (brandingFiles/es names its own folder)
+				if ((File.GetAttributes(dir) & FileAttributes.ReparsePoint) != 0)
+					System.Diagnostics.Process.Start("cp", "-P \"" + dir + "\" \"" + to + "\"").WaitForExit();
+				else
+					Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+			}
 		}
 
 		public WebFixture()

@@ -51,6 +51,12 @@ namespace Minonex.Tests
 			admin.DeleteSite(new OUKey("wh1.site.test"), false);
 			Assert.False(Directory.Exists(Path.Combine(domain, "ROOT")));
 			Assert.Null(web.Store("quotas").SelectSingleNode("/quotas/quota[@user='adm-wh1']"));
+
+			// the access lists of its folders went with them (forgotten by the next use of the permissions: a site's)
+			admin.AddSite(EngineFixture.Site("wh1b.site.test", "WebHosting"), EngineFixture.Admin("wh1b"));
+			Assert.NotNull(web.Store("acls").SelectSingleNode("/acls/path[contains(@name, 'wh1b.site.test')]"));
+			Assert.Null(web.Store("acls").SelectSingleNode("/acls/path[contains(@name, 'wh1.site.test')]"));
+			admin.DeleteSite(new OUKey("wh1b.site.test"), false);
 		}
 
 		// An IP-based site with no address chosen takes a free one from the engine's IP scopes and puts it on

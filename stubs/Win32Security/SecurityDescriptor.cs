@@ -8,7 +8,10 @@
 // to folders, marked INHERITED_ACE, the inheritance flags kept for folders unless NO_PROPAGATE_INHERIT), as
 // Windows gives a new file or folder; a path that no folder above passes anything to has an empty list. As
 // SetFileSecurity does, setting a folder's list changes that folder's only (its callers walk the tree
-// themselves): what it holds keeps the list it had. A path that does not exist is refused (error 2).
+// themselves): what it holds keeps the list it had. A path that does not exist is refused (error 2). As on
+// NTFS, where the list belongs to the file, an entry goes with its file or folder: each entry keeps the identity
+// of the file it was set on (its inode and birth time), and one whose path is gone, or is now another file of
+// that name, is forgotten whenever the store is read or changed.
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -37,7 +40,8 @@ namespace Microsoft.Win32.Security
 		{
 			string key = Key(path);
 			SecurityDescriptor sd = new SecurityDescriptor();
-			XmlDocument doc = HostStore.Read("acls", "acls");
+			XmlDocument doc = null;
+			HostStore.Update("acls", "acls", delegate(XmlDocument d) { Forget(d); doc = d; });
 			XmlElement entry = Entry(doc, key);
 			if (entry != null)
 			{
@@ -117,6 +121,7 @@ namespace Microsoft.Win32.Security
 			string key = Key(path);
 			HostStore.Update("acls", "acls", delegate(XmlDocument doc)
 			{
+				Forget(doc);
 				if (Directory.Exists(key))
 					Keep(doc, key);
 				XmlElement entry = Entry(doc, key);
@@ -125,6 +130,7 @@ namespace Microsoft.Win32.Security
 					Dacl inherited = Inherited(doc, key, Directory.Exists(key));
 					entry = doc.CreateElement("path");
 					entry.SetAttribute("name", key);
+					entry.SetAttribute("id", Identity(key));
 					doc.DocumentElement.AppendChild(entry);
 					Write(entry, inherited);
 				}
@@ -150,6 +156,7 @@ namespace Microsoft.Win32.Security
 					continue;
 				XmlElement entry = doc.CreateElement("path");
 				entry.SetAttribute("name", key);
+				entry.SetAttribute("id", Identity(key));
 				Write(entry, Inherited(doc, key, Directory.Exists(key)));
 				doc.DocumentElement.AppendChild(entry);
 			}
@@ -193,6 +200,48 @@ namespace Microsoft.Win32.Security
 			if (key.Length > 1)
 				key = key.TrimEnd(Path.DirectorySeparatorChar);
 			return key;
+		}
+
+		/// <summary>Drops the entries of the files and folders that were deleted since they were set.</summary>
+		private static void Forget(XmlDocument doc)
+		{
+			System.Collections.ArrayList entries = new System.Collections.ArrayList();
+			foreach (XmlElement entry in doc.DocumentElement.SelectNodes("path"))
+			{
+				entries.Add(entry);
+			}
+			foreach (XmlElement entry in entries)
+			{
+				string name = entry.GetAttribute("name");
+				if ((!File.Exists(name) && !Directory.Exists(name)) || entry.GetAttribute("id") != Identity(name))
+					doc.DocumentElement.RemoveChild(entry);
+			}
+		}
+
+		[DllImport("libc", SetLastError = true)]
+		private static extern int statx(int dirfd, string path, int flags, uint mask, byte[] buffer);
+
+		/// <summary>
+		/// What tells this file from another of the same name made after it was deleted: its inode and birth time
+		/// (Linux's statx), or "" where the system has no statx.
+		/// </summary>
+		private static string Identity(string key)
+		{
+			byte[] stx = new byte[256];
+			try
+			{
+				if (statx(-100, key, 0, 0x100 | 0x800, stx) != 0)
+					return "";
+			}
+			catch (DllNotFoundException)
+			{
+				return "";
+			}
+			catch (EntryPointNotFoundException)
+			{
+				return "";
+			}
+			return BitConverter.ToUInt64(stx, 32) + "." + BitConverter.ToInt64(stx, 80) + "." + BitConverter.ToUInt32(stx, 88);
 		}
 
 		private static XmlElement Entry(XmlDocument doc, string key)
