@@ -24,6 +24,11 @@ namespace Minonex.Services.mail
 			return (DomainAlias[]) Invoke("GetDomainAliasList");
 		}
 
+		public void AddDomainAlias(string DomainAlias)
+		{
+			Invoke("AddDomainAlias", DomainAlias);
+		}
+
 		public void DeleteDomainAlias(string DomainAlias)
 		{
 			Invoke("DeleteDomainAlias", DomainAlias);
@@ -32,6 +37,11 @@ namespace Minonex.Services.mail
 		public DistributionList[] GetDistributionListList()
 		{
 			return (DistributionList[]) Invoke("GetDistributionListList");
+		}
+
+		public void AddDistributionList(string DistributionList)
+		{
+			Invoke("AddDistributionList", DistributionList);
 		}
 
 		public void DeleteDistributionList(string DistributionList)
@@ -44,9 +54,24 @@ namespace Minonex.Services.mail
 			return (DistributionListMember[]) Invoke("GetDistributionListMemberList", DistributionList);
 		}
 
+		public void AddDistributionListMember(string DistributionList, string MemberAddress)
+		{
+			Invoke("AddDistributionListMember", DistributionList, MemberAddress);
+		}
+
+		public void DeleteDistributionListMember(string DistributionList, string MemberAddress)
+		{
+			Invoke("DeleteDistributionListMember", DistributionList, MemberAddress);
+		}
+
 		public MailingList[] GetMailingListList()
 		{
 			return (MailingList[]) Invoke("GetMailingListList");
+		}
+
+		public void AddMailingList(string MailingList)
+		{
+			Invoke("AddMailingList", MailingList);
 		}
 
 		public void DeleteMailingList(string MailingList)
@@ -74,9 +99,24 @@ namespace Minonex.Services.mail
 			return (SpamFilter[]) Invoke("GetSpamFilterList");
 		}
 
+		public void AddSpamFilter(string SpamFilterAddress)
+		{
+			Invoke("AddSpamFilter", SpamFilterAddress);
+		}
+
 		public void DeleteSpamFilter(string SpamFilterAddress)
 		{
 			Invoke("DeleteSpamFilter", SpamFilterAddress);
+		}
+
+		public string GetCatchallUser()
+		{
+			return (string) Invoke("GetCatchallUser");
+		}
+
+		public void SetCatchallUser(string User)
+		{
+			Invoke("SetCatchallUser", User);
 		}
 	}
 }

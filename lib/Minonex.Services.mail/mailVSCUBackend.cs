@@ -29,6 +29,11 @@ namespace Minonex.Services.mail
 			return (UserAlias[]) Invoke("GetUserAliasList");
 		}
 
+		public void AddUserAlias(string UserAlias)
+		{
+			Invoke("AddUserAlias", UserAlias);
+		}
+
 		public void DeleteUserAlias(string UserAlias)
 		{
 			Invoke("DeleteUserAlias", UserAlias);
