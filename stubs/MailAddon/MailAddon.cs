@@ -541,15 +541,27 @@ namespace Minonex.Stubs
 
 		// ---- the catch-all user and web mail ----
 
+		/// <summary>The catch-all user's address (the front end's catch-all form shows it in its e-mail field).</summary>
 		private void GetCatchallUser(XmlDocument doc)
 		{
-			Line(Domain(doc, m_Args[0]).GetAttribute("catchall"));
+			XmlElement domain = Domain(doc, m_Args[0]);
+			Line(domain.GetAttribute("catchall") + "@" + domain.GetAttribute("name"));
 		}
 
+		/// <summary>The catch-all user: one of the domain's mailboxes, by its address (as the catch-all form and
+		/// EGetCatchallUser give it) or its name; an address of another domain is no mailbox of this one.</summary>
 		private void SetCatchallUser(XmlDocument doc)
 		{
 			XmlElement domain = Domain(doc, m_Args[0]);
-			domain.SetAttribute("catchall", Mailbox(domain, m_Args[1]).GetAttribute("name"));
+			string user = m_Args[1];
+			int at = user.IndexOf('@');
+			if (at >= 0)
+			{
+				if (String.Compare(user.Substring(at + 1), domain.GetAttribute("name"), true) != 0)
+					throw new MailRefused("Mailbox " + user + " does not exist");
+				user = user.Substring(0, at);
+			}
+			domain.SetAttribute("catchall", Mailbox(domain, user).GetAttribute("name"));
 		}
 
 		/// <summary>The domain's web mail: on its mail host (mail.domain, the name the back end gives the domain's MX).</summary>
