@@ -455,68 +455,132 @@ namespace Minonex.Tests
 			Assert.Equal("pw2", Mailbox("mw1", "adm-mw1").GetAttribute("password"));
 		}
 
-		// The site administrator's mail pages: the overview with the webmail URL; the domain aliases, mailing lists
-		// (with a member added on the list's page, one already there refused) and distribution lists listed and
-		// removed; the back end's calls that have no page of their own (adding an alias or a list) go through the
-		// engine as the pages' calls do, an alias that is there already refused.
+		// The site administrator adds a domain alias on its page (the aliases' Add), back on the list with it; the
+		// same alias again is refused with the mail server's message; the list's remove action takes it away. The
+		// mail overview gives the webmail URL.
 		[Fact]
-		public void TheSiteAdminKeepsDomainAliasesAndListsWithTheirMembers()
+		public void TheSiteAdminAddsADomainAliasOnItsPage()
 		{
 			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("mla1"));
-			IProvEngineConn engine = web.Engine("adm-mla1", "pw");
 			Browser admin = SignIn("adm-mla1", "pw");
 			Assert.Contains("&lt;u>http://mail.mla1.mail.test/&lt;/u>", admin.Get("siteadmin/services/mail/Overview.aspx?vscid=" + vsc.ID).Page);
-
-			engine.InvokeSvcMethodOnSite(vsc, "AddDomainAlias", "mla1.alias.test");
-			SDPException again = Assert.ThrowsAny<SDPException>(() => engine.InvokeSvcMethodOnSite(vsc, "AddDomainAlias", "mla1.alias.test"));
-			Assert.Contains("Domain alias mla1.alias.test already exists", (string) again.ExcDetails.Args[1]);
-			admin.Get("siteadmin/services/mail/ListDomainAliases.aspx");
-			Assert.Contains("mla1.alias.test", admin.Text);
-			OnRow(admin, "siteadmin/services/mail/ListDomainAliases.aspx", "mla1.alias.test", "remove");
+			const string ADD = "siteadmin/services/mail/AddDomainAlias.aspx";
+			admin.Get(ADD).Post(ADD, admin.Field("domainalias"), "mla1.alias.test", admin.Button("Add"), "Add");
+			Assert.EndsWith("/ListDomainAliases.aspx", admin.Location);
+			Assert.Contains("mla1.alias.test", admin.Get("siteadmin/services/mail/ListDomainAliases.aspx").Text);
+			Assert.NotNull(Domain("mla1").SelectSingleNode("alias[@name='mla1.alias.test']"));
+			admin.Get(ADD).Post(ADD, admin.Field("domainalias"), "mla1.alias.test", admin.Button("Add"), "Add");
+			Assert.Contains("Cannot add domain alias.", admin.Text);
+			Assert.Contains("Domain alias mla1.alias.test already exists", admin.Text);
+			OnRow(admin.Get("siteadmin/services/mail/ListDomainAliases.aspx"), "siteadmin/services/mail/ListDomainAliases.aspx", "mla1.alias.test", "remove");
 			Assert.Null(Domain("mla1").SelectSingleNode("alias"));
+		}
 
-			engine.InvokeSvcMethodOnSite(vsc, "AddMailingList", "staff");
+		// The site administrator adds a mailing list on its page (its name is required: left empty, nothing is
+		// added), then on the list's page a member (one already there refused), removed again, and the list.
+		[Fact]
+		public void TheSiteAdminAddsAMailingListAndItsMembersOnTheirPages()
+		{
+			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("mla2"));
+			const string ADD = "siteadmin/services/mail/AddMailingList.aspx";
+			Browser admin = SignIn("adm-mla2", "pw").Get(ADD + "?vscid=" + vsc.ID);
+			admin.Post(ADD, admin.Field("mailinglistname"), "", admin.Button("Add"), "Add");
+			Assert.Contains("Mailing list name is required.", admin.Text);
+			Assert.Null(Domain("mla2").SelectSingleNode("mailinglist"));
+			admin.Post(ADD, admin.Field("mailinglistname"), "staff", admin.Button("Add"), "Add");
+			Assert.EndsWith("/ListMailingLists.aspx", admin.Location);
+			Assert.Contains("staff", admin.Get("siteadmin/services/mail/ListMailingLists.aspx").Text);
+
 			string members = "siteadmin/services/mail/ListMailingListMembers.aspx?selectedMailingList=staff";
 			admin.Get(members);
 			admin.Post(members, admin.Field("MailingListMemberEmail"), "ann@example.test", admin.Field("MailingListMemberName"), "Ann Lee", admin.Button("Add"), "Add");
-			Assert.Equal("Ann Lee", ((XmlElement) Domain("mla1").SelectSingleNode("mailinglist[@name='staff']/member")).GetAttribute("name"));
+			Assert.Equal("Ann Lee", ((XmlElement) Domain("mla2").SelectSingleNode("mailinglist[@name='staff']/member")).GetAttribute("name"));
 			admin.Get(members);
 			admin.Post(members, admin.Field("MailingListMemberEmail"), "ann@example.test", admin.Field("MailingListMemberName"), "Ann Lee", admin.Button("Add"), "Add");
 			Assert.Contains("Cannot add mailing list member.", admin.Text);
 			OnRow(admin.Get(members), members, "ann@example.test", "remove");
-			Assert.Null(Domain("mla1").SelectSingleNode("mailinglist/member"));
-
-			engine.InvokeSvcMethodOnSite(vsc, "AddDistributionList", "all");
-			engine.InvokeSvcMethodOnSite(vsc, "AddDistributionListMember", "all", "bob@example.test");
-			Assert.Contains("all", admin.Get("siteadmin/services/mail/ListDistributionLists.aspx").Text);
-			OnRow(admin, "siteadmin/services/mail/ListDistributionLists.aspx", "all", "remove");
-			Assert.Null(Domain("mla1").SelectSingleNode("distributionlist"));
+			Assert.Null(Domain("mla2").SelectSingleNode("mailinglist/member"));
 			OnRow(admin.Get("siteadmin/services/mail/ListMailingLists.aspx"), "siteadmin/services/mail/ListMailingLists.aspx", "staff", "remove");
-			Assert.Null(Domain("mla1").SelectSingleNode("mailinglist"));
+			Assert.Null(Domain("mla2").SelectSingleNode("mailinglist"));
 		}
 
-		// The site administrator's spam filters (an IP address, an e-mail address or a domain: each by its type)
-		// listed and removed on their page; the catch-all user is one of the domain's mailboxes.
+		// The site administrator adds a distribution list on its page, opens it from the lists' Edit action and
+		// adds a member on its page, which lists the member and removes it from its row; the list is removed.
 		[Fact]
-		public void TheSiteAdminsSpamFiltersAndCatchAllUser()
+		public void TheSiteAdminAddsADistributionListWithAMemberOnTheirPages()
 		{
-			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("mla2"));
-			IProvEngineConn engine = web.Engine("adm-mla2", "pw");
-			engine.InvokeSvcMethodOnSite(vsc, "AddSpamFilter", "10.0.0.9");
-			engine.InvokeSvcMethodOnSite(vsc, "AddSpamFilter", "junk.test");
-			Assert.Equal("IP", Domain("mla2").SelectSingleNode("spamfilter[@address='10.0.0.9']/@type").Value);
-			Assert.Equal("DOMAIN", Domain("mla2").SelectSingleNode("spamfilter[@address='junk.test']/@type").Value);
-			Browser admin = SignIn("adm-mla2", "pw").Get("siteadmin/services/mail/ListSpamFilters.aspx?vscid=" + vsc.ID);
-			Assert.Contains("junk.test", admin.Text);
-			OnRow(admin, "siteadmin/services/mail/ListSpamFilters.aspx", "junk.test", "remove");
-			Assert.Equal(1, Domain("mla2").SelectNodes("spamfilter").Count);
+			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("mla3"));
+			const string ADD = "siteadmin/services/mail/AddDistributionList.aspx";
+			Browser admin = SignIn("adm-mla3", "pw").Get(ADD + "?vscid=" + vsc.ID);
+			admin.Post(ADD, admin.Field("distributionlist"), "all", admin.Button("Add"), "Add");
+			Assert.EndsWith("/ListDistributionLists.aspx", admin.Location);
+			// the list's Edit action
+			string members = "siteadmin/services/mail/" + Regex.Match(admin.Get("siteadmin/services/mail/ListDistributionLists.aspx").Page, "\"(ListDistributionListMembers.aspx\\?selectedDistributionList=all)\"").Groups[1].Value;
+			admin.Get(members).Post(members, admin.Field("distributionlistmember"), "bob@example.test", admin.Button("Add"), "Add");
+			Assert.EndsWith("/ListDistributionListMembers.aspx?selectedDistributionList=all", admin.Location);
+			Assert.Contains("bob@example.test", admin.Get(members).Text);
+			Assert.NotNull(Domain("mla3").SelectSingleNode("distributionlist[@name='all']/member[@address='bob@example.test']"));
+			OnRow(admin, members, "bob@example.test", "remove");
+			Assert.Null(Domain("mla3").SelectSingleNode("distributionlist/member"));
+			OnRow(admin.Get("siteadmin/services/mail/ListDistributionLists.aspx"), "siteadmin/services/mail/ListDistributionLists.aspx", "all", "remove");
+			Assert.Null(Domain("mla3").SelectSingleNode("distributionlist"));
+		}
 
-			Assert.Equal("adm-mla2", engine.InvokeSvcMethodOnSite(vsc, "GetCatchallUser"));
-			MailUser("mla2");
-			engine.InvokeSvcMethodOnSite(vsc, "SetCatchallUser", "mla2-ann");
-			Assert.Equal("mla2-ann", Domain("mla2").GetAttribute("catchall"));
-			SDPException unknown = Assert.ThrowsAny<SDPException>(() => engine.InvokeSvcMethodOnSite(vsc, "SetCatchallUser", "nobody"));
-			Assert.Contains("Mailbox nobody@mla2.mail.test does not exist", (string) unknown.ExcDetails.Args[1]);
+		// The site administrator adds spam filters on their page (an IP address, a domain: each kept with its type),
+		// listed, and removes one from the list.
+		[Fact]
+		public void TheSiteAdminAddsSpamFiltersOnTheirPage()
+		{
+			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("mla4"));
+			const string ADD = "siteadmin/services/mail/AddSpamFilter.aspx";
+			Browser admin = SignIn("adm-mla4", "pw").Get(ADD + "?vscid=" + vsc.ID);
+			admin.Post(ADD, admin.Field("spamfilteraddress"), "10.0.0.9", admin.Button("Add"), "Add");
+			Assert.EndsWith("/ListSpamFilters.aspx", admin.Location);
+			admin.Get(ADD).Post(ADD, admin.Field("spamfilteraddress"), "junk.test", admin.Button("Add"), "Add");
+			Assert.Equal("IP", Domain("mla4").SelectSingleNode("spamfilter[@address='10.0.0.9']/@type").Value);
+			Assert.Equal("DOMAIN", Domain("mla4").SelectSingleNode("spamfilter[@address='junk.test']/@type").Value);
+			Assert.Contains("junk.test", admin.Get("siteadmin/services/mail/ListSpamFilters.aspx").Text);
+			OnRow(admin, "siteadmin/services/mail/ListSpamFilters.aspx", "junk.test", "remove");
+			Assert.Equal(1, Domain("mla4").SelectNodes("spamfilter").Count);
+		}
+
+		// The catch-all user page shows the domain's catch-all user (at first the administrator's mailbox) and sets
+		// another of its mailboxes, given by address; an address that is no mailbox of the domain is refused.
+		[Fact]
+		public void TheSiteAdminSetsTheCatchAllUserOnItsPage()
+		{
+			VirtualServiceComponentKey vsc = new VirtualServiceComponentKey(MailSite("mla5"));
+			MailUser("mla5");
+			const string PAGE = "siteadmin/services/mail/CatchallUser.aspx";
+			Browser admin = SignIn("adm-mla5", "pw").Get(PAGE + "?vscid=" + vsc.ID);
+			Assert.Contains("value=\"adm-mla5@mla5.mail.test\"", admin.Page);
+			admin.Post(PAGE, admin.Field("catchalluser"), "mla5-ann@mla5.mail.test", admin.Button("Add"), "Add");
+			Assert.Equal("mla5-ann", Domain("mla5").GetAttribute("catchall"));
+			Assert.Contains("value=\"mla5-ann@mla5.mail.test\"", admin.Get(PAGE).Page);
+			admin.Post(PAGE, admin.Field("catchalluser"), "nobody@mla5.mail.test", admin.Button("Add"), "Add");
+			Assert.Contains("Mailbox nobody@mla5.mail.test does not exist", admin.Text);
+			Assert.Equal("mla5-ann", Domain("mla5").GetAttribute("catchall"));
+		}
+
+		// The site administrator adds an alias to a user's mailbox on its page, from the user's aliases (reached
+		// from the user's actions), back on the aliases with it; its remove action takes it away.
+		[Fact]
+		public void TheSiteAdminAddsAUserAliasOnItsPage()
+		{
+			MailSite("mla6");
+			MailUser("mla6");
+			Browser admin = SignIn("adm-mla6", "pw");
+			string actions = "siteadmin/users/user_actions.aspx?userid=" + web.Engine("adm-mla6", "pw").GetUserInfo(new UserKey("mla6-ann")).User.UserID.ID;
+			Match aliases = Regex.Match(admin.Get(actions).Page, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">User Aliases<");
+			admin.PostBack(actions, aliases.Groups[1].Value, "");
+			string list = admin.Location.Substring(admin.Location.IndexOf("siteadmin/"));
+			const string ADD = "siteadmin/services/mail/AddUserAlias.aspx";
+			admin.Get(list).Get(ADD).Post(ADD, admin.Field("useralias"), "annie", admin.Button("Add"), "Add");
+			Assert.EndsWith("/ListUserAliases.aspx", admin.Location);
+			Assert.Equal("annie", Mailbox("mla6", "mla6-ann").SelectSingleNode("alias/@name").Value);
+			Assert.Contains("annie", admin.Get("siteadmin/services/mail/ListUserAliases.aspx").Text);
+			OnRow(admin, "siteadmin/services/mail/ListUserAliases.aspx", "annie", "remove");
+			Assert.Null(Mailbox("mla6", "mla6-ann").SelectSingleNode("alias"));
 		}
 
 		// The site administrator gives a user mail through the add-user wizard: mail's options step offers only
@@ -577,10 +641,9 @@ namespace Minonex.Tests
 		}
 
 		// A user with mail on the user's own pages: the overview names the mailbox, forwards are added and removed,
-		// the autoresponder set; the site administrator changes the user's password (the mailbox's with it) and
-		// removes an alias of the user's on the user's aliases page, reached from the user's actions.
+		// the autoresponder set; the site administrator changes the user's password (the mailbox's with it).
 		[Fact]
-		public void AUserKeepsForwardsAliasesAndAnAutoresponderOnTheMailPages()
+		public void AUserKeepsForwardsAndAnAutoresponderOnTheMailPages()
 		{
 			int vscid = MailSite("mp1");
 			int vscuid = MailUser("mp1");
@@ -604,15 +667,6 @@ namespace Minonex.Tests
 			admin.Get(password);
 			admin.Post(password, admin.Field("password"), "new-pw", admin.Field("confirm"), "new-pw", admin.Button("Save"), "Save");
 			Assert.Equal("new-pw", Mailbox("mp1", "mp1-ann").GetAttribute("password"));
-
-			web.Engine("adm-mp1", "pw").InvokeSvcMethodOnVirtualServiceComponentUser(new VirtualServiceComponentUserKey(vscuid), "AddUserAlias", "annie");
-			string actions = "siteadmin/users/user_actions.aspx?userid=" + ann;
-			Match aliases = Regex.Match(admin.Get(actions).Page, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">User Aliases<");
-			admin.PostBack(actions, aliases.Groups[1].Value, "");
-			string list = admin.Location.Substring(admin.Location.IndexOf("siteadmin/"));
-			Assert.Contains("annie", admin.Get(list).Text);
-			OnRow(admin, "siteadmin/services/mail/ListUserAliases.aspx", "annie", "remove");
-			Assert.Null(Mailbox("mp1", "mp1-ann").SelectSingleNode("alias"));
 		}
 
 		// The ISP suspends the site's services on its access page (the domain suspended) and resumes them; the
