@@ -181,13 +181,17 @@ namespace Minonex.Tests
 			Assert.Equal(2, images.Count);
 			Assert.Equal("GIF89a logo of the sites", site.Get(images[0].Groups[1].Value).Page);
 			Assert.Equal("GIF89a banner of the sites", site.Get(images[1].Groups[1].Value).Page);
+			// the ISP downloads what it uploaded; a type with nothing uploaded downloads nothing, without an error
+			Assert.Equal("GIF89a logo of the sites", isp.Get("ispadmin/branding/Branding.aspx?download=organization_logo").Page);
+			Assert.Equal(200, isp.Get("ispadmin/branding/Branding.aspx?download=reseller_css").Status);
+			Assert.Contains("Reseller", isp.Text);
 
 			isp.Get("ispadmin/branding/Branding.aspx");
 			Match reset = Regex.Matches(isp.Page, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\"[^>]*>Use Default</a>")[7];
 			isp.Page = isp.Page.Replace("name=\"__EVENTTARGET\" id=\"__EVENTTARGET\" value=\"\"", "name=\"__EVENTTARGET\" id=\"__EVENTTARGET\" value=\"" + reset.Groups[1].Value + "\"");
 			isp.Post("ispadmin/branding/Branding.aspx");
 			Assert.Contains("Defaults restored successfully!", isp.Text);
-			Assert.Throws<SDPException>(delegate { web.Engine("adm-br1", "pw").ReadBrandingConfig("OrganizationLogo"); });
+			Assert.Equal("", web.Engine("adm-br1", "pw").ReadBrandingConfig("OrganizationLogo")["value"]);
 			Assert.Equal("banner.jpg", web.Engine("adm-br1", "pw").ReadBrandingConfig("OrganizationBanner")["value"]);
 		}
 

@@ -390,6 +390,19 @@ namespace Minonex.Tests
 			Assert.DoesNotContain("rl-a1.test", resellers);
 		}
 
+		// A reseller's menu offers the server monitor; its administrator reads the status and the logs, and only the ISP
+		// starts monitoring.
+		[Fact]
+		public void AResellersAdministratorReadsTheMonitorButDoesNotStartIt()
+		{
+			AddReseller("rmon.test");
+			Browser reseller = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-rmon.test&password=pw");
+			Assert.Contains("/admin/ispadmin/monitor/monitor.aspx", reseller.Get("ispadmin/default.aspx").Page);
+			Assert.Contains("Current Status", reseller.Get("ispadmin/monitor/monitor.aspx").Text);
+			Assert.DoesNotContain("start_monitoring", reseller.Page);
+			Assert.Contains("Monitor Logs", reseller.Get("ispadmin/monitor/monitor_logs.aspx").Text);
+		}
+
 		[Fact]
 		public void ServersOfThePoolAreGivenToAResellerAndTheResourcesPageShowsItsServices()
 		{

@@ -430,6 +430,18 @@ namespace Minonex.Tests
 			browser.Get(overview).PostBack(overview, Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*unregister_server)&#39;").Groups[1].Value, "");
 		}
 
+		// The services list (Resources, Services): the ISP's administrator (the older ROOT of the page's code) gets every
+		// service with its actions, and suspends and resumes one from its row.
+		[Fact]
+		public void TheServicesListShowsTheServicesAndSuspendsAndResumesOne()
+		{
+			Browser isp = web.Isp().Get("ispadmin/services/list.aspx");
+			Assert.Contains("Web Hosting 2.0.0", isp.Text);
+			isp.PostBack("ispadmin/services/list.aspx", RowAction(isp, "DNS", "suspendresume?suspend"), "suspendresume?suspend");
+			isp.Get("ispadmin/services/list.aspx").PostBack("ispadmin/services/list.aspx", RowAction(isp, "DNS", "suspendresume?resume"), "suspendresume?resume");
+			RowAction(isp.Get("ispadmin/services/list.aspx"), "DNS", "suspendresume?suspend");
+		}
+
 		[Fact]
 		public void AServersComponentsAreStoppedAndStartedAndOpenTheirShortcuts()
 		{

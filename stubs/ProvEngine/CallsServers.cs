@@ -173,10 +173,14 @@ namespace Minonex.ProvEngine.WWP
 			}
 		}
 
-		/// <summary>The last status of each component on each server that matches the search.</summary>
+		/// <summary>
+		/// The last status of each component on each server that matches the search. The ISP's and the resellers'
+		/// administrators read it (the monitor's toolbar offers others than the ISP its status and logs, only the ISP
+		/// the start of monitoring).
+		/// </summary>
 		public MonitorLogDataList GetCurrentServerStatus(SearchObject search)
 		{
-			RequireIsp();
+			RequireProvider();
 			Hashtable last = new Hashtable();
 			ArrayList order = new ArrayList();
 			foreach (MonitorLogData log in store.MonitorLogs)
@@ -195,7 +199,7 @@ namespace Minonex.ProvEngine.WWP
 		/// <summary>Every status logged that matches the search.</summary>
 		public MonitorLogDataList GetServerStatusLogs(SearchObject search)
 		{
-			RequireIsp();
+			RequireProvider();
 			return MonitorList(Query.Run(store.MonitorLogs, search, null));
 		}
 

@@ -69,8 +69,8 @@ namespace Minonex.ProvEngine.WWP
 
 		// ---- branding ----
 
-		/// <summary>The branding file of that type that applies to the caller: its organization's own or the nearest above.</summary>
-		private BrandingFile Branding(string filetype)
+		/// <summary>The branding file of that type that applies to the caller: its organization's own or the nearest above; null where none.</summary>
+		private BrandingFile Applying(string filetype)
 		{
 			for (OURecord ou = caller.OU; ou != null; ou = ou.Parent)
 			{
@@ -78,12 +78,26 @@ namespace Minonex.ProvEngine.WWP
 				if (file != null)
 					return file;
 			}
-			throw new DBNoMatchException();
+			return null;
 		}
 
+		private BrandingFile Branding(string filetype)
+		{
+			BrandingFile file = Applying(filetype);
+			if (file == null)
+				throw new DBNoMatchException();
+			return file;
+		}
+
+		/// <summary>The file's configuration; where none applies, one whose value (the file's name) is empty.</summary>
 		public EDictionary DownloadBrandingConfig(string filetype)
 		{
-			return Branding(filetype).Config;
+			BrandingFile file = Applying(filetype);
+			if (file != null)
+				return file.Config;
+			EDictionary none = new EDictionary();
+			none["value"] = "";
+			return none;
 		}
 
 		public byte[] DownloadBrandingBlob(string filetype)
@@ -94,7 +108,7 @@ namespace Minonex.ProvEngine.WWP
 		/// <summary>The same as DownloadBrandingConfig (no caller in the tree tells them apart).</summary>
 		public EDictionary ReadBrandingConfig(string filetype)
 		{
-			return Branding(filetype).Config;
+			return DownloadBrandingConfig(filetype);
 		}
 
 		/// <summary>The same as DownloadBrandingBlob (no caller in the tree tells them apart).</summary>

@@ -171,7 +171,7 @@ namespace  Minonex.CP.ispadmin.branding
 			{
 				fileToExport = filename;
 			}
-			DownloadFileToClient("ResellerLogo", fileToExport);
+			DownloadFileToClient(type, fileToExport);
 
 		}
 
