@@ -1,32 +1,24 @@
 using System;
 using System.Collections;
 using System.DirectoryServices;
-using System.IO;
-using System.Reflection;
-using System.Runtime.InteropServices;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using Microsoft.Win32;
+using XENROLLLib;
 
 namespace CertificateManager
 {
 	/// <summary>
 	/// The half of CertManager that 022's file lacks: requests and installs through the certificate
-	/// enrollment control (CEnroll, a COM class), the machine's personal ("MY") store through crypt32
-	/// (Module's declarations), a site's certificate in the IIS metabase (SSLCertHash), and the
-	/// organizations' certificates registered under HKLM\SOFTWARE\Minonex\SSL\&lt;organization&gt;.
+	/// enrollment control (CEnroll), the machine's personal ("MY") store through the framework's X509Store
+	/// (where DefaultCertificateImporter adds the sites' default certificates), a site's certificate in the
+	/// IIS metabase (SSLCertHash and its secure binding), and the organizations' certificates registered
+	/// under HKLM\SOFTWARE\Minonex\SSL\&lt;organization&gt;.
 	/// </summary>
-	public unsafe partial class CertManager
+	public partial class CertManager
 	{
-		private const uint CERT_STORE_PROV_SYSTEM_A = 9;
-		private const uint CERT_SYSTEM_STORE_LOCAL_MACHINE = 0x00020000;
-		private const uint CERT_SHA1_HASH_PROP_ID = 3;
-		private const uint CERT_FRIENDLY_NAME_PROP_ID = 11;
-		private const uint CERT_KEY_IDENTIFIER_PROP_ID = 20;
-		private const uint CERT_NAME_SIMPLE_DISPLAY_TYPE = 4;
-		private const uint CERT_NAME_ISSUER_FLAG = 1;
-		private const uint COINIT_APARTMENTTHREADED = 2;
-		private const uint CLSCTX_INPROC_SERVER = 1;
+		private const int CERT_SYSTEM_STORE_LOCAL_MACHINE = 0x00020000;
 		private const int CRYPT_EXPORTABLE = 1;
 		private const int CRYPT_MACHINE_KEYSET = 0x20;
 		private const int KEY_LENGTH = 1024;
@@ -34,116 +26,91 @@ namespace CertificateManager
 		private const int PROV_RSA_FULL = 1;
 		private const string UsageServerAuthentication = "1.3.6.1.5.5.7.3.1";
 		private const string DefaultCertificateName = "Minonex Default Site Certificate_";
-		private static readonly Guid CLSID_CEnroll = new Guid("43F8F289-7A20-11D0-8F06-00C04FC295E1");
-		private static readonly Guid IID_IUnknown = new Guid("00000000-0000-0000-C000-000000000046");
+		/// <summary>Where Windows keeps the properties of the machine store's certificates (by hash), which Mono's store does not keep.</summary>
+		internal const string PropertiesKey = "SOFTWARE\\Microsoft\\SystemCertificates\\MY\\Certificates\\";
 
 		// ---- the enrollment control ----
 
 		/// <summary>A CEnroll object set up for a machine key of the server.</summary>
-		private object CreateEnroll()
+		private CEnroll CreateEnroll()
 		{
-			Module.CoInitializeEx(null, COINIT_APARTMENTTHREADED);
-			_GUID clsid = _GUID.From(CLSID_CEnroll);
-			_GUID iid = _GUID.From(IID_IUnknown);
-			void* unknown = null;
-			int hr = Module.CoCreateInstance(&clsid, null, CLSCTX_INPROC_SERVER, &iid, &unknown);
-			if (hr != 0)
-				ThrowException("Unable to create the certificate enrollment control. Error Code : ", hr);
-			object enroll = Marshal.GetObjectForIUnknown((IntPtr) unknown);
-			Marshal.Release((IntPtr) unknown);
-			Set(enroll, "ProviderType", PROV_RSA_FULL);
-			Set(enroll, "KeySpec", AT_KEYEXCHANGE);
-			Set(enroll, "GenKeyFlags", (KEY_LENGTH << 16) | CRYPT_EXPORTABLE);
-			Set(enroll, "ProviderFlags", CRYPT_MACHINE_KEYSET);
-			Set(enroll, "RequestStoreFlags", (int) CERT_SYSTEM_STORE_LOCAL_MACHINE);
-			Set(enroll, "MyStoreFlags", (int) CERT_SYSTEM_STORE_LOCAL_MACHINE);
+			CEnroll enroll = new CEnroll();
+			enroll.ProviderType = PROV_RSA_FULL;
+			enroll.KeySpec = AT_KEYEXCHANGE;
+			enroll.GenKeyFlags = (KEY_LENGTH << 16) | CRYPT_EXPORTABLE;
+			enroll.ProviderFlags = CRYPT_MACHINE_KEYSET;
+			enroll.RequestStoreFlags = CERT_SYSTEM_STORE_LOCAL_MACHINE;
+			enroll.MyStoreFlags = CERT_SYSTEM_STORE_LOCAL_MACHINE;
 			return enroll;
-		}
-
-		private static void Set(object com, string property, object value)
-		{
-			com.GetType().InvokeMember(property, BindingFlags.SetProperty, null, com, new object[] { value });
-		}
-
-		private static object Call(object com, string method, params object[] args)
-		{
-			return com.GetType().InvokeMember(method, BindingFlags.InvokeMethod, null, com, args);
 		}
 
 		/// <summary>A PKCS#10 request (base64, without its armour) for the distinguished name, its key made in the machine's store.</summary>
 		public string GenerateRequest(string DistinguishedName)
 		{
-			return (string) Call(CreateEnroll(), "createPKCS10", DistinguishedName, UsageServerAuthentication);
+			return CreateEnroll().createPKCS10(DistinguishedName, UsageServerAuthentication);
 		}
 
 		/// <summary>Installs the issued certificate (PKCS#7 or the certificate) with the key of its request.</summary>
 		public void AcceptCertificate(string CertContents)
 		{
-			Call(CreateEnroll(), "acceptPKCS7", CertContents);
+			CreateEnroll().acceptPKCS7(CertContents);
 		}
 
 		// ---- the machine's personal store ----
 
-		private void* OpenStore()
+		private delegate bool Match(X509Certificate2 cert);
+
+		private static X509Store OpenStore(OpenFlags flags)
 		{
-			IntPtr name = Marshal.StringToHGlobalAnsi("MY");
-			try
-			{
-				void* store = Module.CertOpenStore((sbyte*) CERT_STORE_PROV_SYSTEM_A, 0, 0, CERT_SYSTEM_STORE_LOCAL_MACHINE, (void*) name);
-				if (store == null)
-					ThrowException("Unable to open the certificate store. Error Code : ", (int) Module.GetLastError());
-				return store;
-			}
-			finally
-			{
-				Marshal.FreeHGlobal(name);
-			}
+			X509Store store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
+			store.Open(flags);
+			return store;
 		}
 
-		private static byte[] Property(_CERT_CONTEXT* cert, uint id)
+		/// <summary>The length of the DER element at the offset (tag, length and content); content: where its content starts.</summary>
+		private static int Element(byte[] der, int at, out int content)
 		{
-			uint size = 0;
-			if (Module.CertGetCertificateContextProperty(cert, id, null, &size) == 0)
-				return null;
-			byte[] data = new byte[size];
-			fixed (byte* p = data)
+			int length = der[at + 1];
+			content = at + 2;
+			if (length > 0x80)
 			{
-				if (Module.CertGetCertificateContextProperty(cert, id, p, &size) == 0)
-					return null;
+				int count = length & 0x7F;
+				length = 0;
+				for (int i = 0; i < count; i++)
+					length = (length << 8) | der[content++];
 			}
+			return content - at + length;
+		}
+
+		/// <summary>
+		/// The certificate's key identifier as Windows gives it (CERT_KEY_IDENTIFIER_PROP_ID): its subject key
+		/// identifier, else the SHA-1 hash of its encoded SubjectPublicKeyInfo (the seventh element of the
+		/// TBSCertificate, after the version).
+		/// </summary>
+		private static byte[] KeyId(X509Certificate2 cert)
+		{
+			X509SubjectKeyIdentifierExtension ski = cert.Extensions["2.5.29.14"] as X509SubjectKeyIdentifierExtension;
+			if (ski != null)
+				return Bytes(ski.SubjectKeyIdentifier);
+			byte[] der = cert.RawData;
+			int tbs, at, content;
+			Element(der, 0, out tbs);
+			Element(der, tbs, out at);
+			if (der[at] == 0xA0)
+				at += Element(der, at, out content);
+			for (int i = 0; i < 5; i++)
+				at += Element(der, at, out content);
+			byte[] info = new byte[Element(der, at, out content)];
+			Array.Copy(der, at, info, 0, info.Length);
+			return SHA1.Create().ComputeHash(info);
+		}
+
+		private static byte[] Bytes(string hex)
+		{
+			byte[] data = new byte[hex.Length / 2];
+			for (int i = 0; i < data.Length; i++)
+				data[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
 			return data;
-		}
-
-		private static string Name(_CERT_CONTEXT* cert, uint flags)
-		{
-			ushort* name = stackalloc ushort[256];
-			uint length = Module.CertGetNameStringW(cert, CERT_NAME_SIMPLE_DISPLAY_TYPE, flags, null, name, 256);
-			return length <= 1 ? "" : new string((char*) name, 0, (int) length - 1);
-		}
-
-		private static string Date(_FILETIME time)
-		{
-			_SYSTEMTIME parts;
-			Module.FileTimeToSystemTime(&time, &parts);
-			return new DateTime(parts.wYear, parts.wMonth, parts.wDay, parts.wHour, parts.wMinute, parts.wSecond).ToString();
-		}
-
-		private static string FriendlyName(_CERT_CONTEXT* cert)
-		{
-			byte[] name = Property(cert, CERT_FRIENDLY_NAME_PROP_ID);
-			return name == null ? "" : Encoding.Unicode.GetString(name).TrimEnd('\0');
-		}
-
-		private static bool Same(byte[] a, byte[] b)
-		{
-			if (a == null || b == null || a.Length != b.Length)
-				return false;
-			for (int i = 0; i < a.Length; i++)
-			{
-				if (a[i] != b[i])
-					return false;
-			}
-			return true;
 		}
 
 		private static string Hex(byte[] data)
@@ -154,40 +121,57 @@ namespace CertificateManager
 			return text.ToString();
 		}
 
-		/// <summary>A certificate as the pages show it: CommonName, Issuer, ValidFrom, ValidTill, KeyId.</summary>
-		private static Hashtable Info(_CERT_CONTEXT* cert)
+		/// <summary>The certificate's friendly name: the store's, else the one recorded where Windows keeps it (Mono's store keeps none).</summary>
+		private static string FriendlyName(X509Certificate2 cert)
+		{
+			if (cert.FriendlyName != null && cert.FriendlyName != "")
+				return cert.FriendlyName;
+			RegistryKey properties = Registry.LocalMachine.OpenSubKey(PropertiesKey + cert.Thumbprint);
+			if (properties == null)
+				return "";
+			try
+			{
+				return (string) properties.GetValue("FriendlyName", "");
+			}
+			finally
+			{
+				properties.Close();
+			}
+		}
+
+		/// <summary>A certificate as the pages show it: CommonName, Issuer, ValidFrom, ValidTill (UTC), KeyId; and its Hash and FriendlyName.</summary>
+		private static Hashtable Info(X509Certificate2 cert)
 		{
 			Hashtable info = new Hashtable();
-			info["CommonName"] = Name(cert, 0);
-			info["Issuer"] = Name(cert, CERT_NAME_ISSUER_FLAG);
-			info["ValidFrom"] = Date(cert->pCertInfo->NotBefore);
-			info["ValidTill"] = Date(cert->pCertInfo->NotAfter);
-			info["KeyId"] = Property(cert, CERT_KEY_IDENTIFIER_PROP_ID);
+			info["CommonName"] = cert.GetNameInfo(X509NameType.SimpleName, false);
+			info["Issuer"] = cert.GetNameInfo(X509NameType.SimpleName, true);
+			info["ValidFrom"] = cert.NotBefore.ToUniversalTime().ToString();
+			info["ValidTill"] = cert.NotAfter.ToUniversalTime().ToString();
+			info["KeyId"] = KeyId(cert);
+			info["Hash"] = cert.GetCertHash();
+			info["FriendlyName"] = FriendlyName(cert);
 			return info;
 		}
 
-		/// <summary>The store's certificates that have the property with that value (any, for null), by hex key id.</summary>
-		private Hashtable Find(uint id, byte[] value)
+		/// <summary>
+		/// The store's certificates that match (all, for null), keyed "certificate&lt;n&gt;" in the store's order (the
+		/// ISP's lists take n for the row).
+		/// </summary>
+		private Hashtable Find(Match match)
 		{
 			Hashtable found = new Hashtable();
-			void* store = OpenStore();
+			X509Store store = OpenStore(OpenFlags.ReadOnly);
 			try
 			{
-				for (_CERT_CONTEXT* cert = Module.CertEnumCertificatesInStore(store, null); cert != null; cert = Module.CertEnumCertificatesInStore(store, cert))
+				foreach (X509Certificate2 cert in store.Certificates)
 				{
-					byte[] keyId = Property(cert, CERT_KEY_IDENTIFIER_PROP_ID);
-					if (keyId != null && (value == null || Same(Property(cert, id), value)))
-					{
-						Hashtable info = Info(cert);
-						info["Hash"] = Property(cert, CERT_SHA1_HASH_PROP_ID);
-						info["FriendlyName"] = FriendlyName(cert);
-						found[Hex(keyId)] = info;
-					}
+					if (match == null || match(cert))
+						found["certificate" + found.Count] = Info(cert);
 				}
 			}
 			finally
 			{
-				Module.CertCloseStore(store, 0);
+				store.Close();
 			}
 			return found;
 		}
@@ -195,24 +179,25 @@ namespace CertificateManager
 		/// <summary>The one certificate with the key id, or an error.</summary>
 		private Hashtable FindKey(byte[] KeyId)
 		{
-			foreach (Hashtable info in Find(CERT_KEY_IDENTIFIER_PROP_ID, KeyId).Values)
+			string id = Hex(KeyId);
+			foreach (Hashtable info in Find(delegate(X509Certificate2 cert) { return Hex(CertManager.KeyId(cert)) == id; }).Values)
 				return info;
 			ThrowException("No certificate of the store has this key id");
 			return null;
 		}
 
-		/// <summary>Deletes the store's certificates whose property has that value; false when there is none.</summary>
-		private bool Delete(uint id, byte[] value)
+		/// <summary>Deletes the store's first certificate that matches (and its recorded properties); false when there is none.</summary>
+		private bool Delete(Match match)
 		{
-			void* store = OpenStore();
+			X509Store store = OpenStore(OpenFlags.ReadWrite);
 			try
 			{
-				for (_CERT_CONTEXT* cert = Module.CertEnumCertificatesInStore(store, null); cert != null; cert = Module.CertEnumCertificatesInStore(store, cert))
+				foreach (X509Certificate2 cert in store.Certificates)
 				{
-					if (Same(Property(cert, id), value))
+					if (match(cert))
 					{
-						if (Module.CertDeleteCertificateFromStore(cert) == 0)
-							ThrowException("Unable to delete the certificate. Error Code : ", (int) Module.GetLastError());
+						store.Remove(cert);
+						Registry.LocalMachine.DeleteSubKeyTree(PropertiesKey + cert.Thumbprint, false);
 						return true;
 					}
 				}
@@ -220,46 +205,41 @@ namespace CertificateManager
 			}
 			finally
 			{
-				Module.CertCloseStore(store, 0);
+				store.Close();
 			}
 		}
 
-		/// <summary>Every certificate of the machine's personal store, by hex key id.</summary>
+		/// <summary>Every certificate of the machine's personal store.</summary>
 		public Hashtable EnumCerts()
 		{
-			return Find(0, null);
+			return Find(null);
 		}
 
-		/// <summary>The certificates registered to the organization, by hex key id.</summary>
+		/// <summary>The certificates registered to the organization.</summary>
 		public Hashtable EnumCerts(string Organization)
 		{
-			Hashtable all = EnumCerts();
-			Hashtable mine = new Hashtable();
+			ArrayList ids = new ArrayList();
 			RegistryKey org = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Minonex\\SSL\\" + Organization);
 			if (org == null)
-				return mine;
+				return new Hashtable();
 			try
 			{
 				foreach (string name in org.GetValueNames())
-				{
-					string key = Hex((byte[]) org.GetValue(name));
-					if (all.ContainsKey(key))
-						mine[key] = all[key];
-				}
+					ids.Add(Hex((byte[]) org.GetValue(name)));
 			}
 			finally
 			{
 				org.Close();
 			}
-			return mine;
+			return Find(delegate(X509Certificate2 cert) { return ids.Contains(Hex(KeyId(cert))); });
 		}
 
 		/// <summary>Registers the installed certificate of the file (PEM or DER) to the organization: value named by the file, its key id.</summary>
 		public void OrgRegisterCert(string Organization, string CertFilePath)
 		{
-			byte[] hash = new X509Certificate(CertFilePath).GetCertHash();
+			string hash = Hex(new X509Certificate(CertFilePath).GetCertHash());
 			Hashtable info = null;
-			foreach (Hashtable found in Find(CERT_SHA1_HASH_PROP_ID, hash).Values)
+			foreach (Hashtable found in Find(delegate(X509Certificate2 cert) { return cert.Thumbprint == hash; }).Values)
 				info = found;
 			if (info == null)
 				ThrowException("The certificate of " + CertFilePath + " is not installed");
@@ -277,14 +257,15 @@ namespace CertificateManager
 		/// <summary>Deletes the certificate with the key id from the store.</summary>
 		public void UnInstallCert(byte[] KeyId)
 		{
-			if (!Delete(CERT_KEY_IDENTIFIER_PROP_ID, KeyId))
+			string id = Hex(KeyId);
+			if (!Delete(delegate(X509Certificate2 cert) { return Hex(CertManager.KeyId(cert)) == id; }))
 				ThrowException("No certificate of the store has this key id");
 		}
 
 		/// <summary>Deletes the default certificate that DefaultCertificateImporter installed for the site.</summary>
 		public void DeleteDefaultCertificate(string siteName)
 		{
-			Delete(CERT_FRIENDLY_NAME_PROP_ID, Encoding.Unicode.GetBytes(DefaultCertificateName + siteName + "_\0"));
+			Delete(delegate(X509Certificate2 cert) { return FriendlyName(cert) == DefaultCertificateName + siteName + "_"; });
 		}
 
 		// ---- a site's certificate in the IIS metabase ----
@@ -302,18 +283,29 @@ namespace CertificateManager
 			site.Close();
 			if (hash == null)
 				return new Hashtable();
-			foreach (Hashtable info in Find(CERT_SHA1_HASH_PROP_ID, (byte[]) hash).Values)
+			string thumbprint = Hex((byte[]) hash);
+			foreach (Hashtable info in Find(delegate(X509Certificate2 cert) { return cert.Thumbprint == thumbprint; }).Values)
 				return info;
 			return new Hashtable();
 		}
 
-		/// <summary>Binds the certificate with the key id to the site (its hash and store in the metabase).</summary>
+		/// <summary>
+		/// Binds the certificate with the key id to the site: its hash and store in the metabase, and the secure
+		/// binding on port 443 of the site's address (its first binding's).
+		/// </summary>
 		public void AssignCertToSite(int SiteId, byte[] KeyId)
 		{
 			Hashtable info = FindKey(KeyId);
 			DirectoryEntry site = Site(SiteId);
+			string address = "";
+			if (site.Properties["ServerBindings"].Count > 0)
+			{
+				string binding = (string) site.Properties["ServerBindings"][0];
+				address = binding.Substring(0, binding.IndexOf(':'));
+			}
 			site.Properties["SSLCertHash"].Value = info["Hash"];
 			site.Properties["SSLStoreName"].Value = "MY";
+			site.Properties["SecureBindings"].Value = address + ":443:";
 			site.CommitChanges();
 			site.Close();
 		}
@@ -321,8 +313,8 @@ namespace CertificateManager
 		/// <summary>Binds the site's default certificate (named for its id by DefaultCertificateImporter) to it.</summary>
 		public void AssignDefaultCertificate(int SiteId)
 		{
-			byte[] name = Encoding.Unicode.GetBytes(DefaultCertificateName + SiteId + "_\0");
-			foreach (Hashtable info in Find(CERT_FRIENDLY_NAME_PROP_ID, name).Values)
+			string name = DefaultCertificateName + SiteId + "_";
+			foreach (Hashtable info in Find(delegate(X509Certificate2 cert) { return FriendlyName(cert) == name; }).Values)
 			{
 				AssignCertToSite(SiteId, (byte[]) info["KeyId"]);
 				return;
@@ -330,12 +322,13 @@ namespace CertificateManager
 			ThrowException("The site " + SiteId + " has no default certificate");
 		}
 
-		/// <summary>Takes the certificate off the site.</summary>
+		/// <summary>Takes the certificate and its secure binding off the site.</summary>
 		public void RemoveCertFromSite(int SiteId)
 		{
 			DirectoryEntry site = Site(SiteId);
 			site.Properties["SSLCertHash"].Clear();
 			site.Properties["SSLStoreName"].Clear();
+			site.Properties["SecureBindings"].Clear();
 			site.CommitChanges();
 			site.Close();
 		}
