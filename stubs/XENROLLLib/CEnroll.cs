@@ -212,7 +212,15 @@ namespace XENROLLLib
 					break;
 				at++;
 			}
-			return new X509Name(keys, values);
+			try
+			{
+				return new X509Name(keys, values);
+			}
+			catch (ArgumentException)
+			{
+				// a value its attribute cannot hold (a country code not of two letters)
+				throw new COMException("The string contains an invalid X500 name attribute key, oid, value or delimiter.", CRYPT_E_INVALID_X500_STRING);
+			}
 		}
 
 		private static DerObjectIdentifier Key(string key)

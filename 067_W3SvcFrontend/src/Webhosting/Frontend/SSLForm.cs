@@ -326,8 +326,8 @@ namespace Minonex.Services.w3svc
 			AddColumn("ValidFrom", _("Valid From"),false,false,false);
 			AddColumn("ValidTill", _("Valid Till"),false,false,false);
 			ActionsColumn ac = new ActionsColumn("KeyId");
-			ac.Actions += new LanmeFen.UI.Fliplist.Action(ActionType.EditPopup);
-			LanmeFen.UI.Fliplist.Action cmd2 = new LanmeFen.UI.Fliplist.Action(ActionType.SysCommand);
+			ac.Actions += new LanmeFen.UI.Fliplist.Action(ActionType.Overview);
+			LanmeFen.UI.Fliplist.Action cmd2 = new LanmeFen.UI.Fliplist.Action(ActionType.Add);
 			cmd2.Text = _("Install");
 			ac.Actions += cmd2;
 			ac.Command += new CommandEventHandler(this.ParentCommandHandler);
@@ -350,7 +350,7 @@ namespace Minonex.Services.w3svc
 			AddColumn("ValidFrom", _("Valid From"),false,false,false);
 			AddColumn("ValidTill", _("Valid Till"),false,false,false);
 			ActionsColumn ac = new ActionsColumn("KeyId");
-			LanmeFen.UI.Fliplist.Action cmd2 = new LanmeFen.UI.Fliplist.Action(ActionType.EditPopup);
+			LanmeFen.UI.Fliplist.Action cmd2 = new LanmeFen.UI.Fliplist.Action(ActionType.Remove);
 			cmd2.Text = _("Modify");
 			ac.Actions += cmd2;
 			ac.Command += new CommandEventHandler(this.ParentCommandHandler);

@@ -72,7 +72,7 @@ namespace Minonex.Services.w3svc
 
 				DataRow dr = dt.NewRow(); 
 	 			
-				dr["KeyId"] = Act_KeyArray[cCount];
+				dr["KeyId"] = cCount;
 				dr["CommonName"] = ct.CommonName; 
 				dr["Issuer"] = ct.Issuer;
 				dr["ValidFrom"] = ct.ValidFrom;
