@@ -377,7 +377,7 @@ namespace Minonex.Tests
 		}
 
 		/// <summary>Runs the list's action on the row of this key, as its link does.</summary>
-		static Browser OnRow(Browser browser, string path, string key, string action)
+		internal static Browser OnRow(Browser browser, string path, string key, string action)
 		{
 			string row = Regex.Match(browser.Page, "id=\"([^\"]*)\" type=\"radio\"[^>]*/></td><td><span>" + Regex.Escape(key) + "</span>").Groups[1].Value;
 			Match m = Regex.Match(browser.Page, "new Array\\('" + row + "', new Array\\(.*?__doPostBack\\('([^']*)','" + Regex.Escape(action) + "'\\)", RegexOptions.Singleline);

@@ -127,8 +127,7 @@ namespace Minonex.Tests
 
 		// A site's web jobs as W3SvcVSCBackend calls them, on the site's own IIS site: the server's own rules
 		// come first (a virtual directory needs its folder, an error page's URL must be one of the site's, an
-		// uploaded error file is kept under the site's CustomErrorFiles and not overwritten); SSL's
-		// certificate services (CEnroll over COM, crypt32) are not here.
+		// uploaded error file is kept under the site's CustomErrorFiles and not overwritten).
 		[Fact]
 		public void TheSitesWebJobsFollowTheServersRules()
 		{
@@ -140,9 +139,11 @@ namespace Minonex.Tests
 				W3svcVirtualServiceComponent web = IisSite(config, System.IO.Path.Combine(dir, "wwwroot"));
 				Assert.Equal("System.Exception: The specified content directory does not exist.", Fails(delegate { web.CreateVirtualDirectory("", "docs", "docs"); }));
 				Assert.Equal("System.Exception: Invalid custom error URL specified", Fails(delegate { web.SetCustomError("404", "URL", "/missing.htm"); }));
-				Assert.StartsWith("System.DllNotFoundException: ole32.dll", Fails(delegate { web.SSLGenerateRequest(new EDictionary()); }));
-				Assert.StartsWith("System.DllNotFoundException: crypt32.dll", Fails(delegate { web.SSLEnumerateCertificateForSite(); }));
-				// the site has no certificate in the metabase
+				// SSL: the enrollment control refuses a request whose name has an empty country code; the site has
+				// registered no certificate and has none in the metabase
+				Assert.Equal("System.Runtime.InteropServices.COMException: The string contains an invalid X500 name attribute key, oid, value or delimiter.",
+					Fails(delegate { web.SSLGenerateRequest(new EDictionary()); }));
+				Assert.Empty(web.SSLEnumerateCertificateForSite());
 				Assert.Null(web.SSLGetSiteCertInfo()["Hash"]);
 
 				// Windows paths: the folder and file names hold the backslashes here
@@ -308,11 +309,12 @@ namespace Minonex.Tests
 			Assert.Equal(0, ((IDictionary) admin.InvokeSvcMethodOnServer(server, w3svc, "ListStandardComponents")).Count);
 			Assert.Equal(false, admin.InvokeSvcMethodOnServer(server, w3svc, "removeStandardComponent", "nothere.dll"));
 
-			// the ISP's SSL list reads the server's certificate store through crypt32, which Mono lacks
-			SDPException ssl = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServer(server, w3svc, "SSLEnumerateCertificateForSite"));
-			ExceptionDetails cause = (ExceptionDetails) ssl.ExcDetails.suberrors[0];
-			Assert.Equal("System.DllNotFoundException", cause.Type);
-			Assert.StartsWith("crypt32.dll", cause.Format);
+			// the ISP's SSL list: the certificates of the server's store (the machine's personal store), certificate0...
+			int count = new SSL.SSLManager().EnumerateCertForReseller().Count;
+			IDictionary ssl = (IDictionary) admin.InvokeSvcMethodOnServer(server, w3svc, "SSLEnumerateCertificateForSite");
+			Assert.Equal(count, ssl.Count);
+			for (int i = 0; i < count; i++)
+				Assert.IsType<W3SVCSSLCertificate>(ssl["certificate" + i]);
 		}
 	}
 }
@@ -453,51 +455,139 @@ namespace Minonex.Tests
 			Assert.Equal(false, engine.InvokeSvcMethodOnServer(server, w3svc, "GetRequiresSSLFlag"));
 		}
 
-		// The ISP's SSL: a request whose country code is not of two letters is refused, a good one goes
-		// to the certificate enrollment (CEnroll, COM); the certificate lists read the machine's store
-		// through crypt32: both are Windows-only, the lists then show none.
+		// The certificate a CA of the test's own (openssl) issues for the request (PEM): the certificate itself
+		// or, pkcs7, a PKCS #7 holding it and the CA's.
+		static string Issue(string request, bool pkcs7)
+		{
+			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ssl-" + Guid.NewGuid().ToString("N"));
+			System.IO.Directory.CreateDirectory(dir);
+			try
+			{
+				System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "req.pem"), request);
+				OpenSsl(dir, "req -x509 -newkey rsa:2048 -nodes -keyout ca.key -out ca.pem -days 2 -subj \"/CN=Minonex Test CA\"");
+				OpenSsl(dir, "x509 -req -in req.pem -CA ca.pem -CAkey ca.key -days 2 -out cert.pem -set_serial " + new Random().Next(1, int.MaxValue));
+				OpenSsl(dir, "crl2pkcs7 -nocrl -certfile cert.pem -certfile ca.pem -out cert.p7b");
+				return System.IO.File.ReadAllText(System.IO.Path.Combine(dir, pkcs7 ? "cert.p7b" : "cert.pem"));
+			}
+			finally
+			{
+				System.IO.Directory.Delete(dir, true);
+			}
+		}
+
+		static void OpenSsl(string dir, string args)
+		{
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("openssl", args);
+			info.UseShellExecute = false;
+			info.RedirectStandardError = true;
+			info.WorkingDirectory = dir;
+			using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(info))
+			{
+				string error = process.StandardError.ReadToEnd();
+				process.WaitForExit();
+				Assert.True(process.ExitCode == 0, error);
+			}
+		}
+
+		// The request the generate page shows after its form is sent.
+		static string Request(Browser browser, string generate)
+		{
+			System.Text.RegularExpressions.Match request = System.Text.RegularExpressions.Regex.Match(browser.Get(generate).Page,
+				"-----BEGIN CERTIFICATE REQUEST-----[^<]*-----END CERTIFICATE REQUEST-----");
+			Assert.True(request.Success, browser.Text);
+			return System.Web.HttpUtility.HtmlDecode(request.Value);
+		}
+
+		// The ISP's SSL of the server's own site (Default Web Site): a request refused without a field or with a
+		// country code not of two letters, made; the issued certificate (a PKCS #7) installed, text that is no
+		// certificate refused and so is the same certificate again (its request is used); listed and assigned
+		// (the site's hash and secure binding in the metabase), viewed, and uninstalled from the server's store.
 		[Fact]
-		public void TheIspsSslRequestAndCertificatesStopAtTheWindowsCertificateServices()
+		public void TheIspsCertificateIsRequestedInstalledAssignedAndUninstalledOnItsPages()
 		{
 			string query;
 			ResourceData server;
 			ServiceComponentKey w3svc;
 			Browser isp = IspOnServer(out query, out server, out w3svc);
-			string generate = "ispadmin/services/w3svc/ssl_generate.aspx";
-			isp.Get(generate + "?" + query);
-			string[] subject = new string[] { isp.Field("State"), "WA", isp.Field("City"), "Seattle", isp.Field("Company"), "Isp",
-				isp.Field("Organization"), "Web", isp.Field("Email"), "admin@isp.test" };
-			isp.Submit(generate, "Submit", Concat(subject, isp.Field("CountryCode"), "USA"));
-			Assert.Contains("Country code has to be exact 2 characters.", isp.Text);
-			isp.Submit(generate, "Submit", Concat(subject, isp.Field("CountryCode"), "US"));
-			Assert.Contains("Failed to generate the certificate request:", isp.Text);
-			ProvEngineConn engine = web.Engine("admin", "minonex");
-			EDictionary request = new EDictionary();
-			request["CountryCode"] = "US";
-			ExceptionDetails enrollment = Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGenerateRequest", request, "Default Web Site", 1); });
-			Assert.Equal("System.DllNotFoundException", enrollment.Type);
-			Assert.StartsWith("ole32.dll", enrollment.Format);
+			// the Default Web Site has its default certificate, as the installation gives it (its pages read it)
+			DefaultCertInstallerTests.Install();
+			try
+			{
+				string name = "isp" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".ssl.test";
+				string generate = "ispadmin/services/w3svc/ssl_generate.aspx";
+				isp.Get(generate + "?" + query);
+				string[] subject = new string[] { isp.Field("City"), "Seattle", isp.Field("Company"), "Isp", isp.Field("Organization"), "Web",
+					isp.Field("Email"), "admin@isp.test", isp.Field("CommonName"), name };
+				isp.Submit(generate, "Submit", Concat(subject, isp.Field("CountryCode"), "US", isp.Field("State"), ""));
+				Assert.Contains("State: is required.", isp.Text);
+				isp.Submit(generate, "Submit", Concat(subject, isp.Field("CountryCode"), "USA", isp.Field("State"), "WA"));
+				Assert.Contains("Country code has to be exact 2 characters.", isp.Text);
+				isp.Submit(generate, "Submit", Concat(subject, isp.Field("CountryCode"), "US", isp.Field("State"), "WA"));
+				string certificate = Issue(Request(isp, generate), true);
 
-			// the issued certificate is installed through the enrollment too
-			string save = "ispadmin/services/w3svc/ssl_save.aspx";
-			isp.Get(save);
-			isp.Post(save, isp.Field("CertificateText"), "-----BEGIN CERTIFICATE-----", isp.Button("Save"), "Save");
-			Assert.Contains("Error The certificate text is not valid", isp.Text);
-			ExceptionDetails install = Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLInstallCertForSite", "-----BEGIN CERTIFICATE-----", "Default Web Site", 1); });
-			Assert.Equal("System.DllNotFoundException", install.Type);
-			Assert.StartsWith("ole32.dll", install.Format);
+				string save = "ispadmin/services/w3svc/ssl_save.aspx";
+				isp.Get(save).Post(save, isp.Field("CertificateText"), "-----BEGIN CERTIFICATE-----", isp.Button("Save"), "Save");
+				Assert.Contains("Error The certificate text is not valid", isp.Text);
+				isp.Get(save).Post(save, isp.Field("CertificateText"), certificate, isp.Button("Save"), "Save");
+				Assert.EndsWith("ssl_assign.aspx", isp.Location);
+				isp.Get(save).Post(save, isp.Field("CertificateText"), certificate, isp.Button("Save"), "Save");
+				Assert.Contains("Error The certificate text is not valid", isp.Text);
 
-			// the lists are empty: the store's certificates are not readable here (crypt32)
-			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_assign.aspx").Text);
-			Assert.Contains("Domain Name Issuer Valid From Valid Till 5 10", isp.Get("ispadmin/services/w3svc/ssl_uninstall.aspx").Text);
-			Assert.Equal("System.DllNotFoundException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLEnumerateCertificateForSite"); }).Type);
-			// so no certificate can be chosen to assign or uninstall on these pages; assigning one reaches the
-			// store; the Default Web Site's is taken off in the metabase
-			Assert.Equal("System.DllNotFoundException", Cause(delegate { engine.InvokeSvcMethodOnServer(server, w3svc, "SSLAssignCertificateToSite", new byte[] { 1, 2 }, 1, "Default Web Site"); }).Type);
-			engine.InvokeSvcMethodOnServer(server, w3svc, "SSLRemoveCertificateFromSite", "Default Web Site", 1);
-			// the site's current certificate is read from the IIS metabase: it has none
-			Assert.Contains("Certificate Not Available", isp.Get("ispadmin/services/w3svc/ssl_view.aspx").Text);
-			Assert.Null(((IDictionary) engine.InvokeSvcMethodOnServer(server, w3svc, "SSLGetSiteCertInfo", "Default Web Site", 1))["Hash"]);
+				string assign = "ispadmin/services/w3svc/ssl_assign.aspx";
+				Assert.Contains(name + " Minonex Test CA", isp.Get(assign).Text);
+				MailPagesTests.OnRow(isp, assign, name, "add");
+				Assert.EndsWith("ssl_view.aspx", isp.Location);
+				Assert.Equal(name, new SSL.SSLManager().GetSiteCertInfo(1)["CommonName"]);
+				Assert.Equal(Minonex.Services.WebHosting.WVHConfig.ServerIP + ":443:",
+					DefaultCertInstallerTests.DefaultWebSite().SelectSingleNode("property[@name='SecureBindings']").InnerText);
+				Assert.Contains("Domain Name: " + name + " Email:: Issuer: Minonex Test CA", isp.Get("ispadmin/services/w3svc/ssl_view.aspx").Text);
+
+				string uninstall = "ispadmin/services/w3svc/ssl_uninstall.aspx";
+				MailPagesTests.OnRow(isp.Get(uninstall), uninstall, name, "remove");
+				Assert.DoesNotContain(name, isp.Get(uninstall).Text);
+				Assert.Contains("Certificate Not Available", isp.Get("ispadmin/services/w3svc/ssl_view.aspx").Text);
+			}
+			finally
+			{
+				new SSL.SSLManager().DeleteDefaultCertificate("1");
+			}
+		}
+
+		// A site administrator's SSL: a request for the site's name made, the issued certificate installed (kept
+		// for the site), listed and assigned (the site's IIS site gets its hash and secure binding, and requires
+		// SSL), viewed; on the edit page SSL is no longer required and the certificate revoked; then uninstalled.
+		[Fact]
+		public void ASitesCertificateIsRequestedInstalledAssignedAndRemovedOnItsPages()
+		{
+			int vscid;
+			Browser admin = WebSite("ssl", out vscid);
+			string generate = "siteadmin/services/w3svc/ssl_generate.aspx?vscid=" + vscid;
+			admin.Get(generate).Submit(generate, "Generate", admin.Field("CountryCode"), "US", admin.Field("State"), "WA", admin.Field("City"), "Seattle",
+				admin.Field("Company"), "Ssl", admin.Field("Organization"), "Web", admin.Field("Email"), "admin@ssl.w3svc.test");
+			string certificate = Issue(Request(admin, generate), false);
+			string save = "siteadmin/services/w3svc/ssl_save.aspx";
+			admin.Get(save).Post(save, admin.Field("CertificateText"), certificate, admin.Button("Save"), "Save");
+			Assert.EndsWith("ssl_assign.aspx", admin.Location);
+
+			string assign = "siteadmin/services/w3svc/ssl_assign.aspx";
+			MailPagesTests.OnRow(admin.Get(assign), assign, "ssl.w3svc.test", "add");
+			Assert.EndsWith("ssl_view.aspx", admin.Location);
+			string site = "//key[@class='IIsWebServer'][property[@name='ServerComment']/string='ssl.w3svc.test']";
+			Assert.NotNull(web.Store("metabase").SelectSingleNode(site + "/property[@name='SSLCertHash']"));
+			Assert.Equal(Minonex.Services.WebHosting.WVHConfig.ServerIP + ":443:", web.Store("metabase").SelectSingleNode(site + "/property[@name='SecureBindings']").InnerText);
+			string ssl = site + "/key[@name='ROOT']/property[@name='AccessSSLFlags']";
+			Assert.Equal("8", web.Store("metabase").SelectSingleNode(ssl).InnerText);
+			Assert.Contains("Common Name: ssl.w3svc.test E-mail: Issuer: Minonex Test CA", admin.Get("siteadmin/services/w3svc/ssl_view.aspx").Text);
+
+			string edit = "siteadmin/services/w3svc/ssl_edit.aspx";
+			admin.Get(edit).Post(edit, admin.Button("Save"), "Save");
+			Assert.Equal("0", web.Store("metabase").SelectSingleNode(ssl).InnerText);
+			admin.Get(edit).Post(edit, admin.Button("Revoke"), "Revoke");
+			Assert.Null(web.Store("metabase").SelectSingleNode(site + "/property[@name='SSLCertHash']"));
+
+			string uninstall = "siteadmin/services/w3svc/ssl_uninstall.aspx";
+			MailPagesTests.OnRow(admin.Get(uninstall), uninstall, "ssl.w3svc.test", "remove");
+			Assert.DoesNotContain("ssl.w3svc.test", admin.Get(uninstall).Text);
 		}
 
 		// An ASP component uploaded from its page and removed: a file that is no DLL is refused on the page; a DLL is
@@ -767,22 +857,22 @@ namespace Minonex.Tests
 
 namespace Minonex.Tests
 {
-	// programs/DefaultCertInstaller (027) run as a process, in a folder of its own that holds the
-	// DefaultCertificateImporter.exe it starts: SSLManager writes the openssl config, openssl makes the
-	// default certificate and its PFX; the certificate-store and IIS steps then fail here (crypt32 and
-	// the metabase are Windows-only), which the program ignores as it does every error.
+	// programs/DefaultCertInstaller (027) run as a process, as the installation runs it, in a folder of its own that
+	// holds the DefaultCertificateImporter.exe it starts: SSLManager writes the openssl config, openssl makes the
+	// server's default certificate and its PFX, the importer adds it to the machine's store and CertManager assigns it
+	// to the Default Web Site, to which the installer gives its secure binding and requires SSL.
 	public class DefaultCertInstallerTests
 	{
-		[Fact]
-		public void TheInstallerMakesTheDefaultCertificateWithOpenssl()
+		/// <summary>Runs the installer; the default certificate's thumbprint (its cacert.pem).</summary>
+		internal static string Install()
 		{
 			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dci-" + Guid.NewGuid().ToString("N"));
 			System.IO.Directory.CreateDirectory(dir);
 			try
 			{
 				string programs = System.IO.Path.Combine(ProgramTests.Root, "programs");
-				System.IO.File.Copy(System.IO.Path.Combine(programs, "DefaultCertificateImporter/bin/Debug/net48/DefaultCertificateImporter.exe"),
-					System.IO.Path.Combine(dir, "DefaultCertificateImporter.exe"));
+				foreach (string file in new string[] { "DefaultCertificateImporter.exe", "BouncyCastle.Cryptography.dll" })
+					System.IO.File.Copy(System.IO.Path.Combine(programs, "DefaultCertificateImporter/bin/Debug/net48/" + file), System.IO.Path.Combine(dir, file));
 				System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono",
 					"\"" + System.IO.Path.Combine(programs, "DefaultCertInstaller/bin/Debug/net48/DefaultCertInstaller.exe") + "\"");
 				info.UseShellExecute = false;
@@ -795,12 +885,56 @@ namespace Minonex.Tests
 				Assert.Equal(0, process.ExitCode);
 				// Environment.SystemDirectory is empty on Mono: the files are named "\site.cnf"... in the working folder
 				Assert.Contains("CN                     = Default Web Site", System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "\\site.cnf")));
-				Assert.Contains("BEGIN CERTIFICATE", System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "\\cacert.pem")));
-				Assert.True(new System.IO.FileInfo(System.IO.Path.Combine(dir, "\\file.pfx")).Length > 0);
+				return new System.Security.Cryptography.X509Certificates.X509Certificate2(System.IO.Path.Combine(dir, "\\cacert.pem")).Thumbprint;
 			}
 			finally
 			{
 				System.IO.Directory.Delete(dir, true);
+			}
+		}
+
+		// The Default Web Site's key in the metabase (the stand-ins' store the tests run with).
+		internal static System.Xml.XmlNode DefaultWebSite()
+		{
+			return WebFixture.ReadStore(null, "metabase").SelectSingleNode("//key[@class='IIsWebServer'][@name='1']");
+		}
+
+		// The default certificate is made, imported with its key and assigned; deleting it (SSLManager, by the
+		// site's name it was imported under) takes it out of the store.
+		[Fact]
+		public void TheInstallerAssignsTheDefaultCertificateWhichIsThenDeleted()
+		{
+			string thumbprint = Install();
+			System.Xml.XmlNode site = DefaultWebSite();
+			Assert.Equal(thumbprint, BitConverter.ToString(Convert.FromBase64String(site.SelectSingleNode("property[@name='SSLCertHash']").InnerText)).Replace("-", ""));
+			Assert.Equal(Minonex.Services.WebHosting.WVHConfig.ServerIP + ":443:", site.SelectSingleNode("property[@name='SecureBindings']").InnerText);
+			Assert.Equal("8", site.SelectSingleNode("property[@name='AccessSSLFlags']").InnerText);
+			Assert.Equal("Default Web Site", new SSL.SSLManager().GetSiteCertInfo(1)["Issuer"]);
+			Assert.True(Installed(thumbprint).HasPrivateKey);
+
+			new SSL.SSLManager().DeleteDefaultCertificate("1");
+			Assert.Null(Installed(thumbprint));
+			Assert.Empty(new SSL.SSLManager().GetSiteCertInfo(1));
+		}
+
+		// The certificate of the machine's personal store with this thumbprint, or null.
+		internal static System.Security.Cryptography.X509Certificates.X509Certificate2 Installed(string thumbprint)
+		{
+			System.Security.Cryptography.X509Certificates.X509Store store = new System.Security.Cryptography.X509Certificates.X509Store(
+				System.Security.Cryptography.X509Certificates.StoreName.My, System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine);
+			store.Open(System.Security.Cryptography.X509Certificates.OpenFlags.ReadOnly);
+			try
+			{
+				foreach (System.Security.Cryptography.X509Certificates.X509Certificate2 certificate in store.Certificates)
+				{
+					if (certificate.Thumbprint == thumbprint)
+						return certificate;
+				}
+				return null;
+			}
+			finally
+			{
+				store.Close();
 			}
 		}
 	}
