@@ -511,9 +511,9 @@ namespace Minonex.Tests
 			Browser isp = IspOnServer(out query, out server, out w3svc);
 			// the Default Web Site has its default certificate, as the installation gives it (its pages read it)
 			DefaultCertInstallerTests.Install();
+			string name = "isp" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".ssl.test";
 			try
 			{
-				string name = "isp" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".ssl.test";
 				string generate = "ispadmin/services/w3svc/ssl_generate.aspx";
 				isp.Get(generate + "?" + query);
 				string[] subject = new string[] { isp.Field("City"), "Seattle", isp.Field("Company"), "Isp", isp.Field("Organization"), "Web",
@@ -550,6 +550,19 @@ namespace Minonex.Tests
 			finally
 			{
 				new SSL.SSLManager().DeleteDefaultCertificate("1");
+				// (one a failure left would stay in the machine's store, which the ISP's lists show ten to a page)
+				System.Security.Cryptography.X509Certificates.X509Store store = new System.Security.Cryptography.X509Certificates.X509Store(
+					System.Security.Cryptography.X509Certificates.StoreName.My, System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine);
+				store.Open(System.Security.Cryptography.X509Certificates.OpenFlags.ReadWrite);
+				foreach (System.Security.Cryptography.X509Certificates.X509Certificate2 left in store.Certificates)
+				{
+					if (left.GetNameInfo(System.Security.Cryptography.X509Certificates.X509NameType.SimpleName, false) == name)
+					{
+						store.Remove(left);
+						break;
+					}
+				}
+				store.Close();
 			}
 		}
 
