@@ -549,6 +549,7 @@ namespace Minonex.Tests
 			}
 			finally
 			{
+				DefaultCertInstallerTests.Restore();
 				new SSL.SSLManager().DeleteDefaultCertificate("1");
 				// (one a failure left would stay in the machine's store, which the ISP's lists show ten to a page)
 				System.Security.Cryptography.X509Certificates.X509Store store = new System.Security.Cryptography.X509Certificates.X509Store(
@@ -906,6 +907,16 @@ namespace Minonex.Tests
 			}
 		}
 
+		/// <summary>Puts the Default Web Site back as seeded: no certificate, secure binding or SSL required (for the tests after).</summary>
+		internal static void Restore()
+		{
+			System.DirectoryServices.DirectoryEntry site = new System.DirectoryServices.DirectoryEntry("IIS://localhost/W3SVC/1");
+			foreach (string property in new string[] { "SSLCertHash", "SSLStoreName", "SecureBindings", "AccessSSLFlags" })
+				site.Properties[property].Clear();
+			site.CommitChanges();
+			site.Close();
+		}
+
 		// The Default Web Site's key in the metabase (the stand-ins' store the tests run with).
 		internal static System.Xml.XmlNode DefaultWebSite()
 		{
@@ -918,16 +929,23 @@ namespace Minonex.Tests
 		public void TheInstallerAssignsTheDefaultCertificateWhichIsThenDeleted()
 		{
 			string thumbprint = Install();
-			System.Xml.XmlNode site = DefaultWebSite();
-			Assert.Equal(thumbprint, BitConverter.ToString(Convert.FromBase64String(site.SelectSingleNode("property[@name='SSLCertHash']").InnerText)).Replace("-", ""));
-			Assert.Equal(Minonex.Services.WebHosting.WVHConfig.ServerIP + ":443:", site.SelectSingleNode("property[@name='SecureBindings']").InnerText);
-			Assert.Equal("8", site.SelectSingleNode("property[@name='AccessSSLFlags']").InnerText);
-			Assert.Equal("Default Web Site", new SSL.SSLManager().GetSiteCertInfo(1)["Issuer"]);
-			Assert.True(Installed(thumbprint).HasPrivateKey);
+			try
+			{
+				System.Xml.XmlNode site = DefaultWebSite();
+				Assert.Equal(thumbprint, BitConverter.ToString(Convert.FromBase64String(site.SelectSingleNode("property[@name='SSLCertHash']").InnerText)).Replace("-", ""));
+				Assert.Equal(Minonex.Services.WebHosting.WVHConfig.ServerIP + ":443:", site.SelectSingleNode("property[@name='SecureBindings']").InnerText);
+				Assert.Equal("8", site.SelectSingleNode("property[@name='AccessSSLFlags']").InnerText);
+				Assert.Equal("Default Web Site", new SSL.SSLManager().GetSiteCertInfo(1)["Issuer"]);
+				Assert.True(Installed(thumbprint).HasPrivateKey);
 
-			new SSL.SSLManager().DeleteDefaultCertificate("1");
-			Assert.Null(Installed(thumbprint));
-			Assert.Empty(new SSL.SSLManager().GetSiteCertInfo(1));
+				new SSL.SSLManager().DeleteDefaultCertificate("1");
+				Assert.Null(Installed(thumbprint));
+				Assert.Empty(new SSL.SSLManager().GetSiteCertInfo(1));
+			}
+			finally
+			{
+				Restore();
+			}
 		}
 
 		// The certificate of the machine's personal store with this thumbprint, or null.
