@@ -1,7 +1,8 @@
 #!/bin/bash
-# Builds the program and starts it: the engine stand-in (stubs/ProvEngine), the registry seed and the remoting
-# host (programs/RemotingHost), then the web host: mono-fastcgi-server4 behind nginx on 127.0.0.1, serving the
-# control panel (web/) at /admin. Settings (environment): MINONEX_HTTP_PORT (8080), MINONEX_FASTCGI_PORT (9001),
+# Builds the program and starts it: the SQL Server stand-in (stubs/SqlServer, on 127.0.0.1:1433, which must be
+# free), the engine stand-in (stubs/ProvEngine), the registry seed and the remoting host (programs/RemotingHost),
+# then the web host: mono-fastcgi-server4 behind nginx on 127.0.0.1, serving the control panel
+# (web/) at /admin. Settings (environment): MINONEX_HTTP_PORT (8080), MINONEX_FASTCGI_PORT (9001),
 # MINONEX_PROVENGINE_PORT (19639), MINONEX_REMOTING_PORT (19638), MINONEX_RUN (run/: logs and pid files),
 # MINONEX_WEB (web/: the site), MINONEX_HOST_STORE (run/hosts: the stand-ins' store), MINONEX_NO_BUILD=1 to skip the build. scripts/stop.sh stops it all.
 # The File Manager web application (fmweb/) is served at /FMWeb by a second mono-fastcgi-server4 on a socket in
@@ -31,6 +32,12 @@ export PATH="$root/stubs/regsvr32/bin:$PATH"
 # the Windows folder whose System32 holds the tools the servers run by their full path (%windir%\System32\...):
 # the stand-ins of xcacls and setacl (stubs/xcacls, stubs/setacl)
 export windir="$root/stubs/Windows"
+# the Windows sign-in of the processes, which Mono's SqlClient gives SQL Server for the code's trusted connections
+# (Trusted_Connection=Yes) through GSSAPI's NTLM (Debian's gss-ntlmssp): a line DOMAIN:user:password
+if [ -z "${NTLM_USER_FILE:-}" ]; then
+	export NTLM_USER_FILE=$run/ntlm-user
+	echo "$(hostname | tr a-z A-Z):$(id -un):minonex" >"$NTLM_USER_FILE"
+fi
 
 wait_for() {
 	for i in $(seq 1 60); do
@@ -46,6 +53,12 @@ wait_for() {
 # the engine and the remoting host work in the run folder, whose c: folder is the system drive that the code's
 # fixed Windows paths name (the permissions code's c:\perm.log, IIS's Inetpub folders of the default sites)
 mkdir -p "$run/c:/Inetpub/wwwroot" "$run/c:/Inetpub/ftproot"
+# SQL Server first (its databases in the store's sqlserver folder, a site's under the site's home, whose Windows
+# paths it maps as the remoting host does); it stops here when another one holds the port
+(cd "$run" && MONO_IOMAP=all exec nohup mono "$root/stubs/SqlServer/bin/Debug/net48/SqlServer.exe" >"$run/sqlserver.log" 2>&1) &
+echo $! >"$run/sqlserver.pid"
+wait_for "$run/sqlserver.log" "listening\|is taken"
+grep -q listening "$run/sqlserver.log" || { cat "$run/sqlserver.log" >&2; rm -f "$run/sqlserver.pid"; exit 1; }
 (cd "$run" && MONO_IOMAP=all exec nohup mono "$root/stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe" >"$run/engine.log" 2>&1) &
 echo $! >"$run/engine.pid"
 wait_for "$run/engine.log" "stand-in at"

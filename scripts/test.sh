@@ -11,6 +11,10 @@ export MINONEX_HOST_STORE=$(pwd)/run/test/hosts
 export MINONEX_WVH=$(pwd)/run/test/wvh
 rm -rf run/test
 mkdir -p "$MONO_REGISTRY_PATH" "$MINONEX_HOST_STORE"
+# the Windows sign-in that SqlClient gives SQL Server's stand-in, which the tests' start (scripts/start.sh) runs over
+# their store: SQL Server's port is fixed, so the tests need start.sh's own stopped (scripts/stop.sh)
+export NTLM_USER_FILE=$(pwd)/run/test/ntlm-user
+echo "$(hostname | tr a-z A-Z):$(id -un):minonex" >"$NTLM_USER_FILE"
 mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >/dev/null
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 # Mono keeps the current user's registry (ASP.NET's generated keys) under the home folder: one of the run's own

@@ -11,9 +11,9 @@ using Xunit;
 namespace Minonex.Tests
 {
 	// The installers run through their host as installutil runs them, with the scripts in sql/. Each
-	// checks that the SQL Server service (MSSQLSERVER) runs before it connects; SQL Server is not installed
-	// here, so the service control manager refuses that service and each stops there, and is rolled back.
-	public class InstallerTests
+	// checks that the SQL Server service (MSSQLSERVER) runs, then connects to SQL Server (its stand-in, started
+	// for these tests) and runs its scripts there; a failed install is rolled back.
+	public class InstallerTests : IClassFixture<SqlServerFixture>
 	{
 		private static string Scripts
 		{
@@ -25,28 +25,31 @@ namespace Minonex.Tests
 			return ProgramTests.Run("InstallerHost", installer + " /sqlserver=(local) /scriptpath=\"" + Scripts + "\" " + parameters);
 		}
 
+		// The PE installer's first database installer creates its database on SQL Server and runs its scripts, which
+		// SQL Server's stand-in does not all take (a column named Limit, a word of SQLite's): the install fails and
+		// the rollback drops the database.
 		[Fact]
-		public void PeInstallerRunsItsFirstDatabaseInstallerUpToTheSqlServerServiceCheck()
+		public void PeInstallersFirstDatabaseInstallerRunsItsScriptsOnSqlServerAndIsRolledBack()
 		{
 			string[] result = RunHost("Minonex.Setup.CommonPEInstallClasses.PEInstaller",
 				"/customeremail=admin@localhost /PERootDir=/tmp");
 
 			Assert.Equal(1, ProgramTests.ExitCode);
 			Assert.Contains("DBInstaller::Install starts", result[0]);
-			Assert.Contains("System.InvalidOperationException: Service MSSQLSERVER was not found", result[1]);
-			Assert.Contains("DBInstaller.EnsureDBServiceIsRunning", result[1]);
+			Assert.Contains("Failed to install database Minonex_ResourceManager on server (local)", result[0]);
 			Assert.Contains("The Rollback phase completed successfully.", result[0]);
+			Assert.Null(SqlServerFixture.Scalar("master", "SELECT name FROM sysdatabases WHERE name = 'Minonex_ResourceManager'"));
 		}
 
+		// The Ignite installer adds its table to the PE installer's configuration database, which is not there.
 		[Fact]
-		public void IgniteInstallerRunsItsTableInstallerUpToTheSqlServerServiceCheck()
+		public void IgniteInstallerNeedsThePeInstallersConfigurationDatabase()
 		{
 			string[] result = RunHost("Minonex.Service.Ignite.PEInstaller.MainInstaller", "");
 
 			Assert.Equal(1, ProgramTests.ExitCode);
 			Assert.Contains("DBInstaller::Install starts", result[0]);
-			Assert.Contains("System.InvalidOperationException: Service MSSQLSERVER was not found", result[1]);
-			Assert.Contains("Ignite.PEInstaller.DBInstaller.EnsureDBServiceIsRunning", result[1]);
+			Assert.Contains("Failed to install database Minonex_WVH_Configuration on server (local)", result[0]);
 		}
 
 		// The PE installer's COM+ step registers the engine's assembly as a COM+ application through the

@@ -273,12 +273,11 @@ namespace Minonex.Tests
 			}
 			Assert.True(listed > 0);
 
-			// a server's status is its Windows service's: the FTP server's (msftpsvc) runs; SQL Server (MSSQLSERVER,
-			// MSDE's) is not installed here, and the check is refused; the DNS server's plug-in asks the DNS server's
-			// WMI namespace, then its service: both there
+			// a server's status is its Windows service's: the FTP server's (msftpsvc) and SQL Server's (MSSQLSERVER,
+			// MSDE's) run; the DNS server's plug-in asks the DNS server's WMI namespace, then its service: both there
 			Assert.Contains(Status("Running", "FTP Server"), page);
-			Assert.Contains(Status("Not running", "MSDE Database"), page);
-			Assert.Contains("Service MSSQLSERVER was not found", Check("msde").Exception);
+			Assert.Contains(Status("Running", "MSDE Database"), page);
+			Assert.Null(Check("msde").Exception);
 			Assert.Contains(Status("Running", "DNS"), page);
 		}
 

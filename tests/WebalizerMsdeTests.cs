@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using System.Web;
 using LanmeFen;
@@ -8,8 +9,8 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// Webalizer and MSDE on a site from README's start: Webalizer's reports (the site's webalizer virtual directory
-	// in the IIS metabase, the report page) and MSDE's database, which stops at SQL Server (not stood in).
+	// Webalizer on a site from README's start: its reports (the site's webalizer virtual directory in the IIS
+	// metabase, the report page).
 	[Collection("Web")]
 	public class WebalizerMsdeTests
 	{
@@ -36,21 +37,61 @@ namespace Minonex.Tests
 				+ "The Webalizer reports of your site: http://www.stats.web.test/webalizer", admin.Text);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("stats.web.test"), false);
 		}
+	}
 
-		// A site added with MSDE: its database's Provision gets the site's home folder and anonymous user from Web
-		// Hosting and its web server, then connects to SQL Server on this machine, which is not here: the add fails
-		// with SQL Server's error and the engine undoes the site.
-		[Fact]
-		public void ASiteWithMsdeStopsAtSqlServerAndIsUndone()
+	// MSDE from README's start: a site's database and logins on SQL Server (its stand-in, which the start runs), as the
+	// ISP and the site's administrator keep them through the control panel and the engine. What the tests read there,
+	// they read as the machine's administrator (SqlServerFixture.Scalar).
+	[Collection("Web")]
+	public class MsdeTests
+	{
+		private WebFixture web;
+
+		public MsdeTests(WebFixture web)
 		{
-			IProvEngineConn isp = web.Engine("admin", "minonex");
-			SiteInfo site = EngineFixture.Site("db.web.test", "WebHosting", "w3svc");
-			site.Services = new VirtualServiceInfo[] { site.Services[0], EngineFixture.Site("db.web.test", "msde", "msde").Services[0] };
-			SDPException failed = Assert.Throws<SDPException>(() => isp.AddSite(site, EngineFixture.Admin("db")));
-			Assert.Equal("System.Data.SqlClient.SqlException", ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Type);
-			Assert.Contains("SqlException", EngineFixture.Step(isp, "Provision msde for db.web.test").Exception);
-			Assert.Equal(1, EngineFixture.Step(isp, "Destroy WebHosting for db.web.test").LogLevel);
-			Assert.Throws<SDPException>(() => isp.GetSiteInfo(new OUKey("db.web.test")));
+			this.web = web;
+		}
+
+		/// <summary>Adds the site "name.db.test" with Web Hosting, its web server and MSDE; its administrator is adm-name.</summary>
+		void Add(string name)
+		{
+			web.Engine("admin", "minonex").AddSite(Site(name + ".db.test"), EngineFixture.Admin(name));
+		}
+
+		static SiteInfo Site(string name)
+		{
+			SiteInfo site = EngineFixture.Site(name, "WebHosting", "w3svc");
+			site.Services = new VirtualServiceInfo[] { site.Services[0], EngineFixture.Site(name, "msde", "msde").Services[0] };
+			return site;
+		}
+
+		static object Sql(string database, string sql, params object[] namesAndValues)
+		{
+			return SqlServerFixture.Scalar(database, sql, namesAndValues);
+		}
+
+		/// <summary>The site's logins (the administrator's and the web server's anonymous user's) as SQL Server keeps them.</summary>
+		static string Logins(string database)
+		{
+			return Sql(database, "SELECT group_concat(u.name || ':' || l.isntname || ':' || l.denylogin || ':' || u.permission, ' ') "
+				+ "FROM sysusers u JOIN syslogins l ON l.name = u.loginname") as string;
+		}
+
+		// A site added with MSDE gets its database, its file under the site's home (mssql\data.mdf), the administrator's
+		// SQL Server login and the anonymous web user's Windows login, each a user of the database with all its
+		// permissions; the site administrator's MSDE page lists the database with its administrator.
+		[Fact]
+		public void ASiteWithMsdeGetsItsDatabaseAndLogins()
+		{
+			Add("md1");
+			Assert.EndsWith(@"\Domains\md1.db.test\ROOT\mssql\data.mdf", (string) Sql("master", "SELECT filename FROM sysdatabases WHERE name = 'md1_db_test'"));
+			string anonymous = (string) Sql("md1_db_test", "SELECT name FROM sysusers WHERE name <> 'adm-md1'");
+			Assert.StartsWith(Environment.MachineName + "\\W#", anonymous);
+			Assert.Equal("adm-md1:0:0:GRANT " + anonymous + ":1:0:GRANT", Logins("md1_db_test"));
+
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-md1&password=pw").Get("siteadmin/shortcuts.aspx");
+			admin.Get(HttpUtility.HtmlDecode(Regex.Match(admin.Page, "href=\"/admin/(siteadmin/services/MSDE/overviewMSDE.aspx[^\"]*)\"").Groups[1].Value));
+			Assert.Contains("md1_db_test adm-md1", admin.Text);
 		}
 	}
 }

@@ -1,10 +1,10 @@
 // Stand-in for the framework's System.ServiceProcess.ServiceController: the Windows service control manager
 // of this machine, whose services are the hosts stood in here. Each service and its state is an entry of the
 // store's services.xml (<services><service name="W3SVC" status="Running" /></services>); the web server
-// (W3SVC), the FTP server (msftpsvc) and the DNS server (DNS) are seeded running when the file lacks them.
-// SQL Server (MSSQLSERVER) is not stood in, so it is not there. Only what the tree calls: the two
-// constructors, ServiceName, Status, Start, Stop, WaitForStatus and Close. As Windows does, a name that
-// is not installed is refused (InvalidOperationException), and so is starting a running service or
+// (W3SVC), the FTP server (msftpsvc), the DNS server (DNS) and SQL Server (MSSQLSERVER, whose stand-in,
+// stubs/SqlServer, serves no request while it is stopped) are seeded running when the file lacks them. Only
+// what the tree calls: the two constructors, ServiceName, Status, Start, Stop, WaitForStatus and Close. As
+// Windows does, a name that is not installed is refused (InvalidOperationException), and so is starting a running service or
 // stopping a stopped one; a service here changes state at once, as nothing runs behind it. Every machine
 // name is taken for this one (the engine's one server).
 using System;
@@ -31,7 +31,7 @@ namespace System.ServiceProcess
 	public class ServiceController : Component
 	{
 		/// <summary>The services this machine runs whose hosts are stood in.</summary>
-		private static readonly string[] Seeded = new string[] { "W3SVC", "msftpsvc", "DNS" };
+		private static readonly string[] Seeded = new string[] { "W3SVC", "msftpsvc", "DNS", "MSSQLSERVER" };
 
 		private string m_name;
 		private string m_machine;
