@@ -30,6 +30,22 @@ namespace Minonex.Stubs.SqlServer
 
 		public static int Main(string[] args)
 		{
+			// the port is taken while another server listens on it (Mono's ReuseAddress, which lets connections of an
+			// earlier run wait out their close, would let a second listener share it)
+			TcpListener listener = new TcpListener(IPAddress.Loopback, PORT);
+			listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+			try
+			{
+				if (Listened())
+					throw new SocketException((int) SocketError.AddressAlreadyInUse);
+				listener.Start();
+			}
+			catch (SocketException e)
+			{
+				Console.Error.WriteLine("SQL Server stand-in: port " + PORT + " of 127.0.0.1 is taken (" + e.Message
+					+ "): another SQL Server runs here (scripts/start.sh's or the tests'); stop it first.");
+				return 1;
+			}
 			Dir = Path.Combine(HostStore.Dir, "sqlserver");
 			Directory.CreateDirectory(Dir);
 			Master = Connect(Path.Combine(Dir, "master.mdf"));
@@ -54,19 +70,6 @@ namespace Minonex.Stubs.SqlServer
 			Sql.Raw(msdb, "CREATE TABLE IF NOT EXISTS sysjobservers (job_id INTEGER, server_name TEXT)");
 			msdb.Close();
 
-			TcpListener listener = new TcpListener(IPAddress.Loopback, PORT);
-			// (connections of an earlier run waiting out their close do not hold the port; a listener does)
-			listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-			try
-			{
-				listener.Start();
-			}
-			catch (SocketException e)
-			{
-				Console.Error.WriteLine("SQL Server stand-in: port " + PORT + " of 127.0.0.1 is taken (" + e.Message
-					+ "): another SQL Server runs here (scripts/start.sh's or the tests'); stop it first.");
-				return 1;
-			}
 			Console.WriteLine("SQL Server stand-in listening on 127.0.0.1:" + PORT + " (databases in " + Dir + ")");
 			while (true)
 			{
@@ -79,6 +82,22 @@ namespace Minonex.Stubs.SqlServer
 				Thread thread = new Thread(session.Run);
 				thread.IsBackground = true;
 				thread.Start();
+			}
+		}
+
+		/// <summary>Whether a server answers on the port.</summary>
+		private static bool Listened()
+		{
+			using (TcpClient probe = new TcpClient())
+			{
+				try
+				{
+					return probe.ConnectAsync(IPAddress.Loopback, PORT).Wait(2000);
+				}
+				catch (AggregateException)
+				{
+					return false;
+				}
 			}
 		}
 
