@@ -386,7 +386,7 @@ namespace Minonex.Tests
 		}
 
 		/// <summary>Whether the condition holds within ten seconds (a task the page started runs on in the engine).</summary>
-		static bool Until(Func<bool> condition)
+		internal static bool Until(Func<bool> condition)
 		{
 			for (int i = 0; i < 100 && !condition(); i++)
 				System.Threading.Thread.Sleep(100);

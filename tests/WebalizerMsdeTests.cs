@@ -93,5 +93,126 @@ namespace Minonex.Tests
 			admin.Get(HttpUtility.HtmlDecode(Regex.Match(admin.Page, "href=\"/admin/(siteadmin/services/MSDE/overviewMSDE.aspx[^\"]*)\"").Groups[1].Value));
 			Assert.Contains("md1_db_test adm-md1", admin.Text);
 		}
+
+		// The ISP suspends the site's services on its access page: the anonymous user's login is denied the server and
+		// the administrator all permissions in the database; resuming grants them again.
+		[Fact]
+		public void SuspendingAndResumingTheSiteDeniesAndGrantsItsLogins()
+		{
+			Add("md2");
+			string anonymous = (string) Sql("md2_db_test", "SELECT name FROM sysusers WHERE name <> 'adm-md2'");
+			Browser isp = web.Isp().Get("ispadmin/sites/access_control.aspx?siteName=md2.db.test");
+			string page = isp.Page;
+			isp.Post("ispadmin/sites/access_control.aspx", isp.Button("Save"), "Save");
+			Assert.True(MailPagesTests.Until(delegate { return Logins("md2_db_test") == "adm-md2:0:0:DENY " + anonymous + ":1:1:GRANT"; }));
+			isp.Page = page;
+			isp.Post("ispadmin/sites/access_control.aspx", isp.Field("servicesenabled"), "on", isp.Button("Save"), "Save");
+			Assert.True(MailPagesTests.Until(delegate { return Logins("md2_db_test") == "adm-md2:0:0:GRANT " + anonymous + ":1:0:GRANT"; }));
+		}
+
+		// The site administrator's own new password becomes its login's (SQL Server keeps its SHA-1 hash).
+		[Fact]
+		public void TheAdministratorsNewPasswordReachesItsLogin()
+		{
+			Add("md3");
+			Browser own = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-md3&password=pw").Get("siteadmin/admins/change_own_password.aspx");
+			own.Post("siteadmin/admins/change_own_password.aspx", own.Field("oldpassword"), "pw", own.Field("password"), "pw2", own.Field("confirm"), "pw2", own.Button("Save"), "Save");
+			byte[] hash = System.Security.Cryptography.SHA1.Create().ComputeHash(System.Text.Encoding.Unicode.GetBytes("pw2"));
+			Assert.Equal("0x" + BitConverter.ToString(hash).Replace("-", ""), Sql("master", "SELECT password FROM syslogins WHERE name = 'adm-md3'"));
+		}
+
+		// The site's export backs its database up into the export's folder; the import restores it (a table's row
+		// deleted since comes back) and keeps its users.
+		[Fact]
+		public void TheSitesExportAndImportBackUpAndRestoreItsDatabase()
+		{
+			Add("md4");
+			Sql("md4_db_test", "CREATE TABLE notes (note nvarchar(64)); INSERT INTO notes VALUES (N'kept'); SELECT 1");
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			string folder = Path.Combine(Path.GetTempPath(), "minonex-msdeexport-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				ExportImportOptionsSite options = new ExportImportOptionsSite("md4.db.test", folder, null, false);
+				options.WithAllServices = true;
+				isp.ExportSites(new ExportImportOptionsSite[] { options });
+				Assert.True(File.Exists(Path.Combine(folder, "md4.db.test/md4_db_test.dat")));
+				Sql("md4_db_test", "DELETE FROM notes; SELECT 1");
+				isp.ImportSites(new ExportImportOptionsSite[] { options });
+				Assert.Equal("kept", Sql("md4_db_test", "SELECT note FROM notes"));
+				Assert.Equal(2L, Convert.ToInt64(Sql("md4_db_test", "SELECT COUNT(*) FROM sysusers WHERE permission = 'GRANT'")));
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		// Removing MSDE from a site, and deleting a site, remove the database (its file and folder) and its logins.
+		[Fact]
+		public void RemovingMsdeOrDeletingTheSiteRemovesTheDatabaseAndLogins()
+		{
+			Add("md5");
+			Add("md6");
+			string[] anonymous = new string[2];
+			for (int i = 0; i < 2; i++)
+				anonymous[i] = (string) Sql("md" + (5 + i) + "_db_test", "SELECT name FROM sysusers WHERE loginname <> @a", "@a", "adm-md" + (5 + i));
+			string file = (string) Sql("master", "SELECT filename FROM sysdatabases WHERE name = 'md5_db_test'");
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			foreach (VirtualServiceInfo service in isp.GetSiteInfo(new OUKey("md5.db.test")).Services)
+			{
+				if (service.Name == "msde")
+					isp.SiteRemoveServices(new OUKey("md5.db.test"), new VirtualServiceKey[] { service.VirtualService.VirtualServiceID }, false);
+			}
+			isp.DeleteSite(new OUKey("md6.db.test"), false);
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.Null(Sql("master", "SELECT name FROM sysdatabases WHERE name = @n", "@n", "md" + (5 + i) + "_db_test"));
+				Assert.Null(Sql("master", "SELECT name FROM syslogins WHERE name IN (@a, @w)", "@a", "adm-md" + (5 + i), "@w", anonymous[i]));
+			}
+			Assert.False(Directory.Exists(Path.GetDirectoryName(file.Replace('\\', '/'))));
+		}
+
+		// A second site whose database name is taken (a dot and an underscore both give "_"): SQL Server refuses the
+		// database, MSDE's Provision drops only a database it made, and the engine undoes the second site; the first
+		// site keeps its database.
+		[Fact]
+		public void ASecondSiteWhoseDatabaseNameIsTakenIsRefused()
+		{
+			Add("md7");
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			Assert.Throws<SDPException>(() => isp.AddSite(Site("md7_db.test"), EngineFixture.Admin("md7b")));
+			Assert.Contains("Database 'md7_db_test' already exists.", EngineFixture.Step(isp, "Provision msde for md7_db.test").Exception);
+			Assert.Throws<SDPException>(() => isp.GetSiteInfo(new OUKey("md7_db.test")));
+			Assert.Null(Sql("master", "SELECT name FROM syslogins WHERE name = 'adm-md7b'"));
+			Assert.Equal("adm-md7", Sql("md7_db_test", "SELECT name FROM sysusers WHERE name = 'adm-md7'"));
+		}
+
+		// A site whose administrator's login was dropped by hand: deleting it removes the database, then SQL Server
+		// refuses the missing login, and MSDE's Destroy leaves the database's removal to a job of SQL Server's agent
+		// (msdb), which it starts; the job's step finds the database gone and the failed job is kept.
+		[Fact]
+		public void ARemovalThatFailsIsLeftToAnAgentJob()
+		{
+			Add("md8");
+			Sql("master", "EXEC sp_droplogin 'adm-md8'");
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("md8.db.test"), false);
+			Assert.Null(Sql("master", "SELECT name FROM sysdatabases WHERE name = 'md8_db_test'"));
+			Assert.Equal("exec sp_dbremove [md8_db_test]", Sql("msdb", "SELECT command FROM sysjobsteps s JOIN sysjobs j ON j.job_id = s.job_id WHERE j.name = 'md8_db_test'"));
+			Assert.StartsWith("The job failed. The database 'md8_db_test' does not exist.", (string) Sql("msdb", "SELECT last_run_message FROM sysjobs WHERE name = 'md8_db_test'"));
+		}
+
+		// The ISP's MSDE server instance on this server: the plug-in starts and stops SQL Server (MSSQLSERVER) through
+		// the service control manager on a Unify install only; this machine is an appliance (WEBppliance), where it
+		// refuses, and SQL Server runs on.
+		[Fact]
+		public void TheIspsStopOfSqlServerIsRefusedOnAnAppliance()
+		{
+			string overview = "ispadmin/rm/server/resource_overview.aspx?ResourceID=" + EngineFixture.Server(web.Engine("admin", "minonex"), "msde").id;
+			Browser isp = web.Isp().Get(overview);
+			string target = Regex.Match(isp.Page, "__doPostBack\\('([^']*)','suspendresume\\?suspend'\\)").Groups[1].Value;
+			isp.PostBack(overview, target, "suspendresume?suspend");
+			Assert.Contains("MSDE cannot be disabled or enabled", isp.Text);
+			Assert.Equal("Running", ((System.Xml.XmlElement) web.Store("services").SelectSingleNode("/services/service[@name='MSSQLSERVER']")).GetAttribute("status"));
+		}
 	}
 }

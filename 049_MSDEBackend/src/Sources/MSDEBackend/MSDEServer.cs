@@ -54,6 +54,7 @@ namespace Minonex.Services.MSDE.backend
 			string anonymousUserName=(string)(ht["AnonymousUserName"]);
 
 			SqlConnection conn = null; 
+			bool created = false;
 			try 
 			{
 				if(!Directory.Exists(homedir+"\\mssql")) 
@@ -67,6 +68,7 @@ namespace Minonex.Services.MSDE.backend
 				string sql="CREATE DATABASE " + QuoteIdentifier(dbName) + " ON (NAME = '" + QuoteLiteral(dbName) + "_db', FILENAME = '" + QuoteLiteral(homedir) + "\\mssql\\data.mdf')"; 	
 				SqlCommand cmd = new SqlCommand(sql, conn); 
 				cmd.ExecuteNonQuery(); 
+				created = true;
 				
 
 				conn.ChangeDatabase(dbName); 
@@ -97,7 +99,7 @@ namespace Minonex.Services.MSDE.backend
 				ActionLog.Info(e.Message); 
 				try
 				{
-					if(conn!=null && conn.State==System.Data.ConnectionState.Open)
+					if(created && conn!=null && conn.State==System.Data.ConnectionState.Open)
 					{					
 						conn.ChangeDatabase("master");
 						SqlCommand cmd= new SqlCommand("DROP DATABASE "+QuoteIdentifier(dbName),conn);
