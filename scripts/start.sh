@@ -63,6 +63,14 @@ grep -q listening "$run/sqlserver.log" || { cat "$run/sqlserver.log" >&2; rm -f 
 echo $! >"$run/engine.pid"
 wait_for "$run/engine.log" "stand-in at"
 mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >"$run/remoting.log" 2>&1
+# the PE installer's database steps (its installer's first three, as its setup runs them; its last, the COM+ step,
+# stops at Mono's RegistrationHelper): the resource manager's, the configuration (the engine's GetDBConnection, with
+# the cronjob account) and the statistics databases on SQL Server, each skipped when it is there
+for step in ResourceManagerDBInstaller "ConfigurationDBInstaller $(hostname)" StatisticsDBInstaller; do
+	mono programs/InstallerHost/bin/Debug/net48/InstallerHost.exe Minonex.Setup.CommonPEInstallClasses.$step \
+		/sqlserver=localhost /scriptpath="$root/sql" /customeremail=admin@localhost >>"$run/installer.log" 2>&1 \
+		|| { cat "$run/installer.log" >&2; exit 1; }
+done
 # the servers write Windows-style paths (Domains\site\ROOT) under the data path: Mono maps them to folders
 (cd "$run" && MONO_IOMAP=all exec nohup mono "$root/programs/RemotingHost/bin/Debug/net48/RemotingHost.exe" >>"$run/remoting.log" 2>&1) &
 echo $! >"$run/remoting.pid"

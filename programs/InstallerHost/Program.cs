@@ -17,8 +17,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 namespace Minonex.InstallerHost
 {
 	/// <summary>
-	/// InstallerHost [/u] TypeName [/name=value ...]: installs (or uninstalls) with the installer
-	/// class TypeName of the Minonex library; exits 0 when the installation completed, 1 when not.
+	/// InstallerHost [/u] TypeName [argument ...] [/name=value ...]: installs (or uninstalls) with the installer
+	/// class TypeName of the Minonex library (made with the arguments given); exits 0 when the installation completed, 1 when not.
 	/// </summary>
 	public class Program
 	{
@@ -30,6 +30,7 @@ namespace Minonex.InstallerHost
 			bool uninstall = false;
 			string typeName = null;
 			ArrayList options = new ArrayList();
+			ArrayList arguments = new ArrayList();
 			foreach (string arg in args)
 			{
 				string name = arg.TrimStart('/', '-').ToLower();
@@ -37,20 +38,25 @@ namespace Minonex.InstallerHost
 					uninstall = true;
 				else if (arg.StartsWith("/") || arg.StartsWith("-"))
 					options.Add(arg);
-				else
+				else if (typeName == null)
 					typeName = arg;
+				else
+					arguments.Add(arg);
 			}
 			if (typeName == null)
 			{
-				Console.Error.WriteLine("Usage: InstallerHost [/u] TypeName [/name=value ...]");
+				Console.Error.WriteLine("Usage: InstallerHost [/u] TypeName [constructor argument ...] [/name=value ...]");
 				return 1;
 			}
 
+			// Windows gives every process the machine's name (the resource-manager step names its role after it)
+			if (Environment.GetEnvironmentVariable("COMPUTERNAME") == null)
+				Environment.SetEnvironmentVariable("COMPUTERNAME", Environment.MachineName.ToUpperInvariant());
 			Assembly library = Assembly.Load("Minonex");
 			Installer installer;
 			try
 			{
-				installer = (Installer) Activator.CreateInstance(library.GetType(typeName, true));
+				installer = (Installer) Activator.CreateInstance(library.GetType(typeName, true), arguments.ToArray());
 			}
 			catch (Exception e)
 			{
@@ -61,6 +67,24 @@ namespace Minonex.InstallerHost
 			string statePath = Path.Combine(Path.GetDirectoryName(library.Location), typeName + ".InstallState");
 
 			return uninstall ? Uninstall(installer, statePath) : Install(installer, statePath);
+		}
+
+		/// <summary>
+		/// The exception with its causes: Mono's InstallException keeps its inner exception in a field of its own,
+		/// which its ToString leaves out.
+		/// </summary>
+		private static string Describe(Exception e)
+		{
+			string text = e.ToString();
+			FieldInfo inner = typeof(InstallException).GetField("innerException", BindingFlags.Instance | BindingFlags.NonPublic);
+			for (Exception x = e; x is InstallException && x.InnerException == null && inner != null; )
+			{
+				x = (Exception) inner.GetValue(x);
+				if (x == null)
+					break;
+				text += "\n ---> " + x;
+			}
+			return text;
 		}
 
 		#region Phases
@@ -80,7 +104,7 @@ namespace Minonex.InstallerHost
 			catch (Exception e)
 			{
 				Console.Error.WriteLine("An exception occurred during the Install phase.");
-				Console.Error.WriteLine(e);
+				Console.Error.WriteLine(Describe(e));
 				Console.WriteLine("Beginning the Rollback phase of the installation.");
 				try
 				{
@@ -90,7 +114,7 @@ namespace Minonex.InstallerHost
 				catch (Exception rollback)
 				{
 					Console.Error.WriteLine("An exception occurred during the Rollback phase.");
-					Console.Error.WriteLine(rollback);
+					Console.Error.WriteLine(Describe(rollback));
 				}
 				Console.Error.WriteLine("The installation failed, and the rollback has been performed.");
 				return 1;
@@ -104,7 +128,7 @@ namespace Minonex.InstallerHost
 			catch (Exception e)
 			{
 				Console.Error.WriteLine("An exception occurred during the Commit phase.");
-				Console.Error.WriteLine(e);
+				Console.Error.WriteLine(Describe(e));
 				return 1;
 			}
 			using (FileStream file = File.Create(statePath))
@@ -138,7 +162,7 @@ namespace Minonex.InstallerHost
 			catch (Exception e)
 			{
 				Console.Error.WriteLine("An exception occurred while uninstalling.");
-				Console.Error.WriteLine(e);
+				Console.Error.WriteLine(Describe(e));
 				return 1;
 			}
 			File.Delete(statePath);

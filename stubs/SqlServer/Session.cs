@@ -23,6 +23,8 @@ namespace Minonex.Stubs.SqlServer
 		public SqliteConnection Db;
 		public bool NoCount;
 		private long m_Transaction;
+		/// <summary>The other databases that the open transaction's statements named (db.dbo.table), in it too.</summary>
+		private Hashtable m_Others = new Hashtable();
 		private static long s_Transactions;
 		private bool m_Closed;
 
@@ -174,7 +176,7 @@ namespace Minonex.Stubs.SqlServer
 		private void Reset(Tokens answer, bool transaction)
 		{
 			if (transaction && m_Transaction != 0)
-				Sql.Raw(Db, "ROLLBACK");
+				End("ROLLBACK");
 			if (transaction)
 				m_Transaction = 0;
 			if (Database != m_LoginDatabase && Server.DatabaseName(m_LoginDatabase) != null)
@@ -222,6 +224,38 @@ namespace Minonex.Stubs.SqlServer
 			}
 		}
 
+		/// <summary>
+		/// A connection to another database for a statement that names it: the transaction's while one is open (its
+		/// own, closed at the transaction's end), else a new one that the caller closes.
+		/// </summary>
+		public SqliteConnection Other(string name, out bool keep)
+		{
+			keep = m_Transaction != 0;
+			SqliteConnection conn = (SqliteConnection) m_Others[name];
+			if (conn == null)
+			{
+				conn = Server.Open(name);
+				if (keep && conn != Server.Master)
+				{
+					Sql.Raw(conn, "BEGIN");
+					m_Others[name] = conn;
+				}
+			}
+			return conn;
+		}
+
+		/// <summary>Commits or rolls back the transaction on the current database and the others it named.</summary>
+		private void End(string verb)
+		{
+			Sql.Raw(Db, verb);
+			foreach (SqliteConnection conn in m_Others.Values)
+			{
+				Sql.Raw(conn, verb);
+				conn.Close();
+			}
+			m_Others.Clear();
+		}
+
 		/// <summary>Transaction manager requests: begin, commit, roll back (a SQLite transaction of the current database).</summary>
 		private void Transaction(byte[] data, Tokens answer)
 		{
@@ -236,7 +270,7 @@ namespace Minonex.Stubs.SqlServer
 			}
 			else if ((request == 7 || request == 8) && m_Transaction != 0)
 			{
-				Sql.Raw(Db, request == 7 ? "COMMIT" : "ROLLBACK");
+				End(request == 7 ? "COMMIT" : "ROLLBACK");
 				answer.EnvChange(request == 7 ? 9 : 10, none, BitConverter.GetBytes(m_Transaction));
 				m_Transaction = 0;
 			}
@@ -266,6 +300,9 @@ namespace Minonex.Stubs.SqlServer
 				if (Db != null && Db != Server.Master)
 					Db.Close();
 				Db = null;
+				foreach (SqliteConnection conn in m_Others.Values)
+					conn.Close();
+				m_Others.Clear();
 				Server.Left(this);
 			}
 			if (m_Socket != null)

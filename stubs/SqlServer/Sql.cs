@@ -374,7 +374,24 @@ namespace Minonex.Stubs.SqlServer
 		/// <summary>Any other statement: on the current database's SQLite file, written in SQLite's forms.</summary>
 		private void Pass(Token[] t, string text, bool last)
 		{
-			SqliteCommand cmd = new SqliteCommand(Rewrite(t, text), m_Session.Db);
+			string database;
+			string sql = Rewrite(t, text, out database);
+			// a table of another database (db.dbo.table): the statement runs on that database's file
+			bool keep = true;
+			SqliteConnection other = database == null || string.Compare(database, m_Session.Database, true) == 0 ? null : m_Session.Other(Existing(database), out keep);
+			try
+			{
+				Pass(t, new SqliteCommand(sql, other != null ? other : m_Session.Db), last);
+			}
+			finally
+			{
+				if (other != null && other != Server.Master && !keep)
+					other.Close();
+			}
+		}
+
+		private void Pass(Token[] t, SqliteCommand cmd, bool last)
+		{
 			foreach (Token token in t)
 			{
 				if (token.Kind == 'w' && token.Text.StartsWith("@") && !token.Text.StartsWith("@@") && !cmd.Parameters.Contains(token.Text))
@@ -458,8 +475,9 @@ namespace Minonex.Stubs.SqlServer
 		#region T-SQL written as SQLite's
 
 		/// <summary>The statement in SQLite's forms (the text between the tokens kept as it is).</summary>
-		private static string Rewrite(Token[] t, string text)
+		private static string Rewrite(Token[] t, string text, out string database)
 		{
+			database = null;
 			StringBuilder sql = new StringBuilder();
 			string limit = null;
 			bool[] dropped = new bool[t.Length];
@@ -482,6 +500,8 @@ namespace Minonex.Stubs.SqlServer
 				}
 				else if (w == "@@IDENTITY")
 					with = "last_insert_rowid()";
+				else if (w == "LIMIT")
+					with = "[" + t[i].Text + "]";	// a name in T-SQL (the resource manager's column), a word of SQLite's
 				else if (Is(t, i, "(") && Word(t, i + 1) == "UPDLOCK" && Is(t, i + 2, ")"))
 				{
 					with = "";
@@ -491,6 +511,14 @@ namespace Minonex.Stubs.SqlServer
 				{
 					with = "";
 					skip = 2;
+				}
+				else if ((t[i].Kind == 'w' || t[i].Kind == 'q') && Is(t, i + 1, ".") && (Is(t, i + 2, ".") || Is(t, i + 3, "."))
+					&& (Is(t, i + 2, ".") || t[i + 2].Text.ToUpperInvariant() == "DBO"))
+				{
+					// database.dbo.table, database..table: the table (the statement runs on that database)
+					database = t[i].Text;
+					with = "";
+					skip = Is(t, i + 2, ".") ? 2 : 3;
 				}
 				else if (w == "DBO" && Is(t, i + 1, "."))
 				{
