@@ -4,6 +4,7 @@ using System.Configuration.Install;
 using System.Data.SqlClient;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Minonex.Service.Ignite.PEInstaller;
 using Minonex.Setup.CommonPEInstallClasses;
 using Xunit;
@@ -25,31 +26,99 @@ namespace Minonex.Tests
 			return ProgramTests.Run("InstallerHost", installer + " /sqlserver=(local) /scriptpath=\"" + Scripts + "\" " + parameters);
 		}
 
-		// The PE installer's first database installer creates its database on SQL Server and runs its scripts, which
-		// SQL Server's stand-in does not all take (a column named Limit, a word of SQLite's): the install fails and
-		// the rollback drops the database.
-		[Fact]
-		public void PeInstallersFirstDatabaseInstallerRunsItsScriptsOnSqlServerAndIsRolledBack()
+		private const string CONFIGURATION = "Minonex.Setup.CommonPEInstallClasses.ConfigurationDBInstaller " + "localhost";
+
+		/// <summary>
+		/// The PE installer's databases dropped (the tests' store may hold the start's), and the cronjob account, which
+		/// only the configuration step's uninstall removes (not its rollback).
+		/// </summary>
+		private static void DropDatabases()
 		{
+			try
+			{
+				LanmeFen.Backend.UserUtil.RemoveUser("cronjob");
+			}
+			catch (Exception)
+			{
+			}
+			foreach (string name in new string[] { "Minonex_ResourceManager", "Minonex_WVH_Configuration", "Minonex_Statistic" })
+			{
+				if (Exists(name))
+					SqlServerFixture.Scalar("master", "DROP DATABASE " + name);
+			}
+		}
+
+		private static bool Exists(string database)
+		{
+			return SqlServerFixture.Scalar("master", "SELECT name FROM sysdatabases WHERE name = @n", "@n", database) != null;
+		}
+
+		// The whole PE installer: its database steps make their databases on SQL Server, then the COM+ step stops at
+		// Mono's RegistrationHelper and the rollback drops them.
+		[Fact]
+		public void PeInstallersDatabaseStepsRunAndTheComPlusStepRollsThemBack()
+		{
+			DropDatabases();
 			string[] result = RunHost("Minonex.Setup.CommonPEInstallClasses.PEInstaller",
 				"/customeremail=admin@localhost /PERootDir=/tmp");
 
 			Assert.Equal(1, ProgramTests.ExitCode);
-			Assert.Contains("DBInstaller::Install starts", result[0]);
-			Assert.Contains("Failed to install database Minonex_ResourceManager on server (local)", result[0]);
+			Assert.Equal(3, Regex.Matches(result[0], "DBInstaller::Install ends").Count);
+			Assert.Contains("CronjobAccount::AddUserToSystem ends", result[0]);
+			Assert.Contains("System.NotImplementedException", result[1]);
 			Assert.Contains("The Rollback phase completed successfully.", result[0]);
-			Assert.Null(SqlServerFixture.Scalar("master", "SELECT name FROM sysdatabases WHERE name = 'Minonex_ResourceManager'"));
+			Assert.False(Exists("Minonex_ResourceManager") || Exists("Minonex_WVH_Configuration") || Exists("Minonex_Statistic"));
 		}
 
-		// The Ignite installer adds its table to the PE installer's configuration database, which is not there.
+		// A database step on its own: its database with the post-install rows (the ISP, its administrator, the cronjob
+		// account, the branding; the resource manager's role named after the machine), skipped when it is there, dropped by /u.
 		[Fact]
-		public void IgniteInstallerNeedsThePeInstallersConfigurationDatabase()
+		public void ADatabaseStepMakesItsRowsSkipsAnExistingDatabaseAndUninstallDropsIt()
 		{
-			string[] result = RunHost("Minonex.Service.Ignite.PEInstaller.MainInstaller", "");
+			DropDatabases();
+			RunHost(CONFIGURATION, "/customeremail=admin@localhost");
+			Assert.Equal(0, ProgramTests.ExitCode);
+			Assert.Equal("admin@localhost", SqlServerFixture.Scalar("Minonex_WVH_Configuration", "SELECT u.Email FROM [User] u JOIN OU ON OU.OUID = u.OUID WHERE u.UserName = 'admin' AND OU.Type = 'ISP'"));
+			Assert.NotNull(SqlServerFixture.Scalar("Minonex_WVH_Configuration", "SELECT EPassword FROM [User] WHERE UserName = 'cronjob'"));
+			Assert.Equal(9, Convert.ToInt32(SqlServerFixture.Scalar("Minonex_WVH_Configuration", "SELECT COUNT(*) FROM OUConfig WHERE Category = 'Branding'")));
 
+			Assert.Contains("PEInstaller::Database already exists, skipping installation.", RunHost(CONFIGURATION, "/customeremail=admin@localhost")[0]);
+			Assert.Equal(0, ProgramTests.ExitCode);
+
+			ProgramTests.Run("InstallerHost", "/u " + CONFIGURATION);
+			Assert.Equal(0, ProgramTests.ExitCode);
+			Assert.False(Exists("Minonex_WVH_Configuration"));
+
+			RunHost("Minonex.Setup.CommonPEInstallClasses.ResourceManagerDBInstaller", "");
+			Assert.Equal(Environment.MachineName.ToUpperInvariant(), SqlServerFixture.Scalar("Minonex_ResourceManager", "SELECT Name FROM Role WHERE Id = 1"));
+			ProgramTests.Run("InstallerHost", "/u Minonex.Setup.CommonPEInstallClasses.ResourceManagerDBInstaller");
+			Assert.False(Exists("Minonex_ResourceManager"));
+		}
+
+		// The Ignite installer adds its table to the PE installer's configuration database, and fails without it;
+		// IgniteUtil adds the services of a file (all or none), lists and removes them there, and answers a bad
+		// argument with its usage.
+		[Fact]
+		public void IgnitesInstallerAndIgniteUtilKeepItsServicesInTheConfigurationDatabase()
+		{
+			DropDatabases();
+			Assert.Contains("Failed to install database Minonex_WVH_Configuration on server (local)", RunHost("Minonex.Service.Ignite.PEInstaller.MainInstaller", "")[0]);
 			Assert.Equal(1, ProgramTests.ExitCode);
-			Assert.Contains("DBInstaller::Install starts", result[0]);
-			Assert.Contains("Failed to install database Minonex_WVH_Configuration on server (local)", result[0]);
+
+			RunHost(CONFIGURATION, "/customeremail=admin@localhost");
+			RunHost("Minonex.Service.Ignite.PEInstaller.MainInstaller", "");
+			Assert.Equal(0, ProgramTests.ExitCode);
+			Assert.Equal(0, Convert.ToInt32(SqlServerFixture.Scalar("Minonex_WVH_Configuration", "SELECT COUNT(*) FROM IgniteType")));
+
+			string services = Path.Combine(ProgramTests.Root, "tests/data/ignite/services.xml");
+			Assert.Equal("Ignite Service type blog added\nService Shop added\n", ProgramTests.Run("IgniteUtil", "/i \"" + services + "\"")[0]);
+			// blog removed, then the file again: blog added, shop refused, blog rolled back with it
+			Assert.Contains("Failed to install services: Violation of UNIQUE KEY constraint", ProgramTests.Run("IgniteUtil", "/u blog /i \"" + services + "\"")[1]);
+			string list = ProgramTests.Run("IgniteUtil", "/list")[0];
+			Assert.Matches("\nshop +Shop +A shop for the site +w3svc", list);
+			Assert.DoesNotContain("blog", list);
+			Assert.Contains("Error running IgniteUtil: Invalid argument", ProgramTests.Run("IgniteUtil", "/remove shop")[1]);
+			ProgramTests.Run("InstallerHost", "/u " + CONFIGURATION);
 		}
 
 		// The PE installer's COM+ step registers the engine's assembly as a COM+ application through the
