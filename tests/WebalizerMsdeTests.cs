@@ -215,4 +215,37 @@ namespace Minonex.Tests
 			Assert.Equal("Running", ((System.Xml.XmlElement) web.Store("services").SelectSingleNode("/services/service[@name='MSSQLSERVER']")).GetAttribute("status"));
 		}
 	}
+
+	// Ignite from README's start, whose database step made the configuration database: Ignite's installer adds its
+	// table there and IgniteUtil its services; a site's Ignite plug-in lists them through the engine's GetDBConnection,
+	// and Web Hosting's list of them (its import of that list) gives them too.
+	[Collection("Web")]
+	public class IgniteTests
+	{
+		private WebFixture web;
+
+		public IgniteTests(WebFixture web)
+		{
+			this.web = web;
+		}
+
+		[Fact]
+		public void ASitesIgniteListsTheServicesOfTheConfigurationDatabase()
+		{
+			ProgramTests.Run("InstallerHost", "Minonex.Service.Ignite.PEInstaller.MainInstaller /sqlserver=(local) /scriptpath=\"" + Path.Combine(ProgramTests.Root, "sql") + "\"");
+			Assert.Equal(0, ProgramTests.ExitCode);
+			ProgramTests.Run("IgniteUtil", "/i \"" + Path.Combine(ProgramTests.Root, "tests/data/ignite/services.xml") + "\"");
+			Minonex.PEConnection.ProvEngineConn admin = web.Engine("admin", "minonex");
+			admin.AddSite(EngineFixture.Site("ignite.web.test", "WebHosting", "ignite"), EngineFixture.Admin("ignite"));
+
+			Minonex.Services.Ignite.IgniteTypeData[] types = (Minonex.Services.Ignite.IgniteTypeData[]) admin.InvokeSvcMethodOnSite(
+				FrontPagePagesTests.Component(admin, "ignite.web.test", "ignite"), "GetIgniteTypeDataList");
+			Assert.Equal(new string[] { "blog", "shop" }, new string[] { types[0].AspID, types[1].AspID });
+			Assert.Equal("http://shop.example/add", types[1].AddURL);
+			System.Collections.IDictionary[] list = (System.Collections.IDictionary[]) admin.InvokeSvcMethodOnVirtualService(
+				admin.GetSiteInfo(new OUKey("ignite.web.test")).Services[0].VirtualService.VirtualServiceID, "GetIgniteTypeList");
+			Assert.Equal("Blog", list[0]["Caption"]);
+			admin.DeleteSite(new OUKey("ignite.web.test"), false);
+		}
+	}
 }

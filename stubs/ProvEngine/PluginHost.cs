@@ -876,11 +876,14 @@ namespace Minonex.ProvEngine.WWP
 				this.calls = calls;
 			}
 
-			/// <summary>The engine's configuration database (SQL Server, on this machine's name).</summary>
+			/// <summary>
+			/// The engine's configuration database, on this machine's SQL Server (its default instance, "(local)": Mono's
+			/// SqlClient does not reach it by the machine's name), as the PE installer's database step makes it.
+			/// </summary>
 			[Export]
 			public DBManager GetDBConnection()
 			{
-				return new DBManager(Environment.MachineName, Constants.WVHDB);
+				return new DBManager("(local)", Constants.WVHDB);
 			}
 
 			[Export]
