@@ -27,8 +27,8 @@ export MINONEX_PROVENGINE_URL=tcp://localhost:$MINONEX_PROVENGINE_PORT/MinonexPr
 export MONO_REGISTRY_PATH=${MONO_REGISTRY_PATH:-$run/registry}
 # the stand-ins of Windows-only hosts (stubs/) keep their state in one store folder that every process shares
 export MINONEX_HOST_STORE=${MINONEX_HOST_STORE:-$run/hosts}
-# the Windows tools the servers run by bare name are found on the PATH, as in System32: regsvr32's stand-in
-export PATH="$root/stubs/regsvr32/bin:$PATH"
+# the Windows tools the servers run by bare name are found on the PATH, as in System32: regsvr32's and linkd's stand-ins
+export PATH="$root/stubs/regsvr32/bin:$root/stubs/linkd:$PATH"
 # the Windows folder whose System32 holds the tools the servers run by their full path (%windir%\System32\...):
 # the stand-ins of xcacls and setacl (stubs/xcacls, stubs/setacl)
 export windir="$root/stubs/Windows"
@@ -59,6 +59,9 @@ mkdir -p "$run/c:/Inetpub/wwwroot" "$run/c:/Inetpub/ftproot"
 echo $! >"$run/sqlserver.pid"
 wait_for "$run/sqlserver.log" "listening\|is taken"
 grep -q listening "$run/sqlserver.log" || { cat "$run/sqlserver.log" >&2; rm -f "$run/sqlserver.pid"; exit 1; }
+# MySQL for the tools' databases: MariaDB on run/mysql (its data folder and socket), which the seed names
+export MINONEX_MYSQL=${MINONEX_MYSQL:-$run/mysql}
+scripts/mariadb.sh start "$MINONEX_MYSQL"
 (cd "$run" && MONO_IOMAP=all exec nohup mono "$root/stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe" >"$run/engine.log" 2>&1) &
 echo $! >"$run/engine.pid"
 wait_for "$run/engine.log" "stand-in at"

@@ -15,6 +15,12 @@ mkdir -p "$MONO_REGISTRY_PATH" "$MINONEX_HOST_STORE"
 # their store: SQL Server's port is fixed, so the tests need start.sh's own stopped (scripts/stop.sh)
 export NTLM_USER_FILE=$(pwd)/run/test/ntlm-user
 echo "$(hostname | tr a-z A-Z):$(id -un):minonex" >"$NTLM_USER_FILE"
+# MySQL for the tools' databases: the tests' own MariaDB (run/test/mysql), stopped when they end
+export MINONEX_MYSQL=$(pwd)/run/test/mysql
+scripts/mariadb.sh start "$MINONEX_MYSQL"
+trap 'scripts/mariadb.sh stop "$MINONEX_MYSQL"' EXIT
+# (its databases' folders are linked into a site's by linkd, a Windows tool the code runs by name: its stand-in)
+export PATH="$(pwd)/stubs/linkd:$PATH"
 mono programs/RemotingHost/bin/Debug/net48/RemotingHost.exe --seed >/dev/null
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 # Mono keeps the current user's registry (ASP.NET's generated keys) under the home folder: one of the run's own

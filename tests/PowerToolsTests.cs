@@ -7,6 +7,7 @@ using System.Xml;
 using LanmeFen;
 using LanmeFen.DataBase;
 using Minonex.PEConnection;
+using Minonex.Services.MySQL.backend;
 using Minonex.Services.PowerTools;
 using Minonex.WVH;
 using Xunit;
@@ -219,18 +220,21 @@ namespace Minonex.Tests
 			Assert.Equal("www_blog_test___blogdb", PowerTool.DBFindFreeDBName(prefix, "blogdb"));
 		}
 
-		// A tool's instance is worked on as its site's database user (MySQLBackendLib's name for the site's
-		// administrator), which needs MySQL's install: its registry key is absent here.
+		// A tool's database is MySQL's: MariaDB's (scripts/mariadb.sh), as the seed names it, made with its user and
+		// its folder linked into the site's, refused when it is there already, then removed with the user.
 		[Fact]
-		public void AToolOfASiteNeedsTheMySQLInstall()
+		public void AToolsDatabaseIsMadeAndRemovedOnMySQL()
 		{
-			SiteData site = new SiteData();
-			site.Name = "www.blog.test";
-			site.AdminUserName = "adm-blog";
-			PowerToolXMLData data = new PowerToolXMLData(new StringReader(Dsp));
-			TypeInitializationException failed = Assert.Throws<TypeInitializationException>(() => new PowerTool(new SiteInfo(site, new VirtualServiceInfo[0]), data));
-			Assert.Equal("Minonex.Services.MySQL.backend.MySQLBackendLib", failed.TypeName);
-			Assert.Contains("MySQLBackendLib.GetRootPassword", failed.InnerException.StackTrace);
+			string folder = Path.Combine(Environment.GetEnvironmentVariable("MINONEX_HOST_STORE"), "blogdb");
+			MySQLBackendLib.StrictCreateDB("www_blog_test___blogdb", "blog_user", "pw", folder);
+			Assert.True(MySQLBackendLib.VerifyPassword("blog_user", "pw"));
+			Assert.False(MySQLBackendLib.VerifyPassword("blog_user", "other"));
+			Assert.True(File.Exists(Path.Combine(folder, "db.opt")));
+			Exception taken = Assert.ThrowsAny<Exception>(() => MySQLBackendLib.StrictCreateDB("www_blog_test___blogdb", "blog_user", "pw", folder + "2"));
+			Assert.Contains("database exists", taken.Message);
+			MySQLBackendLib.RemoveDB(folder, "www_blog_test___blogdb", "blog_user", true);
+			Assert.False(MySQLBackendLib.VerifyPassword("blog_user", "pw"));
+			Assert.False(Directory.Exists(folder));
 		}
 
 		// The scripts are compiled against the PowerTools assemblies by name (PowerToolsCommon,

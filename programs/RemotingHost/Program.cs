@@ -113,6 +113,15 @@ namespace Minonex.RemotingHost
 			key = Registry.LocalMachine.CreateSubKey(@"Software\Urchin\Urchin4");
 			key.SetValue("UrchinPath", Path.Combine(Path.Combine(root, "stubs"), "uconf-driver"));
 			key.Close();
+			// MySQL for the tools' databases: the MariaDB server that scripts/mariadb.sh starts on MINONEX_MYSQL (run/mysql),
+			// whose bin\mysql is its client and whose root user is minonex
+			string mysql = Environment.GetEnvironmentVariable("MINONEX_MYSQL");
+			if (mysql == null || mysql == "")
+				mysql = Path.Combine(Path.Combine(root, "run"), "mysql");
+			key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Minonex\WEBppliance\serviceComponents\mysql\backend");
+			key.SetValue("MysqlPath", mysql.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar);
+			key.SetValue("MysqlMinonexPassword", "minonex");
+			key.Close();
 			SeedOdbc();
 			SeedMailAddon(install);
 			Console.WriteLine(@"Seeded HKLM\SOFTWARE\Minonex\WEBppliance (InstallPath {0})", install);

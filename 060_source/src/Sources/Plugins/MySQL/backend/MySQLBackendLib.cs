@@ -16,7 +16,7 @@ namespace Minonex.Services.MySQL.backend
 
 		private const string MYSQLROOTUSER = "minonex";
 
-		private static string credential = "-uensim -p" + GetRootPassword() + " ";
+		private static string credential = "-u" + MYSQLROOTUSER + " -p" + GetRootPassword() + " ";
 		private static string mysql;
 		private static string mysqlDataDir;
 		
@@ -62,7 +62,7 @@ namespace Minonex.Services.MySQL.backend
 			{
 				if (credential == null)
 				{
-					credential = "-uensim -p" + GetRootPassword() + " ";
+					credential = "-u" + MYSQLROOTUSER + " -p" + GetRootPassword() + " ";
 				}
 				return credential;
 			}
@@ -208,9 +208,9 @@ namespace Minonex.Services.MySQL.backend
 			}
 			if (deleteUser)
 			{
-				Util.Run(MySQL, Credential + "--execute=\"use mysql;Delete from user where user='" + QuoteValue(username) + "';Flush PRIVILEGES", 0);
+				Util.Run(MySQL, Credential + "--execute=\"use mysql;Delete from user where user='" + QuoteValue(username) + "';Flush PRIVILEGES\"", 0);
 			}
-			Util.Run(MySQL, Credential  + "--execute=\"drop database if exists `" + QuoteName(dbname) + "`", 0);
+			Util.Run(MySQL, Credential  + "--execute=\"drop database if exists `" + QuoteName(dbname) + "`\"", 0);
 		}
 
 		// sourceDir must be the user's ~/mysql directory
@@ -244,7 +244,7 @@ namespace Minonex.Services.MySQL.backend
 		{
 			Util.Run(MySQL, Credential
 				+ "--execute=\"use mysql;Update user set Password=password('" + QuoteValue(password)
-				+ "') where user='" + QuoteValue(admin) + "';Flush PRIVILEGES", 0);
+				+ "') where user='" + QuoteValue(admin) + "';Flush PRIVILEGES\"", 0);
 		}
 		
 		private static string GetRootPassword()
