@@ -5,9 +5,14 @@
 #                                       (RemotingHost --seed) names; <folder>/bin/mysql is the client on that socket,
 #                                       as MySQLBackendLib runs <MysqlPath>\bin\mysql (MysqlPath: <folder>/)
 #   scripts/mariadb.sh stop <folder>
+#   scripts/mariadb.sh running <folder>  succeeds when its server runs
 set -e
 dir=$(mkdir -p "$2" && cd "$2" && pwd)
 sock=$dir/mysql.sock
+if [ "$1" = running ]; then
+	[ -f "$dir/mysqld.pid" ] && kill -0 "$(cat "$dir/mysqld.pid")" 2>/dev/null
+	exit
+fi
 if [ "$1" = stop ]; then
 	[ -f "$dir/mysqld.pid" ] && kill "$(cat "$dir/mysqld.pid")" 2>/dev/null || true
 	rm -f "$dir/mysqld.pid"

@@ -61,7 +61,11 @@ wait_for "$run/sqlserver.log" "listening\|is taken"
 grep -q listening "$run/sqlserver.log" || { cat "$run/sqlserver.log" >&2; rm -f "$run/sqlserver.pid"; exit 1; }
 # MySQL for the tools' databases: MariaDB on run/mysql (its data folder and socket), which the seed names
 export MINONEX_MYSQL=${MINONEX_MYSQL:-$run/mysql}
-scripts/mariadb.sh start "$MINONEX_MYSQL"
+# (the tests' own when they run the start command: it stops only one it started)
+if ! scripts/mariadb.sh running "$MINONEX_MYSQL"; then
+	scripts/mariadb.sh start "$MINONEX_MYSQL"
+	echo "$MINONEX_MYSQL" >"$run/mysql.folder"
+fi
 (cd "$run" && MONO_IOMAP=all exec nohup mono "$root/stubs/ProvEngine/bin/Debug/net48/ProvEngine.exe" >"$run/engine.log" 2>&1) &
 echo $! >"$run/engine.pid"
 wait_for "$run/engine.log" "stand-in at"

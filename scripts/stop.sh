@@ -6,5 +6,6 @@ for name in nginx fastcgi fmweb remoting engine sqlserver; do
 	[ -f "$run/$name.pid" ] && kill "$(cat "$run/$name.pid")" 2>/dev/null
 	rm -f "$run/$name.pid"
 done
-scripts/mariadb.sh stop "${MINONEX_MYSQL:-$run/mysql}"
+[ -f "$run/mysql.folder" ] && scripts/mariadb.sh stop "$(cat "$run/mysql.folder")"
+rm -f "$run/mysql.folder"
 echo "stopped"
