@@ -1,5 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -9,18 +12,20 @@ using LanmeFen.DataBase;
 using Minonex.PEConnection;
 using Minonex.Services.MySQL.backend;
 using Minonex.Services.PowerTools;
+using LanmeFen.WVH;
 using Minonex.WVH;
 using Xunit;
 
 namespace Minonex.Tests
 {
-	// The PowerTools pages of a site's administrator (issue 18), on a site with the powertools component. The
-	// default catalogue names no site-level class for it (its Provision reads the configuration database on
-	// SQL Server, which fails here, and the engine would undo the whole site): each page runs up to its
-	// back-end call, which the engine answers with the missing plug-in.
+	// Power Tools as a site's administrator runs them (issue 50): the tool this installation ships (powertools/guestbook,
+	// its type in the configuration database on SQL Server's stand-in) offered by the add-site wizard, installed into
+	// the site (its files from the archive, its MySQL database and user on MariaDB), listed, shown, edited, removed,
+	// exported and imported, and removed with the site.
 	[Collection("Web")]
 	public class PowerToolsPagesTests
 	{
+		private const string PAGES = "siteadmin/services/PowerTools/";
 		private WebFixture web;
 
 		public PowerToolsPagesTests(WebFixture web)
@@ -28,141 +33,190 @@ namespace Minonex.Tests
 			this.web = web;
 		}
 
-		// Opens a PowerTools page as the administrator of a new site ("pt<name>.site.test", named as the
-		// fixture's sites are) that has the component.
-		Browser Open(string name, string page)
+		/// <summary>
+		/// A site "pt&lt;name&gt;.site.test" with the web server and Power Tools offering the guestbook (type 1), added
+		/// through the engine; its administrator's browser on the tools' list.
+		/// </summary>
+		Browser Site(string name)
 		{
 			IProvEngineConn isp = web.Engine("admin", "minonex");
-			isp.AddSite(EngineFixture.Site("pt" + name + ".site.test", "WebHosting", "powertools"), EngineFixture.Admin("pt" + name));
+			SiteInfo site = EngineFixture.Site("pt" + name + ".site.test", "WebHosting", "w3svc", "powertools");
+			site.Services[0].VirtualServiceComponents[1].config = new EDictionary();
+			site.Services[0].VirtualServiceComponents[1].config["PowerToolList"] = new int[] { 1 };
+			isp.AddSite(site, EngineFixture.Admin("pt" + name));
+			return Open("pt" + name);
+		}
+
+		Browser Open(string admin)
+		{
 			int vscid = 0;
-			foreach (VirtualServiceComponentData data in isp.GetSiteInfo(new OUKey("pt" + name + ".site.test")).Services[0].VirtualServiceComponents)
+			foreach (VirtualServiceComponentData data in web.Engine("admin", "minonex").GetSiteInfo(new OUKey(admin + ".site.test")).Services[0].VirtualServiceComponents)
 			{
 				if (data.ComponentName == "powertools")
 					vscid = data.VirtualServiceComponentID.ID;
 			}
-			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-pt" + name + "&password=pw");
-			return admin.Get("siteadmin/services/PowerTools/" + page + (page.IndexOf('?') < 0 ? "?" : "&") + "vscid=" + vscid);
+			Browser browser = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-" + admin + "&password=pw");
+			return browser.Get(PAGES + "ListPowerTools.aspx?vscid=" + vscid);
 		}
 
-		static void AtTheEngine(Browser page, string method)
+		/// <summary>Installs the guestbook with the database password "db-pw" (and these fields), as the install page's Add does.</summary>
+		static Browser Install(Browser admin, params string[] idsAndValues)
 		{
-			Assert.Equal(500, page.Status);
-			Assert.Contains("The plug-in for powertools is not installed", page.Text);
-			Assert.Contains("PowerToolsVSCBackend." + method, page.Text);
-		}
-
-		[Fact]
-		public void TheToolsList()
-		{
-			AtTheEngine(Open("list", "ListPowerTools.aspx"), "GetPowerToolsList");
-		}
-
-		[Fact]
-		public void TheInstallationsOfATool()
-		{
-			AtTheEngine(Open("inst", "ListInstallations.aspx?typeid=1"), "GetPowerToolTypeData");
-		}
-
-		[Fact]
-		public void InstallingATool()
-		{
-			AtTheEngine(Open("add", "Install.aspx?typeid=1"), "GetPowerToolXMLData");
-		}
-
-		[Fact]
-		public void EditingAnInstallation()
-		{
-			// the options table is made from the installation's tool, as the install page makes its own
-			Browser edit = Open("edit", "Edit.aspx?ptinstanceid=3");
-			AtTheEngine(edit, "GetPowerToolInstanceData");
-			Assert.Contains("OrgAdmin.Edit.RenderForm", edit.Text);
-		}
-
-		[Fact]
-		public void ViewingAnInstallation()
-		{
-			AtTheEngine(Open("view", "Overview.aspx?ptinstanceid=3"), "GetPowerToolInstanceData");
-		}
-
-		[Fact]
-		public void TheImageOfATool()
-		{
-			AtTheEngine(Open("img", "PowerToolImage.aspx?typeid=1"), "GetPowerToolImage");
-		}
-	}
-
-	// The engine stand-in with a copy of the catalogue whose powertools component names its site-level class.
-	public class PowerToolsEngineFixture : CatalogueHostFixture
-	{
-		protected override void Name(XmlDocument catalogue)
-		{
-			XmlElement component = (XmlElement) catalogue.SelectSingleNode("/engine/service[@name='WebHosting']/component[@name='powertools']");
-			component.SetAttribute("vsc", "Minonex.Services.PowerTools.Backend.PowerToolsVirtualServiceComponent");
-		}
-	}
-
-	// The PowerTools back end as the engine runs it: enabling the component on a site runs its Provision, the
-	// service component lists the tools for the plans' form; both read the configuration database (SQL
-	// Server, Windows-only here), which fails with SqlClient's error.
-	public class PowerToolsEngineTests : IClassFixture<PowerToolsEngineFixture>
-	{
-		private PowerToolsEngineFixture engine;
-
-		public PowerToolsEngineTests(PowerToolsEngineFixture engine)
-		{
-			this.engine = engine;
-		}
-
-		static string Cause(SDPException failed)
-		{
-			return ((ExceptionDetails) failed.ExcDetails.suberrors[0]).Type;
-		}
-
-		[Fact]
-		public void EnablingItOnASiteRunsProvisionWhichFailsAtTheConfigurationDatabase()
-		{
-			ProvEngineConn admin = engine.Admin();
-			SDPException failed = Assert.Throws<SDPException>(() => admin.AddSite(EngineFixture.Site("on.pt.test", "WebHosting", "powertools"), EngineFixture.Admin("on")));
-			Assert.Equal("System.Data.SqlClient.SqlException", Cause(failed));
-			SearchObject step = new SearchObject();
-			step.AddComparison("Description", "Provision powertools for on.pt.test");
-			ActionLogEntryData provision = admin.GetActionLogList(step).entries[0];
-			Assert.Equal(0, provision.LogLevel);
-			SearchObject lines = new SearchObject();
-			lines.AddComparison("ParentID", provision.ID.ID);
-			Assert.Equal("PowerTools: Provision", admin.GetActionLogList(lines).entries[0].Description);
-			Assert.Throws<SDPException>(() => admin.GetSiteInfo(new OUKey("on.pt.test")));
-		}
-
-		[Fact]
-		public void ThePlansToolListReadsTheConfigurationDatabase()
-		{
-			ProvEngineConn admin = engine.Admin();
-			ServiceKey key = new ServiceKey();
-			key.Name = "WebHosting";
-			ServiceComponentKey powertools = null;
-			foreach (ServiceComponentData component in admin.GetServiceInfo(key).ServiceComponents)
+			admin.Get(PAGES + "Install.aspx?typeid=1");
+			string[] fields = new string[idsAndValues.Length + 2];
+			fields[0] = admin.Field("dbpass");
+			fields[1] = "db-pw";
+			for (int i = 0; i < idsAndValues.Length; i += 2)
 			{
-				if (component.ComponentName == "powertools")
-					powertools = component.ServiceComponentID;
+				fields[i + 2] = admin.Field(idsAndValues[i]);
+				fields[i + 3] = idsAndValues[i + 1];
 			}
-			SDPException failed = Assert.Throws<SDPException>(() => admin.InvokeSvcMethodOnServiceComponent(powertools, "GetPowerToolDataList"));
-			Assert.Equal("System.Data.SqlClient.SqlException", Cause(failed));
+			return admin.Submit(PAGES + "Install.aspx", "Add", fields);
 		}
-	}
 
-	// PowerToolsBackendServer served by the remoting host: it reads the tools of its archive from the registry
-	// key that the PowerTools install writes (serviceComponents\powertools\tools), which this server lacks.
-	public class PowerToolsServerTests
-	{
-		// the back end makes its server in-process; it reads the tools from where their installer puts them
-		[Fact]
-		public void TheServerNeedsTheToolsInstalled()
+		/// <summary>The site's folder under its web root, as this machine's path.</summary>
+		string WebFolder(string site, string folder)
 		{
-			PowerToolsRemotingInterface server = new Minonex.Services.PowerTools.Backend.PowerToolsBackendServer();
-			Exception failed = Assert.ThrowsAny<Exception>(() => server.GetPowerToolsList());
-			Assert.IsType<NullReferenceException>(failed);
-			Assert.Contains("PTManager.GetToolsFromArchive", failed.StackTrace);
+			string home = (string) web.Engine("admin", "minonex").GetSiteInfo(new OUKey(site)).Services[0].VirtualService.config["homedir"];
+			return Path.Combine(home.Replace('\\', '/'), "Inetpub/wwwroot/" + folder);
+		}
+
+		/// <summary>A query's answer on the tests' MySQL (MariaDB) as its root user: one line a row, tab between columns.</summary>
+		internal static string MySql(string sql)
+		{
+			ProcessStartInfo info = new ProcessStartInfo(Path.Combine(Environment.GetEnvironmentVariable("MINONEX_MYSQL"), "bin/mysql"), "-uminonex -pminonex -N -e \"" + sql + "\"");
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.RedirectStandardError = true;
+			using (Process mysql = Process.Start(info))
+			{
+				string output = mysql.StandardOutput.ReadToEnd();
+				mysql.WaitForExit();
+				return output.Trim();
+			}
+		}
+
+		// The add-site wizard's options step lists the tools of the configuration database under Power Tools, each
+		// chosen at first; the new site's tools list shows the guestbook with its icon.
+		[Fact]
+		public void TheAddSiteWizardOffersTheToolsThatTheSiteThenLists()
+		{
+			SiteWizardTests wizard = new SiteWizardTests(web);
+			Browser isp = SiteWizardTests.SiteAndAdmin(web.Isp(), "ptwiz.site.test", "adm-ptwiz");
+			SiteWizardTests.Next(isp, "ispadmin/sites/add_org.aspx", "serviceID1", "on");
+			Assert.Matches("Guestbook:</span></td><td[^>]*><input [^>]*\\$powertool_1\" checked=\"checked\"", isp.Page);
+			SiteWizardTests.Next(isp, "ispadmin/sites/add_org.aspx", SiteWizardTests.Component(isp, "Web Server", false), "on",
+				SiteWizardTests.Component(isp, "Power Tools", false), "on");
+			Assert.Null(wizard.Finished(SiteWizardTests.Step(isp, "ispadmin/sites/add_org.aspx", "Finish")).Exception);
+
+			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-ptwiz&password=pw1").Get("siteadmin/shortcuts.aspx");
+			admin.Get(HttpUtility.HtmlDecode(Regex.Match(admin.Page, "href=\"/admin/(siteadmin/services/PowerTools/ListPowerTools.aspx[^\"]*)\"").Groups[1].Value));
+			Assert.Contains("Guestbook 1.0 A guestbook where the site's visitors leave a message 0", admin.Text);
+			Assert.StartsWith("GIF89a", admin.Get(PAGES + "PowerToolImage.aspx?typeid=1").Page);
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("ptwiz.site.test"), true);
+		}
+
+		// Installing puts the archive's files into the folder given under the web root, with their settings written;
+		// makes the database named after the site and its user (the administrator's, with the password given) on
+		// MySQL, its table made; lists the installation with its address, and its overview shows the settings.
+		[Fact]
+		public void InstallingAToolMakesItsFilesDatabaseAndInstallation()
+		{
+			Browser admin = Install(Site("add"), "url_path", "book");
+			Assert.Equal(302, admin.Status);
+			Assert.Contains("ListInstallations.aspx?typeid=1", admin.Location);
+			string config = File.ReadAllText(Path.Combine(WebFolder("ptadd.site.test", "book"), "config.php"));
+			Assert.Contains("$db_name = 'ptadd_site_test___guestbook';", config);
+			Assert.Contains("$db_user = 'adm_ptadd';", config);
+			Assert.True(File.Exists(Path.Combine(WebFolder("ptadd.site.test", "book"), "index.php")));
+			Assert.Equal("entries", MySql("SHOW TABLES FROM ptadd_site_test___guestbook"));
+			Assert.True(MySQLBackendLib.VerifyPassword("adm_ptadd", "db-pw"));
+
+			admin.Get(PAGES + "ListInstallations.aspx?typeid=1");
+			Assert.Contains("Guestbook http://www.ptadd.site.test/book", admin.Text);
+			string instance = Regex.Match(admin.Page, "Overview.aspx\\?ptinstanceid=(\\d+)").Groups[1].Value;
+			Assert.Contains("Folder: book", admin.Get(PAGES + "Overview.aspx?ptinstanceid=" + instance).Text);
+			Assert.Contains("Database: ptadd_site_test___guestbook", admin.Text);
+		}
+
+		// The edit page changes the settings that the tool lets change (its title), which its script writes into the
+		// installed files.
+		[Fact]
+		public void EditingAnInstallationRewritesItsSettings()
+		{
+			Browser admin = Install(Site("edit")).Get(PAGES + "ListInstallations.aspx?typeid=1");
+			string instance = Regex.Match(admin.Page, "Overview.aspx\\?ptinstanceid=(\\d+)").Groups[1].Value;
+			admin.Get(PAGES + "Edit.aspx?ptinstanceid=" + instance).Submit(PAGES + "Edit.aspx", "Save", admin.Field("title"), "Our Book");
+			Assert.Contains("ListInstallations.aspx", admin.Location);
+			Assert.Contains("$title = 'Our Book';", File.ReadAllText(Path.Combine(WebFolder("ptedit.site.test", "guestbook"), "config.php")));
+			Assert.Contains("Title: Our Book", admin.Get(PAGES + "Overview.aspx?ptinstanceid=" + instance).Text);
+		}
+
+		// A second installation into a folder that is in use is refused (its files first, before its database) and
+		// shown as the install page's error; the first stays the only one.
+		[Fact]
+		public void AFolderInUseIsRefused()
+		{
+			Browser admin = Install(Install(Site("dup")), "dbname", "other").Get(PAGES + "ListInstallations.aspx?typeid=1");
+			Assert.Contains("Could not install the Power Tool.", admin.Text);
+			Assert.Contains("Directory with same name exists.", admin.Text);
+			Assert.Single(Regex.Matches(admin.Page, "Overview.aspx\\?ptinstanceid=\\d+\"").Cast<Match>().Select(m => m.Value).Distinct());
+			Assert.Equal("", MySql("SHOW DATABASES LIKE 'ptdup_site_test___other'"));
+		}
+
+		static string Uninstall(Browser admin)
+		{
+			admin.Get(PAGES + "ListInstallations.aspx?typeid=1");
+			string target = Regex.Match(admin.Page, "__doPostBack\\('([^']*)','uninstall'\\)").Groups[1].Value;
+			admin.PostBack(PAGES + "ListInstallations.aspx", target, "uninstall");
+			return admin.Get(PAGES + "ListInstallations.aspx?typeid=1").Text;
+		}
+
+		// The installations list's Uninstall removes the installation, its database and its files.
+		[Fact]
+		public void UninstallingRemovesTheDatabaseAndFiles()
+		{
+			Browser admin = Install(Site("rm"));
+			Assert.DoesNotContain("http://www.ptrm.site.test/guestbook", Uninstall(admin));
+			Assert.Equal("", MySql("SHOW DATABASES LIKE 'ptrm_site_test___guestbook'"));
+			Assert.False(Directory.Exists(WebFolder("ptrm.site.test", "guestbook")));
+		}
+
+		// Deleting the site uninstalls its tools: their databases are dropped.
+		[Fact]
+		public void DeletingTheSiteRemovesItsInstallations()
+		{
+			Install(Site("del"));
+			string folder = WebFolder("ptdel.site.test", "guestbook");
+			web.Engine("admin", "minonex").DeleteSite(new OUKey("ptdel.site.test"), false);
+			Assert.Equal("", MySql("SHOW DATABASES LIKE 'ptdel_site_test___guestbook'"));
+			Assert.False(Directory.Exists(folder));
+		}
+
+		// The site's export keeps each installation (its row, files and tables); importing it brings back an
+		// installation removed since, with its database's rows and its files.
+		[Fact]
+		public void ExportAndImportBringBackAnInstallation()
+		{
+			Browser admin = Install(Site("exp"));
+			MySql("INSERT INTO ptexp_site_test___guestbook.entries (name, message) VALUES ('Ann', 'Hello')");
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			string location = Path.Combine(Path.GetTempPath(), "minonex-ptexport-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				ExportImportOptionsSite options = new ExportImportOptionsSite("ptexp.site.test", location, null, false);
+				options.WithAllServices = true;
+				isp.ExportSites(new ExportImportOptionsSite[] { options });
+				Uninstall(admin);
+				isp.ImportSites(new ExportImportOptionsSite[] { options });
+				Assert.Equal("Ann\tHello", MySql("SELECT name, message FROM ptexp_site_test___guestbook.entries"));
+				Assert.True(File.Exists(Path.Combine(WebFolder("ptexp.site.test", "guestbook"), "config.php")));
+				Assert.Contains("Guestbook http://www.ptexp.site.test/guestbook", admin.Get(PAGES + "ListInstallations.aspx?typeid=1").Text);
+			}
+			finally
+			{
+				Directory.Delete(location, true);
+			}
 		}
 	}
 
@@ -235,15 +289,6 @@ namespace Minonex.Tests
 			MySQLBackendLib.RemoveDB(folder, "www_blog_test___blogdb", "blog_user", true);
 			Assert.False(MySQLBackendLib.VerifyPassword("blog_user", "pw"));
 			Assert.False(Directory.Exists(folder));
-		}
-
-		// The scripts are compiled against the PowerTools assemblies by name (PowerToolsCommon,
-		// MinonexInterfaces, SyteFen); this build has their classes in Minonex.dll, so none is found.
-		[Fact]
-		public void AScriptCompilesOnlyWithThePowerToolsAssembliesLoaded()
-		{
-			Exception failed = Assert.ThrowsAny<Exception>(() => DAPICompiler.CompileScript("public class Tool {}", DAPICompiler.Languages.CSharp));
-			Assert.Equal("Assembly PowerToolsCommon not found.", failed.Message);
 		}
 	}
 }

@@ -12,7 +12,8 @@ namespace Minonex.WVH
 		{
 		}
 
-		public SiteInfo(SiteData site) : this(site, null)
+		/// <summary>The site alone, with none of its services.</summary>
+		public SiteInfo(SiteData site) : this(site, new VirtualServiceInfo[0])
 		{
 		}
 

@@ -324,8 +324,8 @@ namespace SyteFen
 		/// </summary>
 		public void RecursiveDirectoryCopy(string srcdir, string destdir, string[] excludelist)
 		{
-			srcdir = m_files.ConvertRemotePath(srcdir);
-			destdir = m_files.ConvertRemotePath(destdir);
+			srcdir = WindowsPath.Local(m_files.ConvertRemotePath(srcdir));
+			destdir = WindowsPath.Local(m_files.ConvertRemotePath(destdir));
 			Directory.CreateDirectory(destdir);
 			foreach (string file in Directory.GetFiles(srcdir))
 			{

@@ -122,6 +122,15 @@ namespace Minonex.RemotingHost
 			key.SetValue("MysqlPath", mysql.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar);
 			key.SetValue("MysqlMinonexPassword", "minonex");
 			key.Close();
+			// Power Tools: the archive of the tools this installation ships (powertools/<name>/<version>: dsp2.xml, dapi.cs
+			// and the files' archive) and each tool by its type's id in the configuration database (templates_init_data.sql)
+			key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Minonex\WEBppliance\ServiceComponents\powertools\backend");
+			key.SetValue("archivePath", Path.Combine(root, "powertools"));
+			key.Close();
+			key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Minonex\WEBppliance\ServiceComponents\powertools\tools\1");
+			key.SetValue("name", "guestbook");
+			key.SetValue("version", "1.0");
+			key.Close();
 			SeedOdbc();
 			SeedMailAddon(install);
 			Console.WriteLine(@"Seeded HKLM\SOFTWARE\Minonex\WEBppliance (InstallPath {0})", install);

@@ -1,7 +1,8 @@
 // The Windows paths of the code, as the files of this machine (compiled into the stand-in for Microsoft.Win32.Security
-// and the server's agent, lib/SyteFen, so that both find a C:\-style path at the same place): in a process with
-// Mono's Windows path mapping, a drive is a folder in the working folder (README's start gives the engine and the
-// remoting host run/ with its c: folder) and names match without case, as on NTFS.
+// and the program's assembly, for the server's agent (lib/SyteFen) and Power Tools' actions, so that all find a C:\-style
+// path at the same place): in a process with Mono's Windows path mapping, a drive is a folder in the working folder
+// (README's start gives the engine and the remoting host run/ with its c: folder) and names match without case, as on
+// NTFS.
 using System;
 using System.IO;
 

@@ -62,7 +62,8 @@ namespace Minonex.Services.PowerTools
 				if (assembly.GetName ().Name == assemblyName)
 					return assembly.Location;
 			}
-			throw new Exception (String.Format ("Assembly {0} not found.", assemblyName));
+			// this build has the PowerTools assemblies' classes (PowerToolsCommon, MinonexInterfaces, SyteFen) in its one
+			return typeof(DAPICompiler).Assembly.Location;
 		}
 	}
 }

@@ -8,6 +8,7 @@ using System.Web;
 
 using LanmeFen.Backend;
 using SyteFen;
+using Minonex.Stubs;
 using Minonex.Services.MySQL.backend;
 
 namespace Minonex.Services.PowerTools
@@ -56,9 +57,9 @@ namespace Minonex.Services.PowerTools
 			// If this is not an absolute path, then it is relative to the 
 			// tool installation root.
 			if ((!path.StartsWith(@"\")) && (path.IndexOf (':') == -1))
-				return pt.toolPath + @"\" + path;
+				return WindowsPath.Local(pt.toolPath + @"\" + path);
 			else
-				return path;
+				return WindowsPath.Local(path);
 		}
 
 		#endregion
@@ -277,8 +278,8 @@ namespace Minonex.Services.PowerTools
 				switch (type)
 				{
 					case "zip":
-						string fromUnzipPath = Path.Combine (pt.archiveSrcPath, file);
-						string customerFolder = Path.Combine(pt.Homedir, @"Inetpub\wwwroot");
+						string fromUnzipPath = WindowsPath.Local(Path.Combine (pt.archiveSrcPath, file));
+						string customerFolder = WindowsPath.Local(Path.Combine(pt.Homedir, @"Inetpub\wwwroot"));
 						string tempDirectory = GenerateTempDirectoryPath(customerFolder);
 						string unzipArgs = String.Format(" -o -qq \"{0}\" -d \"{1}\"",fromUnzipPath , tempDirectory);
 						//unzip into a temp directory
@@ -286,11 +287,11 @@ namespace Minonex.Services.PowerTools
 						string fullPathAfterZip = Path.Combine(tempDirectory,pt.archiveTarget);
                         try
                         {
-                            if (Directory.Exists(pt.toolPath))
+                            if (Directory.Exists(WindowsPath.Local(pt.toolPath)))
                             {
                                 throw new Exception("Directory with same name exists.");
                             }
-                            Directory.Move(fullPathAfterZip, pt.toolPath);
+                            Directory.Move(fullPathAfterZip, WindowsPath.Local(pt.toolPath));
                         }
                         finally
                         {
@@ -329,7 +330,7 @@ namespace Minonex.Services.PowerTools
 	{
 		public override void Execute(PowerTool pt)
 		{
-			Directory.Delete (pt.toolPath, true);
+			Directory.Delete (WindowsPath.Local(pt.toolPath), true);
 		}
 	} // end: class RemoveToolFiles
 

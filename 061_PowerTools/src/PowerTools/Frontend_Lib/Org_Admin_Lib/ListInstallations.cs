@@ -98,7 +98,7 @@ namespace Minonex.Services.PowerTools.Frontend.OrgAdmin
 			actionCol.Command += new CommandEventHandler( this.ParentCommandHandler );
 			actionCol.ItemStyle.Width = new Unit( 30, UnitType.Pixel );
 			actionCol.Actions += new ActionLink( LanmeFen.UI.Fliplist.ActionType.PREVIEW, "Overview.aspx?ptinstanceid={0}" );
-			LanmeFen.UI.Fliplist.Action uninstallAction = new LanmeFen.UI.Fliplist.Action( LanmeFen.UI.Fliplist.ActionType.DELETE );
+			LanmeFen.UI.Fliplist.Action uninstallAction = new LanmeFen.UI.Fliplist.Action( LanmeFen.UI.Fliplist.ActionType.Uninstall );
 			uninstallAction.ConfirmationMsg = this._("MSGID_WVH_31728953");
 			actionCol.Actions += uninstallAction;
 

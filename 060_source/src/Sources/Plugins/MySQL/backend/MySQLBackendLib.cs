@@ -228,7 +228,7 @@ namespace Minonex.Services.MySQL.backend
 		// sourceDir must be the user's ~/mysql directory
 		public static void Stop(string sourceDir, string dbname, string username) 
 		{
-			if(Directory.Exists(sourceDir)) 
+			if(Directory.Exists(Minonex.Stubs.WindowsPath.Local(sourceDir))) 
 			{
 				FileSystemManager.Linkd(sourceDir, null, true);
 
