@@ -164,20 +164,14 @@ namespace Minonex.Tests
 			Assert.Equal("", MySql("SHOW DATABASES LIKE 'ptdup_site_test___other'"));
 		}
 
-		static string Uninstall(Browser admin)
-		{
-			admin.Get(PAGES + "ListInstallations.aspx?typeid=1");
-			string target = Regex.Match(admin.Page, "__doPostBack\\('([^']*)','uninstall'\\)").Groups[1].Value;
-			admin.PostBack(PAGES + "ListInstallations.aspx", target, "uninstall");
-			return admin.Get(PAGES + "ListInstallations.aspx?typeid=1").Text;
-		}
-
 		// The installations list's Uninstall removes the installation, its database and its files.
 		[Fact]
 		public void UninstallingRemovesTheDatabaseAndFiles()
 		{
-			Browser admin = Install(Site("rm"));
-			Assert.DoesNotContain("http://www.ptrm.site.test/guestbook", Uninstall(admin));
+			Browser admin = Install(Site("rm")).Get(PAGES + "ListInstallations.aspx?typeid=1");
+			string target = Regex.Match(admin.Page, "__doPostBack\\('([^']*)','uninstall'\\)").Groups[1].Value;
+			admin.PostBack(PAGES + "ListInstallations.aspx", target, "uninstall");
+			Assert.DoesNotContain("http://www.ptrm.site.test/guestbook", admin.Get(PAGES + "ListInstallations.aspx?typeid=1").Text);
 			Assert.Equal("", MySql("SHOW DATABASES LIKE 'ptrm_site_test___guestbook'"));
 			Assert.False(Directory.Exists(WebFolder("ptrm.site.test", "guestbook")));
 		}
@@ -193,12 +187,12 @@ namespace Minonex.Tests
 			Assert.False(Directory.Exists(folder));
 		}
 
-		// The site's export keeps each installation (its row, files and tables); importing it brings back an
-		// installation removed since, with its database's rows and its files.
+		// The site's export keeps each installation (its row, files and tables); importing the site after its deletion
+		// brings back the installation with its database's rows and its files.
 		[Fact]
 		public void ExportAndImportBringBackAnInstallation()
 		{
-			Browser admin = Install(Site("exp"));
+			Install(Site("exp"));
 			MySql("INSERT INTO ptexp_site_test___guestbook.entries (name, message) VALUES ('Ann', 'Hello')");
 			IProvEngineConn isp = web.Engine("admin", "minonex");
 			string location = Path.Combine(Path.GetTempPath(), "minonex-ptexport-" + Guid.NewGuid().ToString("N"));
@@ -207,11 +201,11 @@ namespace Minonex.Tests
 				ExportImportOptionsSite options = new ExportImportOptionsSite("ptexp.site.test", location, null, false);
 				options.WithAllServices = true;
 				isp.ExportSites(new ExportImportOptionsSite[] { options });
-				Uninstall(admin);
+				isp.DeleteSite(new OUKey("ptexp.site.test"), false);
 				isp.ImportSites(new ExportImportOptionsSite[] { options });
 				Assert.Equal("Ann\tHello", MySql("SELECT name, message FROM ptexp_site_test___guestbook.entries"));
 				Assert.True(File.Exists(Path.Combine(WebFolder("ptexp.site.test", "guestbook"), "config.php")));
-				Assert.Contains("Guestbook http://www.ptexp.site.test/guestbook", admin.Get(PAGES + "ListInstallations.aspx?typeid=1").Text);
+				Assert.Contains("Guestbook http://www.ptexp.site.test/guestbook", Open("ptexp").Get(PAGES + "ListInstallations.aspx?typeid=1").Text);
 			}
 			finally
 			{

@@ -131,6 +131,10 @@ namespace Minonex.Services.w3svc.Backend
 			config.CurrentSubDomainCount = 0;
 			config.IpBased = IsIpbased;
 			Hashtable ht = Config2Hashtable();
+			// the server gives the site these (an imported site's config holds those it had)
+			ht.Remove("AppPoolId");
+			ht.Remove("Index");
+			ht.Remove("PreviewURL");
 			m_RemoteObject.ProvisionW3SVC(ref ht);
 			config.Index = (int) ht["Index"];
 			config.AppPoolId = (string) ht["AppPoolId"];
