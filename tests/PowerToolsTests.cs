@@ -4,9 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Xml;
 using LanmeFen;
 using LanmeFen.DataBase;
 using Minonex.PEConnection;
@@ -110,7 +107,9 @@ namespace Minonex.Tests
 			Assert.Null(wizard.Finished(SiteWizardTests.Step(isp, "ispadmin/sites/add_org.aspx", "Finish")).Exception);
 
 			Browser admin = new Browser(web.Base).Get("login/testlogin.aspx?user=adm-ptwiz&password=pw1").Get("siteadmin/shortcuts.aspx");
-			admin.Get(HttpUtility.HtmlDecode(Regex.Match(admin.Page, "href=\"/admin/(siteadmin/services/PowerTools/ListPowerTools.aspx[^\"]*)\"").Groups[1].Value));
+			Match shortcut = Regex.Match(admin.Page, "href=\"/admin/(siteadmin/services/PowerTools/ListPowerTools.aspx[^\"]*)\"");
+			Assert.True(shortcut.Success, admin.Text);
+			admin.Get(HttpUtility.HtmlDecode(shortcut.Groups[1].Value));
 			Assert.Contains("Guestbook 1.0 A guestbook where the site's visitors leave a message 0", admin.Text);
 			Assert.StartsWith("GIF89a", admin.Get(PAGES + "PowerToolImage.aspx?typeid=1").Page);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("ptwiz.site.test"), true);
