@@ -100,28 +100,36 @@ namespace Minonex.Tests
 		public void TwoSitesAreExportedThroughTheTaskStatusPageAndOneIsImportedBackAfterItsRemoval()
 		{
 			web.AddSite("xq1");
-			web.AddSite("xq2");
+			// the second has a short name (the export page sends it, its folder and export are named so) and a web site
+			SiteInfo site = EngineFixture.Site("xq2.site.test", "WebHosting", "w3svc");
+			site.Site.ShortName = "xq2s";
+			site.Site.ContactEmail = "contact@xq2.site.test";
+			web.Engine("admin", "minonex").AddSite(site, EngineFixture.Admin("xq2"));
+			string webSite = "/metabase/key[@name='W3SVC']/key[property[@name='ServerComment']/string='xq2.site.test']";
 			string folder = Path.Combine(Path.GetTempPath(), "minonex-export-" + Guid.NewGuid().ToString("N"));
 			Browser isp = web.Isp().Get("ispadmin/exportimport/settings.aspx");
 			isp.Post("ispadmin/exportimport/settings.aspx", isp.Field("Location"), folder, isp.Field("Description"), "two sites",
 				Named(isp, "BackupType"), "ConfigOnly", Named(isp, "UserOption"), "AdminOnly", isp.Button("Save"), "Save");
 			Find(isp, "exportorglist.aspx", "name", "xq");
-			string first = Row(isp, "xq1.site.test"), second = Row(isp, "xq2.site.test");
+			string first = Row(isp, "xq1.site.test"), second = Row(isp, "xq2s");
 			isp.Post("ispadmin/exportimport/exportorglist.aspx", first, "on", second, "on", isp.Button("Export"), "Export");
 			Assert.Contains("logs/async_status.aspx", isp.Location);
 			Status(isp, isp.Location);
 			Assert.Contains("Task Status Description ExportSites Status: Completed Continue", isp.Text);
 			Assert.Contains("href=\"/admin/ispadmin/exportimport/exportorglist.aspx\"", isp.Page);
 			Assert.True(File.Exists(Path.Combine(folder, "xq1.site.test/site.xml")));
-			Assert.True(File.Exists(Path.Combine(folder, "xq2.site.test/site.xml")));
+			Assert.True(File.Exists(Path.Combine(folder, "xq2s/site.xml")));
 
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("xq2.site.test"), true);
+			Assert.Null(web.Store("metabase").SelectSingleNode(webSite));
 			Find(isp, "importorglist.aspx", "ouname", "xq");
 			Assert.Contains("xq1.site.test two sites " + folder, isp.Text);
-			isp.Post("ispadmin/exportimport/importorglist.aspx", Row(isp, "xq2.site.test"), "on", isp.Button("Import Organizations"), "Import Organizations");
+			isp.Post("ispadmin/exportimport/importorglist.aspx", Row(isp, "xq2s"), "on", isp.Button("Import Organizations"), "Import Organizations");
 			Status(isp, isp.Location);
 			Assert.Contains("ImportSites Status: Completed", isp.Text);
 			Assert.Equal("contact@xq2.site.test", web.Engine("admin", "minonex").GetSiteInfo(new OUKey("xq2.site.test")).Site.ContactEmail);
+			Assert.Contains("overview.aspx?siteName=xq2s", isp.Get("ispadmin/sites/list.aspx").Page);
+			Assert.NotNull(web.Store("metabase").SelectSingleNode(webSite));
 			Directory.Delete(folder, true);
 		}
 

@@ -151,7 +151,7 @@ namespace Minonex.ProvEngine.WWP
 				records["Users"] = users;
 				File.WriteAllText(Path.Combine(folder, "site.xml"), MinonexFormatter.Serialize(records));
 				SitePluginData(site, option, folder, false);
-				AddExport(site.Name, SITE_EXPORT, option.Description, option.SiteFolderLocation);
+				AddExport(option.SiteName, SITE_EXPORT, option.Description, option.SiteFolderLocation);
 			}
 		}
 
