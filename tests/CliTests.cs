@@ -265,8 +265,8 @@ namespace Minonex.Tests
 			List<string> exported = new List<string>();
 			foreach (ExportImportData data in engine.Admin().GetExportList(null).entries)
 				exported.Add(data.OUName);
-			Assert.Contains("cli-one.example", exported);
-			Assert.Contains("cli-two.example", exported);
+			Assert.Contains("clione", exported);
+			Assert.Contains("clitwo", exported);
 		}
 
 		[Fact]

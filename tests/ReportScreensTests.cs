@@ -128,7 +128,7 @@ namespace Minonex.Tests
 			Status(isp, isp.Location);
 			Assert.Contains("ImportSites Status: Completed", isp.Text);
 			Assert.Equal("contact@xq2.site.test", web.Engine("admin", "minonex").GetSiteInfo(new OUKey("xq2.site.test")).Site.ContactEmail);
-			Assert.Contains("overview.aspx?siteName=xq2s", isp.Get("ispadmin/sites/list.aspx").Page);
+			Assert.Contains("overview.aspx?siteName=xq2s", Find(isp, "../sites/list.aspx", "name", "xq2").Page);
 			Assert.NotNull(web.Store("metabase").SelectSingleNode(webSite));
 			Directory.Delete(folder, true);
 		}
