@@ -20,6 +20,14 @@ cp bin/Debug/net48/*.dll "$web/bin/"
 fmweb=$root/fmweb
 mkdir -p "$fmweb/bin"
 cp bin/Debug/net48/*.dll "$fmweb/bin/"
+# the engine stand-in keeps its records in memory, so each start begins from new state: the previous start's own
+# registry, stand-ins' store (with SQL Server's databases), installation folder (the sites' data) and MySQL data are
+# made new; a folder that the caller names through the environment is used as given
+[ -f "$run/engine.pid" ] && kill -0 "$(cat "$run/engine.pid")" 2>/dev/null && { echo "running: scripts/stop.sh first" >&2; exit 1; }
+[ -n "${MONO_REGISTRY_PATH:-}" ] || rm -rf "$run/registry"
+[ -n "${MINONEX_HOST_STORE:-}" ] || rm -rf "$run/hosts"
+[ -n "${MINONEX_WVH:-}" ] || rm -rf "$root/run/wvh"
+[ -n "${MINONEX_MYSQL:-}" ] || rm -rf "$run/mysql"
 export MINONEX_PROVENGINE_PORT=${MINONEX_PROVENGINE_PORT:-19639}
 export MINONEX_REMOTING_PORT=${MINONEX_REMOTING_PORT:-19638}
 export MINONEX_PROVENGINE_URL=tcp://localhost:$MINONEX_PROVENGINE_PORT/MinonexProvEngineService
