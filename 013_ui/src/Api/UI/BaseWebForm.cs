@@ -216,10 +216,6 @@ namespace LanmeFen.UI {
       }
       
       public virtual void SetErrorMessage(string msg, Exception exc) {
-         // a redirect's end (Response.Redirect aborts the request), caught with the page's errors, is no error: it
-         // goes on at once (on Mono, an abort that a page's handler held and logged reached the next request)
-         if (exc is System.Threading.ThreadAbortException)
-            throw exc;
          ErrorHandler handler = new ErrorHandler(Severity.Failed, msg, exc);
          SetErrorMessage(handler.getMessage());
       }

@@ -26,6 +26,11 @@ namespace LanmeFen.UI
 		public ErrorHandler(Severity sev, string msg, Exception exc, bool skipLogging)
 			: this(sev, msg)
 		{
+			// a redirect's end (Response.Redirect aborts the request), caught with a page's errors, is no error: it
+			// goes on at once (on Mono, an abort that a page's handler held and logged at times was lost or reached
+			// the next request)
+			if (exc is System.Threading.ThreadAbortException)
+				throw exc;
 			if (exc != null)
 			{
 				if (!skipLogging)
