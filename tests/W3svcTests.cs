@@ -936,7 +936,7 @@ namespace Minonex.Tests
 				Assert.Equal(Minonex.Services.WebHosting.WVHConfig.ServerIP + ":443:", site.SelectSingleNode("property[@name='SecureBindings']").InnerText);
 				Assert.Equal("8", site.SelectSingleNode("property[@name='AccessSSLFlags']").InnerText);
 				Assert.Equal("Default Web Site", new SSL.SSLManager().GetSiteCertInfo(1)["Issuer"]);
-				Assert.True(Installed(thumbprint).HasPrivateKey);
+				Assert.False(StoredKey(Installed(thumbprint)).PublicOnly);
 
 				new SSL.SSLManager().DeleteDefaultCertificate("1");
 				Assert.Null(Installed(thumbprint));
@@ -946,6 +946,23 @@ namespace Minonex.Tests
 			{
 				Restore();
 			}
+		}
+
+		// The certificate's key as the machine's key set keeps it for Mono's store (the container named by the hex of the
+		// certificate's hash, stubs/XENROLLLib/CertificateStore.cs), which must hold it ("Keyset does not exist" else)
+		// and be the certificate's. (Not HasPrivateKey: Mono's X509Certificate2 drops a key, one in about a hundred,
+		// whose parameters BTLS refuses to take, one with a leading zero byte.)
+		static System.Security.Cryptography.RSACryptoServiceProvider StoredKey(System.Security.Cryptography.X509Certificates.X509Certificate2 certificate)
+		{
+			Org.BouncyCastle.X509.X509Certificate parsed = new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(certificate.RawData);
+			byte[] hash = Org.BouncyCastle.Security.DigestUtilities.CalculateDigest(Org.BouncyCastle.Operators.Utilities.DefaultDigestAlgorithmFinder.Instance
+				.Find(parsed.CertificateStructure.SignatureAlgorithm).Algorithm, parsed.GetTbsCertificate());
+			System.Security.Cryptography.CspParameters container = new System.Security.Cryptography.CspParameters();
+			container.KeyContainerName = BitConverter.ToString(hash).Replace("-", "");
+			container.Flags = System.Security.Cryptography.CspProviderFlags.UseMachineKeyStore | System.Security.Cryptography.CspProviderFlags.UseExistingKey;
+			System.Security.Cryptography.RSACryptoServiceProvider key = new System.Security.Cryptography.RSACryptoServiceProvider(container);
+			Assert.Equal(((System.Security.Cryptography.RSA) certificate.PublicKey.Key).ExportParameters(false).Modulus, key.ExportParameters(false).Modulus);
+			return key;
 		}
 
 		// The certificate of the machine's personal store with this thumbprint, or null.
