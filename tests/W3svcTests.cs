@@ -950,7 +950,7 @@ namespace Minonex.Tests
 
 		// The certificate's key as the machine's key set keeps it for Mono's store (the container named by the hex of the
 		// certificate's hash, stubs/XENROLLLib/CertificateStore.cs), which must hold it ("Keyset does not exist" else)
-		// and be the certificate's. (Not HasPrivateKey: Mono's X509Certificate2 drops a key, one in about a hundred,
+		// and be the certificate's. (Not HasPrivateKey: Mono's X509Certificate2 drops a key, one in about a hundred and fifty,
 		// whose parameters BTLS refuses to take, one with a leading zero byte.)
 		static System.Security.Cryptography.RSACryptoServiceProvider StoredKey(System.Security.Cryptography.X509Certificates.X509Certificate2 certificate)
 		{
