@@ -300,7 +300,26 @@ namespace Minonex.Setup.CommonPEInstallClasses
             }
             catch
             {
-                return false;
+                return DBExistsOnServer();
+            }
+        }
+
+        /// <summary>
+        /// Look up the database in the server catalog; connection errors propagate.
+        /// </summary>
+        /// <returns>true if the server lists the database, otherwise false</returns>
+        private bool DBExistsOnServer()
+        {
+            string connString = String.Format("Connect Timeout=90;Data Source={0};" +
+                                              "Trusted_Connection=Yes",
+                                              DBServer);
+
+            using (SqlConnection conn = new SqlConnection(connString))
+            {
+                conn.Open();
+                SqlCommand cmd = new SqlCommand("SELECT name FROM sysdatabases WHERE name = @name", conn);
+                cmd.Parameters.AddWithValue("@name", DBName);
+                return cmd.ExecuteScalar() != null;
             }
         }
 
