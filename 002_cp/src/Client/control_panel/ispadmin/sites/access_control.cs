@@ -101,6 +101,7 @@ namespace Minonex.CP.ispadmin.sites
 				{
 					this.SetErrorMessage(this._("MSGID_449"), ex);
 					Response.Redirect("access_control.aspx", false);
+					return;
 				}
 				
 			}
