@@ -120,11 +120,13 @@ namespace Minonex.CP.ispadmin.sites
 
 					UpdateOrgErrorException ex = new UpdateOrgErrorException( "Organization Name is unknown" );
 					SetErrorMessage( "Cannot update Organization", ex );
+					return;
 				} 
 				if ( siteInfo.Site.Name != originalInfo.Site.Name ) {
 
 					UpdateOrgErrorException ex = new UpdateOrgErrorException( "Trying to update: " + siteInfo.Site.Name + " instead of " + originalInfo.Site.Name );
 					SetErrorMessage( "Cannot update Organization", ex );
+					return;
 				} 
 
 				string asyncOpID = ProvEngine.AsyncSetSiteData(siteInfo.Site.OUID, siteInfo.Site);
