@@ -218,7 +218,7 @@ namespace Minonex.CP.siteadmin.exportimport
 		{
 			if (DataView != null && DataView.Table != null && DataView.Table.Rows[0] != null)
 			{	
-				string OverViewURL = string.Format("overview.aspx?userName={0}", (string)DataView.Table.Rows[0]["name"]);
+				string OverViewURL = string.Format("overview.aspx?userName={0}", (string)DataView.Table.Rows[0]["ouname"]);
 				return OverViewURL;
 			}
 
