@@ -26,7 +26,9 @@ namespace Minonex.CP.useradmin.summary
 			if (!Page.IsPostBack)
 			{
 				EnsureChildControls();
-				m_user_form.LoadForm(GetUser());
+				UserInfo user = GetUser();
+				if (user != null)
+					m_user_form.LoadForm(user);
 			}
 		}
 
@@ -89,7 +91,9 @@ namespace Minonex.CP.useradmin.summary
 			m_user_form = new UsersForm();
 			m_user_form.Command += new CommandEventHandler(Action_Handler);
 			HelpId = "edit_settings";
-			m_user_form.services = GetUser().ServiceOptions;
+			UserInfo user = GetUser();
+			if (user != null)
+				m_user_form.services = user.ServiceOptions;
 			m_user_form.Title = _("MSGID_31");
 			m_user_form.Mode = FormTableMode.Edit;
 			html += m_user_form;
