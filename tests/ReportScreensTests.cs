@@ -137,6 +137,7 @@ namespace Minonex.Tests
 		public void AnExportWithoutALocationFailsAndTheTaskStatusPageSaysSo()
 		{
 			web.AddSite("xq3");
+			Assert.Equal(200, web.Isp().Get("ispadmin/exportimport/settings.aspx?x=1").Status);
 			Browser isp = web.Isp().Get("ispadmin/exportimport/settings.aspx");
 			isp.Post("ispadmin/exportimport/settings.aspx", isp.Field("Location"), "", isp.Button("Save"), "Save");
 			Find(isp, "exportorglist.aspx", "name", "xq3");
