@@ -275,7 +275,7 @@ namespace Minonex.CP.ispadmin.exportimport
 		{
 			if (DataView != null && DataView.Table != null && DataView.Table.Rows[0] != null)
 			{
-				string url = String.Format("overview.aspx?siteName={0}", (string)DataView.Table.Rows[0]["name"]);
+				string url = String.Format("overview.aspx?siteName={0}", (string)DataView.Table.Rows[0]["ouname"]);
 				return url;
 			}
 			return null;
