@@ -286,7 +286,17 @@ namespace Minonex.CP.common.widgets.actionlog
 			}
 		}
 
-		private static Html html = null ;
+		private static Html html
+		{
+			get
+			{
+				return ( Html ) HttpContext.Current.Items[ "ActionLogCommonX.html" ] ;
+			}
+			set
+			{
+				HttpContext.Current.Items[ "ActionLogCommonX.html" ] = value ;
+			}
+		}
 
 		public static Html tmpfunction( )
 		{
