@@ -21,8 +21,11 @@ namespace Minonex.CP.common.widgets.actionlog
 	/// </summary>
 	public class ActionLogCommon
 	{      
+		[ThreadStatic]
 		public static ActionLogEntryData[] actions = null ;
+		[ThreadStatic]
 		public static ArrayList warnings;
+		[ThreadStatic]
 		public static ArrayList failures;
 
 		private static string _(string str)
