@@ -66,7 +66,7 @@ namespace Minonex.CP.common.widgets.actionlog
 			Filters += new Filter( 
 				_("MSGID_1153"), 
 				strOnlineURL,
-				new Comparison("LogLevel", CompareType.NOTEQ, 1),
+				new Comparison("LogLevel", CompareType.NOTEQ, 0),
 				new Comparison("EndTime", CompareType.ISNOTNULL, null));
 
 			Filters += new Filter( 
