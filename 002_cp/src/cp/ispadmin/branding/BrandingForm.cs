@@ -74,6 +74,7 @@ namespace  Minonex.CP.ispadmin.branding
 			for (int i = 0; i < nFileRows; i++)
 			{
 				InputFileRow attachrow = RInputFileRow[i];
+				err = false;
 				HttpPostedFile file = (HttpPostedFile)attachrow.DataItem;
 				if (file != null && (!file.FileName.Equals("")))
 				{
