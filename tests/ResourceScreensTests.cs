@@ -182,6 +182,8 @@ namespace Minonex.Tests
 		[Fact]
 		public void ResourcesAreSearchedViewedAndListedWithTheirPoolAndSoldCapacity()
 		{
+			// a server's page opened with none chosen goes back to the list
+			Assert.EndsWith("resource_list.aspx", web.Isp().Get("ispadmin/rm/server/resource_overview.aspx").Location);
 			Browser isp = web.Isp().Get("ispadmin/rm/server/resource_list.aspx");
 			string page = isp.Page;
 			MatchCollection ids = Regex.Matches(page, "resource_overview.aspx\\?ResourceID=(\\d+)");

@@ -215,7 +215,7 @@ namespace Minonex.CP.ispadmin.rm.server
                 // get from session
                 _serverName = Globals.LoginLevelData[ "selectedResourceName" ] as string;
 
-                if ( _serverName != null )
+                if ( _serverName != null || ServerID == 0 )
                 {
                     return _serverName;
                 }
