@@ -201,7 +201,7 @@ namespace Minonex.CP.ispadmin.rm.server
 				ArrayList selectedComponents = new ArrayList();	
 				foreach (ServiceComponentData componentData in serviceInfo.ServiceComponents)
 				{
-					if (serviceQuotaHash.Contains(componentData.ComponentID.ID) == true)
+					if (serviceQuotaHash.Contains(componentData.ServiceComponentID.ID) == true)
 					{
 						selectedComponents.Add(componentData);
 					}
