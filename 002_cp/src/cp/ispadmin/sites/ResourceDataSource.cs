@@ -29,7 +29,7 @@ namespace Minonex.CP.ispadmin.sites
 
 				Minonex.WVH.IProvEngineConn pec = Minonex.CP.ConnectionManager.CurrentProvEngine();
 
-				m_ResourceDetails = pec.ListResources(null, false, false, false).items;
+				m_ResourceDetails = pec.ListResourcesInPool(null, pool, false, false, false).items;
 			}
 			catch(System.Exception ex) 
 			{
