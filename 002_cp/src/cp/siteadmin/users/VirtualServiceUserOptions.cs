@@ -44,6 +44,7 @@ namespace Minonex.CP.siteadmin.users
 
 		public VirtualServiceUserOptions(VirtualServiceUserInfo vsuinfo, SiteInfo siteInfo) : base(vsuinfo)
 		{
+			_virtualServiceuserInfo = vsuinfo;
 			foreach(VirtualServiceInfo vs in siteInfo.Services)
 			{
 				if (vs.ServiceID.ID == vsuinfo.ServiceID.ID)
