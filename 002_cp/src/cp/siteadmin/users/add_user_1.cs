@@ -270,7 +270,7 @@ namespace Minonex.CP.siteadmin.users {
 			foreach(VirtualServiceComponentData componentData in VirtualServiceInfo.VirtualServiceComponents) {
 				int key = componentData.ComponentID.ID;
 				if (components.Contains(key)) {
-					VirtualServiceComponentUserData component = info[key] as VirtualServiceComponentUserData;
+					VirtualServiceComponentUserData component = info[componentData.ServiceComponentID.ID] as VirtualServiceComponentUserData;
 					if (component == null) {
 						component = new VirtualServiceComponentUserData();
 						component.ServiceComponentID = componentData.ServiceComponentID; component.ComponentID = componentData.ComponentID;
