@@ -21,7 +21,8 @@ namespace Minonex.CP.siteadmin.users
 		////////////////////////////////////////////////////////////////
 		protected override void InitializePageData()
 		{
-			_options.SetConfig(VirtualServiceUserInfo);
+			if (_options != null)
+				_options.SetConfig(VirtualServiceUserInfo);
 		}
 
 		////////////////////////////////////////////////////////////////
