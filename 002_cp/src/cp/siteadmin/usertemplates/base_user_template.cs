@@ -28,7 +28,8 @@ namespace Minonex.CP.siteadmin.usertemplates {
 				} 
 				else 
 				{
-					PlanID = (int)(Globals.LoginLevelData["SelectedPlanID"]);
+					if (Globals.LoginLevelData["SelectedPlanID"] != null)
+						PlanID = (int)(Globals.LoginLevelData["SelectedPlanID"]);
 				}
 			} 
 			catch (System.FormatException) 
