@@ -85,6 +85,8 @@ namespace Minonex.CP.common.widgets
 			ActionStatus status = Status;
 			values["status"] = _(status == ActionStatus.Running ? "MSGID_300" : status == ActionStatus.Succeeded ? "MSGID_322" : "MSGID_195");
 			string next = status == ActionStatus.Failed && _onError_url != null ? _onError_url : _return_url;
+			if (!IsLocalUrl(next))
+				next = null;
 			if (status == ActionStatus.Running)
 				System.Web.HttpContext.Current.Response.AppendHeader("Refresh", REFRESH_TIME);
 			else if (next != null)
@@ -93,6 +95,17 @@ namespace Minonex.CP.common.widgets
 				values["next"] = _("MSGID_5A3C0E2");
 			}
 			SetFormProperties(values);
+		}
+
+		private static bool IsLocalUrl(string url)
+		{
+			if (url == null)
+				return false;
+			string u = url.Replace("\t", "").Replace("\r", "").Replace("\n", "").Trim().Replace('\\', '/');
+			if (u.StartsWith("//"))
+				return false;
+			int i = u.IndexOfAny(new char[] { ':', '/', '?', '#' });
+			return i < 0 || u[i] != ':';
 		}
 
 		public enum ActionStatus {Running, Succeeded, Failed};
