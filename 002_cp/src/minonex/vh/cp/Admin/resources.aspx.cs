@@ -259,6 +259,10 @@ namespace Minonex.CP.ispadmin.reseller
 
         protected void RefreshButton_Command(Object sender, CommandEventArgs e)
         {
+            if (_dedicated_server_list == null)
+            {
+                return;
+            }
             _dedicated_server_list.DataSource = CreateDataSource();
             _dedicated_server_list.ResetPageIndex();
             _dedicated_server_list.UpdateData();
