@@ -29,10 +29,12 @@ public class BrandingForm : GenericUploadForm {
     }
 
     public static BrandingForm GetInstance() {
-        if (_brandForm == null) {
-            _brandForm = new BrandingForm();
+        BrandingForm brandForm = HttpContext.Current.Items[typeof(BrandingForm)] as BrandingForm;
+        if (brandForm == null) {
+            brandForm = new BrandingForm();
+            HttpContext.Current.Items[typeof(BrandingForm)] = brandForm;
         }
-        return (_brandForm);
+        return (brandForm);
     }
 
     private BrandingForm() {
