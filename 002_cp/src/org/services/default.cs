@@ -62,7 +62,7 @@ public	class service_edit: OrgServiceBasePage {
 
 	private VirtualServiceComponentData GetServiceComponentData(ComponentData svccomp) {
 		foreach ( VirtualServiceComponentData vscData in VirtualServiceInfo.VirtualServiceComponents ) {
-			if ( vscData.ServiceComponentID.ID == svccomp.ComponentID.ID ) {
+			if ( vscData.ComponentID.ID == svccomp.ComponentID.ID ) {
 				return vscData;
 			}
 		}
