@@ -75,7 +75,7 @@ namespace Minonex.CP.ispadmin.reseller {
 						if ((sdpEx != null) && 
 							sdpEx.ExcDetails.Type.EndsWith ("CannotAccessServicesException"))
 						{
-							Context.Response.Redirect("force_delete.aspx", false);
+							Context.Response.Redirect("force_delete.aspx?resellerName="+ HtmlUtil.UrlEncode(argument), false);
 						}
 						else
 						{
