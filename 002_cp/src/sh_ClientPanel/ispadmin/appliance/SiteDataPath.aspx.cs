@@ -44,7 +44,7 @@ namespace Minonex.CP.ispadmin.appliance
             RegistryKey MinonexRegRootKey;
             string SiteDataPath;
 
-            MinonexRegRootKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Minonex\\Webppliance\\", true);
+            MinonexRegRootKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Minonex\\Webppliance\\", false);
 
             SiteDataPath = (string)MinonexRegRootKey.GetValue("SiteDataPath");
 
