@@ -95,7 +95,8 @@ namespace Minonex.CP.ispadmin.appliance
                 if (gothim)
                 {
                     string[] gateway = (string[])mo["DefaultIPGateway"];
-                    sGateway = gateway[0];
+                    if (gateway != null && gateway.Length > 0)
+                        sGateway = gateway[0];
                     try
                     {
                         string[] DNSServers = (string[])mo["DNSServerSearchOrder"];
