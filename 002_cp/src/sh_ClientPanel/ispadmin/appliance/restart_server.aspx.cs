@@ -52,7 +52,7 @@ namespace Minonex.CP.ispadmin.appliance
             foreach (SystemServerData server in list.servers)
             {
                 serverid = server.SystemServerID.ID;
-               
+                break;
             }
           
 
