@@ -401,7 +401,7 @@ namespace Minonex.CP.ispadmin.sites
                 // if data for the component is present
                 if (svccomps.Contains(id))
                 {
-                    VirtualServiceComponentData data = svccomp_datas[id] as VirtualServiceComponentData;
+                    VirtualServiceComponentData data = svccomp_datas[svccompinfo.ServiceComponentID.ID] as VirtualServiceComponentData;
                     if (data == null)
                     {
                         data = new VirtualServiceComponentData();
@@ -467,7 +467,7 @@ namespace Minonex.CP.ispadmin.sites
 
             foreach (ServiceComponentData svccomp in ServiceInfo.ServiceComponents)
             {
-                EDictionary config = ids2targetempldata[svccomp.ServiceComponentID.ID] as EDictionary;
+                EDictionary config = ids2targetempldata[svccomp.ComponentID.ID] as EDictionary;
                 if (config != null)
                 {
                     VirtualServiceComponentData vsc = new VirtualServiceComponentData();
