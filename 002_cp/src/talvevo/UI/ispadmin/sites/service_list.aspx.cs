@@ -69,8 +69,15 @@ namespace Minonex.CP.ispadmin.sites
                 }
                 break;
                 case "suspendresume?resume" :
+                try
+                {
                     this.ChangeServiceStatus(true, id);
                     Response.Redirect("service_list.aspx", false);
+                }
+                catch (Exception ex)
+                {
+                    SetErrorMessage(_("MSGID_452"), ex);
+                }
                 break;
             }
 		}
