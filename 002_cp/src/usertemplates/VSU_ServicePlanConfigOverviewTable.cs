@@ -45,9 +45,9 @@ namespace Minonex.CP.siteadmin.usertemplates
 
         public void SetConfig(ServicePlanConfigInfo config)
         {
-            SetServiceConfig(ServicePlanConfigInfo);
+            SetServiceConfig(config);
             
-            foreach(ServiceComponentPlanConfigData svccomp in ServicePlanConfigInfo.ServiceComponentPlanConfigs)
+            foreach(ServiceComponentPlanConfigData svccomp in config.ServiceComponentPlanConfigs)
             {
                 SetServiceComponentConfig(svccomp);
             }
