@@ -342,7 +342,7 @@ namespace Minonex.Services.DNS.Backend
                 ManagementClass classObj1 = new ManagementClass(scope, path, options);
                 foreach (ManagementObject obj1 in classObj1.GetInstances())
                 {
-                    if ((obj1["ContainerName"].ToString () == ZoneName.ToLower()) && (obj1["RecordData"].ToString () == Data) && (obj1["OwnerName"].ToString () == Host))
+                    if ((obj1["ContainerName"].ToString ().ToUpper() == ZoneName.ToUpper()) && (obj1["RecordData"].ToString () == Data) && (obj1["OwnerName"].ToString () == Host))
                     {
                         obj1.Delete();
                         ActionLog.Info("Deleted record " + Host + " from Zone " + ZoneName);
