@@ -82,7 +82,7 @@ namespace Minonex.Services.DNS
 		// Client wrapper for the AddZone method
 		public int AddZone(EDictionary ZoneDict,bool Reverse)
 		{
-			object[] Params = new object[]{ZoneDict,false};
+			object[] Params = new object[]{ZoneDict,Reverse};
 			return (int)Invoke("AddZone",Params);
 		}
 
