@@ -31,11 +31,12 @@ namespace SyteFen
 		/// <param name="strDestDir">Destination Directory</param>
 		public void XcopyDir(string strSourceDir, string strDestDir)
         {
-            DeleteDir(strDestDir);
+            strSourceDir = ConvertRemotePath(strSourceDir);
             if (!Directory.Exists(strSourceDir))
 			{
 				throw	new	System.IO.FileNotFoundException(string.Format(_("MSGID_WVH_19676CF0"), strSourceDir), strSourceDir);
 			}
+            DeleteDir(strDestDir);
 			if (!Directory.Exists(strDestDir))
 			{
 				CreateDir(strDestDir);
