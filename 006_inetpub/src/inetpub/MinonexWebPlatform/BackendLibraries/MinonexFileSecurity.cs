@@ -353,9 +353,18 @@ namespace SyteFen
 		private	void Log(string message)
 		{
 			StreamWriter	wr;
-			wr = new StreamWriter(@"c:\perm.log", true);
-			wr.WriteLine(message);
-			wr.Close();
+			try
+			{
+				wr = new StreamWriter(@"c:\perm.log", true);
+				wr.WriteLine(message);
+				wr.Close();
+			}
+			catch (UnauthorizedAccessException)
+			{
+			}
+			catch (IOException)
+			{
+			}
 		}
 		private Dacl	BuildDACL(Dacl	olddacl, PermissionsInfo[] perminfo, bool bRemove)
 		{
