@@ -279,6 +279,7 @@ namespace LanmeFen.Backend
 		public static void LogEvent(string logname, int eventType, string message)
 		{
 			EventLog evlog = new EventLog(logname);
+			evlog.Source = logname;
 				
 			evlog.WriteEntry(  message ,eventTypes[eventType] );
 
@@ -389,16 +390,17 @@ namespace LanmeFen.Backend
 		/// <returns></returns>
 		public long GetDirectorySize(System.IO.FileSystemInfo fsInfo )
 		{
+			string path = pathToMonitor;
 			if(fsInfo != null )
 			{
-				pathToMonitor = fsInfo.FullName;
+				path = fsInfo.FullName;
 			}
-			if(!Directory.Exists(pathToMonitor))
-				throw( new Exception("Specified directory \"" + pathToMonitor + "\" doesnot exists."));
+			if(!Directory.Exists(path))
+				throw( new Exception("Specified directory \"" + path + "\" doesnot exists."));
 			
             try
             {
-                System.IO.DirectoryInfo info = new System.IO.DirectoryInfo(pathToMonitor);
+                System.IO.DirectoryInfo info = new System.IO.DirectoryInfo(path);
                 System.IO.FileSystemInfo[] notebooks = info.GetFileSystemInfos();
                 long total = 0;
                 foreach (System.IO.FileSystemInfo notebook in notebooks)
@@ -432,16 +434,17 @@ namespace LanmeFen.Backend
 		{
 			if(orgName == "")
 				return -1;
+			string path;
 			if(server == "")
 			{
-				pathToMonitor += orgName;
+				path = pathToMonitor + orgName;
 			}
 			else
 			{
-                pathToMonitor = @"\\" + server + "\\" + pathToMonitor + orgName;
-                pathToMonitor = pathToMonitor.Replace(':', '$');
+                path = @"\\" + server + "\\" + pathToMonitor + orgName;
+                path = path.Replace(':', '$');
 			}
-			return GetDirectorySize(null);
+			return GetDirectorySize(new System.IO.DirectoryInfo(path));
 		}
 	}
 }
