@@ -21,7 +21,8 @@ namespace LanmeFen.Backend
 
 		public static void XcopyDir(string strSourceDir, string strDestDir) 
 		{
-			if (ExistsDir(strDestDir))
+			strSourceDir = ConvertRemotePath(strSourceDir);
+			if (ExistsDir(strDestDir) && Directory.Exists(strSourceDir))
 			{
 				DeleteDir(strDestDir);
 			}
@@ -250,6 +251,7 @@ namespace LanmeFen.Backend
 		/// <param name="copyParentACL">bool, if true, keep parent's ACE and add the descriptor's</param>
 		public static void CreateDir(string strDir, SecurityDescriptor secDesc, bool copyParentACL)
 		{
+			bool existed = ExistsDir(strDir);
 			try
 			{
 				SecurityAttributes saAttr = new SecurityAttributes();
@@ -270,8 +272,12 @@ namespace LanmeFen.Backend
 			}
 			catch 
 			{
-				try{ DeleteDir(strDir); }	    
-				catch {}
+				if (!existed)
+				{
+					try{ DeleteDir(strDir); }	    
+					catch {}
+				}
+				throw;
 			}
 		}
 
