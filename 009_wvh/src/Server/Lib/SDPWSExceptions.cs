@@ -50,8 +50,9 @@ namespace Minonex.WVH
         {
         }
 
-        public SDPException (ExceptionDetails details) : base(String.Format(details.Format, details.Args), xmlName)
+        public SDPException (ExceptionDetails details) : base(String.Format(details.Format, details.Args), xmlName, null, new XmlDocument())
         {
+            this.doc = (XmlDocument)Detail;
             this.ExcDetails = details;
         }
 
