@@ -183,6 +183,12 @@ namespace LanmeFen.WVH
 			{
 				if (reader.NodeType != XmlNodeType.Element)
 					continue;
+				if (reader.IsEmptyElement)
+				{
+					rootNode = ReadEmptyElement(reader);
+					reader.Close();
+					return rootNode;
+				}
 				rootNode = ReadElement(reader);
 				if (reader.NodeType != XmlNodeType.EndElement)
 					throw new Exception("For some reason didn't hit EndElement when done with root node");
