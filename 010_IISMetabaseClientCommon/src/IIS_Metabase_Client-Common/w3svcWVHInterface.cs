@@ -260,7 +260,7 @@ public class CustomErrorInfo {
     public override string ToString() {
         //Convert the combined error code in to the one that we can pass to the parser.
         string errorcode = m_ErrorCode;
-        string[] combinederr = errorcode.Split(new char[] {';'});
+        string[] combinederr = errorcode.Split(new char[] {';', ','});
 
         string errorToPass;
 
