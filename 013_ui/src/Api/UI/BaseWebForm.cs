@@ -334,7 +334,7 @@ namespace LanmeFen.UI {
          Context.Session.Remove("errorMessage");
          ArrayList msglist = new ArrayList();
          BaseWebForm bwf = (BaseWebForm) Page;
-         if (!Page.IsPostBack) {
+         if (!Page.IsPostBack && o != null) {
             if (o == null) {
                return;
             }
