@@ -148,6 +148,8 @@ namespace LanmeFen.UI.Fliplist
             iconInfo = iconInfo.Trim();
             
             iAltTextStarting = iconInfo.IndexOf("alt=");
+            if( iAltTextStarting < 4 )
+               continue;
 
             iconUrl = iconInfo.Substring( 0, iAltTextStarting );
             iconUrl = iconUrl.Substring(4);
