@@ -13,15 +13,15 @@ namespace LanmeFen.UI
 		[SuppressUnmanagedCodeSecurity]
 		public static extern bool LogonUser(string lpszUsername, string lpszDomain, string lpszPassword, int dwLogonType, int dwLogonProvider, ref IntPtr phToken);
 
-		[DllImport("C:\\WINNT\\System32\\advapi32.dll")]
+		[DllImport("advapi32.dll")]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern bool RevertToSelf();
 
-		[DllImport("C:\\WINNT\\System32\\advapi32.dll")]
+		[DllImport("advapi32.dll")]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern int ImpersonateLoggedOnUser(IntPtr phToken);
 
-		[DllImport("C:\\WINNT\\System32\\Kernel32.dll")]
+		[DllImport("Kernel32.dll")]
 		[SuppressUnmanagedCodeSecurity]
 		static extern public int GetLastError();
 
