@@ -101,9 +101,11 @@ namespace LanmeFen.UI.Fliplist {
 			{
 				if ( value != null )
 				{
-					for (int i=0; i<value.Length; i++) 
+					int[] sorted = (int[])value.Clone();
+					Array.Sort(sorted);
+					for (int i=sorted.Length-1; i>=0; i--) 
 					{
-						SetSelectedButton ((int)value[i]);
+						SetSelectedButton ((int)sorted[i]);
 					}
 				}
 			}
@@ -190,7 +192,7 @@ namespace LanmeFen.UI.Fliplist {
 			{
 				return;
 			}
-			String dataItem = HttpUtility.HtmlEncode((string)(((DataRowView)dgitem.DataItem)[DataField]));
+			String dataItem = Convert.ToString(((DataRowView)dgitem.DataItem)[DataField]);
 
 			checkbox.Attributes.Add("associated", dataItem);
 		}
