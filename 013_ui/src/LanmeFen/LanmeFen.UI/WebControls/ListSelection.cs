@@ -202,9 +202,9 @@ namespace LanmeFen.UI.ListSelection
 
 			if( Edittable )
 			{
-				SourceList.Attributes["onDblClick"] = "AddToList();";
+				SourceList.Attributes["onDblClick"] = "AddToList" + this.ClientID + "();";
 				SourceList.Attributes["onfocus"] = "Select_lostfocus(document.getElementById(\"" + TargetArrayName + "\"))";
-				TargetList.Attributes["onDblClick"] = "RemoveFromList();";
+				TargetList.Attributes["onDblClick"] = "RemoveFromList" + this.ClientID + "();";
 				TargetList.Attributes["onfocus"] = "Select_lostfocus(document.getElementById(\"" + SourceArrayName + "\"))";
 
 				StringBuilder strBuffer = new StringBuilder();
@@ -228,10 +228,12 @@ namespace LanmeFen.UI.ListSelection
 				strBuffer.Append( "		}\n" );
 				strBuffer.Append( "		return;\n" );
 				strBuffer.Append( "	}\n" );
+				strBuffer.Append( "// -->\n" );
+				strBuffer.Append( "</script>\n" );
 				this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "Clear", strBuffer.ToString());
 
 				strBuffer = new StringBuilder();
-				strBuffer.Append( "	function InitHiddenValues() {\n" );
+				strBuffer.Append( "	function InitHiddenValues" + this.ClientID + "() {\n" );
 				strBuffer.Append( "		var str = \"\";\n" );
 				strBuffer.Append( "		for(var i=0; i < document.getElementById(\"" + SourceArrayName + "\").options.length; i++) {\n" );
 				strBuffer.Append( "			str = str.concat(document.getElementById(\"" + SourceArrayName + "\").options[i].value);\n" );
@@ -246,10 +248,11 @@ namespace LanmeFen.UI.ListSelection
 				strBuffer.Append( "		document.getElementById(\"" + TargetHiddenName + "\").value = str;\n" );
 				strBuffer.Append( "		return;\n" );
 				strBuffer.Append( "	}\n" );
-				this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "InitHiddenValues", strBuffer.ToString());
+				this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "InitHiddenValues" + this.ClientID, strBuffer.ToString(), true);
+				this.Page.ClientScript.RegisterStartupScript(this.GetType(), "InitHiddenValues" + this.ClientID, "InitHiddenValues" + this.ClientID + "();\n", true);
 
 				strBuffer = new StringBuilder();
-				strBuffer.Append( "	function AddToList() {\n" );
+				strBuffer.Append( "	function AddToList" + this.ClientID + "() {\n" );
 				strBuffer.Append( "		for(var i=0; i < document.getElementById(\"" + SourceArrayName + "\").options.length; i++) {\n" );
 				strBuffer.Append( "			if(document.getElementById(\"" + SourceArrayName + "\").options[i].selected && document.getElementById(\"" + SourceArrayName + "\").options[i].value != \"\") {\n" );
 				strBuffer.Append( "				var no = new Option();\n" );
@@ -262,13 +265,13 @@ namespace LanmeFen.UI.ListSelection
 				strBuffer.Append( "			}\n" );
 				strBuffer.Append( "		}\n" );
 				strBuffer.Append( "		document.getElementById(\"" + SourceArrayName + "\").selectedIndex = -1;\n" );
-				strBuffer.Append( "		InitHiddenValues();\n" );
+				strBuffer.Append( "		InitHiddenValues" + this.ClientID + "();\n" );
 				strBuffer.Append( "		return;\n" );
 				strBuffer.Append( "	}\n" );
-				this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "AddToList", strBuffer.ToString());
+				this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "AddToList" + this.ClientID, strBuffer.ToString(), true);
 
 				strBuffer = new StringBuilder();
-				strBuffer.Append( "	function RemoveFromList() {\n" );
+				strBuffer.Append( "	function RemoveFromList" + this.ClientID + "() {\n" );
 				strBuffer.Append( "		for(var i=0; i < document.getElementById(\"" + TargetArrayName + "\").options.length; i++) {\n" );
 				strBuffer.Append( "			if(document.getElementById(\"" + TargetArrayName + "\").options[i].selected && document.getElementById(\"" + TargetArrayName + "\").options[i].value != \"\") {\n" );
 				strBuffer.Append( "				var no = new Option();\n" );
@@ -281,12 +284,14 @@ namespace LanmeFen.UI.ListSelection
 				strBuffer.Append( "			}\n" );
 				strBuffer.Append( "		}\n" );
 				strBuffer.Append( "		document.getElementById(\"" + TargetArrayName + "\").selectedIndex = -1;\n" );
-				strBuffer.Append( "		InitHiddenValues();\n" );
+				strBuffer.Append( "		InitHiddenValues" + this.ClientID + "();\n" );
 				strBuffer.Append( "		return;\n" );
 				strBuffer.Append( "	}\n" );
-				this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "RemoveFromList", strBuffer.ToString());
+				this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "RemoveFromList" + this.ClientID, strBuffer.ToString(), true);
 
 				strBuffer = new StringBuilder();
+				strBuffer.Append("\n<script language=JavaScript>\n");
+				strBuffer.Append( "<!--\n" );
 				strBuffer.Append( "	function Select_lostfocus(lst) {\n" );
 				strBuffer.Append( "		lst.selectedIndex = -1; \n" );
 				strBuffer.Append( "		return; \n" );
@@ -369,7 +374,7 @@ namespace LanmeFen.UI.ListSelection
 				TableCell cell_2 = new TableCell();
 				HtmlInputButton button1 = new HtmlInputButton();
 				button1.Attributes["value"] = "Add ->";
-				button1.Attributes["onClick"] = "AddToList()";
+				button1.Attributes["onClick"] = "AddToList" + this.ClientID + "()";
 				button1.Attributes["Style"] = "WIDTH: 100";
 				button1.Attributes["runat"] = "server";
 				button1.ID = "Add";
@@ -378,7 +383,7 @@ namespace LanmeFen.UI.ListSelection
 
 				HtmlInputButton button2 = new HtmlInputButton();
 				button2.Attributes["value"] = "<- Remove";
-				button2.Attributes["onClick"] = "RemoveFromList()";
+				button2.Attributes["onClick"] = "RemoveFromList" + this.ClientID + "()";
 				button2.Attributes["Style"] = "WIDTH: 100";
 				button2.Attributes["runat"] = "server";
 				button2.ID = "Remove";
