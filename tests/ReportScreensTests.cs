@@ -92,6 +92,11 @@ namespace Minonex.Tests
 				dates[5].Groups[1].Value, day[2], Named(isp, "search"), "Search");
 			Assert.EndsWith("actionlog_list.aspx?StartTime=" + Day(yesterday) + "&EndTime=" + Day(yesterday), isp.Location);
 			Assert.DoesNotContain(">AddSite<", isp.Get(isp.Location).Page);
+			// the month's empty choice (0) stands for the current month
+			isp.Get("ispadmin/logs/adsearch.aspx").Post("ispadmin/logs/adsearch.aspx", dates[0].Groups[1].Value, "0", dates[1].Groups[1].Value, day[1],
+				dates[2].Groups[1].Value, day[2], dates[3].Groups[1].Value, day[0], dates[4].Groups[1].Value, day[1],
+				dates[5].Groups[1].Value, day[2], Named(isp, "search"), "Search");
+			Assert.Contains("actionlog_list.aspx?StartTime=", isp.Location);
 			isp.Get("ispadmin/logs/actionlog_list.aspx?StartTime=" + Day(DateTime.Now) + "&EndTime=" + Day(DateTime.Now));
 			Assert.Contains(">AddSite<", isp.Page);
 		}

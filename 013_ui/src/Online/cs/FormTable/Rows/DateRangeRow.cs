@@ -149,7 +149,7 @@ namespace LanmeFen.UI.FormTable
 			get
 			{				
 			    int day;
-				int maximum = DateTime.DaysInMonth(int.Parse(ctrlY1.SelectedItem.Value),int.Parse(ctrlM1.SelectedItem.Value));
+				int maximum = (ctrlY1.SelectedItem.Value == "0" || ctrlM1.SelectedItem.Value == "0") ? 31 : DateTime.DaysInMonth(int.Parse(ctrlY1.SelectedItem.Value),int.Parse(ctrlM1.SelectedItem.Value));
 				if(int.Parse(ctrlD1.SelectedItem.Value) > maximum)
 					   day = maximum;
 				else
@@ -168,7 +168,7 @@ namespace LanmeFen.UI.FormTable
 			get
 			{
 				int day;
-				int maximum = DateTime.DaysInMonth(int.Parse(ctrlY2.SelectedItem.Value),int.Parse(ctrlM2.SelectedItem.Value));
+				int maximum = (ctrlY2.SelectedItem.Value == "0" || ctrlM2.SelectedItem.Value == "0") ? 31 : DateTime.DaysInMonth(int.Parse(ctrlY2.SelectedItem.Value),int.Parse(ctrlM2.SelectedItem.Value));
 				if(int.Parse(ctrlD2.SelectedItem.Value) > maximum)
 					day = maximum;
 				else
