@@ -110,19 +110,25 @@ namespace LanmeFen.UI.FormTable
 
     protected override void OnDataItem(object item)
     {
-      Items.Clear();
-      ListItem[] current = new ListItem[MainControl.Items.Count];
-      MainControl.Items.CopyTo(current, 0);
-      Items.AddRange(current);
+      if (MainControl != null)
+      {
+        Items.Clear();
+        ListItem[] current = new ListItem[MainControl.Items.Count];
+        MainControl.Items.CopyTo(current, 0);
+        Items.AddRange(current);
+      }
       base.OnDataItem(item);
     }
 
     protected override object GetDataItem()
     {
-      Items.Clear();
-      ListItem[] current = new ListItem[MainControl.Items.Count];
-      MainControl.Items.CopyTo(current, 0);
-      Items.AddRange(current);
+      if (MainControl != null)
+      {
+        Items.Clear();
+        ListItem[] current = new ListItem[MainControl.Items.Count];
+        MainControl.Items.CopyTo(current, 0);
+        Items.AddRange(current);
+      }
       return base.GetDataItem();
     }
   }
