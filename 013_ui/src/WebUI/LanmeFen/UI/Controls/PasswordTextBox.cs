@@ -54,9 +54,19 @@ namespace LanmeFen.UI.Controls {
 			else
 			{
 			base.OnTextChanged(e);
-			// Stash the password in the viewstate, which is Base64 encoded
+			// Stash the password in the viewstate, which is encrypted
 			ViewState["__value"] = Text;
 		}
+		}
+
+		/// <summary>
+		///		Requires the page to encrypt its ViewState, since it holds the password.
+		///	</summary>
+		protected override void OnPreRender(EventArgs e) {
+			base.OnPreRender(e);
+			if (Page != null) {
+				Page.RegisterRequiresViewStateEncryption();
+			}
 		}
 
 		/// <summary>
