@@ -7,7 +7,7 @@ namespace LanmeFen.UI.Fliplist {
 		public string ImageStatusOne;
 		public string DataField2;
 
-		public string PathToIcons = HttpContext.Current.Request.ApplicationPath +"/images/";
+		public string PathToIcons = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') +"/images/";
 		private const string NONE = "00";
 		private const string DOWNUP = "01";
 		private const string UPDOWN = "10";
