@@ -59,7 +59,7 @@ namespace LanmeFen.UI.FormTable
 				RefreshDisplay((Button)m_dataControl, enabled);
 			}
 			else if (m_dataControl is Label || m_dataControl is Image) {
-				m_fixed_value =(bool)item;
+				m_fixed_value = (item is DBNull) ? false : Convert.ToBoolean(item);
 				((Image)m_dataControl).Visible = m_fixed_value;
 			}
 		}
