@@ -369,7 +369,7 @@ namespace LanmeFen.UI
       if (_confirmationMsg != null && _confirmationMsg != "")
       {
         string js = string.Format("javascript: return confirm('{0}');", 
-            HttpUtility.HtmlAttributeEncode(_confirmationMsg));
+            HttpUtility.JavaScriptStringEncode(_confirmationMsg));
         writer.AddAttribute(HtmlTextWriterAttribute.Onclick, js);
       }
     }
