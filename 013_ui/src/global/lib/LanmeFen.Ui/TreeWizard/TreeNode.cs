@@ -232,6 +232,7 @@ namespace LanmeFen.UI.TreeWizard
         {
           oldStep.initData = initData;
         }
+        oldStep.enabled = enabled;
         // keeping the order of the steps the same as we add them
         _steps.Remove(oldStep);
         _steps.Add(oldStep);
@@ -390,6 +391,10 @@ namespace LanmeFen.UI.TreeWizard
             WizardPage page = (WizardPage) s.instance;
             page.SetDefaultPageData(s.data);
           }
+        }
+        else
+        {
+          s.isLoaded = true;
         }
       }
       else
