@@ -35,7 +35,7 @@ public class AlertButton : Button
         base.AddAttributesToRender(writer);
         if (Message != null) {
             String onclick = String.Format("javascript: alert('{0}'); return false;",
-                HttpUtility.HtmlAttributeEncode(Message));
+                HttpUtility.JavaScriptStringEncode(Message));
             writer.AddAttribute(HtmlTextWriterAttribute.Onclick, onclick);
         }
     }
