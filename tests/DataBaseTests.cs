@@ -68,6 +68,9 @@ namespace Minonex.Tests
 			filters.Add(new Filter("active", new Comparison("SuspendCount", 0)));
 
 			Assert.Equal("(NOT (SuspendCount = 0))", Where(filters.FilterValue));
+			// each unchecked filter excludes its rows: both unchecked, no row is left
+			filters.Add(new Filter("suspended", new Comparison("SuspendCount", CompareType.NoEquals, 0)));
+			Assert.Equal("(NOT (SuspendCount = 0) AND NOT (SuspendCount <> 0))", Where(filters.FilterValue));
 
 			filters.SelectAll();
 			Assert.Null(filters.FilterValue);

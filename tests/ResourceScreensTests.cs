@@ -259,7 +259,11 @@ namespace Minonex.Tests
 			Assert.Equal(shown, Regex.Matches(isp.Page, "status_(up|down).gif").Count);
 			// all of them, chosen in the list's items-per-page box
 			string perPage = Regex.Match(page, "<select name=\"([^\"]*itemsPerPage)\"").Groups[1].Value;
-			status = isp.Post("ispadmin/monitor/monitor.aspx", perPage, "all").Text;
+			// with the status filters' boxes checked, as the browser posts them
+			System.Collections.ArrayList fields = new System.Collections.ArrayList(new string[] { perPage, "all" });
+			foreach (Match box in Regex.Matches(page, "<input[^>]*type=\"checkbox\" name=\"([^\"]*)\" checked=\"checked\""))
+				fields.AddRange(new string[] { box.Groups[1].Value, "on" });
+			status = isp.Post("ispadmin/monitor/monitor.aspx", (string[]) fields.ToArray(typeof(string))).Text;
 			page = isp.Page;
 			Assert.Equal(current.totalCount, Regex.Matches(page, "status_(up|down).gif").Count);
 			foreach (MonitorLogData log in current.monitorlogs)

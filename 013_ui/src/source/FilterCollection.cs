@@ -183,7 +183,7 @@ namespace LanmeFen.UI.Fliplist
 
                 Comparison[] exps = (Comparison[])expList.ToArray(typeof(Comparison));
                 return new CompositeComparison(exps,
-                                               CompositeComparison.ComparisonType.Or);
+                                               CompositeComparison.ComparisonType.Conjunction);
             }
         }
 
