@@ -62,6 +62,7 @@ namespace LanmeFen.UI.Fliplist
         #region I18N strings
 
         static IDictionary _predefinedNames = null;
+        static readonly object _predefinedNamesLock = new object();
         protected struct Predef
         {
             public string ID;
@@ -258,6 +259,8 @@ namespace LanmeFen.UI.Fliplist
         {
             get
             {
+                lock( _predefinedNamesLock )
+                {
                 if( _predefinedNames == null || _predefinedNames[ 0 ] == null )
                 {
                     _predefinedNames = new Hashtable();
@@ -273,6 +276,7 @@ namespace LanmeFen.UI.Fliplist
                     _predefinedNames[ ActionType.UsageReport ] = new Predef( "usage_report", _("MSGID_7893C16") );
                 }
                 return _predefinedNames;
+                }
             }
         }
     }
