@@ -34,8 +34,8 @@ namespace LanmeFen.UI
         ERROR,
         EXCEPTION,
         Error = ERROR,
-        Fatal,
-        HIGH,
+        Fatal = SEVERE + 1,
+        HIGH = EXCEPTION + 1,
         INTERNAL_ERROR,
         SEVERE
     };
