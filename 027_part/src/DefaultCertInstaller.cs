@@ -44,6 +44,8 @@ namespace DefaultCertInstaller
             catch (Exception ex)
             {
                 string mesg = ex.Message;
+                Console.Error.WriteLine(mesg);
+                Environment.ExitCode = 1;
             }
         }
     }
