@@ -32,7 +32,8 @@ namespace Minonex.Services.FrontPage
                 #region Load Control Id's
                 EnsureChildControls();
                 #endregion
-                fpForm.LoadData(getDisplayContent(user));
+                if( fpForm != null )
+                    fpForm.LoadData(getDisplayContent(user));
             }
         }
 
