@@ -745,6 +745,8 @@ namespace Minonex.Services.FileManager
 
 		public FMACEStruct getACE(string trusteeUserName,string trusteeDisplayName ,bool local, string fullPath,string sid)
 		{
+			if(-1 == IsWithinFileSystem(Path.GetFullPath(fullPath),sid))
+				throw new Minonex.Remoting.FileManager.OutOfFileSystemException(fullPath);
 			string SystemRoot = Environment.GetEnvironmentVariable("SystemRoot");
 			string perm="";
 			string cmd = "\"" + fullPath.TrimEnd('\\') + "\" " + trusteeUserName ;	
@@ -810,7 +812,8 @@ namespace Minonex.Services.FileManager
 				string command = cacls;
 				string args = QuoteArgument(root) + " /T /P administrators:F system:F " + QuoteArgument(AdminGroup + ":F") + " " + QuoteArgument(orgadmin + ":F") + " /Y";
 				string cacl_output;
-				Execute(command,args,out cacl_output);
+				if(Execute(command,args,out cacl_output) != 0)
+					ret_val = false;
 			}
 			catch(Exception e)
 			{
@@ -827,7 +830,8 @@ namespace Minonex.Services.FileManager
 					string command = setacl;
 					string args = QuoteArgument(webfolder) + " " + QuoteArgument(webanon) + " -grant RX CO -r";
 					string cacl_output;
-					Execute(command,args,out cacl_output);
+					if(Execute(command,args,out cacl_output) != 0)
+						ret_val = false;
 				}
 				catch(Exception e)
 				{
@@ -846,11 +850,13 @@ namespace Minonex.Services.FileManager
 					string command = setacl;
 					string args = QuoteArgument(ftpfolder) + " " + QuoteArgument(ftpanon) + " -grant RX CN";
 					string cacl_output;
-					Execute(command,args,out cacl_output);
+					if(Execute(command,args,out cacl_output) != 0)
+						ret_val = false;
 
 					command = setacl;
 					args = QuoteArgument(inshare) + " " + QuoteArgument(ftpanon) + " -grant RX CO -r";
-					Execute(command,args,out cacl_output);
+					if(Execute(command,args,out cacl_output) != 0)
+						ret_val = false;
 					
 				}
 				catch(Exception e)
