@@ -47,7 +47,7 @@ namespace Minonex.Remoting.FileManager
 			{
 				RegistryKey HKLMkey = Registry.LocalMachine;
 				RegistryKey SDPKKey = HKLMkey.OpenSubKey(Constants.SDPKEY);
-				String[] names = SDPKKey.GetValueNames();
+				String[] names = SDPKKey != null ? SDPKKey.GetValueNames() : new String[0];
 				foreach (String s in names)
 				{
 					if (s.Equals("InstallPath"))
