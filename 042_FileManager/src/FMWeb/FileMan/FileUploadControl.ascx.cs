@@ -226,7 +226,7 @@ namespace Minonex.Services.FileManager
 			string target = ((FMWeb) Page).SID.FMCurrDir;
 			// Finally redirect back to the filemanager page to show 
 			// that an upload has occured.
-			Response.Redirect (((FMWeb)Page).pagename + "?SID=" + ((FMWeb)Page).session + "&target=" + Server.UrlEncode(target) + "&FileManagerAction=" + Request.QueryString["FileManagerAction"] + "&FolderOperations=" + Request.QueryString["FolderOperations"] + "&FullPath=" + Request.QueryString["FullPath"] + "&StatusBar_Code=&StatusBar_Message_Error=" + StatusBar_Message_Error + "&StatusBar_Message_Warning=" + StatusBar_Message_Warning + "&StatusBar_Message_Succes=" + StatusBar_Message_Succes );
+			Response.Redirect (((FMWeb)Page).pagename + "?SID=" + ((FMWeb)Page).session + "&target=" + Server.UrlEncode(target) + "&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"]) + "&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"]) + "&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"]) + "&StatusBar_Code=&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error) + "&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning) + "&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes) );
 		}
 
 		protected virtual void OnNewFileUploaded()
