@@ -149,7 +149,7 @@ namespace Minonex.Services.FileManager
 					Response.Redirect ( "timeout.aspx" ) ;
 				}
 				TargetNow = ((FMWeb) Page).SID.FMCurrDir;
-				Response.Redirect (((FMWeb)Page).pagename + "?SID=" + ((FMWeb)Page).session + "&target=" + Server.UrlEncode(TargetNow) + "&FileManagerAction=" + Request.QueryString["FileManagerAction"] + "&FolderOperations=" + Request.QueryString["FolderOperations"] + "&FullPath=" + Request.QueryString["FullPath"] + "&StatusBar_Message_Error=" + StatusBar_Message_Error + "&StatusBar_Message_Warning=" + StatusBar_Message_Warning + "&StatusBar_Message_Succes=" + StatusBar_Message_Succes );
+				Response.Redirect (((FMWeb)Page).pagename + "?SID=" + ((FMWeb)Page).session + "&target=" + Server.UrlEncode(TargetNow) + "&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"]) + "&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"]) + "&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"]) + "&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error) + "&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning) + "&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes) );
 				
 			}
 			OnNewDirectoryAdded();
@@ -162,7 +162,7 @@ namespace Minonex.Services.FileManager
 				Response.Redirect ( "timeout.aspx" ) ;
 			}
 			TargetNow = ((FMWeb) Page).SID.FMCurrDir;
-			Response.Redirect (((FMWeb)Page).pagename + "?SID=" + ((FMWeb)Page).session + "&target=" + Server.UrlEncode(TargetNow) + "&FileManagerAction=" + Request.QueryString["FileManagerAction"] + "&FolderOperations=" + Request.QueryString["FolderOperations"] + "&FullPath=" + Request.QueryString["FullPath"] + "&StatusBar_Message_Error=" + StatusBar_Message_Error + "&StatusBar_Message_Warning=" + StatusBar_Message_Warning + "&StatusBar_Message_Succes=" + StatusBar_Message_Succes );
+			Response.Redirect (((FMWeb)Page).pagename + "?SID=" + ((FMWeb)Page).session + "&target=" + Server.UrlEncode(TargetNow) + "&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"]) + "&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"]) + "&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"]) + "&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error) + "&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning) + "&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes) );
 		}
         #endregion
 
