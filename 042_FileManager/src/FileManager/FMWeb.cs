@@ -557,7 +557,7 @@ namespace Minonex.Services.FileManager
 			
 			String chkfilelink = "<INPUT type=\"checkbox\" name=\"filelist\" value=\""
 				+ Server.UrlEncode(GetRelativePath(dirFile.DirectoryName))
-				+ @"\" + dirFile.Name + "\">";
+				+ @"\" + Server.HtmlEncode(dirFile.Name) + "\">";
 			if ("DELETE" == Request.QueryString["FolderOperations"]
 				|| "RENAME" == Request.QueryString["FolderOperations"])
 				if ("FOLDEROP" == Request.QueryString["FileManagerAction"])
@@ -569,8 +569,8 @@ namespace Minonex.Services.FileManager
 					+"?SID=" + session
 					+"&target=" + Server.UrlEncode(GetRelativePath(currDir))
 					+"&file=" + Server.UrlEncode(dirFile.Name) 
-					+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-					+"&FolderOperations=" + Request.QueryString["FolderOperations"]
+					+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
 					+"&StatusBar_Message_Error=&StatusBar_Message_Warning=&StatusBar_Message_Succes=>"
 					+ "<img src='Images/fileIcon.gif' alt='Check permission ' width='16' height='16' hspace='4' vspace='0' border='0' alt='' align='baseline'>" + "</a>";
 				lblFiles.Text = lblFiles.Text + "<a methods=post"
@@ -578,34 +578,34 @@ namespace Minonex.Services.FileManager
 					+"?SID=" + session
 					+"&target=" + Server.UrlEncode(GetRelativePath(currDir))
 					+"&file=" + Server.UrlEncode(dirFile.Name) 
-					+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-					+"&FolderOperations=" + Request.QueryString["FolderOperations"]
+					+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
 					+"&StatusBar_Message_Error=&StatusBar_Message_Warning=&StatusBar_Message_Succes=>"
-					+ dirFile.Name + "</a><br>";
+					+ Server.HtmlEncode(dirFile.Name) + "</a><br>";
 			}
 			else {
 				lblFiles.Text = lblFiles.Text + "<a methods=post href=" + pagename
 					+"?SID=" + session
 					+"&target=" + Server.UrlEncode(GetRelativePath(currDir))
 					+"&file=" + Server.UrlEncode(dirFile.Name) 
-					+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-					+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-					+"&FullPath=" + Request.QueryString["FullPath"]
-					+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-					+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-					+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+					+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+					+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+					+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+					+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+					+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 					+ @">" + strFileIcon + "</a>";
 				lblFiles.Text = lblFiles.Text + "<a methods=post title='" 
-					+ "Download \"" + dirFile.Name + "\"'"
+					+ "Download \"" + Server.HtmlEncode(dirFile.Name).Replace("'", "&#39;") + "\"'"
 					+ " href=Download.aspx?SID=" + session
 					+"&file=" + Server.UrlEncode(dirFile.Name) 
-					+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-					+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-					+"&FullPath=" + Request.QueryString["FullPath"]
-					+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-					+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-					+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
-					+">" + dirFile.Name + "</a><br>";
+					+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+					+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+					+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+					+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+					+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
+					+">" + Server.HtmlEncode(dirFile.Name) + "</a><br>";
 			}
 		}
 
@@ -613,7 +613,7 @@ namespace Minonex.Services.FileManager
 		{
 			String chkfilelink = "<INPUT type=\"checkbox\" name=\"filelist\" value=\""
 				+ Server.UrlEncode(GetRelativePath(dirFile.DirectoryName))
-				+ @"\" + dirFile.Name + "\">";
+				+ @"\" + Server.HtmlEncode(dirFile.Name) + "\">";
 			if ("DELETE" == Request.QueryString["FolderOperations"]
 				|| "RENAME" == Request.QueryString["FolderOperations"])
 				if ("FOLDEROP" == Request.QueryString["FileManagerAction"])
@@ -625,47 +625,47 @@ namespace Minonex.Services.FileManager
 					+"?SID=" + session
 					+"&target=" + Server.UrlEncode(GetRelativePath(currDir))
 					+"&image=" + Server.UrlEncode(dirFile.Name) 
-					+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-					+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-					+"&FullPath=" + Request.QueryString["FullPath"]
-					+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-					+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-					+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+					+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+					+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+					+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+					+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+					+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 					+ @">" + strImageIcon + "</a>";
 				lblFiles.Text = lblFiles.Text + "<a methods=post"
 					+ " title='Check permission'"+" href=" + pagename
 					+"?SID=" + session
 					+"&target=" + Server.UrlEncode(GetRelativePath(currDir))
 					+"&image=" + Server.UrlEncode(dirFile.Name) 
-					+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-					+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-					+"&FullPath=" + Request.QueryString["FullPath"]
-					+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-					+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-					+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
-					+ @">" + dirFile.Name + "</a><br>";
+					+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+					+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+					+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+					+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+					+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
+					+ @">" + Server.HtmlEncode(dirFile.Name) + "</a><br>";
 			}
 			else {
 				lblFiles.Text = lblFiles.Text + "<a methods=post href=" + pagename
 					+"?SID=" + session
 					+"&target=" + Server.UrlEncode(GetRelativePath(currDir))
 					+"&file=" + Server.UrlEncode(dirFile.Name) 
-					+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-					+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-					+"&FullPath=" + Request.QueryString["FullPath"]
-					+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-					+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-					+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+					+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+					+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+					+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+					+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+					+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 					+ @">" + strImageIcon + "</a>";
 				lblFiles.Text = lblFiles.Text + "<a methods=post href=Download.aspx?SID=" + session
 					+"&file=" + Server.UrlEncode(dirFile.Name) 
-					+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-					+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-					+"&FullPath=" + Request.QueryString["FullPath"]
-					+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-					+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-					+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
-					+ @">" + dirFile.Name + "</a><br>";
+					+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+					+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+					+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+					+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+					+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
+					+ @">" + Server.HtmlEncode(dirFile.Name) + "</a><br>";
 			}
 		}
 
@@ -687,12 +687,12 @@ namespace Minonex.Services.FileManager
 				pagename
 				+"?SID=" + session
 				+"&target=" + Server.UrlEncode(Request.QueryString["target"])
-				+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
+				+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
 				+"&FolderOperations=EDIT"
-				+"&FullPath=" + Request.QueryString["FullPath"]
-				+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-				+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-				+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+				+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+				+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+				+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+				+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 				);
  				CurrentFileFolder.Text = SID.ParentDomain.DomainName + " : " + dirFile + Request.QueryString["file"];
 			}
@@ -706,12 +706,12 @@ namespace Minonex.Services.FileManager
 						pagename
 						+"?SID=" + session
 						+"&target=" + Server.UrlEncode(Request.QueryString["target"])
-						+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
+						+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
 						+"&FolderOperations=EDIT"
-						+"&FullPath=" + Request.QueryString["FullPath"]
-						+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-						+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-						+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+						+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+						+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+						+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+						+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 						);
 						redirectto = true;
 					}
@@ -721,12 +721,12 @@ namespace Minonex.Services.FileManager
 							pagename
 							+"?SID=" + session
 							+"&target=" + Server.UrlEncode(Request.QueryString["target"])
-							+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
+							+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
 							+"&FolderOperations=EDIT"
 							+"&FullPath=" + Server.UrlEncode(currfile)
-							+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-							+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-							+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+							+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+							+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+							+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 							);
 					}
 					
@@ -839,6 +839,7 @@ namespace Minonex.Services.FileManager
 			}
 			catch(Exception e) {
 				StatusBar_Message_Error = string.Format(_("MSGID_WVH_1605C2DE"), GetRelativePath(parentpath));
+				return GetRelativePath(parentpath);
 			}
 
 			if (Request.QueryString["file"] != null
@@ -850,29 +851,29 @@ namespace Minonex.Services.FileManager
 
 			if (!IsSubDirectory(dirs.FullName)) {
 				lblFiles.Text = lblFiles.Text + "<a methods=post href=" +pagename+"?SID="
-					+session+"&target="+Server.UrlEncode("\\")+"&FileManagerAction="+Request.QueryString["FileManagerAction"]
-					+"&FolderOperations="+Request.QueryString["FolderOperations"]+"&FullPath="
-					+Request.QueryString["FullPath"]+"&StatusBar_Message_Error="
+					+session+"&target="+Server.UrlEncode("\\")+"&FileManagerAction="+Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations="+Server.UrlEncode(Request.QueryString["FolderOperations"])+"&FullPath="
+					+Server.UrlEncode(Request.QueryString["FullPath"])+"&StatusBar_Message_Error="
 					+"&StatusBar_Message_Warning="+"&StatusBar_Message_Succes="+ ">"+ strParentFolderIcon +""
 					+ parentdirname + "</a><br>\r";
 				lblFiles.Text = lblFiles.Text + "<a methods=post href=" +pagename+"?SID="
-					+session+"&target="+Server.UrlEncode("\\")+"&FileManagerAction="+Request.QueryString["FileManagerAction"]
-					+"&FolderOperations="+Request.QueryString["FolderOperations"]+"&FullPath="
-					+Request.QueryString["FullPath"]+"&StatusBar_Message_Error="
+					+session+"&target="+Server.UrlEncode("\\")+"&FileManagerAction="+Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations="+Server.UrlEncode(Request.QueryString["FolderOperations"])+"&FullPath="
+					+Server.UrlEncode(Request.QueryString["FullPath"])+"&StatusBar_Message_Error="
 					+"&StatusBar_Message_Warning="+"&StatusBar_Message_Succes="+ ">"+ strFolderIcon +""
 					+ currdirname + "</a><br>\r";
 			}
 			else {
 				lblFiles.Text = lblFiles.Text + "<a methods=post href=" +pagename+"?SID="
-					+session+"&target="+Server.UrlEncode(GetParentRelativePath(parentpath))+"&FileManagerAction="+Request.QueryString["FileManagerAction"]
-					+"&FolderOperations="+Request.QueryString["FolderOperations"]+"&FullPath="
-					+Request.QueryString["FullPath"]+"&StatusBar_Message_Error="
+					+session+"&target="+Server.UrlEncode(GetParentRelativePath(parentpath))+"&FileManagerAction="+Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations="+Server.UrlEncode(Request.QueryString["FolderOperations"])+"&FullPath="
+					+Server.UrlEncode(Request.QueryString["FullPath"])+"&StatusBar_Message_Error="
 					+"&StatusBar_Message_Warning="+"&StatusBar_Message_Succes="+ ">"+ strParentFolderIcon +""
 					+ parentdirname + "</a><br>\r";
 				lblFiles.Text = lblFiles.Text + "<a methods=post href=" +pagename+"?SID="
-					+session+"&target="+Server.UrlEncode(GetRelativePath(dirs.FullName))+"&FileManagerAction="+Request.QueryString["FileManagerAction"]
-					+"&FolderOperations="+Request.QueryString["FolderOperations"]+"&FullPath="
-					+Request.QueryString["FullPath"]+"&StatusBar_Message_Error="
+					+session+"&target="+Server.UrlEncode(GetRelativePath(dirs.FullName))+"&FileManagerAction="+Server.UrlEncode(Request.QueryString["FileManagerAction"])
+					+"&FolderOperations="+Server.UrlEncode(Request.QueryString["FolderOperations"])+"&FullPath="
+					+Server.UrlEncode(Request.QueryString["FullPath"])+"&StatusBar_Message_Error="
 					+"&StatusBar_Message_Warning="+"&StatusBar_Message_Succes="+ ">"+ strFolderIcon +""
 					+ currdirname + "</a><br>\r";
 			}
@@ -889,18 +890,18 @@ namespace Minonex.Services.FileManager
 									
 							lblFiles.Text = lblFiles.Text + chkfilelink
 								+ "<a methods=post href=" +pagename+"?SID="+session
-								+"&target="+Server.UrlEncode(currDir)+"&FileManagerAction="+Request.QueryString["FileManagerAction"]
-								+"&FolderOperations="+Request.QueryString["FolderOperations"]+"&FullPath="
-								+Request.QueryString["FullPath"]+"&StatusBar_Message_Error=&StatusBar_Message_Warning=&StatusBar_Message_Succes="+ ">"+ strFolderIcon +"" + dir.Name + "</a><br>\r\n";
+								+"&target="+Server.UrlEncode(currDir)+"&FileManagerAction="+Server.UrlEncode(Request.QueryString["FileManagerAction"])
+								+"&FolderOperations="+Server.UrlEncode(Request.QueryString["FolderOperations"])+"&FullPath="
+								+Server.UrlEncode(Request.QueryString["FullPath"])+"&StatusBar_Message_Error=&StatusBar_Message_Warning=&StatusBar_Message_Succes="+ ">"+ strFolderIcon +"" + Server.HtmlEncode(dir.Name) + "</a><br>\r\n";
 
 							continue;
 						}
 					}
 
 					lblFiles.Text = lblFiles.Text + "<a methods=post href=" +pagename+"?SID="+session
-						+"&target="+Server.UrlEncode(currDir)+"&FileManagerAction="+Request.QueryString["FileManagerAction"]
-						+"&FolderOperations="+Request.QueryString["FolderOperations"]+"&FullPath="
-						+Request.QueryString["FullPath"]+"&StatusBar_Message_Error=&StatusBar_Message_Warning=&StatusBar_Message_Succes="+ ">"+ strFolderIcon +"" + dir.Name + "</a><br>\r\n";
+						+"&target="+Server.UrlEncode(currDir)+"&FileManagerAction="+Server.UrlEncode(Request.QueryString["FileManagerAction"])
+						+"&FolderOperations="+Server.UrlEncode(Request.QueryString["FolderOperations"])+"&FullPath="
+						+Server.UrlEncode(Request.QueryString["FullPath"])+"&StatusBar_Message_Error=&StatusBar_Message_Warning=&StatusBar_Message_Succes="+ ">"+ strFolderIcon +"" + Server.HtmlEncode(dir.Name) + "</a><br>\r\n";
 
 				
 				}
@@ -1063,12 +1064,12 @@ namespace Minonex.Services.FileManager
 				pagename
 				+"?SID=" + session
 				+"&target=" + Server.UrlEncode(selecteditem)
-				+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-				+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-				+"&FullPath=" + Request.QueryString["FullPath"]
-				+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-				+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-				+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+				+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+				+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+				+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+				+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+				+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+				+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 				);
 		}
 
@@ -1080,12 +1081,12 @@ namespace Minonex.Services.FileManager
 				pagename
 				+"?SID=" + session
 				+"&target=" + Server.UrlEncode(selecteditem)
-				+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-				+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-				+"&FullPath=" + Request.QueryString["FullPath"]
-				+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-				+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-				+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+				+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+				+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+				+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+				+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+				+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+				+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 				);
 		}
 
@@ -1097,12 +1098,12 @@ namespace Minonex.Services.FileManager
 				pagename
 				+"?SID=" + session
 				+"&target=" + Server.UrlEncode(selecteditem)
-				+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-				+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-				+"&FullPath=" + Request.QueryString["FullPath"]
-				+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-				+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-				+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+				+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+				+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+				+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+				+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+				+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+				+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 				);
 		}
 
@@ -1114,12 +1115,12 @@ namespace Minonex.Services.FileManager
 				pagename
 				+"?SID=" + session
 				+"&target=" + Server.UrlEncode(selecteditem)
-				+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-				+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-				+"&FullPath=" + Request.QueryString["FullPath"]
-				+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-				+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-				+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+				+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+				+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+				+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+				+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+				+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+				+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 				);
 			HandlePageLoad();
 		}
@@ -1132,12 +1133,12 @@ namespace Minonex.Services.FileManager
 				pagename
 				+"?SID=" + session
 				+"&target=" + Server.UrlEncode(selecteditem)
-				+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-				+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-				+"&FullPath=" + Request.QueryString["FullPath"]
-				+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-				+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-				+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+				+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+				+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+				+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+				+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+				+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+				+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 				);
 		}
 
@@ -1149,12 +1150,12 @@ namespace Minonex.Services.FileManager
 				pagename
 				+"?SID=" + session
 				+"&target=" + Server.UrlEncode(selecteditem)
-				+"&FileManagerAction=" + Request.QueryString["FileManagerAction"]
-				+"&FolderOperations=" + Request.QueryString["FolderOperations"]
-				+"&FullPath=" + Request.QueryString["FullPath"]
-				+"&StatusBar_Message_Error=" + StatusBar_Message_Error
-				+"&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-				+"&StatusBar_Message_Succes=" + StatusBar_Message_Succes
+				+"&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
+				+"&FolderOperations=" + Server.UrlEncode(Request.QueryString["FolderOperations"])
+				+"&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
+				+"&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+				+"&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+				+"&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes)
 				);
 			HandlePageLoad();
 		}
