@@ -171,7 +171,7 @@ namespace Minonex.Services.Ignite.IgniteUtil
             mySqlCmd.Parameters.AddWithValue("@Description", Desc);
             mySqlCmd.Parameters.AddWithValue("@Category", Category);
             mySqlCmd.Parameters.AddWithValue("@AddURL", AddUrl);
-            mySqlCmd.Parameters.AddWithValue("@ManageURL", ManageUrl);
+            mySqlCmd.Parameters.AddWithValue("@ManageURL", (object)ManageUrl ?? DBNull.Value);
             mySqlCmd.ExecuteNonQuery();
             Console.WriteLine(String.Format("Service {0} added", Caption));
         }
