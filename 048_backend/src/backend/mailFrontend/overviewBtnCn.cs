@@ -16,13 +16,14 @@ namespace Minonex.Services.mail
 	{
 		string user = null;
 		string url = null;
+		string errorMessage = null;
 		ImailUserOverviewForm imailUserOverviewForm;
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			if( !this.Page.IsPostBack )
 			{
 				this.EnsureChildControls();
-				imailUserOverviewForm.LoadData(getDisplayContent(url, user));
+				imailUserOverviewForm.LoadData(errorMessage != null ? getErrorContent(errorMessage) : getDisplayContent(url, user));
 			}
 		}
 
@@ -64,7 +65,7 @@ namespace Minonex.Services.mail
 			}
 			catch(Exception ex)
 			{
-				string message = ex.Message;
+				errorMessage = ex.Message;
 			}
 			Html html = new Html();
 			imailUserOverviewForm = new ImailUserOverviewForm();
