@@ -101,8 +101,8 @@ namespace Minonex.Services.mail
             get
             {
                 // QUOTA
-                QuotaObject[] TheObjects=new QuotaObject[2];
-                TheObjects[1]=new QuotaObject("A053B184-325C-4f0b-9F45-0A3E095667CE",
+                QuotaObject[] TheObjects=new QuotaObject[1];
+                TheObjects[0]=new QuotaObject("A053B184-325C-4f0b-9F45-0A3E095667CE",
                      "F1A598E5-D41E-412d-9860-A84BDFA4CA5E", 5000);
                 return TheObjects;
             }
