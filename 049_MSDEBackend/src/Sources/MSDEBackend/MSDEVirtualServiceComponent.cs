@@ -196,6 +196,7 @@ namespace Minonex.Services.MSDE.backend
 			catch (Exception e)
 			{
 				ActionLog.Warn("Unable to import file system data. Error: {0}", e.Message);
+				throw;
 			}
 			finally
 			{
