@@ -382,7 +382,7 @@ namespace Minonex.Services.msftpsvc.Backend
 				m_eblib.DeleteLink(home + @"\wwwroot");
 				m_eblib.DeleteLink(home + @"\logfiles");
 				System.IO.Directory.Delete(home,true);
-				System.IO.Directory.Delete(userspub);
+				System.IO.Directory.Delete(userspub,true);
 
 				m_eblib.DeleteGroup((string)ht["UploaderGrpName"]);
 			}
