@@ -125,8 +125,8 @@ namespace Minonex.Services.msftpsvc
 		{
 			get
 			{
-				QuotaObject[] quotaObjects = new QuotaObject[2];
-				quotaObjects[1] = 
+				QuotaObject[] quotaObjects = new QuotaObject[1];
+				quotaObjects[0] = 
 					new QuotaObject(	"A053B184-325C-4f0b-9F45-0A3E095667CE",// id for DB
 											"54706BC6-B37C-477e-87E6-614896716CBC",
 											1000.0);
