@@ -107,7 +107,9 @@ namespace Minonex.Services.msftpsvc
 
         public MSFTPVSCUserConfig mapToUserMetaProperties(IDictionary prop, MSFTPVSCUserConfig info)
         {
-            info.URL = prop["URL"].ToString();
+            string url = Convert.ToString(prop["URL"]);
+            if (url.Length > 0 && !url.StartsWith("<a href="))
+                info.URL = url;
             info.UserLog = Convert.ToBoolean(prop["UserLog"]);
             info.IISPermRead = Convert.ToBoolean(prop["IISPermRead"]);
             info.IISPermWrite = Convert.ToBoolean(prop["IISPermWrite"]);
