@@ -82,7 +82,7 @@ namespace Minonex.Services.msftpsvc
 			Label messagelabel = new Label();
 			if(strVirDirPath !="")
 			{
-				messagelabel.Text = _("MSGID_WVH_E5B76EC")+strVirDirPath+"</B><br>";
+				messagelabel.Text = _("MSGID_WVH_E5B76EC")+Server.HtmlEncode(strVirDirPath)+"</B><br>";
 			}
 			else
 			{
