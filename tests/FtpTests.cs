@@ -407,7 +407,7 @@ namespace Minonex.Tests
 			ann.Get("useradmin/services/msftpsvc/edit.aspx?" + user);
 			Assert.Contains("Edit FTP Settings FTP Account", ann.Text);
 			Assert.Contains("value=\"" + added.Services[0].Components[0].config["port"] + "\" name=\"" + ann.Field("port") + "\"", ann.Page);
-			Assert.Contains("href=\"http://localhost/fmweb/\">View Log", ann.Get("useradmin/services/msftpsvc/viewlogs.aspx?" + user).Page);
+			Assert.Contains("href=\"/FMWeb/\">View Log", ann.Get("useradmin/services/msftpsvc/viewlogs.aspx?" + user).Page);
 			Remove("fusr");
 		}
 

@@ -34,7 +34,7 @@ namespace Minonex.Services.msftpsvc
                 LanmeFen.UI.Html html = new LanmeFen.UI.Html();
                 
               System.Web.UI.WebControls.Label Linktext =  new Label();
-              Linktext.Text = "<a href=\"http://localhost/fmweb/\">View Log</a>";
+              Linktext.Text = "<a href=\"/FMWeb/\">View Log</a>";
               html += Linktext;
 
               SetHtml(html);
