@@ -56,9 +56,9 @@ namespace Minonex.Services.msftpsvc
                         string CSSFile = System.String.Empty;
                         CSSFile = BrandingHelper.getInstance().GetBrandingFile(Brand,"OrganizationCss");
                         int lastSlash = CSSFile.LastIndexOf('/');
-                        CSSFile.Remove(0,18);
+                        CSSFile = CSSFile.Remove(0,18);
                             
-                        logfileURL = logfileURL + "&CSSFile=" + "styles1483760899.css";
+                        logfileURL = logfileURL + "&CSSFile=" + CSSFile;
                         logfileURL = logfileURL + "&FileManagerAction=" + "FOLDEROP";
                         logfileURL = logfileURL + "&FolderOperations=" + "UPLOAD";
                         logfileURL = logfileURL + "&culture=" + culture;
