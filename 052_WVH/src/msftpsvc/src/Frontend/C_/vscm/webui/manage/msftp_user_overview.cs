@@ -33,6 +33,7 @@ namespace Minonex.Services.msftpsvc
                       //get data to be displayed.
                        MSFTPVSCConfig _metaConfig = VSCBackend.Config;
                        m_iscustomuserisolation = _metaConfig.UserIsolationMode;
+                       HasTopToolBar = IsCustomUserIsolation;
                        MSFTPVSCUserConfig _metaConfig2 = VSCUBackend.Config;
 
                        //fill the form with data
