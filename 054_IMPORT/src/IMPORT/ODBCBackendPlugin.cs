@@ -523,18 +523,24 @@ namespace Minonex.Services.ODBC.backend
 		/// <param name="dsntype"></param>
 		private void _RemoveFromDSNList(string dsnname, string dsntype)
 		{
-			string dsnline = dsnname + ":" + dsntype;
+			string dsnlist = config.DSNList;
+			if (dsnname == null || dsnlist == null || dsnlist == "")
+				return;
 
 			//remove the occurrance of this dsn
-			config.DSNList = config.DSNList.Replace(dsnline, "");
+			List<string> kept = new List<string>();
+			bool removed = false;
+			foreach (string dsn in dsnlist.Split(','))
+			{
+				if (!removed && string.Compare(dsn.Split(':')[0], dsnname, true) == 0)
+				{
+					removed = true;
+					continue;
+				}
+				kept.Add(dsn);
+			}
 
-			//detect and remove leading and trailing commas
-			if (config.DSNList.StartsWith(","))
-				config.DSNList = config.DSNList.Trim(',');
-			else if (config.DSNList.EndsWith(","))
-				config.DSNList = config.DSNList.TrimEnd(',');
-			else	//detect and remove middle orphans
-				config.DSNList = config.DSNList.Replace(",,", ",");
+			config.DSNList = string.Join(",", kept.ToArray());
 		}//_RemoveFromDSNList
 
 		/// <summary>
