@@ -253,7 +253,9 @@ namespace Minonex.Services.PHP.backend.PE
 				}
 			}
 			catch
-			{}
+			{
+				throw;
+			}
 		}
 		
 		private ArrayList GetSubDomainsList()
