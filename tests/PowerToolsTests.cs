@@ -149,6 +149,8 @@ namespace Minonex.Tests
 			Assert.Contains("ListInstallations.aspx", admin.Location);
 			Assert.Contains("$title = 'Our Book';", File.ReadAllText(Path.Combine(WebFolder("ptedit.site.test", "guestbook"), "config.php")));
 			Assert.Contains("Title: Our Book", admin.Get(PAGES + "Overview.aspx?ptinstanceid=" + instance).Text);
+			admin.Get(PAGES + "Edit.aspx?ptinstanceid=" + instance).Submit(PAGES + "Edit.aspx", "Save", admin.Field("title"), "Ann's Book");
+			Assert.Contains("$title = 'Ann\\'s Book';", File.ReadAllText(Path.Combine(WebFolder("ptedit.site.test", "guestbook"), "config.php")));
 		}
 
 		// A second installation into a folder that is in use is refused (its files first, before its database) and

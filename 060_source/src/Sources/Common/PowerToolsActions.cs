@@ -149,10 +149,13 @@ namespace Minonex.Services.PowerTools
 			{
 				string curFileToUse = this.GetAbsolutePath(pt, curFile);
 
-				System.IO.Directory.CreateDirectory (curFileToUse);
+				if (!System.IO.Directory.Exists (curFileToUse))
+				{
+					System.IO.Directory.CreateDirectory (curFileToUse);
 
-				ArrayList StateCreatedFolders = (ArrayList) this.State["CreatedFolders"];
-				StateCreatedFolders.Add (curFileToUse);
+					ArrayList StateCreatedFolders = (ArrayList) this.State["CreatedFolders"];
+					StateCreatedFolders.Add (curFileToUse);
+				}
 			}
 		}
 
@@ -491,7 +494,7 @@ namespace Minonex.Services.PowerTools
 						switch (this._lang)
 						{
 							case "php":
-								s = s.Replace (value, "'" + new_value + "'");
+								s = s.Replace (value, "'" + new_value.Replace ("\\", "\\\\").Replace ("'", "\\'") + "'");
 								break;
 						}
 					}
