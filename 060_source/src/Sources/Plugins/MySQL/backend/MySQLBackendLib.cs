@@ -16,7 +16,7 @@ namespace Minonex.Services.MySQL.backend
 
 		private const string MYSQLROOTUSER = "minonex";
 
-		private static string credential = "-u" + MYSQLROOTUSER + " -p" + GetRootPassword() + " ";
+		private static string credential = BuildCredential();
 		private static string mysql;
 		private static string mysqlDataDir;
 		
@@ -62,7 +62,7 @@ namespace Minonex.Services.MySQL.backend
 			{
 				if (credential == null)
 				{
-					credential = "-u" + MYSQLROOTUSER + " -p" + GetRootPassword() + " ";
+					credential = BuildCredential();
 				}
 				return credential;
 			}
@@ -247,6 +247,13 @@ namespace Minonex.Services.MySQL.backend
 				+ "') where user='" + QuoteValue(admin) + "';Flush PRIVILEGES\"", 0);
 		}
 		
+		// The mysql client reads the password from MYSQL_PWD, which child processes inherit.
+		private static string BuildCredential()
+		{
+			Environment.SetEnvironmentVariable("MYSQL_PWD", GetRootPassword());
+			return "-u" + MYSQLROOTUSER + " ";
+		}
+
 		private static string GetRootPassword()
 		{
 			return RegistryManager.GetValue(Registry.LocalMachine, @"SOFTWARE\Minonex\Webppliance\serviceComponents\mysql\backend", "MysqlMinonexPassword");
