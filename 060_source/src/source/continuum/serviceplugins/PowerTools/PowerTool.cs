@@ -215,7 +215,7 @@ namespace Minonex.Services.PowerTools
 		{
 			this.InstanceID		= (PowerToolInstanceKey)ht["InstanceID"];
 			this.TypeID			= (PowerToolTypeKey)ht["PowerToolTypeKey"];
-			this.OUID			= (OUKey)ht["OUID"];
+			this.OUID			= (OUKey)ht["OUKey"];
 			this.OUName			= (string)ht["OUName"];
 			this.InstanceDescription	= (string)ht["InstanceDescription"];
 			this.InstanceData	= (string)ht["InstanceData"];
