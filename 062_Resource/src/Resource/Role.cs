@@ -286,11 +286,19 @@ namespace Minonex.ResourceManager
                 throw new RoleNotInstantiatableException(Data.name, (int)Data.id, "This RoleType must have parent roles.");
         }
 
+        private int? parentRoleIdOrNull()
+        {
+            if (Data.parentRoleId == null && _parentRole == null)
+                return null;
+
+            return ParentRoleId;
+        }
+
         protected override void checkUpdates(DBUpdateObject dbData)
         {
             Role r = (Role)dbData;
 
-            if (ParentRoleId != r.ParentRoleId || RoleTypeId != r.RoleTypeId)
+            if (parentRoleIdOrNull() != r.parentRoleIdOrNull() || RoleTypeId != r.RoleTypeId)
                 throw new RMInvalidOperationException("Can't change Role Type or Parent Role");
         }
 
