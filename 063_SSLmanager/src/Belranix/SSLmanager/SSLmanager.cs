@@ -148,15 +148,24 @@ namespace SSL
 			argument = "req -new -x509 -out \"" + path + "\\cacert.pem\" " + "-keyout \"" + path + "\\cacertpvtkey.pem\" -days 1095 -config \"" + path + "\\site.cnf\"";
 			proc = Process.Start("openssl",argument);
 			proc.WaitForExit();
+			if(proc.ExitCode != 0) {
+				throw new Exception("openssl req exited with code " + proc.ExitCode);
+			}
 
 			argument = "pkcs12 -export -in \"" + path + "\\cacert.pem\" " + "-inkey \"" + path + "\\cacertpvtkey.pem\" -out \"" + path + "\\file.pfx\" -name \"Minonex Default Site Certificate_" + siteID + "_\"" + " -password pass:minonex -passin pass" + ":minonex";
 
 			proc = Process.Start("openssl",argument);
 			proc.WaitForExit();
+			if(proc.ExitCode != 0) {
+				throw new Exception("openssl pkcs12 exited with code " + proc.ExitCode);
+			}
 
 			argument = "\"" + path + "\\file.pfx\"" + " minonex";
 			proc = Process.Start("DefaultCertificateImporter.exe",argument);
 			proc.WaitForExit();
+			if(proc.ExitCode != 0) {
+				throw new Exception("DefaultCertificateImporter exited with code " + proc.ExitCode);
+			}
 
 			CertManager CM = new CertManager();
 			CM.AssignDefaultCertificate(siteID);
