@@ -18,10 +18,11 @@ namespace Minonex.Services.Urchin
 				pexec.StartInfo.RedirectStandardError = true;
 				pexec.StartInfo.Arguments = args;
 				pexec.Start();
-				pexec.WaitForExit();
+				System.Threading.Tasks.Task<string> errTask = pexec.StandardError.ReadToEndAsync();
 				
 				stdout = pexec.StandardOutput.ReadToEnd().Trim();
-				stderr = pexec.StandardError.ReadToEnd().Trim();
+				pexec.WaitForExit();
+				stderr = errTask.Result.Trim();
 				lExitCode = pexec.ExitCode;
 				pexec.Close();
 			}
@@ -50,14 +51,16 @@ namespace Minonex.Services.Urchin
 				pexec.StartInfo.RedirectStandardError = true;
 				pexec.StartInfo.Arguments = args;
 				pexec.Start();
-				pexec.WaitForExit();
+				System.Threading.Tasks.Task<string> errTask = pexec.StandardError.ReadToEndAsync();
 				
 				// Might wish to implement paging instead of overflowing.
-				while(pexec.StandardOutput.Peek()>-1)
+				string line;
+				while((line = pexec.StandardOutput.ReadLine()) != null)
 				{
-					stdout[i++] = pexec.StandardOutput.ReadLine().Trim();
+					stdout[i++] = line.Trim();
 				}
-				stderr = pexec.StandardError.ReadToEnd().Trim();
+				pexec.WaitForExit();
+				stderr = errTask.Result.Trim();
 				lExitCode = pexec.ExitCode;
 				pexec.Close();
 				
