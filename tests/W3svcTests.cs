@@ -203,6 +203,8 @@ namespace Minonex.Tests
 			Assert.Equal("text/x-w3u", ((MimeTypeInfo) list[".w3u"]).Mimetype);
 			web.RemoveMimeType(EDictionary.Class2EDictionary(Mime(".w3t", "text/plain")));
 			Assert.Equal(new string[] { ".w3u" }, ToStrings(web.ListMimeType().Keys));
+			web.RemoveMimeType(EDictionary.Class2EDictionary(Mime(".w3u", "text/x-w3u")));
+			Assert.Empty(ToStrings(web.ListMimeType().Keys));
 		}
 
 		// A virtual directory of the site: made (an application) on a folder of the site, listed with its

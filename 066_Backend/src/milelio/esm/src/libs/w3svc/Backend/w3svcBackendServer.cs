@@ -1677,6 +1677,7 @@ namespace Minonex.Services.w3svc.Backend
 					if (((CollectionBase)IISRoot.Properties["MimeMap"]).Count == 1)
 					{                  
 						((CollectionBase)IISRoot.Properties["MimeMap"]).Clear();
+						IISRoot.CommitChanges();
 						return;
 					}
 				}
@@ -1931,6 +1932,10 @@ namespace Minonex.Services.w3svc.Backend
             if (path.StartsWith(c_systempath))
             {
                 path = path.Replace(c_systempath, GetCustomErrorsDir());
+                if (false == IsValidPath(path, GetCustomErrorsDir(), true))
+                {
+                    throw new Exception(_("MSGID_WVH_33A7D967"));
+                }
             }
             // we should also support directories
             else if (false ==IsValidPath(path, domainfstpath, true))
