@@ -58,7 +58,7 @@ namespace Minonex.Services.w3svc
 		{
 			get
 			{
-				return (bool)ViewState[ "RequiresSSL" ];
+				return ViewState[ "RequiresSSL" ] is bool && (bool)ViewState[ "RequiresSSL" ];
 			}
 			set
 			{
