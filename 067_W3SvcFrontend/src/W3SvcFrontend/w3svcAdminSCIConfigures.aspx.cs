@@ -560,7 +560,8 @@ using Minonex.DataLayer.DataObjects;
 
 		public override void SetFormProperties(IDictionary properties)
 		{
-			properties = (IDictionary)ht;
+			if (properties == null)
+				properties = (IDictionary)ht;
 			
 			EnsureChildControls();
 			
