@@ -106,7 +106,7 @@ namespace Minonex.Services.w3svc
 				return false;
 			} //end if
 
-			fileName = fileName.Substring(fileName.LastIndexOf("\\"),fileName.Length-fileName.LastIndexOf("\\"));
+			fileName = "\\" + fileName.Substring(fileName.LastIndexOf("\\") + 1);
 
 			fileName = fileName.Remove(0,1);
 			string fileextension = fileName.Substring(fileName.LastIndexOf("."),fileName.Length-fileName.LastIndexOf(".")).ToLower();
