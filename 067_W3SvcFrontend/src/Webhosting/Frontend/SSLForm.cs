@@ -233,7 +233,7 @@ namespace Minonex.Services.w3svc
 				if(CertProps.Company !="Default Web Site" && this.Mode != FormTableMode.Display) 
 				{
 					Button btn = AddButton("remove", _("Remove"),false);
-					btn.Attributes.Add("onclick","if(confirm('"+_("Warning : Deleting this SSL Certificate will cause all sites using this certificate to break.\n You will not be able to view pages from these sites using SSL.\n Please be sure about what you are doing.")+"')){}else{return false}");
+					btn.Attributes.Add("onclick","if(confirm('"+_("Warning : Deleting this SSL Certificate will cause all sites using this certificate to break.\n You will not be able to view pages from these sites using SSL.\n Please be sure about what you are doing.").Replace("\r","").Replace("\n","\\n")+"')){}else{return false}");
 				}
 			}
 			else 
