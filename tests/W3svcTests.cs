@@ -668,6 +668,8 @@ namespace Minonex.Tests
 			admin.Get(create);
 			admin.Post(create, admin.Field("name"), "blog", admin.Button("Add"), "Add");
 			Assert.Contains("blog.hh.w3svc.test", IisSite("blog.hh.w3svc.test"));
+			// the edit page opened with no subdomain chosen shows its error
+			Assert.Equal(200, admin.Get("siteadmin/services/w3svc/edit_subdomain.aspx").Status);
 
 			create = "siteadmin/services/w3svc/create_mimetype.aspx";
 			admin.Get(create);

@@ -43,6 +43,8 @@ namespace Minonex.Services.w3svc
 			{
 				errorMessage = _("MSGID_WVH_1DAA784D") + e.Message;
 				SetErrorMessage(errorMessage);
+				this.SetHtml(new Html());
+				return;
 			}
 
 	        Html html = new Html();
