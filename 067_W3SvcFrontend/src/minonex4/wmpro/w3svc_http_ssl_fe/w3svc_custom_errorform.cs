@@ -25,6 +25,8 @@ namespace Minonex.Services.w3svc
 
       TextBoxRow stcodeRow = new TextBoxRow ("ErrorCode", _("MSGID_WVH_17EB7228")/*HTTP Error Code*/);
 			stcodeRow.AddStyle = FormTableRowStyle.ReadOnly;
+			stcodeRow.EditStyle = FormTableRowStyle.ReadOnly;
+			this.Rows.Add (stcodeRow);
 
 			this.Rows.Add (new SubtitleRow (_("The file name specified for \"Custom Error File\" option must exist under \"\\\".")));
 			
