@@ -53,7 +53,8 @@ namespace Minonex.Services.w3svc
 					}
 					catch(Exception ee)
 					{
-						@_("MSGID_WVH_E42C8D4" + ee.Message);
+						SetErrorMessage(@_("MSGID_WVH_E42C8D4"), ee);
+						break;
 					}
 					
 
