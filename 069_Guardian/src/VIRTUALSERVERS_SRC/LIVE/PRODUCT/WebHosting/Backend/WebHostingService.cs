@@ -22,6 +22,7 @@ namespace Minonex.Services.WebHosting.Backend
 		//Remote object
 		private WebHostingInterface m_RemoteObject = null;
 		private string m_servername;
+		private string m_remoteservername;
 		////////////////////////ServiceImport Declaration/////////////////////////////////////////////
 		[Minonex.WVH.ServicePlugin.Import("GetOUConfigProperyValue", Minonex.WVH.ServicePlugin.PluginType.CompManager, "ConfigManager")]
 		private Minonex.WVH.ServiceBackendPlugin.GetOUConfigProperyValue GetOUConfig = null;
@@ -531,12 +532,13 @@ namespace Minonex.Services.WebHosting.Backend
 		protected WebHostingInterface WebHostingBackendServerObj
 		{
 			get{
-				if( m_RemoteObject == null)
+				if( m_RemoteObject == null || (!Constants.APPLIANCE_MODE && m_remoteservername != m_servername))
 				{
 					if(Constants.APPLIANCE_MODE)
 						m_RemoteObject = new WebHostingRemoteService();
 					else
 					{
+						m_remoteservername = m_servername;
 						String uri = "tcp://" + m_servername + ":19638/WebHosting";
 						m_RemoteObject = (WebHostingInterface) Activator.GetObject(
 						typeof(WebHostingInterface), uri);
