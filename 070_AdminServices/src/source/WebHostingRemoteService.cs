@@ -118,7 +118,7 @@ namespace Minonex.Services.WebHosting
 				{
 					try
 					{
-						string[] files = Directory.GetFiles(wsharedomainsdir + arrayList[i].ToString(),"ENFTP*.ens");
+						string[] files = Directory.GetFiles(wsharedomainsdir + arrayList[i].ToString() + "\\Config\\" + arrayList[i].ToString(),"ENFTP*.ens");
 						for(int count = 0;count < files.GetLength(0);count++)
 						{
 							int index = files[count].IndexOf(".ens");
@@ -179,7 +179,7 @@ namespace Minonex.Services.WebHosting
 				{
 					try
 					{
-						string[] files = Directory.GetFiles(wsharedomainsdir + arrayList[i].ToString(),"ENW3SVC*.ens");
+						string[] files = Directory.GetFiles(wsharedomainsdir + arrayList[i].ToString() + "\\Config\\" + arrayList[i].ToString(),"ENW3SVC*.ens");
 						for(int count = 0;count < files.GetLength(0);count++)
 						{
 							int index = files[count].IndexOf(".ens");
@@ -199,7 +199,7 @@ namespace Minonex.Services.WebHosting
 				ReadW3SVCTotalSummeryOrg(logfilename2,ref iis_totalHttpIn,ref iis_totalHttpOut);
 				bandWidth.totalHttpIn		+= iis_totalHttpIn;
 				bandWidth.totalHttpOut		+= iis_totalHttpOut;
-				bandWidth.totalUsage    += iis_totalHttpIn + iis_totalHttpOut + bandWidth.totalFtpIn + bandWidth.totalUsage;
+				bandWidth.totalUsage    += iis_totalHttpIn + iis_totalHttpOut;
 			}
 		}
 
@@ -311,7 +311,7 @@ namespace Minonex.Services.WebHosting
 							ReadFTPSummeryOrg(logfilename,ref iis_totalFtpIn,ref iis_totalFtpOut);
 							bandWidth.totalFtpIn		+= iis_totalFtpIn;
 							bandWidth.totalFtpOut		+= iis_totalFtpOut;
-							bandWidth.totalUsage    += bandWidth.totalUsage + iis_totalFtpIn + iis_totalFtpOut;
+							bandWidth.totalUsage    += iis_totalFtpIn + iis_totalFtpOut;
 						}
 						else
 						{
@@ -321,6 +321,7 @@ namespace Minonex.Services.WebHosting
 							ReadFTPSummeryOrg(logfilepath_to,ref iis_totalFtpDeltaIn,ref iis_totalFtpIn2,ref iis_totalFtpOut2);
 							bandWidth.totalFtpIn		+= iis_totalFtpIn2 - iis_totalFtpIn + bwBase.FTPIn_Delta;
 							bandWidth.totalFtpOut		+= iis_totalFtpOut2 - iis_totalFtpOut + bwBase.FTPOut_Delta;
+							bandWidth.totalUsage    += iis_totalFtpIn2 - iis_totalFtpIn + bwBase.FTPIn_Delta + iis_totalFtpOut2 - iis_totalFtpOut + bwBase.FTPOut_Delta;
 						}
 					}
 					else if(fromDate.CompareTo(toDate) == 0)
@@ -328,7 +329,7 @@ namespace Minonex.Services.WebHosting
 						ReadFTPSummeryOrg(logfilename,ref iis_totalFtpIn,ref iis_totalFtpOut);
 						bandWidth.totalFtpIn		+= iis_totalFtpIn;
 						bandWidth.totalFtpOut		+= iis_totalFtpOut;
-						bandWidth.totalUsage    += bandWidth.totalUsage + iis_totalFtpIn + iis_totalFtpOut;
+						bandWidth.totalUsage    += iis_totalFtpIn + iis_totalFtpOut;
 					}
 					else if(fromDate.CompareTo(toDate) > 0)
 					{
@@ -481,7 +482,7 @@ namespace Minonex.Services.WebHosting
 							ReadW3SVCSummeryOrg(logfilename,ref iis_totalHttpIn,ref iis_totalHttpOut);
 							bandWidth.totalHttpIn		+= iis_totalHttpIn;
 							bandWidth.totalHttpOut		+= iis_totalHttpOut;
-							bandWidth.totalUsage    += iis_totalHttpIn + iis_totalHttpOut + bandWidth.totalUsage;
+							bandWidth.totalUsage    += iis_totalHttpIn + iis_totalHttpOut;
 						}
 						else
 						{
@@ -491,6 +492,7 @@ namespace Minonex.Services.WebHosting
 							
 							bandWidth.totalHttpIn		+= iis_totalHttpIn2 - iis_totalHttpIn + bwBase.HTTPIn_Delta;
 							bandWidth.totalHttpOut		+= iis_totalHttpOut2 - iis_totalHttpOut + bwBase.HTTPOut_Delta;
+							bandWidth.totalUsage    += iis_totalHttpIn2 - iis_totalHttpIn + bwBase.HTTPIn_Delta + iis_totalHttpOut2 - iis_totalHttpOut + bwBase.HTTPOut_Delta;
 						}
 					}
 					else if (fromDate.CompareTo(toDate) == 0)
@@ -498,7 +500,7 @@ namespace Minonex.Services.WebHosting
 						ReadW3SVCSummeryOrg(logfilename,ref iis_totalHttpIn,ref iis_totalHttpOut);
 						bandWidth.totalHttpIn		+= iis_totalHttpIn;
 						bandWidth.totalHttpOut		+= iis_totalHttpOut;
-						bandWidth.totalUsage    += iis_totalHttpIn + iis_totalHttpOut + bandWidth.totalUsage;
+						bandWidth.totalUsage    += iis_totalHttpIn + iis_totalHttpOut;
 					}
 					else if(fromDate.CompareTo(toDate) > 0)
 					{
@@ -682,7 +684,7 @@ namespace Minonex.Services.WebHosting
 					if (keyType == filterValue)
 					{					
 						comment = GetProperty(current, "ServerComment");
-						if (comment.EndsWith(sitename) && !subDomainList.Contains(comment))
+						if ((sitename.Length == 0 || comment == sitename || comment.EndsWith("." + sitename)) && !subDomainList.Contains(comment))
 							subDomainList.Add(comment);							
 					} 
 				} 
@@ -911,6 +913,9 @@ namespace Minonex.Services.WebHosting
 
 			if ( !bRelease )
 			{
+				if ( newipentry == "" )
+					newipentry = ip + ":1";
+
 				// Append the new IP to the list
 				if ( newiplist != "" )
 					newiplist += ",";
