@@ -225,7 +225,7 @@ namespace Minonex.CP.ispadmin.usage{
                 bar.EnableViewState = false;
                 bar.Title = title;
                 bar.Used = (Double)bw;
-                bar.Total = (Double)BWQuota;
+                bar.Total = BWUsed > 0 ? (Double)BWQuota * 1048576 * bw / BWUsed : (Double)BWQuota;
                 bar.WarningLevelPercent = 80;
                 bar.Units = units;
                 return bar;
