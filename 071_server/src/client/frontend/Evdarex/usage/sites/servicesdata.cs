@@ -47,7 +47,7 @@ namespace Minonex.CP.usage.sites
                         if(vscomp!=null && vscomp.IconURL!=null)
                             compLinks += "<img border=0 src=\""+vscomp.IconURL+"\" alt=\""+vsc.DisplayName+"-"+vsc.Version+"\">&nbsp;&nbsp;";
                     }
-                    row["servicecomp"]=compLinks;
+                    row["services"]=compLinks;
                     source.Rows.Add(row);
                 }
                 return source.DefaultView;
