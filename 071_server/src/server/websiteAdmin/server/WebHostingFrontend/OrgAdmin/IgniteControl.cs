@@ -252,6 +252,8 @@ namespace Minonex.Services.WebHosting.Frontend.OrgAdmin
 
         private bool HasAddLink(string service)
         {
+            if (null == AddLinks)
+                return false;
             foreach (string s in AddLinks)
             {
                 if (service == s)
@@ -264,6 +266,8 @@ namespace Minonex.Services.WebHosting.Frontend.OrgAdmin
 
         private bool HasManageLink(string service)
         {
+            if (null == ManageLinks)
+                return false;
             foreach (string s in ManageLinks)
             {
                 if (service == s)
