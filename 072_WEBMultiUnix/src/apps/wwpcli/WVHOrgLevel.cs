@@ -346,7 +346,7 @@ public class OrganizationObject: IObjectOperations
 		}
 		catch(Exception)
 		{
-			throw new Exception();
+			throw;
 		}
 	}
 
@@ -397,6 +397,7 @@ public class OrganizationObject: IObjectOperations
 					value = values;
 					break;
 				default:
+					value = null;
 					break;
 			}
 			ht.Add(temp.GetAttribute("name"),value);
