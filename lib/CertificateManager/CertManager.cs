@@ -21,7 +21,7 @@ namespace CertificateManager
 		private const int CERT_SYSTEM_STORE_LOCAL_MACHINE = 0x00020000;
 		private const int CRYPT_EXPORTABLE = 1;
 		private const int CRYPT_MACHINE_KEYSET = 0x20;
-		private const int KEY_LENGTH = 1024;
+		private const int KEY_LENGTH = 2048;
 		private const int AT_KEYEXCHANGE = 1;
 		private const int PROV_RSA_FULL = 1;
 		private const string UsageServerAuthentication = "1.3.6.1.5.5.7.3.1";
