@@ -41,7 +41,7 @@ namespace Minonex.CP.Lib.Commands
 		private static void Add(CommandBar bar, string id, string path,
 			SecondaryLoginRole roles, CommandCondition condition)
 		{
-			Command command = new Command(id, "MSGID_CMD_" + id.ToUpper(), path, id + ".gif", roles, condition);
+			Command command = new Command(id, "MSGID_CMD_" + id.ToUpperInvariant(), path, id + ".gif", roles, condition);
 			bar.Commands.Add(command);
 			s_Commands.Add(command);
 		}
@@ -53,7 +53,7 @@ namespace Minonex.CP.Lib.Commands
 
 		private static CommandBar Bar(CommandBar menu, string id)
 		{
-			return menu.AddBar(new CommandBar(id, "MSGID_BAR_" + id.ToUpper()));
+			return menu.AddBar(new CommandBar(id, "MSGID_BAR_" + id.ToUpperInvariant()));
 		}
 
 		#region Conditions
