@@ -22,7 +22,10 @@ namespace Minonex.CP.services
 
 		public static IService GetService(ServiceData service)
 		{
-			return (IService) Create(typeof(Minonex.WVH.ServiceFrontendPlugin.Service), new ServiceComponentID(service.Name, service.Version));
+			FrontendPlugin plugin = Create(typeof(Minonex.WVH.ServiceFrontendPlugin.Service), new ServiceComponentID(service.Name, service.Version));
+			if (plugin != null)
+				plugin.FillConfig("Config", service);
+			return (IService) plugin;
 		}
 
 		public static ServiceComponent GetServiceComponent(ComponentData component)
