@@ -98,10 +98,30 @@ namespace Minonex.Remoting.Urchin
 		{
 			StringBuilder args = new StringBuilder();
 			args.Append("action=").Append(action).Append(" table=").Append(table);
-			args.Append(" name=\"").Append(name).Append('"');
+			args.Append(" name=").Append(Quote(name));
 			for (int i = 0; i + 1 < parameters.Length; i += 2)
-				args.Append(' ').Append(parameters[i]).Append("=\"").Append(parameters[i + 1]).Append('"');
+				args.Append(' ').Append(parameters[i]).Append('=').Append(Quote(parameters[i + 1]));
 			return args.ToString();
+		}
+
+		/// <summary>A value in double quotes, its quotes and the backslashes before them escaped.</summary>
+		private static string Quote(string value)
+		{
+			StringBuilder quoted = new StringBuilder("\"");
+			int slashes = 0;
+			foreach (char c in value ?? "")
+			{
+				if (c == '\\')
+				{
+					slashes++;
+					continue;
+				}
+				quoted.Append('\\', c == '"' ? slashes * 2 + 1 : slashes);
+				quoted.Append(c);
+				slashes = 0;
+			}
+			quoted.Append('\\', slashes * 2).Append('"');
+			return quoted.ToString();
 		}
 
 		/// <summary>Runs uconf-driver; its exit code and, on failure, what it (or the platform) said.</summary>
