@@ -87,7 +87,7 @@ namespace Minonex.WVH.ServiceBackendPlugin
 				foreach (FieldInfo field in type.GetFields(InstanceMembers))
 				{
 					ImportAttribute import = GetImport(field);
-					if (import == null || field.GetValue(importer) != null)
+					if (import == null || (!field.FieldType.IsValueType && field.GetValue(importer) != null))
 						continue;
 					object value = null;
 					object owner;
