@@ -41,7 +41,8 @@ namespace Minonex.WVH
 
 		public override int GetHashCode()
 		{
-			return Name == null ? ID : (Name + "/" + Version).ToLower().GetHashCode();
+			// Equals matches either on ID or on name and version, so no one field may feed the hash.
+			return 0;
 		}
 
 		/// <summary>
