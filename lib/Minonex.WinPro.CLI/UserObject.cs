@@ -115,7 +115,8 @@ namespace Minonex.WinPro.CLI
 				user.Email = given.Email;
 			if (given.Phone != null)
 				user.Phone = given.Phone;
-			user.Password = given.Password;
+			if (given.Password != null)
+				user.Password = given.Password;
 			Backend.ProvEngine.SetUserData(user, null);
 		}
 
