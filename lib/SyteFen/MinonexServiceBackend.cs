@@ -291,7 +291,7 @@ namespace SyteFen
 
 		public void DeleteDir(string dir)
 		{
-			m_files.DeleteDir(dir);
+			m_files.DeleteDir(WindowsPath.Local(dir));
 		}
 
 		public bool ExistsDir(string dir)
