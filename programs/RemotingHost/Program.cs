@@ -45,7 +45,7 @@ namespace Minonex.RemotingHost
 				port = "19638";
 
 			BinaryServerFormatterSinkProvider server = new BinaryServerFormatterSinkProvider();
-			server.TypeFilterLevel = TypeFilterLevel.Full;
+			server.TypeFilterLevel = TypeFilterLevel.Low;
 			Hashtable props = new Hashtable();
 			props["port"] = Int32.Parse(port);
 			props["bindTo"] = "127.0.0.1";
