@@ -128,6 +128,7 @@ using LanmeFen.DataBase;
 				{
 					SetErrorMessage(_("MSGID_548"), ex);
 					Response.Redirect("access_control.aspx", false);						
+					return;
 				}
 			}
 
