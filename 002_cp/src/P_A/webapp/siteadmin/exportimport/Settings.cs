@@ -23,7 +23,7 @@ namespace Minonex.CP.siteadmin.exportimport
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			if (Request.QueryString.Count > 0)
+			if (Request.QueryString["option"] != null)
 			{
 				option = Request.QueryString["option"].ToString();
 			}
