@@ -427,7 +427,7 @@ namespace LanmeFen.UI
       if (_confirmationMsg != null && _confirmationMsg != "")
       {
         string js = String.Format("javascript: return confirm(\"{0}\");", 
-          HttpUtility.HtmlAttributeEncode(_confirmationMsg));
+          HttpUtility.JavaScriptStringEncode(_confirmationMsg));
         writer.AddAttribute(HtmlTextWriterAttribute.Onclick, js);
       }
     }
