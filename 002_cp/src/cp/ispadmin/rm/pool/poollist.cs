@@ -43,7 +43,7 @@ public class WarningCheckBoxRow : CheckBoxRow
 		base.CreateRightEditColumn(cell);
 
 		CheckBox cb = (this.m_dataControl as CheckBox);
-		string warningMsg = HttpUtility.HtmlAttributeEncode(WarningMsg);
+		string warningMsg = HttpUtility.JavaScriptStringEncode(WarningMsg);
 		string clientID = m_dataControl.ClientID;
 
 		// note you cannot do return confirm when using the Tag as a string (which we are) Thus the need for if (y)checked()
