@@ -47,6 +47,6 @@ namespace LanmeFen.UI.Fliplist
 			set { Labels[false] = value; }
 		}
 
-		public string PathToIcons = HttpContext.Current.Request.ApplicationPath + "/images/";
+		public string PathToIcons = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/images/";
 	}
 }
