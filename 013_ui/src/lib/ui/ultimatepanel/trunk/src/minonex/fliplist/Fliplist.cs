@@ -21,7 +21,7 @@ public class Fliplist : WebControl, INamingContainer, IGlobalization, IHelp
         return LanmeFen.UI.I18N.GlobalStrings.GetString(str);
     }
 
-    public string PathToIcons = HttpContext.Current.Request.ApplicationPath + "/images/";
+    public string PathToIcons = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/images/";
     protected DataGrid m_dataGrid;
     bool _needsUpdateData = false;
 
