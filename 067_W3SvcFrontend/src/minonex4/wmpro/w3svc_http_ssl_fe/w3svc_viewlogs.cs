@@ -48,8 +48,8 @@ namespace Minonex.Services.w3svc
 						string strCulture=System.Globalization.CultureInfo.CurrentUICulture.Name;
 						fileContent = BrandingHelper.getInstance().GetBrandingFile (files, "OrganizationCss");
 						int strTemp1 = fileContent.LastIndexOf ('/');
-						fileContent.Remove (0, 18);
-						LogFileURL = LogFileURL + "&CSSFile=styles1483760899.css";
+						fileContent = fileContent.Remove (0, 18);
+						LogFileURL = LogFileURL + "&CSSFile=" + fileContent;
 						LogFileURL = LogFileURL + "&FileManagerAction=FOLDEROP";
 						LogFileURL = LogFileURL + "&FolderOperations=UPLOAD";
 						LogFileURL +="&culture="+strCulture;
