@@ -99,7 +99,7 @@ namespace Minonex.Services.WebHosting.Frontend {
 		p.EnableViewState = false;
 		p.Title = heading;
 		p.Used = used;
-		p.Total = BWQuota;
+		p.Total = BWUsed > 0 ? (double) BWQuota * 1048576 * used / BWUsed : BWQuota;
 		p.WarningLevelPercent = 80;
 		p.Units = unit;
 		return p;
