@@ -243,7 +243,7 @@ namespace Minonex.WinPro.CLI
 			}
 			catch (Exception)
 			{
-				throw new Exception();
+				throw;
 			}
 
 
