@@ -124,8 +124,8 @@ namespace Minonex.CP.ispadmin.site_plans
 
 		public void SetConfig(ServicePlanConfigInfo config)
 		{
-			this.SetServiceConfig(this.ServicePlanConfigInfo);
-			foreach (ServiceComponentPlanConfigData svcCompPlanData in this.ServicePlanConfigInfo.ServiceComponentPlanConfigs)
+			this.SetServiceConfig(config);
+			foreach (ServiceComponentPlanConfigData svcCompPlanData in config.ServiceComponentPlanConfigs)
 			{
 				this.SetServiceComponentConfig(svcCompPlanData);
 			}			
