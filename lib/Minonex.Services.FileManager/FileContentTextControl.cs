@@ -38,12 +38,12 @@ namespace Minonex.Services.FileManager
 			OnFileEdited();
 			Response.Redirect(page.pagename + "?SID=" + page.session
 				+ "&target=" + Server.UrlEncode(GetCurrentDirectory())
-				+ "&FileManagerAction=" + Request.QueryString["FileManagerAction"]
+				+ "&FileManagerAction=" + Server.UrlEncode(Request.QueryString["FileManagerAction"])
 				+ "&FolderOperations=EDIT"
 				+ "&FullPath=" + Server.UrlEncode(Request.QueryString["FullPath"])
-				+ "&StatusBar_Message_Error=" + StatusBar_Message_Error
-				+ "&StatusBar_Message_Warning=" + StatusBar_Message_Warning
-				+ "&StatusBar_Message_Succes=" + StatusBar_Message_Succes);
+				+ "&StatusBar_Message_Error=" + Server.UrlEncode(StatusBar_Message_Error)
+				+ "&StatusBar_Message_Warning=" + Server.UrlEncode(StatusBar_Message_Warning)
+				+ "&StatusBar_Message_Succes=" + Server.UrlEncode(StatusBar_Message_Succes));
 		}
 	}
 }

@@ -197,11 +197,11 @@ namespace Minonex.Services.FileManager
 			string currDir =((FMWeb)this.Page).SID.FMCurrDir;	
 			if(FileinList)
 			{
-				Response.Redirect(((FMWeb)this.Page).pagename+"?SID="+((FMWeb)this.Page).session+"&target="+Server.UrlEncode(currDir)+"&FileManagerAction="+Request.QueryString["FileManagerAction"]+"&FolderOperations="+Request.QueryString["FolderOperations"]+"&FullPath="+Server.UrlEncode(newName)+"&StatusBar_Message_Error="+StatusBar_Message_Error+"&StatusBar_Message_Warning="+StatusBar_Message_Warning+"&StatusBar_Message_Succes="+StatusBar_Message_Succes+"");
+				Response.Redirect(((FMWeb)this.Page).pagename+"?SID="+((FMWeb)this.Page).session+"&target="+Server.UrlEncode(currDir)+"&FileManagerAction="+Server.UrlEncode(Request.QueryString["FileManagerAction"])+"&FolderOperations="+Server.UrlEncode(Request.QueryString["FolderOperations"])+"&FullPath="+Server.UrlEncode(newName)+"&StatusBar_Message_Error="+Server.UrlEncode(StatusBar_Message_Error)+"&StatusBar_Message_Warning="+Server.UrlEncode(StatusBar_Message_Warning)+"&StatusBar_Message_Succes="+Server.UrlEncode(StatusBar_Message_Succes)+"");
 			}
 			else
 			{
-				Response.Redirect(((FMWeb)this.Page).pagename+"?SID="+((FMWeb)this.Page).session+"&target="+Server.UrlEncode(currDir)+"&FileManagerAction="+Request.QueryString["FileManagerAction"]+"&FolderOperations="+Request.QueryString["FolderOperations"]+"&FullPath="+Request.QueryString["FullPath"]+"&StatusBar_Message_Error="+StatusBar_Message_Error+"&StatusBar_Message_Warning="+StatusBar_Message_Warning+"&StatusBar_Message_Succes="+StatusBar_Message_Succes+"");
+				Response.Redirect(((FMWeb)this.Page).pagename+"?SID="+((FMWeb)this.Page).session+"&target="+Server.UrlEncode(currDir)+"&FileManagerAction="+Server.UrlEncode(Request.QueryString["FileManagerAction"])+"&FolderOperations="+Server.UrlEncode(Request.QueryString["FolderOperations"])+"&FullPath="+Server.UrlEncode(Request.QueryString["FullPath"])+"&StatusBar_Message_Error="+Server.UrlEncode(StatusBar_Message_Error)+"&StatusBar_Message_Warning="+Server.UrlEncode(StatusBar_Message_Warning)+"&StatusBar_Message_Succes="+Server.UrlEncode(StatusBar_Message_Succes)+"");
 			}
 
 		}
