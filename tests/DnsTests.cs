@@ -21,7 +21,7 @@ using DNSVirtualServiceComponent = Minonex.Services.DNS.Backend.DNSVirtualServic
 
 namespace Minonex.Tests
 {
-	// The DNS back end (issue 19): its rules for zone and record names, zones and records, the SOA fields
+	// The DNS back end: its rules for zone and record names, zones and records, the SOA fields
 	// and reverse zones, and each site job's call as the engine makes it, on the DNS server of this machine
 	// (WMI's root\MicrosoftDNS, the System.Management stand-in).
 	public class DnsTests

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// FrontPage's jobs from README's start (issue 39): the default catalogue names its four classes, so a site with
+	// FrontPage's jobs from README's start: the default catalogue names its four classes, so a site with
 	// Web Hosting, the web server and FrontPage gets its IIS site extended (owsadm's stand-in keeps the extended
 	// servers in the stand-ins' store), and the pages reach its back end.
 	[Collection("Web")]

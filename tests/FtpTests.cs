@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// The FTP plug-in's back end (issue 21): the site's and the user's plug-ins as the engine's framework
+	// The FTP plug-in's back end: the site's and the user's plug-ins as the engine's framework
 	// creates and wires them, with the site's hosting (WebHosting's exports) given by the test. Their own
 	// rules come first; the real work is the IIS FTP metabase and Windows accounts and ACLs, reached through
 	// msftpBackendServer, where each call fails with the platform's error.

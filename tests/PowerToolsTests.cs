@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// Power Tools as a site's administrator runs them (issue 50): the tool this installation ships (powertools/guestbook,
+	// Power Tools as a site's administrator runs them: the tool this installation ships (powertools/guestbook,
 	// its type in the configuration database on SQL Server's stand-in) offered by the add-site wizard, installed into
 	// the site (its files from the archive, its MySQL database and user on MariaDB), listed, shown, edited, removed,
 	// exported and imported, and removed with the site.

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// The ISP admin's wizards for sites (issue 11): the add-site wizard (/ispadmin/sites/add_org.aspx) and the
+	// The ISP admin's wizards for sites: the add-site wizard (/ispadmin/sites/add_org.aspx) and the
 	// site plans, run through the web host as a user would; each test removes the sites and plans it made, so
 	// that the paged lists of the other tests keep their rows.
 	[Collection("Web")]

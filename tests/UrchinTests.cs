@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// The Urchin plug-in (issue 17): its back end wired as the engine wires it (w3svc's log exports, the site's
+	// The Urchin plug-in: its back end wired as the engine wires it (w3svc's log exports, the site's
 	// home and main administrator), and UrchinBackendServer, which keeps a site's Urchin profile, log sources and
 	// user through Urchin's uconf-driver, from the Urchin install the start command seeds (its stand-in, keeping
 	// Urchin's tables in the stand-ins' store).
@@ -143,7 +143,7 @@ namespace Minonex.Tests
 
 namespace Minonex.Tests
 {
-	// Urchin's jobs from README's start (issue 39): the default catalogue names its three classes, so a site with Web
+	// Urchin's jobs from README's start: the default catalogue names its three classes, so a site with Web
 	// Hosting, the web server and Urchin is added to Urchin (uconf-driver's stand-in keeps its tables in the
 	// stand-ins' store), and the site admin's report page reaches the back end.
 	[Collection("Web")]

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// The w3svc back end (issue 22): the site's plug-in as the engine's framework creates and wires it
+	// The w3svc back end: the site's plug-in as the engine's framework creates and wires it
 	// (PHP importing its index, subdomains and events), its rules and its jobs on the site's IIS web site
 	// (the IIS metabase stand-in), and the service-component and server-level plug-ins run by the engine
 	// stand-in.
