@@ -22,7 +22,6 @@ public class BrandingForm : GenericUploadForm {
     protected LanmeFen.UI.FormTable.FormTable _form;
     protected Panel _resultPanel;
     protected Table _resultTbl;
-    private static BrandingForm _brandForm;
         
     public FormTable GetForm() {
         return (_form);
