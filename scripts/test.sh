@@ -28,7 +28,7 @@ export HOME=$(pwd)/run/test/home
 mkdir -p "$HOME"
 set +e
 log=$(mktemp)
-mono "$runner" tests/bin/Debug/net48/Minonex.Tests.dll -noshadow -parallel none | tee "$log"
+mono "$runner" tests/bin/Debug/net48/Minonex.Tests.dll -noshadow -appdomains denied -parallel none | tee "$log"
 status=${PIPESTATUS[0]}
 set -e
 line=$(grep -E "Total: [0-9]+" "$log" | tail -1)
