@@ -128,8 +128,14 @@ namespace Minonex.Tests
 				store = dir != null ? dir : Path.Combine(Path.Combine(ProgramTests.Root, "run"), "hosts");
 			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 			string file = Path.Combine(store, name + ".xml");
-			if (File.Exists(file))
-				doc.Load(file);
+			// under the stand-ins' lock on the file, which they replace when they write it
+			using (FileStream lockFile = new FileStream(file + ".lock", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+			{
+				while (true) { try { lockFile.Lock(0, 1); break; } catch (IOException) { System.Threading.Thread.Sleep(5); } }
+				if (File.Exists(file))
+					doc.Load(file);
+				lockFile.Unlock(0, 1);
+			}
 			return doc;
 		}
 
