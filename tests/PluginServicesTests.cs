@@ -94,6 +94,12 @@ namespace Minonex.Tests
 			admin.Get(LIST).PostBack(LIST, Regex.Match(admin.Page, "__doPostBack\\('([^']*)','remove'\\)").Groups[1].Value, "remove");
 			Assert.DoesNotContain("sales", admin.Get(LIST).Text);
 			Assert.Equal(0, ((EDictionary) web.Engine("admin", "minonex").InvokeSvcMethodOnSite(odbc, "GetAllDataSource")).Count);
+			// one whose name ends another's is removed alone
+			foreach (string name in new string[] { "mysales", "sales" })
+				admin.Get(ADD).Submit(ADD, "Add", admin.Field("DataSourceName"), name, admin.Field("Server"), "localhost", admin.Field("Database"), "sales");
+			IProvEngineConn isp = web.Engine("admin", "minonex");
+			isp.InvokeSvcMethodOnSite(odbc, "DeleteDataSource", "sales", ((EDictionary) isp.InvokeSvcMethodOnSite(odbc, "GetAllDataSource"))["sales"]);
+			Assert.Equal("mysales", Assert.Single(((EDictionary) isp.InvokeSvcMethodOnSite(odbc, "GetAllDataSource")).Keys));
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("odbcpage.plugin.test"), true);
 		}
 	}
