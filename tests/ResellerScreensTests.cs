@@ -475,6 +475,8 @@ namespace Minonex.Tests
 			// the limits are capacity sold to it from the ISP's pool
 			string resources = isp.Get("ispadmin/reseller/reseller_resources.aspx?resellerName=rwiz.test").Text;
 			Assert.Contains("Disk space [ MB ] 450 450 (100%)", resources);
+			// on an appliance the page has no server list for its Refresh button to refresh
+			Assert.Equal(200, isp.Submit("ispadmin/reseller/reseller_resources.aspx?resellerName=rwiz.test", "Refresh").Status);
 		}
 
 		[Fact]
