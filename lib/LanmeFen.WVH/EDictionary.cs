@@ -194,6 +194,9 @@ namespace LanmeFen.WVH
 				else
 				{
 					Type type = Type.GetType(typeName, true);
+					// (a value that could not travel in the dictionary is not read either)
+					if (!type.IsSerializable)
+						throw new System.Runtime.Serialization.SerializationException(type.FullName + " is not marked as serializable.");
 					if (type.IsEnum)
 					{
 						value = Enum.Parse(type, reader.ReadElementString());
