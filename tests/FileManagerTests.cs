@@ -55,6 +55,7 @@ namespace Minonex.Tests
 			Assert.Equal(-1, service.IsWithinFileSystem(m_Root + "-other/a.txt", sid));
 			Assert.Throws<OutOfFileSystemException>(() => service.CreateFolder(Path.Combine(m_Root, "../escaped"), sid));
 			Assert.Throws<OutOfFileSystemException>(() => service.ReadTextFromFile("/etc/hostname", sid));
+			Assert.Throws<OutOfFileSystemException>(() => service.GetFiles("/etc", sid));
 			Assert.Throws<OutOfFileSystemException>(() => service.DeleteFileFolder(m_Root + "/..", true, sid));
 			Assert.False(Directory.Exists(Path.Combine(Path.GetDirectoryName(m_Root), "escaped")));
 			// a session needs a root

@@ -879,7 +879,7 @@ namespace Minonex.Services.FileManager
 			}
 
 			try {
-				foreach (FMDirectoryInfo dir in mRemoteObject.GetDirectories(dirs.FullName)) {
+				foreach (FMDirectoryInfo dir in mRemoteObject.GetDirectories(dirs.FullName, session)) {
 					// sets directory full name 
 					currDir = GetRelativePath(dir.FullName);
 					if ("DELETE" == Request.QueryString["FolderOperations"]
@@ -914,7 +914,7 @@ namespace Minonex.Services.FileManager
 			lblFiles.Font.Size = 10;
 
 			try {
-				foreach (FMFileInfo dirFile in mRemoteObject.GetFiles(dirs.FullName)) {
+				foreach (FMFileInfo dirFile in mRemoteObject.GetFiles(dirs.FullName, session)) {
 					switch (GetFileType(dirFile.Extension)) {
 						case FileType.TEXTFILE:
 							ProcessTextFile(fullpath, dirFile);

@@ -30,8 +30,8 @@ namespace Minonex.Remoting.FileManager
 		int IsWithinFileSystem(string path, string session);
 		
 		DirectoryInfo GetDirectory(string fullName);
-		FMDirectoryInfo[] GetDirectories(string fullName);
-		FMFileInfo[] GetFiles(string fullName);
+		FMDirectoryInfo[] GetDirectories(string fullName, string session);
+		FMFileInfo[] GetFiles(string fullName, string session);
 		string GetParent(string fullName);
 		string GetValidParent(string fullpath, string session);
 		

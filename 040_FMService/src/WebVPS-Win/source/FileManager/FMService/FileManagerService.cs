@@ -137,13 +137,17 @@ namespace Minonex.Services.FileManager
 			DirectoryInfo parentdir = thisdir.Parent;
 			return parentdir.FullName;
 		}
-		public FMDirectoryInfo[] GetDirectories(string fullPath)
+		public FMDirectoryInfo[] GetDirectories(string fullPath, string sid)
 		{
+			if(-1 == IsWithinFileSystem(fullPath,sid))
+				throw new Minonex.Remoting.FileManager.OutOfFileSystemException(fullPath);
 			FMDirectoryInfo thisdir = new FMDirectoryInfo(fullPath);
 			return thisdir.GetDirectories();
 		}
-		public FMFileInfo[] GetFiles(string fullPath)
+		public FMFileInfo[] GetFiles(string fullPath, string sid)
 		{
+			if(-1 == IsWithinFileSystem(fullPath,sid))
+				throw new Minonex.Remoting.FileManager.OutOfFileSystemException(fullPath);
 			FMDirectoryInfo thisdir = new FMDirectoryInfo(fullPath);
 			return thisdir.GetFiles();
 		}
