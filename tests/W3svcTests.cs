@@ -902,7 +902,10 @@ namespace Minonex.Tests
 				process.WaitForExit();
 				Assert.Equal(0, process.ExitCode);
 				// Environment.SystemDirectory is empty on Mono: the files are named "\site.cnf"... in the working folder
-				Assert.Contains("CN                     = Default Web Site", System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "\\site.cnf")));
+				string config = System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "\\site.cnf"));
+				Assert.Contains("CN                     = Default Web Site", config);
+				// (the key's password is made for the run, not one the code holds)
+				Assert.DoesNotContain("output_password        = minonex", config);
 				return new System.Security.Cryptography.X509Certificates.X509Certificate2(System.IO.Path.Combine(dir, "\\cacert.pem")).Thumbprint;
 			}
 			finally

@@ -125,12 +125,15 @@ namespace SSL
 		/// <param name="OrgConfig"></param>
 		public void AssignOpenSSLDefaultCertificate(int siteID, String path, Hashtable OrgConfig) 
 		{
+			byte[] secret = new byte[16];
+			System.Security.Cryptography.RandomNumberGenerator.Create().GetBytes(secret);
+			String password = BitConverter.ToString(secret).Replace("-", "");
 			StreamWriter s = File.CreateText(path + "\\site.cnf");
 			s.WriteLine("[req]");
 			s.WriteLine("default_bits           = 1024");
 			s.WriteLine("distinguished_name     = req_distinguished_name");
 			s.WriteLine("prompt                 = no");
-			s.WriteLine("output_password        = minonex");
+			s.WriteLine("output_password        = {0}", password);
 			s.WriteLine("");
 			s.WriteLine("[ req_distinguished_name ]");
 			s.WriteLine("C                      = {0}",OrgConfig["C"]);
@@ -152,7 +155,7 @@ namespace SSL
 				throw new Exception("openssl req exited with code " + proc.ExitCode);
 			}
 
-			argument = "pkcs12 -export -in \"" + path + "\\cacert.pem\" " + "-inkey \"" + path + "\\cacertpvtkey.pem\" -out \"" + path + "\\file.pfx\" -name \"Minonex Default Site Certificate_" + siteID + "_\"" + " -password pass:minonex -passin pass" + ":minonex";
+			argument = "pkcs12 -export -in \"" + path + "\\cacert.pem\" " + "-inkey \"" + path + "\\cacertpvtkey.pem\" -out \"" + path + "\\file.pfx\" -name \"Minonex Default Site Certificate_" + siteID + "_\"" + " -password pass:" + password + " -passin pass:" + password;
 
 			proc = Process.Start("openssl",argument);
 			proc.WaitForExit();
@@ -160,7 +163,7 @@ namespace SSL
 				throw new Exception("openssl pkcs12 exited with code " + proc.ExitCode);
 			}
 
-			argument = "\"" + path + "\\file.pfx\"" + " minonex";
+			argument = "\"" + path + "\\file.pfx\" " + password;
 			proc = Process.Start("DefaultCertificateImporter.exe",argument);
 			proc.WaitForExit();
 			if(proc.ExitCode != 0) {
