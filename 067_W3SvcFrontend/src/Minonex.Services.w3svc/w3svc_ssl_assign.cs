@@ -67,8 +67,10 @@ namespace Minonex.Services.w3svc
 						VSCBackend.SSLAssignCertificateToSite( certificate.KeyId );
 						VSCBackend.SetRequiresSSLFlag(true);
 					}
-					catch ( Exception )
+					catch ( Exception ex )
 					{
+						SetErrorMessage( _( "MSGID_WVH_E42C8D4" ), ex );
+						break;
 					}
 					Response.Redirect( "ssl_view.aspx" );
 					break;

@@ -60,8 +60,8 @@ namespace Minonex.Services.w3svc
 					}
 					catch(Exception ee)
 					{
-						@_("MSGID_WVH_E42C8D4" + ee.Message);
-						Response.Redirect("ssl_view.aspx");
+						SetErrorMessage(@_("MSGID_WVH_E42C8D4"), ee);
+						break;
 					}
 
 					Response.Redirect("ssl_view.aspx");
