@@ -144,8 +144,13 @@ namespace Minonex.Tests
 			Assert.Equal("PUBLISH", subweb.GetAttribute("permissions"));
 			Assert.Equal("fpu-ann", subweb.SelectSingleNode("role[@name='admin']/user").InnerText);
 			Assert.Equal("fpu-ann", Server("adm-fpu").SelectSingleNode("role[@name='author']/user").InnerText);
+			string group = "/accounts/group[@name='anonfp_" + Server("adm-fpu").GetAttribute("name").Substring("/LM/W3SVC/".Length) + "']/member";
+			Assert.Equal(2, web.Store("accounts").SelectNodes(group).Count);
 			admin.DeleteUser(new UserKey("fpu-ann"), false);
 			Assert.Null(Server("adm-fpu").SelectSingleNode("web"));
+			// (and is no longer an author of the site's web, nor in the group of its anonymous users)
+			Assert.Null(Server("adm-fpu").SelectSingleNode("role[@name='author']/user"));
+			Assert.Equal(1, web.Store("accounts").SelectNodes(group).Count);
 			web.Engine("admin", "minonex").DeleteSite(new OUKey("fpu.fp.test"), true);
 		}
 

@@ -337,6 +337,10 @@ namespace Minonex.Services.frontpage.Backend
 
 			args = "-o merge -w " + QuoteArgument(subweb) + " -m " + this.GetPort(index);
 			this.ExecuteFrontPageCommand(args);
+
+			if (bUploader) 
+				this.SetAuthoring(index, username, sitename, false);
+			this.m_eblib.DeleteUserFromGroup(username, frontpageBackendServer.c_anonusergroupprefix + index);
 		}
 
 		public void UpdateItemsFrontPageUser(ref Hashtable ht)
