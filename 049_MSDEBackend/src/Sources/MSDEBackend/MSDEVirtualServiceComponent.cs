@@ -144,7 +144,7 @@ namespace Minonex.Services.MSDE.backend
 		{ 
 			ActionLog.Info("MSDEVirtualServiceComponent :: Export called");
 
-			SqlConnection conn = new SqlConnection("Initial Catalog=msdb;Data Source=(local);Trusted_Connection=Yes");
+			SqlConnection conn = new SqlConnection("Initial Catalog=msdb;Data Source=" + (Constants.APPLIANCE_MODE ? "(local)" : data.ServerName) + ";Trusted_Connection=Yes");
 			try
 			{
 				string databaseName = site.Name.Replace(".", "_");
@@ -175,7 +175,7 @@ namespace Minonex.Services.MSDE.backend
 		{ 
 			ActionLog.Info("MSDEVirtualServiceComponent :: Import called"); 
 
-			SqlConnection conn = new SqlConnection("Initial Catalog=msdb;Data Source=(local);Trusted_Connection=Yes");
+			SqlConnection conn = new SqlConnection("Initial Catalog=msdb;Data Source=" + (Constants.APPLIANCE_MODE ? "(local)" : data.ServerName) + ";Trusted_Connection=Yes");
 			try
 			{
 				string databaseName = site.Name.Replace(".", "_");
