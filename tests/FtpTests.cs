@@ -458,6 +458,8 @@ namespace Minonex.Tests
 			Minonex.ResourceManager.ResourceData server = EngineFixture.Server(engine, "WebHosting");
 			string query = "?SelectedResourceID=" + server.id + "&SelectedServiceComponentID=" + ftp.ID;
 			Browser isp = web.Isp();
+			// (the configure page with no server chosen says so)
+			Assert.Contains("Status: The web server is not configured on this server", isp.Get("ispadmin/services/msftpsvc/configureMSFTPSVC.aspx").Text);
 			Assert.Contains("Sampling Interval: 3", isp.Get("ispadmin/services/msftpsvc/overviewMSFTPSVC.aspx" + query).Text);
 			string configure = "ispadmin/services/msftpsvc/configureMSFTPSVC.aspx" + query;
 			isp.Get(configure).Post(configure, isp.Field("ServerSamplingInterval"), "0", isp.Button("Save"), "Save");

@@ -401,6 +401,8 @@ namespace Minonex.Tests
 			ResourceData server;
 			ServiceComponentKey w3svc;
 			Browser isp = IspOnServer(out query, out server, out w3svc);
+			// (the configure page with no server chosen says so)
+			Assert.Contains("Status: The web server is not configured on this server", isp.Get("ispadmin/services/w3svc/configureW3SVC.aspx").Text);
 			Assert.Contains("Sampling Interval: 3", isp.Get("ispadmin/services/w3svc/overviewW3SVC.aspx?" + query).Text);
 			string configure = "ispadmin/services/w3svc/configureW3SVC.aspx?" + query;
 			isp.Get(configure).Post(configure, isp.Field("ServerSamplingInterval"), "0", isp.Button("Save"), "Save");

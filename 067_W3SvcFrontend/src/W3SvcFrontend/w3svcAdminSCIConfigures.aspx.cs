@@ -32,10 +32,10 @@ using Minonex.DataLayer.DataObjects;
 			if(!this.Page.IsPostBack) 
 			{
 				this.EnsureChildControls();
-				W3SvcSCIConfig data = this.SCIBackend.Config;
-				data.ServerSamplingInterval = Convert.ToInt32((this.SCIBackend.Invoke("GetBWTimeInterval",null)).ToString());
 				try
 				{
+					W3SvcSCIConfig data = this.SCIBackend.Config;
+					data.ServerSamplingInterval = Convert.ToInt32((this.SCIBackend.Invoke("GetBWTimeInterval",null)).ToString());
 					mW3SvcConfig.LoadForm(data);
 				}
 				catch(Exception ex)

@@ -50,7 +50,7 @@ namespace LanmeFen.UI.FormTable
 		SimpleText = 115,
 		SolutionName = 116,
 		StaticText = NonEditable,
-		StatusBar = 117,
+		StatusBar = NonEditable,
 		SupportStart = 118,
 		Text = 119,
 		Uneditable = NonEditable,

@@ -26,10 +26,10 @@ namespace Minonex.Services.msftpsvc
 			if (  !Page.IsPostBack )
 			{
 				EnsureChildControls();
-				MsftpSvcSCIConfig Data = SCIBackend.Config;
-                Data.ServerSamplingInterval = Convert.ToInt32(SCIBackend.Invoke("GetBWTimeInterval", null).ToString());
 				try
 				{
+					MsftpSvcSCIConfig Data = SCIBackend.Config;
+					Data.ServerSamplingInterval = Convert.ToInt32(SCIBackend.Invoke("GetBWTimeInterval", null).ToString());
 					mMsftpSvcConfig.LoadForm(Data);
 				}
 				catch ( Exception ex)
