@@ -578,8 +578,8 @@ public class UserActionsShortcuts : ShortCutTable, IGlobalization
         foreach (VirtualServiceComponentUserData service in userInfo.ServiceOptions)
         {
             IVirtualServiceComponentUser vscu = ServiceManager.GetVirtualServiceComponentUser(service);
-            vscu.VirtualServiceComponentData = Globals.GetSiteVSCData(service.VirtualServiceComponentID.ID);
             if (vscu == null) {continue;}
+            vscu.VirtualServiceComponentData = Globals.GetSiteVSCData(service.VirtualServiceComponentID.ID);
 
             // get the actions this vscuser has
             ShortcutLink[] urls = ((IParentActions)vscu).ParentActionURLs;
