@@ -45,10 +45,10 @@ namespace Minonex.Services.DNS
 		}
 
 		// Client wrapper for the ListDNSRevZones method
-		public void ListDNSRevZones(string Host)
+		public string[] ListDNSRevZones(string Host)
 		{
 			object[] Params = new object[] { Host };
-			Invoke("ListDNSRevZones", Params);
+			return (string[])Invoke("ListDNSRevZones", Params);
 		}
 
 		// Client wrapper for the DeleteDNSRecord method
