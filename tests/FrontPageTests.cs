@@ -78,6 +78,8 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheIspsGlobalSettingsAreConfiguredAndViewed()
 		{
+			// (the configure page with no server chosen says so)
+			Assert.Contains("Status: Error: The web server is not configured on this server", web.Isp().Get("ispadmin/services/FrontPage/configureFPSE.aspx").Text);
 			Browser isp = web.Isp().Get("ispadmin/appliance/service_components.aspx");
 			isp.Get(Link(isp, "ispadmin/svc-comp-inst/", ">FrontPage Extensions<"));
 			string configure = Link(isp, "ispadmin/services/FrontPage/configureFPSE", "");

@@ -35,7 +35,7 @@ namespace LanmeFen.UI.FormTable
 		EditMode = Editable,
 		FullWidth = 108,
 		Hidden = Invisible,
-		LabelStyle = 109,
+		LabelStyle = NonEditable,
 		Mask = 110,
 		MultiLine = 111,
 		None = Editable,

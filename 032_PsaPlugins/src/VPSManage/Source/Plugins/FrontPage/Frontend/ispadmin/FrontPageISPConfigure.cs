@@ -26,9 +26,9 @@ namespace Minonex.Services.FrontPage
 			if (! Page.IsPostBack)  // First time
 			{
 				EnsureChildControls();
-				FrontPageSCIConfig Data = SCIBackend.Config;
 				try
 				{
+					FrontPageSCIConfig Data = SCIBackend.Config;
 					mFPConfig.LoadForm(Data);
 				}
 				catch (Exception ex)
